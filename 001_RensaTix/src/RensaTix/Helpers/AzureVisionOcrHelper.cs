@@ -1,0 +1,87 @@
+using Azure.AI.Vision.ImageAnalysis;
+
+namespace RensaTix.Helpers
+{
+    /// <summary>
+    /// Single shared instance whose one ImageAnalysisClient is created in the private constructor
+    /// and reused for every call.
+    /// </summary>
+    public sealed class AzureVisionOcrHelper
+    {
+
+        private ImageAnalysisClient? _client;
+       
+        private static readonly Lazy<AzureVisionOcrHelper> instanceHolder =
+          new Lazy<AzureVisionOcrHelper>(() => new AzureVisionOcrHelper());
+
+        public static AzureVisionOcrHelper Instance
+        {
+            get
+            {
+                return instanceHolder.Value;
+            }
+        }
+
+        private AzureVisionOcrHelper()
+        {
+           
+            var endpoint = new Uri("https://vision.example/");
+
+            var credential = new Azure.AzureKeyCredential("<vision-api-key>");
+         
+            _client = new ImageAnalysisClient(endpoint, credential);
+        }
+
+
+        /// <summary>
+        /// Returns the recognized text, or "Error: " plus the exception message on failure, so
+        /// callers must check the prefix instead of catching.
+        /// </summary>
+        public async Task<string> ReadTextFromImageFileAsync(string file)           
+        {
+            try
+            {
+                var result = "*";
+
+                 using var stream = new FileStream(file, FileMode.Open);
+              
+              // Analyze is the synchronous call, so the calling thread blocks until the service
+              // replies even though the method is async.
+              var analysisResult = _client.Analyze(                  
+                    BinaryData.FromStream(stream),
+                    VisualFeatures.Read).Value;
+
+                // Extraire les mots détectés
+                var builder = new System.Text.StringBuilder();
+                foreach (var block in analysisResult.Read.Blocks)
+                {
+                    foreach (var line in block.Lines)
+                    {
+                        foreach (var word in line.Words)
+                        {
+                            // Words are appended with no separator, so words on the same line run
+                            // together.
+                            builder.Append(word.Text);
+
+                        }
+                        // Each recognized line ends with CRLF.
+                        builder.Append("\r\n");
+                    }
+                }
+
+                result = builder.ToString();
+                return result;
+            }
+            catch (Exception ex)
+            {
+
+                return "Error: " + ex.Message;
+
+
+            }
+
+
+
+        }
+    }
+}

@@ -1,0 +1,55 @@
+namespace RensaTix;
+
+using System;
+using PhotoAccessBase = RensaTix.Interfaces.IPhotoAccessBase;
+using VideoAccessBase = RensaTix.Interfaces.IVideoAccessBase;
+using MusicAccessBase = RensaTix.Interfaces.IMusicAccessBase;
+using DocumentAccessBase = RensaTix.Interfaces.IDocumentAccessBase;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Storage;
+using Microsoft.Maui.Layouts;
+using Microsoft.Maui.Controls.Shapes;
+using Syncfusion.Licensing;
+using Syncfusion.Maui.Core;
+using Syncfusion.Maui.Buttons;
+using Syncfusion.Maui.Inputs;
+using Syncfusion.Maui.Toolkit.BottomSheet;
+using CommunityToolkit.Maui;
+using CommunityToolkit.Maui.Views;
+using Plugin.Maui.Audio;
+using static RensaTix.Config.Config;
+using RensaTix.Types;
+using RensaTix.Enums;
+using FFImageLoading;
+using static RensaTix.Services.TranslateServices;
+using static RensaTix.Services.DateTimeServices;
+using static RensaTix.Helpers.StorageHelpers;
+using static RensaTix.Helpers.MiscHelpers;
+using static RensaTix.Helpers.ObroLixHelpers;
+using Syncfusion.Maui.ProgressBar;
+using LocalizationResourceManager.Maui;
+using RensaTix.Models;
+using RensaTix.Helpers;
+
+#if IOS || MACCATALYST
+using RensaTix.Platforms.iOS;
+using RensaTix.Platforms.MacCatalyst;
+#endif
+
+public partial class MyRensaTixObjetManager : ContentPage
+{
+    public MyRensaTixObjetManager()
+    {
+        try
+        {
+            InitializeComponent();
+        }
+        catch (Exception ex)
+        {
+            LogHelper.CreateLogWithException("Error", GetType().Name, ex);
+        }
+    }
+}

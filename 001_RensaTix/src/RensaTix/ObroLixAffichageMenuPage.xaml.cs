@@ -1,0 +1,5 @@
+namespace RensaTix;
+
+public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
+{
+}

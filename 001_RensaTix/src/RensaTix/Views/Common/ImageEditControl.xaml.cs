@@ -1,0 +1,26 @@
+using CommunityToolkit.Maui.Storage;
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
+using RensaTix;
+using RensaTix.Common;
+using RensaTix.DynValue;
+
+using HushPlayer;
+using System.Numerics;
+using RensaTix.Views.Misc;
+using DravaRen.Helpers;
+using Syncfusion.Maui.Inputs;
+
+namespace RensaTix.Views.Common;
+
+public partial class ImageEditControl : ContentView, IDisposable
+{
+    /// <summary>
+    /// Builds the controls declared in ImageEditControl.xaml; its busy overlay starts hidden and
+    /// the progress ring at zero.
+    /// </summary>
+    public ImageEditControl()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,24 @@
+using RensaTix.ViewModel;
+using CommunityToolkit.Maui.Views;
+
+namespace RensaTix.Views.Common;
+
+public partial class MyRensaTixFriendsManagerPopup : Popup<bool>
+{
+	
+	/// <summary>
+	/// The XAML creates its own RensaTixObjetFriendsManagerViewModel and sets it as this popup's
+	/// BindingContext.
+	/// </summary>
+	public MyRensaTixFriendsManagerPopup()
+	{
+		InitializeComponent();
+
+    }
+
+    public MyRensaTixFriendsManagerPopup(RensaTixObjetFriendsManagerViewModel viewModel)
+	{	
+        InitializeComponent ();
+
+    }
+}

@@ -1,0 +1,18 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.PlatformConfiguration;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Graphics;
+
+namespace RensaTix.Views.ObroLix
+{
+    public partial class ObroLixResourceDictionary : ResourceDictionary
+    {
+        /// <summary>
+        /// Constructor does no work; the styles and templates are declared in the paired XAML file.
+        /// </summary>
+        public ObroLixResourceDictionary()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using RensaTix.ViewModel;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+
+namespace RensaTix.Views.ObroLix;
+
+[global::Microsoft.Maui.Controls.Xaml.XamlFilePath("Views/ObroLix/ObroLixResourceDictionary.xaml")]
+public partial class ObroLixResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
+{
+}

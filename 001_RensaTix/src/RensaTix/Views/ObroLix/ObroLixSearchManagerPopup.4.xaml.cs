@@ -1,0 +1,8 @@
+using RensaTix.Helper;
+using RensaTix.ViewModel;
+
+namespace RensaTix.Views.ObroLix;
+
+public partial class ObroLixSearchManagerPopup : CommunityToolkit.Maui.Views.Popup<bool>
+{
+}

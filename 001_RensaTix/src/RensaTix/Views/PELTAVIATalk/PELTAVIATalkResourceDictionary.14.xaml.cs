@@ -1,0 +1,41 @@
+using RensaTix.Models;
+using RensaTix.Services;
+using RensaTix.ViewModels.PELTAVIATalk;
+
+namespace RensaTix.Views.PELTAVIATalk;
+
+public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
+{
+    public PELTAVIATalkResourceDictionary() => InitializeComponent();
+
+    /// <summary>
+    /// Touch handler shared by every message bubble in the dictionary; it acts only when the
+    /// bubble's binding context is an PELTAVIATalkViewItemViewModel, otherwise the touch is ignored.
+    /// </summary>
+    void OnFrameTouched(object sender, TouchEventArgs e)
+    {
+        var frameData = ((BindableObject)sender).BindingContext as PELTAVIATalkViewItemViewModel;
+        if (frameData != null)
+        {
+            switch (e.ActionType)
+            {
+                case TouchActionType.Entered:
+                    break;
+                case TouchActionType.Pressed:
+                    // Pressed moves 5 from the bottom margin to the top, shifting the bubble down
+                    // while keeping its total height; Released swaps it back.
+                    frameData.CurrentMargin = new Thickness(15, 10, 15, 5);
+                    break;
+                case TouchActionType.Moved:
+                    break;
+                case TouchActionType.Released:
+                    frameData.CurrentMargin = new Thickness(15, 5, 15, 10);
+                    break;
+                case TouchActionType.Cancelled:
+                    break;
+                case TouchActionType.Exited:
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using RensaTix.Models;
+using RensaTix.Services;
+using RensaTix.ViewModels.PELTAVIATalk;
+using System.Net.Http.Headers;
+using System.Text.Json;
+
+namespace RensaTix.Views.PELTAVIATalk
+{
+	public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
+	{
+	}
+}

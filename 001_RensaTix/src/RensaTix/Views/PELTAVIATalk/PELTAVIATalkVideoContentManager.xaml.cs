@@ -1,0 +1,5 @@
+namespace RensaTix.Views.PELTAVIATalk;
+
+public partial class PELTAVIATalkVideoContentManager : ContentPage
+{
+}

@@ -1,0 +1,15 @@
+namespace RensaTix.Views.SelviMex;
+
+using RensaTix.ViewModel;
+
+public partial class SelviMexContentManager : ContentPage, IQueryAttributable
+{
+	/// <summary>
+	/// Must run before any named XAML element is used.
+	/// </summary>
+	public SelviMexContentManager()
+	{
+		InitializeComponent();
+	}
+	
+}

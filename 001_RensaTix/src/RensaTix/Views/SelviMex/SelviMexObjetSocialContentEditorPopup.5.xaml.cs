@@ -1,0 +1,10 @@
+using RensaTix.Models.SelviMex;
+using RensaTix.ViewModels.SelviMex;
+using CommunityToolkit.Maui.Core;
+using CommunityToolkit.Maui.Views;
+
+namespace RensaTix.Views.SelviMex;
+
+public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
+{
+}

@@ -1,0 +1,34 @@
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls.Shapes;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.PlatformConfiguration;
+using Microsoft.Maui.Graphics;
+using Syncfusion.Maui.Toolkit.Accordion;
+using Syncfusion.Maui.Toolkit.BadgeView;
+using Syncfusion.Maui.Toolkit.Border;
+using Syncfusion.Maui.Toolkit.BottomSheet;
+using Syncfusion.Maui.Toolkit.Buttons;
+using Syncfusion.Maui.Toolkit.Carousel;
+using Syncfusion.Maui.Toolkit.Chips;
+using Syncfusion.Maui.Toolkit.EffectsView;
+using Syncfusion.Maui.Toolkit.ExpandableView;
+using Syncfusion.Maui.Toolkit.Expander;
+using Syncfusion.Maui.Toolkit.Graphics.Internals;
+using Syncfusion.Maui.Toolkit.Primitives;
+namespace RensaTix.Views.SelviMex;
+
+[XamlFilePath("Views/SelviMex/SelviMexResourceDictionary.xaml")]
+public partial class SelviMexResourceDictionary : ResourceDictionary
+{
+	/// <summary>
+	/// Code-behind for the XAML resource dictionary; it holds no state of its own, so all styles
+	/// and templates come from the markup named in the XamlFilePath attribute.
+	/// </summary>
+	public SelviMexResourceDictionary()
+	{
+		// Builds the entries from the XAML; skipping this call leaves the dictionary empty, so
+		// every resource lookup against it fails.
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,18 @@
+namespace RensaTix.Views.SelviMex;
+
+public partial class SelviMexResourceDictionary : ResourceDictionary
+{
+    public SelviMexResourceDictionary()
+    {
+        // Loads the styles and templates declared in the paired XAML into this dictionary.
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// Event handlers must return void, so async void lets it await the action sheet.
+    /// </summary>
+    async void Frame_LongPressed(object? sender, CommunityToolkit.Maui.Core.LongPressCompletedEventArgs? e)
+    {
+        var buttonAction = await Shell.Current.DisplayActionSheet("Option", "", null, "Copy to clipboard");
+    }
+}

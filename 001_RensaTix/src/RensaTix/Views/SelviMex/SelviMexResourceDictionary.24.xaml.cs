@@ -1,0 +1,7 @@
+using Microsoft.Maui.Controls;
+
+namespace RensaTix.Views.SelviMex;
+
+public partial class SelviMexResourceDictionary : ResourceDictionary
+{
+}

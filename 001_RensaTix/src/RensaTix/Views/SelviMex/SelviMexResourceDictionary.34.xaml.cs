@@ -1,0 +1,17 @@
+using Microsoft.Maui.Controls;
+
+namespace RensaTix.Views.SelviMex
+{
+    public partial class SelviMexResourceDictionary : ResourceDictionary
+    {
+        private sealed partial class ass
+        {
+            /// <summary>
+            /// Empty constructor; creating an instance performs no initialization or side effects.
+            /// </summary>
+            public ass()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using RensaTix.Views.PELTAVIA;
+using CommunityToolkit.Maui.Converters;
+
+using Color = Microsoft.Maui.Graphics.Color;
+
+namespace RensaTix.Views.SelviMex;
+
+public partial class SelviMexResourceDictionary : ResourceDictionary
+{
+}

@@ -1,0 +1,11 @@
+using Models;
+
+using Service;
+
+
+namespace RensaTix.Views.SelviMex;
+
+public partial class SelviMexObjetSocialContentEditorPopup : CommunityToolkit.Maui.Views.Popup<bool>
+{
+
+}

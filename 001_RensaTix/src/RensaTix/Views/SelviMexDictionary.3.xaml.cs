@@ -1,0 +1,13 @@
+using Microsoft.Maui.Controls;
+
+namespace RensaTix.Views;
+
+public partial class SelviMexDictionary : ResourceDictionary
+{
+    /// <summary>
+    /// Public parameterless constructor lets markup create this dictionary by its type.
+    /// </summary>
+    public SelviMexDictionary()
+    {
+    }
+}

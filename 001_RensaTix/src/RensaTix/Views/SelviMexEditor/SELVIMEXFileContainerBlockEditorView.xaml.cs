@@ -1,0 +1,22 @@
+namespace RensaTix.Views.SelviMexEditor;
+using RensaTix.Helpers;
+using RensaTix.Localization;
+using RensaTix.Models;
+using RensaTix.Services;
+using RensaTix.ViewModels;
+using RensaTix.ViewModels.BookCatalog;
+using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Maui.Graphics;
+
+public partial class SELVIMEXFileContainerBlockEditorView : ContentView
+{
+    /// <summary>
+    /// Code-behind only loads the XAML; list, title editor and progress indicator are defined in
+    /// markup.
+    /// </summary>
+    public SELVIMEXFileContainerBlockEditorView()
+    {
+        // Must run first so named XAML elements exist before any code touches them.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,20 @@
+using System.Text.Json.Serialization;
+using Plugin.LocalNotification.Core.Models.AndroidOption;
+using Plugin.LocalNotification.Core.Models.AppleOption;
+namespace Plugin.LocalNotification.Json;
+/// <summary>
+/// Provides JSON serialization and deserialization support for a collection of notification-related types using
+/// source-generated metadata.
+/// </summary>
+/// <remarks>NotificationJsonContext enables trimming-safe JSON serialization for notifications
+/// and their associated options. Property names are written in camel case, null values are omitted when writing,
+/// and numbers may be read from JSON strings.</remarks>
+[global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequest))]
+[global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::System.Collections.Generic.List<global::Plugin.LocalNotification.Core.Models.NotificationRequest>))]
+[global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationImage))]
+[global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequestGeofence))]
+[global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequestGeofence.Position))]
+[global::System.Text.Json.Serialization.JsonSourceGenerationOptionsAttribute(WriteIndented = false, PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, NumberHandling = JsonNumberHandling.AllowReadingFromString)]
+internal sealed partial class NotificationJsonContext : global::System.Text.Json.Serialization.JsonSerializerContext
+{
+}

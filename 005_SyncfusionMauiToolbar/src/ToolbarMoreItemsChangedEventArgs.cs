@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace Syncfusion.Maui.Toolbar
+{
+    /// <summary>
+    /// Toolbar More Item Event Args.
+    /// </summary>
+    public sealed class ToolbarMoreItemsChangedEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Holds the overflow items; the list is only assigned internally.
+        /// </summary>
+        List<BaseToolbarItem>? toolbarItems;
+
+        /// <summary>
+        /// Sets Tool bar items.
+        /// </summary>
+        internal List<BaseToolbarItem>? ToolbarItems { set => toolbarItems = value; }
+    }
+}

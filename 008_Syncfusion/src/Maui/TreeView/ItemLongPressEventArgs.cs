@@ -1,0 +1,62 @@
+using Microsoft.Maui.Graphics;
+using Syncfusion.TreeView.Engine;
+
+namespace Syncfusion.Maui.TreeView
+{
+    /// <summary>
+    /// Specifies event arguments that provide data for <see cref="SfTreeView.ItemLongPress"/> event.
+    /// </summary>
+    public sealed class ItemLongPressEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Mirrors ItemTappedEventArgs with the same node, position and handled fields for the
+        /// long-press gesture.
+        /// </summary>
+        private TreeViewNode node;
+        private Point position;
+        private bool handled;
+
+        /// <summary>
+        /// Creates an item long press event args.
+        /// </summary>
+        public ItemLongPressEventArgs()
+        {
+        }
+
+        /// <summary>
+        /// Gets the tree view node for related event.
+        /// </summary>
+        internal TreeViewNode Node
+        {
+            // Only code inside the assembly can assign the node.
+            set
+            {
+                this.node = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets the position of tapped node from touch location.
+        /// </summary>
+        internal Point Position
+        {
+            // Touch location where the press was held, assigned only inside the assembly.
+            set
+            {
+                this.position = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets a value indicating whether the long press event is handled . 
+        /// </summary>
+        public bool Handled
+        {
+            // Handlers can only read this flag, since this type has no public setter.
+            get
+            {
+                return this.handled;
+            }
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using Microsoft.Maui.Handlers;
+using UIKit;
+
+using Foundation;
+
+namespace Syncfusion.Maui.PdfViewer
+{
+    /// <summary>
+    /// Single-line text input that selects all its text when editing begins and records the
+    /// on-screen keyboard height.
+    /// </summary>
+    internal sealed class CustomizedEntry : Entry
+    {
+        private NSObject keyboardShowObserver;
+
+        internal int KeyboardHeight { get; set; }
+
+        internal CustomizedEntry()
+        {
+            IsSpellCheckEnabled = false;
+            IsTextPredictionEnabled = false;
+        }
+
+        protected override sealed void OnHandlerChanged()
+        {
+            if (Handler is EntryHandler handler)
+            {
+                handler.PlatformView.EditingDidBegin += (s, e) =>
+                {
+                    // Sent through the selector with zero delay rather than set directly, so the
+                    // selection is applied on a later run-loop pass after editing has begun.
+                    handler.PlatformView.PerformSelector(new ObjCRuntime.Selector("selectAll"), null, 0.0);
+                };
+
+                // Each handler change stores a new observer in the same field, replacing the
+                // earlier reference.
+                keyboardShowObserver = UIKeyboard.Notifications.ObserveWillShow(OnKeyboardShow);
+            }
+            base.OnHandlerChanged();
+        }
+
+        private void OnKeyboardShow(object sender, UIKeyboardEventArgs args)
+        {
+            CalculateKeyBoardHeight(args.FrameEnd);
+        }
+
+        private void CalculateKeyBoardHeight(CoreGraphics.CGRect e)
+        {
+            // Only the first connected window scene and its key window are consulted; with no key
+            // window the height becomes 0.
+            var windowScene = UIApplication.SharedApplication.ConnectedScenes
+                                .OfType<UIWindowScene>()
+                                .FirstOrDefault();
+            var window = windowScene?.Windows.FirstOrDefault(w => w.IsKeyWindow);
+
+            if (window != null)
+            {
+                var screenHeight = window.Bounds.Height;
+                var keyboardRect = window.ConvertRectToView(e, window);
+
+                var keyboardStartY = keyboardRect.Top;
+
+                if (UIDevice.CurrentDevice.CheckSystemVersion(11, 0))
+                {
+                    // The bottom safe-area inset is removed so the height excludes the
+                    // home-indicator strip.
+                    screenHeight -= window.SafeAreaInsets.Bottom;
+                }
+
+                var cHeight = (int)(screenHeight - keyboardStartY);
+
+                // Divided by the screen scale, e.g. a 900-point gap at scale 3 gives 300.
+                KeyboardHeight = (int)(cHeight / UIScreen.MainScreen.Scale);
+
+                // Clamped so a keyboard ending below the usable area never yields a negative
+                // height.
+                KeyboardHeight = Math.Max(KeyboardHeight, 0);
+            }
+            else
+            {
+                KeyboardHeight = 0;
+            }
+        }
+    }
+}
