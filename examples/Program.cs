@@ -1,12 +1,14 @@
 // Runs one library example, chosen by name: dotnet run --project examples -- <name>
-var examples = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase)
+// Each example is a static class <Name>Example with a static Run() method, in a file of its own.
+using System.Reflection;
+
+var examples = typeof(GeofenceExample).Assembly.GetTypes()
+    .Where(t => t.Name.EndsWith("Example") && t.GetMethod("Run", BindingFlags.Public | BindingFlags.Static) != null)
+    .ToDictionary(t => t.Name[..^"Example".Length], StringComparer.OrdinalIgnoreCase);
+if (args.Length == 0 || !examples.TryGetValue(args[0], out var type))
 {
-    ["geofence"] = GeofenceExample.Run,
-};
-if (args.Length == 0 || !examples.TryGetValue(args[0], out var run))
-{
-    Console.WriteLine("usage: dotnet run --project examples -- <" + string.Join("|", examples.Keys) + ">");
+    Console.WriteLine("usage: dotnet run --project examples -- <" + string.Join("|", examples.Keys.Order()) + ">");
     return 1;
 }
-run();
+type.GetMethod("Run").Invoke(null, null);
 return 0;
