@@ -1,0 +1,15 @@
+// Stands in for the vendor calendar's internal helpers: the dates a month view shows.
+namespace Syncfusion.Maui.Calendar.Internals
+{
+    internal static partial class CalendarViewHelper
+    {
+        /// <summary>The 42 dates (six weeks) of the month grid that holds the given date.</summary>
+        internal static List<DateTime> GetMonthDates(DateTime date, DayOfWeek firstDayOfWeek)
+        {
+            var first = new DateTime(date.Year, date.Month, 1);
+            var offset = ((int)first.DayOfWeek - (int)firstDayOfWeek + 7) % 7;
+            var start = first.AddDays(-offset);
+            return Enumerable.Range(0, 42).Select(i => start.AddDays(i)).ToList();
+        }
+    }
+}
