@@ -1,5 +1,5 @@
 // Stand-in for the control vendor's accessibility node (SemanticsNode), written from its callers in this repo.
-namespace Syncfusion.Maui.Core
+namespace Syncfusion.Maui.Graphics.Internals
 {
     /// <summary>
     /// An accessibility node describing a drawn region of a view.

@@ -1,5 +1,6 @@
 // Stand-in for the control vendor's core view base (SfView), written from its callers in this repo.
 using Microsoft.Maui.Layouts;
+using Syncfusion.Maui.Graphics.Internals;
 
 namespace Syncfusion.Maui.Core
 {
@@ -143,9 +144,11 @@ namespace Syncfusion.Maui.Core
             return new SfViewLayoutManager(this);
         }
 
-        internal Size LayoutMeasureCore(double widthConstraint, double heightConstraint) => this.MeasureContent(widthConstraint, heightConstraint);
+        /// <summary>Measure step of the layout; by default <see cref="MeasureContent"/>.</summary>
+        internal virtual Size LayoutMeasure(double widthConstraint, double heightConstraint) => this.MeasureContent(widthConstraint, heightConstraint);
 
-        internal Size LayoutArrangeCore(Rect bounds) => this.ArrangeContent(bounds);
+        /// <summary>Arrange step of the layout; by default <see cref="ArrangeContent"/>.</summary>
+        internal virtual Size LayoutArrangeChildren(Rect bounds) => this.ArrangeContent(bounds);
 
         /// <summary>Layout manager handing measure and arrange to the view's own overrides.</summary>
         sealed class SfViewLayoutManager : ILayoutManager
@@ -160,7 +163,7 @@ namespace Syncfusion.Maui.Core
             public Size Measure(double widthConstraint, double heightConstraint)
             {
                 Thickness padding = this.view.Padding;
-                Size content = this.view.LayoutMeasureCore(
+                Size content = this.view.LayoutMeasure(
                     Math.Max(0, widthConstraint - padding.HorizontalThickness),
                     Math.Max(0, heightConstraint - padding.VerticalThickness));
                 IView v = this.view;
@@ -177,7 +180,7 @@ namespace Syncfusion.Maui.Core
                     bounds.Y + padding.Top,
                     Math.Max(0, bounds.Width - padding.HorizontalThickness),
                     Math.Max(0, bounds.Height - padding.VerticalThickness));
-                this.view.LayoutArrangeCore(inner);
+                this.view.LayoutArrangeChildren(inner);
                 return bounds.Size;
             }
         }

@@ -1,0 +1,20 @@
+// Stand-in for the control vendor's core: its controls reach the core's internal members, as their callers show.
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Barcode")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.RichTextEditor")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Toolbar")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.ImageEditor")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.TreeView")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.PdfViewer")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Data")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.DataForm")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.MarkdownViewer")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Scheduler")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Buttons")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Calendar")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Inputs")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.ListView")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Picker")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Popup")]
+[assembly: InternalsVisibleTo("Syncfusion.Maui.Sliders")]
