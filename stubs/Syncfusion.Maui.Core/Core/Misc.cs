@@ -1,0 +1,23 @@
+// Stand-in for small types of the control vendor's core (pen, orientation, image formats), written from their callers in this repo.
+namespace Syncfusion.Maui.Core
+{
+    /// <summary>Stroke settings for drawn lines.</summary>
+    public partial class Pen
+    {
+        public Brush Brush { get; set; }
+
+        public double Width { get; set; } = 1;
+    }
+
+    public enum BaseOrientation
+    {
+        Horizontal,
+        Vertical,
+    }
+
+    public enum ImageFileFormat
+    {
+        Png,
+        Jpeg,
+    }
+}
