@@ -57,7 +57,7 @@ namespace Syncfusion.Maui.Graphics.Internals
         }
     }
 
-    public static partial class CanvasExtensions
+    public static partial class TextCanvasExtensions
     {
         /// <summary>Draws the text in the given style, aligned inside the rectangle.</summary>
         public static void DrawText(this ICanvas canvas, string text, Rect rect, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment, ITextElement textElement)
