@@ -1,6 +1,5 @@
 // Stand-in for the control vendor's effects view (SfEffectsView: ripple and highlight on touch), written from its callers in this repo.
 using Syncfusion.Maui.Core.Internals;
-using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.Core
 {

@@ -14,7 +14,7 @@ namespace Syncfusion.Maui.Graphics.Internals
 
         double FontSize { get; }
 
-        Color TextColor { get; }
+        Color TextColor { get; set; }
 
         bool FontAutoScalingEnabled { get; }
 
