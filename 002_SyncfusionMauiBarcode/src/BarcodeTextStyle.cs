@@ -3,6 +3,8 @@ using Microsoft.Maui.Controls;
 using Syncfusion.Maui.Graphics.Internals;
 using Syncfusion.Maui.Themes;
 using Microsoft.Maui.Graphics;
+using Font = Microsoft.Maui.Font;
+using ITextElement = Syncfusion.Maui.Graphics.Internals.ITextElement;
 
 namespace Syncfusion.Maui.Barcode
 {

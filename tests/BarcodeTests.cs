@@ -1,0 +1,58 @@
+using System.Reflection;
+using Syncfusion.Maui.Barcode;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+public class BarcodeTests
+{
+    [Fact]
+    public void Code128AndQRCode_DrawnBarcodes_DecodeBackToTheValue()
+    {
+        var generator = new SfBarcodeGenerator { Value = "RensaTix-0042" };
+        Assert.Equal("CODE_128:RensaTix-0042", DrawAndDecode(generator, 600, 100));
+
+        generator.Symbology = new QRCode();
+        generator.Value = "http://www.qrsample.example";
+        Assert.Equal("QR_CODE:http://www.qrsample.example", DrawAndDecode(generator, 300, 300));
+    }
+
+    [Fact]
+    public void Value_RejectsEmptyTextAndCharactersCode128CanNotEncode()
+    {
+        Assert.Throws<ArgumentException>(() => new SfBarcodeGenerator().Value = "");
+        Assert.Throws<ArgumentException>(() => new SfBarcodeGenerator().Value = "Zürich");
+    }
+
+    static string DrawAndDecode(SfBarcodeGenerator generator, int width, int height)
+    {
+        var canvas = DispatchProxy.Create<ICanvas, RectangleRecorder>();
+        var view = ((Grid)((IContentView)generator).PresentedContent).Children[0];
+        ((IDrawable)view).Draw(canvas, new RectF(0, 0, width, height));
+
+        // Paint the recorded rectangles black on white, with a quiet zone, and decode the picture.
+        const int margin = 40;
+        int w = width + 2 * margin, h = height + 2 * margin;
+        var pixels = Enumerable.Repeat((byte)255, w * h).ToArray();
+        foreach (var r in ((RectangleRecorder)(object)canvas).Rectangles)
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    if (r.Contains(x + 0.5f, y + 0.5f))
+                        pixels[(y + margin) * w + x + margin] = 0;
+        var result = new ZXing.BarcodeReaderGeneric().Decode(new ZXing.RGBLuminanceSource(pixels, w, h, ZXing.RGBLuminanceSource.BitmapFormat.Gray8));
+        return result?.BarcodeFormat + ":" + result?.Text;
+    }
+
+    /// <summary>An ICanvas that records the filled rectangles and ignores every other call.</summary>
+    public class RectangleRecorder : DispatchProxy
+    {
+        public List<RectF> Rectangles { get; } = new();
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            if (method.Name == nameof(ICanvas.FillRectangle) && args.Length == 4)
+                Rectangles.Add(new RectF((float)args[0], (float)args[1], (float)args[2], (float)args[3]));
+            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
+    }
+}
