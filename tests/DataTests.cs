@@ -1,0 +1,30 @@
+using System.Xml;
+using Syncfusion.Maui.Data;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+public class DataTests
+{
+    [Fact]
+    public void PagedXmlRecords_ReadAndWriteAttributesThroughTheProvider()
+    {
+        var document = new XmlDocument();
+        document.LoadXml("<objets><objet id='1' shelf='N-3'/><objet id='2'/><objet id='3' shelf='S-1'/></objets>");
+        var view = new PagedCollectionView(document.DocumentElement.ChildNodes.Cast<XmlElement>().ToList()) { PageSize = 2 };
+        var provider = view.GetPropertyAccessProvider();
+        Assert.IsType<XMLAttributesProvider>(provider);
+
+        var records = Assert.IsType<PagedCollectionRecordsList>(view.Records);
+        Assert.Equal(new object[] { "1", "2" }, records.Select(r => provider.GetValue(r.Data, "id")));
+        Assert.Equal("", provider.GetValue(records[1].Data, "shelf"));
+        Assert.Equal(3, records.GetSource().Count);
+
+        Assert.True(view.MoveToNextPage());
+        Assert.False(view.MoveToNextPage());
+        var last = view.Records.Single().Data;
+        Assert.True(provider.SetValue(last, "shelf", 3.5));
+        Assert.Equal("3.5", provider.GetFormattedValue(last, "shelf"));
+        Assert.False(provider.SetValue("not xml", "shelf", 1));
+    }
+}
