@@ -1,0 +1,58 @@
+using System.ComponentModel.DataAnnotations;
+using Syncfusion.Maui.DataForm;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+public class DataFormTests
+{
+    public class Objet
+    {
+        [Display(Name = "Objet name")]
+        [Required(ErrorMessage = "A name is needed")]
+        public string Name { get; set; } = "Lantern";
+
+        [Display(GroupName = "Catalogue")]
+        public int Copies { get; set; } = 2;
+
+        [Display(GroupName = "Catalogue")]
+        public bool Lendable { get; set; }
+
+        [Display(AutoGenerateField = false)]
+        public int InternalId { get; set; }
+    }
+
+    class EditorRecorder : DataFormItemManager
+    {
+        public Dictionary<string, View> Editors { get; } = new();
+
+        public override void InitializeDataEditor(DataFormItem dataFormItem, View editor) => Editors[dataFormItem.FieldName] = editor;
+    }
+
+    [Fact]
+    public void DataObject_GeneratesAnnotatedItemsAndEditors_ValidatesAndCommits()
+    {
+        var objet = new Objet();
+        var editors = new EditorRecorder();
+        var form = new SfDataForm { ItemManager = editors, DataObject = objet };
+
+        var name = Assert.IsType<DataFormTextItem>(form.Items[0]);
+        Assert.Equal("Objet name", name.LabelText);
+        var group = Assert.IsType<DataFormGroupItem>(Assert.Single(form.Items, i => i.IsGroup));
+        Assert.Equal(new[] { "Copies", "Lendable" }, group.Items.Select(i => i.FieldName));
+        Assert.Equal(new[] { DataFormEditorType.Numeric, DataFormEditorType.CheckBox }, group.Items.Select(i => i.EditorType));
+        Assert.DoesNotContain("InternalId", editors.Editors.Keys);
+        Assert.Equal(2, form.Items.Count);
+
+        var entry = Assert.IsType<Entry>(editors.Editors["Name"]);
+        Assert.Equal("Lantern", entry.Text);
+        entry.Text = "";
+        Assert.False(form.Validate());
+        Assert.Equal("A name is needed", name.ErrorMessage);
+
+        entry.Text = "Storm lantern";
+        Assert.True(form.Validate());
+        form.Commit();
+        Assert.Equal("Storm lantern", objet.Name);
+    }
+}
