@@ -5,58 +5,11 @@ using Microsoft.Maui.Controls.Shapes;
 
 namespace Syncfusion.Maui.Core
 {
-    public enum ContainerType
-    {
-        Filled,
-        Outlined,
-        None,
-    }
-
-    public enum ViewPosition
-    {
-        Inside,
-        Outside,
-    }
+    // ContainerType, ViewPosition and LabelStyle's properties are declared in Parts/small/TextInputLayout.cs.
 
     /// <summary>Colour and font of one of the layout's labels.</summary>
     public partial class LabelStyle : Element
     {
-        public static readonly BindableProperty TextColorProperty =
-            BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(LabelStyle), null);
-
-        public static readonly BindableProperty FontSizeProperty =
-            BindableProperty.Create(nameof(FontSize), typeof(double), typeof(LabelStyle), -1d);
-
-        public static readonly BindableProperty FontFamilyProperty =
-            BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(LabelStyle), null);
-
-        public static readonly BindableProperty FontAttributesProperty =
-            BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(LabelStyle), FontAttributes.None);
-
-        public Color TextColor
-        {
-            get => (Color)this.GetValue(TextColorProperty);
-            set => this.SetValue(TextColorProperty, value);
-        }
-
-        public double FontSize
-        {
-            get => (double)this.GetValue(FontSizeProperty);
-            set => this.SetValue(FontSizeProperty, value);
-        }
-
-        public string FontFamily
-        {
-            get => (string)this.GetValue(FontFamilyProperty);
-            set => this.SetValue(FontFamilyProperty, value);
-        }
-
-        public FontAttributes FontAttributes
-        {
-            get => (FontAttributes)this.GetValue(FontAttributesProperty);
-            set => this.SetValue(FontAttributesProperty, value);
-        }
-
         internal void ApplyTo(Label label, Color fallbackColor, double fallbackSize)
         {
             label.TextColor = this.TextColor ?? fallbackColor;

@@ -1,4 +1,4 @@
-// Stand-in for small types of the control vendor's core (pen, orientation, image formats), written from their callers in this repo.
+// Stand-in for small types of the control vendor's core (pen, orientation), written from their callers in this repo.
 namespace Syncfusion.Maui.Core
 {
     /// <summary>Stroke settings for drawn lines.</summary>
@@ -13,11 +13,5 @@ namespace Syncfusion.Maui.Core
     {
         Horizontal,
         Vertical,
-    }
-
-    public enum ImageFileFormat
-    {
-        Png,
-        Jpeg,
     }
 }
