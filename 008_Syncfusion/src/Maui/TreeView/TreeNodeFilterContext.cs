@@ -1,5 +1,3 @@
-using Syncfusion.Data;
-using Syncfusion.Data.Common;
 using Syncfusion.TreeView.Engine;
 using System;
 using System.Collections.Generic;

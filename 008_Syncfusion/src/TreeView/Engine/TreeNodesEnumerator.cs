@@ -120,13 +120,8 @@ namespace Syncfusion.TreeView.Engine
                 this.helper = null;
                 this.current = null;
                 RootNodes = null;
-                
-                // The node still pending in next is disposed along with the enumerator.
-                if (next != null)
-                {
-                    next.Dispose();
-                    this.next = null;
-                }
+                // The node still pending in next belongs to the tree; it is only released here.
+                this.next = null;
             }
         }
         #endregion

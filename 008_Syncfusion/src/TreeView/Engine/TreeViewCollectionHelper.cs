@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Concurrent;
+
+namespace Syncfusion.TreeView.Engine
+{
+    /// <summary>
+    /// Reads property values (a name or a dotted path) from data items, keeping one property table per type.
+    /// </summary>
+    internal static class TreeViewCollectionHelper
+    {
+        private static readonly ConcurrentDictionary<Type, PropertyInfoCollection> properties = new ConcurrentDictionary<Type, PropertyInfoCollection>();
+
+        internal static object GetValue(object item, string propertyName)
+        {
+            if (item == null || string.IsNullOrEmpty(propertyName))
+                return null;
+            var collection = properties.GetOrAdd(item.GetType(), type => new PropertyInfoCollection(type));
+            return collection.GetValue(item, propertyName);
+        }
+    }
+}
