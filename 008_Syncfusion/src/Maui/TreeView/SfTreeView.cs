@@ -109,6 +109,7 @@ namespace Syncfusion.Maui.TreeView
         private readonly ScrollView scrollView;
         private TreeCollectionView boundView;
         private bool isInSelectionUpdate;
+        private Size rowsPanelSize;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SfTreeView"/> class.
@@ -598,6 +599,30 @@ namespace Syncfusion.Maui.TreeView
         #endregion
 
         #region Overrides
+
+        protected override Size MeasureOverride(double widthConstraint, double heightConstraint)
+        {
+            var size = base.MeasureOverride(widthConstraint, heightConstraint);
+            if (this.scrollView.Handler == null)
+            {
+                // With no platform scroll view (no handler), nothing lays out the rows panel, so the
+                // tree measures it in the scroll view's place: full width, unlimited height.
+                this.rowsPanelSize = ((ICrossPlatformLayout)this.TreeNodeContainer).CrossPlatformMeasure(widthConstraint, double.PositiveInfinity);
+            }
+
+            return size;
+        }
+
+        protected override Size ArrangeOverride(Rect bounds)
+        {
+            var size = base.ArrangeOverride(bounds);
+            if (this.scrollView.Handler == null)
+            {
+                ((ICrossPlatformLayout)this.TreeNodeContainer).CrossPlatformArrange(new Rect(0, 0, bounds.Width, this.rowsPanelSize.Height));
+            }
+
+            return size;
+        }
 
         protected override void OnSizeAllocated(double width, double height)
         {

@@ -1,0 +1,131 @@
+using System.Collections.ObjectModel;
+using Syncfusion.Maui.TreeView;
+using Syncfusion.TreeView.Engine;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+public class TreeViewTests
+{
+    public sealed class Entry
+    {
+        public string Name { get; set; }
+        public ObservableCollection<Entry> Children { get; } = new ObservableCollection<Entry>();
+        public override string ToString() => Name;
+    }
+
+    static ObservableCollection<Entry> Book() => new()
+    {
+        new Entry { Name = "A", Children = { new Entry { Name = "A1" }, new Entry { Name = "A2", Children = { new Entry { Name = "A2a" } } } } },
+        new Entry { Name = "B", Children = { new Entry { Name = "B1" } } },
+    };
+
+    static SfTreeView Tree(ObservableCollection<Entry> items, TreeViewSelectionMode mode = TreeViewSelectionMode.Single)
+    {
+        var tree = new SfTreeView { ChildPropertyName = nameof(Entry.Children), AutoExpandMode = TreeViewAutoExpandMode.AllNodesExpanded, SelectionMode = mode, ItemsSource = items };
+        Layout(tree);
+        return tree;
+    }
+
+    static void Layout(SfTreeView tree)
+    {
+        ((IView)tree).Measure(360, 640);
+        ((IView)tree).Arrange(new Rect(0, 0, 360, 640));
+    }
+
+    // Rows in view, top to bottom.
+    static List<TreeViewItem> Rows(Element element)
+    {
+        var rows = new List<TreeViewItem>();
+        foreach (var child in ((IElementController)element).LogicalChildren)
+        {
+            if (child is TreeViewItem item && item.IsVisible)
+                rows.Add(item);
+            rows.AddRange(Rows(child));
+        }
+
+        return rows.OrderBy(r => r.Frame.Y).ToList();
+    }
+
+    // A tap on the row's content runs its tap gesture, as the platform does on touch.
+    static void Tap(TreeViewItem row)
+    {
+        var taps = ((IElementController)row.Content).LogicalChildren.OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>());
+        taps.First(g => g.NumberOfTapsRequired == 1 && g.Command != null).Command.Execute(null);
+    }
+
+    [Fact]
+    public void BoundItems_BecomeNodesWithLevelsAndRowsInTreeOrder()
+    {
+        var book = Book();
+        var tree = Tree(book);
+
+        var a2 = tree.Nodes[0].ChildNodes[1];
+        Assert.Equal(2, tree.Nodes.Count);
+        Assert.Same(book[0].Children[1], a2.Content);
+        Assert.Equal(1, a2.Level);
+        Assert.Same(tree.Nodes[0], a2.ParentNode);
+        Assert.True(a2.HasChildNodes);
+        Assert.Equal(2, a2.ChildNodes[0].Level);
+        Assert.Equal(new[] { "A", "A1", "A2", "A2a", "B", "B1" }, Rows(tree).Select(r => r.TreeViewItemInfo.Node.Content.ToString()));
+    }
+
+    [Fact]
+    public void TappingRows_SelectsTheirItemsAndReportsTheChange()
+    {
+        var tree = Tree(Book());
+        var changes = new List<ItemSelectionChangedEventArgs>();
+        tree.SelectionChanged += (s, e) => changes.Add(e);
+
+        Tap(Rows(tree)[1]);
+        Tap(Rows(tree)[4]);
+
+        Assert.Equal(2, changes.Count);
+        Assert.Equal("A1", changes[0].AddedItems.Single().ToString());
+        Assert.Equal("B", changes[1].AddedItems.Single().ToString());
+        Assert.Equal("A1", changes[1].RemovedItems.Single().ToString());
+        Assert.Equal("B", tree.SelectedItem.ToString());
+        Assert.True(tree.Nodes[1].IsSelected);
+        Assert.False(tree.Nodes[0].ChildNodes[0].IsSelected);
+    }
+
+    [Fact]
+    public void SelectionModeNone_TapSelectsNothing()
+    {
+        var tree = Tree(Book(), TreeViewSelectionMode.None);
+        bool raised = false;
+        tree.SelectionChanged += (s, e) => raised = true;
+
+        Tap(Rows(tree)[0]);
+
+        Assert.False(raised);
+        Assert.Null(tree.SelectedItem);
+    }
+
+    [Fact]
+    public void CollapsingANode_HidesItsBranchRows()
+    {
+        var tree = Tree(Book());
+
+        tree.CollapseNode(tree.Nodes[0]);
+        Layout(tree);
+
+        Assert.Equal(new[] { "A", "B", "B1" }, Rows(tree).Select(r => r.TreeViewItemInfo.Node.Content.ToString()));
+    }
+
+    [Fact]
+    public void RecursiveCheck_ChecksTheBranchAndLeavesTheParentIndeterminateWhenAChildIsUnchecked()
+    {
+        var book = Book();
+        var tree = new SfTreeView { ChildPropertyName = nameof(Entry.Children), CheckBoxMode = TreeNodeCheckBoxMode.Recursive, NodePopulationMode = TreeNodePopulationMode.Instant, CheckedItems = new ObservableCollection<object>(), ItemsSource = book };
+        var a = tree.Nodes[0];
+
+        a.IsChecked = true;
+        Assert.True(a.ChildNodes[1].ChildNodes[0].IsChecked);
+        Assert.Contains(book[0].Children[1].Children[0], tree.CheckedItems);
+
+        a.ChildNodes[0].IsChecked = false;
+        Assert.Null(a.IsChecked);
+        Assert.DoesNotContain(book[0], tree.CheckedItems);
+    }
+}
