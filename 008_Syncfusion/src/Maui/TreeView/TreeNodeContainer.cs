@@ -48,7 +48,7 @@ namespace Syncfusion.Maui.TreeView
                     return Size.Zero;
                 }
 
-                treeView.AvailableWidth = double.IsInfinity(widthConstraint) ? treeView.Width : widthConstraint;
+                treeView.AvailableWidth = Math.Max(0, double.IsInfinity(widthConstraint) ? treeView.Width : widthConstraint);
                 layout.UpdateRowCount();
                 this.container.ScrollRows.ViewSize = treeView.ViewportHeight;
                 layout.EnsureItems(layout.GetVisibleLines());
