@@ -8,13 +8,14 @@ namespace Plugin.LocalNotification.Json;
 /// </summary>
 /// <remarks>NotificationJsonContext enables trimming-safe JSON serialization for notifications
 /// and their associated options. Property names are written in camel case, null values are omitted when writing,
-/// and numbers may be read from JSON strings.</remarks>
+/// and NaN and Infinity may be read and written as named literals.</remarks>
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequest))]
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::System.Collections.Generic.List<global::Plugin.LocalNotification.Core.Models.NotificationRequest>))]
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationImage))]
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequestGeofence))]
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequestGeofence.Position))]
-[global::System.Text.Json.Serialization.JsonSourceGenerationOptionsAttribute(WriteIndented = false, PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, NumberHandling = JsonNumberHandling.AllowReadingFromString)]
+// The options stand once, on the .3.cs piece (named floating-point literals; quoted numbers only where a property allows them).
+//[global::System.Text.Json.Serialization.JsonSourceGenerationOptionsAttribute(WriteIndented = false, PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, NumberHandling = JsonNumberHandling.AllowReadingFromString)]
 internal sealed partial class NotificationJsonContext : global::System.Text.Json.Serialization.JsonSerializerContext
 {
 }
