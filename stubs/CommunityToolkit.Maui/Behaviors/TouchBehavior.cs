@@ -1,5 +1,6 @@
 // Stand-in for CommunityToolkit.Maui's TouchBehavior: a tap runs Command, a press held LongPressDuration ms runs LongPressCommand; pressed scale/opacity are animated.
 using System.Windows.Input;
+using CommunityToolkit.Maui.Core;
 
 namespace CommunityToolkit.Maui.Behaviors;
 
@@ -30,6 +31,11 @@ public partial class TouchBehavior : BaseBehavior<VisualElement>
         pointer.PointerPressed += (_, _) => _ = OnPressedAsync();
         pointer.PointerReleased += (_, _) => _ = OnReleasedAsync();
     }
+
+    public event EventHandler<TouchGestureCompletedEventArgs> TouchGestureCompleted;
+    public event EventHandler<LongPressCompletedEventArgs> LongPressCompleted;
+    public event EventHandler<TouchStateChangedEventArgs> CurrentTouchStateChanged;
+    public event EventHandler<TouchStatusChangedEventArgs> CurrentTouchStatusChanged;
 
     public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
     public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
@@ -79,13 +85,18 @@ public partial class TouchBehavior : BaseBehavior<VisualElement>
             longPressRan = false;
             return;
         }
-        Run(Command, CommandParameter);
+        if (Run(Command, CommandParameter))
+        {
+            TouchGestureCompleted?.Invoke(this, new TouchGestureCompletedEventArgs(CommandParameter));
+        }
     }
 
     async Task OnPressedAsync()
     {
         pressedAt = DateTime.UtcNow;
         longPressRan = false;
+        CurrentTouchStatusChanged?.Invoke(this, new TouchStatusChangedEventArgs(TouchStatus.Started));
+        CurrentTouchStateChanged?.Invoke(this, new TouchStateChangedEventArgs(TouchState.Pressed));
         if (View is { } view && IsEnabled)
         {
             if (PressedBackgroundColor is not null)
@@ -101,7 +112,13 @@ public partial class TouchBehavior : BaseBehavior<VisualElement>
         if (LongPressCommand is not null && (DateTime.UtcNow - pressedAt).TotalMilliseconds >= LongPressDuration)
         {
             longPressRan = Run(LongPressCommand, LongPressCommandParameter ?? CommandParameter);
+            if (longPressRan)
+            {
+                LongPressCompleted?.Invoke(this, new LongPressCompletedEventArgs(LongPressCommandParameter ?? CommandParameter));
+            }
         }
+        CurrentTouchStateChanged?.Invoke(this, new TouchStateChangedEventArgs(TouchState.Default));
+        CurrentTouchStatusChanged?.Invoke(this, new TouchStatusChangedEventArgs(TouchStatus.Completed));
         if (View is { } view)
         {
             if (NormalBackgroundColor is not null)

@@ -11,7 +11,7 @@ public partial class Popup : ContentView
     public Popup()
     {
         // The defaults set in UseMauiCommunityToolkit; XAML or code set after construction wins.
-        var defaults = Options.DefaultPopupSettings;
+        var defaults = global::CommunityToolkit.Maui.Options.DefaultPopupSettings;
         CanBeDismissedByTappingOutsideOfPopup = defaults.CanBeDismissedByTappingOutsideOfPopup;
         BackgroundColor = defaults.BackgroundColor;
         HorizontalOptions = defaults.HorizontalOptions;
@@ -83,7 +83,7 @@ public partial class PopupOptions : BindableObject, IPopupOptions
 {
     public PopupOptions()
     {
-        var defaults = Options.DefaultPopupOptionsSettings;
+        var defaults = global::CommunityToolkit.Maui.Options.DefaultPopupOptionsSettings;
         CanBeDismissedByTappingOutsideOfPopup = defaults.CanBeDismissedByTappingOutsideOfPopup;
         OnTappingOutsideOfPopup = defaults.OnTappingOutsideOfPopup;
         PageOverlayColor = defaults.PageOverlayColor;
