@@ -33,7 +33,7 @@ public static partial class PopupExtensions
             (popup as IQueryAttributable)?.ApplyQueryAttributes(shellParameters);
         }
 
-        var host = new PopupPage(popup, options ?? new PopupOptions());
+        var host = new PopupPage(popup, options ?? new PopupOptions()) { Opener = page };
         await page.Navigation.PushModalAsync(host, false);
         popup.OnOpened();
         return await host.Result.WaitAsync(token);

@@ -157,6 +157,8 @@ internal partial class PopupPage : ContentPage
 
     public Popup Popup { get; }
 
+    internal Page Opener { get; set; }
+
     public Task<IPopupResult> Result => resultSource.Task;
 
     internal async Task TapOutsideAsync()
@@ -176,9 +178,10 @@ internal partial class PopupPage : ContentPage
             return;
         }
         closed = true;
-        if (Navigation.ModalStack.Contains(this))
+        var navigation = Opener?.Navigation ?? Navigation;
+        if (navigation.ModalStack.Contains(this))
         {
-            await Navigation.PopModalAsync(false);
+            await navigation.PopModalAsync(false);
         }
         Popup.Host = null;
         Popup.OnClosed();
