@@ -5,6 +5,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Core.Internals;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.Toolbar
 {
@@ -413,7 +414,7 @@ namespace Syncfusion.Maui.Toolbar
                     return this.IsRTL ? start + childrenLength : start;
                 }
 
-                if (this.GroupAlignment == ToolbarItemAlignment.Trailing)
+                if (this.GroupAlignment == ToolbarItemAlignment.End)
                 {
                     // Trailing in right-to-left is the left side, so the returned right edge is
                     // the left bound plus the content length.
@@ -428,7 +429,7 @@ namespace Syncfusion.Maui.Toolbar
                 return bounds.Y + Math.Max(0, (bounds.Height - childrenLength) * 0.5);
             }
 
-            if (this.GroupAlignment == ToolbarItemAlignment.Trailing)
+            if (this.GroupAlignment == ToolbarItemAlignment.End)
             {
                 // Unlike the centered case, a trailing column longer than the bounds starts above
                 // the top.

@@ -1,6 +1,8 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Syncfusion.Maui.Graphics.Internals;
+using ITextElement = Syncfusion.Maui.Graphics.Internals.ITextElement;
+using Font = Microsoft.Maui.Font;
 using Syncfusion.Maui.Themes;
 using System;
 
