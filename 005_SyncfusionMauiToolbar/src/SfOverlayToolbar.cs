@@ -638,7 +638,7 @@ namespace Syncfusion.Maui.Toolbar
                 if (getView.HeightRequest > 56)
                     getView.HeightRequest = 56;
 
-                var backIconView = new ToolbarIconButton(getView, "OverlayButton", this, isUsePressedState: true, isUseFocusedState: true, useIconKeyDown: true);
+                var backIconView = new ToolbarIconButton(getView, "OverlayButton", this, true, true, true);
                 backIconView.WidthRequest = 56;
                 backIconView.HeightRequest = 56;
                 BackIcon = backIconView;
