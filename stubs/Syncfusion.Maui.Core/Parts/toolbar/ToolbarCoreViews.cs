@@ -98,10 +98,20 @@ namespace Syncfusion.Maui.Core
 
         public Brush RippleBackground { get; set; }
 
-        /// <summary>Stops any running effect and reports the animation as done.</summary>
+        /// <summary>Gets a value indicating whether an effect is shown.</summary>
+        public bool IsEffectApplied { get; private set; }
+
+        /// <summary>Shows the effects; with no animation here, they complete at once.</summary>
+        public void ApplyEffects()
+        {
+            this.IsEffectApplied = true;
+            this.AnimationCompleted?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Removes any shown effect.</summary>
         public void Reset()
         {
-            this.AnimationCompleted?.Invoke(this, EventArgs.Empty);
+            this.IsEffectApplied = false;
         }
     }
 }

@@ -1,0 +1,133 @@
+using Syncfusion.Maui.Core.Internals;
+using Syncfusion.Maui.Toolbar;
+using Xunit;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
+
+namespace RensaTix.Tests;
+
+public class ToolbarTests
+{
+    static SfToolbar CreateToolbar(ToolbarOrientation orientation, params string[] names)
+    {
+        var toolbar = new SfToolbar { Orientation = orientation, OverflowMode = ToolbarItemOverflowMode.MoreButton, ItemSpacing = 10 };
+        foreach (var name in names)
+        {
+            toolbar.Items.Add(new SfToolbarItem { Name = name, Text = name, Size = new Size(50, 40), Alignment = ToolbarItemAlignment.Start });
+        }
+
+        return toolbar;
+    }
+
+    static void Layout(SfToolbar toolbar, double width, double height)
+    {
+        toolbar.Measure(width, height);
+        toolbar.Arrange(new Rect(0, 0, width, height));
+    }
+
+    static void Tap(SfToolbar toolbar, string name)
+    {
+        var view = toolbar.Items.OfType<SfToolbarItem>().First(i => i.Name == name).DefaultView!;
+        var group = (ITouchListener)view.Parent;
+        group.OnTouch(new PointerEventArgs(1, PointerActions.Pressed, view.Frame.Center));
+        group.OnTouch(new PointerEventArgs(1, PointerActions.Released, view.Frame.Center));
+    }
+
+    [Fact]
+    public void HorizontalToolbar_PlacesItemsInARow_AndSendsWhatDoesNotFitToTheMoreButton()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B", "C", "D");
+        toolbar.Items.Insert(2, new SeparatorToolbarItem { Alignment = ToolbarItemAlignment.Start });
+        List<string>? reported = null;
+        toolbar.MoreItemsChanged += (s, e) => reported = toolbar.ToolbarLayout!.OverflowItems.OfType<SfToolbarItem>().Select(i => i.Name).ToList();
+
+        // 8 + 50 + 10 + 50 + 10 + 1 + 10 + 50 = 189 fits beside the 40-wide more button; D does not.
+        Layout(toolbar, 240, 56);
+
+        var layout = toolbar.ToolbarLayout!;
+        var a = layout.GetItemBounds(toolbar.Items[0]);
+        var b = layout.GetItemBounds(toolbar.Items[1]);
+        var c = layout.GetItemBounds(toolbar.Items[3]);
+        Assert.Equal(new Rect(8, 8, 50, 40), a);
+        Assert.Equal(68, b.X);
+        Assert.Equal(139, c.X);
+        Assert.Equal(new[] { "D" }, reported);
+        Assert.Same(toolbar.Items[4], Assert.Single(layout.OverflowItems));
+        Assert.False(toolbar.Items[4].DefaultView!.IsVisible);
+        Assert.Equal(new Rect(200, 8, 40, 40), layout.MoreButton!.Frame);
+    }
+
+    [Fact]
+    public void WideToolbar_KeepsEveryItem_AndHidesTheMoreButton()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B", "C", "D");
+        Layout(toolbar, 100, 56);
+        Layout(toolbar, 400, 56);
+
+        Assert.Empty(toolbar.ToolbarLayout!.OverflowItems);
+        Assert.All(toolbar.Items, i => Assert.True(i.DefaultView!.IsVisible));
+        Assert.False(toolbar.ToolbarLayout.MoreButton!.IsVisible);
+    }
+
+    [Fact]
+    public void VerticalToolbar_StacksItemsDownwards()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Vertical, "A", "B");
+        Layout(toolbar, 56, 300);
+
+        var layout = toolbar.ToolbarLayout!;
+        Assert.Equal(8, layout.GetItemBounds(toolbar.Items[0]).Y);
+        Assert.Equal(58, layout.GetItemBounds(toolbar.Items[1]).Y);
+    }
+
+    [Fact]
+    public void TappingItems_RaisesTappedWithTheItem_AndMovesTheSingleSelection()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
+        Layout(toolbar, 300, 56);
+        var taps = new List<ToolbarTappedEventArgs>();
+        var selections = 0;
+        toolbar.Tapped += (s, e) => taps.Add(e);
+        toolbar.SelectionChanged += (s, e) => selections++;
+
+        Tap(toolbar, "A");
+        Tap(toolbar, "B");
+
+        Assert.Equal(2, taps.Count);
+        Assert.Same(toolbar.Items[1], taps[1].NewToolbarItem);
+        Assert.Same(toolbar.Items[0], taps[1].PreviousToolbarItem);
+        Assert.Same(toolbar.Items[1], toolbar.SelectedItem);
+        Assert.Equal(2, selections);
+        Assert.False(((DefaultToolbarItemView)toolbar.Items[0].DefaultView!).IsSelected);
+        Assert.True(((DefaultToolbarItemView)toolbar.Items[1].DefaultView!).IsSelected);
+    }
+
+    [Fact]
+    public void MultipleSelection_TogglesTappedItemsInSelectedItems()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
+        toolbar.SelectionMode = ToolbarSelectionMode.Multiple;
+        Layout(toolbar, 300, 56);
+
+        Tap(toolbar, "A");
+        Tap(toolbar, "B");
+        Tap(toolbar, "A");
+
+        Assert.Same(toolbar.Items[1], Assert.Single(toolbar.SelectedItems!));
+        Assert.Same(toolbar.Items[1], Assert.Single(toolbar.InternalSelectedItems));
+    }
+
+    [Fact]
+    public void DisabledItem_IgnoresTaps()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A");
+        ((SfToolbarItem)toolbar.Items[0]).IsEnabled = false;
+        Layout(toolbar, 300, 56);
+        var tapped = false;
+        toolbar.Tapped += (s, e) => tapped = true;
+
+        Tap(toolbar, "A");
+
+        Assert.False(tapped);
+        Assert.Null(toolbar.SelectedItem);
+    }
+}
