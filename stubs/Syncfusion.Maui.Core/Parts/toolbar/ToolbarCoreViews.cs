@@ -45,7 +45,7 @@ namespace Syncfusion.Maui.Core
     /// <summary>Draws a built-in icon as an arrow in the middle of its bounds.</summary>
     public partial class SfIconView : SfView
     {
-        public SfIconView(SfIcon icon, TextStyle textStyle, string text, Color iconColor, Color textColor, bool isRtl = false, bool isRTLIcon = false, object tag = null, bool isVisibleText = false, SemanticsNode semanticsNode = null)
+        public SfIconView(SfIcon icon, TextStyle textStyle, string text, Color iconColor, Color textColor, bool isRtl = false, bool isRTLIcon = false, object tag = null, bool isVisibleText = false, Syncfusion.Maui.Graphics.Internals.SemanticsNode semanticsNode = null)
         {
             this.Icon = icon;
             this.IconColor = iconColor;
