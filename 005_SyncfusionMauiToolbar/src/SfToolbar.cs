@@ -27,6 +27,26 @@ namespace Syncfusion.Maui.Toolbar
         public static readonly BindableProperty CornerRadiusProperty =
             BindableProperty.Create(nameof(CornerRadius), typeof(double), typeof(SfToolbar), 0d, propertyChanged: OnLayoutPropertyChanged);
 
+        /// <summary>Identifies the <see cref="Name"/> bindable property.</summary>
+        public static readonly BindableProperty NameProperty =
+            BindableProperty.Create(nameof(Name), typeof(string), typeof(SfToolbar), string.Empty);
+
+        /// <summary>Identifies the <see cref="ForwardButtonBackground"/> bindable property.</summary>
+        public static readonly BindableProperty ForwardButtonBackgroundProperty =
+            BindableProperty.Create(nameof(ForwardButtonBackground), typeof(Brush), typeof(SfToolbar), null, propertyChanged: OnNavigationButtonStyleChanged);
+
+        /// <summary>Identifies the <see cref="ForwardButtonIconColor"/> bindable property.</summary>
+        public static readonly BindableProperty ForwardButtonIconColorProperty =
+            BindableProperty.Create(nameof(ForwardButtonIconColor), typeof(Color), typeof(SfToolbar), null, propertyChanged: OnNavigationButtonStyleChanged);
+
+        /// <summary>Identifies the <see cref="BackwardButtonBackground"/> bindable property.</summary>
+        public static readonly BindableProperty BackwardButtonBackgroundProperty =
+            BindableProperty.Create(nameof(BackwardButtonBackground), typeof(Brush), typeof(SfToolbar), null, propertyChanged: OnNavigationButtonStyleChanged);
+
+        /// <summary>Identifies the <see cref="BackwardButtonIconColor"/> bindable property.</summary>
+        public static readonly BindableProperty BackwardButtonIconColorProperty =
+            BindableProperty.Create(nameof(BackwardButtonIconColor), typeof(Color), typeof(SfToolbar), null, propertyChanged: OnNavigationButtonStyleChanged);
+
         private const double NavigationButtonSize = 40;
         private INotifyCollectionChanged? observedItems;
         private ToolbarIconButton? backwardButton;
@@ -78,6 +98,41 @@ namespace Syncfusion.Maui.Toolbar
         {
             get { return (double)this.GetValue(CornerRadiusProperty); }
             set { this.SetValue(CornerRadiusProperty, value); }
+        }
+
+        /// <summary>Gets or sets the name that identifies the toolbar.</summary>
+        public string Name
+        {
+            get { return (string)this.GetValue(NameProperty); }
+            set { this.SetValue(NameProperty, value); }
+        }
+
+        /// <summary>Gets or sets the background of the forward navigation button.</summary>
+        public Brush ForwardButtonBackground
+        {
+            get { return (Brush)this.GetValue(ForwardButtonBackgroundProperty); }
+            set { this.SetValue(ForwardButtonBackgroundProperty, value); }
+        }
+
+        /// <summary>Gets or sets the icon color of the forward navigation button.</summary>
+        public Color ForwardButtonIconColor
+        {
+            get { return (Color)this.GetValue(ForwardButtonIconColorProperty); }
+            set { this.SetValue(ForwardButtonIconColorProperty, value); }
+        }
+
+        /// <summary>Gets or sets the background of the backward navigation button.</summary>
+        public Brush BackwardButtonBackground
+        {
+            get { return (Brush)this.GetValue(BackwardButtonBackgroundProperty); }
+            set { this.SetValue(BackwardButtonBackgroundProperty, value); }
+        }
+
+        /// <summary>Gets or sets the icon color of the backward navigation button.</summary>
+        public Color BackwardButtonIconColor
+        {
+            get { return (Color)this.GetValue(BackwardButtonIconColorProperty); }
+            set { this.SetValue(BackwardButtonIconColorProperty, value); }
         }
 
         void IToolbar.InitializeToolbarLayout()
@@ -215,6 +270,15 @@ namespace Syncfusion.Maui.Toolbar
         }
 
         /// <summary>
+        /// Releases the views made for the items, so the items can be dropped or shown elsewhere.
+        /// </summary>
+        internal void DisposeItem()
+        {
+            this.ToolbarLayout?.DisposeToolbarLayout();
+            this.RemoveToolbarItemParent();
+        }
+
+        /// <summary>
         /// Raises <see cref="MoreButtonTapped"/>; returns false when a handler cancels.
         /// </summary>
         internal bool RaiseMoreButtonTapped(List<BaseToolbarItem> items)
@@ -334,6 +398,11 @@ namespace Syncfusion.Maui.Toolbar
             }
         }
 
+        private static void OnNavigationButtonStyleChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            (bindable as SfToolbar)?.UpdateNavigationButtonStyle();
+        }
+
         private static void OnOverflowModeChanged(BindableObject bindable, object oldValue, object newValue)
         {
             OnLayoutPropertyChanged(bindable, oldValue, newValue);
@@ -400,6 +469,7 @@ namespace Syncfusion.Maui.Toolbar
             {
                 this.backwardButton ??= this.CreateNavigationButton("BackwardButton", "\u2039");
                 this.forwardButton ??= this.CreateNavigationButton("ForwardButton", "\u203A");
+                this.UpdateNavigationButtonStyle();
             }
             else
             {
@@ -423,6 +493,27 @@ namespace Syncfusion.Maui.Toolbar
             button.AddGestureListener(new NavigationTapListener(this, key == "BackwardButton" ? -1 : 1));
             this.Add(button);
             return button;
+        }
+
+        private void UpdateNavigationButtonStyle()
+        {
+            if (this.backwardButton is not null)
+            {
+                this.backwardButton.Background = this.BackwardButtonBackground;
+                if (this.BackwardButtonIconColor is not null)
+                {
+                    this.backwardButton.UpdateIconColor(this.BackwardButtonIconColor);
+                }
+            }
+
+            if (this.forwardButton is not null)
+            {
+                this.forwardButton.Background = this.ForwardButtonBackground;
+                if (this.ForwardButtonIconColor is not null)
+                {
+                    this.forwardButton.UpdateIconColor(this.ForwardButtonIconColor);
+                }
+            }
         }
 
         private IEnumerable<ToolbarIconButton> NavigationButtons()
