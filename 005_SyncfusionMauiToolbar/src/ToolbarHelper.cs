@@ -125,7 +125,7 @@ namespace Syncfusion.Maui.Toolbar
 
             var horizontal = toolbar.Orientation == ToolbarOrientation.Horizontal;
             popup.ShowRelativeToView(view, position, horizontal ? offset : 0, horizontal ? 0 : offset);
-            tooltip.Show();
+            tooltip.Show(view.Bounds);
         }
 
         /// <summary>
