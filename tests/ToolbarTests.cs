@@ -57,6 +57,29 @@ public class ToolbarTests
     }
 
     [Fact]
+    public void MoreButton_ListsTheOverflowItems_AndARowTapTapsItsItem()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B", "C", "D");
+        Layout(toolbar, 200, 56);
+        var layout = toolbar.ToolbarLayout!;
+        var hidden = (SfToolbarItem)layout.OverflowItems[^1];
+        SfToolbarItem? tapped = null;
+        toolbar.Tapped += (s, e) => tapped = e.NewToolbarItem;
+
+        var cancel = true;
+        toolbar.MoreButtonTapped += (s, e) => e.Cancel = cancel;
+        ((ITapGestureListener)layout).OnTap(new TapEventArgs(Point.Zero, 1));
+        Assert.Null(hidden.MoreItemView);
+
+        cancel = false;
+        ((ITapGestureListener)layout).OnTap(new TapEventArgs(Point.Zero, 1));
+        ((ITapGestureListener)hidden.MoreItemView!).OnTap(new TapEventArgs(Point.Zero, 1));
+
+        Assert.Same(hidden, tapped);
+        Assert.Same(hidden, toolbar.SelectedItem);
+    }
+
+    [Fact]
     public void WideToolbar_KeepsEveryItem_AndHidesTheMoreButton()
     {
         var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B", "C", "D");
