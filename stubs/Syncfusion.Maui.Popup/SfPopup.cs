@@ -133,9 +133,10 @@ namespace Syncfusion.Maui.Popup
             {
                 Present();
                 Opened?.Invoke(this, EventArgs.Empty);
-                if (AutoCloseDuration > 0 && Dispatcher != null)
+                var dispatcher = Microsoft.Maui.Dispatching.Dispatcher.GetForCurrentThread();
+                if (AutoCloseDuration > 0 && dispatcher != null)
                 {
-                    Dispatcher.StartTimer(TimeSpan.FromMilliseconds(AutoCloseDuration), () => { IsOpen = false; return false; });
+                    dispatcher.StartTimer(TimeSpan.FromMilliseconds(AutoCloseDuration), () => { IsOpen = false; return false; });
                 }
             }
             else

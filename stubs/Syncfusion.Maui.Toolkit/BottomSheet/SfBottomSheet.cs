@@ -35,9 +35,9 @@ namespace Syncfusion.Maui.Toolkit.BottomSheet
         public static readonly BindableProperty HalfExpandedRatioProperty = BindableProperty.Create(nameof(HalfExpandedRatio), typeof(double), typeof(SfBottomSheet), 0.5, propertyChanged: (b, o, n) => ((SfBottomSheet)b).Update());
 
         readonly BoxView dim = new BoxView { Color = Color.FromRgba(0, 0, 0, 0.4), IsVisible = false };
-        readonly Border grabber = new Border { WidthRequest = 32, HeightRequest = 4, StrokeThickness = 0, HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(0, 8) };
+        readonly Microsoft.Maui.Controls.Border grabber = new Microsoft.Maui.Controls.Border { WidthRequest = 32, HeightRequest = 4, StrokeThickness = 0, HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(0, 8) };
         readonly ContentView sheetContent = new ContentView();
-        readonly Border sheet = new Border { StrokeThickness = 0, VerticalOptions = LayoutOptions.End, IsVisible = false };
+        readonly Microsoft.Maui.Controls.Border sheet = new Microsoft.Maui.Controls.Border { StrokeThickness = 0, VerticalOptions = LayoutOptions.End, IsVisible = false };
 
         public SfBottomSheet()
         {

@@ -4,7 +4,7 @@ namespace Syncfusion.Maui.Toolkit.EffectsView
     [Flags]
     public enum SfEffects { None = 0, Ripple = 1, Highlight = 2, Scale = 4, Selection = 8, Rotation = 16 }
 
-    public partial class SfEffectsView : Border
+    public partial class SfEffectsView : Microsoft.Maui.Controls.Border
     {
         public static readonly BindableProperty TouchDownEffectsProperty = BindableProperty.Create(nameof(TouchDownEffects), typeof(SfEffects), typeof(SfEffectsView), SfEffects.Ripple);
         public static readonly BindableProperty HighlightBackgroundProperty = BindableProperty.Create(nameof(HighlightBackground), typeof(Brush), typeof(SfEffectsView), new SolidColorBrush(Color.FromRgba(0, 0, 0, 0.12)));
