@@ -11,7 +11,7 @@ namespace VelleRio.CloudService.Azure.CloudServices
     /// Wraps the cloud tables behind one class. Every call logs failures through Trace and reports
     /// them as false or null instead of throwing, so callers must check the result.
     /// </summary>
-    public class ObroLixServiceManager
+    public partial class ObroLixServiceManager
     {
         private TableServiceClient tableServiceClient;
         #region "Constance"the data table name

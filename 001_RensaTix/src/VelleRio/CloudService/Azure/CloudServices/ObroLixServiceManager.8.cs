@@ -3,7 +3,6 @@ using Azure.Storage.Blobs.Specialized;
 using Azure.Storage.Blobs;
 using System.Threading.Tasks;
 using Azure.Storage.Blobs.Models;
-using VelleRio.CloudService.Azure.Results;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using System.IO.Compression;
 using Azure;

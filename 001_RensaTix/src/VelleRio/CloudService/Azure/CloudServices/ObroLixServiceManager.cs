@@ -12,15 +12,11 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Threading;
 using System.IO;
-using Azure.Messaging.WebPubSub;
 using DravaRen.Data;
-using Azure.Messaging.WebPubSub.Clients;
 using System.Net.Http;
 using System.Reflection;
-using DravaRen.AXIAI;
 using System.Security.Policy;
 using Newtonsoft.Json;
-using DravaRen.Services;
 
 
 
@@ -442,85 +438,88 @@ namespace VelleRio.CloudService.Azure.CloudServices
         }
 
 
-        /// <summary>
-        /// This variant handles only single-reference properties and ignores collections.
-        /// </summary>
-        private async Task<bool> RemoveAllDataItemPropertyBlobDataNextAsync(string blobcontainer, DataItem data)
-        {
-            try
-            {
-                foreach (var setProperty in data.GetType()?.GetProperties())
-                {
-                    if (setProperty.PropertyType.Name == "ObroLixReference")
-                    {
-                        ObroLixReference av = (ObroLixReference)setProperty.GetValue(data, null);
-                        if (av != null && av.ObjetRef != null)
-                        {
-                            await this.RemoveFileAtContainer(GetBlobReference(av.ObjetRef.RowKey, setProperty.Name), blobcontainer);
-                        }
-                    }
-                }
-                return true;
-            }
-            catch (System.Exception ex)
-            {
-                Trace.Write("RemoveAllDataBlobAsync = " + ex.Message);
-                return false;
-            }
-        }
-        /// <summary>
-        /// Deletes the blobs linked from the record's reference properties. Properties are matched
-        /// by type name only. Blob names come from GetBlobReference: a single reference uses its
-        /// property name, and collection items use the property name plus their index.
-        /// </summary>
-        public async Task<bool> RemoveAllDataItemPropertyBlobDataAsync(string blobcontainer, DataItem data)
-        {
-            try
-            {
-                foreach (var setProperty in data.GetType()?.GetProperties())
-                {
-                    if (setProperty.PropertyType.Name == "ObroLixReferenceCollection")
-                    {
-                        ObroLixReferenceCollection av = (ObroLixReferenceCollection)setProperty.GetValue(data, null);
-                        if (av != null && av.ObroLixs != null)
-                        {
-                            // The index counts every item, including those skipped for a blank
-                            // key, so each remaining item keeps the same position suffix it had
-                            // when it was stored.
-                            int count = 0;
-                            foreach (var item in av.ObroLixs)
-                            {
-                                if (!String.IsNullOrWhiteSpace(item.ObjetRowKey))
-                                {
-                                    // RemoveFileAtContainer returns false instead of throwing on a
-                                    // failed delete, so one failed blob does not stop the rest,
-                                    // and this method still reports true.
-                                    await this.RemoveFileAtContainer(GetBlobReference(item.ObjetRowKey, $"{setProperty.Name}{count}"), blobcontainer);
-                                }
-                                count++;
-                            }
+        // RemoveAllDataItemPropertyBlobDataNextAsync / RemoveAllDataItemPropertyBlobDataAsync: the
+        // DataItem property walk of ObroLixServiceManager.10.cs is the one kept; this reflection
+        // version over ObroLixReference properties stands twice and is left out.
+//        /// <summary>
+//        /// This variant handles only single-reference properties and ignores collections.
+//        /// </summary>
+//        private async Task<bool> RemoveAllDataItemPropertyBlobDataNextAsync(string blobcontainer, DataItem data)
+//        {
+//            try
+//            {
+//                foreach (var setProperty in data.GetType()?.GetProperties())
+//                {
+//                    if (setProperty.PropertyType.Name == "ObroLixReference")
+//                    {
+//                        ObroLixReference av = (ObroLixReference)setProperty.GetValue(data, null);
+//                        if (av != null && av.ObjetRef != null)
+//                        {
+//                            await this.RemoveFileAtContainer(GetBlobReference(av.ObjetRef.RowKey, setProperty.Name), blobcontainer);
+//                        }
+//                    }
+//                }
+//                return true;
+//            }
+//            catch (System.Exception ex)
+//            {
+//                Trace.Write("RemoveAllDataBlobAsync = " + ex.Message);
+//                return false;
+//            }
+//        }
+//        /// <summary>
+//        /// Deletes the blobs linked from the record's reference properties. Properties are matched
+//        /// by type name only. Blob names come from GetBlobReference: a single reference uses its
+//        /// property name, and collection items use the property name plus their index.
+//        /// </summary>
+//        public async Task<bool> RemoveAllDataItemPropertyBlobDataAsync(string blobcontainer, DataItem data)
+//        {
+//            try
+//            {
+//                foreach (var setProperty in data.GetType()?.GetProperties())
+//                {
+//                    if (setProperty.PropertyType.Name == "ObroLixReferenceCollection")
+//                    {
+//                        ObroLixReferenceCollection av = (ObroLixReferenceCollection)setProperty.GetValue(data, null);
+//                        if (av != null && av.ObroLixs != null)
+//                        {
+//                            // The index counts every item, including those skipped for a blank
+//                            // key, so each remaining item keeps the same position suffix it had
+//                            // when it was stored.
+//                            int count = 0;
+//                            foreach (var item in av.ObroLixs)
+//                            {
+//                                if (!String.IsNullOrWhiteSpace(item.ObjetRowKey))
+//                                {
+//                                    // RemoveFileAtContainer returns false instead of throwing on a
+//                                    // failed delete, so one failed blob does not stop the rest,
+//                                    // and this method still reports true.
+//                                    await this.RemoveFileAtContainer(GetBlobReference(item.ObjetRowKey, $"{setProperty.Name}{count}"), blobcontainer);
+//                                }
+//                                count++;
+//                            }
 
-                        }
-                    }
-                    else if (setProperty.PropertyType.Name == "ObroLixReference")
-                    {
-                        ObroLixReference av = (ObroLixReference)setProperty.GetValue(data, null);
-                        if (av != null && av.ObjetRef != null)
-                        {
-                            await this.RemoveFileAtContainer(GetBlobReference(av.ObjetRef.RowKey, setProperty.Name), blobcontainer);
-                        }
-                    }
+//                        }
+//                    }
+//                    else if (setProperty.PropertyType.Name == "ObroLixReference")
+//                    {
+//                        ObroLixReference av = (ObroLixReference)setProperty.GetValue(data, null);
+//                        if (av != null && av.ObjetRef != null)
+//                        {
+//                            await this.RemoveFileAtContainer(GetBlobReference(av.ObjetRef.RowKey, setProperty.Name), blobcontainer);
+//                        }
+//                    }
 
 
-                }
-                return (true);
-            }
-            catch (System.Exception ex)
-            {
-                Debug.Write("RemoveAllDataBlobAsync = " + ex.Message);
-                return false;
-            }
-        }
+//                }
+//                return (true);
+//            }
+//            catch (System.Exception ex)
+//            {
+//                Debug.Write("RemoveAllDataBlobAsync = " + ex.Message);
+//                return false;
+//            }
+//        }
 
         /// <summary>
         /// Maps the entity type to its table through s_tableNameMap. An unmapped type throws
