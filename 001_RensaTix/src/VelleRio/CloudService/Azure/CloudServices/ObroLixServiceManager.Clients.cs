@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Azure.Data.Tables;
+using System.Threading.Tasks;
 using Azure.Storage.Blobs;
+using Azure.Storage.Blobs.Models;
 using VelleRio.CloudService.Azure.TableDataEntity;
 
 namespace VelleRio.CloudService.Azure.CloudServices;
@@ -145,5 +147,27 @@ public partial class ObroLixServiceManager
         where T : class, ITableEntity, new()
     {
         return ResolveTableClientFor<T>();
+    }
+
+    /// <summary>
+    /// The blob's properties (length, content hash ...), or null when the blob does not exist or
+    /// cannot be read.
+    /// </summary>
+    public async Task<BlobProperties> GetBlobProperties(String refname, String blobcontainer)
+    {
+        try
+        {
+            var blob = _BlobServiceClient.GetBlobContainerClient(blobcontainer).GetBlobClient(refname);
+            if (!await blob.ExistsAsync())
+            {
+                return null;
+            }
+            return (await blob.GetPropertiesAsync()).Value;
+        }
+        catch (Exception ex)
+        {
+            Trace.WriteLine($"GetBlobProperties {blobcontainer}/{refname}: {ex.Message}");
+            return null;
+        }
     }
 }

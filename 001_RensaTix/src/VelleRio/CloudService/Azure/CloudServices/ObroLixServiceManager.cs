@@ -128,7 +128,7 @@ namespace VelleRio.CloudService.Azure.CloudServices
         /// This is the asynchronous form of DownloadToStringFromContainer, with the same
         /// null-on-missing and null-on-error results.
         /// </summary>
-        public async Task<String> DownloadToStringFromContainerAsync(String refname, String blobcontainer, Action<ProgressEventArg> action)
+        public async Task<String> DownloadToStringFromContainerAsync(String refname, String blobcontainer, Action<ProgressEventArg> action = null)
         {
             try
             {
