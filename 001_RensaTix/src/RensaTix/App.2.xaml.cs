@@ -1,5 +1,3 @@
-using RensaTix.Langauges;
-using RensaTix.Managers;
 using CommunityToolkit.Maui.Core.Primitives;
 
 namespace RensaTix;

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Windows.Input;
 
 using System.Reflection;
-using RensaTix.Utils;
 using RensaTix.Helpers;
 using RensaTix.Services;
 using static RensaTix.Helpers.FileProvider;
@@ -16,11 +15,9 @@ using RensaTix.Views.Common;
 using RensaTix.Views.UserManagement;
 using Microsoft.Maui.Controls;
 using CommunityToolkit.Mvvm.Messaging;
-using RensaTix.Messages;
 using Microsoft.Maui.Networking;
 using System.Globalization;
 using System.Resources;
-using DravaRen.Services;
 
 namespace RensaTix
 {

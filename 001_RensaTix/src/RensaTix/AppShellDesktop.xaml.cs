@@ -2,8 +2,6 @@ using RensaTix.Controls;
 using RensaTix.Helpers;
 using RensaTix.ViewModel;
 using RensaTix.Services;
-using RensaTix.Views.GBook;
-using RensaTix.Views.GGroupEvent;
 
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Platform;
@@ -20,7 +18,6 @@ using Newtonsoft.Json;
 
 using VelleRio.CloudService.Azure;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using VelleRio.CloudService.Azure.Utils;
 
 using DravaRen.Helpers;
 
@@ -29,23 +26,16 @@ using static RensaTix.Helpers.RootUtils;
 
 using TaskHelper = RensaTix.Helpers.TaskHelper;
 using System.Diagnostics;
-using RensaTix.Views.GBook.GBase;
 using static RensaTix.Controls.BaseDravaRenObjetControl;
 using RensaTix.Models;
 using RensaTix.Views.Common;
 using CommunityToolkit.Maui.Behaviors;
 using DravaRen.Controls;
 using System.Reflection;
-using RensaTix.Views.PELTAVIAObj;
 using FormsView = Microsoft.Maui.Controls.View;
 using Page = Microsoft.Maui.Controls.Page;
-using RensaTix.Views.GAuthentication;
-using RensaTix.Views.GWebBrowser;
-using RensaTix.Views.GUser;
 using RensaTix.Views.SelviMex;
-using RensaTix.Views.SelviMex.Factory;
 using RensaTix.Views.PELTAVIAMessage;
-using RensaTix.Views.GContact;
 namespace RensaTix;
 
 public partial class AppShellDesktop : Shell

@@ -21,8 +21,6 @@ using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Views;
 using Plugin.Maui.Audio;
 using static RensaTix.Config.Config;
-using RensaTix.Types;
-using RensaTix.Enums;
 using FFImageLoading;
 using static RensaTix.Services.TranslateServices;
 using static RensaTix.Services.DateTimeServices;

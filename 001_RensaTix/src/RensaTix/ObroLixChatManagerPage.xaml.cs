@@ -1,8 +1,4 @@
-using RensaTix.Behaviors;
-using RensaTix.Converters;
-using RensaTix.Extensions;
 using RensaTix.Helpers;
-using RensaTix.Models.Chat;
 using RensaTix.Services;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;

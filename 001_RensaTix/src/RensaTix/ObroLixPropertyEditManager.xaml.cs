@@ -1,15 +1,11 @@
 using System;
 using System.Threading.Tasks;
-using RensaTix.Helper;
 
 #if IOS || MACCATALYST
 using Metal;
 using MetalKit;
 using CoreGraphics;
 #endif
-using RensaTix.Model.CoreAI;
-using RensaTix.Model.Table;
-using RensaTix.ViewModel.CoreAssistOps;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.Messaging;
 using Newtonsoft.Json;

@@ -9,7 +9,6 @@ using Azure.Identity;
 using Azure.Messaging;
 using Azure.Storage;
 using Azure.Storage.Blobs;
-using RensaTixSdk;
 using CommunityToolkit.Maui.Camera;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.CognitiveServices.Speech;

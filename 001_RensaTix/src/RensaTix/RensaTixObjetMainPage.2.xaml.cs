@@ -1,12 +1,6 @@
-using RensaTix.Controll;
-using RensaTix.GlobalDefine;
-using RensaTix.GlobalSingleton;
 using RensaTix.Helpers;
 using RensaTix.Model;
-using RensaTix.Resources.Languages;
 using RensaTix.Services;
-using RensaTix.Services.SP;
-using RensaTix.UserControl;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;
 using CommunityToolkit.Maui.Behaviors;

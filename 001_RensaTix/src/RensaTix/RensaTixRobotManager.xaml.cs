@@ -1,7 +1,4 @@
-using RensaTix.Data;
-using RensaTix.Shared.Data;
 using RensaTix.ViewModel;
-using RensaTix.ViewModel.CommonBase;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls;

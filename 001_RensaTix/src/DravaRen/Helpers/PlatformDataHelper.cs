@@ -1,5 +1,4 @@
 using DravaRen.Data;
-using DravaRen.View.Mobile.NormalBook;
 using VelleRio.CloudService.Azure.CloudServices;
 using System;
 using System.Threading.Tasks;

@@ -1,5 +1,4 @@
 using DravaRen.Data;
-using DravaRen.DataUI;
 using RestSharp;
 using System;
 using System.Diagnostics;

@@ -121,7 +121,7 @@ namespace RensaTix.Helpers
 
                             await ObroLixServiceManager.Instance.UploadFileToContainerAsync(file,
                                         path, ObroLixServiceManager.PELTAVIAMessageDataContainer,
-                                        progress: new Progress<long>(finishedBytes =>
+                                        progressHandler: new Progress<long>(finishedBytes =>
                                         {
 
                                             // Reports the 1-based file number, the total file

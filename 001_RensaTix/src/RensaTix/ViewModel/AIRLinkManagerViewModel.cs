@@ -19,11 +19,8 @@ using YoutubeExplode;
 using YoutubeExplode.Common;
 using YoutubeExplode.Videos.Streams;
 
-using RensaTix.Data;
 using RensaTix.Helpers;
-using RensaTix.Managers;
 using RensaTix.Model;
-using RensaTix.Resources.Strings;
 using System.Windows.Input;
 using Azure.Storage.Blobs.Specialized;
 using Azure.Storage.Blobs.Models;

@@ -1,15 +1,5 @@
 using RensaTix.Helpers;
 using RensaTix.Services;
-using RensaTix.Views.Feed;
-using RensaTix.Views.Market;
-using RensaTix.Views.More;
-using RensaTix.Views.SampleApps;
-using RensaTix.Views.SampleApps.CameraBarcode;
-using RensaTix.Views.SampleApps.Inputs;
-using RensaTix.Views.SampleApps.ProgressBar;
-using RensaTix.Views.SampleApps.SfButton;
-using RensaTix.Views.SampleApps.SfTabView;
-using RensaTix.Views.SampleApps.ToolKit;
 using RensaTix.Views.UserManagement;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;

@@ -26,16 +26,9 @@ using Syncfusion.Maui.Toolkit.Carousel;
 using Syncfusion.Maui.Toolkit.PopupLayout;
 using RensaTix.Helpers;
 using RensaTix.Models;
-using RensaTix.ServiceManager;
-using RensaTix.ServiceManager.WS;
-using RensaTix.ViewModel.ObroLixChat;
-using RensaTix.ViewModel.Common;
 using RensaTix.Views;
-using RensaTix.Views.ObroLixChat;
 using RensaTix.Views.Common;
 using DravaRen.Helpers;
-using DravaRen.ModelData;
-using DravaRen.OtherTableDataEntity;
 
 namespace RensaTix.ViewModel
 {

@@ -1,5 +1,4 @@
 using RensaTix.Services;
-using RensaTix.View;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

@@ -7,7 +7,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Mvvm.Input;
 
 using DravaRen;
-using DravaRen.Views;
 
 using RensaTix.Models;
 using RensaTix.Helpers;

@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using FFImageLoading;
 using RensaTix.Model;
-using RensaTix.Resources.Lang;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using DravaRen.Data;

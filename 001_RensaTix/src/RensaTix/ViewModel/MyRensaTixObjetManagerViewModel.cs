@@ -13,7 +13,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
 using DravaRen.Helpers;
-using VelleRio.CloudService.AiGcService;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Syncfusion.Maui.DataSource;
 using Syncfusion.Maui.DataSource.Extensions;
@@ -21,7 +20,6 @@ using RensaTix.Views.ObroLix;
 using RensaTix.Views.SelviMex;
 using Microsoft.Extensions.DependencyInjection;
 using RensaTix.Views.Common;
-using DravaRen.Views.Common;
 
 namespace RensaTix.ViewModel;
 

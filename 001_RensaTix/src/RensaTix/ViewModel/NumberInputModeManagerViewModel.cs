@@ -2,7 +2,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using RensaTix.Common;
 using RensaTix.Helpers;
 using Syncfusion.Maui.Inputs;
 using System.Diagnostics;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
-using RensaTix.Data;
-using RensaTix.Helper;
 using Microsoft.Maui.Controls;
 using System.Diagnostics;
 using CommunityToolkit.Mvvm.ComponentModel;

@@ -1,12 +1,9 @@
 using Azure;
 using Azure.Data.Tables;
-using RensaTix.Data.PELTAVIADocument;
 using RensaTix.Helpers;
 using RensaTix.Model;
 using RensaTix.Services;
-using RensaTix.Util;
 using RensaTix.Views.PELTAVIATalk;
-using RensaTix.Views.PELTAVIAVoice;
 using CommunityToolkit.Maui.ApplicationModel;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Extensions;

@@ -9,7 +9,6 @@ using System.Web;
 
 using RensaTix.Helpers;
 using RensaTix.Models;
-using RensaTix.Resources;
 using RensaTix.ViewModel;
 using RensaTix.Views;
 using RensaTix.Views.ObroLix;

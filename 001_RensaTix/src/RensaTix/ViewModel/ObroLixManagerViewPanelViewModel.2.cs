@@ -3,7 +3,6 @@ using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using DravaRen.Audio;
 using DravaRen.Data;
 using DravaRen.Helpers;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using VelleRioMaui.DataStore.MCAbstractions;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -15,12 +14,8 @@ using System.Runtime.CompilerServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using DravaRen.Data;
 using DravaRen.Helpers;
-using RensaTix.Resources.Strings;
-using RensaTix.Management;
 using RensaTix.Helpers;
 using VelleRio.CloudService.Azure.CloudServices;
-using RensaTix.View.DialogViews;
-using RensaTix.Devices;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Maui.Core;

@@ -1,20 +1,15 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using DravaRen.Commands;
 using DravaRen.Helpers;
-using DravaRen.Services.Google;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using System.Windows.Input;
 using System;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
-using VelleRio.CloudService.Azure.BlobDataEntity;
 using Microsoft.Maui.Controls;
 using System.Runtime.CompilerServices;
-using DravaRen.Services.Google.Model;
 using System.Collections.ObjectModel;
 using System.Security.Authentication;
-using DravaRenServicesNodes.Services.Helpers;
 
 
 namespace RensaTix.ViewModel

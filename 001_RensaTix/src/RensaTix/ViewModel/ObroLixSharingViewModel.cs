@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Input;
-using RensaTix.View;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;

@@ -1,7 +1,5 @@
 using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.Helpers;
-using RensaTix.Resource.i18n;
-using RensaTix.View.BasePELTAVIATemplate;
 using RensaTix.Views.SelviMex;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Extensions;
@@ -15,7 +13,6 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using DravaRen.CollectionData;
 using DravaRen.Data;
 using DravaRen.Helpers;
 using VelleRio.CloudService.Azure.CloudServices;

@@ -8,7 +8,6 @@ using Plugin.Maui.Audio;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 
-using RensaTix.View;
 
 using RestSharp;
 
@@ -25,10 +24,8 @@ using RensaTix.Helpers;
 using DravaRen.Helpers;
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using CommunityToolkit.Maui.ApplicationModel;
-using RensaTix.Save;
 
 using System.Web;
-using VelleRio.CloudService.Google;
 using static System.Net.WebRequestMethods;
 using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Extensions.DependencyInjection;

@@ -6,12 +6,8 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 using DravaRen.Helpers;
 using RensaTix.Helpers;
 using RensaTix.Views.PELTAVIAMessage;
-using DravaRen.Messages;
-using DravaRen.Enums;
-using RensaTix.Views.Robot;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
-using DravaRen.User;
 using Plugin.Maui.Audio;
 using Syncfusion.Maui.DataSource.Extensions;
 using System;
@@ -24,7 +20,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using DravaRen.Players;
 
 
 namespace RensaTix.ViewModel;

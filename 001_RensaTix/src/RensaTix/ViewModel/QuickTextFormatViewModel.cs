@@ -1,4 +1,3 @@
-using RensaTix.Helper;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;

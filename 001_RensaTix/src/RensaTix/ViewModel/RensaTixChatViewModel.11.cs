@@ -7,10 +7,7 @@ using DravaRen.Helpers;
 using Microsoft.Maui.Devices.Sensors;
 using VelleRio.CloudService.Azure;
 using VelleRio.CloudService.Azure.CloudServices;
-using VelleRio.CloudService.Azure.Helpers;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using VelleRio.CloudService.Helpers;
-using VelleRio.CloudService.Tabular;
 
 #endregion
 

@@ -10,15 +10,9 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Dispatching;
 using RensaTix.Model;
-using PELTAVIA_Templates;
-using PELTAVIARequestModel;
-using VelleRio.CloudService.Azure.RequestModels;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using RensaTix.Resources.Resx;
 using IGTs;
-using VelleRio.Services;
 using Syncfusion.Maui.Toolkit.Chat;
-using RensaTix.View.AIR;
 using Azure.Storage.Blobs;
 using MauiAppDataStore;
 

@@ -8,7 +8,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 
 using RensaTix.Helpers;
-using RensaTix.View;
 using RensaTix.Model;
 
 using CommunityToolkit.Maui.Views;
@@ -19,13 +18,11 @@ using Microsoft.Maui.Controls;
 using RensaTix.Views.Common;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using DravaRen.Helpers;
-using RensaTix.Views.PELTAVIAPlatformUI.Module;
 using VelleRio.CloudService.Azure.CloudServices;
 using DravaRen.Data;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.ApplicationModel;
 using VelleRio.CloudService.Azure;
-using RensaTix.Views.PELTAVIAPlatformUI;
 
 namespace RensaTix.ViewModel
 {

@@ -1,8 +1,6 @@
 using RensaTix.Controls;
 using RensaTix.Helpers;
-using RensaTix.Models.PELTAVIAWebView;
 using RensaTix.Views;
-using RensaTix.Views.PELTAVIAHome;
 using RensaTix.Views.PELTAVIATalk;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Networking;
@@ -20,11 +18,9 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Intrinsics.Arm;
 using static System.Net.Mime.MediaTypeNames;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using RensaTix.Views.PELTAVIACollab;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System;
-using ScalingPELTAVIA;
 
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;

@@ -14,13 +14,11 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 using Microsoft.Maui.Controls.Core.Extensions;
 using DravaRen.Helpers;
 using RensaTix.Helpers;
-using RensaTix.Resources.Strings;
 using RensaTix.Views.SelviMex;
 using ColorDocument.Squidex.Import.Contents;
 using RensaTix.Views.PELTAVIATalk;
 using Microsoft.Maui.Controls;
 using RensaTix.Views.PELTAVIARobot;
-using FrogPELTAVIA.Helpers;
 
 namespace RensaTix.ViewModel
 {

@@ -8,9 +8,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 using DravaRen;
 using DravaRen.Data;
-using DravaRen.Documents;
 using DravaRen.Helpers;
-using DravaRen.StatusBars;
 
 using VelleRio.CloudService.Azure;
 using VelleRio.CloudService.Azure.CloudServices;

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Platform;
-using VelleRio.CloudService.Azure.PELTAVIACuratorManager.CuratorDataSet;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using System;
 using System.Collections.ObjectModel;

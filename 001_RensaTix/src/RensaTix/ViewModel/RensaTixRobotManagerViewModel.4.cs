@@ -1,11 +1,7 @@
 using Azure.Data.Tables;
 using CommunityToolkit.Maui.Behaviors;
-using RensaTix.Azure;
 using RensaTix.Helpers;
 using RensaTix.Models;
-using RensaTix.View;
-using RensaTix.View.PELTAVIATemplateDetail;
-using RensaTix.View.Book;
 using Microsoft.Maui.Graphics.Platform;
 using VelleRio.CloudService.Azure;
 using RestSharp;
@@ -32,12 +28,8 @@ using MetadataExtractor.Formats.Exif.Makernotes;
 using System.Diagnostics.Tracing;
 using DravaRen.Data;
 using DravaRen.Helpers;
-using VelleRio.CloudService.Azure.TableDataEntity.RensaTix.Restored;
-using RensaTix.View.PELTAVIATemplate;
 using static Azure.Core.HttpHeader;
-using RensaTix.View.ChattingManagerUI.ContentViewUI;
 using Syncfusion.Maui.Buttons;
-using RensaTix.ViewModel.PELTAVIARobotChatManagerViewModel;
 
 namespace RensaTix.ViewModel
 {

@@ -4,15 +4,11 @@ using System.IO;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
-using RensaTix.Constants;
 using RensaTix.View;
-using RensaTix.ViewModel.EventHandler;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using com.ixdero.speech;
 using DravaRen.Helpers;
-using DravaRen.Language;
-using DravaRen.Models;
 using Microsoft.Maui.Storage;
 using CloudServices = VelleRio.CloudService.Azure.CloudServices;
 #if __IOS__

@@ -1,6 +1,5 @@
 using Azure.Storage.Blobs.Models;
 using RensaTix.Helpers;
-using DravaRen.Util;
 using RensaTix.Views.SelviMex;
 using VelleRio;
 using VelleRio.CloudService.Azure.CloudServices;
@@ -10,7 +9,6 @@ using static VelleRio.Models.PELTAVIAModelObject;
 using System.Diagnostics;
 using DravaRen.Helpers;
 using System.Text.Json;
-using RensaTix.Views.SelviMex.ViewItem;
 using DravaRen.Data;
 using RensaTix.Views.PELTAVIATalk;
 using System.Security.Cryptography.X509Certificates;

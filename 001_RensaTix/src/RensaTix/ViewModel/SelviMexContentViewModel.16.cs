@@ -21,15 +21,8 @@ using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core.Primitives;
 using CommunityToolkit.Maui.Behaviors;
 
-using RensaTix.Common;
-using RensaTix.Converter;
-using RensaTix.Markup;
 using RensaTix.Models;
-using RensaTix.Pages;
-using RensaTix.Pages.SelviMex;
-using RensaTix.ViewModel.Base;
 using RensaTix.Views;
-using RensaTix.Views.HomeTabBar;
 using RensaTix.Views.SelviMex;
 
 using Plugin.Maui.Audio;
@@ -42,7 +35,6 @@ using LocalizationResourceManager.Maui;
 using Newtonsoft.Json;
 using Microsoft.Maui.Controls.Shapes;
 using static System.Net.Mime.MediaTypeNames;
-using VelleRio.CloudService.APIs;
 using static System.Collections.Specialized.BitVector32;
 using System.Runtime.ConstrainedExecution;
 using System.Data;

@@ -17,7 +17,6 @@ using DravaRen.Data;
 
 using DravaRen.Helpers;
 
-using VelleRio.Services;
 
 using VelleRio.CloudService;
 using VelleRio.CloudService.Azure.TableDataEntity;
@@ -28,7 +27,6 @@ using System.Net.Sockets;
 using RensaTix.Views.SelviMex;
 using Markdig;
 
-using RensaTix.Model.SelviMex;
 
 using Microsoft.Maui.Controls;
 

@@ -18,13 +18,10 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 using RensaTix.Views.SelviMex;
 using System.Collections.Immutable;
 
-using DravaRenApp.Services.Mock;
-using DravaRenApp.Services.Chat;
 using MetadataExtractor;
 using System.Diagnostics.Tracing;
 using static Azure.Data.Tables.TableEntity;
 
-using RensaTix.Services.Database;
 
 namespace RensaTix.ViewModel
 {

@@ -1,7 +1,4 @@
-using RensaTix.Definition;
-using RensaTix.SubViews.SelviMex;
 using RensaTix.Views.SelviMex;
-using RensaTix.Views.CoCreate;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
@@ -9,7 +6,6 @@ using CommunityToolkit.Mvvm.Input;
 using HtmlAgilityPack;
 using DravaRen.Data;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using VelleRio.Localization;
 using Syncfusion.Maui.Core.Carousel;
 using System;
 using System.Buffers;

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Messaging.Messages;
 using DravaRen.Helpers;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using VelleRio.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,12 +1,10 @@
 using PELTAVIAAgent.PELTAVIAData;
-using PELTAVIAAgent.Helpers;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using System.Text.Json;
-using ThingPELTAVIA.Adapters.Ingestion.Books;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using RensaTix.Secrets;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls;

@@ -1,4 +1,3 @@
-using RensaTix.Pages;
 using RensaTix.Services;
 using RensaTix.ViewModel;
 using FFImageLoading;

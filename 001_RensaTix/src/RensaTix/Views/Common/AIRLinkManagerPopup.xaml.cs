@@ -1,5 +1,4 @@
 using RensaTix.Model;
-using RensaTix.Model.Common;
 using RensaTix.Services;
 using RensaTix.ViewModel;
 using CommunityToolkit.Mvvm.Messaging;

@@ -1,6 +1,4 @@
 using RensaTix.Helpers;
-using RensaTix.Repositories;
-using RensaTix.ViewModels;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Web;
@@ -12,7 +10,6 @@ using Syncfusion.Maui.Buttons;
 // Alias
 using Colors = Microsoft.Maui.Graphics.Colors;
 using System.Dynamic;
-using RensaTix.Languages;
 using CommunityToolkit.Maui.Behaviors;
 
 namespace RensaTix.Views.Common;

@@ -1,7 +1,4 @@
 using Azure.Messaging.WebPubSub.Clients;
-using RensaTix.Data.Models;
-using RensaTix.Data.Services;
-using RensaTix.Resourses.Strings;
 using RensaTix.Services;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Behaviors;

@@ -1,12 +1,9 @@
 using RensaTix.Helpers;
-using RensaTix.Extensions;
 using RensaTix.Data;
 using Microsoft.Maui.Controls.Xaml;
 using RensaTix.Services;
-using RensaTix.Views.Projections;
 using Tag = RensaTix.Data.Tag;
 using RensaTix.ViewModel;
-using RensaTix.Views.Desktop;
 using RensaTix.Controls;
 using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui.Controls.Shapes;

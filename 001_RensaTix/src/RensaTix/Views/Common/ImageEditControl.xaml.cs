@@ -2,8 +2,6 @@ using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using RensaTix;
-using RensaTix.Common;
-using RensaTix.DynValue;
 
 using HushPlayer;
 using System.Numerics;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Maui.Controls;
-using DravaRen.Models;
 using Syncfusion.Licensing;
 using XmlModels.Models;
 using XmlModels.Helpers;

@@ -1,4 +1,3 @@
-using RensaTix.Helpers.Common;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Media;

@@ -1,4 +1,3 @@
-using RensaTix.Utilities;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;

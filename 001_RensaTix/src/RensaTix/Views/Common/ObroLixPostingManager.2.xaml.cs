@@ -1,6 +1,5 @@
 using RensaTix.Helpers;
 using RensaTix.ViewModel;
-using RensaTix.Views.Controls;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics.Platform;
 using VelleRio.CloudService.Azure.TableDataEntity;

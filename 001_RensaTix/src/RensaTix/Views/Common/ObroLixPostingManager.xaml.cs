@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using HtmlAgilityPack;
 using DravaRen.Data;
 using DravaRen.Helpers;
-using DravaRen.VM;
 using Plugin.Maui.Audio;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using System.Diagnostics;

@@ -1,4 +1,3 @@
-using RensaTix.Models.Message;
 using RensaTix.Views.SelviMex;
 using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Maui.Views;

@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls.PlatformConfiguration;
 using Syncfusion.Maui.Toolkit.BottomSheet; // BottomSheet
 using RensaTix.Controls; // AllTrueMultiConverter 등
 using RensaTix.ViewModel; // ViewModel
-using RensaTix.Views.Popup;
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.Data;
 using Syncfusion.Maui.ListView;

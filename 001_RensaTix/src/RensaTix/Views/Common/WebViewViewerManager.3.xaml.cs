@@ -1,8 +1,4 @@
 using CaltaFen.MauiLib.Localization.Manager;
-using RensaTix.AppState;
-using RensaTix.Enums;
-using RensaTix.ViewModels;
-using RensaTix.ViewModels.AppSpecifics;
 using Foundation;
 using System.Runtime.Versioning;
 using WebKit;

@@ -8,11 +8,7 @@
 #define DESKTOP
 #endif
 
-using DravaRen.Bt;
-using DravaRen.Bt.Model;
 using RensaTix;
-using RensaTix.DynValue;
-using RensaTix.Interface;
 using RensaTix.ViewModel;
 using Syncfusion.Maui.ListView;
 using Microsoft.Maui;
@@ -28,12 +24,8 @@ using System.Web;
 
 using Syncfusion.Maui.PullToRefresh;
 using Syncfusion.Maui.ListView;
-using DravaRen.AzureSearch;
-using DravaRen.Utils;
 
 using RensaTix.Views.Misc;
-using RensaTix.Common;
-using RensaTix.RestApi.Common;
 
 using Syncfusion.Maui.Popup;
 
@@ -49,7 +41,6 @@ using Microsoft.Maui.Devices.Sensors;
 
 using CommunityToolkit.Mvvm.Input;
 using Syncfusion.Maui.Core;
-using RensaTix.ViewModelAction;
 using RensaTix.Views.Misc;
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.Toolkit.TextInputLayout;
@@ -63,7 +54,6 @@ using RensaTix.Services;
 using LocalizationResourceManager.Maui;
 using Microsoft.Maui.Controls.Shapes;
 using DravaRen.Helpers;
-using RensaTix.RestApi.DriveApi;
 using MetadataExtractor.Formats.FileSystem;
 using static DravaRen.Helpers.AnimationHelper;
 using Grid = Microsoft.Maui.Controls.Grid;

@@ -1,7 +1,4 @@
-using RensaTix.Constantes;
-using RensaTix.Handler;
 using RensaTix.Model;
-using RensaTix.Repository;
 using RensaTix.Services;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Views;

@@ -1,7 +1,4 @@
-using RensaTix.Common;
 using RensaTix.Helpers;
-using RensaTix.Models.Message;
-using RensaTix.Models.ObroLix;
 using RensaTix.ViewModel;
 using System.Collections.ObjectModel;
 using RensaTix.Services;

@@ -1,6 +1,5 @@
 using RensaTix.Models;
 using RensaTix.Services;
-using RensaTix.ViewModels;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 

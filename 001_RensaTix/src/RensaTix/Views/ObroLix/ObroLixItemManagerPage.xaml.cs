@@ -10,10 +10,8 @@ using GlobalApp = RensaTix.Play.GlobalApp;
 
 
 using static RensaTix.Models.RensaTixConstantes.RensaTixConstantes;
-using RensaTix.Models.RensaTixConstantes;
 using RensaTix.Models;
 using Newtonsoft.Json;
-using RensaTix.Play;
 using RensaTix.ViewModel;
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.ProgressBar;

@@ -11,13 +11,7 @@ using Syncfusion.Maui.Picker;
 
 using RensaTix.Controls;
 
-using DravaRen.Defines.ObroLix;
 using DravaRen.Helpers;
-using DravaRen.Services.BlobsAccounts;
-using DravaRen.Services.BlobsAccounts.ObroLix;
-using DravaRen.Services.ItemAccessControlAccounts.ObroLix;
-using DravaRen.Services.MarkdownX;
-using DravaRen.Services.RecentUsedAccounts.RecentUsedItems;
 
 using ImageAlignment = Syncfusion.Maui.Core.Alignment;
 

@@ -1,6 +1,4 @@
-using RensaTix.Interfaces;
 using RensaTix.ViewModel;
-using RensaTix.Models.Groups;
 
 namespace RensaTix.Views.ObroLix;
 

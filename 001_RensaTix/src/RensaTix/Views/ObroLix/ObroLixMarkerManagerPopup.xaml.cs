@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Messaging;
-using RensaTix.Common.Entities;
 using RensaTix.ViewModel;
 using System.Diagnostics;
 

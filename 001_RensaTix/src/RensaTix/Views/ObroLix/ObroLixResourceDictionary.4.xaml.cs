@@ -1,4 +1,3 @@
-using RensaTix.Interfaces;
 using RensaTix.Models;
 using RensaTix.Services;
 using RensaTix.ViewModel;

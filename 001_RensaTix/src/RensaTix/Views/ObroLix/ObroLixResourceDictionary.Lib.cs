@@ -1,8 +1,5 @@
 using RensaTix.Models;
-using RensaTix.Service;
 using RensaTix.ViewModel;
-using RensaTix.Views.Block;
-using RensaTix.Views.Popups;
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls;

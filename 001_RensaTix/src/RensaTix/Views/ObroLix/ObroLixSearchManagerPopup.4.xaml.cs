@@ -1,4 +1,3 @@
-using RensaTix.Helper;
 using RensaTix.ViewModel;
 
 namespace RensaTix.Views.ObroLix;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using VelleRio.CloudService.Azure.CloudServices;
-using VelleRio.CloudService.Azure.Extensions;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using DravaRen.Helpers;
 using System.Windows.Input;

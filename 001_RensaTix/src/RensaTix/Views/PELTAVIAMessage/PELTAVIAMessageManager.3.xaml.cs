@@ -1,17 +1,13 @@
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
-using DravaRen.DBAccess;
 using RensaTix.ViewModel;
 using Microsoft.Maui.Layouts;
 using CommunityToolkit.Maui.Behaviors;
 using MessagingCenter = RensaTix.MessagingCenter;
 using Syncfusion.Maui.Inputs;
 using CommunityToolkit.Maui.Views;
-using RensaTix.DBAccess;
-using RensaTix.PopUp.OptionSetting;
 using DravaRen.Helpers;
-using dravarendb;
 using Microsoft.Maui.Controls.Shapes;
 #if IOS
 using Foundation;

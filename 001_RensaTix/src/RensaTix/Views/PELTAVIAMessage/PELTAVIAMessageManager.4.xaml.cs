@@ -1,5 +1,4 @@
 using RensaTix.Model;
-using RensaTix.Utils;
 using RensaTix.ViewModel;
 using Microsoft.Maui.Controls;
 using System.Security.Cryptography;

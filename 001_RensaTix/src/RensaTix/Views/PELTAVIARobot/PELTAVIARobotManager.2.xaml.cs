@@ -6,7 +6,6 @@ using FFImageLoading.Maui;
 using RensaTix.Controls;
 using RensaTix.Helpers;
 using RensaTix.Models;
-using RensaTix.ViewModels;
 using Syncfusion.Maui.Buttons;
 using System.Threading.Tasks;
 

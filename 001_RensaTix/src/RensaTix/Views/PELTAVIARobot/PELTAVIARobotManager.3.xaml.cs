@@ -1,5 +1,3 @@
-using RensaTix.Definitions;
-using RensaTix.Resx;
 using RensaTix.ViewModel;
 using BasicAPIEssentials.Essentials;
 using CommunityToolkit.Mvvm.Messaging;
@@ -17,7 +15,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using DravaRen.Helpers;
-using RensaTix.HELPER;
 using static RensaTix.ViewModel.AppDataResourceViewModel;
 
 namespace RensaTix.Views.PELTAVIARobot;

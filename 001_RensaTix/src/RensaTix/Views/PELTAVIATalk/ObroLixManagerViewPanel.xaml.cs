@@ -1,6 +1,5 @@
 using Azure;
 
-using RensaTix.Pages.Component;
 using RensaTix.Services;
 using RensaTix.ViewModel;
 
@@ -21,10 +20,7 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 
 using VelleRio;
-using VelleRio.CloudService.AzureClient;
-using VelleRio.CloudService.Azure.Services;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using VelleRio.CloudService.Data.DataEntity;
 
 using RestSharp;
 

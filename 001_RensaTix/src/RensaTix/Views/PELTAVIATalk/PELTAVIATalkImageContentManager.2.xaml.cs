@@ -1,5 +1,3 @@
-using RensaTix.ViewModels.PELTAVIATalk;
-using RensaTix.ViewModels.Search;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Maui.Core.Primitives;
 using Microsoft.Maui.Graphics;

@@ -1,6 +1,5 @@
 using RensaTix.Models;
 using RensaTix.Services;
-using RensaTix.ViewModels.PELTAVIATalk;
 
 namespace RensaTix.Views.PELTAVIATalk;
 

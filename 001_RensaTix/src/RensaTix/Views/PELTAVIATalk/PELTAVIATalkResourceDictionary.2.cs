@@ -2,10 +2,6 @@
 
 using Syncfusion.Maui.Buttons;
 
-using RensaTix.ViewModels.PELTAVIATalk;
-using RensaTix.Views.PELTAVIABank;
-using RensaTix.Models.AXP;
-using RensaTix.ResourcesCode.Resx;
 
 namespace RensaTix.Views.PELTAVIATalk;
 

@@ -1,5 +1,3 @@
-using RensaTix.Contracts;
-using RensaTix.Contracts.Models;
 
 namespace RensaTix.Views.PELTAVIATalk;
 

@@ -1,5 +1,3 @@
-using RensaTix.ViewModels.PELTAVIAPie;
-using RensaTix.ViewModels.PELTAVIAShopping;
 using static RensaTix.ViewModels.PELTAVIATalk.PELTAVIATalkInPageNavViewModel;
 
 namespace RensaTix.Views.PELTAVIATalk;

@@ -1,4 +1,3 @@
-using RensaTix.ViewModels;
 using Microsoft.Maui.Controls;
 
 namespace RensaTix.Views.PELTAVIATalk

@@ -1,6 +1,5 @@
 using RensaTix.Models;
 using RensaTix.Services;
-using RensaTix.ViewModels.PELTAVIATalk;
 using System.Net.Http.Headers;
 using System.Text.Json;
 

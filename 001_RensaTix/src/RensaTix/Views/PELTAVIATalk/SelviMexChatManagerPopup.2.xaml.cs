@@ -1,6 +1,4 @@
 using RensaTix.Models;
-using RensaTix.Resources.Localization;
-using RensaTix.Services.ApiServices;
 using CommunityToolkit.Maui.Views;
 
 namespace RensaTix.Views.PELTAVIATalk;

@@ -1,6 +1,5 @@
 using RensaTix.Helpers;
 using RensaTix.Services;
-using RensaTix.Templates;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Core.Platform;
 using CommunityToolkit.Maui.Views;

@@ -1,4 +1,3 @@
-using RensaTix.ViewModels.SelviMex;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls.Shapes;
 using Syncfusion.Maui.Buttons;

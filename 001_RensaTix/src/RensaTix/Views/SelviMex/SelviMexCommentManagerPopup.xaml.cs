@@ -2,8 +2,6 @@ using System.Diagnostics;
 using AI.ViewModel;
 using AI.Views;
 using RensaTix.ViewModel;
-using RensaTix.ViewModel.Base;
-using RensaTix.Views.Tools;
 using CommunityToolkit.Maui.Core.Behaviors;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.ApplicationModel;

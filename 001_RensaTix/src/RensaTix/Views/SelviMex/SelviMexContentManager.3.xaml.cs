@@ -1,6 +1,4 @@
-using RensaTix.Definitions.PELTAVIA.SelviMex.BookContentEditor;
 using RensaTix.Models;
-using RensaTix.Services.Storage;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Camera;
 using CommunityToolkit.Maui.Core;
@@ -13,19 +11,13 @@ using Plugin.Maui.Audio;
 using UglyToad.PdfPig;
 using System.Collections.Generic;
 using LocalizationResourceManager.Maui;
-using RensaTix.Services.Localization;
-using RensaTix.Services.AudioTranscription;
-using RensaTix.Controls.DatePicker;
 using System.ComponentModel.Design;
 using CommunityToolkit.Maui.Layouts;
-using RensaTix.Views.PELTAVIAFinance.FinancialMovements;
 using System.ClientModel.Primitives;
 using FFImageLoading.Extensions;
 using Microsoft.Maui.ApplicationModel;
 using System.Text.Json;
-using RensaTix.Definitions.PELTAVIA.SelviMex.Json;
 using System.ClientModel;
-using RensaTix.Common.Plugins.Spectrogram;
 using Structs = RensaTix.Definitions.PELTAVIA.SelviMex.BookContentEditor.Structs;
 
 namespace RensaTix.Views.SelviMex;

@@ -1,12 +1,9 @@
 using System.Diagnostics;
 
 using RensaTix.Data;
-using RensaTix.Interfaces;
 using RensaTix.Models;
-using RensaTix.Models.SelviMex;
 using RensaTix.Services;
 using RensaTix.ViewModel;
-using RensaTix.ViewModel.SelviMex;
 
 using CommunityToolkit.Mvvm.Messaging;
 

@@ -10,8 +10,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
-using DravaRen.PELTAVIANumber;
-using DravaRen.API;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Controls.Shapes;
 

@@ -1,8 +1,6 @@
 using Azure.Storage.Blobs;
-using RensaTix.Agents;
 using RensaTix.Controls;
 using RensaTix.Services;
-using RensaTix.Tool;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Maui.Views;
@@ -18,9 +16,7 @@ using DravaRen.Helpers;
 using Newtonsoft.Json;
 using VelleRio.CloudService.Azure;
 using VelleRio.CloudService.Azure.CloudServices;
-using VelleRio.CloudService.Azure.ObjectEntity;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using VelleRio.CloudService.Azure.TableModel;
 using RestSharp;
 using SkiaSharp;
 using Syncfusion.Maui.Core.Rotator;

@@ -1,20 +1,14 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using RensaTix.AIManager;
-using RensaTix.AzureAIBusiness;
 using System.Collections.ObjectModel;
-using RensaTix.Extentions;
-using RensaTix.InMemoryData;
 using System.Diagnostics;
 using CommunityToolkit.Maui.Media;
 
 using RensaTix.ViewModel;
-using RensaTix.CommonImplementation;
 using CommunityToolkit.Maui.Core.Primitives;
 using Plugin.Maui.Audio;
 using RensaTix.Models;
 using CommunityToolkit.Maui.Core.Extensions;
-using RensaTix.AzureBLOB;
 using Microsoft.Maui.Controls.Shapes;
 using System.Globalization;
 using System.Net.NetworkInformation;

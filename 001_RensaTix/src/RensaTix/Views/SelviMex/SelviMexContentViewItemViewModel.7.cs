@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Input;
 using Newtonsoft.Json.Linq;
 
 using RensaTix.Models;
-using RensaTix.Utils;
 using RensaTix.ViewModel;
 
 namespace RensaTix.Views.SelviMex;

@@ -1,15 +1,10 @@
 using RensaTix.Common;
-using RensaTix.Resources.Lang;
 using RensaTix.Services;
-using RensaTix.Services.AI;
-using RensaTix.Services.VoiceAI;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using DravaRen.Converters;
 using DravaRen.Helpers;
-using DravaRen.Mvvm.ViewModel;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Text;

@@ -7,7 +7,6 @@ using Azure.Data.Tables;
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
 
-using RensaTix.Class.SelviMexX;
 using RensaTix.Views.SelviMex;
 
 using CommunityToolkit.Maui.Alerts;
@@ -19,7 +18,6 @@ using HtmlAgilityPack;
 using LocalizationResourceManager.Maui;
 
 using DravaRen;
-using DravaRen.SelviMexX;
 using DravaRen.Data;
 
 using static System.Math;

@@ -19,10 +19,8 @@ using Microsoft.Maui.Graphics.Platform;
 using Microsoft.Maui.Storage;
 using DravaRen.Data;
 using VelleRio.CloudService.Azure;
-using VelleRio.CloudService.Azure.ObroLixServices;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using VelleRio.Protocol.Azure;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -34,7 +32,6 @@ using System.Security.Cryptography;
 using FFImageLoading.Maui;
 using static VelleRio.Models.NotificationDataCenterModel;
 using Syncfusion.Maui.Core.Rotator;
-using VelleRio.Protocol;
 using static DravaRen.Helpers.LocationHelpers;
 using Microsoft.Maui.ApplicationModel;
 using CommunityToolkit.Maui.Views;
@@ -48,7 +45,6 @@ using Microsoft.Maui.Platform;
 using Microsoft.Maui.Layouts;
 using RestSharp;
 using IBX.Queue;
-using VelleRio.Models;
 
 namespace RensaTix.Views.SelviMex
 {

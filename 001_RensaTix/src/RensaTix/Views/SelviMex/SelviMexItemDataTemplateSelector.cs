@@ -1,6 +1,5 @@
 // SelviMex Item DataTemplate Selector Class
 
-using DravaRen.Components.SelviMex;
 using DravaRen.Data;
 
 

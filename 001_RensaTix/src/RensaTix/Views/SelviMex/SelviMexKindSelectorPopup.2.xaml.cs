@@ -1,5 +1,4 @@
 using RensaTix.Common;
-using RensaTix.Utils;
 using RensaTix.Views.Common;
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;

@@ -1,4 +1,3 @@
-using RensaTix.Classes;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;

@@ -1,10 +1,8 @@
 using CommunityToolkit.Maui.Behaviors;
 using FFImageLoading.Helpers;
-using DravaRen.Services;
 using static System.Net.Mime.MediaTypeNames;
 using CommunityToolkit.Maui.Core;
 using RensaTix.Services;
-using DravaRen.ViewModel;
 using CommunityToolkit.Maui.Alerts;
 
 namespace RensaTix.Views.SelviMex;

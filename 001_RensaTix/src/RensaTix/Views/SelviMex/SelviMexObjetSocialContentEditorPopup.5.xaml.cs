@@ -1,5 +1,3 @@
-using RensaTix.Models.SelviMex;
-using RensaTix.ViewModels.SelviMex;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
 

@@ -18,7 +18,6 @@ using Microsoft.Maui.Controls.Shapes;
 using Point = Microsoft.Maui.Graphics.Point;
 using Size = Microsoft.Maui.Graphics.Size;
 using Colors = Microsoft.Maui.Graphics.Colors;
-using RensaTix.Behaviors;
 
 using MetadataExtractor;
 using YoutubeExplode.Common;

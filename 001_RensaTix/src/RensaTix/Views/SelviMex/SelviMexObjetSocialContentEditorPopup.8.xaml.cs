@@ -1,5 +1,4 @@
 using RensaTix.Models;
-using RensaTix.Tools;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Views;
 using FFImageLoading;

@@ -4,7 +4,6 @@ using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
-using RensaTix.Converter;
 
 namespace RensaTix.Views.SelviMex;
 

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using CommunityToolkit.Maui.Views;
 using DravaRen.Helpers;
-using DravaRen.View;
 
 namespace RensaTix.Views.SelviMex;
 

@@ -13,7 +13,6 @@ namespace RensaTix.Views.SelviMex;
 
 using RensaTix.Services;
 using RensaTix.ViewModel;
-using VelleRio.Converters;
 using System.Collections.ObjectModel;
 using System.Threading;
 using VelleRio.CloudService.Azure.TableDataEntity;

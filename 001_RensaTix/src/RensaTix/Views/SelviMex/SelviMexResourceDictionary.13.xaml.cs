@@ -1,12 +1,10 @@
 using RensaTix.ViewModels;
-using RensaTix.ViewModels.SelviMex;
 using CommunityToolkit.Maui.Core;
 using Microsoft.Maui.Controls;
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.ProgressBar;
 using RensaTix.Views;
 using FFImageLoading.Svg.Maui;
-using RensaTix.Extensions;
 using FFImageLoading.Maui;
 
 namespace RensaTix.Views.SelviMex;

@@ -9,7 +9,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Graphics;
-using RensaTix.Resources.Styles;
 using RensaTix.Controls;
 
 

@@ -1,4 +1,3 @@
-using RensaTix.Views.PELTAVIA;
 using CommunityToolkit.Maui.Converters;
 
 using Color = Microsoft.Maui.Graphics.Color;

@@ -1,4 +1,3 @@
-using RensaTix.ViewModels.SelviMex;
 using Space.ViewModels.Common;
 
 namespace RensaTix.Views.SelviMex;

@@ -6,11 +6,6 @@ using Microsoft.Maui.Storage;
 using Plugin.Maui.Audio;
 using AudioManager = Plugin.Maui.Audio.AudioManager;
 using Rect = System.Drawing.Rectangle;
-using RensaTix.Classes.PELTAVIAClasses.Leads;
-using RensaTix.Classes.PELTAVIAClasses.Search;
-using RensaTix.Classes.PELTAVIAClasses.SelviMex;
-using RensaTix.ViewModels.Classes.Interaction;
-using RensaTix.Views.Chat;
 using FFImageLoading.Maui;
 
 #region Page Signature

@@ -1,6 +1,3 @@
-using RensaTix.Models.Data;
-using RensaTix.Models.Data.GeneralBase;
-using RensaTix.ViewModels.SelviMex;
 
 
 namespace RensaTix.Views.SelviMex

@@ -30,7 +30,6 @@ using Syncfusion.Maui.TreeView;
 using Syncfusion.Maui.TabView;
 using RensaTix.ViewModel;
 using RensaTix.Controls;
-using RensaTix.Resources.Styles;
 using Syncfusion.Maui.Toolkit.EffectsView;
 using Syncfusion.Maui.Toolkit.Picker;
 using Plugin.Maui.MarkdownView;

@@ -1,7 +1,6 @@
 namespace RensaTix.Views.SelviMex;
 
 using RensaTix.Controls;
-using RensaTix.Library;
 using RensaTix.Views.Common;
 using Microsoft.Maui.Controls.Shapes;
 using RestSharp;

@@ -17,7 +17,6 @@ using Newtonsoft.Json;
 using Microsoft.Maui.Controls.Shapes;
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
-using RensaTix.ViewModels.HomeWork;
 using System.Buffers.Text;
 using RensaTix.Services;
 using Microsoft.VisualBasic;

@@ -1,5 +1,4 @@
 using RensaTix.Models;
-using RensaTix.Services.ShellNavigation;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Views;
 using System;

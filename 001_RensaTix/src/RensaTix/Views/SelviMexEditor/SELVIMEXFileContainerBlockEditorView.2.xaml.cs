@@ -1,5 +1,4 @@
 using RensaTix.Controls;
-using RensaTix.ViewModels.Blocks;
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;
 using DravaRen.Helpers;

@@ -1,10 +1,8 @@
 namespace RensaTix.Views.SelviMexEditor;
 using RensaTix.Helpers;
-using RensaTix.Localization;
 using RensaTix.Models;
 using RensaTix.Services;
 using RensaTix.ViewModels;
-using RensaTix.ViewModels.BookCatalog;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Graphics;
 

@@ -1,5 +1,3 @@
-using RensaTix.SelviMexs;
-using RensaTix.PELTAVIAContents;
 using RensaTix.Models;
 using RensaTix.Views.Common;
 using CommunityToolkit.Maui.Storage;
@@ -7,9 +5,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using FFImageLoading.Maui;
 using DravaRen;
 using DravaRen.Data;
-using DravaRen.Generic;
 using DravaRen.Helpers;
-using DravaRen.Tools;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 using Plugin.Maui.Audio;

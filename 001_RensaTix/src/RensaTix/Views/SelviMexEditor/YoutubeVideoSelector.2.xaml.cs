@@ -1,4 +1,3 @@
-using RensaTix.ViewModel.SelviMexEditor;
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;
 using DravaRen.Helpers;

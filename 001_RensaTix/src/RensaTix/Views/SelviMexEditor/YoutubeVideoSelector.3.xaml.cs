@@ -1,4 +1,3 @@
-using RensaTix.Services.YoutubeVideoInfo;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui.Controls.Internals;

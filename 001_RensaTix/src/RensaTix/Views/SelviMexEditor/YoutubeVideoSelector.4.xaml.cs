@@ -1,6 +1,4 @@
 using RensaTix.Common;
-using RensaTix.Services.Content;
-using RensaTix.Services.Content.YoutubeVideoContent;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;

@@ -6,10 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 using YoutubeExplode.Search;
 
-using RensaTix.Constants;
-using RensaTix.Models.Azure;
 using RensaTix.Services;
-using RensaTix.Services.CognitiveSearch;
 using RensaTix.ViewModel;
 using CommunityToolkit.Mvvm.Messaging;
 

@@ -4,7 +4,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
-using DravaRen.ViewModels.Input;
 using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Inputs;
 using System;

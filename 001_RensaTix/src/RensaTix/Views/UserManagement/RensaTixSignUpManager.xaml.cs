@@ -2,7 +2,6 @@ namespace RensaTix.Views.UserManagement;
 
 using System.Diagnostics;
 using AppleSignIn;
-using RensaTix.Tools;
 using RensaTix.ViewModel;
 using CommunityToolkit.Mvvm.Messaging;
 using VelleRio.CloudService.Azure.TableDataEntity;

@@ -1,7 +1,4 @@
-using DravaRen.ViewModels.Forms;
-using DravaRen.Events;
 using DravaRen.Helpers;
-using DravaRen.ModContext;
 
 namespace RensaTix.Views.UserManagement
 {

@@ -1,8 +1,5 @@
 using System.Threading.Tasks;
-using RensaTix.Definitions;
-using RensaTix.DTO;
 using RensaTix.ViewModel;
-using RensaTix.Web.AIChats.Helpers;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Mvvm.Input;

@@ -1,5 +1,4 @@
 using RensaTix.Controls;
-using RensaTix.PageModels.SelviMex;
 using RensaTix.Utils;
 using CommunityToolkit.Mvvm.Messaging;
 using Syncfusion.Maui.Core;

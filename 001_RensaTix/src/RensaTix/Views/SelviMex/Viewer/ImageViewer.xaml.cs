@@ -1,4 +1,3 @@
-using RensaTix.Shared.Utils;
 using RensaTix.ViewModel;
 using CommunityToolkit.Mvvm.Messaging;
 using Syncfusion.Maui.Toolkit.Carousel;

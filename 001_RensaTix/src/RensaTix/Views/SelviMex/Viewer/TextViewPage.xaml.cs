@@ -1,8 +1,5 @@
 using RensaTix.Helpers;
 using RensaTix.Models;
-using RensaTix.Notes.Model;
-using RensaTix.Notes.Services;
-using RensaTix.Notes.ViewModel;
 using RensaTix.ViewModels;
 using HtmlAgilityPack;
 using Microsoft.Maui.Layouts;

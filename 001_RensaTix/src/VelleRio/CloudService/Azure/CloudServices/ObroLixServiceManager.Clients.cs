@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Text;
 using Azure.Data.Tables;
 using System.Threading.Tasks;
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
+using Azure.Storage.Sas;
 using VelleRio.CloudService.Azure.TableDataEntity;
 
 namespace VelleRio.CloudService.Azure.CloudServices;
@@ -169,5 +172,72 @@ public partial class ObroLixServiceManager
             Trace.WriteLine($"GetBlobProperties {blobcontainer}/{refname}: {ex.Message}");
             return null;
         }
+    }
+
+    /// <summary>
+    /// The blob's length in bytes; 0 when it does not exist or cannot be read, so sizes can be
+    /// summed.
+    /// </summary>
+    public async Task<long> GetBlobFileSizeAsync(String refname, String blobcontainer)
+    {
+        return (await GetBlobProperties(refname, blobcontainer))?.ContentLength ?? 0;
+    }
+
+    public Task<long> GetBlobFileSize(String refname, String blobcontainer)
+    {
+        return GetBlobFileSizeAsync(refname, blobcontainer);
+    }
+
+    public long GetBlobFileSizeNoAsync(String refname, String blobcontainer)
+    {
+        return GetBlobFileSizeAsync(refname, blobcontainer).GetAwaiter().GetResult();
+    }
+
+    public async Task<bool> IsBolbExistsAsync(String refname, String blobcontainer)
+    {
+        return await GetBlobProperties(refname, blobcontainer) != null;
+    }
+
+    /// <summary>
+    /// The blob's metadata (set at upload, e.g. "contentmd5"), or null when the blob does not
+    /// exist or cannot be read.
+    /// </summary>
+    public async Task<IDictionary<string, string>> GetFileMetaDataAsync(String refname, String blobcontainer)
+    {
+        return (await GetBlobProperties(refname, blobcontainer))?.Metadata;
+    }
+
+    public IDictionary<string, string> GetFileMetaData(String refname, String blobcontainer)
+    {
+        return GetFileMetaDataAsync(refname, blobcontainer).GetAwaiter().GetResult();
+    }
+
+    /// <summary>
+    /// Writes the text (UTF-8) as the named blob, replacing an earlier one; false on any error.
+    /// </summary>
+    public async Task<bool> UploadStringToContainerAsync(String content, String refname, String blobcontainer)
+    {
+        try
+        {
+            var blob = _BlobServiceClient.GetBlobContainerClient(blobcontainer).GetBlobClient(refname);
+            using var stream = new MemoryStream(Encoding.UTF8.GetBytes(content ?? string.Empty));
+            await blob.UploadAsync(stream, overwrite: true);
+            return true;
+        }
+        catch (Exception ex)
+        {
+            Trace.WriteLine($"UploadStringToContainerAsync {blobcontainer}/{refname}: {ex.Message}");
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// A read-only address of the blob, valid for one hour, for players and viewers that load it
+    /// themselves.
+    /// </summary>
+    public Uri GetServiceSasUriForBlob(String refname, String blobcontainer)
+    {
+        var blob = _BlobServiceClient.GetBlobContainerClient(blobcontainer).GetBlobClient(refname);
+        return blob.CanGenerateSasUri ? blob.GenerateSasUri(BlobSasPermissions.Read, DateTimeOffset.UtcNow.AddHours(1)) : blob.Uri;
     }
 }

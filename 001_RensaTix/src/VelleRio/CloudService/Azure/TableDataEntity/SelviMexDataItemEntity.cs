@@ -43,5 +43,27 @@ namespace VelleRio.CloudService.Azure.TableDataEntity
         /// </summary>
         public string Data { get; set; }
         public string DataMore { get; set; }
+
+        /// <summary>
+        /// Longest text one table column takes here (a string property holds at most 64 KiB).
+        /// </summary>
+        public const int DataColumnLength = 32000;
+
+        /// <summary>
+        /// Stores the JSON across Data and DataMore.
+        /// </summary>
+        public void SetData(string json)
+        {
+            if (json != null && json.Length > DataColumnLength)
+            {
+                Data = json.Substring(0, DataColumnLength);
+                DataMore = json.Substring(DataColumnLength);
+            }
+            else
+            {
+                Data = json;
+                DataMore = null;
+            }
+        }
     }
 }
