@@ -19,6 +19,12 @@ namespace Syncfusion.Maui.Core.Annotations
         Distance,
     }
 
+    public enum BorderStyle
+    {
+        Solid,
+        Cloudy,
+    }
+
     /// <summary>Data of an event about one annotation view.</summary>
     public partial class AnnotationViewEventArgs : EventArgs
     {
@@ -323,6 +329,79 @@ namespace Syncfusion.Maui.Core.Annotations
         protected virtual void OnDrawingCompleted(AnnotationViewEventArgs e) => this.DrawingCompleted?.Invoke(this, e);
     }
 
+    /// <summary>A canvas drawing a shape from a drag; derived canvases finish the shape in OnShapeCompleted.</summary>
+    public partial class ShapeCanvas : AnnotationCanvas
+    {
+        Point start;
+        Point end;
+        bool isDragging;
+
+        protected virtual BorderStyle BorderStyle => BorderStyle.Solid;
+
+        protected virtual Color FillColor => Colors.Transparent;
+
+        public ShapeType ShapeType { get; set; } = ShapeType.Rectangle;
+
+        public override void OnTouch(PointerEventArgs e)
+        {
+            switch (e.Action)
+            {
+                case PointerActions.Pressed:
+                    this.start = this.end = e.TouchPoint;
+                    this.isDragging = true;
+                    this.OnDragBegan(e);
+                    break;
+                case PointerActions.Moved when this.isDragging:
+                    this.end = e.TouchPoint;
+                    this.InvalidateDrawable();
+                    break;
+                case PointerActions.Released when this.isDragging:
+                    this.isDragging = false;
+                    this.end = e.TouchPoint;
+                    RectF bounds = this.CurrentBounds;
+                    var view = new ShapeDrawableView(this.ShapeType, this.StrokeThickness, this.Opacity, this.StrokeColor, this.FillColor)
+                    {
+                        LinePoints = new List<PointF> { new PointF((float)this.start.X, (float)this.start.Y), new PointF((float)this.end.X, (float)this.end.Y) },
+                    };
+                    this.OnShapeCompleted(e, view, bounds, new[] { (float)this.start.X, (float)this.start.Y, (float)this.end.X, (float)this.end.Y }, view.LinePoints);
+                    this.OnDrawingCompleted(new AnnotationViewEventArgs(view));
+                    this.OnDragEnded(e);
+                    this.InvalidateDrawable();
+                    break;
+            }
+        }
+
+        RectF CurrentBounds => new RectF(
+            (float)Math.Min(this.start.X, this.end.X),
+            (float)Math.Min(this.start.Y, this.end.Y),
+            (float)Math.Abs(this.end.X - this.start.X),
+            (float)Math.Abs(this.end.Y - this.start.Y));
+
+        protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
+        {
+            if (!this.isDragging)
+            {
+                return;
+            }
+
+            canvas.Alpha = this.Opacity;
+            canvas.StrokeColor = this.StrokeColor;
+            canvas.StrokeSize = this.StrokeThickness;
+            if (this.ShapeType == ShapeType.Circle || this.ShapeType == ShapeType.Ellipse)
+            {
+                canvas.DrawEllipse(this.CurrentBounds);
+            }
+            else if (this.ShapeType == ShapeType.Rectangle || this.ShapeType == ShapeType.Square)
+            {
+                canvas.DrawRectangle(this.CurrentBounds);
+            }
+            else
+            {
+                canvas.DrawLine(this.start, this.end);
+            }
+        }
+    }
+
     /// <summary>A canvas collecting freehand ink strokes.</summary>
     public partial class InkCanvas : AnnotationCanvas
     {
@@ -483,6 +562,23 @@ namespace Syncfusion.Maui.Core.Annotations
                 this.InkErased?.Invoke(this, new InkErasedEventArgs(erased));
             }
         }
+
+        internal virtual bool IsZooming => false;
+
+        internal virtual double PageSizeMultiplier => 1;
+
+        internal virtual bool CanMoveSelectedAnnotation => true;
+
+        internal virtual bool CanResizeSelectedAnnotation => true;
+
+        internal virtual Size AnnotationMaxSize => new Size(double.PositiveInfinity, double.PositiveInfinity);
+
+        internal virtual Size AnnotationMinimumSize => new Size(10, 10);
+
+        internal virtual bool IsStylusMode => false;
+
+        /// <summary>Width over height kept while resizing; 1 leaves the sides free.</summary>
+        internal virtual float SelectedAnnotationAspectRatio => 1;
 
         internal virtual bool CanEraseInkView(InteractiveGraphicsView child) => true;
 

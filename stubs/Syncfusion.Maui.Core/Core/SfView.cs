@@ -119,6 +119,11 @@ namespace Syncfusion.Maui.Core
             return null;
         }
 
+        /// <summary>Brings an accessibility node into view; views that scroll override it.</summary>
+        protected virtual void ScrollToCore(SemanticsNode node)
+        {
+        }
+
         /// <summary>Drops the cached accessibility nodes so they are built again on next use.</summary>
         public void InvalidateSemantics()
         {
