@@ -609,7 +609,7 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <inheritdoc/>
-        (DateTime Date, SchedulerResource? Resource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
+        (DateTime dateTime, SchedulerResource? resource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
         {
             var isHorizontalResourceView = SchedulerViewHelper.IsHorizontalResourceViewDesktop(SchedulerViewInfo);
             var timeRulerWidth = isHorizontalResourceView ? 0 : SchedulerViewInfo.DaysView.TimeRulerWidth;
@@ -1240,8 +1240,10 @@ namespace Syncfusion.Maui.Scheduler
         {
             base.OnHandlerChanged();
 
+#if WINDOWS
             if (this.Handler != null && this.Handler.PlatformView is Microsoft.UI.Xaml.UIElement control)
                 control.PointerMoved += Content_PointerMoved;
+#endif
 
             if (SchedulerViewHelper.IsHorizontalResourceViewDesktop(SchedulerViewInfo))
             {
@@ -1251,13 +1253,13 @@ namespace Syncfusion.Maui.Scheduler
             }
         }
 
+#if WINDOWS
         private void Content_PointerMoved(object sender, Microsoft.UI.Xaml.Input.PointerRoutedEventArgs e)
         {
-#if WINDOWS
             if (!AppointmentsViewHelper.IsAppointmentDragging(SchedulerViewInfo.DragAndDropController) && SchedulerViewHelper.IsHorizontalResourceViewDesktop(SchedulerViewInfo) && e.Pointer.PointerDeviceType == Microsoft.UI.Input.PointerDeviceType.Touch)
                 e.Handled = true;
-#endif
         }
+#endif
 
         double GetSingleDayViewHeaderHeight(double dayViewHeaderHeight)
         {

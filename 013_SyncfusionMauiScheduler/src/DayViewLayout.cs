@@ -1,3 +1,4 @@
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 using Syncfusion.Maui.Core.Internals;
 using System;
 using System.Collections.Generic;
@@ -1092,6 +1093,7 @@ namespace Syncfusion.Maui.Scheduler
             if (AppointmentsViewHelper.IsAppointmentDragging(schedulerViewInfo.DragAndDropController) ||
                 AppointmentsViewHelper.IsAppointmentResizing(schedulerViewInfo.AppointmentResizingController))
             {
+#if WINDOWS
                 if (Handler != null)
                 {
                     if (Handler.PlatformView is Microsoft.UI.Xaml.UIElement element)
@@ -1099,6 +1101,7 @@ namespace Syncfusion.Maui.Scheduler
                         element.CancelDirectManipulations();
                     }
                 }
+#endif
             }
         }
 

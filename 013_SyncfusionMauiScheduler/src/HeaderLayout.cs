@@ -1,3 +1,4 @@
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Devices;

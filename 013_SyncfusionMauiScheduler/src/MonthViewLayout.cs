@@ -1,16 +1,33 @@
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 using Syncfusion.Maui.Core.Internals;
-using Syncfusion.Maui.Core.Carousel;
+// using Syncfusion.Maui.Core.Carousel; (unused)
 using Syncfusion.Maui.Core.Hosting;
+#if WINDOWS
 using Microsoft.UI.Xaml.Data;
+#endif
+#if WINDOWS
 using Microsoft.UI.Xaml.Input;
+#endif
 using Syncfusion.Maui.Calendar.Internals;
+#if WINDOWS
 using Microsoft.UI.Xaml.Media;
+#endif
+#if WINDOWS
 using Microsoft.UI.Xaml.Shapes;
+#endif
+#if WINDOWS
 using Microsoft.UI.Xaml;
+#endif
+#if WINDOWS
 using Microsoft.UI.Xaml.Controls;
+#endif
+#if WINDOWS
 using Microsoft.UI.Xaml.Controls.Primitives;
+#endif
 using Syncfusion.Maui.Graphics.Internals;
+#if WINDOWS
 using Windows.System;
+#endif
 
 namespace Syncfusion.Maui.Scheduler
 {
@@ -642,7 +659,7 @@ namespace Syncfusion.Maui.Scheduler
             this.appointmentsView.InvalidateDrawable();
         }
 
-        (DateTime startTime, SchedulerResource? schedulerResource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
+        (DateTime dateTime, SchedulerResource? resource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
         {
             var isResource = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo);
             double weekNumberWidth = SchedulerViewHelper.GetMonthWeekNumberWidth(this.SchedulerViewInfo.ShowWeekNumber);
@@ -1267,11 +1284,13 @@ namespace Syncfusion.Maui.Scheduler
         {
             if (AppointmentsViewHelper.IsAppointmentDragging(this.SchedulerViewInfo.DragAndDropController) || AppointmentsViewHelper.IsAppointmentResizing(this.SchedulerViewInfo.AppointmentResizingController))
             {
+#if WINDOWS
                 if (monthResourceViewControl != null && this.monthResourceViewControl.Handler != null &&
                     this.monthResourceViewControl.Handler.PlatformView is UIElement uiElement)
                 {
                     uiElement.CancelDirectManipulations();
                 }
+#endif
             }
         }
 

@@ -1,3 +1,4 @@
+using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Graphics.Internals;
 using ICanvas = Microsoft.Maui.Graphics.ICanvas;
 using Rect = Microsoft.Maui.Graphics.Rect;

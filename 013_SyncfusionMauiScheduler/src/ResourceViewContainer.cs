@@ -1,3 +1,4 @@
+using Syncfusion.Maui.Core;
 namespace Syncfusion.Maui.Scheduler
 {
     /// <summary>

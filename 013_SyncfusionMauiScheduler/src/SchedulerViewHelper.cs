@@ -1,3 +1,4 @@
+using ITextElement = Syncfusion.Maui.Graphics.Internals.ITextElement;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

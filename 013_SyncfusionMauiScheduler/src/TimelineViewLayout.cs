@@ -846,7 +846,7 @@ namespace Syncfusion.Maui.Scheduler
             return this.DesiredSize;
         }
 
-        protected override ILayoutManager CreateLayoutManager()
+        protected override Microsoft.Maui.Layouts.ILayoutManager CreateLayoutManager()
         {
             return new SchedulerLayoutManager(this);
         }
