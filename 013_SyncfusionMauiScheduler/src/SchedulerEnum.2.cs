@@ -453,6 +453,11 @@ namespace Syncfusion.Maui.Scheduler
     public enum SchedulerWeekDays
     {
         /// <summary>
+        /// Represents no day (the views read SchedulerWeekDays.None).
+        /// </summary>
+        None = 0,
+
+        /// <summary>
         /// Represents Sunday as a weekday selection.
         /// </summary>
         Sunday = 1 << 0,
