@@ -278,7 +278,7 @@ namespace Syncfusion.Maui.PdfViewer
 		/// </summary>
 		/// <param name="message">The message to show.</param>
 		/// <param name="layoutOptions">The vertical position of the toast.</param>
-		internal async void ShowToast(string? message, LayoutOptions layoutOptions)
+		internal async void ShowToast(string? message, LayoutOptions layoutOptions = default)
 		{
 			if (toast != null && toastText != null)
 			{

@@ -71,49 +71,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        /// <summary>
-        /// Shows a toast message.
-        /// </summary>
-        /// <param name="message">The message to show.</param>
-        /// <param name="layoutOptions">The horizontal layout options of the toast.</param>
-        internal async void ShowToast(string message, LayoutOptions layoutOptions)
-        {
-            // The toast is built again on each call. The Children.Contains check below therefore
-            // compares against the new Border, so a toast from an earlier call is never found
-            // there and is not reused.
-            await DispatcherUtils.DispatchAsync(this, () =>
-            {
-                CreateToast();
-                toast.Margin = new Thickness(0, 0, 0, 50);
-                toast.VerticalOptions = LayoutOptions.End;
-                toastText.Text = message;
-                toastText.BackgroundColor = ToastBackgroundColor;
-                toastText.TextColor = ToastTextColor;
-                toastText.VerticalOptions = LayoutOptions.Center;
-                toastText.HorizontalOptions = LayoutOptions.Center;
-
-                if (base.Children.Contains(toast) == false)
-                {
-                    // The horizontal placement is applied only when the toast is added to
-                    // Children.
-                    toast.HorizontalOptions = layoutOptions;
-                    base.Children.Add(toast);
-                }
-
-               // Opacity starts at 0 in CreateToast, so the toast fades in over 200 ms. The 500 ms
-               // delay that follows starts once this dispatch returns and is not tied to when the
-               // fade ends.
-               toast.FadeTo(1.0, 200);
-            });
-
-            await Task.Delay(500);
-
-            await DispatcherUtils.DispatchAsync(this, () =>
-            {
-                // The fade-out takes 700 ms and leaves the toast in Children at opacity 0.
-                toast.FadeTo(0.0, 700);
-            });
-        }
+        // ShowToast stands once, in CalvaRo.16.cs.
 
         /// <summary>
         /// Method to handle toast message for CalvaRo.
