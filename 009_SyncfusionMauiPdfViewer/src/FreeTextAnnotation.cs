@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Graphics.Skia;
 using Syncfusion.Drawing;
 using Syncfusion.Maui.PdfToImageConverter;
 using Syncfusion.Pdf.Graphics;

@@ -1,5 +1,4 @@
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Graphics.Skia;
 using Syncfusion.Maui.Core.Annotations;
 
 namespace Syncfusion.Maui.PdfViewer

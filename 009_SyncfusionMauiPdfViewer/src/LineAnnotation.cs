@@ -1,6 +1,5 @@
 using Microsoft.Maui.Graphics.Platform;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Graphics.Skia;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 

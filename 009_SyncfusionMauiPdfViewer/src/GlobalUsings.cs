@@ -1,0 +1,4 @@
+// Namespaces the part's files use without naming them (the vendor's build set them project-wide).
+global using System.ComponentModel;
+global using System.Collections.ObjectModel;
+global using Syncfusion.Pdf;
