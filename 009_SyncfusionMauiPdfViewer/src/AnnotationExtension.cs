@@ -847,7 +847,7 @@ namespace Syncfusion.Maui.PdfViewer
                         else
                         {
                             PdfRubberStampAnnotation rubberStampAnnotation = new PdfRubberStampAnnotation(customRect);
-                            rubberStampAnnotation.Icon = stampAnnotation.StampType;
+                            rubberStampAnnotation.Icon = (PdfRubberStampAnnotationIcon)stampAnnotation.StampType;
                             rubberStampAnnotation.Rotate = stampRotationAngle;
                             if (((sourceAnnottation.FlattenOnSave || isRedactSave) && rubberStampAnnotation != null))
                             {
@@ -1115,7 +1115,7 @@ namespace Syncfusion.Maui.PdfViewer
                     if (loadedAnnotation is null)
                     {
                         PdfPopupAnnotation popupAnnotation = new PdfPopupAnnotation(bounds);
-                        popupAnnotation.Icon = stickyTextAnnotation.Icon;
+                        popupAnnotation.Icon = (PdfPopupIcon)stickyTextAnnotation.Icon;
 
                         if (!string.IsNullOrEmpty(sourceAnnottation.Author))
                         {
@@ -1279,7 +1279,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
 
                     popupAnnotation.Text = note.Text;
-                    popupAnnotation.Icon = note.Icon;
+                    popupAnnotation.Icon = (PdfPopupIcon)note.Icon;
                     ClearAllComments(popupAnnotation.Comments);
 
                     if (!string.IsNullOrEmpty(sourceAnnottation.Author))

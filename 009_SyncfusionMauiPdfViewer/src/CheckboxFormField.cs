@@ -111,7 +111,7 @@ namespace Syncfusion.Maui.PdfViewer
             // Starts at -1 so the first real index assigned below counts as a change.
             checkedIndex = -1;
             isChecked = fieldItem.Checked;
-            Style = fieldItem.Style;
+            Style = (CheckBoxStyle)fieldItem.Style;
             bool hidden = fieldItem.Visibility == PdfFormFieldVisibility.Hidden || !fieldItem.Visible;
             SetHidden(hidden);
 

@@ -1,6 +1,7 @@
 using Microsoft.Maui.Graphics;
 using Syncfusion.Pdf.Parsing;
 using TextSearchOption = Syncfusion.Pdf.Parsing.TextSearchOptions;
+using RectangleF = Syncfusion.Drawing.RectangleF;
 
 namespace Syncfusion.Maui.PdfViewer
 {

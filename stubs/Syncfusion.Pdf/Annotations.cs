@@ -136,6 +136,7 @@ namespace Syncfusion.Pdf.Interactive
         public int[] LinePoints { get; set; } = Array.Empty<int>();
         public PdfLineEndingStyle BeginLineStyle { get; set; }
         public PdfLineEndingStyle EndLineStyle { get; set; }
+        public PdfLineBorder lineBorder { get => LineBorder; set => LineBorder = value; }
     }
 
     public partial class PdfPolygonAnnotation : PdfAnnotation
