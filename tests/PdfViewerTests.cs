@@ -1,0 +1,62 @@
+using Syncfusion.Maui.PdfViewer;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Fonts.Standard14Fonts;
+using UglyToad.PdfPig.Writer;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+public class PdfViewerTests
+{
+    private static byte[] TwoPagePdf()
+    {
+        var builder = new PdfDocumentBuilder();
+        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+        builder.AddPage(595, 842).AddText("Find the word story here", 12, new PdfPoint(72, 700), font);
+        builder.AddPage(300, 400).AddText("Another story", 12, new PdfPoint(20, 300), font);
+        return builder.Build();
+    }
+
+    [Fact]
+    public void LoadingLaysOutPagesAndSearchFindsTheWordOnEachPage()
+    {
+        using var manager = new PdfDocumentManager();
+        int reportedPages = 0;
+        manager.DocumentLoadingCompleted += (s, e) => reportedPages = e.TotalPagesParsed;
+
+        Assert.True(manager.Load(new MemoryStream(TwoPagePdf()), out bool wrongPassword, null));
+        Assert.False(wrongPassword);
+        Assert.Equal(2, manager.PageCount);
+        Assert.Equal(2, reportedPages);
+        // Pages stand one below the other, centred on the widest one.
+        Assert.Equal(new Rect(0, 0, 595, 842), manager.PagesBoundsInfo![0]);
+        Assert.Equal(new Rect((595 - 300) / 2.0, 842 + PdfDocumentManager.PageGap, 300, 400), manager.PagesBoundsInfo[1]);
+
+        var search = new TextSearchManager();
+        search.AssignDocumentManager(manager);
+        search.SearchText("STORY", new CancellationTokenSource());
+        Assert.Equal(2, search.SearchResults.TotalMatchesCount);
+        Assert.Single(search.MatchCollection[0]);
+        Assert.Single(search.MatchCollection[1]);
+        // The first match is current, on the first page, near the top of the text line.
+        Assert.Equal(0, search.CurrentInstancePageIndex);
+        Assert.InRange(search.MatchCollection[0][0].Y, 842 - 715, 842 - 695);
+    }
+
+    [Fact]
+    public void AStreamThatIsNotAPdfRaisesDocumentLoadFailed()
+    {
+        using var manager = new PdfDocumentManager();
+        DocumentLoadFailedEventArgs? failure = null;
+        manager.DocumentLoadingFailed += (s, e) => failure = e;
+
+        bool loaded = manager.Load(new MemoryStream("plain text"u8.ToArray()), out bool wrongPassword, null);
+
+        Assert.False(loaded);
+        Assert.False(wrongPassword);
+        Assert.NotNull(failure);
+        Assert.False(string.IsNullOrEmpty(failure!.Message));
+        Assert.Null(manager.LoadedDocument);
+        Assert.Equal(0, manager.PageCount);
+    }
+}
