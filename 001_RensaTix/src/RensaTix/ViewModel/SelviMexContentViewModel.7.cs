@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
-using Foundation;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Maui.Alerts;
@@ -18,13 +17,10 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 using RensaTix.Views.SelviMex;
 using System.Collections.Immutable;
 
-using DravaRenApp.Services.Mock;
-using DravaRenApp.Services.Chat;
 using MetadataExtractor;
 using System.Diagnostics.Tracing;
 using static Azure.Data.Tables.TableEntity;
 
-using RensaTix.Services.Database;
 
 namespace RensaTix.ViewModel
 {
