@@ -308,7 +308,9 @@ namespace Syncfusion.Pdf
                     }
                     break;
                 default:
-                    sb.Append(N(r[0])).Append(' ').Append(N(r[1])).Append(' ').Append(N(r[2] - r[0])).Append(' ').Append(N(r[3] - r[1])).Append(" re S\n");
+                    bool fill = !a.InnerColor.IsEmpty && a.InnerColor.A > 0;
+                    if (fill) sb.Append(N(a.InnerColor.R / 255.0)).Append(' ').Append(N(a.InnerColor.G / 255.0)).Append(' ').Append(N(a.InnerColor.B / 255.0)).Append(" rg ");
+                    sb.Append(N(r[0])).Append(' ').Append(N(r[1])).Append(' ').Append(N(r[2] - r[0])).Append(' ').Append(N(r[3] - r[1])).Append(fill ? " re B\n" : " re S\n");
                     break;
             }
             return sb.ToString();
