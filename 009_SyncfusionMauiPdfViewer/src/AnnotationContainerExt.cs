@@ -12,6 +12,7 @@ using Syncfusion.Maui.Core.Annotations;
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Graphics.Internals;
 using Syncfusion.Pdf.Parsing;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -19,7 +19,6 @@ using Syncfusion.Maui.PdfToImageConverter;
 using Syncfusion.Maui.Themes;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Interactive;
-using Circle = Syncfusion.Maui.SignaturePad.Circle;
 using PdfStandardFont = Syncfusion.Pdf.Graphics.PdfStandardFont;
 using PdfFontStyle = Syncfusion.Pdf.Graphics.PdfFontStyle;
 using PdfTextAlignment = Syncfusion.Pdf.Graphics.PdfTextAlignment;

@@ -22,7 +22,6 @@ using Syncfusion.Pdf;
 using Syncfusion.Pdf.Annotations;
 using Syncfusion.Pdf.Interactive;
 using Syncfusion.PdfToImageConverter;
-using ViewModel = Syncfusion.Maui.PdfViewer.Internal.ViewModel;
 using Syncfusion.Maui.PdfViewer;
 #if IOS || MACCATALYST
 using UIKit;

@@ -29,7 +29,6 @@ using Syncfusion.Pdf.Interactive;
 using Syncfusion.Pdf.Parsing;
 using Syncfusion.PdfViewerCore;
 using Syncfusion.UI.Xaml.Viewer.Platform;
-using static Syncfusion.Maui.PdfViewer.PdfViewerMessageProvider;
 using AnnotationModel = Syncfusion.PdfViewerCore.AnnotationModel;
 using ColorSpace = Syncfusion.PdfViewerCore.ColorSpace;
 using Rectangle = Microsoft.Maui.Graphics.Rect;

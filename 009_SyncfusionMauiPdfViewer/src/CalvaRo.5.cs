@@ -29,7 +29,6 @@ namespace Syncfusion.Maui.PdfViewer
     using Pen = Syncfusion.Maui.Core.Pen;
     using BaseOrientation = Syncfusion.Maui.Core.BaseOrientation;
     using RectangleSelectionView = Syncfusion.Maui.Core.Annotations.RectangleSelectionView;
-    using GraphicsPath = Microsoft.Maui.Graphics.Platform.PlatformGraphicsPath;
     using PdfDocument = Syncfusion.Pdf.PdfDocument;
     using PdfPageRotateAngle = Syncfusion.Pdf.PdfPageRotateAngle;
     using PdfBrush = Syncfusion.Pdf.Graphics.PdfBrush;

@@ -21,7 +21,6 @@ using FAnnotation = Syncfusion.Pdf.Interactive.PdfAnnotation;
 using Syncfusion.Maui.Sliders;
 using Syncfusion.Maui.SignaturePad;
 using Syncfusion.Maui.PdfViewer.TextSearch;
-using PdfTextSearch = Syncfusion.Maui.PdfViewer.Internal.PdfTextSearch;
 using Syncfusion.Pdf.Interactive;
 using Syncfusion.Maui.Themes;
 namespace Syncfusion.Maui.PdfViewer

@@ -388,12 +388,6 @@ namespace Syncfusion.Maui.PdfViewer
         public bool EnablePageNavigationDialog { get; set; } = true;
 
         /// <summary>
-        /// Gets a read only collection of annotations present in the document.
-        /// </summary>
-        /// <remarks>Any modification to the PDF annotations will be reflected in the collection</remarks>
-        public System.Collections.ObjectModel.ReadOnlyObservableCollection<Annotation> Annotations { get; }
-
-        /// <summary>
         /// Gets or Sets the Annotation settings of PdfViewer.
         /// </summary>
         public AnnotationSettings AnnotationSettings { get; private set; } = new AnnotationSettings();

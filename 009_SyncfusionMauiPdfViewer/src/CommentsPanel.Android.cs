@@ -1091,7 +1091,11 @@ namespace Syncfusion.Maui.PdfViewer
         private bool IsLiquidGlassSupportedForCurrentDevice()
         {
             // On iOS this reads the device idiom, so only iPad counts, not iPhone.
+#if IOS || MACCATALYST
             return DeviceInfo.Platform == DevicePlatform.MacCatalyst || (DeviceInfo.Platform == DevicePlatform.iOS && UIKit.UIDevice.CurrentDevice.UserInterfaceIdiom == UIKit.UIUserInterfaceIdiom.Pad);
+#else
+            return DeviceInfo.Platform == DevicePlatform.MacCatalyst || (DeviceInfo.Platform == DevicePlatform.iOS && DeviceInfo.Idiom == DeviceIdiom.Tablet);
+#endif
         }
 
         internal Color GetCommentsPanelBackgroundColor()

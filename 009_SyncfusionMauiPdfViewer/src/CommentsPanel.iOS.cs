@@ -708,6 +708,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             // A new hover recognizer is added each time the handler changes. Earlier ones are
             // never removed.
+#if IOS || MACCATALYST
             if (this.Handler?.PlatformView != null)
             {
                 if (Handler.PlatformView is UIKit.UIView iosView)
@@ -726,6 +727,7 @@ namespace Syncfusion.Maui.PdfViewer
                     iosView.AddGestureRecognizer(hoverGesture);
                 }
             }
+#endif
         }
 
         /// <summary>

@@ -1,7 +1,9 @@
 using Microsoft.Maui.Handlers;
+#if IOS || MACCATALYST
 using UIKit;
 
 using Foundation;
+#endif
 
 namespace Syncfusion.Maui.PdfViewer
 {
@@ -11,7 +13,9 @@ namespace Syncfusion.Maui.PdfViewer
     /// </summary>
     internal sealed class CustomizedEntry : Entry
     {
+#if IOS || MACCATALYST
         private NSObject keyboardShowObserver;
+#endif
 
         internal int KeyboardHeight { get; set; }
 
@@ -23,6 +27,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         protected override sealed void OnHandlerChanged()
         {
+#if IOS || MACCATALYST
             if (Handler is EntryHandler handler)
             {
                 handler.PlatformView.EditingDidBegin += (s, e) =>
@@ -36,8 +41,10 @@ namespace Syncfusion.Maui.PdfViewer
                 // earlier reference.
                 keyboardShowObserver = UIKeyboard.Notifications.ObserveWillShow(OnKeyboardShow);
             }
+#endif
             base.OnHandlerChanged();
         }
+#if IOS || MACCATALYST
 
         private void OnKeyboardShow(object sender, UIKeyboardEventArgs args)
         {
@@ -81,5 +88,6 @@ namespace Syncfusion.Maui.PdfViewer
                 KeyboardHeight = 0;
             }
         }
+#endif
     }
 }

@@ -4,7 +4,6 @@ using Microsoft.Maui.Layouts;
 using Syncfusion.Maui.Core.Internals;
 using Microsoft.Maui.Dispatching;
 using static Microsoft.Maui.Controls.Application;
-using ISystemConfirmBackButtonHandlerProvider = Microsoft.Maui.Controls.ISystemConfirmBackButtonHandlerProvider;
 using Microsoft.Maui;
 using System.Collections.Generic;
 using System;

@@ -1,5 +1,6 @@
 using Syncfusion.Drawing;
 using System;
+using PointF = Syncfusion.Drawing.PointF;
 
 namespace Syncfusion.Maui.PdfViewer
 {

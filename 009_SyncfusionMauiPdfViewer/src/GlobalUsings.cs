@@ -2,3 +2,5 @@
 global using System.ComponentModel;
 global using System.Collections.ObjectModel;
 global using Syncfusion.Pdf;
+global using Syncfusion.Maui.Core;
+global using TextSearchOptions = Syncfusion.Pdf.Parsing.TextSearchOptions;

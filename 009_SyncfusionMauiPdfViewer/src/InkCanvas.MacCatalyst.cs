@@ -1,10 +1,13 @@
 using Syncfusion.Maui.Core.Internals;
+#if IOS || MACCATALYST
 using UIKit;
+#endif
 using Microsoft.Maui;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Platform;
 using System;
 using System.Collections.Generic;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {
@@ -85,6 +88,7 @@ namespace Syncfusion.Maui.PdfViewer
 		protected sealed override void OnHandlerChanged()
 		{
 			base.OnHandlerChanged();
+#if IOS || MACCATALYST
             
 			// Any UIHoverGestureRecognizer already on the native view is disabled, so pointer
 			// hover raises no gesture on this canvas.
@@ -98,6 +102,7 @@ namespace Syncfusion.Maui.PdfViewer
 					}
 				}
 			}
+#endif
 		}
 
         public sealed override void OnTouch(PointerEventArgs e)

@@ -265,4 +265,74 @@ namespace Syncfusion.Maui.PdfViewer
         }
     }
 }
+#else
+namespace Syncfusion.Maui.PdfViewer
+{
+    // Without the platform glass effect, these views only keep the setting and report its changes.
+    internal partial class CustomGrid : Microsoft.Maui.Controls.Grid
+    {
+        private bool isLiquidGlassEffectEnabled;
+
+        public event EventHandler<bool>? IsLiquidGlassEffectEnabledChanged;
+
+        internal bool IsLiquidGlassEffectEnabled
+        {
+            get => isLiquidGlassEffectEnabled;
+            set
+            {
+                if (value != isLiquidGlassEffectEnabled)
+                {
+                    isLiquidGlassEffectEnabled = value;
+                    IsLiquidGlassEffectEnabledChanged?.Invoke(this, value);
+                }
+            }
+        }
+
+        internal double LiquidGlassCornerRadius { get; set; } = 34;
+    }
+
+    internal partial class CustomBorder : Microsoft.Maui.Controls.Border
+    {
+        private bool isLiquidGlassEffectEnabled;
+
+        public event EventHandler<bool>? IsLiquidGlassEffectEnabledChanged;
+
+        internal bool IsLiquidGlassEffectEnabled
+        {
+            get => isLiquidGlassEffectEnabled;
+            set
+            {
+                if (value != isLiquidGlassEffectEnabled)
+                {
+                    isLiquidGlassEffectEnabled = value;
+                    IsLiquidGlassEffectEnabledChanged?.Invoke(this, value);
+                }
+            }
+        }
+
+        internal double LiquidGlassCornerRadius { get; set; } = 34;
+    }
+
+    internal partial class CustomStackLayout : Microsoft.Maui.Controls.StackLayout
+    {
+        private bool isLiquidGlassEffectEnabled;
+
+        public event EventHandler<bool>? IsLiquidGlassEffectEnabledChanged;
+
+        internal bool IsLiquidGlassEffectEnabled
+        {
+            get => isLiquidGlassEffectEnabled;
+            set
+            {
+                if (value != isLiquidGlassEffectEnabled)
+                {
+                    isLiquidGlassEffectEnabled = value;
+                    IsLiquidGlassEffectEnabledChanged?.Invoke(this, value);
+                }
+            }
+        }
+
+        internal double LiquidGlassCornerRadius { get; set; }
+    }
+}
 #endif

@@ -13,3 +13,6 @@ namespace Syncfusion.Maui.PdfViewer.PageSize { internal static class NamespaceMa
 namespace Syncfusion.Maui.PdfViewer.ScrollViewCore { internal static class NamespaceMarker { } }
 namespace Syncfusion.PdfViewer.Base { internal static class NamespaceMarker { } }
 namespace Syncfusion.UI.Xaml.Viewer.Platform { internal static class NamespaceMarker { } }
+namespace Syncfusion.Maui.GridCommon { internal static class NamespaceMarker { } }
+namespace Syncfusion.Maui.Primitives { internal static class NamespaceMarker { } }
+namespace Syncfusion.Maui.Controls { internal static class NamespaceMarker { } }

@@ -11,6 +11,7 @@ using UIKit;
 #if ANDROID
 using AndroidX.DynamicAnimation;
 #endif
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

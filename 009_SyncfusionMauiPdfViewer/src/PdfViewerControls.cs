@@ -388,6 +388,57 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="newTheme">The new theme.</param>
         public void OnCommonThemeChanged(string oldTheme, string newTheme) { }
 
+        /// <summary>
+        /// Takes the list off the screen and tells listeners it closed.
+        /// </summary>
+        internal void Dismiss()
+        {
+            if (this.Parent is Layout layout)
+            {
+                layout.Children.Remove(this);
+            }
+
+            this.CloseRequested?.Invoke(this, EventArgs.Empty);
+        }
+    }
+    #endregion
+
+    #region ListBoxFormFieldListDialog
+    /// <summary>
+    /// Pop-up list for choosing values in a list box form field.
+    /// </summary>
+    internal sealed class ListBoxFormFieldListDialog : Grid
+    {
+        internal event EventHandler<EventArgs>? CloseRequested;
+
+        /// <summary>
+        /// Takes the list off the screen and tells listeners it closed.
+        /// </summary>
+        internal void Dismiss()
+        {
+            if (this.Parent is Layout layout)
+            {
+                layout.Children.Remove(this);
+            }
+
+            this.CloseRequested?.Invoke(this, EventArgs.Empty);
+        }
+    }
+    #endregion
+
+    #region FreeTextDialog
+    /// <summary>
+    /// Dialog in which the text of a free text annotation is typed.
+    /// </summary>
+    internal sealed class FreeTextDialog : DialogBase
+    {
+        internal FreeTextDialog()
+        {
+            this.Editor = new Editor { AutoSize = EditorAutoSizeOption.TextChanges, MinimumHeightRequest = 80 };
+            this.AddBody(this.Editor);
+        }
+
+        internal Editor Editor { get; }
     }
     #endregion
 

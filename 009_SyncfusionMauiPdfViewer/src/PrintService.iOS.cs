@@ -1,5 +1,7 @@
+#if IOS || MACCATALYST
 using Foundation;
 using UIKit;
+#endif
 
 namespace Syncfusion.Maui.PdfViewer
 {
@@ -21,6 +23,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void PrintDocument(Stream inputStream, Action<PrintStatus> onPrintTaskCompleted)
         {
+#if IOS || MACCATALYST
             // The shared controller and print info are reused, so each call overwrites the
             // settings from the previous print.
             var printController = UIPrintInteractionController.SharedPrintController;
@@ -50,6 +53,11 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 });
             }
+#else
+            // No print dialog without the platform: the job ends as not printed.
+            inputStream.Dispose();
+            onPrintTaskCompleted?.Invoke(PrintStatus.Cancelled);
+#endif
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Maui.Graphics;
 using Syncfusion.Maui.Core.Annotations;
 using Syncfusion.Maui.Core.Internals;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 
 namespace Syncfusion.Maui.PdfViewer
@@ -35,7 +36,7 @@ namespace Syncfusion.Maui.PdfViewer
         protected sealed override float StrokeThickness => redactionSettings.StrokeThickness * (float)AnnotationConstants.PageSizeMultiplier;
         protected sealed override float Opacity => 1;
         protected sealed override Color FillColor => redactionSettings.MarkerFillColor;
-        protected sealed override BorderStyle BorderStyle => BorderStyle.Solid;
+        protected sealed override Syncfusion.Maui.Core.Annotations.BorderStyle BorderStyle => Syncfusion.Maui.Core.Annotations.BorderStyle.Solid;
         #endregion
 
         #region Event

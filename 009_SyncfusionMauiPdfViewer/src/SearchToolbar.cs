@@ -5,5 +5,11 @@ namespace Syncfusion.Maui.PdfViewer
     /// </summary>
     internal sealed class SearchToolbar : Toolbar
     {
+        /// <summary>
+        /// Visibility toggles are ignored; the base class still records the new IsVisible value.
+        /// </summary>
+        internal sealed override void ChangeVisibility(bool e)
+        {
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Path = Microsoft.Maui.Controls.Shapes.Path;
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

@@ -6,6 +6,12 @@ namespace Syncfusion.Maui.PdfViewer
     internal sealed class ShapeAnnotationsToolbarView : Toolbar
     {
         /// <summary>
+        /// Visibility toggles are ignored; the base class still records the new IsVisible value.
+        /// </summary>
+        internal sealed override void ChangeVisibility(bool e)
+        {
+        }
+        /// <summary>
         /// Neither indicator is assigned in this class, so check both for null before use.
         /// </summary>
         internal Grid? ScrollableIndicatorEnd;

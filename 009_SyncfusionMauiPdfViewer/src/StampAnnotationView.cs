@@ -3,8 +3,10 @@ using Syncfusion.Maui.PdfViewer;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+#if IOS || MACCATALYST
 using CoreGraphics;
 using UIKit;
+#endif
 
 namespace Syncfusion.Maui.PdfViewer
 {
@@ -236,6 +238,7 @@ namespace Syncfusion.Maui.PdfViewer
             // To fix this, we are introducing a small delay before capturing the image.
             await Task.Delay(100);
 
+#if IOS || MACCATALYST
             if (Annotation is StampAnnotation stamp)
             {
                 UIView? view = stamp.View?.Handler?.PlatformView as UIView;
@@ -277,11 +280,13 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
             }
+#endif
         }
 
         internal async void CaptureImage()
         {
             await Task.Delay(100);
+#if IOS || MACCATALYST
             // This path only applies to stamps whose view is a Border with a Label inside. Only
             // the label is rendered, and it must already have a native view.
             if (Annotation is StampAnnotation stamp && stamp.View is Microsoft.Maui.Controls.Border border &&
@@ -318,6 +323,7 @@ namespace Syncfusion.Maui.PdfViewer
                     stamp.Stream = stream;
                 }
             }
+#endif
         }
     }
 }

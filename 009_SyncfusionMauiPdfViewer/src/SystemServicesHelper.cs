@@ -15,7 +15,11 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // Any failure querying VoiceOver is reported as off, so callers always get a
                 // value.
+#if IOS || MACCATALYST
                 return UIKit.UIAccessibility.IsVoiceOverRunning;
+#else
+                return false;
+#endif
             }
             catch (Exception)
             {

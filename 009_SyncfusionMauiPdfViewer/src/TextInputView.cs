@@ -64,6 +64,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // The platform settings below apply only when the handler is an EditorHandler, not
                 // an EntryHandler.
+#if IOS || MACCATALYST
                 if (!(this.Handler is EntryHandler))
                 {
                         if (this.Handler is EditorHandler editorHandler && this.textField != null)
@@ -77,6 +78,7 @@ namespace Syncfusion.Maui.PdfViewer
                                 }
                         }
                 }
+#endif
                 if (this.textField != null)
                         this.Text = this.textField.Text;
             }

@@ -1,6 +1,7 @@
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Themes;
 using System;
+using PropertyChangingEventArgs = Microsoft.Maui.Controls.PropertyChangingEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

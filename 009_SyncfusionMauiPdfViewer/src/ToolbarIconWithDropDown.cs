@@ -1,5 +1,6 @@
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Themes;
+using PropertyChangingEventArgs = Microsoft.Maui.Controls.PropertyChangingEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer
 {

@@ -14,11 +14,13 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // A zoom factor of exactly 1 leaves the existing scale untouched; otherwise the native
             // view renders at the zoom factor as its scale so zoomed content stays sharp.
+#if IOS || MACCATALYST
             if (ZoomFactor != 1.0 && view?.Handler != null &&
                 view?.Handler?.PlatformView is UIKit.UIView platformView)
             {
                 platformView.ContentScaleFactor = (nfloat)ZoomFactor;
             }
+#endif
         }
     }
 }

@@ -3,6 +3,7 @@ using Syncfusion.Maui.Core.Annotations;
 using Syncfusion.Maui.Core.Internals;
 using System;
 using System.Linq;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 namespace Syncfusion.Maui.PdfViewer.Annotations
 {

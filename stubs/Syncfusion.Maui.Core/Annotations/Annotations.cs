@@ -480,7 +480,7 @@ namespace Syncfusion.Maui.Core.Annotations
 
         public event EventHandler<InkErasedEventArgs> InkErased;
 
-        public double ZoomFactor { get; set; } = 1;
+        internal virtual float ZoomFactor => 1;
 
         public InteractiveGraphicsView SelectedView { get; private set; }
 

@@ -1,0 +1,16 @@
+// Stand-in for the control vendor's shape canvas: the tap hooks a PDF page's canvas overrides for polygon and polyline drawing.
+using Syncfusion.Maui.Core.Internals;
+
+namespace Syncfusion.Maui.Core.Annotations
+{
+    public partial class ShapeCanvas
+    {
+        /// <summary>Whether the tap that adds a polygon or polyline point landed on the page where the shape began.</summary>
+        internal virtual bool IsTappedOnSamePage(TapEventArgs e) => true;
+
+        /// <summary>Forgets the page of the shape being drawn.</summary>
+        internal virtual void ResetTappedPageNumber(TapEventArgs e)
+        {
+        }
+    }
+}
