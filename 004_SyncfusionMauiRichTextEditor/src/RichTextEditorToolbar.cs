@@ -108,7 +108,7 @@ namespace Syncfusion.Maui.RichTextEditor
         #region Constructor
         internal RichTextEditorToolbar()
         {
-            this.InitializeThemeResources("SfRichTextEditorTheme");
+            ThemeElement.InitializeThemeResources(this, "SfRichTextEditorTheme");
             this.SetDynamicResource(ToolbarCornerRadiusProperty, "SfRichTextEditorToolbarCornerRadius");
             this.SetDynamicResource(ToolbarSelectionCornerRadiusProperty, "SfRichTextEditorToolbarSelectionCornerRadius");
             this.SetDynamicResource(GlassBackgroundProperty, "SfRichTextEditorGlassBackground");
@@ -222,7 +222,7 @@ namespace Syncfusion.Maui.RichTextEditor
                 BackgroundColor = Colors.Transparent,
                 VerticalOptions = Microsoft.Maui.Controls.LayoutOptions.Center,
                 HorizontalOptions = Microsoft.Maui.Controls.LayoutOptions.Start,
-                SelectionMode = ToolbarSelectionMode.Transparent,
+                SelectionMode = ToolbarSelectionMode.Multiple,
                 SelectionCornerRadius = ToolbarSelectionCornerRadius,
                 CornerRadius = ToolbarCornerRadius
             };
@@ -919,7 +919,7 @@ namespace Syncfusion.Maui.RichTextEditor
             }
         }
 
-        private async void OnCodeBlockSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private async void OnCodeBlockSelectionChanged(object sender, Syncfusion.Maui.Inputs.SelectionChangedEventArgs e)
         {
             if (_isUpdatingCodeBlockDropdownUI)
             {
@@ -1246,7 +1246,7 @@ namespace Syncfusion.Maui.RichTextEditor
             fontFamilyText.SetBinding(SemanticProperties.DescriptionProperty,
                 new Binding("Text",
                             BindingMode.Default,
-                            "FontFamily {0} Selected",
+                            stringFormat: "FontFamily {0} Selected",
                             source: fontFamilyText));
             SemanticProperties.SetDescription(iconButtons, "FontFamily Dropdown Button Double Tap To Open As Popup");
 
@@ -1353,7 +1353,7 @@ namespace Syncfusion.Maui.RichTextEditor
             fontSizeText.SetBinding(SemanticProperties.DescriptionProperty,
                 new Binding("Text",
                     BindingMode.Default,
-                    "FontSize {0} Selected",
+                    stringFormat: "FontSize {0} Selected",
                     source: fontSizeText));
             SemanticProperties.SetDescription(iconButtons, "FontSize Dropdown Button Double Tap To Open As Popup");
             _fontSizeComboBox.CustomView = customView;
@@ -1524,7 +1524,7 @@ namespace Syncfusion.Maui.RichTextEditor
             alignmentIcon.SetBinding(SemanticProperties.DescriptionProperty,
                 new Binding("SelectedItem.Value",
                         BindingMode.Default,
-                        "Alignment {0} Selected",
+                        stringFormat: "Alignment {0} Selected",
                         source: _alignmentComboBox));
             SemanticProperties.SetDescription(iconButtons, "Alignments Dropdown Button Double Tap To Open As Popup");
             _alignmentComboBox.CustomView = customView;
@@ -1681,7 +1681,7 @@ namespace Syncfusion.Maui.RichTextEditor
             headingStyleText.SetBinding(SemanticProperties.DescriptionProperty,
             new Binding("Text",
                         BindingMode.Default,
-                        "HeadingStyle {0} Selected",
+                        stringFormat: "HeadingStyle {0} Selected",
                         source: headingStyleText));
             SemanticProperties.SetDescription(iconButtons, "HeadingStyle Dropdown Button Double Tap To Open As Popup");
             _headingStyleComboBox.CustomView = customView;
@@ -1739,7 +1739,7 @@ namespace Syncfusion.Maui.RichTextEditor
         }
 
 
-        private void OnFontFamilySelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void OnFontFamilySelectionChanged(object sender, Syncfusion.Maui.Inputs.SelectionChangedEventArgs e)
         {
             if (_isUpdatingFontControls || _editorRef?.TryGetTarget(out var editor) != true)
             {
@@ -1756,7 +1756,7 @@ namespace Syncfusion.Maui.RichTextEditor
 
         }
 
-        private void OnFontSizeSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void OnFontSizeSelectionChanged(object sender, Syncfusion.Maui.Inputs.SelectionChangedEventArgs e)
         {
             if (_isUpdatingFontControls || _editorRef?.TryGetTarget(out var editor) != true)
             {
@@ -1770,7 +1770,7 @@ namespace Syncfusion.Maui.RichTextEditor
             RestoreEditorFocusAfterFontSelectionAsync(editor!);
         }
 
-        private void OnAlignmentSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void OnAlignmentSelectionChanged(object sender, Syncfusion.Maui.Inputs.SelectionChangedEventArgs e)
         {
             if (_isUpdatingFontControls || _editorRef?.TryGetTarget(out var editor) != true)
             {
@@ -2281,7 +2281,7 @@ namespace Syncfusion.Maui.RichTextEditor
         private static void Bind(SfRichTextEditor editor, SfToolbar toolbar)
         {
             if (toolbar == null) return;
-            toolbar.SetBinding(SfToolbar.IsLiquidGlassEnabledProperty, new Binding("EnableLiquidGlassEffect", BindingMode.Default, source: editor));
+            toolbar.SetBinding(SfToolbar.EnableLiquidGlassEffectProperty, new Binding("EnableLiquidGlassEffect", BindingMode.Default, source: editor));
         }
 
         void IThemeElement.OnControlThemeChanged(string oldTheme, string newTheme)
@@ -2424,7 +2424,7 @@ namespace Syncfusion.Maui.RichTextEditor
             return maxWidth;
         }
 
-        private void OnHeadingStyleSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void OnHeadingStyleSelectionChanged(object sender, Syncfusion.Maui.Inputs.SelectionChangedEventArgs e)
         {
             if (_isUpdatingFontControls || _editorRef?.TryGetTarget(out var editor) != true)
             {

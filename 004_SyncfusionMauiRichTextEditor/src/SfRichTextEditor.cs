@@ -24,8 +24,8 @@ using Syncfusion.Maui.Inputs;
 using Syncfusion.Maui.Popup;
 using Syncfusion.Maui.Themes;
 using Syncfusion.Maui.Toolbar;
-using HorizontalAlignment = Microsoft.Maui.Controls.HorizontalAlignment;
 #if ANDROID || __IOS__ || __MACCATALYST__
+using HorizontalAlignment = Microsoft.Maui.Controls.HorizontalAlignment;
 using Path = System.IO.Path;
 using ContentView = Microsoft.Maui.Controls.ContentView;
 using Label = Microsoft.Maui.Controls.Label;
@@ -790,11 +790,13 @@ namespace Syncfusion.Maui.RichTextEditor
                 InvalidateMeasure();
 
                 HideScrollBar();
+#if __IOS__ || __MACCATALYST__
                 var platformWebView = _webView?.Handler?.PlatformView as WebKit.WKWebView;
                 if (platformWebView != null)
                 {
                     platformWebView.ScrollView.ShowsVerticalScrollIndicator = false;
                 }
+#endif
 
                 // Update scrolling based on content overflow
                 var shouldEnableScrolling = ((contentHeight > (MaximumHeightRequest - totalBorderValue)) || (contentHeight > (HeightRequest - totalBorderValue))) && MaximumHeightRequest > MinimumHeightRequest;
@@ -815,11 +817,13 @@ namespace Syncfusion.Maui.RichTextEditor
                     ShowScrollbar();
                 }
 
+#if __IOS__ || __MACCATALYST__
                 var platformWebView = _webView?.Handler?.PlatformView as WebKit.WKWebView;
                 if (platformWebView != null)
                 {
                     platformWebView.ScrollView.ShowsVerticalScrollIndicator = true;
                 }
+#endif
             }
         }
 
@@ -3034,6 +3038,7 @@ namespace Syncfusion.Maui.RichTextEditor
             }
 
             var handlerName = $"RichTextEditor_BgColor_{this.GetHashCode()}";
+#if __IOS__ || __MACCATALYST__
             WebViewHandler.Mapper.PrependToMapping(handlerName, (handler, view) =>
             {
                 if (view == this._webView)
@@ -3042,15 +3047,18 @@ namespace Syncfusion.Maui.RichTextEditor
                     handler.PlatformView.BackgroundColor = ColorUtilities.ToUIColor((Color)newValue);
                 }
             });
+#endif
         }
 
         private void UpdateWebViewBackgroundColor(View webView, object newValue)
         {
+#if __IOS__ || __MACCATALYST__
             if ((webView.Handler as IElementHandler)?.PlatformView is WebKit.WKWebView platformWebView)
             {
                 platformWebView.BackgroundColor = ColorUtilities.ToUIColor((Color)newValue);
                 platformWebView.Opaque = false;
             }
+#endif
         }
 
         /// <summary>

@@ -82,7 +82,7 @@ namespace Syncfusion.Maui.RichTextEditor
 
             if (_editorRef != null && _editorRef.TryGetTarget(out var editor))
             {
-                this.PopupStyle.SetBinding(PopupStyle.PopupBackgroundProperty, new Binding(nameof(ToolbarSettings.BackgroundColor), source: editor.ToolbarSettings));
+                this.PopupStyle.SetBinding(PopupStyle.PopupBackgroundProperty, new Binding(nameof(RichTextEditorToolbarSettings.BackgroundColor), source: editor.ToolbarSettings));
                 this.SetBinding(SfPopup.EnableLiquidGlassEffectProperty, new Binding(nameof(SfRichTextEditor.EnableLiquidGlassEffect), source: editor));
             }
 
@@ -138,9 +138,9 @@ namespace Syncfusion.Maui.RichTextEditor
 
             if (_editorRef != null && _editorRef.TryGetTarget(out var editor))
             {
-                label!.SetBinding(Label.TextColorProperty, new Binding(nameof(ToolbarSettings.TextColor), source: editor.ToolbarSettings));
+                label!.SetBinding(Label.TextColorProperty, new Binding(nameof(RichTextEditorToolbarSettings.TextColor), source: editor.ToolbarSettings));
                 if (!string.IsNullOrEmpty(text) && textLabel != null)
-                    textLabel.SetBinding(Label.TextColorProperty, new Binding(nameof(ToolbarSettings.TextColor), source: editor.ToolbarSettings));
+                    textLabel.SetBinding(Label.TextColorProperty, new Binding(nameof(RichTextEditorToolbarSettings.TextColor), source: editor.ToolbarSettings));
             }
 
             var item = new TouchManager

@@ -32,7 +32,7 @@ namespace Syncfusion.Maui.RichTextEditor
         #region Constructor
         internal TableDimensionInputPopup(WeakReference<SfRichTextEditor> editorRef)
         {
-            this.InitializeThemeResources("SfRichTextEditorTheme");
+            ThemeElement.InitializeThemeResources(this, "SfRichTextEditorTheme");
             this.SetDynamicResource(GlassBackgroundProperty, $"{StaticResourceKey.SfRichTextEditorGlassBackground}");
             _editorRef = editorRef;
 
@@ -141,7 +141,7 @@ namespace Syncfusion.Maui.RichTextEditor
             };
             if (_editorRef != null && _editorRef.TryGetTarget(out var editor1) && editor1.ToolbarSettings != null)
             {
-                hintLabelStyle.SetBinding(LabelStyle.TextColorProperty, new Microsoft.Maui.Controls.Binding(nameof(ToolbarSettings.TextColor), source: editor1.ToolbarSettings));
+                hintLabelStyle.SetBinding(LabelStyle.TextColorProperty, new Microsoft.Maui.Controls.Binding(nameof(RichTextEditorToolbarSettings.TextColor), source: editor1.ToolbarSettings));
             }
             inputLayout.HintLabelStyle = hintLabelStyle;
             return inputLayout;

@@ -106,8 +106,8 @@ namespace Syncfusion.Maui.RichTextEditor
                     if (_editorRef != null && _editorRef.TryGetTarget(out var editor))
                     {
                         // Bind highlight colors.
-                        cell.SetBinding(TableSelectionCell.HighlightedCellColorProperty, new Binding(nameof(ToolbarSettings.TableCellSelectionColor), source: editor));
-                        cell.SetBinding(TableSelectionCell.NormalCellColorProperty, new Binding(nameof(ToolbarSettings.TableCellColor), source: editor));
+                        cell.SetBinding(TableSelectionCell.HighlightedCellColorProperty, new Binding(nameof(SfRichTextEditor.TableCellSelectionColor), source: editor));
+                        cell.SetBinding(TableSelectionCell.NormalCellColorProperty, new Binding(nameof(SfRichTextEditor.TableCellColor), source: editor));
                     }
                     // Set binding context with row and column indices.
                     cell.BindingContext = new Tuple<int, int>(row + 1, col + 1);
@@ -147,7 +147,7 @@ namespace Syncfusion.Maui.RichTextEditor
             if (_editorRef != null && _editorRef.TryGetTarget(out var editor1) && editor1.ToolbarSettings != null)
             {
                 dimensionLabel.SetDynamicResource(Label.TextColorProperty, $"{StaticResourceKey.SfRichTextToolbarTableContextTextColor}");
-                horizontalDivider.SetBinding(BoxView.ColorProperty, new Binding(nameof(ToolbarSettings.SeparatorColor), source: editor1.ToolbarSettings));
+                horizontalDivider.SetBinding(BoxView.ColorProperty, new Binding(nameof(RichTextEditorToolbarSettings.SeparatorColor), source: editor1.ToolbarSettings));
                 insertIcon.SetDynamicResource(Label.TextColorProperty, $"{StaticResourceKey.SfRichTextToolbarTableContextIconColor}");
                 insertText.SetDynamicResource(Label.TextColorProperty, $"{StaticResourceKey.SfRichTextToolbarTableContextTextColor}");
             }

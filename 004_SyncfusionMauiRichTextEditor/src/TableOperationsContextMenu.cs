@@ -53,7 +53,7 @@ namespace Syncfusion.Maui.RichTextEditor
         {
             // Theme resources must be loaded before the dynamic resource is set, or the corner
             // radius key has nothing to resolve from.
-            this.InitializeThemeResources("SfRichTextEditorTheme");
+            ThemeElement.InitializeThemeResources(this, "SfRichTextEditorTheme");
             this.SetDynamicResource(ToolbarSelectionCornerRadiusProperty, "SfRichTextEditorToolbarSelectionCornerRadius");
             _tableManager = tableManager;
             _editorRef = tableManager._editorRef;
