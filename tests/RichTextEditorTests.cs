@@ -1,0 +1,43 @@
+using Syncfusion.Maui.RichTextEditor;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+public class RichTextEditorTests
+{
+    [Fact]
+    public void History_UndoesAndRedoesFormatSteps_BatchesTyping_AndHyperlinksAreValidated()
+    {
+        using var history = new BatchedUndoRedoManager();
+        history.RecordAction(new EditorAction(ActionType.FormatChange, "<p>a b</p>", "<p><b>a</b> b</p>", 0, 1, "bold"));
+        history.RecordAction(new EditorAction(ActionType.TextInsert, "<p><b>a</b> b</p>", "<p><b>a</b> bc</p>", 3, 4, null));
+        history.RecordAction(new EditorAction(ActionType.TextInsert, "<p><b>a</b> bc</p>", "<p><b>a</b> bcd</p>", 4, 5, null));
+
+        // The two keystrokes are one step: undo goes back over both at once.
+        var typing = history.Undo();
+        Assert.Equal(ActionType.TextInsert, typing.PrimaryActionType);
+        Assert.Equal(2, typing.ActionCount);
+        Assert.Equal("<p><b>a</b> b</p>", typing.CreateBatchAction().BeforeContent);
+
+        var bold = history.Undo();
+        Assert.Equal("<p>a b</p>", bold.CreateBatchAction().BeforeContent);
+        Assert.False(history.CanUndo);
+        Assert.Null(history.Undo());
+
+        Assert.Equal("<p><b>a</b> b</p>", history.Redo().CreateBatchAction().AfterContent);
+        Assert.True(history.CanRedo);
+
+        // A new action after an undo drops what could have been redone.
+        history.RecordAction(new EditorAction(ActionType.FormatChange, "<p><b>a</b> b</p>", "<p><b>a</b> <i>b</i></p>", 2, 3, "italic"));
+        Assert.False(history.CanRedo);
+        Assert.Equal("italic", history.Undo().Data);
+
+        Assert.True(HyperlinkManager.ValidateUrl("https://example.com/path?q=1"));
+        Assert.True(HyperlinkManager.ValidateUrl("www.example.com"));
+        Assert.True(HyperlinkManager.ValidateUrl("mailto:someone@example.com"));
+        Assert.False(HyperlinkManager.ValidateUrl("javascript:alert(1)"));
+        Assert.False(HyperlinkManager.ValidateUrl("two words"));
+        Assert.False(HyperlinkManager.ValidateUrl("   "));
+        Assert.False(HyperlinkManager.ValidateUrl("http://"));
+    }
+}
