@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Reflection;
 using RensaTix.Helpers;
 using RensaTix.Services;
-using static RensaTix.Helpers.FileProvider;
 using DravaRen.Helpers;
 using RensaTix.Views.Common;
 using RensaTix.Views.UserManagement;

@@ -115,6 +115,7 @@ public static class MauiProgram
             return new Services.RuntimeFontService(fontRegistrar, fontManager);
         });
 
+        builder.Services.AddSingleton<Services.IPushRensaTixNotificationActionService, Services.PushRensaTixNotificationActionService>();
         builder.Services.AddSingleton<Helpers.OpenAiImageHelper>(sp =>
         {
             var endpoint = "https://image-service.example/";

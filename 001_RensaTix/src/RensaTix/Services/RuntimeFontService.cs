@@ -1,7 +1,11 @@
+#if IOS || MACCATALYST
 using Foundation;
+#endif
 using Microsoft.Maui;
 using Microsoft.Maui.Storage;
+#if IOS || MACCATALYST
 using CoreText;
+#endif
 
 namespace RensaTix.Services;
 
@@ -42,6 +46,7 @@ public sealed class RuntimeFontService : IRuntimeFontService
             var localPath = Path.Combine(FileSystem.AppDataDirectory, $"{file}{ext}");
             await File.WriteAllBytesAsync(localPath, bytes, ct);
 
+#if IOS || MACCATALYST
             var url = NSUrl.FromFilename(localPath);
             NSError? err = CoreText.CTFontManager.RegisterFontsForUrl(url, CoreText.CTFontManagerScope.Process);
 
@@ -49,6 +54,7 @@ public sealed class RuntimeFontService : IRuntimeFontService
             {
                 return null;
             }
+#endif
 
             // 4) MAUI 폰트 매니저가 파일을 인지하도록 등록 (이름은 확장자 제외 파일명)
             _fontRegistrar.Register(localPath, alias);

@@ -29,8 +29,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
-using static RensaTix.Services.ObroLixFriendsAccessService;
-using static VelleRio.CloudService.Azure.TableDataEntity.BlogItemEntity;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace RensaTix.ViewModel

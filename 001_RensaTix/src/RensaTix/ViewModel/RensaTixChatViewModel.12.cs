@@ -17,9 +17,7 @@ using RensaTix.Helpers;
 using System.Runtime.CompilerServices;
 using static Microsoft.Maui.Storage.FileSystem;
 using RensaTix.Services;
-using libExamples.Responses;
 using System.Text.RegularExpressions;
-using GmsPlaceOption = RensaTix.Model.GmsPlaceOption;
 using CommunityToolkit.Maui.Alerts;
 
 namespace RensaTix.ViewModel;

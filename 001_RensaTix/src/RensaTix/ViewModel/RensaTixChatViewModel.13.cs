@@ -11,10 +11,8 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Dispatching;
 using RensaTix.Model;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using IGTs;
 using Syncfusion.Maui.Toolkit.Chat;
 using Azure.Storage.Blobs;
-using MauiAppDataStore;
 
 namespace RensaTix.ViewModel
 {

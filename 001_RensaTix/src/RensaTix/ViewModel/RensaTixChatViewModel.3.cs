@@ -24,7 +24,6 @@ using System;
 
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
-using Azure.Messaging.WebPubSub.Client;
 
 namespace RensaTix.ViewModel
 {

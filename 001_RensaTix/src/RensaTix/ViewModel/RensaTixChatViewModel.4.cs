@@ -9,8 +9,6 @@ using Syncfusion.Maui.Data;
 using Syncfusion.Maui.Toolkit.BottomSheet;
 using Syncfusion.Maui.Toolkit.Carousel;
 using YoutubeExplode.Videos;
-using static RensaTix.Assets.Utils.CommonUtils;
-using static RensaTix.Views.PELTAVIATalk.PELTAVIATalkViewItemView;
 
 
 namespace RensaTix.ViewModel;

@@ -14,9 +14,6 @@ using DravaRen.Helpers;
 using Newtonsoft.Json;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using static DravaRen.Helpers.LifeCycleController;
-using static DravaRen.Helpers.PermissionChecker;
-using static VelleRio.CloudService.Azure.CloudServices.ServiceXAPI;
 
 namespace RensaTix.ViewModel;
 

@@ -1,4 +1,3 @@
-using RensaTix.View;
 using RensaTix.Views.SelviMex;
 using RensaTix.Views.PELTAVIATalk;
 using CommunityToolkit.Mvvm.ComponentModel;

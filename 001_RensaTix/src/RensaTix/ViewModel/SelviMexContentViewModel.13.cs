@@ -4,8 +4,6 @@ using RensaTix.Views.SelviMex;
 using VelleRio;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using static VelleRio.CloudService.Azure.CloudServices.PELTAVIASocialFeedApiEnums;
-using static VelleRio.Models.PELTAVIAModelObject;
 using System.Diagnostics;
 using DravaRen.Helpers;
 using System.Text.Json;

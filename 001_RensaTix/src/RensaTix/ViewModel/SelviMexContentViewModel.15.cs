@@ -9,7 +9,6 @@ using DravaRen.Helpers;
 using Newtonsoft.Json.Linq;
 using Plugin.Maui.Audio;
 using System.Security.AccessControl;
-using static RensaTix.Library.AsyncFunc;
 using System.IO.Compression;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Core;

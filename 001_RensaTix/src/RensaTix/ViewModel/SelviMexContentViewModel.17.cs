@@ -9,7 +9,6 @@ using VelleRio.CloudService.Azure;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using DravaRen.Data;
-using Helpers;
 using DravaRen.Helpers;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using static VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using AuthService.Model.User;
 using System.Diagnostics;
 using static DravaRen.Helpers.Utility;
 using DravaRen.Data;

@@ -13,8 +13,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using static RensaTix.SubViews.Stem;
-using static RensaTix.Views.SelviMex.CollectionOperationPageViewModel;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace RensaTix.ViewModel

@@ -17,7 +17,6 @@ using Microsoft.Maui.Graphics;
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.TreeView;
 using Application = Microsoft.Maui.Controls.Application;
-using ApplicationModel = RensaTix.Data.ApplicationModel;
 using Color = Microsoft.Maui.Graphics.Color;
 using IQueryAttributable = Microsoft.Maui.Controls.IQueryAttributable;
 using LayoutOptions = Microsoft.Maui.Controls.LayoutOptions;

@@ -40,11 +40,6 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks.Dataflow;
 using static Azure.Core.HttpHeader;
-using static RensaTix.ViewModel.ChatEntryViewModel;
-using static RensaTix.ViewModel.DigitalBrainConversationViewModel;
-using static RensaTix.ViewModel.DigitalBrainConversationViewModelV2;
-using static RensaTix.ViewModel.ExecuteBucketViewModel;
-using static DravaRen.ViewModel.DigitalBrainTaskViewModel;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace RensaTix.ViewModel

@@ -4,7 +4,6 @@ using CommunityToolkit.Maui.Views;
 using RensaTix.ViewModel;
 using Microsoft.Maui.Layouts;
 using CommunityToolkit.Maui.Behaviors;
-using MessagingCenter = RensaTix.MessagingCenter;
 using Syncfusion.Maui.Inputs;
 using CommunityToolkit.Maui.Views;
 using DravaRen.Helpers;
@@ -20,8 +19,6 @@ using Android.Widget;
 #if TEST_SIMULATION
 using DravaRen.Simulation.OPC;
 #else
-using OpcIN;
-using OpcOut;
 #endif
 namespace RensaTix.Views.PELTAVIAMessage;
 

@@ -18,7 +18,6 @@ using FFImageLoading.Extensions;
 using Microsoft.Maui.ApplicationModel;
 using System.Text.Json;
 using System.ClientModel;
-using Structs = RensaTix.Definitions.PELTAVIA.SelviMex.BookContentEditor.Structs;
 
 namespace RensaTix.Views.SelviMex;
 

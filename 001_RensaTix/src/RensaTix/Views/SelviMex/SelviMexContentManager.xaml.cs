@@ -1,6 +1,5 @@
 using System.Diagnostics;
 
-using RensaTix.Data;
 using RensaTix.Models;
 using RensaTix.Services;
 using RensaTix.ViewModel;
