@@ -91,106 +91,107 @@ namespace RensaTix.ViewModel
                 }
             }
         }
-        [ObservableProperty]
-        public partial bool IsChapterBook { get; set; } = false;
+        // These properties are declared once, as fields in SelviMexContentViewModel.cs.
+//        [ObservableProperty]
+//        public partial bool IsChapterBook { get; set; } = false;
                     
-        [ObservableProperty]
-        public partial int ChapterIndex { get; set; } = 0;
+//        [ObservableProperty]
+//        public partial int ChapterIndex { get; set; } = 0;
 
-        [ObservableProperty]
-        public partial string ChapterIndexText { get; set; } = "";
+//        [ObservableProperty]
+//        public partial string ChapterIndexText { get; set; } = "";
 
-        [ObservableProperty]
-        public partial bool IsEditorMode { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsEditorMode { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool IsPageMode { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsPageMode { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool IsLinkMode { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsLinkMode { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool CanTitleEditable { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool CanTitleEditable { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool EnableSelviMexChat { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool EnableSelviMexChat { get; set; } = false;
 
-        [ObservableProperty]
-        public partial double CollectionViewWidth { get; set; }
+//        [ObservableProperty]
+//        public partial double CollectionViewWidth { get; set; }
 
-        [ObservableProperty]
-        public partial double CollectionViewHeight { get; set; }
+//        [ObservableProperty]
+//        public partial double CollectionViewHeight { get; set; }
 
-        [ObservableProperty]
-        public partial Microsoft.Maui.Graphics.Color BookItemSpaceColor { get; set; } 
+//        [ObservableProperty]
+//        public partial Microsoft.Maui.Graphics.Color BookItemSpaceColor { get; set; } 
 
-        [ObservableProperty]
-        public partial int BookItemSpacing { get; set; } = 2;
+//        [ObservableProperty]
+//        public partial int BookItemSpacing { get; set; } = 2;
 
-        /// <summary>
-        /// EditModeIcon and EditModeText start as a pair: close icon with "닫기".
-        /// </summary>
-        [ObservableProperty]
-        public partial string EditModeIcon { get; set; } = MaterialSymbolIcon.Close;
+//        /// <summary>
+//        /// EditModeIcon and EditModeText start as a pair: close icon with "닫기".
+//        /// </summary>
+//        [ObservableProperty]
+//        public partial string EditModeIcon { get; set; } = MaterialSymbolIcon.Close;
 
-        [ObservableProperty]
-        public partial string EditModeText { get; set; } = "닫기";
+//        [ObservableProperty]
+//        public partial string EditModeText { get; set; } = "닫기";
 
-        [ObservableProperty]
-        public partial bool IsContentEditorEnable { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsContentEditorEnable { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool EnableSelviMexItemMoveable { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool EnableSelviMexItemMoveable { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool HasEditingTool { get; set; } = false;
-        [ObservableProperty]
-        public partial bool HasToCData { get; set; } = false;
-        [ObservableProperty]
-        public partial bool IsBusy { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool HasEditingTool { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool HasToCData { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsBusy { get; set; } = false;
 
-        /// <summary>
-        /// ItemProgIndex and ItemProgMax hold progress as a count against a total; both start at 0.
-        /// </summary>
-        [ObservableProperty]
-        public partial int ItemProgIndex { get; set; } = 0;
+//        /// <summary>
+//        /// ItemProgIndex and ItemProgMax hold progress as a count against a total; both start at 0.
+//        /// </summary>
+//        [ObservableProperty]
+//        public partial int ItemProgIndex { get; set; } = 0;
 
-        [ObservableProperty]
-        public partial int ItemProgMax { get; set; } = 0;
+//        [ObservableProperty]
+//        public partial int ItemProgMax { get; set; } = 0;
 
-        [ObservableProperty]
-        public partial bool IsToCOpen { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsToCOpen { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool HasToCButton { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool HasToCButton { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool IsBookItemEditMenuOpen { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsBookItemEditMenuOpen { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool IsAdvancedEditMenuOpen { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsAdvancedEditMenuOpen { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool IsSelectedItemEditMenuOpen { get; set; } = false;
-        [ObservableProperty]
-        public partial bool IsMainMenuOpen { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsSelectedItemEditMenuOpen { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsMainMenuOpen { get; set; } = false;
        
-        [ObservableProperty]
-        public partial bool IsHomeButtonEnable { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsHomeButtonEnable { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool IsGoBackButtonEnable { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsGoBackButtonEnable { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool IsGoForwardButtonEnable { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool IsGoForwardButtonEnable { get; set; } = false;
 
-        [ObservableProperty]
-        public partial string TitleText { get; set; }
+//        [ObservableProperty]
+//        public partial string TitleText { get; set; }
 
-        [ObservableProperty]
-        public partial bool ReloadIt { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool ReloadIt { get; set; } = false;
 
-        [ObservableProperty]
-        public partial bool CanEditable { get; set; } = false;
+//        [ObservableProperty]
+//        public partial bool CanEditable { get; set; } = false;
     }
 }

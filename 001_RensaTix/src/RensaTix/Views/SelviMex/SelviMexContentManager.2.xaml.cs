@@ -7,9 +7,10 @@ public partial class SelviMexContentManager : ContentPage, IQueryAttributable
 	/// <summary>
 	/// Must run before any named XAML element is used.
 	/// </summary>
-	public SelviMexContentManager()
-	{
-		InitializeComponent();
-	}
+	// Constructor built once, in SelviMexContentManager.xaml.cs.
+//	public SelviMexContentManager()
+//	{
+//		InitializeComponent();
+//	}
 	
 }

@@ -23,34 +23,35 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexContentManager : ContentPage, IQueryAttributable
 {
-  public void ApplyQueryAttributes(IDictionary<string, object> query)
-  {
-    // The query must contain a "ViewModel" key, or the indexer throws. A value of any other type
-    // leaves BindingContext null.
-    BindingContext = query["ViewModel"] as SelviMexContentEditorViewModel;
+  // ApplyQueryAttributes is built once, in SelviMexContentManager.xaml.cs.
+//  public void ApplyQueryAttributes(IDictionary<string, object> query)
+//  {
+//    // The query must contain a "ViewModel" key, or the indexer throws. A value of any other type
+//    // leaves BindingContext null.
+//    BindingContext = query["ViewModel"] as SelviMexContentEditorViewModel;
 
-    // This cast is not null-checked, so a missing or mistyped view model throws here.
-    if ((BindingContext as SelviMexContentEditorViewModel).IsCVBuilderEntryPoint)
-    {
-      // These buttons stay visible outside the résumé-builder flow.
-      ReviewButton.IsVisible = false;
-      AnalyzeButton.IsVisible = false;
-      NewBookContentButton.IsVisible = false;
+//    // This cast is not null-checked, so a missing or mistyped view model throws here.
+//    if ((BindingContext as SelviMexContentEditorViewModel).IsCVBuilderEntryPoint)
+//    {
+//      // These buttons stay visible outside the résumé-builder flow.
+//      ReviewButton.IsVisible = false;
+//      AnalyzeButton.IsVisible = false;
+//      NewBookContentButton.IsVisible = false;
 
-      // Handlers are attached only in the résumé-builder flow, and later on the main thread, so
-      // events raised before this callback runs are not received. Each call adds one more
-      // subscription per event.
-      Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(() =>
-      {
-        // Ligaciones de eventos desde el contexto de enlace
-        if (BindingContext is SelviMexContentEditorViewModel viewModel)
-        {
-          viewModel.TransferModeRequested += ViewModel_TransferModeRequested;
-          viewModel.NavigateRequested += ViewModel_NavigateRequested;
-          viewModel.PropertyChanged += ViewModel_PropertyChanged;
-        }
-      });
+//      // Handlers are attached only in the résumé-builder flow, and later on the main thread, so
+//      // events raised before this callback runs are not received. Each call adds one more
+//      // subscription per event.
+//      Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(() =>
+//      {
+//        // Ligaciones de eventos desde el contexto de enlace
+//        if (BindingContext is SelviMexContentEditorViewModel viewModel)
+//        {
+//          viewModel.TransferModeRequested += ViewModel_TransferModeRequested;
+//          viewModel.NavigateRequested += ViewModel_NavigateRequested;
+//          viewModel.PropertyChanged += ViewModel_PropertyChanged;
+//        }
+//      });
 
-    }
-  }
+//    }
+//  }
 }
