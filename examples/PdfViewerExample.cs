@@ -38,6 +38,16 @@ static class PdfViewerExample
             }
         }
 
+        var text = new TextInfoManager();
+        text.AssignDocumentManager(manager);
+        if (search.MatchCollection.TryGetValue(0, out var firstPageMatches) && firstPageMatches is { Count: > 0 })
+        {
+            // Pressing inside the first match selects the word under it, as a long press on the page does.
+            var match = firstPageMatches[0];
+            text.SelectWord(1, new Point(match.Center.X * manager.PageSizeMultiplier, match.Center.Y * manager.PageSizeMultiplier));
+            Console.WriteLine($"Selected by pressing on the first match: \"{text.SelectedText}\" on page {text.CurrentSelectionPageNumber}");
+        }
+
         manager.WaitForAnnotationLoading();
         Console.WriteLine($"Annotations before: {annotations.Annotations.Count}");
         var page = (PdfLoadedPage)manager.LoadedDocument!.Pages[0];

@@ -44,6 +44,31 @@ public class PdfViewerTests
     }
 
     [Fact]
+    public void PressingOnAWordSelectsItsTextAndLineBounds()
+    {
+        using var manager = new PdfDocumentManager();
+        Assert.True(manager.Load(new MemoryStream(TwoPagePdf()), out _, null));
+        var text = new TextInfoManager();
+        text.AssignDocumentManager(manager);
+        int changes = 0;
+        text.SelectionInfoChanged += (s, e) => changes++;
+
+        // "word" stands on the first page's line at y = 700 (842 - 700 = 142 from the top), after "Find the ".
+        double m = manager.PageSizeMultiplier;
+        double x = 72 + 12 * 0.5 * "Find the w".Length;
+        text.SelectWord(1, new Point(x * m, (842 - 704) * m));
+
+        Assert.Equal("word", text.SelectedText.ToString());
+        Assert.Equal(1, text.CurrentSelectionPageNumber);
+        Assert.Single(text.SelectedTextLineBoundsInPixels);
+        Assert.Equal(1, changes);
+
+        text.ClearSelectionInfo();
+        Assert.Equal(0, text.CurrentSelectionPageNumber);
+        Assert.Empty(text.SelectedTextLineBoundsInPixels);
+    }
+
+    [Fact]
     public void AStreamThatIsNotAPdfRaisesDocumentLoadFailed()
     {
         using var manager = new PdfDocumentManager();
