@@ -6,7 +6,7 @@ namespace Syncfusion.Maui.Core.Internals
         /// <summary>
         /// The pan and zoom listener the scroll view hands gestures to; a derived view clears it when it unloads.
         /// </summary>
-        protected object m_panZoomListener;
+        protected internal PanZoomListener m_panZoomListener = new PanZoomListener();
 
         /// <summary>
         /// Horizontal and vertical scroll position as a share of the extent, kept across a zoom.
@@ -22,5 +22,40 @@ namespace Syncfusion.Maui.Core.Internals
         {
             _ = this.ScrollToAsync(x, y, animated);
         }
+    }
+
+    /// <summary>Which pans the scroll view acts on; EventPan hands pans to listeners only, PenGestures leaves pen input to them.</summary>
+    [Flags]
+    public enum PanMode
+    {
+        None = 0,
+        Horizontal = 1,
+        Vertical = 2,
+        Default = Horizontal | Vertical,
+        EventPan = 4,
+        PenGestures = 8,
+    }
+
+    /// <summary>
+    /// Settings and events of the scroll view's gesture handling: the pan mode, whether a double tap zooms, and
+    /// the touches, pans and double taps it passes on.
+    /// </summary>
+    public partial class PanZoomListener
+    {
+        public PanMode PanMode { get; set; } = PanMode.Default;
+
+        public bool AllowDoubleTapZoom { get; set; } = true;
+
+        public event EventHandler<PointerEventArgs> OnTouch;
+
+        public event EventHandler<PanEventArgs> PanUpdated;
+
+        public event EventHandler<TapEventArgs> OnDoubleTap;
+
+        public void RaiseTouch(object sender, PointerEventArgs e) => this.OnTouch?.Invoke(sender, e);
+
+        public void RaisePan(object sender, PanEventArgs e) => this.PanUpdated?.Invoke(sender, e);
+
+        public void RaiseDoubleTap(object sender, TapEventArgs e) => this.OnDoubleTap?.Invoke(sender, e);
     }
 }
