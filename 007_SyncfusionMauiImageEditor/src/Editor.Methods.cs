@@ -498,7 +498,7 @@ namespace Syncfusion.Maui.ImageEditor
                     cropType = ImageCropType.Ratio;
 				else if (customCroprect.HasValue)
 				{
-                    cropType = isCircle ? ImageCropType.Circle : ImageCropType.Custom;
+                    cropType = isCircle ? ImageCropType.Circle : ImageCropType.Free;
 					// A custom rectangle whose origin lies outside the frame falls back to the
 					// frame origin. The width and height are trimmed so the rectangle ends no
 					// further out than the frame's right and bottom edges, and they never go below

@@ -6,12 +6,12 @@ namespace Syncfusion.Maui.ImageEditor
     using Microsoft.Maui;
     using Microsoft.Maui.Controls;
     using Microsoft.Maui.Graphics;
-    using CoreGraphics;
-    using UIKit;
+    // using CoreGraphics; (UIKit only, nothing here uses it)
+    // using UIKit; (UIKit only, nothing here uses it)
     using PointF = Microsoft.Maui.Graphics.PointF;
     using RectF = Microsoft.Maui.Graphics.RectF;
     using Rect = Microsoft.Maui.Graphics.Rect;
-    using SizeF = CoreGraphics.CGSize;
+    // using SizeF = CoreGraphics.CGSize; (UIKit only, nothing here uses it)
     using RectangleF = System.Drawing.RectangleF;
 
     /// <summary>
@@ -708,7 +708,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// <param name="color">The color to assign alpha.</param>
         /// <param name="opacity">The alpha value.</param>
         /// <returns>The color with updated alpha value.</returns>
-        internal static Microsoft.Maui.Graphics.Color GetColorWithAlpha(Microsoft.Maui.Graphics.Color color, double opacity)
+        internal static Microsoft.Maui.Graphics.Color GetColorWithAlpha(Microsoft.Maui.Graphics.Color color, double opacity = 1)
         {
             // A transparent color is returned as is, so applying opacity never gives it a visible
             // alpha.

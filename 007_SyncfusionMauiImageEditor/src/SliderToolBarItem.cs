@@ -19,7 +19,7 @@ namespace Syncfusion.Maui.ImageEditor
 
         internal static readonly BindableProperty ActiveTrackFillColorProperty =
             BindableProperty.Create(nameof(ActiveTrackFillColor), typeof(Color), typeof(SliderToolBarItem),
-              bindingMode: BindingMode.OneWay,
+              defaultBindingMode: BindingMode.OneWay,
               propertyChanged: OnActiveTrackFillColorChanged,
               defaultValueCreator: bindable =>
               {
@@ -28,7 +28,7 @@ namespace Syncfusion.Maui.ImageEditor
 
         internal static readonly BindableProperty ThumbOverlayColorProperty =
             BindableProperty.Create(nameof(ThumbOverlayColor), typeof(Color), typeof(SliderToolBarItem),
-              bindingMode: BindingMode.OneWay,
+              defaultBindingMode: BindingMode.OneWay,
               propertyChanged: OnThumbOverlayColorChanged,
               defaultValueCreator: bindable =>
               {
@@ -37,7 +37,7 @@ namespace Syncfusion.Maui.ImageEditor
 
         internal static readonly BindableProperty SliderTextSizeProperty =
             BindableProperty.Create(nameof(SliderTextSize), typeof(double), typeof(SliderToolBarItem),
-              bindingMode: BindingMode.OneWay,
+              defaultBindingMode: BindingMode.OneWay,
               propertyChanged: OnSliderTextSizeChanged,
               defaultValueCreator: bindable =>
               {
@@ -46,7 +46,7 @@ namespace Syncfusion.Maui.ImageEditor
 
         internal static readonly BindableProperty TooltipFillColorProperty =
             BindableProperty.Create(nameof(TooltipFillColor), typeof(Color), typeof(SliderToolBarItem),
-              bindingMode: BindingMode.OneWay,
+              defaultBindingMode: BindingMode.OneWay,
               propertyChanged: OnSliderTooltipSettingsChanged,
               defaultValueCreator: bindable =>
               {
@@ -55,7 +55,7 @@ namespace Syncfusion.Maui.ImageEditor
 
         internal static readonly BindableProperty TooltipTextColorProperty =
         BindableProperty.Create(nameof(TooltipTextColor), typeof(Color), typeof(SliderToolBarItem),
-              bindingMode: BindingMode.OneWay,
+              defaultBindingMode: BindingMode.OneWay,
               propertyChanged: OnSliderTooltipSettingsChanged,
               defaultValueCreator: bindable =>
               {
@@ -64,7 +64,7 @@ namespace Syncfusion.Maui.ImageEditor
 
         internal static readonly BindableProperty TooltipTextSizeProperty =
         BindableProperty.Create(nameof(TooltipTextSize), typeof(double), typeof(SliderToolBarItem),
-              bindingMode: BindingMode.OneWay,
+              defaultBindingMode: BindingMode.OneWay,
               propertyChanged: OnSliderTooltipSettingsChanged,
               defaultValueCreator: bindable =>
               {
@@ -401,7 +401,7 @@ namespace Syncfusion.Maui.ImageEditor
 
                 // For a toolbar in the right position, the vertical slider's tooltip is shown on
                 // its left side.
-                if (position == ToolbarPosition.Right)
+                if (position == ToolbarPosition.End)
                 {
                     this.Slider.Tooltip.Position = SliderTooltipPosition.Left;
                 }

@@ -7,6 +7,7 @@ namespace Syncfusion.Maui.ImageEditor
     using global::Syncfusion.Maui.Core.Internals;
     using global::Syncfusion.Maui.Graphics.Internals;
     using global::Syncfusion.Maui.Themes;
+    using Toolbar = global::Syncfusion.Maui.Toolbar;
     
     
     /// <summary>
@@ -305,7 +306,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// <returns>Returns whether to apply ripple effect or not</returns>
         internal IconToolBarItem? ApplyEffect(Toolbar.ToolbarItemTouchInteractionEventArgs args)
         {
-            if (this.isEffectApplied && args.PointerActions == Toolbar.ToolbarItemPointerActions.Cancel)
+            if (this.isEffectApplied && args.PointerActions == Toolbar.ToolbarItemPointerActions.Cancelled)
                 this.RemoveEffect();
             else if (args.PointerActions == Toolbar.ToolbarItemPointerActions.Pressed)
             {
@@ -317,7 +318,7 @@ namespace Syncfusion.Maui.ImageEditor
                 this.effectsView.ApplyEffects(Core.SfEffects.Ripple, Core.RippleStartPosition.Touch);
                 return this;
             }
-            else if (args.PointerActions != Toolbar.ToolbarItemPointerActions.Up)
+            else if (args.PointerActions != Toolbar.ToolbarItemPointerActions.Released)
                 this.RemoveEffect();
 
             // A Cancel, or any action other than Pressed or Up, clears the effect. Up keeps a

@@ -499,7 +499,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// <summary>
         /// Items whose view is not an IconToolBarItem are left unchanged.
         /// </summary>
-        internal static void SetIconKeyboardState(ImageEditorToolbarItem item, bool value)
+        internal static void SetIconKeyboardState(ImageEditorToolbarItem item, bool isKeyBoardSelected)
         {
             if (item != null)
             {
@@ -507,7 +507,7 @@ namespace Syncfusion.Maui.ImageEditor
 
                 if (toolbarItem != null)
                 {
-                    toolbarItem.IsKeyboardPressed = value;
+                    toolbarItem.IsKeyboardPressed = isKeyBoardSelected;
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// <summary>
         /// Gets the toolbar size (height/width) for a given toolbar.
         /// </summary>
-        internal static double GetToolbarSize(ImageEditorToolbar toolbar, bool isBottomAlign, bool useDefaultSizes, double toolbarOffset)
+        internal static double GetToolbarSize(ImageEditorToolbar toolbar, bool isBottomAlign, bool useDefaultSizes = false, double toolbarOffset = 0)
         {
             double baseSize;
 

@@ -188,7 +188,7 @@ namespace Syncfusion.Maui.ImageEditor
 			ResetSelectedToolbarItem();
 			// Only crop, effects and custom views replace the main toolbar, so only they need it
 			// restored after saving.
-			if (toolbarType == ToolbarAction.Crop || toolbarType == ToolbarAction.Effects || toolbarType == ToolbarAction.CustomView)
+			if (toolbarType == ToolbarAction.Crop || toolbarType == ToolbarAction.Effect || toolbarType == ToolbarAction.CustomView)
 				SetMainToolbarVisibility();
 		}
 
@@ -690,7 +690,7 @@ namespace Syncfusion.Maui.ImageEditor
 
 		void ApplyLiquidGlassEffect(SfToolbar toolbar)
 		{
-			toolbar.IsLiquidGlassEnabled = this.imageEditorInfo.EnableLiquidGlassEffect;
+			toolbar.EnableLiquidGlassEffect = this.imageEditorInfo.EnableLiquidGlassEffect;
 		}
 
 		void CreateToolbars()
@@ -2332,13 +2332,13 @@ namespace Syncfusion.Maui.ImageEditor
 			// because the layout, not the toolbar, is the grid child.
 			if (toolbar != null && customLayouts.ContainsKey(toolbar))
 			{
-				row = GetRow(customLayouts[toolbar]);
-				column = GetColumn(customLayouts[toolbar]);
+				row = GetRow((BindableObject)customLayouts[toolbar]);
+				column = GetColumn((BindableObject)customLayouts[toolbar]);
 			}
 			else
 			{
-				row = GetRow(toolbar);
-				column = GetColumn(toolbar);
+				row = GetRow((BindableObject)toolbar);
+				column = GetColumn((BindableObject)toolbar);
 			}
 			var imageToolbarItem = GetImageToolbarItem(toolBarItem);
 			if (toolbar == null || imageToolbarItem == null)
@@ -2405,7 +2405,7 @@ namespace Syncfusion.Maui.ImageEditor
 					visibleChildren = this.Children.Where(c => ((View)c).IsVisible).ToList();
 					foreach (var item in visibleChildren)
 					{
-						Grid.SetRow(item, Grid.GetRow(item) + index);
+						Grid.SetRow((BindableObject)item, Grid.GetRow((BindableObject)item) + index);
 					}
 
 				}
@@ -2436,7 +2436,7 @@ namespace Syncfusion.Maui.ImageEditor
 					visibleChildren = this.Children.Where(c => ((View)c).IsVisible).ToList();
 					foreach (var item in visibleChildren)
 					{
-						Grid.SetColumn(item, Grid.GetColumn(item) + index);
+						Grid.SetColumn((BindableObject)item, Grid.GetColumn((BindableObject)item) + index);
 					}
 				}
 
@@ -2499,8 +2499,8 @@ namespace Syncfusion.Maui.ImageEditor
 		{
 			var toolbarItem = item;
 			var toolbar = this.toolbars.Keys.FirstOrDefault(t => t.Items != null && t.Items.Contains(toolbarItem));
-			int row = GetRow(toolbar);
-			int column = GetColumn(toolbar);
+			int row = GetRow((BindableObject)toolbar);
+			int column = GetColumn((BindableObject)toolbar);
 			var imageToolbarItem = GetImageToolbarItem(toolbarItem);
 			if (toolbar == null || imageToolbarItem == null)
 				return;
@@ -2537,9 +2537,9 @@ namespace Syncfusion.Maui.ImageEditor
 				foreach (var cView in length)
 				{
 					if (this.imageEditorToolbar.Orientation == ToolbarOrientation.Horizontal)
-						Grid.SetRow(cView, Math.Max(0, Grid.GetRow(cView) - imageToolbarItem.SubToolbars.Count));
+						Grid.SetRow((BindableObject)cView, Math.Max(0, Grid.GetRow((BindableObject)cView) - imageToolbarItem.SubToolbars.Count));
 					else
-						Grid.SetColumn(cView, Math.Max(0, Grid.GetColumn(cView) - imageToolbarItem.SubToolbars.Count));
+						Grid.SetColumn((BindableObject)cView, Math.Max(0, Grid.GetColumn((BindableObject)cView) - imageToolbarItem.SubToolbars.Count));
 				}
 			}
 			if (this.imageEditorToolbar.Orientation == ToolbarOrientation.Horizontal)
@@ -2604,7 +2604,7 @@ namespace Syncfusion.Maui.ImageEditor
 				// different icon is removed first, so only one ripple runs at a time.
 				if (iconToolbarItem.IsEnabled)
 					this.rippleAppliedItem = iconToolbarItem.ApplyEffect(args);
-				if (args.PointerActions == ToolbarItemPointerActions.PointerEntered || args.PointerActions == ToolbarItemPointerActions.PointerMoved)
+				if (args.PointerActions == ToolbarItemPointerActions.Entered || args.PointerActions == ToolbarItemPointerActions.PointerMoved)
 				{
 					if (iconToolbarItem.IsEnabled)
 					{
@@ -2619,13 +2619,13 @@ namespace Syncfusion.Maui.ImageEditor
 					iconToolbarItem.IsHovered = true;
 					this.hoveredToolbarItem = iconToolbarItem;
 				}
-				else if (args.PointerActions == ToolbarItemPointerActions.PointerExited)
+				else if (args.PointerActions == ToolbarItemPointerActions.Exited)
 					iconToolbarItem.IsHovered = false;
 				return;
 			}
 			else if (args.ToolbarItem != null && args.ToolbarItem.View != null)
 			{
-				if (args.PointerActions == ToolbarItemPointerActions.PointerEntered || args.PointerActions == ToolbarItemPointerActions.PointerMoved)
+				if (args.PointerActions == ToolbarItemPointerActions.Entered || args.PointerActions == ToolbarItemPointerActions.PointerMoved)
 				{
 					ShowTooltip(args.ToolbarItem, args.ToolbarItem.Name);
 					return;
@@ -2687,11 +2687,13 @@ namespace Syncfusion.Maui.ImageEditor
 
 		void GetIconPosition(View view, ref double x, ref double y)
 		{
-			if (view.Parent != null)
-			{
-				if (view.Parent is SfToolbarLayout toolbarLayout)
-					toolbarLayout.SetParentToScrollView();
-			}
+			// The toolbar's layout already has its scroll view as parent (SfToolbar sets it as the
+			// scroll view's content), and SfToolbarLayout has no SetParentToScrollView.
+			// if (view.Parent != null)
+			// {
+			// 	if (view.Parent is SfToolbarLayout toolbarLayout)
+			// 		toolbarLayout.SetParentToScrollView();
+			// }
 			x += view.X;
 			y += view.Y;
 			// The walk stops at this layout, so x and y are relative to the toolbar layout.
