@@ -1,0 +1,121 @@
+using SkiaSharp;
+using Syncfusion.Maui.ImageEditor;
+
+// Part 007: an image editor without a screen. A 200x100 PNG is loaded, rotated, cropped and saved;
+// undo puts back the image from before the crop.
+static class ImageEditorExample
+{
+    public static void Run()
+    {
+        // The editor dispatches some layout work; without a platform it runs at once.
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        string folder = Path.Combine(Path.GetTempPath(), "ImageEditorExample");
+        Directory.CreateDirectory(folder);
+        string source = Path.Combine(folder, "source.png");
+        using (var bitmap = new SKBitmap(200, 100))
+        {
+            using var canvas = new SKCanvas(bitmap);
+            canvas.Clear(SKColors.SteelBlue);
+            canvas.DrawRect(0, 0, 100, 100, new SKPaint { Color = SKColors.Orange });
+            using var file = File.Create(source);
+            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+        }
+
+        var editor = new SfImageEditor { ShowToolbar = false, Source = ImageSource.FromFile(source) };
+        _ = new ContentView { Content = editor, Handler = new HostHandler() };
+        editor.Measure(400, 400);
+        editor.Arrange(new Rect(0, 0, 400, 400));
+        Console.WriteLine($"Loaded {source}: {Describe(editor.GetImageStream().Result)}");
+
+        editor.Rotate();
+        Console.WriteLine($"Rotated: {Describe(editor.GetImageStream().Result)}");
+
+        editor.Crop(new Rect(0, 0, 50, 50));
+        editor.SaveEdits();
+        Console.WriteLine($"Cropped: {Describe(editor.GetImageStream().Result)}");
+
+        Console.WriteLine($"Saved: {Save(editor, folder, "cropped")}");
+
+        editor.Undo();
+        Console.WriteLine($"Undo: {Describe(editor.GetImageStream().Result)}");
+        Console.WriteLine($"Saved: {Save(editor, folder, "undone")}");
+    }
+
+    static string Describe(Stream stream)
+    {
+        using var bitmap = SKBitmap.Decode(stream);
+        return $"{bitmap.Width}x{bitmap.Height}";
+    }
+
+    /// <summary>
+    /// Saves through the editor's own save (the public Save first asks the device for storage
+    /// permission, which this machine has no way to grant) and reads back the file it wrote.
+    /// </summary>
+    static string Save(SfImageEditor editor, string folder, string name)
+    {
+        string? location = null;
+        EventHandler<ImageSavedEventArgs> saved = (s, e) => location = e.Location;
+        editor.ImageSaved += saved;
+        var actions = (IToolbarActions)editor.Children.OfType<ImageEditLayout>().First();
+        actions.Save(ImageFileType.Png, folder, name, null).Wait();
+        editor.ImageSaved -= saved;
+        using var file = File.OpenRead(location!);
+        return $"{location} {Describe(file)}";
+    }
+
+    /// <summary>
+    /// The handler of the editor's host: it gives the editor's animations (the save popup) an
+    /// animation manager whose frame clock is off, so they jump to their end at once.
+    /// </summary>
+    sealed class HostHandler : IViewHandler, IMauiContext, IServiceProvider, Microsoft.Maui.Animations.ITicker
+    {
+        readonly Microsoft.Maui.Animations.AnimationManager animationManager;
+
+        public HostHandler() => this.animationManager = new Microsoft.Maui.Animations.AnimationManager(this);
+
+        public bool HasContainer { get; set; }
+        public object? ContainerView => null;
+        public object? PlatformView => null;
+        public IView? VirtualView { get; private set; }
+        IElement? IElementHandler.VirtualView => this.VirtualView;
+        public IMauiContext? MauiContext => this;
+        public IServiceProvider Services => this;
+        public IMauiHandlersFactory Handlers => null!;
+        public Size GetDesiredSize(double widthConstraint, double heightConstraint) => Size.Zero;
+        public void PlatformArrange(Rect frame) { }
+        public void SetMauiContext(IMauiContext mauiContext) { }
+        public void SetVirtualView(IElement view) => this.VirtualView = (IView)view;
+        public void UpdateValue(string property) { }
+        public void Invoke(string command, object? args = null) { }
+        public void DisconnectHandler() { }
+        public object? GetService(Type serviceType) => serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? this.animationManager : null;
+        public bool IsRunning => false;
+        public bool SystemEnabled => false;
+        public int MaxFps { get; set; } = 60;
+        public Action? Fire { get; set; }
+        public void Start() { }
+        public void Stop() { }
+    }
+
+    sealed class InlineDispatcherProvider : IDispatcherProvider
+    {
+        readonly InlineDispatcher dispatcher = new();
+
+        public IDispatcher GetForCurrentThread() => this.dispatcher;
+    }
+
+    sealed class InlineDispatcher : IDispatcher
+    {
+        public bool IsDispatchRequired => false;
+
+        public bool Dispatch(Action action)
+        {
+            action();
+            return true;
+        }
+
+        public bool DispatchDelayed(TimeSpan delay, Action action) => this.Dispatch(action);
+
+        public IDispatcherTimer CreateTimer() => throw new NotSupportedException();
+    }
+}
