@@ -21,7 +21,7 @@ static class ImageEditorExample
             bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
         }
 
-        var editor = new SfImageEditor { ShowToolbar = false, Source = ImageSource.FromFile(source) };
+        var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
         _ = new ContentView { Content = editor, Handler = new HostHandler() };
         editor.Measure(400, 400);
         editor.Arrange(new Rect(0, 0, 400, 400));

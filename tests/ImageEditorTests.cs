@@ -1,0 +1,111 @@
+using SkiaSharp;
+using Syncfusion.Maui.ImageEditor;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+public class ImageEditorTests
+{
+    /// <summary>
+    /// Host of the editor: a handler whose animation manager has its frame clock off, so the
+    /// editor's animations (the save popup) jump to their end at once.
+    /// </summary>
+    sealed class HostHandler : IViewHandler, IMauiContext, IServiceProvider, Microsoft.Maui.Animations.ITicker
+    {
+        readonly Microsoft.Maui.Animations.AnimationManager animationManager;
+
+        public HostHandler() => this.animationManager = new Microsoft.Maui.Animations.AnimationManager(this);
+
+        public bool HasContainer { get; set; }
+        public object? ContainerView => null;
+        public object? PlatformView => null;
+        public IView? VirtualView { get; private set; }
+        IElement? IElementHandler.VirtualView => this.VirtualView;
+        public IMauiContext? MauiContext => this;
+        public IServiceProvider Services => this;
+        public IMauiHandlersFactory Handlers => null!;
+        public Size GetDesiredSize(double widthConstraint, double heightConstraint) => Size.Zero;
+        public void PlatformArrange(Rect frame) { }
+        public void SetMauiContext(IMauiContext mauiContext) { }
+        public void SetVirtualView(IElement view) => this.VirtualView = (IView)view;
+        public void UpdateValue(string property) { }
+        public void Invoke(string command, object? args = null) { }
+        public void DisconnectHandler() { }
+        public object? GetService(Type serviceType) => serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? this.animationManager : null;
+        public bool IsRunning => false;
+        public bool SystemEnabled => false;
+        public int MaxFps { get; set; } = 60;
+        public Action? Fire { get; set; }
+        public void Start() { }
+        public void Stop() { }
+    }
+
+    /// <summary>Runs dispatched work at once.</summary>
+    sealed class InlineDispatcher : IDispatcher, IDispatcherProvider
+    {
+        public bool IsDispatchRequired => false;
+        public bool Dispatch(Action action) { action(); return true; }
+        public bool DispatchDelayed(TimeSpan delay, Action action) => this.Dispatch(action);
+        public IDispatcherTimer CreateTimer() => throw new NotSupportedException();
+        public IDispatcher GetForCurrentThread() => this;
+    }
+
+    static (int Width, int Height) SizeOf(Stream stream)
+    {
+        using var bitmap = SKBitmap.Decode(stream);
+        return (bitmap.Width, bitmap.Height);
+    }
+
+    [Fact]
+    public void RotateCropSaveAndUndo_ChangeTheSavedImage()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcher());
+        string folder = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        string source = Path.Combine(folder, "source.png");
+        using (var bitmap = new SKBitmap(200, 100))
+        {
+            bitmap.Erase(SKColors.SteelBlue);
+            for (int x = 0; x < 200; x++)
+            {
+                bitmap.SetPixel(x, 0, SKColors.Red);
+            }
+
+            using var file = File.Create(source);
+            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+        }
+
+        var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
+        _ = new ContentView { Content = editor, Handler = new HostHandler() };
+        editor.Measure(400, 400);
+        editor.Arrange(new Rect(0, 0, 400, 400));
+
+        editor.Rotate();
+        Assert.Equal((100, 200), SizeOf(editor.GetImageStream().Result));
+
+        // After a quarter turn clockwise the red top row is the right column. A crop of the
+        // right half keeps it; the shown image is not scaled (100x200 fits 400x400).
+        editor.Crop(new Rect(50, 0, 50, 120));
+        editor.SaveEdits();
+
+        string? location = null;
+        editor.ImageSaved += (s, e) => location = e.Location;
+        var actions = (IToolbarActions)editor.Children.OfType<ImageEditLayout>().Single();
+        actions.Save(ImageFileType.Png, folder, "edited", null).Wait();
+
+        Assert.Equal(Path.Combine(folder, "edited.png"), location);
+        using (var saved = SKBitmap.Decode(location))
+        {
+            Assert.Equal((50, 120), (saved.Width, saved.Height));
+            Assert.Equal(SKColors.Red, saved.GetPixel(49, 10));
+            Assert.Equal(SKColors.SteelBlue, saved.GetPixel(0, 10));
+        }
+
+        editor.Undo();
+        Assert.Equal((100, 200), SizeOf(editor.GetImageStream().Result));
+        editor.Undo();
+        Assert.Equal((200, 100), SizeOf(editor.GetImageStream().Result));
+        Assert.False(editor.IsImageEdited);
+        Directory.Delete(folder, true);
+    }
+}
