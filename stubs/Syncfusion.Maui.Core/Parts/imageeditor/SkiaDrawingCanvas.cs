@@ -78,7 +78,8 @@ namespace Syncfusion.Maui.Core.Internals
         {
             var weight = this.state.Font != null && this.state.Font.Weight >= 600 ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal;
             var slant = this.state.Font != null && this.state.Font.StyleType != FontStyleType.Normal ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright;
-            var typeface = SKTypeface.FromFamilyName(this.state.Font?.Name, weight, SKFontStyleWidth.Normal, slant) ?? SKTypeface.Default;
+            string family = string.IsNullOrEmpty(this.state.Font?.Name) ? SKTypeface.Default.FamilyName : this.state.Font.Name;
+            var typeface = SKTypeface.FromFamilyName(family, weight, SKFontStyleWidth.Normal, slant) ?? SKTypeface.Default;
             return new SKFont(typeface, size ?? this.state.FontSize);
         }
 
