@@ -12,7 +12,7 @@ using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Controls.Shapes;
 using System.Globalization;
 using System.Net.NetworkInformation;
-using static RensaTix.AzureMaps.AzureMapSearchManager;
+//using static RensaTix.AzureMaps.AzureMapSearchManager;
 using Azure.Messaging.WebPubSub;
 using Newtonsoft.Json;
 using Azure;
@@ -80,8 +80,8 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
     /// Generates SelviMexMoreInfo, which differs only in letter case from the SelviMexMoreInfo
     /// generated above. The map loader writes this one.
     /// </summary>
-    [ObservableProperty]
-    private string _selviMexMoreInfo = string.Empty;
+//    [ObservableProperty]
+//    private string _selviMexMoreInfo = string.Empty;
 
     [ObservableProperty]
     private string _authMode = string.Empty;
@@ -167,7 +167,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
     private Color _textBlockTextColor = Colors.Black;
 
     //Fort ImageList
-    private string _addressText = string.Empty;
+//    private string _addressText = string.Empty;
     public bool HasDetailViewMenu { get; set; } = true;
     [ObservableProperty]
     private string _imageListItemIndicatorText = string.Empty;
@@ -253,7 +253,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
     private string _interestUsersCount = string.Empty;
     private string _shareCount = string.Empty;
 
-    private async Task LoadTextData(Data.DataItem data, string editingmode, string blobcontainer, string option)
+    private async Task LoadTextData(DravaRen.Data.DataItem data, string editingmode, string blobcontainer, string option)
     {
 
         var blockKind = data.Properties.Get("Block.BlockKind") as string;
@@ -454,7 +454,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
         });
     }
 
-    private async Task LoadPDFFileData(Data.DataItem data, string editingmode, string blobcontainer, string option)
+    private async Task LoadPDFFileData(DravaRen.Data.DataItem data, string editingmode, string blobcontainer, string option)
     {
 
         var blockKind = data.Properties.Get("Block.BlockKind") as string;
@@ -521,7 +521,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
         }
     }
 
-    private async Task LoadHeaderTextData(Data.DataItem data, string editingmode, string blobcontainer, string option)
+    private async Task LoadHeaderTextData(DravaRen.Data.DataItem data, string editingmode, string blobcontainer, string option)
     {
 
         var padding = data.Properties.Get("Block.Format.Padding") as string;
@@ -675,7 +675,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
 
     }
 
-    private async Task LoadMapContainerData(Data.DataItem data, string editingmode, string blobcontainer, string option)
+    private async Task LoadMapContainerData(DravaRen.Data.DataItem data, string editingmode, string blobcontainer, string option)
     {
 
         // Everything, including the awaited cover load, is inside this try. Any failure is only
@@ -752,7 +752,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
     }
 
     public CommandParamData EnfOfDocCommandParamData { get; set; }
-    private async Task LoadEndofBookData(Data.DataItem data, string editingmode, string blobcontainer, string option)
+    private async Task LoadEndofBookData(DravaRen.Data.DataItem data, string editingmode, string blobcontainer, string option)
     {
         // The fixed Guid "EndOfDoc" and the parameter "GoToTop" are what the command receives from
         // the end-of-book marker. They are not taken from this block's own Guid.

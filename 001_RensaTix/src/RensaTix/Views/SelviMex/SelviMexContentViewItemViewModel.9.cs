@@ -27,7 +27,7 @@ namespace RensaTix.Views.SelviMex
     public partial class SelviMexContentViewItemViewModel
     {
 
-        private async void LoadDataProps(Data.DataItem data)
+        private async void LoadDataProps(DravaRen.Data.DataItem data)
         {
             // Only the exact string "True" turns audio on; any other value, or a missing property,
             // leaves HasAudio as it was, so it is never reset to false here.

@@ -30,9 +30,9 @@ using System.IO.Compression;
 using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using FFImageLoading.Maui;
-using static VelleRio.Models.NotificationDataCenterModel;
+//using static VelleRio.Models.NotificationDataCenterModel;
 using Syncfusion.Maui.Core.Rotator;
-using static DravaRen.Helpers.LocationHelpers;
+//using static DravaRen.Helpers.LocationHelpers;
 using Microsoft.Maui.ApplicationModel;
 using CommunityToolkit.Maui.Views;
 using DravaRen.Helpers;
@@ -44,7 +44,7 @@ using RensaTix.Views;
 using Microsoft.Maui.Platform;
 using Microsoft.Maui.Layouts;
 using RestSharp;
-using IBX.Queue;
+//using IBX.Queue;
 
 namespace RensaTix.Views.SelviMex
 {

@@ -1,5 +1,5 @@
 using RensaTix.Services;
-using RensaTix.ViewModels;
+//using RensaTix.ViewModels;
 
 namespace RensaTix.Views.SelviMex;
 

@@ -1,4 +1,4 @@
-using RensaTix.Common;
+//using RensaTix.Common;
 using RensaTix.Views.Common;
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;

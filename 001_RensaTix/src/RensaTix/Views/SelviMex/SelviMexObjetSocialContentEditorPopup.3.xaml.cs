@@ -8,8 +8,8 @@ public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
 	/// <summary>
 	/// Loads the XAML layout; named elements stay null until this runs.
 	/// </summary>
-	public SelviMexObjetSocialContentEditorPopup()
-	{
-		InitializeComponent();
-	}
+//	public SelviMexObjetSocialContentEditorPopup()
+//	{
+//		InitializeComponent();
+//	}
 }

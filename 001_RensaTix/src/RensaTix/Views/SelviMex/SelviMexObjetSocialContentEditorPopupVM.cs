@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Maui.Storage;
-using static RensaTix.Pages.AI.AI_Models;
+//using static RensaTix.Pages.AI.AI_Models;
 using System.Timers;
 using Newtonsoft.Json.Linq;
 using CommunityToolkit.Mvvm;

@@ -19,10 +19,10 @@ public partial class SelviMexPostingOptionPopup : CommunityToolkit.Maui.Views.Po
     private SfDateTimePicker picker;
     private SfBusyIndicator busyindicator;
 
-    public SelviMexPostingOptionPopup()
-    {
-        InitializeComponent();
-    }
+//    public SelviMexPostingOptionPopup()
+//    {
+//        InitializeComponent();
+//    }
 
     /// <summary>
     /// Looks in the popup's own resources first, then the application's; returns null when neither

@@ -69,12 +69,12 @@ public partial class SelviMexPostingOptionPopup : Popup<bool>
     /// never cleared here, so it can outlive a closed popup. Code that reads Instance must handle
     /// null, because it stays null until the first popup is constructed.
     /// </summary>
-    public SelviMexPostingOptionPopup()
-	{
-		InitializeComponent();
-         // Assigned only after InitializeComponent so the stored popup is already fully built.
-         Instance = this;
-    }
+//    public SelviMexPostingOptionPopup()
+//	{
+//		InitializeComponent();
+//         // Assigned only after InitializeComponent so the stored popup is already fully built.
+//         Instance = this;
+//    }
 
     #endregion
 }

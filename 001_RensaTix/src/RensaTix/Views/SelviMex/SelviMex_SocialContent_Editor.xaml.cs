@@ -1,6 +1,6 @@
-using Models;
+//using Models;
 
-using Service;
+//using Service;
 
 
 namespace RensaTix.Views.SelviMex;

@@ -14,7 +14,7 @@ public partial class SELVIMEXFileContainerBlockEditorView : ContentView
 	/// <summary>
 	/// Null until the binding context is this view model.
 	/// </summary>
-	SELVIMEXFileContainerBlockEditorViewModel? Model => BindingContext as SELVIMEXFileContainerBlockEditorViewModel;
+	RensaTix.ViewModel.SelviMexContentEditorViewModel? Model => BindingContext as RensaTix.ViewModel.SelviMexContentEditorViewModel;
 
 	SfListView ItemsListView = null!;
 	Grid titleEditorContainerGrid = null!;
@@ -28,10 +28,10 @@ public partial class SELVIMEXFileContainerBlockEditorView : ContentView
 	Label CustomContentProgressBarLabel = null!;
 	Label progMsg = null!;
 
-	public SELVIMEXFileContainerBlockEditorView()
-	{
-		InitializeComponent();
-	}
+//	public SELVIMEXFileContainerBlockEditorView()
+//	{
+//		InitializeComponent();
+//	}
 
 	private void InitializeComponent()
 	{

@@ -4,10 +4,10 @@ using Microsoft.Maui.Controls;
 
 public partial class SELVIMEXFileContainerBlockEditorView : ContentView
 {
-    public SELVIMEXFileContainerBlockEditorView()
-    {
-        // Loads the XAML layout; named controls stay null until this runs.
-        InitializeComponent();
-    }
+//    public SELVIMEXFileContainerBlockEditorView()
+//    {
+//        // Loads the XAML layout; named controls stay null until this runs.
+//        InitializeComponent();
+//    }
 
 }

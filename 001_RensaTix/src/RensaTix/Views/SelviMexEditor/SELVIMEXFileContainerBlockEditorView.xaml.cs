@@ -2,7 +2,7 @@ namespace RensaTix.Views.SelviMexEditor;
 using RensaTix.Helpers;
 using RensaTix.Models;
 using RensaTix.Services;
-using RensaTix.ViewModels;
+//using RensaTix.ViewModels;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Graphics;
 

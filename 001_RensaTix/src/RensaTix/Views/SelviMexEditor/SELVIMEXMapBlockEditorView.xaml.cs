@@ -5,7 +5,7 @@ using Microsoft.Maui.Devices.Sensors;
 using System;
 using System.Diagnostics;
 using System.Text.Json;
-using static RensaTix.Views.SelviMexEditor.SelviMexContentEditorView;
+//using static RensaTix.Views.SelviMexEditor.SelviMexContentEditorView;
 
 namespace RensaTix.Views.SelviMexEditor;
 

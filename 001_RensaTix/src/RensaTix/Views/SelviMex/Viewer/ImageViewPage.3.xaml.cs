@@ -1,6 +1,6 @@
 using System;
 using RensaTix.Models;
-using RensaTix.ViewModels.SelviMex;
+//using RensaTix.ViewModels.SelviMex;
 using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -140,7 +140,7 @@ public partial class ImageViewPage : ContentPage, IDisposable
         });
     }
 
-    public void Dispose()
-    {
-    }
+//    public void Dispose()
+//    {
+//    }
 }

@@ -1,0 +1,214 @@
+using System.Globalization;
+using System.Windows.Input;
+using CommunityToolkit.Maui.Views;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Data;
+using DravaRen.Helpers;
+using Microsoft.Maui.Devices.Sensors;
+using VelleRio.CloudService.Azure.CloudServices;
+
+namespace RensaTix.ViewModel
+{
+    /// <summary>
+    /// Shared part of the story block viewers (image, video, PDF, file container, map): the block's
+    /// caption, the bottom menu and the page actions, which reach the page as ViewActionMessage with
+    /// the view model's hash code as token.
+    /// </summary>
+    public partial class SelviMexViewerViewModel : ObservableObject
+    {
+        protected readonly DataItem _data;
+
+        [ObservableProperty]
+        private string _titleText = string.Empty;
+
+        [ObservableProperty]
+        private string _abstractText = string.Empty;
+
+        [ObservableProperty]
+        private bool _isMainMenuVisible;
+
+        [ObservableProperty]
+        private bool _isBusy;
+
+        [ObservableProperty]
+        private bool _isItemProgEnable;
+
+        [ObservableProperty]
+        private bool _isItemProgIndeterminate;
+
+        [ObservableProperty]
+        private double _itemProgIndex;
+
+        [ObservableProperty]
+        private double _itemProgMax = 100;
+
+        [ObservableProperty]
+        private string _itemProgText = string.Empty;
+
+        public ICommand NavigateCommand { get; }
+
+        public DataItem Data => _data;
+
+        public SelviMexViewerViewModel(DataItem data)
+        {
+            _data = data;
+            TitleText = data == null ? string.Empty : DataItemHelper.GetString(data, "Block.CaptionText") ?? string.Empty;
+            AbstractText = data == null ? string.Empty : DataItemHelper.GetString(data, "Abstract.Text") ?? string.Empty;
+            NavigateCommand = new Command<string>(async (param) => await OnNavigate(param));
+        }
+
+        /// <summary>The blob name of the block's media (its "Block.Source").</summary>
+        protected string SourceBlob => _data == null ? null : DataItemHelper.GetString(_data, "Block.Source");
+
+        protected string SourceUri()
+        {
+            var blob = SourceBlob;
+            if (string.IsNullOrEmpty(blob))
+                return null;
+            if (Uri.TryCreate(blob, UriKind.Absolute, out var absolute) && !absolute.IsFile)
+                return absolute.AbsoluteUri;
+            return ObroLixServiceManager.Instance.GetServiceSasUriForBlob(blob, ObroLixServiceManager.SelviMexDataContainer)?.AbsoluteUri;
+        }
+
+        protected void SendViewAction(string action)
+        {
+            WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = action }), this.GetHashCode().ToString());
+        }
+
+        protected virtual async Task OnNavigate(string param)
+        {
+            switch (param)
+            {
+                case "OnAppearing":
+                    await LoadAsync();
+                    break;
+                case "GoMenu":
+                    IsMainMenuVisible = !IsMainMenuVisible;
+                    break;
+                case "SaveOn":
+                    IsMainMenuVisible = false;
+                    SendViewAction("Save");
+                    break;
+                case "Share":
+                    IsMainMenuVisible = false;
+                    var uri = SourceUri();
+                    if (!string.IsNullOrEmpty(uri))
+                        await Share.Default.RequestAsync(new ShareTextRequest { Uri = uri, Title = TitleText });
+                    break;
+                case "ExitPage":
+                    SendViewAction("ExitPage");
+                    break;
+            }
+        }
+
+        protected virtual Task LoadAsync() => Task.CompletedTask;
+    }
+
+    public partial class SelviMexVideoViewerViewModel : SelviMexViewerViewModel
+    {
+        [ObservableProperty]
+        private MediaSource _videoSource;
+
+        public SelviMexVideoViewerViewModel(DataItem data) : base(data)
+        {
+        }
+
+        protected override async Task LoadAsync()
+        {
+            if (VideoSource != null)
+                return;
+            var uri = await Task.Run(SourceUri);
+            if (!string.IsNullOrEmpty(uri))
+            {
+                VideoSource = MediaSource.FromUri(uri);
+                SendViewAction("PlayVideo");
+            }
+        }
+    }
+
+    public partial class SelviMexImageViewerViewModel : SelviMexViewerViewModel
+    {
+        [ObservableProperty]
+        private ImageSource _coverImage;
+
+        public SelviMexImageViewerViewModel(DataItem data) : base(data)
+        {
+        }
+
+        protected override async Task LoadAsync()
+        {
+            if (CoverImage != null)
+                return;
+            var blob = _data == null ? null : (DataItemHelper.GetString(_data, "Block.CoverImage") ?? SourceBlob);
+            if (!string.IsNullOrEmpty(blob))
+            {
+                IsBusy = true;
+                CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer, blob);
+                IsBusy = false;
+            }
+        }
+    }
+
+    public partial class SelviMexPDFViewerViewModel : SelviMexViewerViewModel
+    {
+        [ObservableProperty]
+        private Stream _pdfDocumentStream;
+
+        public SelviMexPDFViewerViewModel(DataItem data) : base(data)
+        {
+        }
+
+        protected override async Task LoadAsync()
+        {
+            if (PdfDocumentStream != null)
+                return;
+            var uri = await Task.Run(SourceUri);
+            if (string.IsNullOrEmpty(uri))
+                return;
+            IsItemProgEnable = true;
+            IsItemProgIndeterminate = true;
+            try
+            {
+                using var client = new HttpClient();
+                var bytes = await client.GetByteArrayAsync(uri);
+                PdfDocumentStream = new MemoryStream(bytes);
+            }
+            catch (Exception ex)
+            {
+                RensaTix.Helpers.LogHelper.CreateLogWithException("Error", "SelviMexPDFViewerViewModel.LoadAsync", ex);
+            }
+            finally
+            {
+                IsItemProgEnable = false;
+                IsItemProgIndeterminate = false;
+            }
+        }
+    }
+
+    public partial class SelviMexFileViewerViewModel : SelviMexViewerViewModel
+    {
+        public SelviMexFileViewerViewModel(DataItem data) : base(data)
+        {
+        }
+    }
+
+    public partial class SelviMexMapViewerViewModel : SelviMexViewerViewModel
+    {
+        [ObservableProperty]
+        private string _addressText = string.Empty;
+
+        /// <summary>The block's place ("Block.MapGPSX" latitude, "Block.MapGPSY" longitude), or null.</summary>
+        public Location LastLocation { get; }
+
+        public SelviMexMapViewerViewModel(DataItem data) : base(data)
+        {
+            if (data == null)
+                return;
+            AddressText = DataItemHelper.GetString(data, "Block.MapAddress") ?? string.Empty;
+            if (double.TryParse(DataItemHelper.GetString(data, "Block.MapGPSX"), NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
+                && double.TryParse(DataItemHelper.GetString(data, "Block.MapGPSY"), NumberStyles.Float, CultureInfo.InvariantCulture, out var y))
+                LastLocation = new Location(x, y);
+        }
+    }
+}
