@@ -1,10 +1,6 @@
 namespace RensaTix;
 
 using System;
-using PhotoAccessBase = RensaTix.Interfaces.IPhotoAccessBase;
-using VideoAccessBase = RensaTix.Interfaces.IVideoAccessBase;
-using MusicAccessBase = RensaTix.Interfaces.IMusicAccessBase;
-using DocumentAccessBase = RensaTix.Interfaces.IDocumentAccessBase;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;
@@ -20,13 +16,7 @@ using Syncfusion.Maui.Toolkit.BottomSheet;
 using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Views;
 using Plugin.Maui.Audio;
-using static RensaTix.Config.Config;
 using FFImageLoading;
-using static RensaTix.Services.TranslateServices;
-using static RensaTix.Services.DateTimeServices;
-using static RensaTix.Helpers.StorageHelpers;
-using static RensaTix.Helpers.MiscHelpers;
-using static RensaTix.Helpers.ObroLixHelpers;
 using Syncfusion.Maui.ProgressBar;
 using LocalizationResourceManager.Maui;
 using RensaTix.Models;

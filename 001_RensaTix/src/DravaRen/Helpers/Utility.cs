@@ -5,9 +5,7 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
-using SixLabors.ImageSharp;
-using Image = SixLabors.ImageSharp.Image;
-using SixLabors.ImageSharp.Processing;
+using SkiaSharp;
 
 namespace DravaRen.Helpers;
 
@@ -34,14 +32,26 @@ public static partial class Utility
     {
         try
         {
-            using var image = await Image.LoadAsync(source);
+            using var image = await Task.Run(() => SKBitmap.Decode(source)) ?? throw new InvalidDataException("not an image");
+            var resized = image;
             if (maxSize > 0 && Math.Max(image.Width, image.Height) > maxSize)
             {
-                image.Mutate(x => x.Resize(new ResizeOptions { Mode = SixLabors.ImageSharp.Processing.ResizeMode.Max, Size = new SixLabors.ImageSharp.Size(maxSize, maxSize) }));
+                // Fits the image inside maxSize x maxSize, keeping its aspect ratio.
+                var ratio = Math.Min((double)maxSize / image.Width, (double)maxSize / image.Height);
+                var info = new SKImageInfo(Math.Max(1, (int)Math.Round(image.Width * ratio)), Math.Max(1, (int)Math.Round(image.Height * ratio)));
+                resized = image.Resize(info, new SKSamplingOptions(SKCubicResampler.Mitchell)) ?? throw new InvalidDataException("cannot resize");
             }
-            var folder = Path.GetDirectoryName(dest);
-            if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
-            await image.SaveAsync(dest);
+            try
+            {
+                var folder = Path.GetDirectoryName(dest);
+                if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
+                using var data = resized.Encode(EncodedFormatOf(dest), 75) ?? throw new InvalidDataException("cannot encode");
+                await File.WriteAllBytesAsync(dest, data.ToArray());
+            }
+            finally
+            {
+                if (!ReferenceEquals(resized, image)) resized.Dispose();
+            }
             return true;
         }
         catch (Exception ex)
@@ -50,6 +60,17 @@ public static partial class Utility
             return false;
         }
     }
+
+    /// <summary>
+    /// The image format a file name's extension asks for (JPEG, PNG or WebP).
+    /// </summary>
+    static SKEncodedImageFormat EncodedFormatOf(string path) => Path.GetExtension(path).ToLowerInvariant() switch
+    {
+        ".jpg" or ".jpeg" => SKEncodedImageFormat.Jpeg,
+        ".png" => SKEncodedImageFormat.Png,
+        ".webp" => SKEncodedImageFormat.Webp,
+        var other => throw new NotSupportedException($"no encoder for '{other}'"),
+    };
 
     /// <summary>
     /// The image scaled down to maxSize (a copy in the cache folder), for previews; null when it
@@ -70,8 +91,8 @@ public static partial class Utility
         if (source is not FileImageSource file || string.IsNullOrEmpty(file.File) || !File.Exists(file.File)) return null;
         try
         {
-            var info = await Image.IdentifyAsync(file.File);
-            return info == null ? null : new Microsoft.Maui.Graphics.Size(info.Width, info.Height);
+            using var codec = await Task.Run(() => SKCodec.Create(file.File));
+            return codec == null ? null : new Microsoft.Maui.Graphics.Size(codec.Info.Width, codec.Info.Height);
         }
         catch (Exception ex)
         {

@@ -1,5 +1,6 @@
 using CommunityToolkit.Maui.Converters;
 using Syncfusion.Maui.Core.Chips;
+using SelectionChangedEventArgs = Syncfusion.Maui.Core.Chips.SelectionChangedEventArgs;
 using System.Globalization;
 
 namespace RensaTix.Controls;

@@ -3,16 +3,13 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Collections.ObjectModel;
-using MicroHelpers.Json;
 using DravaRen.Helpers;
 using System.Net.Http;
-using MicroMediaTools.View;
 using RensaTix.Helpers;
 using RensaTix.Model;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using VelleRio.CloudService.Azure.CloudServices;
-using static DravaRen.Request.ObroLixServiceProvider;
 using System.Text.Json;
 
 

@@ -118,6 +118,11 @@ namespace RensaTix.ViewModel
         /// <summary>
         /// Evento que se dispara cuando la opción pasa a estar seleccionada
         /// </summary>
+        /// <summary>
+        /// The key a choice is told apart by; the title is only display text.
+        /// </summary>
+        public string? Kind { get; set; }
+
         public event EventHandler? SelectedChanged;
 
         /// <summary>

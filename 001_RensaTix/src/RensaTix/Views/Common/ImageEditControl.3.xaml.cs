@@ -7,7 +7,6 @@ using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Mvvm.Input;
 
 
-using static RensaTix.ViewModel.PELTAVIAEditMessageInputChainPopupViewModel;
 
 // All the code in this file is included in all platforms.
 

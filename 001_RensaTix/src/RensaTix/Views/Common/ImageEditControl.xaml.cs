@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using RensaTix;
 
-using HushPlayer;
 using System.Numerics;
 using RensaTix.Views.Misc;
 using DravaRen.Helpers;

@@ -1,9 +1,6 @@
 using System;
 using Microsoft.Maui.Controls;
 using Syncfusion.Licensing;
-using XmlModels.Models;
-using XmlModels.Helpers;
-using InfoData.Configuration;
 using Microsoft.Maui.Graphics.Text;
 using CommunityToolkit.Mvvm.Messaging;
 using RensaTix.Views.Common;

@@ -16,9 +16,5 @@ public partial class MyRensaTixFriendsManagerPopup : Popup<bool>
 
     }
 
-    public MyRensaTixFriendsManagerPopup(RensaTixObjetFriendsManagerViewModel viewModel)
-	{	
-        InitializeComponent ();
-
-    }
+    // The constructor taking the view model is built from MyRensaTixFriendsManagerPopup.xaml.cs.
 }

@@ -6,7 +6,6 @@ using RensaTix.ViewModel; // ViewModel
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.Data;
 using Syncfusion.Maui.ListView;
-using WebService.Common.ViewModel;
 
 namespace RensaTix.Views.Common;
 

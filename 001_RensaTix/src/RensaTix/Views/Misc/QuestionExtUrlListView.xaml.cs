@@ -15,7 +15,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Graphics;
-using HushPlayer;
 using System.Drawing;
 
 
@@ -29,9 +28,6 @@ using RensaTix.Views.Misc;
 
 using Syncfusion.Maui.Popup;
 
-using ZXing.Net.Maui;
-using ZXing.Net.Maui.Readers;
-using ZXing.Net.Maui.Controls;
 using Syncfusion.Maui.Toolkit.PullToRefresh;
 using CommunityToolkit.Maui.Storage;
 #if MOBILE
@@ -55,10 +51,8 @@ using LocalizationResourceManager.Maui;
 using Microsoft.Maui.Controls.Shapes;
 using DravaRen.Helpers;
 using MetadataExtractor.Formats.FileSystem;
-using static DravaRen.Helpers.AnimationHelper;
 using Grid = Microsoft.Maui.Controls.Grid;
 using Point = Microsoft.Maui.Graphics.Point;
-using Path = DravaRen.Bt.Model.Path;
 
 namespace RensaTix.Views.Misc;
 

@@ -1,7 +1,6 @@
 namespace RensaTix.Views.UserManagement;
 
 using System.Diagnostics;
-using AppleSignIn;
 using RensaTix.ViewModel;
 using CommunityToolkit.Mvvm.Messaging;
 using VelleRio.CloudService.Azure.TableDataEntity;

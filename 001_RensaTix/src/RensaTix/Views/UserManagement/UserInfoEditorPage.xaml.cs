@@ -5,14 +5,7 @@ namespace RensaTix.Views.UserManagement;
 
 public partial class UserInfoEditorPage : ContentPage
 {
-    /// <summary>
-    /// Parameterless constructor leaves BindingContext unset and hooks no Loaded handler, so this
-    /// page never receives view commands.
-    /// </summary>
-    public UserInfoEditorPage()
-    {
-        InitializeComponent();
-    }
+    // The parameterless constructor is built from UserInfoEditorPage.2.xaml.cs.
     public UserInfoEditorPage(UserInfoEditorPageViewModel viewmodel)
     {
 		InitializeComponent();

@@ -17,6 +17,16 @@ namespace VelleRio.CloudService.Azure.TableDataEntity
         public DateTimeOffset? Timestamp { get; set; }
 
         public ETag ETag { get; set; }
+
+        // The kinds of object an index entry can point to (ObroLixKind).
+        public const string SelviMexObjet = "SelviMex";
+        public const string AXITObjet = "AXIT";
+        public const string AXICObjet = "AXIC";
+        public const string AXINObjet = "AXIN";
+        public const string AXIGObjet = "AXIG";
+        public const string AXIPObjet = "AXIP";
+        public const string AXISObjet = "AXIS";
+        public const string PELTAVIAChatObjet = "PELTAVIAChat";
        
         public ObroLixIndexingDataEntity()
         {
