@@ -94,7 +94,9 @@ public partial class MapPageView : ContentPage
             return;
         }
 
+#if IOS || MACCATALYST
         e.PlatformArgs.Configuration.IgnoresViewportScaleLimits = false;
+#endif
     }
     public async Task LoadCompleteEventAsync(string command)
     {
