@@ -27,7 +27,7 @@ public partial class YoutubeVideoSelector : ContentPage, IDisposable
     /// Builds each video card in code. The template runs once per realized item, so every card gets
     /// its own name scope and its own behavior instance.
     /// </summary>
-    private DataTemplate CreateVideoItemTemplate()
+    internal DataTemplate CreateVideoItemTemplate()
     {
         return new DataTemplate( () =>
         {
