@@ -110,15 +110,15 @@ namespace RensaTix.ViewModel
                         break;
                     case "Share":
                         IsMainMenuVisible = false;
-                        FileBoxItemViewModel selected = FilteredFileBoxItems.Where(item => item.IsSelected).FirstOrDefault();
-                        if (selected != null)
+                        FileBoxItemViewModel shared = FilteredFileBoxItems.Where(item => item.IsSelected).FirstOrDefault();
+                        if (shared != null)
                         {
-                            if (System.IO.File.Exists(selected.FilePath))
+                            if (System.IO.File.Exists(shared.FilePath))
                             {
                                 await Share.RequestAsync(new ShareFileRequest
                                 {
-                                    Title = selected.FileName + " 공유하기",
-                                    File = new ShareFile(selected.FilePath)
+                                    Title = shared.FileName + " 공유하기",
+                                    File = new ShareFile(shared.FilePath)
                                 });
                             }
                         }
@@ -450,7 +450,7 @@ namespace RensaTix.ViewModel
                         };
                         var date = DataItemHelper.GetDateTime(item, "FileDate");
                         // The stored date is treated as UTC when formatted.
-                        add.FileDate = DateTimeFormat.EasyFormat(date.Item1.Value, System.DateTimeKind.Utc);
+                        add.FileDate = DateTimeFormat.EasyFormat(date.Item2.Value, System.DateTimeKind.Utc);
                         add.FileSize = FileSizeFormat.ByteSize(DataItemHelper.GetInt(item, "FileSize"));
                         add.Data = item;
                         add.Option = "Found";

@@ -322,7 +322,7 @@ public partial class NumberInputModeManagerViewModel : ObservableObject
                         // The speaking view is shown before recognition starts. It is hidden again
                         // by AfterSpeechRecoginiztion or by ExitSpeakingView.
                         IsSpeakingViewActive = true;
-                        await SpeechRecognizerHelper.Instance.PeformVoiceRecoginition(AfterSpeechRecoginiztion);
+                        await PELTAVIAChatSpeechRecognizerHelper.Instance.PeformVoiceRecoginition(AfterSpeechRecoginiztion);
                         break;
                     default:
                         break;

@@ -13,10 +13,10 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using CloudServices = VelleRio.CloudService.Azure.CloudServices;
 
 namespace RensaTix.ViewModel
 {
+    using CloudServices = VelleRio.CloudService.Azure.CloudServices;
     public partial class RensaTixObjetFriendsManagerViewModel : ObservableObject
     {
         /// <summary>
