@@ -28,7 +28,6 @@ using Android.Widget;
 using Microsoft.Maui.Platform;
 using System.Runtime.InteropServices.JavaScript;
 using RensaTix.Contract;
-using RensaTix.Converters;
 using RensaTix.GlobalResources.Helper;
 using SkiaSharp.Extended.Svg;
 using Rect = Microsoft.Maui.Graphics.Rect;

@@ -1,3 +1,5 @@
+global using SelviMexCoverViewModel = RensaTix.ViewModel.ObroLixCoverViewModel;
+global using ObroLixHistoryItemViewModel = RensaTix.ViewModel.ObroLixCoverViewModel;
 using CommunityToolkit.Maui.Animations;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

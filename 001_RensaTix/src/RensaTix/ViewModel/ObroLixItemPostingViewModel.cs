@@ -9,15 +9,12 @@ using System.Windows.Input;
 using Microsoft.Maui.Storage;
 using Microsoft.Maui.Controls;
 using System.Collections.ObjectModel;
-using PlatformExchangeCX.ExchangeExtensionHandler;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 using Newtonsoft.Json.Linq;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
-using PlatformExchangeCX.ExchangeEngine.ExchangeProvider;
 using VelleRio.CloudService.Azure;
-using static VelleRio.Models.CXAppPolicyModel;
 
 namespace RensaTix.ViewModel;
 

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AppUtilityHelper = DravaRen.Helpers.AppUtilityHelper;
-using DynamicMenuItemModel = RensaTix.Model.DynamicMenuItemModel;
 
 namespace RensaTix.ViewModel;
 

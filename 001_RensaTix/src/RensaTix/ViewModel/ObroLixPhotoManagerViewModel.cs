@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using System.Windows.Input;
 using RensaTix.Helpers;
 using RensaTix.Views.Common;
 using CommunityToolkit.Mvvm.Input;

@@ -10,6 +10,11 @@ namespace RensaTix.Views.ObroLix;
 
 public partial class ObroLixFollowManagerPoup : Popup<bool>
 {
+    // The named elements; the tree is built in code below (the XAML beside this file is another version).
+    private ObroLixFollowManagerPoup obroLixFollowManagerPoup;
+    private Grid containerGrid;
+    private CollectionView ObroLixCollectionView;
+
     /// <summary>
     /// Builds the sheet and registers its three named elements before assigning the fields, so the
     /// MemberNotNull promises hold when this returns.

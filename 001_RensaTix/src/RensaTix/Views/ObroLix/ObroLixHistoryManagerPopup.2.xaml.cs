@@ -13,10 +13,7 @@ public partial class ObroLixHistoryManagerPopup : Popup<bool>
     /// <summary>
     /// 팝업 생성자
     /// </summary>
-    public ObroLixHistoryManagerPopup()
-	{
-        InitializeComponent();
-    }
+    // The parameterless constructor stands in ObroLixHistoryManagerPopup.3.xaml.cs.
 
     #endregion
 

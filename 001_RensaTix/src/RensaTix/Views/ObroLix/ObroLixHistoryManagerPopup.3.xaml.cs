@@ -27,7 +27,7 @@ public partial class ObroLixHistoryManagerPopup : Popup<bool>
     {
         // If ItemsSource is unset or is not a sequence of ObroLixHistoryItemViewModel, the cast
         // yields null and an empty list is returned instead.
-        var itemsSource = ObroLixHistoryItemsView.ItemsSource as IEnumerable<ObroLixHistoryItemViewModel>;
+        var itemsSource = obrolixHistoryCollection.ItemsSource as IEnumerable<ObroLixHistoryItemViewModel>;
 
         return itemsSource?
             .Where(item => item.IsSelected)

@@ -65,7 +65,7 @@ public partial class ObroLixHistoryManagerPopup : Popup<bool>
 
             case "ExitPage":
                 // Closes without passing a bool result.
-                Close();
+                CloseAsync();
                 break;
         }
     }

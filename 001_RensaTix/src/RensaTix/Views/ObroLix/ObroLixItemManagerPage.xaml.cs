@@ -6,10 +6,8 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Syncfusion.Maui.Toolkit.BottomSheet;
-using GlobalApp = RensaTix.Play.GlobalApp;
 
 
-using static RensaTix.Models.RensaTixConstantes.RensaTixConstantes;
 using RensaTix.Models;
 using Newtonsoft.Json;
 using RensaTix.ViewModel;

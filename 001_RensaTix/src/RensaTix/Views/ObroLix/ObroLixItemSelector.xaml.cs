@@ -11,6 +11,13 @@ namespace RensaTix.Views.ObroLix;
 [XamlFilePath("Views/ObroLix/ObroLixItemSelector.xaml")]
 public partial class ObroLixItemSelector : ContentPage
 {
+    // The named elements; the tree is built in code below (the XAML beside this file is another version).
+    private ObroLixItemSelector obroLixItemSelector;
+    private Grid mainContainer;
+    private global::Syncfusion.Maui.PullToRefresh.SfPullToRefresh pullToRefresh;
+    private CollectionView ObroLixCollectionView;
+    private ActivityIndicator busyIndicator;
+
     /// <summary>
     /// Builds the page in code; every action is routed to NavigateCommand with a string parameter
     /// naming it, such as "ExitPage", "Search" or "SelectionComplete".

@@ -26,15 +26,8 @@ namespace RensaTix.Views.ObroLix
         ActivityIndicator busyindicator;
 
         /* ---------- 생성자 ---------- */
-        public ObroLixSearchManagerPopup()
-    {
-        // Builds the whole view in code through the method below, so every binding resolves
-        // against the BindingContext the caller sets.
-        InitializeComponent();
-     
-
-      
-    }
+        // The parameterless constructor stands in ObroLixSearchManagerPopup.xaml.cs; it builds the
+        // whole view in code through the method below.
 
         /* ---------- 화면 구성 ---------- */
         void InitializeComponent()
@@ -44,7 +37,7 @@ namespace RensaTix.Views.ObroLix
             var resources = new ResourceDictionary();
             resources.MergedDictionaries.Add(new ObroLixResourceDictionary());
             resources.MergedDictionaries.Add(new SelviMexDictionary());
-            var searchTemplate = new DataTemplate(LoadDataTemplate);
+            var searchTemplate = new DataTemplate(new alc().LoadDataTemplate);
             resources.Add("obroLixSearchTemplate", searchTemplate);
             resources.Add("InvertedBoolConverter", new InvertedBoolConverter());
             resources.Add("IsNotNullConverter", new IsNotNullConverter());

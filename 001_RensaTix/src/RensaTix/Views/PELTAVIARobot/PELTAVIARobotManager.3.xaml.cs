@@ -1,5 +1,4 @@
 using RensaTix.ViewModel;
-using BasicAPIEssentials.Essentials;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -15,7 +14,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using DravaRen.Helpers;
-using static RensaTix.ViewModel.AppDataResourceViewModel;
 
 namespace RensaTix.Views.PELTAVIARobot;
 

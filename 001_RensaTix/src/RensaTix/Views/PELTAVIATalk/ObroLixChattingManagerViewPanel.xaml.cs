@@ -1,13 +1,11 @@
 using RensaTix.Services;
 using RensaTix.ViewModel;
 using CommunityToolkit.Mvvm.Messaging;
-using Platform.PageView;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Syncfusion.Maui.Toolkit.PullToRefresh;
 using System;
 using System.Diagnostics;
 using System.Linq;
-using static RensaTix.Services.UserPermissionService;
 
 namespace RensaTix.Views.PELTAVIATalk;
 

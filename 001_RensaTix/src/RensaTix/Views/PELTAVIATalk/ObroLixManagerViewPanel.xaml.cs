@@ -38,25 +38,6 @@ using YoutubeExplode.Playlists;
 using YoutubeExplode.Search;
 using YoutubeExplode.Videos;
 
-using static VelleRio.CloudService.AzureClient.RestPexelImageService;
-using static VelleRio.CloudService.AzureClient.RestPixabayImageService;
-using static VelleRio.CloudService.AzureClient.RestGoogleVideoService;
-using static VelleRio.CloudService.AzureClient.RestAudioRecordService;
-using static VelleRio.CloudService.AzureClient.RestApiNotificationService;
-using static VelleRio.CloudService.AzureClient.RestCallForTransferService;
-using static VelleRio.CloudService.AzureClient.RestRensaTixHistoryService;
-using static VelleRio.CloudService.AzureClient.RestTimeLineHistoryService;
-using static VelleRio.CloudService.AzureClient.RestSelviMexService;
-using static VelleRio.CloudService.AzureClient.RestSelviMexLikeService;
-using static VelleRio.CloudService.AzureClient.RestTempPeltaviaQuickJobToDoMatchingTextService;
-using static VelleRio.CloudService.AzureClient.RestTagsService;
-using static VelleRio.CloudService.AzureClient.RestYoutubeVideoService;
-using static VelleRio.CloudService.AzureClient.RestStoreService;
-using static VelleRio.CloudService.AzureClient.RestPELTAVIASearchGuestService;
-using static VelleRio.CloudService.AzureClient.RestPollResultService;
-using static VelleRio.CloudService.AzureClient.RestPELTAVIASearchGuestOverrideResultService;
-using static VelleRio.CloudService.AzureClient.RestTimeCubeProcessingService;
-using static VelleRio.CloudService.AzureClient.RestDisableControlService;
 
 using System;
 using System.Buffers;

@@ -8,10 +8,6 @@ using HtmlAgilityPack;
 using System.Diagnostics;
 using X.Web.MetaExtractor;
 using static System.Net.Mime.MediaTypeNames;
-using static RensaTix.Helpers.Base;
-using static RensaTix.Helpers.Enums;
-using static RensaTix.Helpers.Helper;
-using static RensaTix.Services.Navigation;
 
 namespace RensaTix.Views.PELTAVIATalk;
 
