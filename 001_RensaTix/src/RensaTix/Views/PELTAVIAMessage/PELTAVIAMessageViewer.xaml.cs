@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using RensaTix.Models;
 using RensaTix.Services;
 
