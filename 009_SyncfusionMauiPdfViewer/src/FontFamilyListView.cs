@@ -244,7 +244,7 @@ namespace Syncfusion.Maui.PdfViewer
                     borderView.StrokeShape = GetRoundRectangle();
                 }
             }
-            else if (this.iconView != null && (e?.PointerActions == ToolbarItemPointerActions.Enter || e?.PointerActions == ToolbarItemPointerActions.Moved) && this.pdfViewer != null && this.iconView.IsEnabled)
+            else if (this.iconView != null && (e?.PointerActions == ToolbarItemPointerActions.Entered || e?.PointerActions == ToolbarItemPointerActions.Moved) && this.pdfViewer != null && this.iconView.IsEnabled)
             {
                 if (this.iconView is Border borderViewEnter)
                 {

@@ -291,7 +291,7 @@ namespace Syncfusion.Maui.PdfViewer
                     border.StrokeShape = GetRoundRectangle();
                 }
             }
-            else if (iconView != null && ((e != null && e.PointerActions == ToolbarItemPointerActions.Entered) || (e != null && e.PointerActions == ToolbarItemPointerActions.Hover)) && pdfViewer != null && iconView.IsEnabled)
+            else if (iconView != null && ((e != null && e.PointerActions == ToolbarItemPointerActions.Entered) || (e != null && e.PointerActions == ToolbarItemPointerActions.Moved)) && pdfViewer != null && iconView.IsEnabled)
             {
                 if(iconView is Border border)
                 {

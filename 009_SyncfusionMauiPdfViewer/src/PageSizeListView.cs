@@ -404,7 +404,7 @@ namespace Syncfusion.Maui.PdfViewer
             // The view from this event is remembered so the next event can reset it.
             this.iconView = e?.ToolbarItem?.View;
             // Press takes priority over hover. Disabled views get no feedback.
-            if (this.iconView != null && e != null && e.PointerActions == ToolbarItemPointerActions.Press && pdfViewer != null && this.iconView.IsEnabled)
+            if (this.iconView != null && e != null && e.PointerActions == ToolbarItemPointerActions.Pressed && pdfViewer != null && this.iconView.IsEnabled)
             {
                 if (this.iconView is Border border)
                 {
@@ -412,7 +412,7 @@ namespace Syncfusion.Maui.PdfViewer
                     border.StrokeShape = GetRoundRectangle();
                 }
             }
-            else if (this.iconView != null && ((e != null && e.PointerActions == ToolbarItemPointerActions.MouseIn) || (e != null && e.PointerActions == ToolbarItemPointerActions.Hover)) && pdfViewer != null && this.iconView.IsEnabled)
+            else if (this.iconView != null && ((e != null && e.PointerActions == ToolbarItemPointerActions.Entered) || (e != null && e.PointerActions == ToolbarItemPointerActions.Moved)) && pdfViewer != null && this.iconView.IsEnabled)
             {
                 if (this.iconView is Border border)
                 {
@@ -420,7 +420,7 @@ namespace Syncfusion.Maui.PdfViewer
                     border.StrokeShape = GetRoundRectangle();
                 }
             }
-            else if (this.iconView != null && e != null && e.PointerActions == ToolbarItemPointerActions.MouseOut)
+            else if (this.iconView != null && e != null && e.PointerActions == ToolbarItemPointerActions.Exited)
             {
                 if (this.iconView is Border border)
                 {

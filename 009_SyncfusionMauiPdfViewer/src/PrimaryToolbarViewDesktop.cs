@@ -657,7 +657,7 @@ namespace Syncfusion.Maui.PdfViewer
                         string tooltipText = GetTooltipText(item.Key);
                         // Only left-group items are added before their view lookups. UndoView and
                         // RedoView are taken as the last item just added.
-                        this.ScrollableToolbar.Items?.Add(new SfToolbarItem { View = toolbarItemView, Alignment = ToolbarItemAlignment.Left, Name = item.Key, ToolTipText = tooltipText });
+                        this.ScrollableToolbar.Items?.Add(new SfToolbarItem { View = toolbarItemView, Alignment = ToolbarItemAlignment.Start, Name = item.Key, ToolTipText = tooltipText });
 
                         if (item.Key.Equals(undoText))
                         {
@@ -704,7 +704,7 @@ namespace Syncfusion.Maui.PdfViewer
                         }
 
                         string tooltipText = GetTooltipText(item.Key);
-                        this.ScrollableToolbar.Items?.Add(new SfToolbarItem { View = toolbarItemView, Alignment = ToolbarItemAlignment.Right, Name = item.Key, ToolTipText = tooltipText });
+                        this.ScrollableToolbar.Items?.Add(new SfToolbarItem { View = toolbarItemView, Alignment = ToolbarItemAlignment.End, Name = item.Key, ToolTipText = tooltipText });
                     }
                     else
                     {
@@ -1066,7 +1066,7 @@ namespace Syncfusion.Maui.PdfViewer
             // From here iconView follows the item under the pointer. The next event uses it to
             // reset this item's background.
             this.iconView = (e != null && e.ToolbarItem?.View != null) ? e.ToolbarItem.View : null!;
-            if (this.iconView is not null && e != null && e.PointerActions == ToolbarItemPointerActions.Presssed && this.iconView.IsEnabled)
+            if (this.iconView is not null && e != null && e.PointerActions == ToolbarItemPointerActions.Pressed && this.iconView.IsEnabled)
             {
                 if (this.iconView is not null && this.iconView.Style == null)
                 {
@@ -1074,7 +1074,7 @@ namespace Syncfusion.Maui.PdfViewer
                 }
             }
             else if (this.iconView is not null && this.iconView.IsEnabled && e != null && (e.PointerActions == ToolbarItemPointerActions.Entered
-                                                                || e.PointerActions == ToolbarItemPointerActions.Hovered))
+                                                                || e.PointerActions == ToolbarItemPointerActions.Moved))
             {
                 if (this.iconView is not null && this.iconView.Style == null)
                 {

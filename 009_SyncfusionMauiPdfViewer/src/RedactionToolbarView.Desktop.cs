@@ -200,7 +200,7 @@ namespace Syncfusion.Maui.PdfViewer
                 }
                 else
                 {
-                    var toolbarItem = new SfToolbarItem { View = toolbarIcon, Alignment = ToolbarItemAlignment.Middle, Name = item.Key, ToolTipText = item.Key };
+                    var toolbarItem = new SfToolbarItem { View = toolbarIcon, Alignment = ToolbarItemAlignment.Center, Name = item.Key, ToolTipText = item.Key };
                     ScrollableToolbar?.Items?.Add(toolbarItem);
                 }
                 if (ScrollableToolbar != null)
@@ -276,7 +276,7 @@ namespace Syncfusion.Maui.PdfViewer
             iconView = e?.ToolbarItem?.View as View;
             // Pressing takes priority over hover. Entered and Pressed both show the hover colour,
             // and only enabled icons receive either colour.
-            if (iconView is not null && iconView.IsEnabled && e != null && e.PointerActions == ToolbarItemPointerActions.Pressing && pdfViewer != null)
+            if (iconView is not null && iconView.IsEnabled && e != null && e.PointerActions == ToolbarItemPointerActions.Pressed && pdfViewer != null)
             {
                 if (iconView is { Style: null })
                 {

@@ -145,7 +145,7 @@ namespace Syncfusion.Maui.PdfViewer
                         this.iconView = iconView;
                     }
 
-                    this.ScrollableToolbar?.Items?.Add(new SfToolbarItem { View = iconView, Alignment = ToolbarItemAlignment.Leading, Name = item.Key });
+                    this.ScrollableToolbar?.Items?.Add(new SfToolbarItem { View = iconView, Alignment = ToolbarItemAlignment.Start, Name = item.Key });
                     // This field is overwritten on each pass, so after the loop it refers only to
                     // the last item added.
                     this.pdfViewerToolbarItem = new(iconView, item.Key);

@@ -425,7 +425,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             // Press, hover and exit are checked in that order; a disabled item, such as the custom
             // stamp entry before it is enabled, never receives a press or hover tint.
-            if (this.iconView != null && e != null && e.PointerActions == ToolbarItemPointerActions.PointerPressed && this.pdfViewer != null && this.iconView.IsEnabled)
+            if (this.iconView != null && e != null && e.PointerActions == ToolbarItemPointerActions.Pressed && this.pdfViewer != null && this.iconView.IsEnabled)
             {
                 if (this.iconView is Border prstampIcon)
                 {
@@ -433,7 +433,7 @@ namespace Syncfusion.Maui.PdfViewer
                     prstampIcon.StrokeShape = GetRoundRectangle();
                 }
             }
-            else if (this.iconView != null && (e != null && e.PointerActions == ToolbarItemPointerActions.Entered || e != null && e.PointerActions == ToolbarItemPointerActions.Hovered) && this.pdfViewer != null && this.iconView.IsEnabled)
+            else if (this.iconView != null && (e != null && e.PointerActions == ToolbarItemPointerActions.Entered || e != null && e.PointerActions == ToolbarItemPointerActions.Moved) && this.pdfViewer != null && this.iconView.IsEnabled)
             {
                 if (this.iconView is Border hovstampIcon)
                 {

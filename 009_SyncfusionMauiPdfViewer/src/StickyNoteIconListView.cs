@@ -495,7 +495,7 @@ namespace Syncfusion.Maui.PdfViewer
                     view.StrokeShape = GetRoundRectangle();
                 }
             }
-            else if (iconView != null && ((e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Enter) || (e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Moved)) && pdfViewer != null && iconView.IsEnabled)
+            else if (iconView != null && ((e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Entered) || (e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Moved)) && pdfViewer != null && iconView.IsEnabled)
             {
                 if (iconView is Border view)
                 {

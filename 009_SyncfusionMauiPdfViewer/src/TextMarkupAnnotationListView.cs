@@ -271,7 +271,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // Entered and Hovered are treated alike so the hover tint appears as soon as the
                 // pointer reaches the item, not only after it moves inside.
-                if (this.iconView != null && ((e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Entered) || (e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Hovered)) && pdfViewer != null && this.iconView.IsEnabled)
+                if (this.iconView != null && ((e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Entered) || (e != null && e.PointerActions == Syncfusion.Maui.Toolbar.ToolbarItemPointerActions.Moved)) && pdfViewer != null && this.iconView.IsEnabled)
                 {
                     if (this.iconView is Microsoft.Maui.Controls.Border hb)
                     {

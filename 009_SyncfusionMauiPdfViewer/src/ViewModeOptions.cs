@@ -309,7 +309,7 @@ namespace Syncfusion.Maui.PdfViewer
                 if (isIconViewChange)
                 {
                     // A press on a disabled item leaves its appearance unchanged.
-                    if (e != null && e.PointerActions == ToolbarItemPointerActions.PointerPressed && iconView.IsEnabled)
+                    if (e != null && e.PointerActions == ToolbarItemPointerActions.Pressed && iconView.IsEnabled)
                     {
                         if (iconView is Border iconType)
                         {
@@ -334,7 +334,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
 
-                else if (e != null && e.PointerActions == ToolbarItemPointerActions.PointerPressed && iconView.IsEnabled)
+                else if (e != null && e.PointerActions == ToolbarItemPointerActions.Pressed && iconView.IsEnabled)
                 {
                     if (iconView is Border iconType)
                     {
@@ -343,7 +343,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
 
-                else if ((e != null && e.PointerActions == ToolbarItemPointerActions.PointerEntered) ||
+                else if ((e != null && e.PointerActions == ToolbarItemPointerActions.Entered) ||
                         (e != null && e.PointerActions == ToolbarItemPointerActions.PointerMoved))
                 {
                     // Disabled items get no hover feedback.
@@ -357,7 +357,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
 
-                else if ((e != null && e.PointerActions == ToolbarItemPointerActions.PointerExited))
+                else if ((e != null && e.PointerActions == ToolbarItemPointerActions.Exited))
                 {
                     // On exit the corner radius goes back to 0 in both modes, even though glass
                     // mode uses rounded corners while hovered or pressed.
