@@ -1,0 +1,89 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using VelleRio.CloudService.Azure.CloudServices;
+namespace RensaTix.ViewModel;
+
+/// <summary>
+/// View model of PELTAVIAPlatformUserSelector: finds platform users by the ID typed in SearchText
+/// and lets the caller pick some of them (SelectedCollabPELTAVIAUserltemsList). "Save" and "ExitPage"
+/// go to the popup as ViewActionMessage, with this instance's hash code as the token.
+/// </summary>
+public partial class PELTAVIAPlatformUserSelectorViewModel : ObservableObject
+{
+    [ObservableProperty]
+    private bool _isBusy;
+
+    [ObservableProperty]
+    private string _searchText;
+
+    public ObservableCollection<CollabAXIuserViewModel> CollabPELTAVIAUserltems { get; } = new();
+
+    public List<CollabAXIuserViewModel> SelectedCollabPELTAVIAUserltemsList => CollabPELTAVIAUserltems.Where(e => e.IsSelected).ToList();
+
+    public ICommand NavigateCommand { get; set; }
+    public ICommand UserEmailInputCompleteChangedCommand { get; set; }
+    ICommand UserItemCommand { get; set; }
+
+    public PELTAVIAPlatformUserSelectorViewModel()
+    {
+        NavigateCommand = new Command<string>(async (string param) =>
+        {
+            switch (param)
+            {
+                case "DoSearch":
+                    await SearchUserAsync();
+                    break;
+                case "Save":
+                    WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
+                    break;
+                case "ExitPage":
+                    WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "ExitPage" }), this.GetHashCode().ToString());
+                    break;
+            }
+            System.Diagnostics.Trace.WriteLine($"NavigateCommand = {param}");
+        });
+        UserEmailInputCompleteChangedCommand = new Command(async () => await SearchUserAsync());
+        // A tap on a found user toggles its selection.
+        UserItemCommand = new Command<CommandParamData>((CommandParamData param) =>
+        {
+            var item = CollabPELTAVIAUserltems.FirstOrDefault(e => e.Guid == param?.Guid);
+            if (item != null)
+                item.IsSelected = !item.IsSelected;
+        });
+    }
+
+    async Task SearchUserAsync()
+    {
+        var text = SearchText?.Trim();
+        if (string.IsNullOrEmpty(text))
+            return;
+
+        IsBusy = true;
+        try
+        {
+            var entity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(ObroLixServiceManager.UserDataQueryKind.UserID, text);
+            if (entity != null && !CollabPELTAVIAUserltems.Any(e => e.Guid == entity.RowKey))
+            {
+                CollabPELTAVIAUserltems.Add(new CollabAXIuserViewModel(entity.RowKey)
+                {
+                    PartitionKey = entity.PartitionKey,
+                    UserEntity = entity,
+                    UserName = entity.UserName,
+                    UserPhotoThumbnail = entity.UserPhotoThumbnail,
+                    IsSelected = true,
+                    Command = UserItemCommand,
+                });
+            }
+        }
+        catch (Exception ex)
+        {
+            System.Diagnostics.Trace.WriteLine(ex.Message);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
+    }
+}
