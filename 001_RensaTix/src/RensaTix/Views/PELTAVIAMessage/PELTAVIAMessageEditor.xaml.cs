@@ -300,7 +300,9 @@ public partial class PELTAVIAMessageEditor : ContentPage, IQueryAttributable
     {
         if (e.PlatformArgs == null) return;
 
+#if IOS || MACCATALYST
         e.PlatformArgs.Configuration.IgnoresViewportScaleLimits = false;
+#endif
 
         MainThread.BeginInvokeOnMainThread(async () =>
         {

@@ -1,0 +1,114 @@
+using CommunityToolkit.Maui.Extensions;
+using CommunityToolkit.Maui.Views;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Helpers;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+namespace RensaTix.ViewModel;
+
+/// <summary>
+/// View model of PELTAVIAMessageEditor: the title, the HTML body the editor writes into HtmlText
+/// and the receivers picked through PELTAVIAPlatformUserSelector. "Send" stores one message per
+/// receiver ("UserMessage", status "Received") and then closes the page through a "Save"
+/// ViewActionMessage; "ExitPage" closes it without sending. The token is this instance's hash code.
+/// </summary>
+public partial class PELTAVIAMessageEditorViewModel : ObservableObject
+{
+    /// <summary>A receiver chip: the user's guid and the name shown.</summary>
+    public class MessageReceiver
+    {
+        public string Guid { get; set; }
+        public string Title { get; set; }
+    }
+
+    [ObservableProperty]
+    private bool _isBusy;
+
+    [ObservableProperty]
+    private string _titleText;
+
+    [ObservableProperty]
+    private string _htmlText;
+
+    public ObservableCollection<MessageReceiver> SelectedUsers { get; } = new();
+
+    public ICommand NavigateCommand { get; set; }
+    public ICommand ItemRemovedCommand { get; set; }
+
+    public PELTAVIAMessageEditorViewModel()
+    {
+        NavigateCommand = new Command<string>(async (string param) =>
+        {
+            switch (param)
+            {
+                case "AddUser":
+                    await AddUsersAsync();
+                    break;
+                case "Send":
+                    if (await SendAsync())
+                        WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
+                    break;
+                case "ExitPage":
+                    WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "ExitPage" }), this.GetHashCode().ToString());
+                    break;
+            }
+            System.Diagnostics.Trace.WriteLine($"NavigateCommand = {param}");
+        });
+        ItemRemovedCommand = new Command<Syncfusion.Maui.Core.Chips.SelectionChangedEventArgs>((e) =>
+        {
+            if (e?.RemovedItem is MessageReceiver receiver)
+                SelectedUsers.Remove(receiver);
+        });
+    }
+
+    async Task AddUsersAsync()
+    {
+        var selectorViewModel = new PELTAVIAPlatformUserSelectorViewModel();
+        var result = await Shell.Current.ShowPopupAsync<bool>(new PELTAVIAPlatformUserSelector(selectorViewModel));
+        if (result.WasDismissedByTappingOutsideOfPopup || !result.Result)
+            return;
+        foreach (var user in selectorViewModel.SelectedCollabPELTAVIAUserltemsList)
+        {
+            if (!SelectedUsers.Any(e => e.Guid == user.Guid))
+                SelectedUsers.Add(new MessageReceiver() { Guid = user.Guid, Title = user.UserName });
+        }
+    }
+
+    async Task<bool> SendAsync()
+    {
+        var sender = GlobalParameters.Instance.UserEntity;
+        if (sender == null || SelectedUsers.Count == 0 || string.IsNullOrWhiteSpace(TitleText))
+        {
+            SystemMessageHelper.ToastMessage("받는 사람과 제목을 입력하세요.");
+            return false;
+        }
+
+        IsBusy = true;
+        try
+        {
+            foreach (var receiver in SelectedUsers)
+            {
+                var entity = new PELTAVIAMessageDataItemEntity(Guid.NewGuid().ToString(), "UserMessage")
+                {
+                    SenderKind = "PELTAVIAUser",
+                    Sender = sender.RowKey,
+                    ReceiverKind = "PELTAVIAUser",
+                    Receiver = receiver.Guid,
+                    Status = "Received",
+                    Title = TitleText,
+                    Content = HtmlText,
+                };
+                if (!await ObroLixServiceManager.Instance.SaveTableDataAsync(entity))
+                    return false;
+            }
+            return true;
+        }
+        finally
+        {
+            IsBusy = false;
+        }
+    }
+}
