@@ -1,3 +1,4 @@
+global using SelviMexCoverViewModel = RensaTix.ViewModel.ObroLixCoverViewModel;
 global using ObroLixHistoryItemViewModel = RensaTix.ViewModel.ObroLixCoverViewModel;
 using CommunityToolkit.Maui.Animations;
 using CommunityToolkit.Mvvm.ComponentModel;
