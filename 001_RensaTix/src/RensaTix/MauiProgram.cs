@@ -1,4 +1,5 @@
 using CommunityToolkit.Maui;
+using CommunityToolkit.Maui.Views;
 using LocalizationResourceManager.Maui;
 using Microsoft.Maui.LifecycleEvents;
 using Microsoft.Extensions.Logging;
@@ -106,7 +107,7 @@ public static class MauiProgram
         builder.Logging.AddDebug();
 #endif
         builder.Services.AddSingleton(FileSystem.Current);
-        builder.Services.AddSingleton(FilePicker.Current);
+        builder.Services.AddSingleton(FilePicker.Default);
         builder.Services.AddSingleton<IAudioManager>(AudioManager.Current);
         builder.Services.AddSingleton<Services.IRuntimeFontService>(sp =>
         {

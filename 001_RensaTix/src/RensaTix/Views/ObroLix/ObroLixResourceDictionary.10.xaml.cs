@@ -11,7 +11,8 @@ using CommunityToolkit.Mvvm.Input;
 using RensaTix.ViewModel;
 namespace RensaTix.Views.ObroLix;
 
-[XamlFilePath("Views/ObroLix/ObroLixResourceDictionary.xaml")]
+// XamlFilePath comes with the XAML (generated once).
+//[XamlFilePath("Views/ObroLix/ObroLixResourceDictionary.xaml")]
 public partial class ObroLixResourceDictionary : ResourceDictionary
 {
 }

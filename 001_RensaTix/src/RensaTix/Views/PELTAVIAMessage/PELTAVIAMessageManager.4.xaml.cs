@@ -7,12 +7,10 @@ namespace RensaTix.Views.PELTAVIAMessage;
 
 public partial class PELTAVIAMessageManager : ContentPage
 {
-	/// <summary>
-	/// Code-behind only loads XAML; page behaviour lives in bindings and view models.
-	/// </summary>
-	public PELTAVIAMessageManager()
-	{
-		// Must run first so XAML-named elements exist before use.
-		InitializeComponent();
-	}
+	// Constructor built once, in PELTAVIAMessageManager.xaml.cs.
+//	public PELTAVIAMessageManager()
+//	{
+//		// Must run first so XAML-named elements exist before use.
+//		InitializeComponent();
+//	}
 }
