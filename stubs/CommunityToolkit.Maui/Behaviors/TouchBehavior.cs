@@ -1,4 +1,6 @@
 // Stand-in for CommunityToolkit.Maui's TouchBehavior: a tap runs Command, a press held LongPressDuration ms runs LongPressCommand; pressed scale/opacity are animated.
+using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Input;
 using CommunityToolkit.Maui.Core;
 
@@ -47,6 +49,7 @@ public partial class TouchBehavior : BaseBehavior<VisualElement>
     public double PressedScale { get => (double)GetValue(PressedScaleProperty); set => SetValue(PressedScaleProperty, value); }
     public double PressedOpacity { get => (double)GetValue(PressedOpacityProperty); set => SetValue(PressedOpacityProperty, value); }
     public int DefaultAnimationDuration { get => (int)GetValue(DefaultAnimationDurationProperty); set => SetValue(DefaultAnimationDurationProperty, value); }
+    [TypeConverter(typeof(EasingNameConverter))]
     public Easing DefaultAnimationEasing { get => (Easing)GetValue(DefaultAnimationEasingProperty); set => SetValue(DefaultAnimationEasingProperty, value); }
     public Color NormalBackgroundColor { get => (Color)GetValue(NormalBackgroundColorProperty); set => SetValue(NormalBackgroundColorProperty, value); }
     public Color PressedBackgroundColor { get => (Color)GetValue(PressedBackgroundColorProperty); set => SetValue(PressedBackgroundColorProperty, value); }
@@ -150,4 +153,15 @@ public partial class TouchBehavior : BaseBehavior<VisualElement>
         command.Execute(parameter);
         return true;
     }
+}
+
+// XAML gives the easing by name ("CubicInOut"); converted at load time by MAUI's own easing converter
+// (XamlC's compiled easing converter does not resolve Easing in this build).
+public class EasingNameConverter : TypeConverter
+{
+    readonly Microsoft.Maui.Converters.EasingTypeConverter inner = new();
+
+    public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType) => inner.CanConvertFrom(context, sourceType);
+
+    public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value) => inner.ConvertFrom(context, culture, value);
 }
