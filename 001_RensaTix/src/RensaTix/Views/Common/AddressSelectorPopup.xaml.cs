@@ -26,7 +26,7 @@ public partial class AddressSelectorPopup : CommunityToolkit.Maui.Views.Popup<bo
 		// for the same messages.
 		WeakReferenceMessenger.Default.UnregisterAll(this);
 		// WeakReferenceMessenger 데이터를 주고, 받기 위해서 메세지 구독과 발행을 설정하는 부분이다.
-		_ = WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, BindingContext.GetHashCode().ToString()??"", OnViewAction);
+		WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, BindingContext.GetHashCode().ToString()??"", OnViewAction);
 		
 	}
 

@@ -153,7 +153,9 @@ BindableProperty.Create(nameof(HtmlText), typeof(string), typeof(HTMLEditor), de
     {
 
         if (e.PlatformArgs == null) return;
+#if IOS || MACCATALYST
         e.PlatformArgs.Configuration.IgnoresViewportScaleLimits = false;
+#endif
         // Pushing the content is deferred through the dispatcher so the script call runs after the
         // view is set up; _isLoaded is set only once that push completes.
         var s = Dispatcher.Dispatch(async () =>

@@ -309,7 +309,9 @@ public partial class HTMLInLineEditor : ContentView
 
         // PlatformArgs is null on platforms that do not supply these settings, so configuration is
         // skipped there.
+#if IOS || MACCATALYST
         e.PlatformArgs.Configuration.IgnoresViewportScaleLimits = false;
+#endif
 
         Dispatcher.Dispatch(
                             async () =>

@@ -20,4 +20,15 @@ public partial class ImageEditControl : ContentView, IDisposable
     {
         InitializeComponent();
     }
+
+    // The list selects on tap (SelectionGesture="Tap"), so a tap needs nothing more here; the
+    // selection change that follows reports the change.
+    private void contentsItemsListView_ItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
+    {
+    }
+
+    private void contentsItemsListView_SelectionChanged(object sender, Syncfusion.Maui.ListView.ItemSelectionChangedEventArgs e)
+    {
+        ContentChanged?.Invoke(this, EventArgs.Empty);
+    }
 }
