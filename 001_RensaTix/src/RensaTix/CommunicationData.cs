@@ -4,7 +4,7 @@ namespace RensaTix
     /// <summary>
     /// Parameters for one command; every member is nullable, so callers must check before use.
     /// </summary>
-    public class CommandParamData
+    public partial class CommandParamData
     {
 
         public string? Guid { get; set; }

@@ -7,7 +7,7 @@ namespace RensaTix.ViewModel
     /// <summary>
     /// ViewModel para combo box genérico con selección múltiple de imágenes
     /// </summary>
-    public class GenericComboBoxViewModel : INotifyPropertyChanged
+    public partial class GenericComboBoxViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler? PropertyChanged;
 

@@ -4,6 +4,8 @@ using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using VelleRio.CloudService.Azure.TableDataEntity;
+using DravaRen.Helpers;
+using RensaTix.Helpers;
 using System.Text.Json;
 using System;
 using System.Collections.Generic;
@@ -728,11 +730,11 @@ namespace RensaTix.ViewModel
         /// The localized string is used when present; only a null result falls back to the embedded
         /// JSON.
         /// </summary>
-        string authorListJson = LocalizationResourceManager.Instance["AuthorListJson"]
+        string authorListJson = LocalizationResourceManager.Maui.LocalizationResourceManager.Instance["AuthorListJson"]
                                 ?? GetEmbeddedJson("Personalized_Rare_Book_en");
 
 
-        string rareListJson = LocalizationResourceManager.Instance["RareListJson"]
+        string rareListJson = LocalizationResourceManager.Maui.LocalizationResourceManager.Instance["RareListJson"]
                               ?? GetEmbeddedJson("Personalized_Rare_Book_en");
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -13,6 +13,7 @@ using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Maui.Storage;
+using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -1505,8 +1506,8 @@ namespace RensaTix.ViewModel
 
 
                                                     // 발행된 참조 정보를 저장한다.
-                                                    var result = await ObroLixServiceManager.Instance.SaveTableDataAsync(recipientOfDataEntity);
-                                                    if (result)
+                                                    var saveResult = await ObroLixServiceManager.Instance.SaveTableDataAsync(recipientOfDataEntity);
+                                                    if (saveResult)
                                                     {
 
                                                         var userentity = GlobalParameters.Instance.UserEntity;

@@ -8,7 +8,7 @@ namespace VelleRio.CloudService.Azure.TableDataEntity
     /// <summary>
     /// A posting under an object, partitioned by the object guid.
     /// </summary>
-    public class ObroLixPostingDataEntity : ITableEntity
+    public partial class ObroLixPostingDataEntity : ITableEntity
     {
 
 
