@@ -1,9 +1,16 @@
+using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using DravaRen.Data;
 
 namespace RensaTix.ViewModel
 {
-    public partial class PELTAVIASocialFeedDataItemViewModel : ObservableObject
+    /// <summary>
+    /// One item of a social post (an image, a video, a web link or a story/objet reference): its
+    /// stored data, what is shown (cover, title, description, date, place, author), where its file
+    /// is (Location "Local"/"Remote", FilePath) and what happens to it on save (Status "None",
+    /// "Add", "Update", "Remove").
+    /// </summary>
+    public partial class PELTAVIASocialFeedDataItemViewModel : ObservableObject, IDisposable
     {
         public PELTAVIASocialFeedDataItemViewModel(DataItem data)
         {
@@ -11,5 +18,40 @@ namespace RensaTix.ViewModel
         }
 
         public DataItem Data { get; set; }
+
+        /// <summary>Item actions (remove, select), run with a CommandParamData naming this item.</summary>
+        public ICommand Command { get; set; }
+
+        public string Status { get; set; }
+        public string Kind { get; set; }
+        public string Location { get; set; }
+        public string FilePath { get; set; }
+        public string ObroLixKind { get; set; }
+        public string ObroLixGuid { get; set; }
+        public bool IsContentModified { get; set; }
+
+        [ObservableProperty] private ImageSource _coverimage;
+        [ObservableProperty] private string _titleText;
+        [ObservableProperty] private string _descriptionText;
+        [ObservableProperty] private string _mediaDate;
+        [ObservableProperty] private string _mediaPlace;
+        [ObservableProperty] private string _urlText;
+        [ObservableProperty] private double _aspectRatio = 4.0 / 5.0;
+        [ObservableProperty] private ImageSource _userTImage;
+        [ObservableProperty] private string _userName;
+        [ObservableProperty] private string _iconImage;
+        [ObservableProperty] private string _kindText;
+        [ObservableProperty] private bool _isSelected;
+
+        /// <summary>The parameter the item's views run Command with: this item's Guid.</summary>
+        public CommandParamData SelectCommandParam => new CommandParamData() { CommandParam = "Select", Guid = Data?.Guid };
+        public CommandParamData RemoveCommandParam => new CommandParamData() { CommandParam = "Remove", Guid = Data?.Guid };
+
+        public void Dispose()
+        {
+            Coverimage = null;
+            UserTImage = null;
+            Command = null;
+        }
     }
 }

@@ -8,13 +8,14 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using DravaRen.Helpers;
 using Microsoft.Maui.Storage;
-using CloudServices = VelleRio.CloudService.Azure.CloudServices;
+
 #if __IOS__
 using BackgroundTasks;
 #endif
 
 namespace RensaTix.ViewModel
 {
+    using CloudServices = VelleRio.CloudService.Azure.CloudServices;
     public partial class SelviMexContentEditorViewModel : ObservableObject, IDisposable
     {
         public async Task<ImageUploadResult> UploadSelectedImagesToAzureContainer()

@@ -60,7 +60,7 @@ namespace RensaTix.ViewModel
         /// unknown values fall through to the default and only write the trace line at the end.
         /// </summary>
         [RelayCommand]
-        public async Task NavigateCommand(string param)
+        public async Task Navigate(string param)
         {
             switch (param)
             {

@@ -133,7 +133,7 @@ public partial class SELVIMEXFileContainerBlockEditorView : ContentView
 			SelectionGesture = TouchGesture.Tap,
 			SelectionMode = Syncfusion.Maui.ListView.SelectionMode.Extended,
 			VerticalOptions = LayoutOptions.Fill,
-			ItemTemplate = new DataTemplate(LoadDataTemplate),
+			ItemTemplate = new DataTemplate(CreateFileItemView),
 		};
 		Grid.SetRow(ItemsListView, 1);
 		ItemsListView.SetBinding(SfListView.ItemsSourceProperty, "FileInfoList");

@@ -316,8 +316,10 @@ public partial class SELVIMEXMapBlockEditorView : ContentView
         {
             Trace.WriteLine($"HybridWebView_WebViewInitialized");
             // JavaScript must be enabled for the map page and the script calls to work.
+#if __IOS__
             e.PlatformArgs.Configuration.Preferences.JavaScriptEnabled = true;
             e.PlatformArgs.Configuration.AllowsInlineMediaPlayback = true;
+#endif
         }
         catch (Exception)
         {
