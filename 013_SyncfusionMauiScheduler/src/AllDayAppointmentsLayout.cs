@@ -357,7 +357,7 @@ namespace Syncfusion.Maui.Scheduler
 		/// </summary>
 		/// <param name="appointmentResizeView">Appointment resize view</param>
 		/// <param name="appointmentResizeRectangle">Appointment resize rectangle</param>
-		internal void AddAppointmentResizeView(AppointmentResizeView? appointmentResizeView, AppointmentResizeRectangle? appointmentResizeRectangle)
+		internal void AddAppointmentResizeView(AppointmentResizeView? appointmentResizeView, AppointmentResizeRectangle? appointmentResizeRectangle = null)
 		{
 			if (this.appointmentResizeView == null)
 			{
@@ -476,7 +476,7 @@ namespace Syncfusion.Maui.Scheduler
 				}
 
 				Point containerPoint = AppointmentsViewHelper.GetContainerPoints(isRTL ? new Point(totalWidth - tapPoint.X, tapPoint.Y) : tapPoint, this.Handler?.PlatformView, this.schedulerViewInfo.PlatformView, false, schedulerViewInfo.IsVirtualizationNeeded);
-				var elementType = isAppointmentInteracted ? SchedulerContextMenuType.Appointment : SchedulerContextMenuType.TimeSlot;
+				var elementType = isAppointmentInteracted ? SchedulerContextMenuType.Appointment : SchedulerContextMenuType.AllDay;
 				var appointment = isAppointmentInteracted ? this.appointmentsView?.GetSelectedAppointmentViewInfo(isAppointmentInteracted, dateTime, selectedResource?.Id)?.Appointment : null;
 
 				this.schedulerViewInfo.ShowContextMenu(elementType, selectedResource, appointment, dateTime, containerPoint, true);

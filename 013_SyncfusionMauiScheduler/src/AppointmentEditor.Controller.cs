@@ -416,7 +416,7 @@ namespace Syncfusion.Maui.Scheduler
                         {
                             // The selected index is used directly as the day of week, so the combo
                             // box items must follow the order the rule generator expects.
-                            recurrenceInfo.DayOfWeek = monthWeekComboBox.SelectedIndex;
+                            recurrenceInfo.DayOfWeek = (DayOfWeek)monthWeekComboBox.SelectedIndex;
                         }
                     }
                 }
@@ -441,7 +441,7 @@ namespace Syncfusion.Maui.Scheduler
                         }
                         if (monthWeekOnYearComboBox != null)
                         {
-                            recurrenceInfo.DayOfWeek = monthWeekOnYearComboBox.SelectedIndex;
+                            recurrenceInfo.DayOfWeek = (DayOfWeek)monthWeekOnYearComboBox.SelectedIndex;
                         }
                     }
                 }

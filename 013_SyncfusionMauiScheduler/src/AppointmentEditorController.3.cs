@@ -71,7 +71,7 @@ namespace Syncfusion.Maui.Scheduler
             this.selectedResource = schedulerResource;
 
             // If the appointment isn't a recurring appointment then open the editor
-            if (app.Type == AppointmentType.Normal)
+            if (app.Type == SchedulerAppointmentType.Normal)
             {
                 editingAppointment = app;
                 ShowAppointmentEditDialog(app);

@@ -2186,7 +2186,7 @@ namespace Syncfusion.Maui.Scheduler
             {
                 // Tab moves between appointments in the month view only in Appointment display
                 // mode, and not while the page shows indicators instead.
-                if (this.schedulerInfo.MonthView.AppointmentDisplayMode != SchedulerMonthAppointmentDisplayMode.Appointment)
+                if (this.schedulerInfo.MonthView.AppointmentDisplayMode != SchedulerMonthAppointmentDisplayMode.Text)
                     return;
 
                 if (this.Children.Count > this.CurrentChildIndex)

@@ -1421,7 +1421,7 @@ namespace Syncfusion.Maui.Scheduler
                 ((ISchedulerTouchGesture)this.headerInfo).OnRightTappedCallBack(new SchedulerRightTappedEventArgs()
                 {
                     Date = startDate,
-                    Element = isWeekNumber ? SchedulerElement.CalendarWeek : SchedulerElement.Header,
+                    Element = isWeekNumber ? SchedulerElement.WeekNumber : SchedulerElement.Header,
                     WeekNumber = weeknumber
                 });
             }
@@ -1434,7 +1434,7 @@ namespace Syncfusion.Maui.Scheduler
                     ((ISchedulerTouchGesture)this.headerInfo).OnTappedCallBack(new SchedulerTappedEventArgs()
                     {
                         Date = startDate,
-                        Element = isWeekNumber ? SchedulerElement.CalendarWeek : SchedulerElement.Header,
+                        Element = isWeekNumber ? SchedulerElement.WeekNumber : SchedulerElement.Header,
                         WeekNumber = weeknumber
                     });
                 }
@@ -1444,7 +1444,7 @@ namespace Syncfusion.Maui.Scheduler
                     this.headerInfo.OnDoubleTappedCallBack(new SchedulerDoubleTappedEventArgs()
                     {
                         Date = startDate,
-                        Element = isWeekNumber ? SchedulerElement.CalendarWeek : SchedulerElement.Header,
+                        Element = isWeekNumber ? SchedulerElement.WeekNumber : SchedulerElement.Header,
                         WeekNumber = weeknumber
                     });
                 }
@@ -1454,7 +1454,7 @@ namespace Syncfusion.Maui.Scheduler
                 this.headerInfo.OnLongPressedCallBack(new SchedulerLongPressedEventArgs()
                 {
                     Date = startDate,
-                    Element = isWeekNumber ? SchedulerElement.CalendarWeek : SchedulerElement.Header,
+                    Element = isWeekNumber ? SchedulerElement.WeekNumber : SchedulerElement.Header,
                     WeekNumber = weeknumber
                 });
             }

@@ -37,6 +37,6 @@ namespace Syncfusion.Maui.Scheduler
 
         void UpdateTimelineView(bool canUpdate = false);
 
-        (bool IsVisibleObject,int StartWeekNumber, int EndWeekNumber) CanShowAppointmentsInlineView();
+        (bool showInlineView, int rowIndex, int resourceRenderType) CanShowAppointmentsInlineView();
     }
 }

@@ -163,7 +163,7 @@ namespace Syncfusion.Maui.Scheduler
                 visibleAppointments = AppointmentHelper.GetOrderedAppointments(tempAppointments, true).ToList();
             }
 
-            if (schedulerViewInfo.MonthView.AppointmentDisplayMode == SchedulerMonthAppointmentDisplayMode.Inline)
+            if (schedulerViewInfo.MonthView.AppointmentDisplayMode == SchedulerMonthAppointmentDisplayMode.Text)
             {
                 UpdateAppointmentViewsInfo();
             }
@@ -178,7 +178,7 @@ namespace Syncfusion.Maui.Scheduler
             // template views are removed so they do not stay above the dots.
             if (schedulerViewInfo.MonthView.AppointmentTemplate != null)
             {
-                if (schedulerViewInfo.MonthView.AppointmentDisplayMode == SchedulerMonthAppointmentDisplayMode.Inline)
+                if (schedulerViewInfo.MonthView.AppointmentDisplayMode == SchedulerMonthAppointmentDisplayMode.Text)
                 {
                     UpdateAppointmentTemplateViews();
                 }
@@ -581,7 +581,7 @@ namespace Syncfusion.Maui.Scheduler
                 out float inlineViewHeight);
 
             var isRTL = schedulerViewInfo.IsRTLLayout;
-            if (schedulerViewInfo.MonthView.AppointmentDisplayMode == SchedulerMonthAppointmentDisplayMode.Inline)
+            if (schedulerViewInfo.MonthView.AppointmentDisplayMode == SchedulerMonthAppointmentDisplayMode.Text)
             {
                 if (appointmentViewsInfo == null || appointmentViewsInfo.Count == 0)
                 {
@@ -744,7 +744,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             base.OnSizeAllocated(width, height);
 
-            if (schedulerViewInfo.MonthView.AppointmentTemplate == null || schedulerViewInfo.MonthView.AppointmentDisplayMode != SchedulerMonthAppointmentDisplayMode.Inline)
+            if (schedulerViewInfo.MonthView.AppointmentTemplate == null || schedulerViewInfo.MonthView.AppointmentDisplayMode != SchedulerMonthAppointmentDisplayMode.Text)
             {
                 return;
             }

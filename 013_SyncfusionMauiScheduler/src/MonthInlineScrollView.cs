@@ -27,7 +27,7 @@ namespace Syncfusion.Maui.Scheduler
         #endregion
 
         #region Internal methods
-        internal void UpdateAppointments(DateTime selectedDate, List<SchedulerAppointment>? appointments)
+        internal void UpdateAppointments(DateTime selectedDate, List<SchedulerAppointment>? appointments = null)
         {
             if (this.monthInlineAppointmentView == null)
             {

@@ -288,7 +288,7 @@ namespace Syncfusion.Maui.Scheduler
             else if (this.appointmentsView.CanSelectAppointment(appointment, out var rects))
             {
                 Color appSelectionColor = SchedulerViewHelper.BrushToColorConverter(this.SchedulerViewInfo.SelectedAppointmentBackground);
-                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(false, element: SchedulerElement.Appointment, appointments: new List<object>() { appointment });
+                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(false, 0, null, SchedulerElement.Appointment, new List<object>() { appointment });
                 this.selectionView.UpdateSelection(null, rects, this.SchedulerViewInfo.SelectedAppointmentBackground != null ? appSelectionColor : SelectionHelper.GetAppointmentSelectionColor(appointment.Background));
                 return true;
             }
@@ -1344,7 +1344,7 @@ namespace Syncfusion.Maui.Scheduler
 
             if (appointmentView != null && list != null && list.Count > 0)
             {
-                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(true, 1, element: SchedulerElement.Appointment, appointments: new List<object>() { appointmentView });
+                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(true, 1, null, SchedulerElement.Appointment, new List<object>() { appointmentView });
                 this.selectionView.UpdateSelection(null, list, this.SchedulerViewInfo.SelectedAppointmentBackground != null ? appSelectionColor : SelectionHelper.GetAppointmentSelectionColor(appointmentView.Background));
             }
         }
@@ -1498,7 +1498,7 @@ namespace Syncfusion.Maui.Scheduler
                     int weekRowIndex = (int)(touchYPosition1 / (viewHeight / numberOfWeeks));
                     int weekNumber = SchedulerViewHelper.GetWeekNumber(this.SchedulerViewInfo.CalendarType, firstDay.AddDays(weekRowIndex * 7), this.SchedulerViewInfo.FirstDayOfWeek);
                     var selectedDate = SelectionHelper.GetMonthViewSelectedDate(new Point(0, touchYPosition1), this.SchedulerViewInfo, true, VisibleDates, viewWidth, viewHeight);
-                    this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, SchedulerElement.WeekNumber, weekNumber: weekNumber, isRightTapped: isRightTapped);
+                    this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, SchedulerElement.WeekNumber, null, weekNumber: weekNumber, isRightTapped: isRightTapped);
                 }
 
                 return;
@@ -1512,7 +1512,7 @@ namespace Syncfusion.Maui.Scheduler
                 if (tapPoint.Y > resourceHeaderHeight)
                 {
                     DateTime? selectedDate = SelectionHelper.GetMonthViewSelectedDate(new Point(touchXPosition1, 0), this.SchedulerViewInfo, true, VisibleDates, viewWidth, Height - viewHeaderHeight - resourceHeaderHeight);
-                    this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, SchedulerElement.ViewHeader, schedulerResource: schedulerResource, isRightTapped: isRightTapped);
+                    this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, SchedulerElement.ViewHeader, null, selectedResource: schedulerResource, isRightTapped: isRightTapped);
                 }
 
                 return;
@@ -1528,7 +1528,7 @@ namespace Syncfusion.Maui.Scheduler
             {
                 DateTime? selectedDate = SelectionHelper.GetMonthViewSelectedDate(new Point(touchXPosition1, touchYPosition1), this.SchedulerViewInfo, false, VisibleDates, viewWidth, viewHeight);
                 Color appSelectionColor = SchedulerViewHelper.BrushToColorConverter(this.SchedulerViewInfo.SelectedAppointmentBackground);
-                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, SchedulerElement.Appointment, new List<object>() { schedulerAppointment }, schedulerResource: schedulerResource, isRightTapped: isRightTapped);
+                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, SchedulerElement.Appointment, new List<object>() { schedulerAppointment }, selectedResource: schedulerResource, isRightTapped: isRightTapped);
 
                 // Selection view repainting not required when a context opens at selected position.
                 if (isTapped || isRightTapped)
@@ -1537,7 +1537,7 @@ namespace Syncfusion.Maui.Scheduler
                 if (showContextMenu)
                 {
                     Point tapLocalPoint = AppointmentsViewHelper.GetContainerPoints(tapPoint1, ((Microsoft.Maui.IElementHandler?)this.Handler)?.PlatformView, this.SchedulerViewInfo.PlatformView, isAllDay: false, isVirtualizationNeeded: this.SchedulerViewInfo.IsVirtualizationNeeded);
-                    this.SchedulerViewInfo.ShowContextMenu(SchedulerContextMenuType.Appointment, appointment: schedulerAppointment, startTime: schedulerAppointment.StartTime, point: tapLocalPoint);
+                    this.SchedulerViewInfo.ShowContextMenu(SchedulerContextMenuType.Appointment, null, schedulerAppointment, schedulerAppointment.StartTime, tapLocalPoint);
                 }
 
                 if (this.CanShowAppointmentsInlineView().ShouldShowInlineView == true)
@@ -1572,7 +1572,7 @@ namespace Syncfusion.Maui.Scheduler
                 if (showContextMenu)
                 {
                     Point tapLocalPoint = AppointmentsViewHelper.GetContainerPoints(tapPoint1, ((Microsoft.Maui.IElementHandler?)this.Handler)?.PlatformView, this.SchedulerViewInfo.PlatformView, isAllDay: false, isVirtualizationNeeded: this.SchedulerViewInfo.IsVirtualizationNeeded);
-                    this.SchedulerViewInfo.ShowContextMenu(SchedulerContextMenuType.SchedulerCell, startTime: selectedDate, point: tapLocalPoint);
+                    this.SchedulerViewInfo.ShowContextMenu(SchedulerContextMenuType.SchedulerCell, null, null, selectedDate, tapLocalPoint);
                 }
             }
         }
@@ -1589,7 +1589,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <param name="isRightTapped">Represents whether this event is triggered from mouse right tap or not.</param>
         private void UpdateSelectedDate(bool isTapped, int tapCount, DateTime? selectedDate, SchedulerElement element, List<object> appointments, SchedulerResource ? selectedResource = null, bool isRightTapped = false)
         {
-            this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, element, appointments, schedulerResource: selectedResource, isRightTapped: isRightTapped);
+            this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(isTapped, tapCount, selectedDate, element, appointments, selectedResource: selectedResource, isRightTapped: isRightTapped);
             if (isTapped || isRightTapped)
             {
                 UpdateSelection(selectedDate);
@@ -1656,7 +1656,7 @@ namespace Syncfusion.Maui.Scheduler
                 if (this.CanShowAppointmentsInlineView().ShouldShowInlineView == true)
                     CloseInlineView();
                 var appointments = this.appointmentsView.GetSelectedCellAppointments(newDate.Value);
-                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(selectedDate: newDate, element: SchedulerElement.SchedulerCell, appointments: appointments, isKeyNavigation: true, schedulerResource: schedulerResource);
+                this.SchedulerViewInfo.TriggerSchedulerInteractionEvent(false, 0, newDate, SchedulerElement.SchedulerCell, appointments, selectedResource: schedulerResource, isKeyNavigation: true);
                 UpdateSelection(newDate, selectedResource: schedulerResource);
 
                 if (isResource && isHorizontalNavigation)
@@ -1776,7 +1776,7 @@ namespace Syncfusion.Maui.Scheduler
         private void HandleDragDropOperation(PointerEventArgs e, float weekNumberWidth, double viewHeaderHeight, double resourceHeaderHeight, double scrollXOffset)
         {
             var dragAndDropController = this.SchedulerViewInfo;
-            if (dragAndDropController.MonthView.AppointmentDisplayMode != SchedulerMonthAppointmentDisplayMode.Appointment)
+            if (dragAndDropController.MonthView.AppointmentDisplayMode != SchedulerMonthAppointmentDisplayMode.Text)
                 return;
 
             var isRtl = this.SchedulerViewInfo.IsRTLLayout;

@@ -430,7 +430,7 @@ namespace Syncfusion.Maui.Scheduler
                                 isStrokeSizeNeed = false;
                                 int isMonthView = 1;
                                 float ypos = 0;
-                                if (this.resourceViewInfo.NavigationDirection == ScheduleNavigationDirection.Vertical)
+                                if (this.resourceViewInfo.NavigationDirection == SchedulerMonthNavigationDirection.Vertical)
                                 {
                                     canvas.StrokeSize = 0.2f;
                                 }

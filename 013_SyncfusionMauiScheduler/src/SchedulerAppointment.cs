@@ -39,7 +39,7 @@ namespace Syncfusion.Maui.Scheduler
 
         private Color textColor = Colors.White;
 
-        private Brush? stroke;
+        private Color stroke = Colors.Transparent;
 
         private bool isReadOnly;
 
@@ -335,7 +335,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Gets or sets the Stroke of the appointment.
         /// </summary>
-        public Brush? Stroke
+        public Color Stroke
         {
             get { return this.stroke; }
             set

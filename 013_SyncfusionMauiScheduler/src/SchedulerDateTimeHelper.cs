@@ -183,6 +183,47 @@ namespace Syncfusion.Maui.Scheduler
             return dates;
         }
 
+        /// <summary>
+        /// The dates a view shows, leaving out the non-working days only when the view hides them.
+        /// </summary>
+        internal static List<DateTime> GetVisibleDates(DateTime date, SchedulerWeekDays nonWorkingDays, DayOfWeek firstDayOfWeek, int visibleDatesCount, ISchedulerViewInfo schedulerViewInfo, bool hideNonWorkingDays)
+        {
+            bool isWorkWeek = schedulerViewInfo.View == SchedulerView.WorkWeek || schedulerViewInfo.View == SchedulerView.TimelineWorkWeek;
+            var hiddenDays = hideNonWorkingDays || isWorkWeek ? nonWorkingDays : SchedulerWeekDays.None;
+            return GetVisibleDates(date, hiddenDays, firstDayOfWeek, visibleDatesCount, schedulerViewInfo.View == SchedulerView.Month);
+        }
+
+        /// <summary>
+        /// The date a new view starts from: the selected date or today when the current dates hold them, otherwise
+        /// the current dates' first date (the middle one for a month, which starts in the previous month).
+        /// </summary>
+        internal static DateTime GetDisplayDateForViewChange(ISchedulerViewInfo schedulerViewInfo, List<DateTime> visibleDates)
+        {
+            if (visibleDates == null || visibleDates.Count == 0)
+            {
+                return schedulerViewInfo.DisplayDate;
+            }
+
+            DateTime first = visibleDates[0].Date;
+            DateTime last = visibleDates[visibleDates.Count - 1].Date;
+            if (schedulerViewInfo.SelectedDate is DateTime selected && selected.Date >= first && selected.Date <= last)
+            {
+                return selected.Date;
+            }
+
+            if (DateTime.Today >= first && DateTime.Today <= last)
+            {
+                return DateTime.Today;
+            }
+
+            return visibleDates.Count > 7 ? visibleDates[visibleDates.Count / 2].Date : first;
+        }
+
+        internal static DateTime GetDisplayDateForNumberOfVisibleWeekChange(ISchedulerViewInfo schedulerViewInfo, List<DateTime> visibleDates)
+        {
+            return GetDisplayDateForViewChange(schedulerViewInfo, visibleDates);
+        }
+
         private static int GetNonWorkingDaysCount(SchedulerWeekDays nonWorkingDays)
         {
             int count = 0;

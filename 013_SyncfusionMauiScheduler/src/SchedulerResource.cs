@@ -17,7 +17,7 @@ namespace Syncfusion.Maui.Scheduler
 
         private string name = string.Empty;
 
-        private Color foreground = Colors.White;
+        private Brush foreground = Brush.Transparent;
 
         /// <summary>
         /// Gets or sets the resource id appointments refer to through their resource ids.
@@ -49,7 +49,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Gets or sets the resource text colour.
         /// </summary>
-        public Color Foreground
+        public Brush Foreground
         {
             get { return this.foreground; }
             set { object old = this.foreground; this.foreground = value; this.RaiseSchedulerPropertyChanged(nameof(Foreground), old); }

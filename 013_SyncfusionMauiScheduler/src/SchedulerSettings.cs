@@ -415,7 +415,7 @@ namespace Syncfusion.Maui.Scheduler
         /// Identifies the <see cref="Stroke"/> bindable property.
         /// </summary>
         public static readonly BindableProperty StrokeProperty =
-            BindableProperty.Create(nameof(Stroke), typeof(Brush), typeof(SchedulerAppointmentBorderStyle), null, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerAppointmentBorderStyle)bindable).OnSettingChanged(nameof(Stroke), oldValue, newValue), defaultValueCreator: bindable => new SolidColorBrush(Colors.Transparent));
+            BindableProperty.Create(nameof(Stroke), typeof(Color), typeof(SchedulerAppointmentBorderStyle), Colors.Transparent, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerAppointmentBorderStyle)bindable).OnSettingChanged(nameof(Stroke), oldValue, newValue));
 
         /// <summary>
         /// Identifies the <see cref="StrokeThickness"/> bindable property.
@@ -432,9 +432,9 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Gets or sets the Stroke.
         /// </summary>
-        public Brush Stroke
+        public Color Stroke
         {
-            get { return (Brush)this.GetValue(StrokeProperty); }
+            get { return (Color)this.GetValue(StrokeProperty); }
             set { this.SetValue(StrokeProperty, value); }
         }
 

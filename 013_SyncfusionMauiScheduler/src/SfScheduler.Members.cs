@@ -16,7 +16,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Gets the root layout that holds the header and the view content.
         /// </summary>
-        internal SchedulerLayout SchedulerLayout { get; private set; }
+        internal SchedulerContentLayout SchedulerLayout { get; private set; }
 
         /// <summary>
         /// Gets or sets the appointments (occurrences expanded) of the visible dates; setting it
@@ -64,9 +64,9 @@ namespace Syncfusion.Maui.Scheduler
 
         List<SchedulerResource> IResourceViewInfo.SchedulerResources => this.resourceManager?.Resources ?? new List<SchedulerResource>();
 
-        Dictionary<object, double> IResourceViewInfo.ResourceHeightInfo => this.resourceHeightInfo;
+        Dictionary<object, double> IResourceViewInfo.ResourceHeightInfo => this.resourceHeightInfo ??= new Dictionary<object, double>();
 
-        Dictionary<object, int> IResourceViewInfo.ResourceAppointmentsCountInfo => this.resourceAppointmentsCountInfo;
+        Dictionary<object, int> IResourceViewInfo.ResourceAppointmentsCountInfo => this.resourceAppointmentCountInfo ??= new Dictionary<object, int>();
 
         TimeZoneInfo IReminderInfo.SchedulerTimeZoneInfo => this.TimeZone;
 
@@ -229,7 +229,7 @@ namespace Syncfusion.Maui.Scheduler
             return AppointmentHelper.GetVisibleAppointments(startDate, endDate, this.appointments, this.TimeZone, this.FirstDayOfWeek);
         }
 
-        (bool IsVisibleObject, int StartWeekNumber, int EndWeekNumber) ISchedulerViewInfo.CanShowAppointmentsInlineView()
+        (bool showInlineView, int rowIndex, int resourceRenderType) ISchedulerViewInfo.CanShowAppointmentsInlineView()
         {
             return this.customScrollLayout?.CanShowAppointmentsInlineView() ?? (false, -1, -1);
         }
@@ -238,13 +238,13 @@ namespace Syncfusion.Maui.Scheduler
         {
             this.internalDisplayDate = dateTime;
             this.DisplayDate = dateTime;
-            this.headerLayout?.UpdateHeaderText(new List<DateTime> { dateTime });
+            this.headerLayout?.UpdateHeaderText();
         }
 
         void IScheduler.UpdateVisibleDates(List<DateTime> visibleDates, List<DateTime> previousVisibleDate, SchedulerView previousScheduleView, List<DateTime> nextViewVisibleDates, List<DateTime> previousViewVisibleDates)
         {
             this.visibleDates = visibleDates;
-            this.headerLayout?.UpdateHeaderText(visibleDates);
+            this.headerLayout?.UpdateHeaderText();
             this.RaiseQueryAppointments(visibleDates);
             this.TriggerViewChanged(this.DisplayDate, previousVisibleDate, previousScheduleView, this.View);
         }

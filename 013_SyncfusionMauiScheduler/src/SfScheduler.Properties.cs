@@ -92,6 +92,7 @@ namespace Syncfusion.Maui.Scheduler
         public SfScheduler()
         {
             this.SchedulerLayout = new SchedulerContentLayout(this);
+            this.ReminderManager = new SchedulerReminderManager(this);
             this.InitializeThemeResources();
             this.SetSettingsParent();
             this.isRTLLayout = SchedulerViewHelper.IsRTL(this, this.CalendarType);

@@ -47,7 +47,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// The regions (recurring ones expanded to one copy per occurrence) that touch the visible dates.
         /// </summary>
-        internal static List<SchedulerTimeRegion> GetVisbleTimeRegions(SchedulerTimeSlotView timeSlotView, List<DateTime> visibleDates, DayOfWeek firstDayOfWeek, bool isTimeline)
+        internal static List<SchedulerTimeRegion> GetVisbleTimeRegions(SchedulerTimeSlotView timeSlotView, List<DateTime> visibleDates, DayOfWeek firstDayOfWeek, bool isTimelineView)
         {
             var visibleRegions = new List<SchedulerTimeRegion>();
             if (timeSlotView?.TimeRegions == null || visibleDates == null || visibleDates.Count == 0)

@@ -768,7 +768,7 @@ namespace Syncfusion.Maui.Scheduler
                 }
             }
 
-            this.Frame = LayoutExtensions.ComputeFrame(this, new Rect(bounds.X, bounds.Y, width, height));
+            this.Frame = Microsoft.Maui.Layouts.LayoutExtensions.ComputeFrame(this, new Rect(bounds.X, bounds.Y, width, height));
             return new Size(width, bounds.Height);
         }
 

@@ -187,7 +187,7 @@ namespace Syncfusion.Maui.Scheduler
                         int selectedIndex = content.SelectedIndex;
                         // A cleared numeric entry has a null Value, which counts as zero so the
                         // reminder still gets a defined offset.
-                        TimeSpan timeBeforeStart = GetTimeToStart(numericEntry.Value ?? 0, selectedIndex);
+                        TimeSpan timeBeforeStart = GetTimeSpanFromUnit(numericEntry.Value ?? 0, selectedIndex);
                         // The equality guard avoids raising a property change on the reminder when
                         // the recomputed span matches the stored one, which happens when
                         // BindingContextChanged feeds values back in.
@@ -202,7 +202,7 @@ namespace Syncfusion.Maui.Scheduler
                     if (grid.BindingContext is SchedulerReminder reminder)
                     {
                         int selectedIndex = content.SelectedIndex;
-                        TimeSpan timeBeforeStart = GetTimeToStart(numericEntry.Value ?? 0, selectedIndex);
+                        TimeSpan timeBeforeStart = GetTimeSpanFromUnit(numericEntry.Value ?? 0, selectedIndex);
                         if (reminder.TimeBeforeStart != timeBeforeStart)
                         {
                             reminder.TimeBeforeStart = timeBeforeStart;

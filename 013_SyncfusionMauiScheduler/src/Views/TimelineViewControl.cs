@@ -1,0 +1,338 @@
+using Syncfusion.Maui.Core;
+using Syncfusion.Maui.Core.Internals;
+
+namespace Syncfusion.Maui.Scheduler
+{
+    /// <summary>
+    /// One page of the timeline views: the timeline layout (slots left to right) and the appointment pieces laid
+    /// out along it, one row per overlapping appointment.
+    /// </summary>
+    internal class TimelineViewControl : SchedulerLayout, INotifySchedulerLayout, INotifyTimeSlotLayout, ITimelineScrollTo
+    {
+        readonly TimelineViewLayout timelineViewLayout;
+        List<DateTime> disabledDates;
+        List<SchedulerAppointment> visibleAppointments = new List<SchedulerAppointment>();
+        int timeSlotCount;
+        double scrollOffset;
+
+        internal TimelineViewControl(ISchedulerViewInfo schedulerViewInfo, List<DateTime> visibleDates, List<DateTime> disabledDates, DateTime? selectedDate, bool isCurrentView)
+        {
+            this.SchedulerViewInfo = schedulerViewInfo;
+            this.VisibleDates = visibleDates;
+            this.disabledDates = disabledDates;
+            this.timeSlotCount = SchedulerViewHelper.GetHorizontalLinesCount(schedulerViewInfo.TimelineView, schedulerViewInfo.View);
+            this.timelineViewLayout = new TimelineViewLayout(schedulerViewInfo, visibleDates, disabledDates, selectedDate, this.timeSlotCount, this, isCurrentView);
+            this.Add(this.timelineViewLayout);
+            this.ClipToBounds = true;
+        }
+
+        public List<DateTime> VisibleDates { get; private set; }
+
+        public ISchedulerViewInfo SchedulerViewInfo { get; }
+
+        bool IsTimelineMonth => this.SchedulerViewInfo.View == SchedulerView.TimelineMonth;
+
+        double SlotWidth => SchedulerViewHelper.GetTimeIntervalSize(this.SchedulerViewInfo.TimelineView.TimeIntervalWidth, this.SchedulerViewInfo.View, this.Width, this.timeSlotCount * Math.Max(1, this.VisibleDates.Count));
+
+        double TotalWidth => SchedulerViewHelper.GetTimelineTotalWidth(this.SchedulerViewInfo, this.Width, this.timeSlotCount, this.VisibleDates.Count);
+
+        /// <summary>
+        /// X position of a date and time along the timeline.
+        /// </summary>
+        double GetXPosition(DateTime dateTime)
+        {
+            int dayIndex = this.VisibleDates.FindIndex(d => d.Date == dateTime.Date);
+            if (dayIndex == -1)
+            {
+                return dateTime.Date < this.VisibleDates[0].Date ? 0 : this.TotalWidth;
+            }
+
+            if (this.IsTimelineMonth)
+            {
+                return (dayIndex + (dateTime.TimeOfDay.TotalHours / 24)) * this.SlotWidth;
+            }
+
+            var settings = this.SchedulerViewInfo.TimelineView;
+            double minutes = Math.Clamp(dateTime.TimeOfDay.TotalMinutes - (settings.StartHour * 60), 0, SchedulerViewHelper.GetVisibleDuration(settings) * 60);
+            return ((dayIndex * this.timeSlotCount) + (minutes / SchedulerViewHelper.GetTimeInterval(settings))) * this.SlotWidth;
+        }
+
+        /// <summary>
+        /// The appointment pieces of the page: each from its start to end time, in the first row free for its span.
+        /// </summary>
+        internal List<AppointmentViewInfo> GetAppointmentViewInfos()
+        {
+            var infos = new List<AppointmentViewInfo>();
+            if (this.VisibleDates.Count == 0)
+            {
+                return infos;
+            }
+
+            double height = SchedulerViewHelper.GetTimelineAppointmentHeight(this.SchedulerViewInfo.TimelineView.AppointmentHeight, this.SchedulerViewInfo.View);
+            double top = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this.SchedulerViewInfo);
+            var rowEnds = new List<double>();
+            foreach (var appointment in AppointmentHelper.GetOrderedAppointments(this.visibleAppointments))
+            {
+                double start = this.GetXPosition(appointment.ActualStartTime < this.VisibleDates[0] ? this.VisibleDates[0] : appointment.ActualStartTime);
+                double end = appointment.IsAllDay || appointment.ActualEndTime.Date > this.VisibleDates[^1].Date
+                    ? this.GetXPosition(appointment.ActualEndTime.Date > this.VisibleDates[^1].Date ? this.VisibleDates[^1].Date.AddDays(1).AddTicks(-1) : appointment.ActualEndTime.Date.AddDays(1).AddTicks(-1))
+                    : this.GetXPosition(appointment.ActualEndTime);
+                end = Math.Max(end, start + 2);
+                int row = rowEnds.FindIndex(e => e <= start);
+                if (row == -1)
+                {
+                    rowEnds.Add(end);
+                    row = rowEnds.Count - 1;
+                }
+                else
+                {
+                    rowEnds[row] = end;
+                }
+
+                double x = this.SchedulerViewInfo.IsRTLLayout ? this.TotalWidth - end : start;
+                infos.Add(new AppointmentViewInfo(appointment, 0, 0, row, 0) { Position = row, AppointmentViewRect = new Rect(x, top + (row * height), end - start, height) });
+            }
+
+            return infos;
+        }
+
+        internal void AddAppointmentResizingView(AppointmentResizeView appointmentResizeView, bool isAllDay, AppointmentResizeRectangle appointmentResizeRectangle)
+        {
+            this.timelineViewLayout.AddAppointmentResizeView(appointmentResizeView, appointmentResizeRectangle);
+        }
+
+        internal void AddAppointmentResizeIndicatorView(AppointmentResizeIndicatorView appointmentResizeIndicatorView)
+        {
+            if (!this.Contains(appointmentResizeIndicatorView))
+            {
+                this.Add(appointmentResizeIndicatorView);
+            }
+        }
+
+        internal void RemoveAppointmentResizeIndicatorView()
+        {
+            foreach (var view in this.Children.OfType<AppointmentResizeIndicatorView>().ToList())
+            {
+                this.Remove(view);
+            }
+        }
+
+        internal void InvalidateLayoutMeasure()
+        {
+            this.timelineViewLayout.InvalidateLayoutMeasure();
+            this.InvalidateMeasure();
+        }
+
+        /// <summary>
+        /// A vertical scroll of the timeline scrolls the resource rows.
+        /// </summary>
+        void IScrollYPosition.ScrollTo(double yPosition, double nodeHeight)
+        {
+            this.SchedulerViewInfo.UpdateResourceScrollChange(yPosition, false);
+        }
+
+        void ITimelineScrollTo.ScrollTo(Rect bounds)
+        {
+            this.scrollOffset = Math.Max(0, bounds.X);
+            this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
+        }
+
+        public void UpdateVisibleDatesChange(List<DateTime> visibleDates, bool isCurrentView = false)
+        {
+            this.VisibleDates = visibleDates;
+            this.timelineViewLayout.UpdateVisibleDatesChange(visibleDates, isCurrentView);
+        }
+
+        public void UpdateDisabledDatesChange(List<DateTime> disabledDates, bool isCurrentView = false)
+        {
+            this.disabledDates = disabledDates;
+            this.timelineViewLayout.UpdateDisabledDatesChange(disabledDates);
+        }
+
+        void INotifySchedulerLayout.UpdateVisibleAppointments(List<SchedulerAppointment> appointments, bool isCurrentView)
+        {
+            this.visibleAppointments = appointments ?? new List<SchedulerAppointment>();
+            this.timelineViewLayout.UpdateVisibleAppointments(this.GetAppointmentViewInfos());
+        }
+
+        bool INotifySchedulerLayout.UpdateSelection(DateTime? selectedDate, SchedulerAppointment? appointment, SchedulerResource? selectedResource)
+        {
+            if (appointment != null)
+            {
+                return this.timelineViewLayout.UpdateAppointmentSelection(appointment, selectedResource);
+            }
+
+            this.timelineViewLayout.UpdateSelection(selectedDate);
+            return selectedDate != null;
+        }
+
+        void INotifySchedulerLayout.UpdateSelection(Point tapPoint, bool isTapped, int tapCount, bool isAllday, bool showContextMenu)
+        {
+            this.timelineViewLayout.OnInteractionEvent(tapPoint, isTapped, tapCount, false, showContextMenu);
+        }
+
+        void INotifySchedulerLayout.UpdateTodayTimer()
+        {
+            this.timelineViewLayout.UpdateTodayTimer();
+        }
+
+        void INotifySchedulerLayout.UpdateViewHeader(bool isHeightChange, bool isCurrentView)
+        {
+            this.timelineViewLayout.InvalidateLayoutMeasure();
+        }
+
+        void INotifySchedulerLayout.InvalidateAppointmentsDraw()
+        {
+            this.timelineViewLayout.InvalidateAppointmentsDraw();
+        }
+
+        void INotifySchedulerLayout.InvalidateDrawView(string? propertyName)
+        {
+            this.timelineViewLayout.InvalidateDrawView();
+        }
+
+        void INotifySchedulerLayout.InvalidateLayout()
+        {
+            this.timelineViewLayout.InvalidateLayout();
+        }
+
+        void INotifySchedulerLayout.UpdateTodayStyleChange()
+        {
+            this.timelineViewLayout.InvalidateTimeSlotDraw();
+        }
+
+        void INotifySchedulerLayout.UpdateLayoutInteraction(bool showBusyIndicator)
+        {
+            this.InputTransparent = showBusyIndicator;
+        }
+
+        void INotifySchedulerLayout.RemoveAppointmentResizingView()
+        {
+            this.timelineViewLayout.RemoveAppointmentView();
+        }
+
+        void INotifySchedulerLayout.OnKeyDown(KeyEventArgs args, DateTime oldSelectedDate, bool isAfterSwipe, SchedulerResource? schedulerResource)
+        {
+            double interval = SchedulerViewHelper.GetTimeInterval(this.SchedulerViewInfo.TimelineView);
+            var (date, _) = KeyNavigationHelper.GetDaysKeyNavigationDate(this.SchedulerViewInfo, args, oldSelectedDate, interval, this.VisibleDates, schedulerResource);
+            if (date != null && this.VisibleDates.Any(d => d.Date == date.Value.Date))
+            {
+                this.timelineViewLayout.UpdateSelection(date);
+            }
+        }
+
+        void INotifySchedulerLayout.UpdateScrollOnDrag(AutoScrollPosition autoScrollPosition)
+        {
+            this.ScrollBy(autoScrollPosition);
+        }
+
+        void INotifySchedulerLayout.UpdateScrollOnResizing(AutoScrollPosition autoScrollPosition)
+        {
+            this.ScrollBy(autoScrollPosition);
+        }
+
+        void ScrollBy(AutoScrollPosition autoScrollPosition)
+        {
+            double step = autoScrollPosition == AutoScrollPosition.Left ? -this.SlotWidth : autoScrollPosition == AutoScrollPosition.Right ? this.SlotWidth : 0;
+            this.scrollOffset = Math.Clamp(this.scrollOffset + step, 0, Math.Max(0, this.TotalWidth - this.Width));
+            this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
+        }
+
+        /// <summary>
+        /// The time (and resource) at the dragged appointment's new left edge.
+        /// </summary>
+        (DateTime dateTime, SchedulerResource resource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
+        {
+            double x = draggingPoint.X - (dragStartPoint.X - appViewRect.X) + this.scrollOffset;
+            DateTime? time = this.GetDateTime(x);
+            var resource = ResourceViewHelper.GetSelectedResource(this.SchedulerViewInfo, draggingPoint.Y, this.Height);
+            return (time ?? this.VisibleDates[0], resource!);
+        }
+
+        DateTime? INotifySchedulerLayout.GetResizePositionToDateTime(Point resizingPoint)
+        {
+            return this.GetDateTime(resizingPoint.X + this.scrollOffset);
+        }
+
+        DateTime? GetDateTime(double x)
+        {
+            return SelectionHelper.GetTimelineSelectedDateTime(Math.Max(0, x), 0, this.SchedulerViewInfo.TimelineView, this.timeSlotCount, this.VisibleDates, this.SlotWidth, this.SchedulerViewInfo.IsRTLLayout, this.IsTimelineMonth, this.timelineViewLayout.GetVisibleTimeRegions(), null);
+        }
+
+        AutoScrollPosition INotifySchedulerLayout.GetAutoScrollPosition(AppointmentViewInfo appViewInfo, Point dragStartPoint, Point draggingPoint)
+        {
+            return this.GetAutoScrollPosition(draggingPoint);
+        }
+
+        AutoScrollPosition INotifySchedulerLayout.GetAutoScrollPositionResize(AppointmentViewInfo appViewInfo, Point resizingPoint)
+        {
+            return this.GetAutoScrollPosition(resizingPoint);
+        }
+
+        AutoScrollPosition GetAutoScrollPosition(Point point)
+        {
+            const double edge = 20;
+            if (point.X < edge)
+            {
+                return AutoScrollPosition.Left;
+            }
+
+            return point.X > this.Width - edge ? AutoScrollPosition.Right : AutoScrollPosition.None;
+        }
+
+        void INotifySchedulerLayout.UpdateSemanticsNodes(bool isCurrentView)
+        {
+            this.timelineViewLayout.UpdateSemanticsNodes(isCurrentView);
+        }
+
+        void INotifyTimeSlotLayout.UpdateCurrentTimeIndicator()
+        {
+            this.timelineViewLayout.UpdateCurrentTimeIndicator();
+        }
+
+        void INotifyTimeSlotLayout.UpdateTimeSlotCount(bool isViewChange)
+        {
+            this.timeSlotCount = SchedulerViewHelper.GetHorizontalLinesCount(this.SchedulerViewInfo.TimelineView, this.SchedulerViewInfo.View);
+            this.timelineViewLayout.UpdateTimeSlotCount(this.timeSlotCount, isViewChange);
+            this.timelineViewLayout.UpdateVisibleAppointments(this.GetAppointmentViewInfos());
+        }
+
+        void INotifyTimeSlotLayout.UpdateTimeRegions()
+        {
+            this.timelineViewLayout.UpdateTimeRegions();
+        }
+
+        /// <summary>
+        /// Scrolls to the display date's time (or the given offset).
+        /// </summary>
+        void INotifyTimeSlotLayout.UpdateScrollPosition(DateTime? displayDate, double? scrollOffset, double? timelineVerticalOffset)
+        {
+            this.scrollOffset = scrollOffset ?? (displayDate != null && this.VisibleDates.Count > 0 ? this.GetXPosition(displayDate.Value) : 0);
+            this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
+        }
+
+        void INotifyTimeSlotLayout.UpdateScrollOrientation()
+        {
+            this.timelineViewLayout.InvalidateLayoutMeasure();
+        }
+
+        internal override Size LayoutMeasure(double widthConstraint, double heightConstraint)
+        {
+            double width = double.IsFinite(widthConstraint) ? widthConstraint : this.TotalWidth;
+            double height = double.IsFinite(heightConstraint) ? heightConstraint : 0;
+            ((IView)this.timelineViewLayout).Measure(width, height);
+            return new Size(width, height);
+        }
+
+        internal override Size LayoutArrangeChildren(Rect bounds)
+        {
+            ((IView)this.timelineViewLayout).Arrange(new Rect(bounds.X, bounds.Y, Math.Max(bounds.Width, this.TotalWidth), bounds.Height));
+            foreach (var view in this.Children.OfType<AppointmentResizeIndicatorView>())
+            {
+                ((IView)view).Arrange(bounds);
+            }
+
+            return bounds.Size;
+        }
+    }
+}
