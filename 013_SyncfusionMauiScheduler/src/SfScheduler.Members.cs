@@ -500,6 +500,11 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         protected override Size MeasureOverride(double widthConstraint, double heightConstraint)
         {
+            if (this.customScrollLayout == null && this.agendaScrollView == null)
+            {
+                this.OnSchedulerViewChanged(this.View, this.View);
+            }
+
             var size = ((IView)this.SchedulerLayout).Measure(widthConstraint, heightConstraint);
             this.DesiredSize = size;
             return size;

@@ -98,10 +98,16 @@ namespace Syncfusion.Maui.Scheduler
             this.isRTLLayout = SchedulerViewHelper.IsRTL(this, this.CalendarType);
             this.WireEvents();
             this.AddLogicalChildren();
-            this.headerLayout = new HeaderLayout(this);
-            this.SchedulerLayout.Add(this.headerLayout);
             this.UpdateSchedulerView();
-            this.OnSchedulerViewChanged(this.View, this.View);
+
+            // The view content is made on the first measure (see MeasureOverride) and sets the visible dates then;
+            // until then the header shows the dates of the display date's period.
+            var timeSlotSettings = SchedulerViewHelper.GetTimeSlotSettings(this);
+            var nonWorkingDays = SchedulerViewHelper.GetNonWorkingDays(this.View, timeSlotSettings, this.MonthView);
+            int visibleDatesCount = SchedulerDateTimeHelper.GetViewDatesCount(this.View, timeSlotSettings.NumberOfVisibleDays, SchedulerViewHelper.GetNumberOfVisibleWeeks(this.MonthView), nonWorkingDays);
+            this.visibleDates = SchedulerDateTimeHelper.GetVisibleDates(this.DisplayDate, nonWorkingDays, this.FirstDayOfWeek, visibleDatesCount, this, SchedulerViewHelper.IsNonWorkingDaysHidden(this));
+            this.headerLayout = new HeaderLayout(this);
+            this.SchedulerLayout.Insert(0, this.headerLayout);
             if (this.AllowAppointmentDrag)
             {
                 this.dragAndDropController = new DragAndDropController(this);
