@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using Microsoft.Maui.Dispatching;
 using Syncfusion.Maui.Scheduler;
 using Xunit;
 
@@ -47,5 +49,110 @@ public class SchedulerTests
         var occurrences = SchedulerRecurrenceManager.GetDateTimeOccurrences("FREQ=MONTHLY;BYDAY=TU;BYSETPOS=2;COUNT=3", new DateTime(2025, 1, 14, 9, 0, 0));
         Assert.Equal(new[] { new DateTime(2025, 1, 14, 9, 0, 0), new DateTime(2025, 2, 11, 9, 0, 0), new DateTime(2025, 3, 11, 9, 0, 0) }, occurrences);
         Assert.Empty(SchedulerRecurrenceManager.GetDateTimeOccurrences("INTERVAL=2", new DateTime(2025, 1, 1)));
+    }
+    // A week view with a daily stand-up from Monday 09:00 (30 minutes) and a review on Tuesday 09:15: the
+    // scheduler expands the series for the week and its day view lays the pieces out, one column per day,
+    // 50 per hour from midnight, and the two overlapping Tuesday pieces side by side.
+    [Fact]
+    public void WeekView_LaysOutTheWeeksAppointmentsWithTheSeriesExpanded()
+    {
+        var standUp = new SchedulerAppointment { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY;INTERVAL=1" };
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
+        var lastMonth = new SchedulerAppointment { Subject = "Last month", StartTime = new DateTime(2025, 2, 3, 10, 0, 0), EndTime = new DateTime(2025, 2, 3, 11, 0, 0) };
+
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment> { standUp, review, lastMonth });
+
+        Assert.Equal(new DateTime(2025, 3, 2), view.VisibleDates[0]);
+        var pieces = view.AppointmentViewsInfo.OrderBy(i => i.Appointment!.ActualStartTime).ToList();
+        Assert.Equal(new[] { 3, 4, 4, 5, 6, 7, 8 }, pieces.Select(i => i.Appointment!.ActualStartTime.Day));
+        Assert.DoesNotContain(pieces, i => i.Appointment!.Subject == "Last month");
+        Assert.All(pieces.Where(i => i.Appointment!.Subject == "Stand-up"), i => Assert.Equal(new Rect(i.StartIndex * 100, 450, i.Appointment!.ActualStartTime.Day == 4 ? 49.5 : 99, 25), i.AppointmentViewRect));
+        var tuesdayReview = pieces.Single(i => i.Appointment == review).AppointmentViewRect;
+        Assert.Equal(new Rect(249.5, 462.5, 49.5, 62.5), tuesdayReview);
+    }
+
+    // A date added to the series' exception dates takes that day's occurrence out of the week.
+    [Fact]
+    public void WeekView_ExceptionDateRemovesThatOccurrence()
+    {
+        var standUp = new SchedulerAppointment { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY", RecurrenceExceptionDates = new ObservableCollection<DateTime> { new DateTime(2025, 3, 5) } };
+
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment> { standUp });
+
+        Assert.Equal(new[] { 3, 4, 6, 7, 8 }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).OrderBy(d => d));
+    }
+
+    // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
+    // headless, and returns the day view's appointment layer of the visible week.
+    static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments)
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
+        scheduler.DaysView.TimeRulerWidth = 0;
+        ((IView)scheduler).Measure(700, 1400);
+        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+        var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
+        var dayView = Find<DayViewLayout>(pages.Children[pages.CurrentChildIndex])!;
+        ((IView)dayView).Measure(700, 1200);
+        ((IView)dayView).Arrange(new Rect(0, 0, 700, 1200));
+        return Find<DayAppointmentsView>(dayView)!;
+    }
+
+    static T? Find<T>(IView view) where T : class, IView
+    {
+        if (view is T found)
+        {
+            return found;
+        }
+
+        if (view is Microsoft.Maui.ILayout layout)
+        {
+            foreach (var child in layout)
+            {
+                if (Find<T>(child) is T match)
+                {
+                    return match;
+                }
+            }
+        }
+
+        return view is IContentView { PresentedContent: IView content } ? Find<T>(content) : null;
+    }
+
+    sealed class InlineDispatcherProvider : IDispatcherProvider
+    {
+        public IDispatcher GetForCurrentThread() => new InlineDispatcher();
+    }
+
+    sealed class InlineDispatcher : IDispatcher
+    {
+        public bool IsDispatchRequired => false;
+
+        public bool Dispatch(Action action)
+        {
+            action();
+            return true;
+        }
+
+        public bool DispatchDelayed(TimeSpan delay, Action action) => false;
+
+        public IDispatcherTimer CreateTimer() => new IdleTimer();
+    }
+
+    sealed class IdleTimer : IDispatcherTimer
+    {
+        public TimeSpan Interval { get; set; }
+
+        public bool IsRepeating { get; set; }
+
+        public bool IsRunning { get; private set; }
+
+#pragma warning disable CS0067 // never ticks: the test ends before an interval would pass
+        public event EventHandler? Tick;
+#pragma warning restore CS0067
+
+        public void Start() => this.IsRunning = true;
+
+        public void Stop() => this.IsRunning = false;
     }
 }
