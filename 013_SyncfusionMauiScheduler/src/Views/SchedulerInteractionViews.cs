@@ -1230,7 +1230,8 @@ namespace Syncfusion.Maui.Scheduler
     }
 
     /// <summary>
-    /// One week of the agenda view: its dates and the appointments of each date, stacked.
+    /// One week of the agenda view: a month header when a month starts in it, the week's header, then each date's
+    /// appointments in rows (a "no events" row for an empty date).
     /// </summary>
     internal class AgendaWeekViewLayout : SfView
     {
@@ -1239,6 +1240,7 @@ namespace Syncfusion.Maui.Scheduler
         const double WeekHeaderHeight = 30;
         readonly IAgendaViewInfo agendaInfo;
         readonly bool isMonthStart;
+        readonly bool isMonthChange;
         List<SchedulerAppointment> appointments;
         DateTime displayDate;
 
@@ -1252,6 +1254,8 @@ namespace Syncfusion.Maui.Scheduler
             this.agendaInfo = agendaInfo;
             this.appointments = appointments ?? new List<SchedulerAppointment>();
             this.isMonthStart = isMonthStart;
+            this.isMonthChange = isMonthChange;
+            this.DrawingOrder = DrawingOrder.AboveContent;
         }
 
         internal DateTime StartDate { get; }
@@ -1262,8 +1266,28 @@ namespace Syncfusion.Maui.Scheduler
 
         internal DateTime ViewEndDate { get; private set; }
 
-        /// <summary>Top of the month header inside the week, or 0 when the week starts no month.</summary>
-        internal double MonthHeaderPosition => this.isMonthStart ? 0 : -1;
+        /// <summary>
+        /// Top of the header of the month the week ends in: 0 when the week starts a month, after the dates of the
+        /// start month when the week crosses into a new month, and past the week when it stays in one month.
+        /// </summary>
+        internal double MonthHeaderPosition
+        {
+            get
+            {
+                if (this.isMonthStart)
+                {
+                    return 0;
+                }
+
+                if (!this.isMonthChange)
+                {
+                    return this.GetHeight();
+                }
+
+                var lastOfStartMonth = new DateTime(this.EndDate.Year, this.EndDate.Month, 1).AddDays(-1);
+                return this.GetHeight(this.ViewStartDate, lastOfStartMonth);
+            }
+        }
 
         internal List<SchedulerAppointment> GetAppointments()
         {
@@ -1279,8 +1303,13 @@ namespace Syncfusion.Maui.Scheduler
             this.InvalidateDrawable();
         }
 
+        List<SchedulerAppointment> GetDateAppointments(DateTime date)
+        {
+            return AppointmentHelper.GetOrderedAppointments(this.appointments.Where(a => a.ActualStartTime.Date <= date && a.ActualEndTime.Date >= date)).ToList();
+        }
+
         /// <summary>
-        /// Height of the dates from start to end: a header per week and month start, a row per appointment (one for empty days).
+        /// Height of the dates from start to end: a header per week (and month start), a row per appointment (one for empty days).
         /// </summary>
         internal double GetHeight(DateTime? from = null, DateTime? to = null)
         {
@@ -1289,8 +1318,7 @@ namespace Syncfusion.Maui.Scheduler
             double height = (this.isMonthStart && from == null ? MonthHeaderHeight : 0) + WeekHeaderHeight;
             for (DateTime date = start; date <= end; date = date.AddDays(1))
             {
-                int count = this.appointments.Count(a => a.ActualStartTime.Date <= date && a.ActualEndTime.Date >= date);
-                height += Math.Max(count, 1) * ItemHeight;
+                height += Math.Max(this.GetDateAppointments(date).Count, 1) * ItemHeight;
             }
 
             return height;
@@ -1329,6 +1357,40 @@ namespace Syncfusion.Maui.Scheduler
         protected override Size MeasureContent(double widthConstraint, double heightConstraint)
         {
             return new Size(double.IsFinite(widthConstraint) ? widthConstraint : 0, this.GetHeight());
+        }
+
+        protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
+        {
+            var agendaView = this.agendaInfo.AgendaView;
+            double y = 0;
+            if (this.isMonthStart)
+            {
+                SchedulerViewHelper.DrawText(canvas, this.StartDate.ToString("MMMM yyyy"), agendaView.MonthHeaderSettings.TextStyle, new Rect(0, y, dirtyRect.Width, MonthHeaderHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
+                y += MonthHeaderHeight;
+            }
+
+            SchedulerViewHelper.DrawText(canvas, this.StartDate.ToString("MMM dd") + " - " + this.EndDate.ToString("MMM dd"), agendaView.WeekHeaderSettings.TextStyle, new Rect(0, y, dirtyRect.Width, WeekHeaderHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
+            y += WeekHeaderHeight;
+            for (DateTime date = this.ViewStartDate.Date; date <= this.ViewEndDate.Date; date = date.AddDays(1))
+            {
+                var dateAppointments = this.GetDateAppointments(date);
+                SchedulerViewHelper.DrawText(canvas, date.ToString("ddd dd"), agendaView.DayHeaderSettings.DateTextStyle, new Rect(0, y, 60, ItemHeight), HorizontalAlignment.Center, VerticalAlignment.Center);
+                if (dateAppointments.Count == 0)
+                {
+                    SchedulerViewHelper.DrawText(canvas, SfSchedulerResources.GetLocalizedString("NoEvents"), agendaView.NoEventsTextStyle, new Rect(64, y, dirtyRect.Width - 64, ItemHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
+                    y += ItemHeight;
+                    continue;
+                }
+
+                foreach (var appointment in dateAppointments)
+                {
+                    var rect = new Rect(64, y + 2, Math.Max(0, dirtyRect.Width - 68), ItemHeight - 4);
+                    canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(appointment.Background);
+                    canvas.FillRoundedRectangle(rect, 4d);
+                    SchedulerViewHelper.DrawText(canvas, appointment.Subject, this.agendaInfo.AppointmentTextStyle, new Rect(rect.X + 4, rect.Y, rect.Width - 8, rect.Height), HorizontalAlignment.Left, VerticalAlignment.Center);
+                    y += ItemHeight;
+                }
+            }
         }
     }
 
