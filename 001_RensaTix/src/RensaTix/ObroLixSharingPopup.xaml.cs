@@ -48,7 +48,7 @@ public partial class ObroLixSharingPopup : CommunityToolkit.Maui.Views.Popup<boo
                 {
                     // On failure the exception is swallowed and the view model keeps its previous
                     // photo path.
-                    string fileName = await qnBadgeGrid.SaveContentViewAsImageAsync();
+                    string fileName = await Utility.SaveContentViewAsImageAsync(qnBadgeGrid);
                     if (BindingContext is ObroLixSharingViewModel vm)
                     {
                         vm.SetPhotoFilePath(fileName);

@@ -26,7 +26,7 @@ public partial class ObroLixViewModel : ObservableObject, IQueryAttributable
     // ListView 에 Object 형식의 객체에 바인딩된 선택자 옵션
     public bool IsSelected { get; set; }
 
-    public ICommand Command { get; }
+    public ICommand Command { get; set; }
     public ICommand LongPressCommand { get; }
     public ICommand LoadedCommand { get; }
 
