@@ -17,6 +17,8 @@ public partial class PELTAVIARobotManager : Popup<bool>
 {
     ObroLixDataEntity _entity = null;
 
+    static readonly Lazy<PELTAVIARobotManager> instanceHolder = new(() => new PELTAVIARobotManager());
+
     public static PELTAVIARobotManager Instance
     { get { return instanceHolder.Value; } }
 
