@@ -1,0 +1,82 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using System.Windows.Input;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+namespace RensaTix.ViewModel;
+
+/// <summary>
+/// View model of the objet property editors (ObroLixPropertyEditManager and its friends and air
+/// posting forms, told apart by EditMode). "Save" writes the edited texts into the objet entity
+/// and stores it, then closes the page through a "Save" ViewActionMessage; "ExitPage" closes it
+/// unchanged. The token is this instance's hash code.
+/// </summary>
+public partial class ObroLixPropertyEditViewModel : ObservableObject
+{
+    [ObservableProperty]
+    private bool _isBusy;
+
+    [ObservableProperty]
+    private string _titleText;
+
+    [ObservableProperty]
+    private string _descriptionText;
+
+    [ObservableProperty]
+    private string _objetNameText;
+
+    [ObservableProperty]
+    private string _keywordText;
+
+    public ObroLixDataEntity Entity { get; }
+
+    /// <summary>null for the objet's own properties, "EditFriendsMode" or "AirPostingMode".</summary>
+    public string EditMode { get; }
+
+    public ICommand NavigateCommand { get; set; }
+
+    public ObroLixPropertyEditViewModel(ObroLixDataEntity entity, string mode = null)
+    {
+        Entity = entity;
+        EditMode = mode;
+        TitleText = entity?.Title;
+        DescriptionText = entity?.Description;
+        ObjetNameText = entity?.ObjetName;
+        KeywordText = entity?.Keyword;
+
+        NavigateCommand = new Command<string>(async (string param) =>
+        {
+            switch (param)
+            {
+                case "Save":
+                    if (await SaveAsync())
+                        WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
+                    break;
+                case "ExitPage":
+                    WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "ExitPage" }), this.GetHashCode().ToString());
+                    break;
+            }
+            System.Diagnostics.Trace.WriteLine($"NavigateCommand = {param}");
+        });
+    }
+
+    async Task<bool> SaveAsync()
+    {
+        if (Entity == null)
+            return false;
+
+        IsBusy = true;
+        try
+        {
+            Entity.Title = TitleText;
+            Entity.Description = DescriptionText;
+            Entity.ObjetName = ObjetNameText;
+            Entity.Keyword = KeywordText;
+            return await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(Entity);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
+    }
+}
