@@ -1,4 +1,3 @@
-global using SelviMexCoverViewModel = RensaTix.ViewModel.ObroLixCoverViewModel;
 global using ObroLixHistoryItemViewModel = RensaTix.ViewModel.ObroLixCoverViewModel;
 using CommunityToolkit.Maui.Animations;
 using CommunityToolkit.Mvvm.ComponentModel;

@@ -48,7 +48,7 @@ public partial class PELTAVIAMessageManager : ContentPage
     {
         peltaviaMessageManager = this;
 
-        var messagingItemTemplate = new DataTemplate(CreateMessagingItemTemplate);
+        var messagingItemTemplate = CreateMessageItemTemplate();
         Resources = new ResourceDictionary
         {
             { "InvertedBoolConverter", new InvertedBoolConverter() },
