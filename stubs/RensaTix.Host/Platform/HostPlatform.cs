@@ -1,0 +1,58 @@
+// Stand-in for the platform's part in starting a MAUI app: it installs the UI-thread dispatcher and the
+// Essentials services through Essentials' own SetDefault/SetCurrent hooks, then has the app build itself
+// (MauiProgram.CreateMauiApp), create its window (App.CreateWindow) and start it (Created/Activated).
+using System.Reflection;
+using Microsoft.Maui.Dispatching;
+
+namespace RensaTix.Host.Platform;
+
+public sealed class HostPlatform : IPlatformApplication
+{
+    public IServiceProvider Services { get; private set; }
+    public IApplication Application { get; private set; }
+    public Window Window { get; private set; }
+    public HostDispatcher Dispatcher { get; } = new();
+    public string Folder { get; }
+
+    public HostPlatform(string folder)
+    {
+        Folder = Directory.CreateDirectory(folder).FullName;
+    }
+
+    /// <summary>
+    /// Installs the dispatcher and the Essentials services (the host's local folder keeps their data).
+    /// </summary>
+    public void InstallServices()
+    {
+        DispatcherProvider.SetCurrent(Dispatcher);
+        SetHook(typeof(Preferences), "SetDefault", new HostPreferences(Folder));
+        SetHook(typeof(SecureStorage), "SetDefault", new HostSecureStorage(Folder));
+        SetHook(typeof(FileSystem), "SetCurrent", new HostFileSystem(Folder));
+        SetHook(typeof(Connectivity), "SetCurrent", new HostConnectivity());
+        SetHook(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
+        SetHook(typeof(AppInfo), "SetCurrent", new HostAppInfo(typeof(global::RensaTix.MauiProgram).Assembly));
+    }
+
+    /// <summary>
+    /// The app's own start, as the platform runs it: build, create the window, start it. Runs on the
+    /// UI thread.
+    /// </summary>
+    public Window StartApp()
+    {
+        var mauiApp = global::RensaTix.MauiProgram.CreateMauiApp();
+        Services = mauiApp.Services;
+        IPlatformApplication.Current = this;
+        Application = Services.GetRequiredService<IApplication>();
+        Window = (Window)Application.CreateWindow(new ActivationState(new MauiContext(Services)));
+        ((IWindow)Window).Created();
+        ((IWindow)Window).Activated();
+        return Window;
+    }
+
+    static void SetHook(Type essentials, string hook, object implementation)
+    {
+        var method = essentials.GetMethod(hook, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+            ?? throw new MissingMethodException(essentials.FullName, hook);
+        method.Invoke(null, [implementation]);
+    }
+}

@@ -1,0 +1,46 @@
+// Entry of the platform stand-in: starts the app as the phone would, prints which page and route show
+// and each navigation after, and keeps running until stopped (Ctrl+C or SIGTERM).
+// Local folder: RENSATIX_HOST_DATA, else .rensatix-host under the current folder.
+using System.Runtime.InteropServices;
+using RensaTix.Host.Platform;
+
+var folder = Environment.GetEnvironmentVariable("RENSATIX_HOST_DATA") ?? Path.Combine(Environment.CurrentDirectory, ".rensatix-host");
+var host = new HostPlatform(folder);
+using var stop = new CancellationTokenSource();
+Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Cancel(); };
+using var sigterm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Cancel(); });
+
+host.InstallServices();
+host.Dispatcher.Dispatch(() =>
+{
+    var window = host.StartApp();
+    if (window.Page is Shell shell)
+    {
+        Console.WriteLine($"[host] shell {shell.GetType().FullName}, tabs: {string.Join(", ", ShellReport.Tabs(shell))}");
+        Console.WriteLine($"[host] showing {ShellReport.Current(shell)}");
+        // The platform shows the page of each new shell state (and so builds a templated one).
+        shell.PropertyChanged += (s, e) =>
+        {
+            if (e.PropertyName == nameof(Shell.CurrentState))
+                Console.WriteLine($"[host] showing {ShellReport.Current(shell)}");
+        };
+    }
+    else
+        Console.WriteLine($"[host] window page: {window.Page?.GetType().FullName}");
+    Console.WriteLine("[host] running; Ctrl+C stops");
+});
+host.Dispatcher.Run(stop.Token);
+Console.WriteLine("[host] stopped");
+
+static class ShellReport
+{
+    public static IEnumerable<string> Tabs(Shell shell) =>
+        shell.Items.OfType<TabBar>().SelectMany(t => t.Items).Select(s => $"{s.Title} ({s.CurrentItem?.Route})");
+
+    public static string Current(Shell shell)
+    {
+        var content = shell.CurrentItem?.CurrentItem?.CurrentItem;
+        var page = content == null ? null : ((IShellContentController)content).GetOrCreateContent();
+        return $"page {page?.GetType().FullName ?? "(none)"}, route {shell.CurrentState?.Location}";
+    }
+}
