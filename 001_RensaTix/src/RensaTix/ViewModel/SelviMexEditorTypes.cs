@@ -35,21 +35,12 @@ namespace RensaTix.ViewModel
     }
 
     /// <summary>
-    /// One file row of a file block: what is shown (icon, name, size), where the file is (a blob
-    /// or a local copy), what happens to it on save (Status "View", "Add", "Remove") and whether
-    /// it is selected.
+    /// What the story editor's file block adds to a file row (FileEditInfo.cs): the local copy of a
+    /// file not uploaded yet and the row's selection, toggled by a tap or long press.
     /// </summary>
     public partial class FileEditInfo : ObservableObject
     {
-        public string Status { get; set; }
-        public string FileIcon { get; set; }
-        public string FileName { get; set; }
-        public string FileSize { get; set; }
-        /// <summary>"Remote" (Blob names the file) or "Local" (LocalFilePath does).</summary>
-        public string FileLocation { get; set; }
-        public string Blob { get; set; }
         public string LocalFilePath { get; set; }
-        public DataItem CurrentDataItem { get; set; }
 
         [ObservableProperty]
         private bool _isSelected;
