@@ -20,11 +20,14 @@ public sealed class HostPlatform : IPlatformApplication
     }
 
     /// <summary>
-    /// Installs the dispatcher and the Essentials services (the host's local folder keeps their data).
+    /// Installs the dispatcher (also as Essentials' main thread) and the Essentials services (the host's
+    /// local folder keeps their data).
     /// </summary>
     public void InstallServices()
     {
         DispatcherProvider.SetCurrent(Dispatcher);
+        SetHook(typeof(MainThread), "SetCustomImplementation",
+            (Func<bool>)(() => !Dispatcher.IsDispatchRequired), (Action<Action>)(action => Dispatcher.Dispatch(action)));
         SetHook(typeof(Preferences), "SetDefault", new HostPreferences(Folder));
         SetHook(typeof(SecureStorage), "SetDefault", new HostSecureStorage(Folder));
         SetHook(typeof(FileSystem), "SetCurrent", new HostFileSystem(Folder));
@@ -49,10 +52,10 @@ public sealed class HostPlatform : IPlatformApplication
         return Window;
     }
 
-    static void SetHook(Type essentials, string hook, object implementation)
+    static void SetHook(Type essentials, string hook, params object[] implementation)
     {
         var method = essentials.GetMethod(hook, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
             ?? throw new MissingMethodException(essentials.FullName, hook);
-        method.Invoke(null, [implementation]);
+        method.Invoke(null, implementation);
     }
 }
