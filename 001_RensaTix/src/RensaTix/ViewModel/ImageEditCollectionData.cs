@@ -17,7 +17,7 @@ namespace RensaTix.ViewModel
     /// Holds one image edit entry: the original file and location alongside their updated versions,
     /// plus content type, container, texts and attached data.
     /// </summary>
-    public class ImageEditCollectionData
+    public partial class ImageEditCollectionData
     {
         public string Guid { get; set; }
         public string Action { get; set; }

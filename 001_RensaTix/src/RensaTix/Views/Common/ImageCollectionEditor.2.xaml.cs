@@ -23,10 +23,11 @@ public partial class ImageCollectionEditor : ContentView
 	Label progMsg;
 	ActivityIndicator busyIndicator;
 
-	public ImageCollectionEditor()
-	{
-		InitializeComponent();
-	}
+	// The constructor is ImageCollectionEditor.xaml.cs's (it also hooks Loaded/Unloaded).
+	//public ImageCollectionEditor()
+	//{
+	//	InitializeComponent();
+	//}
 
 	/// <summary>
 	/// Built in code; the overlay is added to rootGrid last so it draws above the editor.
@@ -35,7 +36,7 @@ public partial class ImageCollectionEditor : ContentView
 	{
 		imageeditcontrol = this;
 
-		var imageItemEditorTemplate = new DataTemplate(LoadImageItemEditorTemplate);
+		var imageItemEditorTemplate = new DataTemplate(new ImageItemTemplate().LoadDataTemplate);
 		Resources = new ResourceDictionary
 		{
 			{ "InvertedBoolConverter", new InvertedBoolConverter() },

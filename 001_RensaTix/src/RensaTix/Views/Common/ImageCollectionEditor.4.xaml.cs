@@ -1,8 +1,6 @@
 using RensaTix.Helpers;
-using RensaTix.Data;
 using Microsoft.Maui.Controls.Xaml;
 using RensaTix.Services;
-using Tag = RensaTix.Data.Tag;
 using RensaTix.ViewModel;
 using RensaTix.Controls;
 using CommunityToolkit.Maui.Behaviors;

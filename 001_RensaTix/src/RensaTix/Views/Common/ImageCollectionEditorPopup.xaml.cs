@@ -47,7 +47,7 @@ public partial class ImageCollectionEditorPopup : Popup<bool>
 		resources.Add("IsNotNullConverter", new IsNotNullConverter());
 		resources.Add("IsNotNullOrEmptyConverter", new IsStringNotNullOrEmptyConverter());
 		resources.Add("obrolixcodevalueconverter", new ReadableObroLixCodeValueConverter());
-		var imageItemEditorTemplate = new DataTemplate(CreateImageItemEditorView);
+		var imageItemEditorTemplate = new DataTemplate(CreateMediaItemView);
 		resources.Add("imageItemEditorTemplate", imageItemEditorTemplate);
 		Resources = resources;
 
