@@ -72,7 +72,7 @@ namespace RensaTix.Views {
 					Stroke = Brush.DarkGray,
 					StrokeThickness = 0,
 					VerticalOptions = LayoutOptions.Start,
-					StrokeShape = new RoundRectangle { CornerRadius = (CornerRadius)FindResource("SelviMexCornerRadius") }
+					StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius((double)FindResource("SelviMexCornerRadius")) }
 				};
 
 				// Header and footer rows size to their content. The cover row takes whatever
