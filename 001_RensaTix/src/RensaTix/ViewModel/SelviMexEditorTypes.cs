@@ -35,19 +35,11 @@ namespace RensaTix.ViewModel
     }
 
     /// <summary>
-    /// One file of a file list being edited: its data item and how it shows (icon, name, size), where
-    /// it lives ("Remote" blob or local) and its edit status ("View", "Add", "Update", "None"); the
-    /// local copy of a file not uploaded yet and the row's selection, toggled by a tap or long press.
+    /// What the story editor's file block adds to a file row (FileEditInfo.cs): the local copy of a
+    /// file not uploaded yet and the row's selection, toggled by a tap or long press.
     /// </summary>
     public partial class FileEditInfo : ObservableObject
     {
-        public DataItem CurrentDataItem { get; set; }
-        public string Status { get; set; }
-        public string FileIcon { get; set; }
-        public string FileName { get; set; }
-        public string Blob { get; set; }
-        public string FileLocation { get; set; }
-        public string FileSize { get; set; }
         public string LocalFilePath { get; set; }
 
         [ObservableProperty]
