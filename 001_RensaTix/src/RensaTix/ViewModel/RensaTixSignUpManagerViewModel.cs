@@ -1,24 +1,27 @@
 using System.Diagnostics;
 using System.Windows.Input;
 using CommunityToolkit.Maui.Extensions;
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Helpers;
 using RensaTix.Helpers;
 using RensaTix.Views.UserManagement;
-using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 
 namespace RensaTix.ViewModel;
 
 /// <summary>
-/// Sign-up page model: the three contract boxes (each opens its contract; the document addresses
-/// are the settings EulaUrl, ServiceAgreementUrl, PrivacyPolicyUrl), then "Save" builds the new
-/// user (ObroLix code not yet taken) and hands it to the page; "ExitPage" hands back nothing.
-/// Messages go with this view model's hash code as token.
+/// Sign-up page model: each of the three agreements (EULA, service terms, privacy policy) is shown
+/// in the agreement popup when its box is checked and stays checked only when accepted; "SignUp"
+/// needs a name and all three, draws a new ObroLix code and hands the new user to the page as
+/// "Save" (token: this view model's hash code); "ExitPage" hands back nothing.
 /// </summary>
 public partial class RensaTixSignUpManagerViewModel : ObservableObject
 {
+    const string EulaUrl = "https://www.selvimex.example/eula";
+    const string ServiceAgreementUrl = "https://www.selvimex.example/service";
+    const string PrivacyPolicyUrl = "https://www.selvimex.example/privacy";
+
     [ObservableProperty]
     private string _userName = string.Empty;
 
@@ -26,22 +29,25 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
     private string _userEmailAddress = string.Empty;
 
     [ObservableProperty]
-    private string _obroLixCode = string.Empty;
+    private bool _isEulaChecked;
 
     [ObservableProperty]
-    private bool _isEulaAgreed;
+    private bool _isServiceAgreementChecked;
 
     [ObservableProperty]
-    private bool _isServiceAgreed;
+    private bool _isPrivacyChecked;
 
     [ObservableProperty]
-    private bool _isPrivacyAgreed;
+    private bool _isContractAgreed;
 
     [ObservableProperty]
     private string _errorText = string.Empty;
 
     [ObservableProperty]
     private bool _hasError;
+
+    [ObservableProperty]
+    private bool _isBusy;
 
     public ICommand NavigateCommand { get; set; }
 
@@ -52,8 +58,8 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
             Trace.WriteLine($"{GetType().Name} NavigateCommand = {param}");
             switch (param)
             {
-                case "Save":
-                    await SaveAsync();
+                case "SignUp":
+                    await SignUpAsync();
                     break;
                 case "ExitPage":
                     Send("ExitPage", null);
@@ -62,67 +68,76 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
         });
     }
 
-    public Task ShowEula() => ShowContract("EULA", "EulaUrl", v => IsEulaAgreed = v);
+    public async Task ShowEula()
+    {
+        IsEulaChecked = await ShowAgreementAsync("최종 사용자 라이선스 계약", EulaUrl);
+        UpdateContractAgreement();
+    }
 
-    public Task ShowServiceAgrment() => ShowContract("Service agreement", "ServiceAgreementUrl", v => IsServiceAgreed = v);
+    public async Task ShowServiceAgrment()
+    {
+        IsServiceAgreementChecked = await ShowAgreementAsync("서비스 이용약관", ServiceAgreementUrl);
+        UpdateContractAgreement();
+    }
 
-    public Task ShowPrivacyPolicy() => ShowContract("Privacy policy", "PrivacyPolicyUrl", v => IsPrivacyAgreed = v);
+    public async Task ShowPrivacyPolicy()
+    {
+        IsPrivacyChecked = await ShowAgreementAsync("개인정보 처리방침", PrivacyPolicyUrl);
+        UpdateContractAgreement();
+    }
 
-    /// <summary>
-    /// One box unchecked: the sign-up is no longer agreed, and the error shown for it goes.
-    /// </summary>
     public Task ClearContractAgreement()
     {
-        HasError = false;
-        ErrorText = string.Empty;
+        IsContractAgreed = false;
         return Task.CompletedTask;
     }
 
-    async Task ShowContract(string title, string urlSetting, Action<bool> setAgreed)
+    async Task<bool> ShowAgreementAsync(string title, string url)
     {
         try
         {
-            var popup = new ContractAgreementPopup(title, Preferences.Default.Get(urlSetting, string.Empty));
-            var result = await Shell.Current.ShowPopupAsync<bool>(popup, new PopupOptions());
-            setAgreed(result.Result);
+            var popup = new ContractAgreementPopup(title, url);
+            var result = await Shell.Current.ShowPopupAsync<bool>(popup);
+            return result.Result;
         }
         catch (Exception ex)
         {
             LogHelper.CreateLogWithException("Error", GetType().Name, ex);
-            setAgreed(false);
+            return false;
         }
     }
 
-    async Task SaveAsync()
+    void UpdateContractAgreement()
+    {
+        IsContractAgreed = IsEulaChecked && IsServiceAgreementChecked && IsPrivacyChecked;
+    }
+
+    async Task SignUpAsync()
     {
         HasError = false;
-        var code = ObroLixCode?.Trim();
         var name = UserName?.Trim();
-        if (!(IsEulaAgreed && IsServiceAgreed && IsPrivacyAgreed))
+        if (string.IsNullOrEmpty(name))
         {
-            ShowError("Agree to all three contracts first.");
+            ShowError("이름을 입력하세요.");
             return;
         }
-        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(code))
+        if (!IsContractAgreed)
         {
-            ShowError("Name and ObroLix code?");
+            ShowError("약관에 모두 동의해야 가입할 수 있습니다.");
             return;
         }
+        IsBusy = true;
         try
         {
-            var taken = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code);
-            if (taken != null)
+            var code = await MicroPlatformHelper.CreatePELTAVIAIndexing(ObroLixIndexingDataEntity.PELTAVIAChatObjet);
+            var entity = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAUser")
             {
-                ShowError("This ObroLix code is taken.");
-                return;
-            }
-            var entity = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString(), "PELTAVIAUser")
-            {
-                UserKind = "PELTAVIAUser",
+                ObroLixClassCode = code.ClassCode,
+                ObroLixCode = code.ObroLixCode,
+                AuthMode = "EMAIL",
                 UserName = name,
                 UserEmailAddress = UserEmailAddress?.Trim(),
-                ObroLixCode = code,
-                AuthMode = "USERID",
+                UserKind = "PELTAVIAUser",
                 FirstRegisteredDate = DateTimeOffset.UtcNow,
             };
             Send("Save", entity);
@@ -131,6 +146,10 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
         {
             LogHelper.CreateLogWithException("Error", GetType().Name, ex);
             ShowError(ex.Message);
+        }
+        finally
+        {
+            IsBusy = false;
         }
     }
 
