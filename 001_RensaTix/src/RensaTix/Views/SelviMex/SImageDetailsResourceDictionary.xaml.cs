@@ -3,7 +3,7 @@ namespace RensaTix.Views.SelviMex;
 /// <summary>
 /// One row entry in the image details list, placed by row and column index.
 /// </summary>
-public class SImageDetailsViewItem
+public partial class SImageDetailsViewItem
 {
 	public string FileName { get; set; } = "";
 	public string FinalImagePath { get; set; } = "";

@@ -132,7 +132,7 @@ namespace RensaTix.Views.SelviMex
                     break;
             }
 
-            await LoadCommonData(data, editingmode, blobcontainer, option);
+            LoadCommonData(data, editingmode, blobcontainer, option);
         }
 //        public static string DecodeUnicodeEscapeByCustom(string? input)
 //        {
@@ -310,6 +310,7 @@ namespace RensaTix.Views.SelviMex
         [RelayCommand]
         async Task Loaded()
         {
+            await LoadAsync();
         }
         #endregion
 

@@ -379,7 +379,7 @@ namespace RensaTix.Views.SelviMex
 
                     break;
                 case "ImageList":
-                    await LoadImageFilesData(Data, EditingMode, Blobcontainer);
+                    await LoadImageFilesData(Data, EditingMode, Blobcontainer, _option);
 
                     break;
                 case "Video":
