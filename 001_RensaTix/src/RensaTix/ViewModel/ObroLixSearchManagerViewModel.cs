@@ -8,8 +8,9 @@ namespace RensaTix.ViewModel;
 
 /// <summary>
 /// View model of ObroLixSearchManagerPopup. "DoSearch" looks the search text up as an objet code or
-/// objet name and lists what it finds; "Save" and "ExitPage" go to the popup as ViewActionMessage,
-/// with this instance's hash code as the token.
+/// objet name and lists what it finds; a tap on a result makes it CurrentObroLixSearchResultItemViewModel.
+/// "Save" and "ExitPage" go to the popup as ViewActionMessage, with this instance's hash code as the
+/// token.
 /// </summary>
 public partial class ObroLixSearchManagerViewModel : ObservableObject
 {
@@ -31,13 +32,24 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
     /// <summary>"ObroLix" or "SelviMex": what the caller searches for.</summary>
     public string SearchKind { get; }
 
-    public ObservableCollection<ObroLixHistoryItemViewModel> ObroLixSearchResultItems { get; } = new();
+    public ObservableCollection<ObroLixViewModel> ObroLixSearchResultItems { get; } = new();
+
+    /// <summary>The result last tapped; read by the caller after "Save".</summary>
+    public ObroLixViewModel CurrentObroLixSearchResultItemViewModel { get; private set; }
+
+    ICommand SelectResultCommand { get; }
 
     public ICommand NavigateCommand { get; set; }
 
     public ObroLixSearchManagerViewModel(string kind)
     {
         SearchKind = kind;
+        SelectResultCommand = new Command<CommandParamData>((CommandParamData param) =>
+        {
+            foreach (var item in ObroLixSearchResultItems)
+                item.IsSelected = item.Guid == param?.Guid;
+            CurrentObroLixSearchResultItemViewModel = ObroLixSearchResultItems.FirstOrDefault(e => e.IsSelected);
+        });
         NavigateCommand = new Command<string>(async (string param) =>
         {
             switch (param)
@@ -66,11 +78,12 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
         try
         {
             ObroLixSearchResultItems.Clear();
+            CurrentObroLixSearchResultItemViewModel = null;
             var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.ObroLixCode == text)
                          ?? await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.ObjetName == text);
             if (entity != null)
             {
-                ObroLixSearchResultItems.Add(new ObroLixHistoryItemViewModel(entity) { Guid = entity.RowKey, TitleText = entity.Title, AbstractText = entity.Description });
+                ObroLixSearchResultItems.Add(new ObroLixViewModel(entity, false) { Command = SelectResultCommand });
             }
         }
         catch (Exception ex)
