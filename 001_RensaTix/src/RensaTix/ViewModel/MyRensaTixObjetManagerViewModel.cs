@@ -20,6 +20,7 @@ using RensaTix.Views.ObroLix;
 using RensaTix.Views.SelviMex;
 using Microsoft.Extensions.DependencyInjection;
 using RensaTix.Views.Common;
+using FileInfo = System.IO.FileInfo;
 
 namespace RensaTix.ViewModel;
 

@@ -181,7 +181,9 @@ public partial class WebViewViewerManager : ContentPage, IQueryAttributable
     {
         if (e.PlatformArgs == null)
             return;
+#if IOS || MACCATALYST
         e.PlatformArgs.Configuration.IgnoresViewportScaleLimits = false;
+#endif
        
         Dispatcher.Dispatch(async () =>
         {
