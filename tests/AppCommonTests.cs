@@ -3,13 +3,15 @@ using System.IO;
 using System.Threading.Tasks;
 using DravaRen.Helpers;
 using RensaTix.Helpers;
+using RensaTix.ViewModel;
 using SkiaSharp;
 using Xunit;
 
 namespace RensaTix.Tests;
 
 /// <summary>
-/// The app's common helpers: image resizing for uploads (SkiaSharp) and file kinds in the file box.
+/// The app's common helpers: image resizing for uploads (SkiaSharp), file kinds in the file box and
+/// the number keypad's digit slots.
 /// </summary>
 public class AppCommonTests
 {
@@ -52,5 +54,36 @@ public class AppCommonTests
         Assert.Equal(FileMediaKind.Image, FileTypeHelper.GetFileKind("Photo.JPG"));
         Assert.Equal(FileMediaKind.Document, FileTypeHelper.GetFileKind("report.pdf"));
         Assert.Equal(FileMediaKind.Unknown, FileTypeHelper.GetFileKind("README"));
+    }
+
+    [Fact]
+    public void NumberKeypad_FillsSlotsLeftToRight_AndTrimClearsTheLastDigit()
+    {
+        var keypad = new NumberInputModeManagerViewModel();
+
+        keypad.NavigateCommand.Execute("KeyPad5");
+        keypad.NavigateCommand.Execute("KeyPad0");
+        keypad.NavigateCommand.Execute("KeyPad7");
+        Assert.Equal("507", keypad.KeyPadInputData);
+        Assert.Equal(("5", "0", "7", ""), (keypad.KeyPadData1, keypad.KeyPadData2, keypad.KeyPadData3, keypad.KeyPadData4));
+
+        keypad.NavigateCommand.Execute("TrimKeyEnd");
+        Assert.Equal("50", keypad.KeyPadInputData);
+        Assert.Equal("", keypad.KeyPadData3);
+    }
+
+    [Fact]
+    public void NumberKeypad_Set_KeepsTheWholeCodeButFillsOnlyElevenSlots()
+    {
+        var keypad = new NumberInputModeManagerViewModel();
+
+        keypad.Set("1234567890123");
+
+        Assert.Equal("1234567890123", keypad.KeyPadInputData);
+        Assert.Equal("1", keypad.KeyPadData1);
+        Assert.Equal("1", keypad.KeyPadData11);
+        keypad.Set(null);
+        Assert.Equal("", keypad.KeyPadInputData);
+        Assert.Equal("", keypad.KeyPadData1);
     }
 }
