@@ -29,7 +29,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Space kept between an annotation and its selection border, and that border's width.
         /// </summary>
-        internal const float SelectionBorderMargin = 10;
+        internal const int SelectionBorderMargin = 10;
         internal const float SelectionBorderThickness = 1;
 
         /// <summary>

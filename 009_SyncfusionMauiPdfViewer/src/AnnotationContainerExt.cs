@@ -307,7 +307,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                     else if (annotation is LineAnnotation line)
                     {
-                        if (line.LineEndingStyle == LinearLineEndStyle.None)
+                        if (line.LineEndingStyle == LineEndingStyle.None)
                         {
                             return Settings.Line.MinimumSize;
                         }
@@ -705,7 +705,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // A line with no ending style is drawn as a plain line. Any other ending style
                 // makes it an arrow.
-                var shape = line.LineEndingStyle == LinearLineEndStyle.None ? ShapeType.Line : ShapeType.Arrow;
+                var shape = line.LineEndingStyle == LineEndingStyle.None ? ShapeType.Line : ShapeType.Arrow;
                 var lineView = new LineAnnotationView(line, shape, this.Settings);
                 if (this.viewportManager != null)
                 {
@@ -1368,7 +1368,7 @@ namespace Syncfusion.Maui.PdfViewer
                         annotationView.IsVisible = !annotation.Hidden;
                     }
                 }
-                else if (annotation is StampAnnotation stampAnnotation && stampAnnotation.IsSignature && propertyChanged == nameof(Annotation.SignatureBounds))
+                else if (annotation is StampAnnotation stampAnnotation && stampAnnotation.IsSignature && propertyChanged == nameof(StampAnnotation.SignatureBounds))
                 {
                     this.UpdateAnnotationBounds(annotation);
                 }
@@ -1579,7 +1579,7 @@ namespace Syncfusion.Maui.PdfViewer
                         {
                             if (annotationView is ShapeDrawableView shapeView)
                             {
-                                shapeView.BorderStyle = polygon.BorderStyle;
+                                shapeView.BorderStyle = (Core.Annotations.BorderStyle)polygon.BorderStyle;
                             }
 
                             annotationView.InvalidateDrawable();
@@ -1608,7 +1608,7 @@ namespace Syncfusion.Maui.PdfViewer
                     {
                         if (annotationView is ShapeDrawableView shapeView)
                         {
-                            shapeView.BorderStyle = square.BorderStyle;
+                            shapeView.BorderStyle = (Core.Annotations.BorderStyle)square.BorderStyle;
                         }
 
                         annotationView.InvalidateDrawable();
@@ -1643,7 +1643,7 @@ namespace Syncfusion.Maui.PdfViewer
                                     // valid.
                                     for (var i = highlight.Children.Count - 1; i >= 0; i--)
                                     {
-                                        if (highlight.Children[i] is Path)
+                                        if (highlight.Children[i] is Microsoft.Maui.Controls.Shapes.Path)
                                         {
                                             highlight.Children.RemoveAt(i);
                                         }
@@ -1748,7 +1748,7 @@ namespace Syncfusion.Maui.PdfViewer
                                 {
                                     for (var i = highlight.Children.Count - 1; i >= 0; i--)
                                     {
-                                        if (highlight.Children[i] is Path)
+                                        if (highlight.Children[i] is Microsoft.Maui.Controls.Shapes.Path)
                                         {
                                             highlight.Children.RemoveAt(i);
                                         }
@@ -1794,7 +1794,7 @@ namespace Syncfusion.Maui.PdfViewer
                             {
                                 if (stickyView.Children[0] is Grid grid)
                                 {
-                                    if (grid.Children[0] is Path path)
+                                    if (grid.Children[0] is Microsoft.Maui.Controls.Shapes.Path path)
                                     {
                                         path.Fill = stickyNote.Color;
                                     }
@@ -1815,7 +1815,7 @@ namespace Syncfusion.Maui.PdfViewer
                                 }
                             }
                         }
-                        else if (propertyChanged == nameof(Annotation.Position))
+                        else if (propertyChanged == nameof(StickyNoteAnnotation.Position))
                         {
                             if (stickyView?.Children.Count > 0)
                             {

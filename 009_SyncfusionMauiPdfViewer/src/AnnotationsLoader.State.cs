@@ -123,9 +123,9 @@ namespace Syncfusion.Maui.PdfViewer
         internal List<InkAnnotation> UnconfirmedInks { get; } = new List<InkAnnotation>();
 
         /// <summary>
-        /// The annotations the comments panel lists.
+        /// The annotations the comments panel lists, by page number.
         /// </summary>
-        internal ObservableCollection<Annotation> CommentsPanelAnnotations { get; } = new ObservableCollection<Annotation>();
+        internal SortedDictionary<int, List<Annotation>> CommentsPanelAnnotations { get; } = new SortedDictionary<int, List<Annotation>>();
 
         /// <summary>
         /// Bookmarks the user added to the document.

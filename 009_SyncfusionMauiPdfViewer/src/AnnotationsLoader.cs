@@ -83,6 +83,7 @@ namespace Syncfusion.Maui.PdfViewer
                 Annotations.Clear();
                 m_loadedAnnotations.Clear();
                 m_removedAnnotations.Clear();
+                m_removedSources.Clear();
                 foreach (var (annotation, source) in loaded)
                 {
                     m_loadedAnnotations[annotation] = source;
@@ -187,11 +188,10 @@ namespace Syncfusion.Maui.PdfViewer
         {
             lock (m_annotationsLock)
             {
-                if (Annotations.Remove(annotation) && m_loadedAnnotations.Remove(annotation, out PdfAnnotation? source))
-                {
-                    m_removedAnnotations.Add(source);
-                }
+                Annotations.Remove(annotation);
             }
+
+            UpdateRemovedAnnotationCollection(annotation, true);
         }
 
         #endregion

@@ -12,9 +12,10 @@ namespace Syncfusion.Maui.PdfViewer
             BindingMode mode = BindingMode.Default,
             IValueConverter? converter = null,
             object? converterParameter = null,
-            object? source = null)
+            object? source = null,
+            object? fallbackValue = null)
         {
-            return new Binding(path, mode, converter, converterParameter, source: source);
+            return new Binding(path, mode, converter, converterParameter, source: source) { FallbackValue = fallbackValue };
         }
     }
 }

@@ -224,7 +224,7 @@ namespace Syncfusion.Maui.PdfViewer
                 }
                 if (this.AnnotationsToolbarViewDesktop != null && this.AnnotationsToolbarViewDesktop.SignatureButton != null && this.AnnotationsToolbarViewDesktop.SignatureButton.IsEnabled)
                 {
-                    this.AnnotationsToolbarViewDesktop.SignatureButton.Background = (DesktopToolbarIconIsPressedColor as SolidColorBrush);
+                    this.AnnotationsToolbarViewDesktop.SignatureButton.Background = new SolidColorBrush(DesktopToolbarIconIsPressedColor);
                     var colorPickerView = this.AnnotationsToolbarViewDesktop.ScrollableToolbar?.Items?
                     .OfType<SfToolbarItem>()
                     .FirstOrDefault(i => i.Name == "ColorPickerSeparator")?.View;
@@ -349,7 +349,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 return;
             }
-            if (this.RedactionManager.RedactionMode != TextRedactionMode.None && this.m_textInfoManager != null && this.m_textInfoManager.SelectionBounds.Count > 0)
+            if (this.RedactionManager.RedactionMode != RedactionMode.None && this.m_textInfoManager != null && this.m_textInfoManager.SelectionBounds.Count > 0)
             {
                 var redactionBounds = this.m_textInfoManager.SelectionBounds.ToList();
                 if (redactionBounds.Count > 0)
@@ -499,140 +499,143 @@ namespace Syncfusion.Maui.PdfViewer
             m_isAsynchronousLoadRequest = false;
         }
 
-        private async void LoadDocument(object documentSource, string? password = null, FlattenOptions? flattenOptions = FlattenOptions.None)
-        {
-            if (IsInSignatureMode)
-                ExportSignature();
-            ClearExistingFormFieldsBackUp();
-            messageDialog.IsOpen = false;
-            if (IsAsynchronousLoadRequest != true)
-            {
-                BackupLoadInputs(documentSource, password, flattenOptions);
-                CheckReadyToLoad(password);
-                this.flattenOptions = flattenOptions;
-            }
-            if (m_validateCounter == 0)
-            {
-                ValidationStarted?.Invoke(this, new ValidationStartedEventArgs(documentSource));
-            }
-            SinglePageScrollView? currentView = null;
-            if (this.previousDocumentSource != null && this.previousDocumentSource != documentSource)
-            {
-                this.ResetUIChanges();
-            }
-            if (PageLayoutMode == PageLayoutMode.Continuous)
-            {
-                if (ScrollView != null)
-                    ScrollView.GestureEnabled = true;
-            }
-            else
-            {
-                currentView = GetCurrentSinglePageView(m_documentManager.CurrentPageNumber);
-                if (currentView != null)
-                    currentView.GestureEnabled = true;
-            }
-            bool validFileExtension = false;
-            string? fileName = null;
-            bool IncorrectPassword = false;
-            //To fix the WPF-92630, the color was in populated in form designer , due to which color was not properly restored because of memory management. For that we have backup the color for all the fileds and restored it when the document was loaded
-            //UITask-783082 - Maintain backup the color of all form fields and also maintain the font size for signature fields that attached with manual signature and stamp annotation with font size
-            BackUpColorInformation();
-            switch (documentSource)
-            {
-                case Uri:
-                    validFileExtension = m_documentManager.Load(((Uri)documentSource).AbsoluteUri, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
-                    break;
-                case FileResult:
-                    validFileExtension = m_documentManager.Load(((FileResult)documentSource).FullPath, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
-                    if (validFileExtension)
-                        ValidationEnded?.Invoke(this, new ValidationEndedEventArgs(documentSource));
-                    m_validateCounter = 0;
-                    break;
-                case string:
-                    fileName = documentSource is FileResult file ? file.FileName : Path.GetFileName(documentSource as string);
-                    validFileExtension = m_documentManager.Load(documentSource as string, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
-                    if (validFileExtension)
-                        ValidationEnded?.Invoke(this, new ValidationEndedEventArgs(documentSource));
-                    m_validateCounter = 0;
-                    break;
-                case Stream:
-                    fileName = GetStreamFileName(documentSource as Stream);
-                    validFileExtension = m_documentManager.Load(documentSource as Stream, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
-                    break;
-            }
-
-            if (validFileExtension)
-            {
-                currentView?.InvalidateGestureState();
-                this.UnSubScribeScroViewMethods();
-                this.ShowToolbar(isLoaded: false);
-                if (this.CanTextSelect && fileName != null && Path.GetFileNameWithoutExtension(fileName) != string.Empty)
-                {
-                    CrossPlatformUtils.LogEvent("Text Search");
-                    CrossPlatformUtils.LogEvent("Text Search.Smart Text Highlights");
-                }
-                if (fileName != null && Path.GetFileNameWithoutExtension(fileName) != string.Empty)
-                {
-                    CrossPlatformUtils.LogEvent("Text Redaction");
-                }
-            }
-            else if (IncorrectPassword == true)
-            {
-                ShowPassWordDialog();
-                if (string.IsNullOrEmpty(password))
-                {
-                    isWrongPassword = false;
-                }
-                else
-                {
-                    isWrongPassword = true;
-                }
-                return;
-            }
-            else
-            {
-                if (messageDialog != null)
-                {
-                    ShowDialog(messageDialog);
-                    messageDialog.SfDialogView.AllowedOrientation = DialogOrientation.Both;
-                    messageDialog.Title = CalvaRoResources.GetLocalizedString("Information");
-                    messageDialog.Message = CalvaRoResources.GetLocalizedString("FileCorrupted");
-                    messageDialog.PositiveButtonText = CalvaRoResources.GetLocalizedString("Ok");
-                    messageDialog.NegativeButtonText = CalvaRoResources.GetLocalizedString("Cancel");
-                    messageDialog.IsNeutral = true;
-                }
-                pageNumberEntry?.ShowDoneOnKeyboard();
-                ValidationEnded?.Invoke(this, new ValidationEndedEventArgs(null));
-                m_validateCounter = 0;
-            }
-            if (m_textInfoManager != null)
-            {
-                m_textInfoManager.ClearSelectionInfo();
-            }
-            if (m_textSearchManager != null)
-            {
-                m_textSearchManager.ClearSearchInfo();
-            }
-            if (m_viewportManager is { IsIOS: true } && this.PageLayoutMode == PageLayoutMode.Continuous)
-            {
-                this.CancelInertiaAfterOrientationChange();
-            }
-            if (validFileExtension && (PageLayoutMode != PageLayoutMode.Continuous || ScrollView != null))
-            {
-                this.annotationsLoader?.RefreshAnnotations();
-                if (this.PageLayoutMode == PageLayoutMode.Continuous)
-                {
-                    this.DocumentView?.UpdateLayout();
-                }
-
-                this.SinglePageViewContainer?.UpdateLayout();
-                this.SubScribeScroViewMethods();
-                await Load(documentSource);
-                UpdateExtentIfIncorrectOnLoad();
-                //Reset the flag after load extent.
-                IsBackButtonClicked = false;
-            }
-        }
+        // Another version of LoadDocumentSource (CalvaRo.16.cs), written for members this part does not have (validation
+        // events and counter, signature mode, form-field colour backups, a document manager Load with out-parameters);
+        // the callers load through LoadDocumentSource.
+        // private async void LoadDocument(object documentSource, string? password = null, FlattenOptions? flattenOptions = FlattenOptions.None)
+        // {
+        //     if (IsInSignatureMode)
+        //         ExportSignature();
+        //     ClearExistingFormFieldsBackUp();
+        //     messageDialog.IsOpen = false;
+        //     if (IsAsynchronousLoadRequest != true)
+        //     {
+        //         BackupLoadInputs(documentSource, password, flattenOptions);
+        //         CheckReadyToLoad(password);
+        //         this.flattenOptions = flattenOptions;
+        //     }
+        //     if (m_validateCounter == 0)
+        //     {
+        //         ValidationStarted?.Invoke(this, new ValidationStartedEventArgs(documentSource));
+        //     }
+        //     SinglePageScrollView? currentView = null;
+        //     if (this.previousDocumentSource != null && this.previousDocumentSource != documentSource)
+        //     {
+        //         this.ResetUIChanges();
+        //     }
+        //     if (PageLayoutMode == PageLayoutMode.Continuous)
+        //     {
+        //         if (ScrollView != null)
+        //             ScrollView.GestureEnabled = true;
+        //     }
+        //     else
+        //     {
+        //         currentView = GetCurrentSinglePageView(m_documentManager.CurrentPageNumber);
+        //         if (currentView != null)
+        //             currentView.GestureEnabled = true;
+        //     }
+        //     bool validFileExtension = false;
+        //     string? fileName = null;
+        //     bool IncorrectPassword = false;
+        //     //To fix the WPF-92630, the color was in populated in form designer , due to which color was not properly restored because of memory management. For that we have backup the color for all the fileds and restored it when the document was loaded
+        //     //UITask-783082 - Maintain backup the color of all form fields and also maintain the font size for signature fields that attached with manual signature and stamp annotation with font size
+        //     BackUpColorInformation();
+        //     switch (documentSource)
+        //     {
+        //         case Uri:
+        //             validFileExtension = m_documentManager.Load(((Uri)documentSource).AbsoluteUri, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
+        //             break;
+        //         case FileResult:
+        //             validFileExtension = m_documentManager.Load(((FileResult)documentSource).FullPath, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
+        //             if (validFileExtension)
+        //                 ValidationEnded?.Invoke(this, new ValidationEndedEventArgs(documentSource));
+        //             m_validateCounter = 0;
+        //             break;
+        //         case string:
+        //             fileName = documentSource is FileResult file ? file.FileName : Path.GetFileName(documentSource as string);
+        //             validFileExtension = m_documentManager.Load(documentSource as string, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
+        //             if (validFileExtension)
+        //                 ValidationEnded?.Invoke(this, new ValidationEndedEventArgs(documentSource));
+        //             m_validateCounter = 0;
+        //             break;
+        //         case Stream:
+        //             fileName = GetStreamFileName(documentSource as Stream);
+        //             validFileExtension = m_documentManager.Load(documentSource as Stream, out IncorrectPassword, m_cancellationTokenSource, password, flattenOptions);
+        //             break;
+        //     }
+        //
+        //     if (validFileExtension)
+        //     {
+        //         currentView?.InvalidateGestureState();
+        //         this.UnSubScribeScroViewMethods();
+        //         this.ShowToolbar(isLoaded: false);
+        //         if (this.CanTextSelect && fileName != null && Path.GetFileNameWithoutExtension(fileName) != string.Empty)
+        //         {
+        //             CrossPlatformUtils.LogEvent("Text Search");
+        //             CrossPlatformUtils.LogEvent("Text Search.Smart Text Highlights");
+        //         }
+        //         if (fileName != null && Path.GetFileNameWithoutExtension(fileName) != string.Empty)
+        //         {
+        //             CrossPlatformUtils.LogEvent("Text Redaction");
+        //         }
+        //     }
+        //     else if (IncorrectPassword == true)
+        //     {
+        //         ShowPassWordDialog();
+        //         if (string.IsNullOrEmpty(password))
+        //         {
+        //             isWrongPassword = false;
+        //         }
+        //         else
+        //         {
+        //             isWrongPassword = true;
+        //         }
+        //         return;
+        //     }
+        //     else
+        //     {
+        //         if (messageDialog != null)
+        //         {
+        //             ShowDialog(messageDialog);
+        //             messageDialog.SfDialogView.AllowedOrientation = DialogOrientation.Both;
+        //             messageDialog.Title = CalvaRoResources.GetLocalizedString("Information");
+        //             messageDialog.Message = CalvaRoResources.GetLocalizedString("FileCorrupted");
+        //             messageDialog.PositiveButtonText = CalvaRoResources.GetLocalizedString("Ok");
+        //             messageDialog.NegativeButtonText = CalvaRoResources.GetLocalizedString("Cancel");
+        //             messageDialog.IsNeutral = true;
+        //         }
+        //         pageNumberEntry?.ShowDoneOnKeyboard();
+        //         ValidationEnded?.Invoke(this, new ValidationEndedEventArgs(null));
+        //         m_validateCounter = 0;
+        //     }
+        //     if (m_textInfoManager != null)
+        //     {
+        //         m_textInfoManager.ClearSelectionInfo();
+        //     }
+        //     if (m_textSearchManager != null)
+        //     {
+        //         m_textSearchManager.ClearSearchInfo();
+        //     }
+        //     if (m_viewportManager is { IsIOS: true } && this.PageLayoutMode == PageLayoutMode.Continuous)
+        //     {
+        //         this.CancelInertiaAfterOrientationChange();
+        //     }
+        //     if (validFileExtension && (PageLayoutMode != PageLayoutMode.Continuous || ScrollView != null))
+        //     {
+        //         this.annotationsLoader?.RefreshAnnotations();
+        //         if (this.PageLayoutMode == PageLayoutMode.Continuous)
+        //         {
+        //             this.DocumentView?.UpdateLayout();
+        //         }
+        //
+        //         this.SinglePageViewContainer?.UpdateLayout();
+        //         this.SubScribeScroViewMethods();
+        //         await Load(documentSource);
+        //         UpdateExtentIfIncorrectOnLoad();
+        //         //Reset the flag after load extent.
+        //         IsBackButtonClicked = false;
+        //     }
+        // }
 
         private void OnAnnotationsLoadingCompleted(object? sender, EventArgs e)
         {
@@ -737,10 +740,10 @@ namespace Syncfusion.Maui.PdfViewer
                 this.StickyNoteEditToolbarViewMobile?.UpdateToolbarBackIcon();
                 this.StampEditToolbarViewMobile?.UpdateToolbarBackIcon();
             }
-            if(e.PropertyName == "AnnotationMode" && this.AnnotationMode != TextMarkupAnnotationMode.None)
+            if(e.PropertyName == "AnnotationMode" && this.AnnotationMode != AnnotationMode.None)
             {
                 ResetRedactionManager();
-                if(this.RedactionMode == TextRedactionMode.None)
+                if(this.RedactionMode == RedactionMode.None)
                 {
                     // Reset UI for desktop mode
                     if (this.RedactionToolbarViewDesktop?.AreaMarkButton != null)

@@ -761,35 +761,37 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        async void ShowHideCommentsPanel(bool isVisible)
-        {
-            // The panel is built only once, and only after a document is loaded.
-            if (this.CommentsPanel == null && m_isDocumentLoaded)
-            {
-                // The annotations are fetched only when the list is empty, and the fetch runs off
-                // the UI thread.
-                if (annotationsLoader != null && annotationsLoader.CommentsPanelAnnotations != null && !annotationsLoader.CommentsPanelAnnotations.Any())
-                {
-                    _ = await Task.Run(() => annotationsLoader.GetCommentsPanelAnnotationsAsync());
-                }
-
-                if (annotationsLoader != null && annotationsLoader.CommentsPanelAnnotations != null && annotationsLoader.CommentsPanelAnnotations.Any())
-                {
-                    this.CommentsPanel = new CommentsPanelView(this);
-                    if (EnableLiquidGlassEffect)
-                    {
-                        this.CommentsPanel.SetLiquidGlassEffect(EnableLiquidGlassEffect);
-                    }
-                    this.CommentsPanel.ShowCommentsPanel(isVisible);
-                }
-                else
-                {
-                    // When there are no annotations, no panel is created and the toolbar is shown
-                    // instead.
-                    this.IsToolbarVisible = true;
-                }
-            }
-        }
+        // Another version of SetColorPickerVisibility (CalvaRo.16.cs), which shows and hides the comments panel; written for
+        // a CommentsPanelView this part does not have. IsCommentsPanelVisible goes through SetColorPickerVisibility.
+        // async void ShowHideCommentsPanel(bool isVisible)
+        // {
+        //     // The panel is built only once, and only after a document is loaded.
+        //     if (this.CommentsPanel == null && m_isDocumentLoaded)
+        //     {
+        //         // The annotations are fetched only when the list is empty, and the fetch runs off
+        //         // the UI thread.
+        //         if (annotationsLoader != null && annotationsLoader.CommentsPanelAnnotations != null && !annotationsLoader.CommentsPanelAnnotations.Any())
+        //         {
+        //             _ = await Task.Run(() => annotationsLoader.GetCommentsPanelAnnotationsAsync());
+        //         }
+        //
+        //         if (annotationsLoader != null && annotationsLoader.CommentsPanelAnnotations != null && annotationsLoader.CommentsPanelAnnotations.Any())
+        //         {
+        //             this.CommentsPanel = new CommentsPanelView(this);
+        //             if (EnableLiquidGlassEffect)
+        //             {
+        //                 this.CommentsPanel.SetLiquidGlassEffect(EnableLiquidGlassEffect);
+        //             }
+        //             this.CommentsPanel.ShowCommentsPanel(isVisible);
+        //         }
+        //         else
+        //         {
+        //             // When there are no annotations, no panel is created and the toolbar is shown
+        //             // instead.
+        //             this.IsToolbarVisible = true;
+        //         }
+        //     }
+        // }
 
         void OutlineView_OutlineListViewItemTapped(object? sender, EventArgs e)
         {

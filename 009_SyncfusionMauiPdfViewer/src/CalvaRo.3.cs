@@ -526,7 +526,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             get
             {
-                return this.wo;
+                return this.backupAnnotations;
             }
         }
 
@@ -967,7 +967,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (bindable is CalvaRo pdfViewer && newValue is bool isVisible)
             {
-                pdfViewer.ShowHideCommentsPanel(isVisible);
+                pdfViewer.SetColorPickerVisibility(isVisible);
             }
         }
 
@@ -1026,9 +1026,9 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (this.AnnotationMode == AnnotationMode.Ink)
             {
-                if(e.PropertyName == nameof(Ink.IsStylusModeWithStylusTouch) || e.PropertyName == nameof(Ink.TouchScreenInputMode))
+                if(e.PropertyName == nameof(InkAnnotationSettings.IsStylusModeWithStylusTouch) || e.PropertyName == nameof(InkAnnotationSettings.TouchScreenInputMode))
                 {
-                    var allowZoom = !this.AnnotationSettings.Ink.IsStylusModeWithStylusTouch && this.AnnotationSettings.Ink.TouchScreenInputMode != Ink.TouchScreenDrawModes.Stylus;
+                    var allowZoom = !this.AnnotationSettings.Ink.IsStylusModeWithStylusTouch && this.AnnotationSettings.Ink.TouchScreenInputMode != TouchScreenInputMode.Stylus;
                     if (PageLayoutMode == PageLayoutMode.Single)
                     {
                         if (this.SinglePageViewContainer?.Pages != null)
@@ -1055,15 +1055,15 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     foreach (InkAnnotation ink in annotationsLoader.UnconfirmedInks)
                     {
-                        if (e.PropertyName == nameof(Ink.Color))
+                        if (e.PropertyName == nameof(InkAnnotationSettings.Color))
                         {
                             ink.Color = AnnotationSettings.Ink.Color;
                         }
-                        else if (e.PropertyName == nameof(Ink.BorderWidth))
+                        else if (e.PropertyName == nameof(InkAnnotationSettings.BorderWidth))
                         {
                             ink.BorderWidth = AnnotationSettings.Ink.BorderWidth;
                         }
-                        else if (e.PropertyName == nameof(Ink.Opacity))
+                        else if (e.PropertyName == nameof(InkAnnotationSettings.Opacity))
                         {
                             ink.Opacity = AnnotationSettings.Ink.Opacity;
                         }

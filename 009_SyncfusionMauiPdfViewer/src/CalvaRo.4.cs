@@ -216,7 +216,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     // A handled event that carries a password reloads the same source straight
                     // away, keeping the flatten options that were requested for the first load.
-                    this.LoadDocument(e.DocumentSource, e.Password, this.flattenOptions);
+                    this.LoadDocumentSource(e.DocumentSource, e.Password, this.flattenOptions);
                 }
             }
         }
@@ -647,9 +647,9 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 this.Dispatch(() =>
                 {
-                    if (!string.IsNullOrEmpty(e.ErrorMessage))
+                    if (!string.IsNullOrEmpty(e.Message))
                     {
-                        ShowMessageDialog(GetmessageboxtitleError(), e.ErrorMessage, PdfViewerMessageBoxButtons.OK, PdfViewerMessageBoxIcon.Error, null);
+                        ShowMessageDialog(CalvaRoResources.GetLocalizedString("Error") ?? "Error", e.Message);
                     }
                 });
             }

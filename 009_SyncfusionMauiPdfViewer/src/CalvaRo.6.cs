@@ -537,64 +537,66 @@ namespace Syncfusion.Maui.PdfViewer
             
         }
 
-        private async void OnCustomStampCreated(object? sender, CustomStampEventArgs e)
-        {
-            this.AnnotationMode = AnnotationMode.Stamp;
-            CustomStampListView.CustomStampData = null;
-            int index = CustomStampListView.CustomStampItemSource.IndexOf(e.CustomStampData);
-            if (index == 0)
-            {
-                CustomStampListView.CustomStampItemSource.RemoveAt(0);
-            }
-            if (index == 1 && CustomStampListView.CustomStampItemSource.FirstOrDefault() == null)
-            {
-                CustomStampListView.CustomStampItemSource.RemoveAt(1);
-            }
-            int? borderHeight;
-            int? borderWidth;
-            if (e.CustomStampData.CustomStampType == StampTypes.CustomStatic)
-            {
-                if(e.CustomStampData?.BorderHeight == null || e.CustomStampData?.BorderWidth == null)
-                {
-                    borderHeight = 60;
-                    borderWidth = 150;
-                    e.CustomStampData!.BorderHeight = borderHeight.Value;
-                    e.CustomStampData!.BorderWidth = borderWidth.Value;
-                }
-                else
-                {
-                    borderHeight = e.CustomStampData?.BorderHeight;
-                    borderWidth = e.CustomStampData?.BorderWidth;
-                }
-                CreatedCustomStamp = e.CustomStampData;
-                Bitmap? image = await CreateCustomImage(e.CustomStampData!.TextToDislay!, e.CustomStampData!.BorderWidth!.Value, e.CustomStampData!.BorderHeight!.Value);
-#if NET8_0
-                var jpegStream = new MemoryStream();
-#else
-                await using var jpegStream = new MemoryStream();
-#endif
-                if(image == null)
-                {
-                    return;
-                }
-                await image!.OutputSeekableStreamAsync(jpegStream);
-                CreatedCustomStamp!.BorderHeight = 0;
-                CreatedCustomStamp!.BorderWidth = 0;
-                CreatedCustomStamp.StampImageStream = jpegStream;
-            }
-            else if (e.CustomStampData?.StampImageStream != null)
-            {
-                if (e.CustomStampData?.BorderHeight == null || e.CustomStampData?.BorderWidth == null)
-                {
-                    //Getting the dimensions from the image stream.
-                    Stream? imageStreamForSize = await CustomStampUtils.GetImageFromResource(e.CustomStampData.CustomStampType, e.CustomStampData.StampId);
-                    borderHeight = CustomStampUtils.GetImageHeightFromStream(imageStreamForSize);
-                    borderWidth = CustomStampUtils.GetImageWidthFromStream(imageStreamForSize);
-                    e.CustomStampData!.BorderHeight = borderHeight.Value;
-                    e.CustomStampData!.BorderWidth = borderWidth.Value;
-                }
-            }
-        }
+        // Another version of CreateStampForDesktop (CalvaRo.16.cs), written for a stamp model this part does not have
+        // (CustomStampData, StampTypes, CustomStampUtils); the dialog's CustomStampCreated event is handled there.
+        // private async void OnCustomStampCreated(object? sender, CustomStampEventArgs e)
+        // {
+        //     this.AnnotationMode = AnnotationMode.Stamp;
+        //     CustomStampListView.CustomStampData = null;
+        //     int index = CustomStampListView.CustomStampItemSource.IndexOf(e.CustomStampData);
+        //     if (index == 0)
+        //     {
+        //         CustomStampListView.CustomStampItemSource.RemoveAt(0);
+        //     }
+        //     if (index == 1 && CustomStampListView.CustomStampItemSource.FirstOrDefault() == null)
+        //     {
+        //         CustomStampListView.CustomStampItemSource.RemoveAt(1);
+        //     }
+        //     int? borderHeight;
+        //     int? borderWidth;
+        //     if (e.CustomStampData.CustomStampType == StampTypes.CustomStatic)
+        //     {
+        //         if(e.CustomStampData?.BorderHeight == null || e.CustomStampData?.BorderWidth == null)
+        //         {
+        //             borderHeight = 60;
+        //             borderWidth = 150;
+        //             e.CustomStampData!.BorderHeight = borderHeight.Value;
+        //             e.CustomStampData!.BorderWidth = borderWidth.Value;
+        //         }
+        //         else
+        //         {
+        //             borderHeight = e.CustomStampData?.BorderHeight;
+        //             borderWidth = e.CustomStampData?.BorderWidth;
+        //         }
+        //         CreatedCustomStamp = e.CustomStampData;
+        //         Bitmap? image = await CreateCustomImage(e.CustomStampData!.TextToDislay!, e.CustomStampData!.BorderWidth!.Value, e.CustomStampData!.BorderHeight!.Value);
+        //#if NET8_0
+        //         var jpegStream = new MemoryStream();
+        //#else
+        //         await using var jpegStream = new MemoryStream();
+        //#endif
+        //         if(image == null)
+        //         {
+        //             return;
+        //         }
+        //         await image!.OutputSeekableStreamAsync(jpegStream);
+        //         CreatedCustomStamp!.BorderHeight = 0;
+        //         CreatedCustomStamp!.BorderWidth = 0;
+        //         CreatedCustomStamp.StampImageStream = jpegStream;
+        //     }
+        //     else if (e.CustomStampData?.StampImageStream != null)
+        //     {
+        //         if (e.CustomStampData?.BorderHeight == null || e.CustomStampData?.BorderWidth == null)
+        //         {
+        //             //Getting the dimensions from the image stream.
+        //             Stream? imageStreamForSize = await CustomStampUtils.GetImageFromResource(e.CustomStampData.CustomStampType, e.CustomStampData.StampId);
+        //             borderHeight = CustomStampUtils.GetImageHeightFromStream(imageStreamForSize);
+        //             borderWidth = CustomStampUtils.GetImageWidthFromStream(imageStreamForSize);
+        //             e.CustomStampData!.BorderHeight = borderHeight.Value;
+        //             e.CustomStampData!.BorderWidth = borderWidth.Value;
+        //         }
+        //     }
+        // }
 
         private void OnScrollViewTapped(object? sender, TapEventArgs e)
         {

@@ -917,7 +917,7 @@ namespace Syncfusion.Maui.PdfViewer
                 // Page numbers start at 1 and the page collection starts at 0, so page 3 is
                 // Pages[2]. The value of page is not used afterwards.
                 PdfLoadedPage page =
-                m_documentManager?.LoadedDocument?.Pages[redactionMark.PageNumber - 1];
+                m_documentManager?.LoadedDocument?.Pages[redactionMark.PageNumber - 1] as PdfLoadedPage;
 
                 // Remove available annotations from annotation loader.
                 if (annotationsLoader?.Annotations?.Count > 0)

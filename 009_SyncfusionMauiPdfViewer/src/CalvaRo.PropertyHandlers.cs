@@ -86,7 +86,7 @@ namespace Syncfusion.Maui.PdfViewer
                     if (pdfViewer.m_isControlLoaded)
                     {
                         pdfViewer.m_isAsynchronousLoadRequest = true;
-                        pdfViewer.LoadDocument(newValue, pdfViewer.m_password, pdfViewer.flattenOptions);
+                        pdfViewer.LoadDocumentSource(newValue, pdfViewer.m_password, pdfViewer.flattenOptions);
                     }
                 }
                 else
@@ -530,7 +530,7 @@ namespace Syncfusion.Maui.PdfViewer
             m_isControlLoaded = true;
             if (DocumentSource != null)
             {
-                LoadDocument(DocumentSource, m_password, flattenOptions);
+                LoadDocumentSource(DocumentSource, m_password, flattenOptions);
             }
 
             if (ScrollView != null)
@@ -675,7 +675,7 @@ namespace Syncfusion.Maui.PdfViewer
             // current DocumentSource.
             if (m_passwordRequestedEventArgs != null && passwordDialog != null)
             {
-                LoadDocument(m_passwordRequestedEventArgs.DocumentSource, passwordDialog.Password, flattenOptions);
+                LoadDocumentSource(m_passwordRequestedEventArgs.DocumentSource, passwordDialog.Password, flattenOptions);
             }
         }
 
@@ -891,7 +891,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 CustomStampViewDialog = new CustomStampDialog(this);
                 CustomStampViewDialog.SetLiquidGlassEffect(EnableLiquidGlassEffect);
-                CustomStampViewDialog.CustomStampCreated += OnCustomStampCreated;
+                CustomStampViewDialog.CustomStampCreated += CreateStampForDesktop;
             }
         }
 

@@ -3,7 +3,7 @@ namespace Syncfusion.Maui.PdfViewer
     /// <summary>
     /// Defines the color toolbar shown in the <see cref="CalvaRo" /> control.
     /// </summary>
-    internal sealed class ColorToolbarView : Toolbar
+    internal sealed partial class ColorToolbarView : Toolbar
     {
         /// <summary>
         /// Overridden with an empty body, so visibility requests have no effect on this toolbar.

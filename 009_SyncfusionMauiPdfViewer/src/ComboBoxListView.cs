@@ -1,5 +1,7 @@
 using System.ComponentModel;
 
+using Microsoft.Maui.Controls.Shapes;
+
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

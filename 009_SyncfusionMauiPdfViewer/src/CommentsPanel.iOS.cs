@@ -549,7 +549,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Handles tap events on the Edit or Delete menu items.
         /// </summary>
-        private void EditListItem_ItemTapped(object? sender, ItemTappedEventArgs e)
+        private void EditListItem_ItemTapped(object? sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
         {
             // The labels are looked up again so the comparison uses exactly the text shown in the
             // list. If Edit and Delete ever localized to the same string, Edit would win.

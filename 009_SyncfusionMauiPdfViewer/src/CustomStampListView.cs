@@ -243,7 +243,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         /// <param name="sender">The object that raised the event.</param>
         /// <param name="e">Event arguments associated with the event.</param>
-        private void CustomStampListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void CustomStampListView_ItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
         {
             if (this.pdfViewer != null)
             {

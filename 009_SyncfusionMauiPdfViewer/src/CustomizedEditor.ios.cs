@@ -22,6 +22,7 @@ namespace Syncfusion.Maui.PdfViewer
             // the handler is attached.
             if (SelectAllOnFocus)
             {
+#if IOS || MACCATALYST
                 if (Handler is EditorHandler handler)
                 {
                     handler.PlatformView.Started += (s, e) =>
@@ -29,6 +30,7 @@ namespace Syncfusion.Maui.PdfViewer
                         handler.PlatformView.SelectedTextRange = handler.PlatformView.GetTextRange(handler.PlatformView.BeginningOfDocument, handler.PlatformView.EndOfDocument);
                     };
                 }
+#endif
             }
 
             base.OnHandlerChanged();

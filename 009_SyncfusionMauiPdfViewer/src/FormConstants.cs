@@ -15,5 +15,14 @@ namespace Syncfusion.Maui.PdfViewer
         internal static float DefaultCheckBoxCheckSize = 2f;
         internal static int MaxComboBoxListViewHeight = 160;
         internal static int MiniComboBoxListViewHeight = 80;
+
+        /// <summary>Height of the combo box's drop-down arrow, in page units.</summary>
+        internal static float ArrowPoingHeight = 4f;
+
+        /// <summary>Width of the combo box's drop-down arrow, in page units.</summary>
+        internal static float DownArrowPoint = 6f;
+
+        /// <summary>Background of the combo box's drop-down list.</summary>
+        internal static string DefaultDropDownBound = "#FFFFFFFF";
     }
 }

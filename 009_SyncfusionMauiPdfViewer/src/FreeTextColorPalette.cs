@@ -555,7 +555,7 @@ namespace Syncfusion.Maui.PdfViewer
                 Radius = 20,
             };
 
-            opacitySlider.SetBinding(SliderBase<double>.ValueProperty, Core.Internals.BindingHelper.CreateBinding<FreeTextColorPalette, float>("SelectedOpacity", viewModel => viewModel.SelectedOpacity));
+            opacitySlider.SetBinding(SliderBase<double>.ValueProperty, BindingHelper.CreateBinding<FreeTextColorPalette, float>("SelectedOpacity", viewModel => viewModel.SelectedOpacity));
 
             colorPaletteGrid.Add(opacitySliderGrid, 0, 1);
             FillColorShapes.Add(colorPaletteGrid);

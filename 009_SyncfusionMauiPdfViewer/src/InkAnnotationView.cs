@@ -64,6 +64,11 @@ namespace Syncfusion.Maui.PdfViewer
 
         public Annotation Annotation { get; set; }
 
+        /// <summary>
+        /// The view bounds the ink was first laid out at, before later bound changes.
+        /// </summary>
+        internal Rect InitialBounds { get; set; }
+
         #endregion
 
         #region Constructor
@@ -117,7 +122,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (!(Annotation is not InkAnnotation ink))
                 {
-                    if (ink.State == ModificationState.None)
+                    if (ink.State == InkState.Dry)
                     {
                         if (ink.CanTransformPoints)
                         {

@@ -90,11 +90,39 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal bool IsEnableRippleEffect { get; set; }
 
-        internal Color ButtonRippleBackground { get; set; }
+        internal Brush? ButtonRippleBackground { get; set; }
 
         /// <summary>
         /// Puts the button back to its normal look when the view holding it goes away while hovered or pressed.
         /// </summary>
+        /// <summary>
+        /// Whether the button takes the glass-style theme's primary colours.
+        /// </summary>
+        internal bool EnableLiquidGlassEffect
+        {
+            get => this.enableLiquidGlassEffect;
+            set
+            {
+                this.enableLiquidGlassEffect = value;
+                if (value)
+                {
+                    this.NormalBackgroundColor = LiquidGlassConstants.PrimaryButtonBackgroundColor;
+                    this.NormalTextColor = LiquidGlassConstants.PrimaryButtonTextColor;
+                }
+            }
+        }
+
+        private bool enableLiquidGlassEffect;
+
+        /// <summary>
+        /// Releases the button when the dialog holding it is disposed: it stops tracking the pointer and leaves its handler.
+        /// </summary>
+        internal void Dispose()
+        {
+            this.GestureRecognizers.Clear();
+            this.Handler?.DisconnectHandler();
+        }
+
         internal void ResetStyleOnDisappearing()
         {
             this.isHovered = false;
@@ -104,6 +132,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         private void ApplyState()
         {
+            this.Background = null;
             if (!this.IsEnabled)
             {
                 this.TextColor = this.DisabledTextColor;
@@ -114,7 +143,8 @@ namespace Syncfusion.Maui.PdfViewer
             else if (this.isPressed)
             {
                 this.TextColor = this.PressedTextColor;
-                this.BackgroundColor = this.IsEnableRippleEffect && this.ButtonRippleBackground != null ? this.ButtonRippleBackground : this.PressedBackgroundColor;
+                this.BackgroundColor = this.PressedBackgroundColor;
+                this.Background = this.IsEnableRippleEffect && this.ButtonRippleBackground != null ? this.ButtonRippleBackground : null;
                 this.BorderColor = this.PressedBorderColor;
                 this.BorderWidth = this.PressedBorderThickness;
             }

@@ -995,7 +995,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             editMenu = this.CreateEditMenu();
             floatingButtonDisableState = this.CreateFloatingButtonDisableState();
-            if (DeviceInfo.Current.Idiom is DeviceIdiom.Desktop or DeviceIdiom.Tablet)
+            if (DeviceInfo.Current.Idiom == DeviceIdiom.Desktop || DeviceInfo.Current.Idiom == DeviceIdiom.Tablet)
             {
                 Grid.SetColumn(outlineContainer, 1);
                 overlayContainer.Children.Add(outlineContainer);
@@ -1780,7 +1780,7 @@ namespace Syncfusion.Maui.PdfViewer
             backButton.SetBinding(VisualElement.RotationProperty, BindingHelper.CreateBinding<OutlineView, FlowDirection>(nameof(FlowDirection), item => item.FlowDirection, converter: new FlowDirectionToRotationConverter(), source: this));
 
             backButton.Clicked += CloseButton_Clicked;
-            if (DeviceInfo.Current.Idiom is DeviceIdiom.Desktop or DeviceIdiom.Tablet)
+            if (DeviceInfo.Current.Idiom == DeviceIdiom.Desktop || DeviceInfo.Current.Idiom == DeviceIdiom.Tablet)
             {
                 backButton.Margin = new Thickness(0, 8, 8, 8);
                 backButton.Text = "\uE70B";
@@ -1861,7 +1861,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             // On desktop and tablet the close button sits on the right and the title on the left.
             // On phone a back button comes first, in a fixed 48-wide column.
-            if (DeviceInfo.Current.Idiom is DeviceIdiom.Desktop or DeviceIdiom.Tablet)
+            if (DeviceInfo.Current.Idiom == DeviceIdiom.Desktop || DeviceInfo.Current.Idiom == DeviceIdiom.Tablet)
             {
                 titleBar.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 titleBar.ColumnDefinitions.Add(new ColumnDefinition { Width = 48 });
@@ -2370,10 +2370,12 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 this.ApplyLiquidGlassContainerStyle();
 
+#if IOS || MACCATALYST
                 if (UIKit.UIDevice.CurrentDevice.UserInterfaceIdiom == UIKit.UIUserInterfaceIdiom.Pad)
                 {
                     this.ApplyLiquidGlassContainerStyle();
                 }
+#endif
 
                 if (this.editMenu is not null)
                 {
@@ -2625,7 +2627,7 @@ namespace Syncfusion.Maui.PdfViewer
             // The row margin comes from LeftMargin, which sets the visible indentation for each
             // depth.
             gridLayout.SetBinding(View.MarginProperty, BindingHelper.CreateBinding(nameof(BookmarkPaneBindingContext.LeftMargin), (BookmarkPaneBindingContext item) => item.LeftMargin, converter: this.outlineElementMarginConverter));
-            gridLayout.SetBinding(Layout.PaddingProperty, BindingHelper.CreateBinding(nameof(BookmarkPaneBindingContext.HasChildren), (BookmarkPaneBindingContext item) => item.HasChildren, converter: this.outlineElementPaddingConverter));
+            gridLayout.SetBinding(Microsoft.Maui.Controls.Layout.PaddingProperty, BindingHelper.CreateBinding(nameof(BookmarkPaneBindingContext.HasChildren), (BookmarkPaneBindingContext item) => item.HasChildren, converter: this.outlineElementPaddingConverter));
 
             Grid.SetColumn(label, 1);
             gridLayout.Children.Add(label);

@@ -223,7 +223,7 @@ namespace Syncfusion.Maui.PdfViewer
                         };
                         borderSeparator.HeightRequest = 20;
 
-                        SeparatorView separatorView = new SeparatorView(false)
+                        Syncfusion.Maui.Core.Internals.SeparatorView separatorView = new Syncfusion.Maui.Core.Internals.SeparatorView(false)
                         {
                             Color = pdfViewer.StampContextMenuSeparatorColor,
                             VerticalOptions = LayoutOptions.Center

@@ -266,7 +266,7 @@ namespace Syncfusion.Maui.PdfViewer
             m_formFieldLoadingTask = Task.Run(() =>
             {
                 // Reading the form here keeps the fields ready before the views ask for them.
-                _ = document.Form;
+                loader?.LoadFormFields(document, PageSizeMultiplier, token);
             }, token);
             m_annotationsLoadingTask = Task.Run(() =>
             {
@@ -356,6 +356,14 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Converts a rectangle in view units back to PDF page points.
         /// </summary>
+        /// <summary>
+        /// Scales a rectangle by the given factor, for example 1 / PageSizeMultiplier to get PDF page points.
+        /// </summary>
+        internal RectangleF GetFactoredRectangle(RectangleF rectangle, float factor)
+        {
+            return new RectangleF(rectangle.X * factor, rectangle.Y * factor, rectangle.Width * factor, rectangle.Height * factor);
+        }
+
         internal RectangleF GetFactoredRectangle(RectangleF rectangle)
         {
             float factor = (float)PageSizeMultiplier;

@@ -1845,7 +1845,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             if (this.annotationContainer != null)
             {
-                IEnumerable<IView>? nonTextMarkupView = (this.annotationContainer as SfView)?.Children.Where(view => view is IAnnotationView && !(view is TextMarkupView));
+                IEnumerable<IView>? nonTextMarkupView = (this.annotationContainer as Layout)?.Children.Where(view => view is IAnnotationView && !(view is TextMarkupView));
 
                 if (nonTextMarkupView != null)
                 {
@@ -2085,7 +2085,7 @@ namespace Syncfusion.Maui.PdfViewer
                     this.Children.Remove(this.TextSelectionContextMenu);
                 }
 
-                this.TextSelectionContextMenu.PreserveQualityOnZoom(m_viewportManager.ZoomFactor);
+                ViewUtils.PreserveQualityOnZoom(this.TextSelectionContextMenu, m_viewportManager.ZoomFactor);
             }
         }
 

@@ -506,10 +506,10 @@ namespace Syncfusion.Maui.PdfViewer
                 // while named buttons are matched on key.
                 if(item.Value.Equals("Separator"))
                 {
-                    toolbarItemView = new SeparatorView(true);
-                    if (toolbarItemView is SeparatorView)
+                    toolbarItemView = new Syncfusion.Maui.Core.Internals.SeparatorView(true);
+                    if (toolbarItemView is Syncfusion.Maui.Core.Internals.SeparatorView)
                     {
-                        ((SeparatorView)toolbarItemView).Color = this.pdfViewer.PrimaryToolbarViewDesktopSeparatorColor;
+                        ((Syncfusion.Maui.Core.Internals.SeparatorView)toolbarItemView).Color = this.pdfViewer.PrimaryToolbarViewDesktopSeparatorColor;
                     }
                     toolbarItemView.Margin = new Microsoft.Maui.Thickness(0, 16, 0, 16);
                 }
@@ -1420,7 +1420,7 @@ namespace Syncfusion.Maui.PdfViewer
                         // Closing the redaction toolbar resets the redaction manager. In area-mark
                         // mode it also clears both mark-button highlights.
                         this.pdfViewer.ResetRedactionManager();
-                        if (this.pdfViewer.RedactionMode == RedactionMode.AreaMark)
+                        if (this.pdfViewer.RedactionMode == RedactionMode.Rect)
                         {
                             if (this.pdfViewer.RedactionToolbarViewDesktop.AreaMarkButton != null)
                             {
@@ -1586,7 +1586,7 @@ namespace Syncfusion.Maui.PdfViewer
                          this.pdfViewer.RedactionToolbarViewDesktop.ScrollableToolbar.IsVisible)
                         {
                             this.pdfViewer.ResetRedactionManager();
-                            if (this.pdfViewer.RedactionMode == RedactionMode.AreaMark)
+                            if (this.pdfViewer.RedactionMode == RedactionMode.Rect)
                             {
                                 if (this.pdfViewer.RedactionToolbarViewDesktop.AreaMarkButton != null)
                                 {

@@ -545,7 +545,7 @@ namespace Syncfusion.Maui.PdfViewer
             header.Children.Add(closeButton);
             header.Children.Add(title);
             Children.Add(header);
-            SetRow(header, 0);
+            Grid.SetRow(header, 0);
         }
 
         void BuildBody()
@@ -571,14 +571,14 @@ namespace Syncfusion.Maui.PdfViewer
             };
 
             bodyContainer.Children.Add(pos);
-            SetRow(pos, 0);
+            Grid.SetRow(pos, 0);
 
             appearanceView = BuildAppearanceView();
             bodyContainer.Children.Add(appearanceView);
-            SetRow(appearanceView, 1);
+            Grid.SetRow(appearanceView, 1);
 
             Children.Add(bodyContainer);
-            SetRow(bodyContainer, 1);
+            Grid.SetRow(bodyContainer, 1);
         }
 
         void BuildFooter()
@@ -618,7 +618,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             footer.Children.Add(buttonStack);
             Children.Add(footer);
-            SetRow(footer, 2);
+            Grid.SetRow(footer, 2);
         }
 
         void CancelButton_Clicked(object? sender, EventArgs e)

@@ -175,7 +175,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// The colour grid serves more than one target, and this field records which selection the
         /// next pick applies to, starting with the fill colour.
         /// </summary>
-        ColorTarget activeColorTarget = ColorTarget.FillColor;
+        ColorTarget activeColorTarget = ColorTarget.AppearanceFill;
         int selectedColorIndex;
 
         /// <summary>

@@ -3,7 +3,7 @@ namespace Syncfusion.Maui.PdfViewer
     /// <summary>
     /// Defines behavior and visual elements of search toolbar shown in the  <see cref="CalvaRo" />  control.
     /// </summary>
-    internal sealed class SearchToolbar : Toolbar
+    internal sealed partial class SearchToolbar : Toolbar
     {
         /// <summary>
         /// Visibility toggles are ignored; the base class still records the new IsVisible value.

@@ -11,7 +11,22 @@ namespace Syncfusion.Maui.PdfViewer
         internal SecondaryAnnotationToolbarView(CalvaRo pdfViewer, string name)
         {
             this.Name = name;
+            this.pdfViewer = pdfViewer;
         }
+
+        private CalvaRo? pdfViewer;
+
+        /// <summary>
+        /// Turns the quick toolbar's back icon to point against the viewer's flow direction.
+        /// </summary>
+        internal void UpdateToolbarBackIcon()
+        {
+            if (this.pdfViewer != null && this.OverlayToolbar != null && this.OverlayToolbar.BackIcon != null)
+            {
+                this.OverlayToolbar.BackIcon.Rotation = this.pdfViewer.FlowDirection == FlowDirection.RightToLeft ? 180 : 0;
+            }
+        }
+
 
         /// <summary>
         /// Visibility toggles are ignored; the base class still records the new IsVisible value.

@@ -68,7 +68,7 @@ namespace Syncfusion.Maui.PdfViewer
         private Path GetPath(string path)
         {
             Path outPath = new Path();
-            object pathGeometry = new PathGeometryConverter().ConvertFromString(path);
+            object pathGeometry = new Microsoft.Maui.Controls.Shapes.PathGeometryConverter().ConvertFromString(path);
             outPath.Data = pathGeometry as Microsoft.Maui.Controls.Shapes.Geometry;
             return outPath;
         }

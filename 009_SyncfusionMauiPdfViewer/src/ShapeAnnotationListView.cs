@@ -235,7 +235,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // once. Later taps reuse the same instance instead of adding duplicates.
                     if (pdfViewer.RectangleSecondaryAnnotationToolbarViewDesktop == null)
                     {
-                        pdfViewer.RectangleSecondaryAnnotationToolbarViewDesktop = new(pdfViewer);
+                        pdfViewer.RectangleSecondaryAnnotationToolbarViewDesktop = new RectangleSecondaryAnnotationToolbarViewDesktop(pdfViewer);
                         pdfViewer.Toolbars?.Add(pdfViewer.RectangleSecondaryAnnotationToolbarViewDesktop);
                     }
                     pdfViewer.AnnotationMode = AnnotationMode.Square;
@@ -245,7 +245,7 @@ namespace Syncfusion.Maui.PdfViewer
                 case "Circle":
                     if (pdfViewer.CircleSecondaryAnnotationToolbarViewDesktop == null)
                     {
-                        pdfViewer.CircleSecondaryAnnotationToolbarViewDesktop = new(pdfViewer);
+                        pdfViewer.CircleSecondaryAnnotationToolbarViewDesktop = new CircleSecondaryAnnotationToolbarViewDesktop(pdfViewer);
                         pdfViewer.Toolbars?.Add(pdfViewer.CircleSecondaryAnnotationToolbarViewDesktop);
                     }
                     pdfViewer.AnnotationMode = AnnotationMode.Circle;
@@ -255,7 +255,7 @@ namespace Syncfusion.Maui.PdfViewer
                 case "Line":
                     if (pdfViewer.LineSecondaryAnnotationToolbarViewDesktop == null)
                     {
-                        pdfViewer.LineSecondaryAnnotationToolbarViewDesktop = new(pdfViewer);
+                        pdfViewer.LineSecondaryAnnotationToolbarViewDesktop = new LineSecondaryAnnotationToolbarViewDesktop(pdfViewer);
                         pdfViewer.Toolbars?.Add(pdfViewer.LineSecondaryAnnotationToolbarViewDesktop);
                     }
                     pdfViewer.AnnotationMode = AnnotationMode.Line;
@@ -265,7 +265,7 @@ namespace Syncfusion.Maui.PdfViewer
                 case "Arrow":
                     if (pdfViewer.ArrowSecondaryAnnotationToolbarViewDesktop == null)
                     {
-                        pdfViewer.ArrowSecondaryAnnotationToolbarViewDesktop = new(pdfViewer);
+                        pdfViewer.ArrowSecondaryAnnotationToolbarViewDesktop = new ArrowSecondaryAnnotationToolbarViewDesktop(pdfViewer);
                         pdfViewer.Toolbars?.Add(pdfViewer.ArrowSecondaryAnnotationToolbarViewDesktop);
                     }
                     pdfViewer.AnnotationMode = AnnotationMode.Arrow;
@@ -275,7 +275,7 @@ namespace Syncfusion.Maui.PdfViewer
                 case "Polyline":
                     if (pdfViewer.PolylineSecondaryAnnotationToolbarViewDesktop == null)
                     {
-                        pdfViewer.PolylineSecondaryAnnotationToolbarViewDesktop = new(pdfViewer);
+                        pdfViewer.PolylineSecondaryAnnotationToolbarViewDesktop = new PolylineSecondaryAnnotationToolbarViewDesktop(pdfViewer);
                         pdfViewer.Toolbars?.Add(pdfViewer.PolylineSecondaryAnnotationToolbarViewDesktop);
                     }
                     pdfViewer.AnnotationMode = AnnotationMode.Polyline;
@@ -285,7 +285,7 @@ namespace Syncfusion.Maui.PdfViewer
                 case "Polygon":
                     if (pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop == null)
                     {
-                        pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop = new(pdfViewer);
+                        pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop = new PolygonSecondaryAnnotationToolbarViewDesktop(pdfViewer);
                         pdfViewer.Toolbars?.Add(pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop);
                     }
                     // Selecting Polygon resets the border to solid, because a previous Cloud
@@ -298,7 +298,7 @@ namespace Syncfusion.Maui.PdfViewer
                 case "Cloud":
                     if (pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop == null)
                     {
-                        pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop = new(pdfViewer);
+                        pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop = new PolygonSecondaryAnnotationToolbarViewDesktop(pdfViewer);
                         pdfViewer.Toolbars?.Add(pdfViewer.PolygonSecondaryAnnotationToolbarViewDesktop);
                     }
                     // The border style is written before the mode changes and the settings bar

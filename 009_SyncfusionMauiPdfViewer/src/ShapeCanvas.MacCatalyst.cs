@@ -98,11 +98,11 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (this.AppearanceSettings is ShapeAnnotationSettings borderStyle)
                 {
-                    return borderStyle.BorderStyle;
+                    return (Core.Annotations.BorderStyle)borderStyle.BorderStyle;
                 }
                 else
                 {
-                    return AnnotationConstants.DefaultBorderStyle;
+                    return (Core.Annotations.BorderStyle)AnnotationConstants.DefaultBorderStyle;
                 }
             }
         }
@@ -206,11 +206,11 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 // Border style is applied only to polygon and square annotations, and without
                 // raising change notifications. Other shapes keep their own default.
-                polygonAnnotation.SetBorderStyleWithoutNotification(this.BorderStyle);
+                polygonAnnotation.SetBorderStyleWithoutNotification((BorderStyle)this.BorderStyle);
             }
             if (annotation is SquareAnnotation squareAnnotation)
             {
-                squareAnnotation.SetBorderStyleWithoutNotification(this.BorderStyle);
+                squareAnnotation.SetBorderStyleWithoutNotification((BorderStyle)this.BorderStyle);
             }
             // For a ShapeType with no case above, annotation stays null and the event is still
             // raised with a null Annotation.

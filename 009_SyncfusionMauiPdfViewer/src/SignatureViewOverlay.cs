@@ -183,6 +183,15 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
+        /// <summary>
+        /// Closes the overlay: it leaves the viewer's children and the signature dialogs are hidden.
+        /// </summary>
+        internal void Hide()
+        {
+            this.IsVisible = false;
+            (this.Parent as Layout)?.Children.Remove(this);
+        }
+
         internal void DisposeItem()
         {
             this.Children.Clear();

@@ -1757,7 +1757,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
 
             // Panning is always allowed when no annotation or redaction mode is active.
-            if (this.pdfViewer.AnnotationMode == AnnotationMode.None && this.pdfViewer.RedactionMode == PdfRedactionMode.None)
+            if (this.pdfViewer.AnnotationMode == AnnotationMode.None && this.pdfViewer.RedactionMode == RedactionMode.None)
             {
                 return true;
             }

@@ -3,7 +3,7 @@ namespace Syncfusion.Maui.PdfViewer
     /// <summary>
     /// Defines the slider toolbar shown in the <see cref="CalvaRo"/> control.
     /// </summary>
-    internal sealed class SliderToolbarView
+    internal sealed partial class SliderToolbarView
     {
     }
 }

@@ -180,7 +180,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                         };
 
-                        SeparatorView separator = new SeparatorView(false)
+                        Syncfusion.Maui.Core.Internals.SeparatorView separator = new Syncfusion.Maui.Core.Internals.SeparatorView(false)
                         {
                             Color = this.pdfViewer.StampContextMenuSeparatorColor,
                             VerticalOptions = LayoutOptions.Center,

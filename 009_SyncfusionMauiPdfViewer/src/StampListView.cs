@@ -186,7 +186,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         /// <param name="sender">The event sender.</param>
         /// <param name="e">Provides information about the item tapped event.</param>
-        private void StandardStampsListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void StandardStampsListView_ItemTapped(object sender, Syncfusion.Maui.ListView.ItemTappedEventArgs e)
         {
             if(pdfViewer == null)
                 return;

@@ -96,5 +96,15 @@ namespace Syncfusion.Maui.PdfViewer
         /// Represents the image stamp annotation style with preliminary results stamp.
         /// </summary>
         PreliminaryResults,
+
+        /// <summary>
+        /// Represents a stamp the user made in the custom stamp dialog.
+        /// </summary>
+        CustomStamps,
+
+        /// <summary>
+        /// Represents the sign-here stamp of the mobile stamp dialog's signing tab.
+        /// </summary>
+        SignHere,
     }
 }

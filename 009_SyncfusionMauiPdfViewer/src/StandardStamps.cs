@@ -6,7 +6,7 @@ namespace Syncfusion.Maui.PdfViewer
     /// <summary>
     /// Represents the standard stamp view models.
     /// </summary>
-    internal sealed class StandardStamps : INotifyPropertyChanged
+    internal sealed partial class StandardStamps : INotifyPropertyChanged
     {
         #region Fields
 

@@ -67,6 +67,55 @@ namespace Syncfusion.Maui.PdfViewer
             return new RectF(BoundingBox.X, BoundingBox.Y, (float)DefaultSize.Width, (float)DefaultSize.Height);
         }
 
+        /// <summary>
+        /// The note's bounds on the page, in page units.
+        /// </summary>
+        internal RectF Bounds
+        {
+            get => BoundingBox;
+            set => BoundingBox = value;
+        }
+
+        /// <summary>
+        /// The top-left corner of the note's icon; moving it keeps the icon's size.
+        /// </summary>
+        internal Point Position
+        {
+            get => new Point(BoundingBox.X, BoundingBox.Y);
+            set
+            {
+                var oldValue = Position;
+                if (oldValue != value && !OnPropertyChanging(nameof(Position)))
+                {
+                    SetBounds(new RectF((float)value.X, (float)value.Y, BoundingBox.Width, BoundingBox.Height));
+                    OnPropertyChanged(nameof(Position), oldValue, value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Offset of the icon path inside the note's view, so the icon stays centred.
+        /// </summary>
+        internal Point PathMargin { get; set; }
+
+        /// <summary>
+        /// The viewport the note is shown in; its zoom keeps the icon at screen size.
+        /// </summary>
+        internal ViewportManager? ViewportManager { get; private set; }
+
+        internal void AssignViewportManager(ViewportManager viewportManager)
+        {
+            ViewportManager = viewportManager;
+        }
+
+        /// <summary>
+        /// Sets the note's text as submitted in the sticky note dialog.
+        /// </summary>
+        internal void SetText(string? text)
+        {
+            Text = text ?? string.Empty;
+        }
+
         internal void Focus()
         {
             Focused?.Invoke(this, EventArgs.Empty);

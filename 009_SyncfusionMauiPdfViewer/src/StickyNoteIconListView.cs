@@ -295,7 +295,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                     // Name is set to the dictionary key, which Toolbar_Tapped and UpdateSelection
                     // later match against icon names.
-                    _ = items1.Add(new Syncfusion.Maui.Toolbar.SfToolbarItem
+                    items1.Add(new Syncfusion.Maui.Toolbar.SfToolbarItem
                     {
                         View = view,
                         Alignment = Syncfusion.Maui.Toolbar.ToolbarItemAlignment.Start,

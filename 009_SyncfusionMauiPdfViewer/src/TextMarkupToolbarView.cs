@@ -19,7 +19,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     foreach (var toolbarItem in toolbarItems.toolbarItems)
                     {
-                        SfToolbarItem container = toolbarItem.View as SfToolbarItem;
+                        ToolbarItem container = toolbarItem;
                         if (container != null)
                         {
                             if (container.View is RadioButton button)
@@ -55,7 +55,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     foreach (var toolbarItem in toolbarItems.toolbarItems)
                     {
-                        SfToolbarItem container = toolbarItem.View as SfToolbarItem;
+                        ToolbarItem container = toolbarItem;
                         if (container != null)
                         {
                             if (container.View is RadioButton button)

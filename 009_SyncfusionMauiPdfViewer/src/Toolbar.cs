@@ -75,6 +75,29 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         /// <param name="value"></param>
         internal abstract void ChangeVisibility(bool value);
+
+        /// <summary>
+        /// Releases the item views and the toolbars holding them when the viewer is disposed.
+        /// </summary>
+        internal void DisposeItem()
+        {
+            if (this.Items != null)
+            {
+                foreach (ToolbarItem toolbarItem in this.Items.toolbarItems)
+                {
+                    toolbarItem.View?.Clear();
+                }
+
+                this.Items.toolbarItems.Clear();
+                this.Items = null;
+            }
+
+            this.ScrollableToolbar?.DisposeItem();
+            this.ScrollableToolbar = null;
+            this.FixedToolbar?.DisposeItem();
+            this.FixedToolbar = null;
+            this.OverlayToolbar = null;
+        }
         #endregion
     }
 }

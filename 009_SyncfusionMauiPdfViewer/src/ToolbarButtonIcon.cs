@@ -3,6 +3,8 @@ using Syncfusion.Maui.Themes;
 using System;
 using PropertyChangingEventArgs = Microsoft.Maui.Controls.PropertyChangingEventArgs;
 
+using Microsoft.Maui.Controls.Shapes;
+
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

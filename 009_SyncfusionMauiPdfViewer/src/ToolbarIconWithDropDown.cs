@@ -2,6 +2,8 @@ using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Themes;
 using PropertyChangingEventArgs = Microsoft.Maui.Controls.PropertyChangingEventArgs;
 
+using Microsoft.Maui.Controls.Shapes;
+
 namespace Syncfusion.Maui.PdfViewer
 {
     /// <summary>

@@ -29,7 +29,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     foreach (var toolbarItem in toolbarItems.toolbarItems)
                     {
-                        SfToolbarItem container = toolbarItem.View as SfToolbarItem;
+                        ToolbarItem container = toolbarItem;
                         if (container != null)
                         {
                             if (container.View is RadioButton button)
@@ -65,7 +65,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     foreach (var toolbarItem in toolbarItems.toolbarItems)
                     {
-                        SfToolbarItem container = toolbarItem.View as SfToolbarItem;
+                        ToolbarItem container = toolbarItem;
                         if (container != null)
                         {
                             if (container.View is RadioButton button)

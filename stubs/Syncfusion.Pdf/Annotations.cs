@@ -306,6 +306,20 @@ namespace Syncfusion.Pdf.Interactive
         internal void AddLoaded(PdfAnnotation annotation) { annotation.Page = page; base.Add(annotation); }
     }
 
+    /// <summary>A link that opens a web address.</summary>
+    public partial class PdfLoadedUriAnnotation : PdfLoadedAnnotation
+    {
+        public PdfLoadedUriAnnotation() : base("Link") { }
+        public string Uri { get; set; }
+    }
+
+    /// <summary>A link that goes to a place in the document.</summary>
+    public partial class PdfLoadedDocumentLinkAnnotation : PdfLoadedAnnotation
+    {
+        public PdfLoadedDocumentLinkAnnotation() : base("Link") { }
+        public PdfDestination Destination { get; set; }
+    }
+
     public partial class PdfDestination
     {
         public PdfDestination(PdfPageBase page) { Page = page; }

@@ -69,13 +69,14 @@ namespace Syncfusion.Pdf.Parsing
         public string Value { get; set; } = string.Empty;
     }
     public partial class PdfLoadedComboBoxItem : PdfLoadedFieldItem { }
-    public partial class PdfLoadedListBoxItem : PdfLoadedFieldItem { }
+    public partial class PdfLoadedListBoxItem : PdfLoadedListFieldItem { }
     public partial class PdfLoadedButtonItem : PdfLoadedFieldItem { }
     public partial class PdfLoadedSignatureItem : PdfLoadedFieldItem { }
 
     /// <summary>One option of a choice field.</summary>
-    public partial class PdfLoadedListFieldItem
+    public partial class PdfLoadedListFieldItem : PdfLoadedFieldItem
     {
+        internal PdfLoadedListFieldItem() : this(string.Empty, string.Empty) { }
         internal PdfLoadedListFieldItem(string text, string value) { Text = text; Value = value; }
         public string Text { get; }
         public string Value { get; }

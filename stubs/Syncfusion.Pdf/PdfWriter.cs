@@ -112,7 +112,7 @@ namespace Syncfusion.Pdf
             return max;
         }
 
-        private static IndirectReference PageReference(PdfLoadedDocument doc, int index)
+        internal static IndirectReference PageReference(PdfLoadedDocument doc, int index)
         {
             var catalog = doc.Pig.Structure.Catalog.CatalogDictionary;
             var pagesRef = catalog.Data["Pages"] as IndirectReferenceToken;

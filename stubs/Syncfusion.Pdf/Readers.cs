@@ -199,6 +199,9 @@ namespace Syncfusion.Pdf
                     }
                     a = free;
                     break;
+                case "Link":
+                    a = CreateLink(page, dict);
+                    break;
                 default:
                     a = new PdfLoadedAnnotation(subtype) { Original = dict };
                     break;
@@ -233,6 +236,37 @@ namespace Syncfusion.Pdf
             a.Rotate = (PdfAnnotationRotateAngle)(((int)(Tokens.Number(doc, dict, "Rotate") ?? 0) / 90) % 4);
             a.Original ??= dict;
             return a;
+        }
+
+        /// <summary>A web link (URI action) or a link to a place in the document (a destination on a page).</summary>
+        private static PdfLoadedAnnotation CreateLink(PdfLoadedPage page, DictionaryToken dict)
+        {
+            var doc = page.Document;
+            var action = Tokens.Get<DictionaryToken>(doc, dict, "A");
+            if (action != null && Tokens.Text(doc, action, "S") == "URI" && Tokens.Text(doc, action, "URI") is string uri)
+            {
+                return new PdfLoadedUriAnnotation { Uri = uri, Original = dict };
+            }
+
+            var dest = Tokens.Get<ArrayToken>(doc, dict, "Dest") ?? (action != null ? Tokens.Get<ArrayToken>(doc, action, "D") : null);
+            if (dest != null && dest.Data.Count > 0 && dest.Data[0] is IndirectReferenceToken pageRef)
+            {
+                for (int i = 0; i < doc.PageCount; i++)
+                {
+                    if (PdfWriter.PageReference(doc, i).ObjectNumber != pageRef.Data.ObjectNumber)
+                    {
+                        continue;
+                    }
+
+                    var target = (PdfLoadedPage)doc.Pages[i];
+                    double x = dest.Data.Count > 2 && Tokens.Resolve(doc, dest.Data[2]) is NumericToken nx ? nx.Double : target.MediaLeft;
+                    double y = dest.Data.Count > 3 && Tokens.Resolve(doc, dest.Data[3]) is NumericToken ny ? ny.Double : target.PigPage.MediaBox.Bounds.Top;
+                    var location = new PointF((float)(x - target.MediaLeft), (float)(target.PigPage.MediaBox.Bounds.Top - y));
+                    return new PdfLoadedDocumentLinkAnnotation { Destination = new PdfDestination(target, location) { PageIndex = i }, Original = dict };
+                }
+            }
+
+            return new PdfLoadedAnnotation("Link") { Original = dict };
         }
 
         internal static PdfLineEndingStyle LineEnding(string name) => name switch

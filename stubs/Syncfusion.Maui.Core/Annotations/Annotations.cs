@@ -42,24 +42,34 @@ namespace Syncfusion.Maui.Core.Annotations
         public AnnotationViewEditedEventArgs(InteractiveGraphicsView annotationView, RectF oldBounds, RectF newBounds)
             : base(annotationView)
         {
-            this.OldBounds = oldBounds;
-            this.NewBounds = newBounds;
+            this.OldValue = (Rect)oldBounds;
+            this.NewValue = (Rect)newBounds;
         }
 
-        public RectF OldBounds { get; }
+        /// <summary>The view's bounds before the edit (a Rect).</summary>
+        public object OldValue { get; }
 
-        public RectF NewBounds { get; }
+        /// <summary>The view's bounds after the edit (a Rect).</summary>
+        public object NewValue { get; }
     }
 
     /// <summary>Data of an erase over ink views.</summary>
     public partial class InkErasedEventArgs : EventArgs
     {
-        public InkErasedEventArgs(IList<InkDrawableView> erasedInkViews)
+        public InkErasedEventArgs(IList<InkDrawableView> erasedInkViews, List<List<List<float>>> oldValue, List<List<List<float>>> newValue)
         {
             this.ErasedInkViews = erasedInkViews;
+            this.OldValue = oldValue;
+            this.NewValue = newValue;
         }
 
         public IList<InkDrawableView> ErasedInkViews { get; }
+
+        /// <summary>Each erased view's strokes before the erase, in page units.</summary>
+        public List<List<List<float>>> OldValue { get; }
+
+        /// <summary>Each erased view's strokes after the erase, in page units.</summary>
+        public List<List<List<float>>> NewValue { get; }
     }
 
     /// <summary>A drawn annotation that can be selected, moved and resized.</summary>
@@ -68,6 +78,21 @@ namespace Syncfusion.Maui.Core.Annotations
         /// <summary>Size of the resize handles drawn on the selection border.</summary>
         public const float BubbleSize = 10;
 
+        readonly float initialThickness = 1;
+        readonly float initialOpacity = 1;
+        readonly Color initialStrokeColor = Colors.Black;
+        readonly Color initialFillColor = Colors.Transparent;
+
+        /// <summary>A view drawn with the given stroke thickness, opacity, stroke and fill colours.</summary>
+        public InteractiveGraphicsView(float thickness, float opacity, Color strokeColor, Color fillColor)
+            : this()
+        {
+            this.initialThickness = thickness;
+            this.initialOpacity = opacity;
+            this.initialStrokeColor = strokeColor ?? Colors.Black;
+            this.initialFillColor = fillColor ?? Colors.Transparent;
+        }
+
         public InteractiveGraphicsView()
         {
             this.DrawingOrder = DrawingOrder.AboveContent;
@@ -75,7 +100,7 @@ namespace Syncfusion.Maui.Core.Annotations
 
         public bool IsSelected { get; internal set; }
 
-        internal virtual float StrokeThickness => 1;
+        internal virtual float StrokeThickness => this.initialThickness;
 
         internal virtual float OriginalScale => 1;
 
@@ -83,11 +108,11 @@ namespace Syncfusion.Maui.Core.Annotations
 
         internal virtual int OriginalZIndex => 0;
 
-        internal virtual Color StrokeColor => Colors.Black;
+        internal virtual Color StrokeColor => this.initialStrokeColor;
 
-        internal new virtual float Opacity => 1;
+        internal new virtual float Opacity => this.initialOpacity;
 
-        internal virtual Color FillColor => Colors.Transparent;
+        internal virtual Color FillColor => this.initialFillColor;
 
         internal virtual float PageMultiplier => 1;
 
@@ -140,8 +165,11 @@ namespace Syncfusion.Maui.Core.Annotations
 
         public ShapeType ShapeType { get; set; }
 
-        /// <summary>Points of a line or arrow, in view coordinates.</summary>
-        public List<PointF> LinePoints { get; set; }
+        /// <summary>Start and end of a line or arrow (x1, y1, x2, y2), in view coordinates.</summary>
+        public float[] LinePoints { get; set; }
+
+        /// <summary>Solid or cloudy edges of a rectangle or polygon.</summary>
+        public BorderStyle BorderStyle { get; set; }
 
         /// <summary>Points of a polygon or polyline, in view coordinates.</summary>
         public List<PointF> PolylinePoints { get; set; }
@@ -181,7 +209,7 @@ namespace Syncfusion.Maui.Core.Annotations
                     DrawPoints(canvas, this.PolylinePoints, this.ShapeType == ShapeType.Polygon);
                     break;
                 default:
-                    List<PointF> points = this.LinePoints ?? new List<PointF> { new PointF(r.Left, r.Top), new PointF(r.Right, r.Bottom) };
+                    List<PointF> points = this.LinePoints is { Length: 4 } l ? new List<PointF> { new PointF(l[0], l[1]), new PointF(l[2], l[3]) } : new List<PointF> { new PointF(r.Left, r.Top), new PointF(r.Right, r.Bottom) };
                     DrawPoints(canvas, points, false);
                     break;
             }
@@ -216,14 +244,37 @@ namespace Syncfusion.Maui.Core.Annotations
     /// <summary>An annotation drawing freehand ink strokes.</summary>
     public partial class InkDrawableView : InteractiveGraphicsView
     {
-        List<List<PointF>> strokes = new();
+        readonly float thickness = 1;
+        readonly float opacity = 1;
+        readonly Color color = Colors.Black;
+        List<List<float>> strokes = new();
 
-        /// <summary>The strokes, each a list of points in view coordinates.</summary>
-        public List<List<PointF>> PointsCollection => this.strokes;
-
-        public void SetPointsCollection(List<List<PointF>> points)
+        public InkDrawableView()
         {
-            this.strokes = points ?? new List<List<PointF>>();
+        }
+
+        public InkDrawableView(float thickness, float opacity, Color color)
+        {
+            this.thickness = thickness;
+            this.opacity = opacity;
+            this.color = color;
+        }
+
+        /// <summary>Whether the strokes are a handwritten signature.</summary>
+        public bool IsSignature { get; set; }
+
+        /// <summary>The strokes, each a flat list of x, y pairs in view coordinates.</summary>
+        public List<List<float>> PointsCollection => this.strokes;
+
+        internal override float StrokeThickness => this.thickness;
+
+        internal override float Opacity => this.opacity;
+
+        internal override Color StrokeColor => this.color;
+
+        public void SetPointsCollection(List<List<float>> points)
+        {
+            this.strokes = points ?? new List<List<float>>();
             this.InvalidateDrawable();
         }
 
@@ -235,11 +286,11 @@ namespace Syncfusion.Maui.Core.Annotations
             canvas.StrokeSize = this.StrokeThickness;
             canvas.StrokeLineCap = LineCap.Round;
             canvas.StrokeLineJoin = LineJoin.Round;
-            foreach (List<PointF> stroke in this.strokes)
+            foreach (List<float> stroke in this.strokes)
             {
-                for (int i = 1; i < stroke.Count; i++)
+                for (int i = 3; i < stroke.Count; i += 2)
                 {
-                    canvas.DrawLine(stroke[i - 1], stroke[i]);
+                    canvas.DrawLine(stroke[i - 3], stroke[i - 2], stroke[i - 1], stroke[i]);
                 }
             }
 
@@ -361,9 +412,9 @@ namespace Syncfusion.Maui.Core.Annotations
                     RectF bounds = this.CurrentBounds;
                     var view = new ShapeDrawableView(this.ShapeType, this.StrokeThickness, this.Opacity, this.StrokeColor, this.FillColor)
                     {
-                        LinePoints = new List<PointF> { new PointF((float)this.start.X, (float)this.start.Y), new PointF((float)this.end.X, (float)this.end.Y) },
+                        LinePoints = new[] { (float)this.start.X, (float)this.start.Y, (float)this.end.X, (float)this.end.Y },
                     };
-                    this.OnShapeCompleted(e, view, bounds, new[] { (float)this.start.X, (float)this.start.Y, (float)this.end.X, (float)this.end.Y }, view.LinePoints);
+                    this.OnShapeCompleted(e, view, bounds, view.LinePoints, new List<PointF> { new PointF((float)this.start.X, (float)this.start.Y), new PointF((float)this.end.X, (float)this.end.Y) });
                     this.OnDrawingCompleted(new AnnotationViewEventArgs(view));
                     this.OnDragEnded(e);
                     this.InvalidateDrawable();
@@ -410,6 +461,9 @@ namespace Syncfusion.Maui.Core.Annotations
 
         public List<List<PointF>> Strokes => this.strokes;
 
+        /// <summary>The stroke just finished, as a flat list of x, y pairs in view coordinates.</summary>
+        protected List<float> StrokePoints { get; private set; }
+
         public override void OnTouch(PointerEventArgs e)
         {
             var point = new PointF((float)e.TouchPoint.X, (float)e.TouchPoint.Y);
@@ -425,6 +479,7 @@ namespace Syncfusion.Maui.Core.Annotations
                     this.InvalidateDrawable();
                     break;
                 case PointerActions.Released:
+                    this.StrokePoints = this.currentStroke?.SelectMany(p => new[] { p.X, p.Y }).ToList();
                     this.currentStroke = null;
                     this.OnSingleStrokeCompleted(e);
                     this.OnDragEnded(e);
@@ -470,60 +525,78 @@ namespace Syncfusion.Maui.Core.Annotations
             this.AddTouchListener(this);
         }
 
-        public event EventHandler<AnnotationViewEventArgs> AnnotationAdded;
+        public event EventHandler<AnnotationViewEventArgs> AnnotationViewAdded;
 
-        public event EventHandler<AnnotationViewEventArgs> AnnotationSelected;
+        public event EventHandler<AnnotationViewEventArgs> AnnotationViewSelected;
 
-        public event EventHandler<AnnotationViewEventArgs> AnnotationDeselected;
+        public event EventHandler<AnnotationViewEventArgs> AnnotationViewDeselected;
 
-        public event EventHandler<AnnotationViewEditedEventArgs> AnnotationEdited;
+        public event EventHandler<AnnotationViewEditedEventArgs> AnnotationViewEdited;
+
+        public event EventHandler<PointerEventArgs> AnnotationDragBegan;
+
+        public event EventHandler<PointerEventArgs> AnnotationDragEnded;
 
         public event EventHandler<InkErasedEventArgs> InkErased;
 
         internal virtual float ZoomFactor => 1;
 
-        public InteractiveGraphicsView SelectedView { get; private set; }
+        public InteractiveGraphicsView SelectedAnnotationView { get; set; }
 
         /// <summary>The eraser pointer while erasing; null otherwise.</summary>
         public InkEraserView InkEraserView { get; set; }
 
-        /// <summary>Adds an annotation view at the given unscaled bounds.</summary>
-        public void AddAnnotation(InteractiveGraphicsView view, RectF bounds)
+        /// <summary>Whether a drawing canvas (ink or shape) takes the touches instead of the annotation views.</summary>
+        public bool IsDrawingModeOn { get; set; }
+
+        /// <summary>Adds an annotation view at the given view bounds, at the place its z-order asks for.</summary>
+        public void AddAnnotationView(View view, RectF bounds, int zOrder)
         {
-            SetLayoutBounds((BindableObject)view, new Rect(bounds.X * this.ZoomFactor, bounds.Y * this.ZoomFactor, bounds.Width * this.ZoomFactor, bounds.Height * this.ZoomFactor));
-            this.Children.Add(view);
-            this.AnnotationAdded?.Invoke(this, new AnnotationViewEventArgs(view));
+            SetLayoutBounds((BindableObject)view, new Rect(bounds.X, bounds.Y, bounds.Width, bounds.Height));
+            this.Children.Insert(this.GetChildIndex(zOrder), view);
         }
 
-        public void SelectAnnotation(InteractiveGraphicsView view)
+        /// <summary>Reports a view that has been added to the container.</summary>
+        protected void OnAnnotationViewAdded(InteractiveGraphicsView view)
         {
-            if (this.SelectedView == view)
-            {
-                return;
-            }
-
-            this.DeselectAnnotation();
             if (view != null)
             {
-                this.SelectedView = view;
-                view.IsSelected = true;
-                view.InvalidateDrawable();
-                this.AnnotationSelected?.Invoke(this, new AnnotationViewEventArgs(view));
+                this.AnnotationViewAdded?.Invoke(this, new AnnotationViewEventArgs(view));
             }
         }
 
-        public void DeselectAnnotation()
+        /// <summary>Selects a view (the previous one is deselected); with focus, the view also takes the keyboard focus.</summary>
+        public void Select(InteractiveGraphicsView view, bool focus)
         {
-            InteractiveGraphicsView view = this.SelectedView;
-            if (view == null)
+            if (view == null || this.SelectedAnnotationView == view)
             {
                 return;
             }
 
-            this.SelectedView = null;
+            this.Deselect(this.SelectedAnnotationView);
+            this.SelectedAnnotationView = view;
+            view.IsSelected = true;
+            view.InvalidateDrawable();
+            if (focus)
+            {
+                view.Focus();
+            }
+
+            this.AnnotationViewSelected?.Invoke(this, new AnnotationViewEventArgs(view));
+        }
+
+        /// <summary>Deselects the view if it is the selected one.</summary>
+        public void Deselect(InteractiveGraphicsView view)
+        {
+            if (view == null || this.SelectedAnnotationView != view)
+            {
+                return;
+            }
+
+            this.SelectedAnnotationView = null;
             view.IsSelected = false;
             view.InvalidateDrawable();
-            this.AnnotationDeselected?.Invoke(this, new AnnotationViewEventArgs(view));
+            this.AnnotationViewDeselected?.Invoke(this, new AnnotationViewEventArgs(view));
         }
 
         /// <summary>Bounds of a view in this container.</summary>
@@ -533,35 +606,119 @@ namespace Syncfusion.Maui.Core.Annotations
             return new RectF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
         }
 
-        /// <summary>Index of a child view, or -1.</summary>
-        public int GetChildIndex(IView child) => this.Children.IndexOf(child);
+        /// <summary>The child index a stored z-order lands on: the z-order itself, kept within the children.</summary>
+        public int GetChildIndex(int zOrder) => Math.Clamp(zOrder, 0, this.Children.Count);
+
+        /// <summary>A sticky note's bounds without the counter-scaling that keeps its icon at screen size.</summary>
+        public RectF GetUnscalableStickyAnnotationBounds(Rect bounds)
+        {
+            float zoom = this.ZoomFactor <= 0 ? 1 : this.ZoomFactor;
+            return new RectF((float)bounds.X, (float)bounds.Y, (float)(bounds.Width / zoom), (float)(bounds.Height / zoom));
+        }
 
         /// <summary>Moves or resizes a view and reports the edit.</summary>
         public void EditAnnotation(InteractiveGraphicsView view, RectF newBounds)
         {
             RectF old = this.GetAnnotationBounds(view);
             SetLayoutBounds((BindableObject)view, newBounds);
-            this.AnnotationEdited?.Invoke(this, new AnnotationViewEditedEventArgs(view, old, newBounds));
+            this.AnnotationViewEdited?.Invoke(this, new AnnotationViewEditedEventArgs(view, old, newBounds));
         }
 
-        /// <summary>Removes the ink views the eraser touched and reports them.</summary>
+        /// <summary>Shows the eraser pointer of the given width.</summary>
+        public void AddInkEraserView(float thickness)
+        {
+            this.RemoveInkEraserView();
+            this.InkEraserView = new InkEraserView(thickness);
+            SetLayoutBounds((BindableObject)this.InkEraserView, new Rect(0, 0, thickness, thickness));
+            this.Children.Add(this.InkEraserView);
+        }
+
+        public void RemoveInkEraserView()
+        {
+            if (this.InkEraserView != null)
+            {
+                this.Children.Remove(this.InkEraserView);
+                this.InkEraserView = null;
+            }
+        }
+
+        /// <summary>
+        /// Erases the points of an ink view within the eraser around the location (view units): strokes are cut where
+        /// points go, the view keeps what is left, and the rest is returned in page units.
+        /// </summary>
+        protected List<List<float>> EraseInkPoints(PointF location, InkDrawableView view, float thickness)
+        {
+            float radius = Math.Max(1, thickness / 2);
+            var remaining = new List<List<float>>();
+            foreach (List<float> stroke in view.PointsCollection)
+            {
+                List<float> current = new();
+                for (int i = 0; i + 1 < stroke.Count; i += 2)
+                {
+                    float dx = stroke[i] - location.X, dy = stroke[i + 1] - location.Y;
+                    if (dx * dx + dy * dy <= radius * radius)
+                    {
+                        if (current.Count > 0)
+                        {
+                            remaining.Add(current);
+                            current = new List<float>();
+                        }
+                    }
+                    else
+                    {
+                        current.Add(stroke[i]);
+                        current.Add(stroke[i + 1]);
+                    }
+                }
+
+                if (current.Count > 0)
+                {
+                    remaining.Add(current);
+                }
+            }
+
+            view.SetPointsCollection(remaining);
+            double multiplier = this.PageSizeMultiplier <= 0 ? 1 : this.PageSizeMultiplier;
+            return remaining.Select(stroke => stroke.Select(v => (float)(v / multiplier)).ToList()).ToList();
+        }
+
+        /// <summary>Erases ink around the point from every erasable ink view under it and reports the changed views.</summary>
         public void EraseInk(Point point)
         {
+            float thickness = this.InkEraserView?.Thickness ?? 10;
+            double multiplier = this.PageSizeMultiplier <= 0 ? 1 : this.PageSizeMultiplier;
             var erased = new List<InkDrawableView>();
+            var oldValue = new List<List<List<float>>>();
+            var newValue = new List<List<List<float>>>();
             foreach (InkDrawableView ink in this.Children.OfType<InkDrawableView>().ToList())
             {
-                if (this.GetAnnotationBounds(ink).Contains(point) && this.CanEraseInkView(ink))
+                RectF area = this.GetAnnotationBounds(ink);
+                area = area.Inflate(thickness / 2, thickness / 2);
+                if (!area.Contains(point) || !this.CanEraseInkView(ink))
                 {
-                    this.Children.Remove(ink);
+                    continue;
+                }
+
+                var before = ink.PointsCollection.Select(stroke => stroke.Select(v => (float)(v / multiplier)).ToList()).ToList();
+                int countBefore = ink.PointsCollection.Sum(stroke => stroke.Count);
+                var after = this.EraseInkPoints(new PointF((float)point.X, (float)point.Y), ink, thickness);
+                if (after.Sum(stroke => stroke.Count) != countBefore)
+                {
                     erased.Add(ink);
+                    oldValue.Add(before);
+                    newValue.Add(after);
                 }
             }
 
             if (erased.Count > 0)
             {
-                this.InkErased?.Invoke(this, new InkErasedEventArgs(erased));
+                this.InkErased?.Invoke(this, new InkErasedEventArgs(erased, oldValue, newValue));
             }
         }
+
+        protected void OnAnnotationDragBegan(PointerEventArgs e) => this.AnnotationDragBegan?.Invoke(this, e);
+
+        protected void OnAnnotationDragEnded(PointerEventArgs e) => this.AnnotationDragEnded?.Invoke(this, e);
 
         internal virtual bool IsZooming => false;
 
@@ -591,12 +748,12 @@ namespace Syncfusion.Maui.Core.Annotations
             {
                 if (this.Children[i] is InteractiveGraphicsView view && this.GetAnnotationBounds(view).Contains(e.TapPoint) && this.CanSelectAnnotationOnTap(view, e.TapPoint))
                 {
-                    this.SelectAnnotation(view);
+                    this.Select(view, false);
                     return true;
                 }
             }
 
-            this.DeselectAnnotation();
+            this.Deselect(this.SelectedAnnotationView);
             return false;
         }
 
@@ -611,7 +768,7 @@ namespace Syncfusion.Maui.Core.Annotations
         /// <summary>Removes every annotation view.</summary>
         public void Clear()
         {
-            this.DeselectAnnotation();
+            this.Deselect(this.SelectedAnnotationView);
             this.Children.Clear();
         }
     }

@@ -19,6 +19,9 @@ namespace Syncfusion.Maui.Core.Annotations
     {
         /// <summary>The zoom the note is shown at; the icon keeps its screen size when the derived view counter-scales by it.</summary>
         internal virtual double ZoomFactor => 1;
+
+        /// <summary>Whether the note's dialog has the focus; the note draws its selection frame then.</summary>
+        public new bool IsFocused { get; set; }
     }
 }
 

@@ -14,3 +14,15 @@ namespace Syncfusion.Maui.Core.Annotations
         }
     }
 }
+
+namespace Syncfusion.Maui.Core.Annotations
+{
+    public partial class AnnotationCanvas
+    {
+        /// <summary>Whether a press has started a drawing on the canvas.</summary>
+        protected bool IsPressed { get; set; }
+
+        /// <summary>Whether the pointer moved after the press, so the drawing is a drag and not a tap.</summary>
+        protected bool IsMoved { get; set; }
+    }
+}
