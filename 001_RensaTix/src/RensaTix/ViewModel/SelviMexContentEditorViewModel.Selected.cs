@@ -165,7 +165,7 @@ namespace RensaTix.ViewModel
                                 var item = AXIUIUtility.NewDataItem("FileListItem");
                                 item.SetString("File.FileName", file.FileName);
                                 item.SetString("File.FileSource", blob);
-                                item.SetString("File.FileSize", new FileInfo(file.LocalFilePath).Length.ToString());
+                                item.SetString("File.FileSize", new System.IO.FileInfo(file.LocalFilePath).Length.ToString());
                                 data.Items.Add(item);
                             }
                         }
