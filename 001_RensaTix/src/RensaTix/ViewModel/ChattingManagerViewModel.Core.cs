@@ -1,0 +1,159 @@
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Data;
+using DravaRen.Helpers;
+using RensaTix.Helpers;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+
+namespace RensaTix.ViewModel
+{
+    /// <summary>
+    /// The chat tab's list: one row per chat room the signed-in user belongs to (objet, story and
+    /// story-editor rooms), newest visit first, each with its last message and the count of messages
+    /// since the user's last visit. Loads once the user is signed in.
+    /// </summary>
+    public partial class ChattingManagerViewModel : ObservableObject
+    {
+        private bool _isLoggedIn;
+        private bool _isLoading;
+
+        public ObservableCollection<ChattingItemViewModel> ChattingItemViewModelList { get; } = new();
+
+        [ObservableProperty] private bool _isBusy;
+        [ObservableProperty] private bool _isChattingRoomItemMenuVisible;
+        [ObservableProperty] private int _pELTAVIAMessageCount;
+        [ObservableProperty] private string _pELTAVIAMessageCountText;
+        [ObservableProperty] private double _pELTAVIAFuelGauge;
+
+        /// <summary>
+        /// A row's tap: the room (by its RowKey) becomes the selected one.
+        /// </summary>
+        public ICommand ChattingItemCommand { get; }
+
+        public ChattingManagerViewModel()
+        {
+            ChattingItemCommand = new Command<string>(rowKey =>
+            {
+                foreach (var item in ChattingItemViewModelList)
+                    item.IsSelected = item.CommandParam == rowKey;
+            });
+            WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
+            {
+                if (m.Command is "LoginComplete" or "SilentLoginComplete")
+                {
+                    _isLoggedIn = true;
+                    ObjectSubscribe_OnLoggedInDone();
+                }
+            });
+        }
+
+        public void ApplyQueryAttributes(IDictionary<string, object> query)
+        {
+            if (query != null && query.TryGetValue("CurrentShellShareData", out var value) && value is ShellShareData { Kind: "Command", Param: "Reload" })
+                LoadChattingItems();
+        }
+
+        public async void LoadChattingItems() => await LoadChattingItemList();
+
+        public async Task LoadChattingItemList()
+        {
+            var user = GlobalParameters.Instance.UserEntity;
+            if (user == null || _isLoading)
+                return;
+            _isLoading = true;
+            IsBusy = ChattingItemViewModelList.Count == 0;
+            try
+            {
+                var memberships = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == user.RowKey).ToListAsync();
+                var listed = new HashSet<string>();
+                foreach (var membership in memberships.OrderByDescending(e => e.LastAccessTimestamp))
+                {
+                    var chat = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == membership.RowKey);
+                    if (chat == null)
+                        continue;
+                    var row = ChattingItemViewModelList.FirstOrDefault(e => e.CurrentObroLixChatDataEntity?.RowKey == chat.RowKey)
+                        ?? await CreateChattingItem(chat, user);
+                    if (row == null)
+                        continue;
+                    listed.Add(chat.RowKey);
+                    if (!ChattingItemViewModelList.Contains(row))
+                        ChattingItemViewModelList.Add(row);
+                    row.Date = DateTimeFormat.SimpleEasyFormat(membership.RegisterationDate, DateTimeKind.Local);
+                    row.Update(GetChatGroup(row), membership.LastAccessTimestamp);
+                }
+                foreach (var gone in ChattingItemViewModelList.Where(e => !listed.Contains(e.CurrentObroLixChatDataEntity?.RowKey)).ToList())
+                    ChattingItemViewModelList.Remove(gone);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.CreateLogWithException("ChattingManagerViewModel", "LoadChattingItemList", ex);
+            }
+            _isLoading = false;
+            IsBusy = false;
+        }
+
+        async Task<ChattingItemViewModel> CreateChattingItem(ObroLixChatDataEntity chat, PELTAVIAPlatformUserSignInItemEntity user)
+        {
+            ChattingItemViewModel row;
+            switch (chat.ObjetKind)
+            {
+                case "RensaTix":
+                case "ObroLix":
+                {
+                    var objet = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == chat.PartitionKey);
+                    if (objet == null)
+                        return null;
+                    row = new ChattingItemViewModel(objet)
+                    {
+                        Guid = objet.RowKey,
+                        TitleText = objet.Title,
+                        DescriptionText = objet.Description,
+                        CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, objet.CoverImage),
+                    };
+                    break;
+                }
+                case "SelviMex":
+                case "SelviMexEdit":
+                {
+                    // An editor room's key is the story's RowKey with ".Edit" appended.
+                    var storyKey = chat.ObjetKind == "SelviMexEdit" && chat.PartitionKey.EndsWith(".Edit") ? chat.PartitionKey[..^5] : chat.PartitionKey;
+                    var story = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == storyKey);
+                    if (story == null)
+                        return null;
+                    row = new ChattingItemViewModel(story)
+                    {
+                        Guid = story.RowKey,
+                        TitleText = story.TitleText,
+                        DescriptionText = story.AbstractText,
+                    };
+                    break;
+                }
+                default:
+                    return null;
+            }
+            row.Kind = chat.ObjetKind;
+            row.EntityKind = chat.ObjetKind;
+            row.Command = ChattingItemCommand;
+            row.CurrentObroLixChatDataEntity = chat;
+            var owner = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == chat.ObjetCreatorGuid);
+            row.UserEntity = owner;
+            row.UserName = owner?.RowKey == user.RowKey ? "나" : owner?.UserName;
+            row.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(owner?.RowKey);
+            return row;
+        }
+
+        /// <summary>
+        /// The room's local message group (objet rooms by the objet's key, story rooms by the story's,
+        /// editor rooms by the story's key with ".Edit").
+        /// </summary>
+        static DataItem GetChatGroup(ChattingItemViewModel row)
+        {
+            var key = row.Kind == "SelviMexEdit" ? row.Guid + ".Edit" : row.Guid;
+            return LocalStorageController.Instance.GetObroLixDataItem()?.GetDataItemByGuid(key);
+        }
+    }
+}
