@@ -4,10 +4,11 @@ namespace RensaTix.Views;
 
 public partial class SelviMexDictionary : ResourceDictionary
 {
-    /// <summary>
-    /// Public parameterless constructor lets markup create this dictionary by its type.
-    /// </summary>
-    public SelviMexDictionary()
-    {
-    }
+    // Constructor built once, in SelviMexDictionary.xaml.cs.
+//    /// <summary>
+//    /// Public parameterless constructor lets markup create this dictionary by its type.
+//    /// </summary>
+//    public SelviMexDictionary()
+//    {
+//    }
 }

@@ -8,10 +8,11 @@ using RensaTix.ViewModel;
 public partial class SelviMexDictionary : ResourceDictionary
 {
 	
-	public SelviMexDictionary()
-	{
-		InitializeComponent();
-	}
+	// Constructor built once, in SelviMexDictionary.xaml.cs.
+//	public SelviMexDictionary()
+//	{
+//		InitializeComponent();
+//	}
 	
 	#region object cover
 	
