@@ -1,27 +1,24 @@
 using System.Diagnostics;
 using System.Windows.Input;
 using CommunityToolkit.Maui.Extensions;
+using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
-using DravaRen.Helpers;
 using RensaTix.Helpers;
 using RensaTix.Views.UserManagement;
+using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 
 namespace RensaTix.ViewModel;
 
 /// <summary>
-/// Sign-up page model: each of the three agreements (EULA, service terms, privacy policy) is shown
-/// in the agreement popup when its box is checked and stays checked only when accepted; "SignUp"
-/// needs a name and all three, draws a new ObroLix code and hands the new user to the page as
-/// "Save" (token: this view model's hash code); "ExitPage" hands back nothing.
+/// Sign-up page model: the three contract boxes (each opens its contract; the document addresses
+/// are the settings EulaUrl, ServiceAgreementUrl, PrivacyPolicyUrl), then "Save" builds the new
+/// user (ObroLix code not yet taken) and hands it to the page; "ExitPage" hands back nothing.
+/// Messages go with this view model's hash code as token.
 /// </summary>
 public partial class RensaTixSignUpManagerViewModel : ObservableObject
 {
-    const string EulaUrl = "https://www.selvimex.example/eula";
-    const string ServiceAgreementUrl = "https://www.selvimex.example/service";
-    const string PrivacyPolicyUrl = "https://www.selvimex.example/privacy";
-
     [ObservableProperty]
     private string _userName = string.Empty;
 
@@ -29,25 +26,22 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
     private string _userEmailAddress = string.Empty;
 
     [ObservableProperty]
-    private bool _isEulaChecked;
+    private string _obroLixCode = string.Empty;
 
     [ObservableProperty]
-    private bool _isServiceAgreementChecked;
+    private bool _isEulaAgreed;
 
     [ObservableProperty]
-    private bool _isPrivacyChecked;
+    private bool _isServiceAgreed;
 
     [ObservableProperty]
-    private bool _isContractAgreed;
+    private bool _isPrivacyAgreed;
 
     [ObservableProperty]
     private string _errorText = string.Empty;
 
     [ObservableProperty]
     private bool _hasError;
-
-    [ObservableProperty]
-    private bool _isBusy;
 
     public ICommand NavigateCommand { get; set; }
 
@@ -58,8 +52,8 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
             Trace.WriteLine($"{GetType().Name} NavigateCommand = {param}");
             switch (param)
             {
-                case "SignUp":
-                    await SignUpAsync();
+                case "Save":
+                    await SaveAsync();
                     break;
                 case "ExitPage":
                     Send("ExitPage", null);
@@ -68,76 +62,67 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
         });
     }
 
-    public async Task ShowEula()
-    {
-        IsEulaChecked = await ShowAgreementAsync("최종 사용자 라이선스 계약", EulaUrl);
-        UpdateContractAgreement();
-    }
+    public Task ShowEula() => ShowContract("EULA", "EulaUrl", v => IsEulaAgreed = v);
 
-    public async Task ShowServiceAgrment()
-    {
-        IsServiceAgreementChecked = await ShowAgreementAsync("서비스 이용약관", ServiceAgreementUrl);
-        UpdateContractAgreement();
-    }
+    public Task ShowServiceAgrment() => ShowContract("Service agreement", "ServiceAgreementUrl", v => IsServiceAgreed = v);
 
-    public async Task ShowPrivacyPolicy()
-    {
-        IsPrivacyChecked = await ShowAgreementAsync("개인정보 처리방침", PrivacyPolicyUrl);
-        UpdateContractAgreement();
-    }
+    public Task ShowPrivacyPolicy() => ShowContract("Privacy policy", "PrivacyPolicyUrl", v => IsPrivacyAgreed = v);
 
+    /// <summary>
+    /// One box unchecked: the sign-up is no longer agreed, and the error shown for it goes.
+    /// </summary>
     public Task ClearContractAgreement()
     {
-        IsContractAgreed = false;
+        HasError = false;
+        ErrorText = string.Empty;
         return Task.CompletedTask;
     }
 
-    async Task<bool> ShowAgreementAsync(string title, string url)
+    async Task ShowContract(string title, string urlSetting, Action<bool> setAgreed)
     {
         try
         {
-            var popup = new ContractAgreementPopup(title, url);
-            var result = await Shell.Current.ShowPopupAsync<bool>(popup);
-            return result.Result;
+            var popup = new ContractAgreementPopup(title, Preferences.Default.Get(urlSetting, string.Empty));
+            var result = await Shell.Current.ShowPopupAsync<bool>(popup, new PopupOptions());
+            setAgreed(result.Result);
         }
         catch (Exception ex)
         {
             LogHelper.CreateLogWithException("Error", GetType().Name, ex);
-            return false;
+            setAgreed(false);
         }
     }
 
-    void UpdateContractAgreement()
-    {
-        IsContractAgreed = IsEulaChecked && IsServiceAgreementChecked && IsPrivacyChecked;
-    }
-
-    async Task SignUpAsync()
+    async Task SaveAsync()
     {
         HasError = false;
+        var code = ObroLixCode?.Trim();
         var name = UserName?.Trim();
-        if (string.IsNullOrEmpty(name))
+        if (!(IsEulaAgreed && IsServiceAgreed && IsPrivacyAgreed))
         {
-            ShowError("이름을 입력하세요.");
+            ShowError("Agree to all three contracts first.");
             return;
         }
-        if (!IsContractAgreed)
+        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(code))
         {
-            ShowError("약관에 모두 동의해야 가입할 수 있습니다.");
+            ShowError("Name and ObroLix code?");
             return;
         }
-        IsBusy = true;
         try
         {
-            var code = await MicroPlatformHelper.CreatePELTAVIAIndexing(ObroLixIndexingDataEntity.PELTAVIAChatObjet);
-            var entity = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAUser")
+            var taken = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code);
+            if (taken != null)
             {
-                ObroLixClassCode = code.ClassCode,
-                ObroLixCode = code.ObroLixCode,
-                AuthMode = "EMAIL",
+                ShowError("This ObroLix code is taken.");
+                return;
+            }
+            var entity = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString(), "PELTAVIAUser")
+            {
+                UserKind = "PELTAVIAUser",
                 UserName = name,
                 UserEmailAddress = UserEmailAddress?.Trim(),
-                UserKind = "PELTAVIAUser",
+                ObroLixCode = code,
+                AuthMode = "USERID",
                 FirstRegisteredDate = DateTimeOffset.UtcNow,
             };
             Send("Save", entity);
@@ -146,10 +131,6 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
         {
             LogHelper.CreateLogWithException("Error", GetType().Name, ex);
             ShowError(ex.Message);
-        }
-        finally
-        {
-            IsBusy = false;
         }
     }
 
