@@ -42,6 +42,14 @@ namespace RensaTix.ViewModel
         [ObservableProperty] private string _iconImage;
         [ObservableProperty] private string _kindText;
         [ObservableProperty] private bool _isSelected;
+        /// <summary>The size of the view the item shows in (set by the template selectors; -1: not set).</summary>
+        [ObservableProperty] private double _activeViewWidth = -1;
+        [ObservableProperty] private double _activeViewHeight = -1;
+        [ObservableProperty] private double _viewWidth = -1;
+        [ObservableProperty] private double _viewHeight = -1;
+
+        /// <summary>True once Dispose has run: the video player lets its source go.</summary>
+        public bool IsDisposed { get; private set; }
 
         /// <summary>The parameter the item's views run Command with: this item's Guid.</summary>
         public CommandParamData SelectCommandParam => new CommandParamData() { CommandParam = "Select", Guid = Data?.Guid };
@@ -52,6 +60,7 @@ namespace RensaTix.ViewModel
             Coverimage = null;
             UserTImage = null;
             Command = null;
+            IsDisposed = true;
         }
     }
 }

@@ -29,7 +29,7 @@ public partial class SelviMexCommentManagerPopup : CommunityToolkit.Maui.Views.P
     {
         WeakReferenceMessenger.Default.Register<ViewActionMessage>(this, OnViewAction);
 
-        WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", oak);
+        WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", SelviMexPageMessageListener);
     }
 
     /// <summary>
