@@ -55,12 +55,8 @@ namespace RensaTix.ViewModel
         public CommandParamData SelectCommandParam => new CommandParamData() { CommandParam = "Select", Guid = Data?.Guid };
         public CommandParamData RemoveCommandParam => new CommandParamData() { CommandParam = "Remove", Guid = Data?.Guid };
 
-        /// <summary>Set once Dispose ran: the feed's video player then lets its media go.</summary>
-        public bool IsDisposed { get; private set; }
-
         public void Dispose()
         {
-            IsDisposed = true;
             Coverimage = null;
             UserTImage = null;
             Command = null;
