@@ -24,6 +24,7 @@ using static Azure.Data.Tables.TableEntity;
 
 namespace RensaTix.ViewModel
 {
+    using CloudServices = VelleRio.CloudService.Azure.CloudServices;
     public partial class SelviMexContentViewModel : ObservableObject
     {
         #region Methods

@@ -19,7 +19,7 @@ namespace RensaTix.ViewModel
 {
     public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     {
-        public class SelviMexNavigationData
+        public partial class SelviMexNavigationData
         {
             public string Kind { get; set; }
             /// <summary>

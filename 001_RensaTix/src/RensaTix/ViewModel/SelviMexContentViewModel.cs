@@ -855,12 +855,12 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                             _navigationContentsList.Enqueue(gof);
                             var item = _navigationContentsList.Peek();
                             
-                            item = SelviMexContentItems.FirstOrDefault((viewItemVM) => 
-                                viewItemVM.RefDataItem.Guid == _navigationContentsList.Peek().Data);
+                            var viewItem = SelviMexContentItems.FirstOrDefault((viewItemVM) => 
+                                viewItemVM.RefDataItem.Guid == item.Data);
 
-                            if (item != null)
+                            if (viewItem != null)
                             {
-                                SelectSelviMexContentItem(item);
+                                SelectSelviMexContentItem(viewItem);
                             }
                         }
                     }

@@ -22,7 +22,7 @@ namespace RensaTix.Views.SelviMex
         /// <paramref name="kind"/> the block kind inside a BlockSection, <paramref name="contentKind"/>
         /// "Editor" or "View"; the item loads when its view has loaded.
         /// </summary>
-        public SelviMexContentViewItemViewModel(string locale, string name, string kind, DataItem data, ICommand command, string contentKind, string blobcontainer, string option, double collectionViewWidth, double collectionViewHeight)
+        public SelviMexContentViewItemViewModel(string locale, string name, string kind, DataItem data, ICommand command, string contentKind, string blobcontainer, string option = null, double widthLimit = double.NaN, double heightLimit = double.NaN)
         {
             Locale = string.IsNullOrEmpty(locale) ? "default" : locale;
             Name = name;
@@ -36,11 +36,11 @@ namespace RensaTix.Views.SelviMex
             BookKind = data?.Properties.Get("Document.BookKind") as string;
             Blobcontainer = blobcontainer;
             _option = option ?? string.Empty;
-            CollectionViewWidth = collectionViewWidth;
-            CollectionViewHeight = collectionViewHeight;
-            ViewWidth = collectionViewWidth;
-            ItemViewWidth = collectionViewWidth;
-            SocialViewWidth = collectionViewWidth;
+            CollectionViewWidth = widthLimit;
+            CollectionViewHeight = heightLimit;
+            ViewWidth = widthLimit;
+            ItemViewWidth = widthLimit;
+            SocialViewWidth = widthLimit;
         }
 
         /// <summary>The language the block's texts are read in ("default" = the untranslated keys).</summary>
@@ -60,6 +60,28 @@ namespace RensaTix.Views.SelviMex
 
         /// <summary>The book kind the title section is shown for.</summary>
         public string BookKind { get; set; }
+
+        /// <summary>Whether this block is the story's selected one (both names are used).</summary>
+        [ObservableProperty] private bool _isItemSelected;
+
+        public bool IsSelected
+        {
+            get => IsItemSelected;
+            set => IsItemSelected = value;
+        }
+
+        /// <summary>The stored item this block shows.</summary>
+        public DataItem RefDataItem => Data;
+
+        /// <summary>The blocks of a chapter shown inside this block.</summary>
+        public ObservableCollection<SelviMexContentViewItemViewModel> SubItems { get; set; } = new();
+
+        /// <summary>Starts the block's video (short-story blocks start playing once placed in the list).</summary>
+        public void LoadVideoPlay()
+        {
+            IsVideoPlay = true;
+            SetVideoPlayState();
+        }
 
         public string Blobcontainer { get; set; }
         public string Guid { get; set; }
