@@ -16,6 +16,7 @@ using System.Windows.Input;
 
 namespace RensaTix.ViewModel
 {
+    using CloudServices = VelleRio.CloudService.Azure.CloudServices;
     public partial class SelviMexCopyManagerViewModel : ObservableObject
     {
 

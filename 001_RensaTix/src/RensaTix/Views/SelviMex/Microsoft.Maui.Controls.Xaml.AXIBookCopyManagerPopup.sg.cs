@@ -9,7 +9,7 @@ using RoundRectangle = Microsoft.Maui.Controls.Shapes.RoundRectangle;
 
 namespace RensaTix.Views.SelviMex;
 
-public partial class AXIBookCopyManagerPopup : Popup<bool>
+public partial class SelviMexCopyManagerPopup : Popup<bool>
 {
     /// <summary>
     /// Builds the popup in code; every button sends its CommandParameter ("ExitPage", "Save",
@@ -32,8 +32,8 @@ public partial class AXIBookCopyManagerPopup : Popup<bool>
 
         Resources = new ResourceDictionary();
         Resources.MergedDictionaries.Add(new RensaTix.Views.ObroLix.ObroLixResourceDictionary());
-        Resources.MergedDictionaries.Add(new RensaTix.Views.AXIBookDictionary());
-        Resources.Add("axiBookHistoryTemplate", new DataTemplate(CreateHistoryTemplateContent));
+        Resources.MergedDictionaries.Add(new RensaTix.Views.SelviMexDictionary());
+        Resources.Add("axiBookHistoryTemplate", new DataTemplate(CreateBookItemView));
         Resources.Add("InvertedBoolConverter", new InvertedBoolConverter());
         Resources.Add("IsNotNullConverter", new IsNotNullConverter());
         Resources.Add("IsNotNullOrEmptyConverter", isNotNullOrEmptyConverter);
