@@ -1,5 +1,6 @@
 using RensaTix.Helpers;
 using CommunityToolkit.Maui.Core;
+using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
@@ -16,6 +17,8 @@ using System.Windows.Input;
 using DravaRen.Helpers;
 using RensaTix.Views.Common;
 
+// The signed-in user's identity is the platform user row GlobalParameters keeps.
+using UserIdentity = VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity;
 namespace RensaTix.ViewModel;
 
 /// <summary>
