@@ -38,7 +38,7 @@ public partial class ObroLixPostingManager : ContentPage
         WeakReferenceMessenger.Default.UnregisterAll(this);
         // The token is the view model's hash code, so only messages aimed at this view model's
         // instance reach this page. With no binding context the token is an empty string.
-        WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, (this.BindingContext?.GetHashCode()?.ToString() ?? ""), OnViewAction);
+        WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, (this.BindingContext?.GetHashCode().ToString() ?? ""), WeakReferenceMessenger_Default_Register);
     }
 
     private void _Unloaded(object? sender, EventArgs e)
@@ -46,20 +46,22 @@ public partial class ObroLixPostingManager : ContentPage
         WeakReferenceMessenger.Default.UnregisterAll(this);
 
     }
-    private async void OnViewAction(object recipient, ViewActionMessage message)
-    {
-        if (message.ViewType.ToLower() == "this".ToLower())
-        {
-            if (message.Action == ViewAction_Type.OK)
-            {
+    // Another version's handler (a message with ViewType/Action and a Close the page lacks); the
+    // page listens with the handler for this message design (ObroLixPostingManager.3.xaml.cs).
+    // private async void OnViewAction(object recipient, ViewActionMessage message)
+    // {
+    //     if (message.ViewType.ToLower() == "this".ToLower())
+    //     {
+    //         if (message.Action == ViewAction_Type.OK)
+    //         {
 
-            }
-            else if (message.Action == ViewAction_Type.ApplyPosting)
-            {
-                this.Close();
-            }
-        }
-    }
+    //         }
+    //         else if (message.Action == ViewAction_Type.ApplyPosting)
+    //         {
+    //             this.Close();
+    //         }
+    //     }
+    // }
     /// <summary>
     /// Returns null for a null or empty list. Otherwise it uses the centroid, and falls back to the
     /// bounding-box centre when the centroid is null.
