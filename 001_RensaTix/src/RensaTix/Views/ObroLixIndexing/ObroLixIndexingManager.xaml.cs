@@ -14,7 +14,7 @@ using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Expander;
 using Syncfusion.Maui.Buttons;
 using System.Diagnostics;
-using PELTAVIA = DravaRen;
+using PELTAVIA = RensaTix;
 using CommunityToolkit.Mvvm.Messaging;
 using RensaTix.Views.ObroLix;
 namespace RensaTix.Views.ObroLixIndexing;
@@ -92,7 +92,7 @@ public partial class ObroLixIndexingManager : ContentPage
                             selectedItem.Entity.ObroLixID = ObroLixID;
                             selectedItem.Entity.ObroLixName = ObroLixName;
                             selectedItem.Entity.Comment = Comment;
-                            var ret = await CloudServices.ObroLixServiceManager.Instance.SaveObroLixIndexingDataEntityAsync(selectedItem.Entity);
+                            var ret = await ObroLixServiceManager.Instance.SaveObroLixIndexingDataEntityAsync(selectedItem.Entity);
                             if (ret == true)
                             {
                                 selectedItem.ObroLixID = ObroLixID;
@@ -210,7 +210,7 @@ public partial class ObroLixIndexingManager : ContentPage
         var userEntity = GlobalParameters.Instance.UserEntity;
         if (userEntity != null)
         { 
-            var ret = await CloudServices.ObroLixServiceManager.Instance.GetObroLixIndexingDataEntityByOwnerGuidAsync(userEntity.RowKey);
+            var ret = await ObroLixServiceManager.Instance.GetObroLixIndexingDataEntityByOwnerGuidAsync(userEntity.RowKey);
             // The list is cleared before adding so a reload after a purchase does not duplicate
             // rows.
             ObroLixIndexingList.Clear();
