@@ -169,11 +169,13 @@ public partial class WebBrowserViewPage : ContentPage
 			// pages without stop.
 			await HybridWebView.EvaluateJavaScriptAsync("try{window.stop&&window.stop();}catch(e){}");
 
+#if IOS || MACCATALYST
 			var native = HybridWebView.Handler?.PlatformView as WebKit.WKWebView;
 			native?.StopLoading();                       
 			// Loading an empty document blanks the view after it closes, in addition to stopping
 			// the current load.
 			if( native is not null ) native.LoadHtmlString("<html><head></head><body></body></html>", null!);  
+#endif
 		}
 		catch { }
 	}
@@ -216,7 +218,9 @@ public partial class WebBrowserViewPage : ContentPage
 		{
 			return;
 		}
+#if IOS || MACCATALYST
 		e.PlatformArgs.Configuration.IgnoresViewportScaleLimits = false;
+#endif
 	}
 
 
