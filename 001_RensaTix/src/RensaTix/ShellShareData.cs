@@ -4,7 +4,7 @@ namespace RensaTix
     /// Every property is a settable reference with no initializer, so any field left unassigned by
     /// the sending page arrives as null.
     /// </summary>
-    public class ShellShareData {
+    public partial class ShellShareData {
         public string Guid { get; set; }
         public string Kind {get;set;}
         public string Param {get;set;}

@@ -12,6 +12,7 @@ using System.Security.AccessControl;
 using System.IO.Compression;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Core;
+using CommunityToolkit.Maui.Views;
 
 namespace RensaTix.ViewModel;
 
