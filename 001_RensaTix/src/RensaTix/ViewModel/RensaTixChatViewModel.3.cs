@@ -386,7 +386,7 @@ namespace RensaTix.ViewModel
             }
         }
 
-        public ObservableRangeCollection<PELTAVIATalkViewItemViewModel> TalkDataItemViewList { get; set; } = new();
+        public MvvmHelpers.ObservableRangeCollection<PELTAVIATalkViewItemViewModel> TalkDataItemViewList { get; set; } = new();
 
         IEnumerable<PELTAVIATalkViewItemViewModel> LoadMorePELTAVIATalkViewItemsAsync(DataItem data)
         { 

@@ -91,7 +91,7 @@ namespace RensaTix.ViewModel
 
             ObroLixItems = new ObservableCollection<SelviMexCoverViewModelExt>();
             FoundObroLixItems = new ObservableCollection<ObroLixPostingSearchViewModel>();
-            TalkDataItemViewList = new ObservableRangeCollection<PELTAVIATalkViewItemViewModel>();
+            TalkDataItemViewList = new MvvmHelpers.ObservableRangeCollection<PELTAVIATalkViewItemViewModel>();
             ChatFriendItems = new ObservableCollection<CollabAXIuserViewModel>();
             // Target Global
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", async (r, m) =>
