@@ -48,6 +48,9 @@ namespace RensaTix.ViewModel
         [ObservableProperty] private double _viewWidth = -1;
         [ObservableProperty] private double _viewHeight = -1;
 
+        /// <summary>True once Dispose has run: the video player lets its source go.</summary>
+        public bool IsDisposed { get; private set; }
+
         /// <summary>The parameter the item's views run Command with: this item's Guid.</summary>
         public CommandParamData SelectCommandParam => new CommandParamData() { CommandParam = "Select", Guid = Data?.Guid };
         public CommandParamData RemoveCommandParam => new CommandParamData() { CommandParam = "Remove", Guid = Data?.Guid };
@@ -57,6 +60,7 @@ namespace RensaTix.ViewModel
             Coverimage = null;
             UserTImage = null;
             Command = null;
+            IsDisposed = true;
         }
     }
 }
