@@ -4,7 +4,7 @@ namespace RensaTix
 {
 	// --------------------------------------------------------------------------------
 
-	public sealed class ViewActionMessage : ValueChangedMessage<CommandParamData>
+	public sealed partial class ViewActionMessage : ValueChangedMessage<CommandParamData>
 	{
 		// Parameterを追加する時は public object Parameter { get; private set;}のように
 		// setterをつける
