@@ -336,7 +336,7 @@ namespace RensaTix.ViewModel
                                     case "ObroLix":
                                     {
                                         var removingChattingItem = Shell.Current.Items.FirstOrDefault(e =>
-                                            e.GetValue(Shell.RouteProperty)?.ToString() ==
+                                            e.GetValue(Routing.RouteProperty)?.ToString() ==
                                             "//ObroLixChat/" + found.CurrentObroLixChatDataEntity.RowKey);
 
                                         if (removingChattingItem != null)
@@ -349,7 +349,7 @@ namespace RensaTix.ViewModel
                                     case "SelviMexEdit":
                                     {
                                         var removingChattingItem = Shell.Current.Items.FirstOrDefault(e =>
-                                            e.GetValue(Shell.RouteProperty)?.ToString() ==
+                                            e.GetValue(Routing.RouteProperty)?.ToString() ==
                                             "//SelviMexEditChat/" + found.CurrentObroLixChatDataEntity.RowKey);
 
                                         if (removingChattingItem != null)
@@ -364,7 +364,7 @@ namespace RensaTix.ViewModel
                                         // "//ObroLixChat/" route prefix as objet rooms. Only
                                         // book edit rooms use their own prefix.
                                         var removingChattingItem = Shell.Current.Items.FirstOrDefault(e =>
-                                            e.GetValue(Shell.RouteProperty)?.ToString() ==
+                                            e.GetValue(Routing.RouteProperty)?.ToString() ==
                                             "//ObroLixChat/" + found.CurrentObroLixChatDataEntity.RowKey);
 
                                         if (removingChattingItem != null)

@@ -18,10 +18,11 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using CloudServices = VelleRio.CloudService.Azure.CloudServices;
 
 
 namespace RensaTix.ViewModel;
+
+using CloudServices = VelleRio.CloudService.Azure.CloudServices;
 
 public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDisposable
 {
@@ -619,6 +620,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                             break;
                         }
                     case "ExitPage":
+                    {
                         // The list is cleared but the items are not disposed, unlike the
                         // back-button path.
                         SelviMexContentItems.Clear();
@@ -635,6 +637,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                         // Absolute route, so the page is replaced rather than popped.
                         await Microsoft.Maui.Controls.Shell.Current.GoToAsync(state: "//MainTab", animate: true);
                         break;
+                    }
                     default:
                         break;
                 }
