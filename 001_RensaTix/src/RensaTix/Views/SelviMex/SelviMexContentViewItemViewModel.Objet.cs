@@ -1,5 +1,6 @@
 namespace RensaTix.Views.SelviMex
 {
+<<<<<<< HEAD
     // The objet link a feed post carries (set by the social feed, read by the report page).
     public partial class SelviMexContentViewItemViewModel
     {
@@ -10,5 +11,17 @@ namespace RensaTix.Views.SelviMex
         public string? ObjetLinkGuid { get; set; }
 
         public string? ObjetLinkItemGuid { get; set; }
+=======
+    /// <summary>
+    /// The objet a social feed item was posted from: the objet, its item, the feed link row and the
+    /// link's item (set by the social feed when it builds the item; sent with a report).
+    /// </summary>
+    public partial class SelviMexContentViewItemViewModel
+    {
+        public string ObjetGuid { get; set; }
+        public string ObjetItemGuid { get; set; }
+        public string ObjetLinkGuid { get; set; }
+        public string ObjetLinkItemGuid { get; set; }
+>>>>>>> appcommon
     }
 }
