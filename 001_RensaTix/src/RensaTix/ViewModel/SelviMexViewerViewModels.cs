@@ -188,8 +188,27 @@ namespace RensaTix.ViewModel
 
     public partial class SelviMexFileViewerViewModel : SelviMexViewerViewModel
     {
+        /// <summary>The block's files: one row per "FileListItem" child of the block.</summary>
+        public System.Collections.ObjectModel.ObservableCollection<RensaTix.Views.SelviMex.Viewer.MicroVIewerSourceItem> FileInfoList { get; } = new();
+
         public SelviMexFileViewerViewModel(DataItem data) : base(data)
         {
+            if (data?.Items == null)
+                return;
+            foreach (var item in data.Items)
+            {
+                if (item.Name != "FileListItem")
+                    continue;
+                long.TryParse(item.Properties.Get("File.FileSize") as string, out var size);
+                FileInfoList.Add(new RensaTix.Views.SelviMex.Viewer.MicroVIewerSourceItem()
+                {
+                    FileIcon = "file_48.png",
+                    FileName = item.Properties.Get("File.FileName") as string,
+                    FileSource = item.Properties.Get("File.FileSource") as string,
+                    FileSize = DravaRen.Helpers.FileSizeFormat.ByteSize(size),
+                    Data = item
+                });
+            }
         }
     }
 
@@ -210,5 +229,27 @@ namespace RensaTix.ViewModel
                 && double.TryParse(DataItemHelper.GetString(data, "Block.MapGPSY"), NumberStyles.Float, CultureInfo.InvariantCulture, out var y))
                 LastLocation = new Location(x, y);
         }
+    }
+}
+
+namespace RensaTix.Views.SelviMex.Viewer
+{
+    /// <summary>
+    /// One file row of the file viewer: its icon, name, size and blob, whether it is selected and
+    /// whether its row is expanded (a tap toggles it).
+    /// </summary>
+    public partial class MicroVIewerSourceItem : ObservableObject
+    {
+        public DataItem Data { get; set; }
+        public string FileIcon { get; set; }
+        public string FileName { get; set; }
+        public string FileSize { get; set; }
+        public string FileSource { get; set; }
+
+        [ObservableProperty]
+        private bool _isSelected;
+
+        [ObservableProperty]
+        private bool _expandState;
     }
 }

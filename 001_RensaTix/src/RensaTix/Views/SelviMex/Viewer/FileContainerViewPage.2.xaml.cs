@@ -178,7 +178,7 @@ public partial class FileContainerViewPage : ContentPage, IDisposable
             SelectionGesture = Syncfusion.Maui.ListView.TouchGesture.Tap,
             SelectionMode = Syncfusion.Maui.ListView.SelectionMode.Multiple,
             VerticalOptions = LayoutOptions.Fill,
-            ItemTemplate = new DataTemplate(LoadDataTemplate)
+            ItemTemplate = CreateFileItemTemplate()
         };
         ItemsListView.SetBinding(Syncfusion.Maui.ListView.SfListView.ItemsSourceProperty, new Binding("FileInfoList"));
         listGrid.Children.Add(ItemsListView);
