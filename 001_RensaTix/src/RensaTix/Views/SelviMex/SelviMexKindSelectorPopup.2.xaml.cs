@@ -37,7 +37,7 @@ public partial class SelviMexKindSelectorPopup : Popup<bool>
 		Resources = resources;
 		resources.MergedDictionaries.Add(new ObroLix.ObroLixResourceDictionary());
 		resources.MergedDictionaries.Add(new SelviMexDictionary());
-		resources.Add("SelviMexCoverKindSeclectTemplate", new DataTemplate(new CoverKindSelectTemplate { root = this }.LoadDataTemplate));
+		resources.Add("SelviMexCoverKindSeclectTemplate", CreateBookCoverItemTemplate());
 		resources.Add("InvertedBoolConverter", new InvertedBoolConverter());
 		resources.Add("IsNotNullConverter", new IsNotNullConverter());
 		resources.Add("IsNotNullOrEmptyConverter", new IsStringNotNullOrEmptyConverter());
