@@ -256,7 +256,7 @@ namespace RensaTix.ViewModel
 
                                 if (_entity != null)
                                 {
-                                    var collabaxi = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected);
+                                    collabaxi = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected);
                                     if (collabaxi != null)
                                     {
                                         // The transaction record is written first with status
