@@ -9,6 +9,17 @@ namespace Syncfusion.Maui.Barcode
     /// </summary>
     public class QRCode : SymbologyBase
     {
+        /// <summary>The size of one module in device-independent units; 0 fits the matrix to the available rectangle.</summary>
+        public static readonly BindableProperty ModuleProperty =
+            BindableProperty.Create(nameof(Module), typeof(int), typeof(QRCode), 0);
+
+        /// <summary>Gets or sets the size of one module; 0 fits the matrix to the available rectangle.</summary>
+        public int Module
+        {
+            get => (int)GetValue(ModuleProperty);
+            set => SetValue(ModuleProperty, value);
+        }
+
         internal override void ValidateInput(string value)
         {
             try
@@ -42,7 +53,7 @@ namespace Syncfusion.Maui.Barcode
         {
             var modules = Encode(value);
             int count = modules.GetLength(0);
-            var size = Math.Min(rect.Width, rect.Height) / count;
+            var size = this.Module > 0 ? this.Module : Math.Min(rect.Width, rect.Height) / count;
             var left = rect.X + (rect.Width - size * count) / 2;
             var top = rect.Y + (rect.Height - size * count) / 2;
             for (int y = 0; y < count; y++)
