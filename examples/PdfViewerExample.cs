@@ -1,5 +1,5 @@
-// The PDF viewer's document engine (part 009): writes a small PDF, loads it, searches it, adds an annotation,
-// saves and reloads it, and shows the failure raised for a stream that is not a PDF.
+// The PDF viewer (part 009): writes a small PDF, loads it into the CalvaRo control, searches it, adds a square
+// annotation through the control, saves and reloads it, and shows the failure raised for a stream that is not a PDF.
 using Syncfusion.Maui.PdfViewer;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Interactive;
@@ -13,13 +13,18 @@ static class PdfViewerExample
     {
         byte[] pdf = WriteSamplePdf();
 
-        var manager = new PdfDocumentManager();
-        var annotations = new AnnotationsLoader();
-        annotations.SetDocumentManager(manager);
-        manager.DocumentLoadingFailed += (s, e) => Console.WriteLine("DocumentLoadFailed: " + e.Message);
+        // The viewer control loads when it is shown in a window; its dispatched work runs inline here.
+        Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var viewer = Show(new CalvaRo());
+        viewer.DocumentLoadFailed += (s, e) => Console.WriteLine("DocumentLoadFailed: " + e.Message);
+        viewer.LoadDocument(new MemoryStream(pdf));
+        Console.WriteLine($"Pages: {viewer.PageCount}");
+        TextSearchResult? found = viewer.SearchTextAsync("viewer").GetAwaiter().GetResult();
+        Console.WriteLine($"Viewer search \"viewer\": {found?.TotalMatchesCount ?? 0} matches");
 
+        // The document engine under the control: page sizes, where the word stands, selecting it.
+        var manager = new PdfDocumentManager();
         manager.Load(new MemoryStream(pdf), out _, null);
-        Console.WriteLine($"Pages: {manager.PageCount}");
         for (int i = 0; i < manager.PageCount; i++)
         {
             var size = manager.LoadedDocument!.Pages[i].Size;
@@ -29,12 +34,11 @@ static class PdfViewerExample
         var search = new TextSearchManager();
         search.AssignDocumentManager(manager);
         search.SearchText("viewer", new CancellationTokenSource());
-        Console.WriteLine($"Search \"viewer\": {search.SearchResults?.TotalMatchesCount ?? 0} matches");
         foreach (var (pageIndex, matches) in search.MatchCollection.OrderBy(m => m.Key))
         {
             foreach (var match in matches ?? new List<Rect>())
             {
-                Console.WriteLine($"  page {pageIndex + 1} at x={match.X:0.#}, y={match.Y:0.#} ({match.Width:0.#} x {match.Height:0.#})");
+                Console.WriteLine($"  \"viewer\" on page {pageIndex + 1} at x={match.X:0.#}, y={match.Y:0.#} ({match.Width:0.#} x {match.Height:0.#})");
             }
         }
 
@@ -48,34 +52,38 @@ static class PdfViewerExample
             Console.WriteLine($"Selected by pressing on the first match: \"{text.SelectedText}\" on page {text.CurrentSelectionPageNumber}");
         }
 
-        manager.WaitForAnnotationLoading();
-        Console.WriteLine($"Annotations before: {annotations.Annotations.Count}");
-        var page = (PdfLoadedPage)manager.LoadedDocument!.Pages[0];
-        page.Annotations.Add(new PdfSquareAnnotation(new Syncfusion.Drawing.RectangleF(60, 80, 120, 60))
+        manager.Dispose();
+
+        Console.WriteLine($"Annotations before: {viewer.Annotations.Count}");
+        var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1)
         {
-            Color = new Syncfusion.Pdf.Graphics.PdfColor((byte)220, (byte)40, (byte)40),
+            Color = Colors.Red,
             Author = "example",
             Text = "A square around the title",
-        });
+        };
+        viewer.AddAnnotation(square);
         var saved = new MemoryStream();
-        manager.LoadedDocument.Save(saved);
+        viewer.SaveDocument(saved);
         Console.WriteLine($"Saved {saved.Length} bytes");
 
-        var reloaded = new PdfDocumentManager();
-        var reloadedAnnotations = new AnnotationsLoader();
-        reloadedAnnotations.SetDocumentManager(reloaded);
-        reloaded.Load(new MemoryStream(saved.ToArray()), out _, null);
-        reloaded.WaitForAnnotationLoading();
-        Console.WriteLine($"Annotations after reload: {reloadedAnnotations.Annotations.Count}");
-        foreach (var annotation in reloadedAnnotations.Annotations)
+        var reloaded = Show(new CalvaRo());
+        reloaded.LoadDocument(new MemoryStream(saved.ToArray()));
+        Console.WriteLine($"Annotations after reload: {reloaded.Annotations.Count}");
+        foreach (var annotation in reloaded.Annotations)
         {
             Console.WriteLine($"  {annotation.GetType().Name} on page {annotation.PageNumber}, by {annotation.Author}: {annotation.Text}");
         }
 
-        bool loaded = manager.Load(new MemoryStream("This is not a PDF file."u8.ToArray()), out _, null);
-        Console.WriteLine($"Loaded a text file: {loaded}");
-        reloaded.Dispose();
-        manager.Dispose();
+        viewer.LoadDocument(new MemoryStream("This is not a PDF file."u8.ToArray()));
+    }
+
+    /// <summary>
+    /// Puts the viewer on a page of a window, as the app's PDF story page does; the viewer loads documents from then on.
+    /// </summary>
+    static CalvaRo Show(CalvaRo viewer)
+    {
+        _ = new Microsoft.Maui.Controls.Window(new Microsoft.Maui.Controls.ContentPage { Content = viewer });
+        return viewer;
     }
 
     /// <summary>
@@ -91,5 +99,42 @@ static class PdfViewerExample
         var second = builder.AddPage(420, 595);
         second.AddText("The second page mentions the viewer again.", 12, new PdfPoint(40, 540), font);
         return builder.Build();
+    }
+
+    /// <summary>
+    /// The example's UI thread is the thread that starts it: work dispatched there runs at once; work dispatched from a
+    /// background thread (the viewer's annotation loading) is handed to the thread pool, so it never runs inside the
+    /// task that the UI thread may be waiting for.
+    /// </summary>
+    sealed class InlineDispatcherProvider : Microsoft.Maui.Dispatching.IDispatcherProvider
+    {
+        readonly InlineDispatcher dispatcher = new();
+
+        public Microsoft.Maui.Dispatching.IDispatcher GetForCurrentThread() => this.dispatcher;
+    }
+
+    sealed class InlineDispatcher : Microsoft.Maui.Dispatching.IDispatcher
+    {
+        readonly int uiThread = Environment.CurrentManagedThreadId;
+
+        public bool IsDispatchRequired => Environment.CurrentManagedThreadId != this.uiThread;
+
+        public bool Dispatch(Action action)
+        {
+            if (this.IsDispatchRequired)
+            {
+                Task.Run(action);
+            }
+            else
+            {
+                action();
+            }
+
+            return true;
+        }
+
+        public bool DispatchDelayed(TimeSpan delay, Action action) => this.Dispatch(action);
+
+        public Microsoft.Maui.Dispatching.IDispatcherTimer CreateTimer() => throw new NotSupportedException();
     }
 }
