@@ -4,3 +4,4 @@
 using Microsoft.Maui.Controls.Xaml;
 
 [assembly: XamlResourceId("RensaTix.Views.SelviMexDictionary.xaml", "Views/SelviMexDictionary.xaml", typeof(RensaTix.Views.SelviMexDictionary))]
+[assembly: XamlResourceId("RensaTix.Views.PELTAVIATalk.PELTAVIATalkResourceDictionary.xaml", "Views/PELTAVIATalk/PELTAVIATalkResourceDictionary.xaml", typeof(RensaTix.Views.PELTAVIATalk.PELTAVIATalkResourceDictionary))]

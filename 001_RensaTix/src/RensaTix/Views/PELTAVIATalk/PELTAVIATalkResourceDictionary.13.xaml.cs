@@ -2,17 +2,6 @@ namespace RensaTix.Views.PELTAVIATalk;
 
 public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
 {
-    /// <summary>
-    /// Builds the dictionary from its XAML half; the keys returned by CreateItemBindings are a
-    /// separate table built in code and are not read here.
-    /// </summary>
-    public PELTAVIATalkResourceDictionary()
-    {
-        // InitializeComponent loads the merged XAML resources, so it must run before any resource
-        // lookup on this dictionary.
-        InitializeComponent();
-    }
-
     internal static Dictionary<string, BindingBase> CreateItemBindings() => new()
     {
         ["CurrentMargin"] = new Binding

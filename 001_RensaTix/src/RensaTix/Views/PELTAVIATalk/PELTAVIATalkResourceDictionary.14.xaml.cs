@@ -1,22 +1,21 @@
 using RensaTix.Models;
 using RensaTix.Services;
+using DravaRen.Controls;
 
 namespace RensaTix.Views.PELTAVIATalk;
 
 public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
 {
-    public PELTAVIATalkResourceDictionary() => InitializeComponent();
-
     /// <summary>
     /// Touch handler shared by every message bubble in the dictionary; it acts only when the
     /// bubble's binding context is an PELTAVIATalkViewItemViewModel, otherwise the touch is ignored.
     /// </summary>
-    void OnFrameTouched(object sender, TouchEventArgs e)
+    void OnFrameTouched(object sender, TouchActionEventArgs e)
     {
         var frameData = ((BindableObject)sender).BindingContext as PELTAVIATalkViewItemViewModel;
         if (frameData != null)
         {
-            switch (e.ActionType)
+            switch (e.Type)
             {
                 case TouchActionType.Entered:
                     break;

@@ -1,8 +1,10 @@
+using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;
 using DravaRen.Helpers;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Controls.Xaml.Internals;
+using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Graphics;
 using Syncfusion.Maui.Buttons;
 using Syncfusion.Maui.Core;
@@ -11,11 +13,6 @@ namespace RensaTix.Views.PELTAVIATalk
 {
     public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
     {
-    	public PELTAVIATalkResourceDictionary()
-    	{
-    		this.InitializeComponent();
-    	}
-
     	/// <summary>
     	/// Label styles resolve colour keys at creation, so those keys must already exist here or
     	/// in application resources.
@@ -131,6 +128,214 @@ namespace RensaTix.Views.PELTAVIATalk
     			VideoDataTalkItem = videoDataTemplate
     		};
     		this.Add("talkitemDataTemplateSelector", talkItemTemplateSelector);
+    	}
+
+    	/// <summary>
+    	/// Date line between the days of a talk.
+    	/// </summary>
+    	private object LoadTimeStampTemplate() => new agc().LoadDataTemplate();
+
+    	private object LoadGenericTextTemplate() => this.CreateTalkBubble(this.CreateMessageLabel());
+
+    	private object LoadMessageDataTemplate() => this.CreateTalkBubble(this.CreateMessageLabel());
+
+    	/// <summary>
+    	/// An objet shared into the talk: its readable code above the message.
+    	/// </summary>
+    	private object LoadObroLixDataTemplate()
+    	{
+    		var codeLabel = new Label { Style = (Style)this["ChatObjetCodeLabel"] };
+    		codeLabel.SetBinding(Label.TextProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.ObroLixCode), converter: (IValueConverter)this["obrolixcodevalueconverter"]));
+    		var stack = new VerticalStackLayout { Spacing = 4d };
+    		stack.Add(codeLabel);
+    		stack.Add(this.CreateMessageLabel());
+    		return this.CreateTalkBubble(stack);
+    	}
+
+    	/// <summary>
+    	/// Images of the message; the item loads the first downloaded one into CurrentImageSource.
+    	/// </summary>
+    	private object LoadImagesDataTemplate()
+    	{
+    		var image = new Image
+    		{
+    			Aspect = Aspect.AspectFill,
+    			HeightRequest = 200d,
+    			WidthRequest = 200d,
+    			IsOpaque = true
+    		};
+    		image.SetBinding(Image.SourceProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.CurrentImageSource)));
+    		return this.CreateTalkBubble(image);
+    	}
+
+    	private object LoadFilesDataTemplate() => this.CreateTalkBubble(this.CreateIconRow("file_48.png", nameof(PELTAVIATalkViewItemViewModel.ChatMessageText), null));
+
+    	private object LoadUrlDataTemplate() => this.CreateTalkBubble(this.CreateIconRow("link_w_64.png", nameof(PELTAVIATalkViewItemViewModel.UrlTitle), nameof(PELTAVIATalkViewItemViewModel.Url)));
+
+    	/// <summary>
+    	/// Video: the media card with its preview, play mark and transfer progress.
+    	/// </summary>
+    	private object LoadVideoDataTemplate() => new TalkItemTemplate { root = this }.LoadDataTemplate();
+
+    	/// <summary>
+    	/// A place: its map image, then title and address.
+    	/// </summary>
+    	private object LoadMapDataTemplate()
+    	{
+    		var mapImage = new Image
+    		{
+    			Aspect = Aspect.AspectFill,
+    			HeightRequest = 160d,
+    			WidthRequest = 240d,
+    			IsOpaque = true
+    		};
+    		mapImage.SetBinding(Image.SourceProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.CurrentImageSource)));
+    		var stack = new VerticalStackLayout { Spacing = 4d };
+    		stack.Add(mapImage);
+    		stack.Add(this.CreateIconRow("map_w_64.png", nameof(PELTAVIATalkViewItemViewModel.MapTitle), nameof(PELTAVIATalkViewItemViewModel.MapAddress)));
+    		return this.CreateTalkBubble(stack);
+    	}
+
+    	private object LoadAudioDataTemplate() => this.CreateTalkBubble(this.CreateIconRow("play_w_64.png", nameof(PELTAVIATalkViewItemViewModel.ChatMessageText), null));
+
+    	/// <summary>
+    	/// The message text; its size follows the "FontSize" entry the dictionary renews when the
+    	/// creative mode changes.
+    	/// </summary>
+    	private Label CreateMessageLabel()
+    	{
+    		var label = new Label
+    		{
+    			FontSize = 14d,
+    			LineBreakMode = LineBreakMode.WordWrap,
+    			TextColor = Colors.Black
+    		};
+    		label.SetDynamicResource(Label.FontSizeProperty, nameof(PELTAVIATalkViewItemViewModel.FontSize));
+    		label.SetBinding(Label.TextProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.ChatMessageText)));
+    		return label;
+    	}
+
+    	/// <summary>
+    	/// An icon beside a title line and, when a second path is given, a smaller line under it.
+    	/// </summary>
+    	private Grid CreateIconRow(string icon, string titlePath, string subTitlePath)
+    	{
+    		var grid = new Grid { ColumnSpacing = 8d };
+    		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+    		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+    		grid.Add(new Image
+    		{
+    			Aspect = Aspect.AspectFit,
+    			HeightRequest = 32d,
+    			WidthRequest = 32d,
+    			Source = ImageSource.FromFile(icon),
+    			VerticalOptions = LayoutOptions.Center
+    		});
+    		var textStack = new VerticalStackLayout { VerticalOptions = LayoutOptions.Center };
+    		var titleLabel = new Label
+    		{
+    			FontSize = 14d,
+    			FontAttributes = FontAttributes.Bold,
+    			LineBreakMode = LineBreakMode.MiddleTruncation,
+    			TextColor = Colors.Black
+    		};
+    		titleLabel.SetBinding(Label.TextProperty, new Binding(titlePath));
+    		textStack.Add(titleLabel);
+    		if (subTitlePath != null)
+    		{
+    			var subTitleLabel = new Label
+    			{
+    				FontSize = 12d,
+    				LineBreakMode = LineBreakMode.TailTruncation,
+    				TextColor = Colors.DarkGray
+    			};
+    			subTitleLabel.SetBinding(Label.TextProperty, new Binding(subTitlePath));
+    			textStack.Add(subTitleLabel);
+    		}
+    		Grid.SetColumn(textStack, 1);
+    		grid.Add(textStack);
+    		return grid;
+    	}
+
+    	/// <summary>
+    	/// The bubble every message shares: the sender's picture and name for a peer's message, the
+    	/// content on the item's colour, the time under it. A tap and a long press both send
+    	/// ChatItemCommand, with the item's menu or long-press parameter.
+    	/// </summary>
+    	private object CreateTalkBubble(View content)
+    	{
+    		var rootGrid = new Grid { HorizontalOptions = LayoutOptions.Fill };
+    		var containerGrid = new Grid
+    		{
+    			Padding = new Microsoft.Maui.Thickness(4d),
+    			ColumnSpacing = 6d,
+    			MaximumWidthRequest = (double)this["RensaTixItemMaxiWidth"],
+    			VerticalOptions = LayoutOptions.Fill
+    		};
+    		containerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+    		containerGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+    		containerGrid.SetBinding(View.MarginProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.CurrentMargin)));
+    		containerGrid.SetBinding(View.HorizontalOptionsProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.HorMode)));
+    		containerGrid.SetBinding(VisualElement.IsVisibleProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.MakeVisible)));
+
+    		var loadedBehavior = new EventToCommandBehavior { EventName = "Loaded" };
+    		loadedBehavior.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: containerGrid));
+    		loadedBehavior.SetBinding(EventToCommandBehavior.CommandProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.LoadedCommand)));
+    		containerGrid.Behaviors.Add(loadedBehavior);
+
+    		var avatarImage = new Image
+    		{
+    			Aspect = Aspect.AspectFill,
+    			HeightRequest = 32d,
+    			WidthRequest = 32d,
+    			VerticalOptions = LayoutOptions.Start
+    		};
+    		avatarImage.SetBinding(Image.SourceProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.UserTImage)));
+    		avatarImage.SetBinding(VisualElement.IsVisibleProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.IsPeer)));
+    		containerGrid.Add(avatarImage);
+
+    		var messageStack = new VerticalStackLayout { Spacing = 2d };
+    		messageStack.SetBinding(View.HorizontalOptionsProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.HorMode)));
+    		Grid.SetColumn(messageStack, 1);
+
+    		var userNameLabel = new Label { Style = (Style)this["ChatUserNameLabel"] };
+    		userNameLabel.SetBinding(Label.TextProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.UserName)));
+    		userNameLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.IsPeer)));
+    		messageStack.Add(userNameLabel);
+
+    		var bubbleBorder = new Border
+    		{
+    			Padding = new Microsoft.Maui.Thickness(12d, 8d),
+    			StrokeThickness = 0d,
+    			StrokeShape = new RoundRectangle { CornerRadius = new Microsoft.Maui.CornerRadius(12d) },
+    			Content = content
+    		};
+    		bubbleBorder.SetBinding(VisualElement.BackgroundColorProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.TalkBackgroundColor)));
+    		var touchBehavior = new TouchBehavior { LongPressDuration = 1000 };
+    		touchBehavior.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: containerGrid));
+    		touchBehavior.SetBinding(TouchBehavior.CommandProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.ChatItemCommand)));
+    		touchBehavior.SetBinding(TouchBehavior.CommandParameterProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.MenuCommandParamData)));
+    		touchBehavior.SetBinding(TouchBehavior.LongPressCommandProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.ChatItemCommand)));
+    		touchBehavior.SetBinding(TouchBehavior.LongPressCommandParameterProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.LongPressMenuCommandParamData)));
+    		bubbleBorder.Behaviors.Add(touchBehavior);
+    		messageStack.Add(bubbleBorder);
+
+    		var timeLabel = new Label { Style = (Style)this["ChatTimestampLabel"] };
+    		timeLabel.SetBinding(Label.TextProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.EventTimeStamp)));
+    		timeLabel.SetBinding(View.HorizontalOptionsProperty, new Binding(nameof(PELTAVIATalkViewItemViewModel.HorMode)));
+    		messageStack.Add(timeLabel);
+
+    		containerGrid.Add(messageStack);
+    		rootGrid.Add(containerGrid);
+    		return rootGrid;
+    	}
+
+    	/// <summary>
+    	/// The media card's loader takes its resources from the dictionary that builds it.
+    	/// </summary>
+    	private sealed partial class TalkItemTemplate
+    	{
+    		internal object root;
     	}
 
     	private Style CreateChatLabelStyle(double fontSize, string lightColorKey, string darkColorKey)
