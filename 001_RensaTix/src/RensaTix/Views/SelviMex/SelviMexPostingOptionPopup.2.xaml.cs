@@ -18,6 +18,8 @@ public partial class SelviMexPostingOptionPopup : CommunityToolkit.Maui.Views.Po
     private Grid dateTimePicker;
     private SfDateTimePicker picker;
     private SfBusyIndicator busyindicator;
+    private Editor TextEdit;
+    private IndicatorView PagerIndicator;
 
 //    public SelviMexPostingOptionPopup()
 //    {
@@ -47,6 +49,8 @@ public partial class SelviMexPostingOptionPopup : CommunityToolkit.Maui.Views.Po
     [MemberNotNull(nameof(busyindicator))]
     private void InitializeComponent()
     {
+        TextEdit = new Editor { StyleId = "TextEdit" };
+        PagerIndicator = new IndicatorView { StyleId = "PagerIndicator", Opacity = 0 };
         var resources = new ResourceDictionary();
         resources.MergedDictionaries.Add(new SelviMexDictionary());
         resources.Add("InvertedBoolConverter", new InvertedBoolConverter());

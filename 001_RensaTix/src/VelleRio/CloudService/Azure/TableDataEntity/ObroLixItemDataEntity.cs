@@ -1,6 +1,7 @@
 using System;
 using Azure;
 using Azure.Data.Tables;
+using System.Runtime.Serialization;
 
 
 namespace VelleRio.CloudService.Azure.TableDataEntity
@@ -44,6 +45,9 @@ namespace VelleRio.CloudService.Azure.TableDataEntity
 
         public string Title { get; set; }
         public string Description { get; set; }
+
+        [IgnoreDataMember]
+        public ObroLixItemContents Contents { get; set; }
         public string CoverImage { get; set; }
 
 
@@ -78,5 +82,14 @@ namespace VelleRio.CloudService.Azure.TableDataEntity
         public DateTimeOffset? SCStreamingEndTimeStamp { get; set; }
 
 
+    }
+
+    /// <summary>
+    /// The item's text body: styled (HTML) text and its plain form.
+    /// </summary>
+    public class ObroLixItemContents
+    {
+        public string StyledHtmlText { get; set; }
+        public string PlainText { get; set; }
     }
 }
