@@ -12,7 +12,7 @@ using Android.Content.PM;
 
 namespace RensaTix.Views.SelviMex
 {
-    [XamlFilePath("Views/SelviMex/SelviMexResourceDictionary.xaml")]
+    // [XamlFilePath("Views/SelviMex/SelviMexResourceDictionary.xaml")] -- the XAML compiler adds this attribute for SelviMexResourceDictionary.xaml
     public partial class SelviMexResourceDictionary : ResourceDictionary
     {
     }
