@@ -84,4 +84,54 @@ public class PdfViewerTests
         Assert.Null(manager.LoadedDocument);
         Assert.Equal(0, manager.PageCount);
     }
+
+    [Fact]
+    public void TheViewerControlShowsTheDocumentsPageCount()
+    {
+        // The control runs on a thread of its own that stands for the UI thread (no test synchronization context).
+        var pages = Task.Run(() =>
+        {
+            Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(new UiThreadDispatcherProvider());
+            var viewer = new CalvaRo();
+            _ = new Window(new ContentPage { Content = viewer });
+            viewer.LoadDocument(new MemoryStream(TwoPagePdf()));
+            return viewer.PageCount;
+        });
+
+        Assert.True(pages.Wait(TimeSpan.FromSeconds(60)));
+        Assert.Equal(2, pages.Result);
+    }
+
+    sealed class UiThreadDispatcherProvider : Microsoft.Maui.Dispatching.IDispatcherProvider
+    {
+        readonly UiThreadDispatcher dispatcher = new();
+
+        public Microsoft.Maui.Dispatching.IDispatcher GetForCurrentThread() => this.dispatcher;
+    }
+
+    /// <summary>Work dispatched on the thread that made it runs at once; from other threads, on the thread pool.</summary>
+    sealed class UiThreadDispatcher : Microsoft.Maui.Dispatching.IDispatcher
+    {
+        readonly int uiThread = Environment.CurrentManagedThreadId;
+
+        public bool IsDispatchRequired => Environment.CurrentManagedThreadId != this.uiThread;
+
+        public bool Dispatch(Action action)
+        {
+            if (this.IsDispatchRequired)
+            {
+                Task.Run(action);
+            }
+            else
+            {
+                action();
+            }
+
+            return true;
+        }
+
+        public bool DispatchDelayed(TimeSpan delay, Action action) => this.Dispatch(action);
+
+        public Microsoft.Maui.Dispatching.IDispatcherTimer CreateTimer() => throw new NotSupportedException();
+    }
 }
