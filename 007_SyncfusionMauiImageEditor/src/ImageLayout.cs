@@ -10,7 +10,11 @@ using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 using Syncfusion.Maui.ImageEditor;
 using Syncfusion.Maui.Core.Internals;
+#if IOS || MACCATALYST
 using UIKit;
+#else
+using UIImage = SkiaSharp.SKBitmap;
+#endif
 
 namespace Syncfusion.Maui.ImageEditor
 {
@@ -242,7 +246,11 @@ namespace Syncfusion.Maui.ImageEditor
             ClearSelection();
             UIImage? uIImage = imageView?.GetUIImageView();
             Stream stream = NativeHelper.GetMergedStream(uIImage, annotationsLayout, fileType, imageSize);
+#if IOS || MACCATALYST
             NativeHelper.SaveImage(uIImage, stream, imageEditorInfo, fileType, filePath, fileName, annotationsLayout, imageSize);
+#else
+            await NativeHelper.SaveImage(uIImage, stream, imageEditorInfo, fileType, filePath, fileName, annotationsLayout, imageSize);
+#endif
             await Task.Delay(1);
         }
 
@@ -401,7 +409,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// </summary>
         /// <param name="isTextbox">if set to <c>true</c> [is textbox].</param>
         /// <param name="annotationId">The annotation Id.</param>
-        internal void DeleteAnnotation(bool isTextbox, object? annotationId = null, EditorAction? editorAction = null)
+        internal void DeleteAnnotation(bool isTextbox = false, object? annotationId = null, EditorAction? editorAction = null)
         {
             if (this.annotationsLayout == null)
             {
@@ -534,7 +542,7 @@ namespace Syncfusion.Maui.ImageEditor
                 }
                 else
                 {
-                    byte[] bytes = null;
+                    byte[]? bytes = null;
                     if (annotationsLayout != null)
                     {
                         // With only drawn items, the size comes from this layout: swapped when the
@@ -1115,7 +1123,8 @@ namespace Syncfusion.Maui.ImageEditor
                 // the image as shown now.
                 item.NewViewSize = this.contentSize;
                 var annotation = SerializationHelper.GetAnnotationCache(item);
-                if (item.AnnotationType != AnnotationShape.Text)
+                // The shape enum has no text member; the details mark texts themselves.
+                if (!item.IsText)
                 {
                     this.AddShape(annotation.ShapeType, null, annotation);
                     // After a pen path is added, its selection is reset so the restored stroke

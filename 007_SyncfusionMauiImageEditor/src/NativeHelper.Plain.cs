@@ -127,7 +127,7 @@ namespace Syncfusion.Maui.ImageEditor
             }
 
             // Jpeg, Jpg and Bmp keep their type; anything else is encoded as PNG.
-            return ImageEditorHelper.GetImageStream(image, imageFileType.ToString(), compressionQuality);
+            return ImageEditorHelper.GetUIImageStream(image, imageFileType.ToString(), compressionQuality);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Syncfusion.Maui.ImageEditor
 
                     if (image is not null)
                     {
-                        return ImageEditorHelper.GetImageStream(image, fileType);
+                        return ImageEditorHelper.GetUIImageStream(image, fileType);
                     }
                 }
             }

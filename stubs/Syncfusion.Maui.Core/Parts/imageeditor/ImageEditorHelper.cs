@@ -37,7 +37,7 @@ namespace Syncfusion.Maui.Core.Internals
         /// <summary>
         /// Encodes the bitmap in the given file type (Png, Jpeg, Jpg, Bmp).
         /// </summary>
-        internal static Stream GetImageStream(SKBitmap image, string fileType, float compressionQuality = -1)
+        internal static Stream GetUIImageStream(SKBitmap image, string fileType, float compressionQuality = -1)
         {
             if (image == null)
             {

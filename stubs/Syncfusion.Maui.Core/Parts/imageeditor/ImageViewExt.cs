@@ -60,7 +60,7 @@ namespace Syncfusion.Maui.Core.Internals
         /// <summary>
         /// The edited image: the pixels with every rotation and flip applied.
         /// </summary>
-        internal SKBitmap GetNativeImage()
+        internal SKBitmap GetUIImageView()
         {
             var image = this.bitmap;
             foreach (var step in this.transforms)
@@ -139,7 +139,7 @@ namespace Syncfusion.Maui.Core.Internals
 
             var current = this.bitmap;
             this.bitmap = startImage;
-            var before = this.GetNativeImage();
+            var before = this.GetUIImageView();
             this.bitmap = current;
             return before;
         }
@@ -150,7 +150,7 @@ namespace Syncfusion.Maui.Core.Internals
         /// </summary>
         internal ImageSource GetCroppedImageSource(View annotationsLayout, Rect rect, string cropType, string fileType)
         {
-            var image = this.GetNativeImage();
+            var image = this.GetUIImageView();
             if (image == null)
             {
                 return null;
@@ -170,14 +170,14 @@ namespace Syncfusion.Maui.Core.Internals
                 return null;
             }
 
-            using var stream = ImageEditorHelper.GetImageStream(cropped, cropType is "Circle" or "Ellipse" ? "png" : fileType);
+            using var stream = ImageEditorHelper.GetUIImageStream(cropped, cropType is "Circle" or "Ellipse" ? "png" : fileType);
             byte[] bytes = ImageEditorHelper.GetImageStreamAsBytes(stream);
             return ImageSource.FromStream(() => new MemoryStream(bytes));
         }
 
         void ShowPixels()
         {
-            using var stream = ImageEditorHelper.GetImageStream(this.bitmap, "png");
+            using var stream = ImageEditorHelper.GetUIImageStream(this.bitmap, "png");
             byte[] bytes = ImageEditorHelper.GetImageStreamAsBytes(stream);
             this.isSettingSource = true;
             this.Source = bytes == null ? null : ImageSource.FromStream(() => new MemoryStream(bytes));
