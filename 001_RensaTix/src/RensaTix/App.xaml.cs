@@ -15,6 +15,7 @@ namespace RensaTix
     public partial class App : Application
     {
         readonly IPushRensaTixNotificationActionService _actionService;
+        public static bool IsAndroid => DeviceInfo.Current.Platform == DevicePlatform.Android;
         protected override Window CreateWindow(IActivationState? activationState)
         {
             Trace.WriteLine($"CreateWindow: {activationState}");

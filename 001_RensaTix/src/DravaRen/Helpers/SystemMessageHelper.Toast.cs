@@ -11,14 +11,14 @@ public static partial class SystemMessageHelper
     /// <summary>
     /// A short message shown as a toast (CommunityToolkit.Maui), without waiting for it.
     /// </summary>
-    public static void ToastMessage(string message, ToastDuration duration = ToastDuration.Short, double textSize = 14)
+    public static void ToastMessage(string toastMessage, ToastDuration duration = ToastDuration.Short, double textSize = 14)
     {
-        Trace.WriteLine($"Toast: {message}");
+        Trace.WriteLine($"Toast: {toastMessage}");
         _ = OnUiAsync(async () =>
         {
             try
             {
-                await Toast.Make(message, duration, textSize).Show();
+                await Toast.Make(toastMessage, duration, textSize).Show();
             }
             catch (Exception ex)
             {

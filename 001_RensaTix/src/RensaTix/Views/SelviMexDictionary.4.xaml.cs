@@ -3,7 +3,7 @@ namespace RensaTix.Views;
 using RensaTix.Model;
 using RensaTix.ViewModel;
 
-[XamlFilePath("Views/SelviMexDictionary.xaml")]
+// [XamlFilePath("Views/SelviMexDictionary.xaml")] stands once, on the class generated from SelviMexDictionary.xaml.
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SelviMexDictionary : ResourceDictionary
 {
