@@ -1,6 +1,7 @@
 // Stand-in for the platform's part in starting a MAUI app: it installs the UI-thread dispatcher and the
 // Essentials services through Essentials' own SetDefault/SetCurrent hooks, then has the app build itself
 // (MauiProgram.CreateMauiApp), create its window (App.CreateWindow) and start it (Created/Activated).
+using System.Diagnostics;
 using System.Reflection;
 using Microsoft.Maui.Dispatching;
 
@@ -25,6 +26,9 @@ public sealed class HostPlatform : IPlatformApplication
     /// </summary>
     public void InstallServices()
     {
+        // The app's trace output goes where a phone's device log would: here, standard error.
+        Trace.Listeners.Add(new TextWriterTraceListener(Console.Error) { TraceOutputOptions = TraceOptions.None });
+        Trace.AutoFlush = true;
         DispatcherProvider.SetCurrent(Dispatcher);
         SetHook(typeof(MainThread), "SetCustomImplementation",
             (Func<bool>)(() => !Dispatcher.IsDispatchRequired), (Action<Action>)(action => Dispatcher.Dispatch(action)));
