@@ -50,7 +50,11 @@ public sealed class HostPlatform : IPlatformApplication
         Services = mauiApp.Services;
         IPlatformApplication.Current = this;
         Application = Services.GetRequiredService<IApplication>();
-        Window = (Window)Application.CreateWindow(new ActivationState(new MauiContext(Services)));
+        var context = new MauiContext(Services);
+        Window = (Window)Application.CreateWindow(new ActivationState(context));
+        var handler = new HostWindowHandler();
+        handler.SetMauiContext(context);
+        Window.Handler = handler;
         ((IWindow)Window).Created();
         ((IWindow)Window).Activated();
         return Window;
