@@ -29,7 +29,7 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
     [ObservableProperty]
     private string _descriptionText;
 
-    /// <summary>"ObroLix" or "SelviMex": what the caller searches for.</summary>
+    /// <summary>"ObroLix" or "SelviMex": what the caller searches for (objets, or stories by objet code or title).</summary>
     public string SearchKind { get; }
 
     public ObservableCollection<ObroLixViewModel> ObroLixSearchResultItems { get; } = new();
@@ -79,6 +79,26 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
         {
             ObroLixSearchResultItems.Clear();
             CurrentObroLixSearchResultItemViewModel = null;
+            if (SearchKind == "SelviMex")
+            {
+                var story = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.ObroLixCode == text)
+                            ?? await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.TitleText == text);
+                if (story != null)
+                {
+                    ObroLixSearchResultItems.Add(new ObroLixViewModel
+                    {
+                        SelviMexEntity = story,
+                        Guid = story.RowKey,
+                        TitleText = story.TitleText,
+                        DescriptionText = story.AbstractText,
+                        ObroLixCode = story.ObroLixCode,
+                        ObroLixClassCode = story.ObroLixClassCode,
+                        CommandParam = new CommandParamData() { Guid = story.RowKey, CommandParam = "Select" },
+                        Command = SelectResultCommand
+                    });
+                }
+                return;
+            }
             var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.ObroLixCode == text)
                          ?? await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.ObjetName == text);
             if (entity != null)

@@ -36,6 +36,31 @@ public partial class SelviMexSettingPopup : Popup<bool>
     }
 
     /// <summary>
+    /// The popup over its view model; it closes when the view model sends "Save" (true) or
+    /// "ExitPage" (false) on its own channel.
+    /// </summary>
+    public SelviMexSettingPopup(RensaTix.ViewModel.SelviMexSettingViewModel viewmodel) : this()
+    {
+        BindingContext = viewmodel;
+        Opened += (s, e) =>
+        {
+            CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(this);
+            CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Register<SelviMexSettingPopup, ViewActionMessage, string>(this, viewmodel.GetHashCode().ToString(), async (r, m) =>
+            {
+                try
+                {
+                    await CloseAsync(m.Value.CommandParam == "Save", new CancellationTokenSource(TimeSpan.FromSeconds(5)).Token);
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Trace.WriteLine(ex.Message + ex.InnerException?.Message + " " + ex.StackTrace);
+                }
+            });
+        };
+        Closed += (s, e) => CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(this);
+    }
+
+    /// <summary>
     /// Resources must be assigned before any Create* method runs. Those methods call FindResource
     /// while building controls, and an empty dictionary at that point would give null converters
     /// and styles.
