@@ -13,6 +13,7 @@ namespace RensaTix
         public string? CommandOption { get; set; }
         public string? CommandParam { get; set; }
         public object? Data { get; set; }
+        public object? CopyData { get; set; }
     }
     /// <summary>
     /// Messenger message whose Value is the MessageData it was constructed with.

@@ -40,7 +40,8 @@ public partial class ObroLixSocialFeedManager : ContentPage
         progressLabel.SetBinding(Label.TextProperty, static (SelviMexContentEditorViewModel vm) => vm.ProgressText);
 
         var navigateButton = new Button();
-        navigateButton.SetBinding(Button.CommandProperty, static (SelviMexContentEditorViewModel vm) => vm.NavigateCommand);
+        // By name: the command is generated ([RelayCommand]), which the typed-binding generator cannot see.
+        navigateButton.SetBinding(Button.CommandProperty, nameof(SelviMexContentEditorViewModel.NavigateCommand));
 
         return new VerticalStackLayout
         {

@@ -315,11 +315,8 @@ namespace RensaTix.ViewModel
                                                     CurrentFormattedText.TextColor = textcolor;
                                                     CurrentFormattedText.TextFontSize = fontsize;
                                                     CurrentFormattedText.TitleText = text_text;
-                                                    // The second assignment overwrites the first, so
-                                                    // EnableTitleText ends up following only whether a
-                                                    // tag is present.
                                                     CurrentFormattedText.EnableTitleText = !string.IsNullOrEmpty(text_text);
-                                                    CurrentFormattedText.EnableTitleText = !string.IsNullOrEmpty(tag_text);
+                                                    CurrentFormattedText.EnableTagText = !string.IsNullOrEmpty(tag_text);
                                                     CurrentFormattedText.TagText = tag_text;
 
                                                     // The italic line overwrites the bold result, so a

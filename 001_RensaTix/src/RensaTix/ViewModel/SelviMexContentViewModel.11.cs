@@ -39,7 +39,7 @@ namespace RensaTix.ViewModel
                         SelviMexContentViewItemViewModel feedItem = this.SelviMexContentItems.FirstOrDefault(item => item.Guid == param.Guid);
                         if(feedItem != null)
                         {
-                            PELTAVIASocialFeedDataItemViewModel selectedFeed = feedItem.PELTAVIASocialFeedDataItemList.FirstOrDefault(f => f.Data.Guid == param.SelectedData.Guid);
+                            PELTAVIASocialFeedDataItemViewModel selectedFeed = feedItem.PELTAVIASocialFeedDataItemList.FirstOrDefault(f => f.Data.Guid == (param.SelectedData as DataItem)?.Guid);
                             if (selectedFeed != null)
                             {
                                 switch (selectedFeed.Kind)
@@ -110,11 +110,11 @@ namespace RensaTix.ViewModel
                                                         SelviMexDataEntity selvimexentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == peltaviaWikiGuid);
                                                         if (selvimexentity != null)
                                                         {
-                                                            // The read event is discarded with "_ =" and not
-                                                            // awaited. Navigation therefore does not wait on the
+                                                            // The read event is sent without awaiting (async
+                                                            // void). Navigation therefore does not wait on the
                                                             // web API, and its result or failure is never
                                                             // observed here.
-                                                            _= PELTAVIAPlatformWebApiHelper.SendObroLixObservationEventWitoutAwait("SelviMexReadEvent", selvimexentity?.RowKey, selvimexentity?.RowKey, GlobalParameters.Instance.UserEntity?.RowKey);
+                                                            PELTAVIAPlatformWebApiHelper.SendObroLixObservationEventWitoutAwait("SelviMexReadEvent", selvimexentity?.RowKey, selvimexentity?.RowKey, GlobalParameters.Instance.UserEntity?.RowKey);
                                                             // Local reading history is keyed by
                                                             // "Block.EntityGuid". A book already in the list
                                                             // only gets its LastAccessDate refreshed and keeps
@@ -590,7 +590,7 @@ namespace RensaTix.ViewModel
                                                                 var cbook = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == selected.Guid);
                                                                 if (cbook != null)
                                                                 {
-                                                                    _ = PELTAVIAPlatformWebApiHelper.SendObroLixObservationEventWitoutAwait("SelviMexReadEvent", cbook?.RowKey, cbook?.RowKey, GlobalParameters.Instance.UserEntity?.RowKey);
+                                                                    PELTAVIAPlatformWebApiHelper.SendObroLixObservationEventWitoutAwait("SelviMexReadEvent", cbook?.RowKey, cbook?.RowKey, GlobalParameters.Instance.UserEntity?.RowKey);
                                                                     // No Param or Option is set, unlike the feed-link
                                                                     // path, so the viewer gets no back route from here.
                                                                     ShellShareData shareData = new()

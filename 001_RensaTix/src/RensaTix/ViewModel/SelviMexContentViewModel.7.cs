@@ -555,7 +555,7 @@ namespace RensaTix.ViewModel
                 try
                 {
                     IsBusy = true;
-                    await UpdateSelviMexContent(entity, updatetoc);
+                    await UpdateProtoSelviMexContents(entity, updatetoc);
                     // In editor mode the button offers reading, otherwise editing. HasEditingTool
                     // is only ever set to true here, never cleared.
                     if (IsEditorMode)

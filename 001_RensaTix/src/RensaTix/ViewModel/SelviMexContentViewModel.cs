@@ -120,8 +120,10 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     bool _restoreScrollPending;
     double _scrollTopToRestore;
     
+#if RENSATIX_CHAT_IN // TEMP (content): SelviMexChatManagerPopup/RensaTixChatViewModel (chat area) are not in the build yet; delete this #if/#endif pair when they are
     private SelviMexChatManagerPopup? _selviMexChatManagerPopupPopup;
     private SelviMexChatManagerPopup? _selviMexEditChatManagerPopupPopup;
+#endif
 
     private bool _isDataLoaded;
 
@@ -139,7 +141,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
             try
             {
                 RensaTixPage.IsGoingBack = true;
-                MessagingCenter.Send(this, "GotoInteraction");
+                WeakReferenceMessenger.Default.Send(new MessageData() { Command = "GotoInteraction" }, "SystemUIEvents");
                 await Task.Delay(100);
                 await RensaTixPage.ShellNavigationController.GoBack();
             }
@@ -252,10 +254,12 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                                 _isEditorMode = false;
                                             }
 
+#if RENSATIX_CHAT_IN // TEMP (content): SelviMexChatManagerPopup/RensaTixChatViewModel (chat area) are not in the build yet; delete this #if/#endif pair when they are
                                             (_selviMexChatManagerPopupPopup?.BindingContext as RensaTixChatViewModel)?.Dispose();
                                             _selviMexChatManagerPopupPopup = null;
                                             (_selviMexEditChatManagerPopupPopup?.BindingContext as RensaTixChatViewModel)?.Dispose();
                                             _selviMexEditChatManagerPopupPopup = null;
+#endif
                                             
                                             _currentSelviMexDataEntity = entity;
                                             // Clearing the content and the saved copy forces the
@@ -318,11 +322,13 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
             WeakReferenceMessenger.Default.UnregisterAll(spinningWheel);
             WeakReferenceMessenger.Default.UnregisterAll(this);
             
+#if RENSATIX_CHAT_IN // TEMP (content): SelviMexChatManagerPopup/RensaTixChatViewModel (chat area) are not in the build yet; delete this #if/#endif pair when they are
             _selviMexChatManagerPopupPopup?.ReleaseManagedResources();
             _selviMexChatManagerPopupPopup = null;
             
             _selviMexEditChatManagerPopupPopup?.ReleaseManagedResources();
             _selviMexEditChatManagerPopupPopup = null;
+#endif
             
             // Views in ItemCollection own their view models through BindingContext, so each
             // disposable context is disposed before the views are dropped.
@@ -675,7 +681,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
         var tocItem = e.AddedItems.FirstOrDefault() as TableofContentItem;
         if (tocItem != null)
         {
-            await ProcessToCSelection(tocItem);
+            await SelviMexTOCTreeView_ItemTappedAtionAsync(tocItem);
             IsToCOpen = false;
         }
     }
@@ -1016,7 +1022,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
         {
             if (CurrentSelviMexContent == null)
             {
-                await DataManager.DataManagerSemaphore.WaitAsync();
+                // The semaphore is already held (taken above, released at the end).
                 try
                 {
                     // Content that is not in memory is read from the local JSON file first, then
@@ -1038,10 +1044,6 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                 catch (Exception err)
                 {
                     LogHelper.CreateLogWithException("Error", GetType().Name, err);
-                }
-                finally
-                {
-                    DataManager.DataManagerSemaphore.Release();
                 }
             }
 
