@@ -28,11 +28,11 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
             {
                 await Task.Delay(100);
                 // Agent records are partitioned by the owning object's RowKey.
-                GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixAgentRobotDataEntity>(e => e.PartitionKey == GlobalParameters.Instance.ObroLixEntity.RowKey);
+                GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixAgentRobotDataEntity>(e => e.PartitionKey == GlobalParameters.Instance.ObroLixEntity.RowKey);
 
                 GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity.DesktopPlatformStatus = "Active";
                 GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity.LastDesktopAccessTimeStamp = DateTimeOffset.UtcNow;
-                await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity);
+                await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity);
             }
         }
     }

@@ -10,6 +10,7 @@ using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Extensions;
 using RensaTix.Views.Common;
 using CommunityToolkit.Maui.Core;
+using CommunityToolkit.Maui.Views;
 using RensaTix.Models;
 using System.Threading.Channels;
 using Microsoft.Maui.Controls;
@@ -75,7 +76,7 @@ namespace RensaTix.ViewModel
 
                         ShellNavigationQueryParameters shellNavigationQueryParameters = new ShellNavigationQueryParameters
                         {
-                            { nameof(ShellShareData.CurrentShellShareData), currentshareData }
+                            { "CurrentShellShareData", currentshareData }
                         };
 
                         // The absolute route "//" resets the stack to the MainTab route instead of
@@ -282,7 +283,7 @@ namespace RensaTix.ViewModel
                     }
 
                     // After leaving or deleting, any open Shell item showing this room is closed.
-                    // The match is on the view model's entity RowKey equal to the room RowKey, and
+                    // The match is on the view model's entity RowKey equal to the room's objet or story RowKey, and
                     // only the first match is removed. RensaTix rooms have no separate view to
                     // close.
                     switch (matchItemViewModel.Kind) 
@@ -298,7 +299,7 @@ namespace RensaTix.ViewModel
                                     e => 
                                     e is ObroLixSplitView viewT
                                     && viewT.ViewModel is RensaTixObjetViewModel viewModel
-                                    && viewModel.ObroLixEntity.RowKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey
+                                    && viewModel.ObroLixEntity.RowKey == matchItemViewModel.CurrentObroLixDataEntity.RowKey
                                     );
                                 if (viewItemToRemove != null) Shell.Current.Items.Remove(viewItemToRemove);
                              }
@@ -309,7 +310,7 @@ namespace RensaTix.ViewModel
                                     e =>
                                     e is SelviMexEditView viewT
                                     && viewT.ViewModel is SelviMexEditViewModel viewModel
-                                    && viewModel.SelviMexEditEntity.RowKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey
+                                    && viewModel.SelviMexEditEntity.RowKey == matchItemViewModel.CurrentSelviMexDataEntity.RowKey
                                     );
                                 if (viewItemToRemove != null) Shell.Current.Items.Remove(viewItemToRemove);
                             }
@@ -320,7 +321,7 @@ namespace RensaTix.ViewModel
                                     e => 
                                     e is SelviMexEditReadView viewT
                                     && viewT.ViewModel is SelviMexEditViewModel viewModel
-                                    && viewModel.SelviMexEditEntity.RowKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey
+                                    && viewModel.SelviMexEditEntity.RowKey == matchItemViewModel.CurrentSelviMexDataEntity.RowKey
                                     );
                                 if (viewItemToRemove != null) Shell.Current.Items.Remove(viewItemToRemove);
                              }
@@ -385,7 +386,7 @@ namespace RensaTix.ViewModel
                                 // CurrentLevel 30 with Capacity 120 gives 25. Both are cast to
                                 // double, so a Capacity of 0 gives Infinity or NaN instead of
                                 // throwing.
-                                this.PELTAVIAFuelGauge = (double)entity.CurrentLevel / (double)entity.Capacity * 100;
+                                this.PeltaViaFuelGauge = (double)entity.CurrentLevel / (double)entity.Capacity * 100;
                             }
                         }
                     }
@@ -402,7 +403,7 @@ namespace RensaTix.ViewModel
 
                         ShellNavigationQueryParameters shellNavigationQueryParameters = new ShellNavigationQueryParameters
                         {
-                            { nameof(ShellShareData.CurrentShellShareData), currentshareData }
+                            { "CurrentShellShareData", currentshareData }
                         };
 
                         await Shell.Current.GoToAsync("//RensaTix", true, shellNavigationQueryParameters);
@@ -420,7 +421,7 @@ namespace RensaTix.ViewModel
 
                         ShellNavigationQueryParameters shellNavigationQueryParameters = new ShellNavigationQueryParameters
                         {
-                            { nameof(ShellShareData.CurrentShellShareData), currentshareData }
+                            { "CurrentShellShareData", currentshareData }
                         };
 
                         await Shell.Current.GoToAsync("//RensaTix", true, shellNavigationQueryParameters);

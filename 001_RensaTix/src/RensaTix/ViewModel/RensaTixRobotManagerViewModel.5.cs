@@ -77,9 +77,9 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
 
                     // Only these columns are requested for the owner lookup below, which keeps
                     // each per-row query small. Any other owner field read later will be unset.
-                    var objectArray = new string[] { nameof(ObroLixChatUserDataEntity.RowKey), nameof(ObroLixChatUserDataEntity.PartitionKey),
-                        nameof(ObroLixChatUserDataEntity.UserName), nameof(ObroLixChatUserDataEntity.UserPhotoThumbnail),
-                        nameof(ObroLixChatUserDataEntity.UserID), nameof(ObroLixChatUserDataEntity.ObroLixCode) };
+                    var objectArray = new string[] { nameof(PELTAVIAPlatformUserSignInItemEntity.RowKey), nameof(PELTAVIAPlatformUserSignInItemEntity.PartitionKey),
+                        nameof(PELTAVIAPlatformUserSignInItemEntity.UserName), nameof(PELTAVIAPlatformUserSignInItemEntity.UserPhotoThumbnail),
+                        nameof(PELTAVIAPlatformUserSignInItemEntity.UserID), nameof(PELTAVIAPlatformUserSignInItemEntity.ObroLixCode) };
 
                     // The owner is looked up by the chat's creator guid. It may be null, and every
                     // later use goes through "?.", so an item with a missing owner still gets
@@ -136,7 +136,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                                 // GlobalParameters decides it instead.
                                 var ChattingItemViewModel = new ChattingItemViewModel(obrolixentity);
                                 ChattingItemViewModel.Kind = obrolixchatentity.ObjetKind;
-                                ChattingItemViewModel.Command = ChattingItemCommand;
+                                ChattingItemViewModel.Command = ChattingItemCommandCommand;
                                 ChattingItemViewModel.TitleText = obrolixentity.Title;
                                 ChattingItemViewModel.DescriptionText = obrolixentity.Description;
                                 ChattingItemViewModel.KindText =
@@ -145,7 +145,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                                 ChattingItemViewModel.Date =
                                     DateTimeFormat.SimpleEasyFormat(item.RegisterationDate, DateTimeKind.Local);
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
-                                    obrolixentity.CoverImage, "coverimage", "RensaTixCoverImage");
+                                    obrolixentity.CoverImage, "coverimage", "RensaTixCoverImage", false);
                                 ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);
 
@@ -194,14 +194,14 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                             {
                                 var ChattingItemViewModel = new ChattingItemViewModel(obrolixentity2);
                                 ChattingItemViewModel.Kind = obrolixchatentity.ObjetKind;
-                                ChattingItemViewModel.Command = ChattingItemCommand;
+                                ChattingItemViewModel.Command = ChattingItemCommandCommand;
                                 ChattingItemViewModel.TitleText = obrolixentity2.Title;
                                 ChattingItemViewModel.DescriptionText = obrolixentity2.Description;
                                 ChattingItemViewModel.KindText = "오브제";
                                 ChattingItemViewModel.EntityKind = obrolixchatentity.ObjetKind;
                                 ChattingItemViewModel.Date = DateTimeFormat.SimpleEasyFormat(item.RegisterationDate, DateTimeKind.Local);
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
-                                        obrolixentity2.CoverImage, "coverimage", "ObroLixCoverImage");
+                                        obrolixentity2.CoverImage, "coverimage", "ObroLixCoverImage", false);
 
                                 ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);
@@ -298,14 +298,14 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                             {
                                 var ChattingItemViewModel = new ChattingItemViewModel(selvimexentity3);
                                 ChattingItemViewModel.Kind = obrolixchatentity.ObjetKind;
-                                ChattingItemViewModel.Command = ChattingItemCommand;
+                                ChattingItemViewModel.Command = ChattingItemCommandCommand;
                                 ChattingItemViewModel.TitleText = selvimexentity3.TitleText;
                                 ChattingItemViewModel.DescriptionText = selvimexentity3.AbstractText;
                                 ChattingItemViewModel.KindText = "스토리북 편집";
                                 ChattingItemViewModel.EntityKind = obrolixchatentity.ObjetKind;
                                 ChattingItemViewModel.Date = DateTimeFormat.SimpleEasyFormat(item.RegisterationDate, DateTimeKind.Local);
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer,
-                                        selvimexentity3.CoverImage, "coverimage", null);
+                                        selvimexentity3.CoverImage, "coverimage", null, false);
 
                                 ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);
@@ -344,14 +344,14 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                             {
                                 var ChattingItemViewModel = new ChattingItemViewModel(selvimexentity);
                                 ChattingItemViewModel.Kind = obrolixchatentity.ObjetKind;
-                                ChattingItemViewModel.Command = ChattingItemCommand;
+                                ChattingItemViewModel.Command = ChattingItemCommandCommand;
                                 ChattingItemViewModel.TitleText = selvimexentity.TitleText;
                                 ChattingItemViewModel.DescriptionText = selvimexentity.AbstractText;
                                 ChattingItemViewModel.KindText = "스토리북";
                                 ChattingItemViewModel.EntityKind = obrolixchatentity.ObjetKind;
                                 ChattingItemViewModel.Date = DateTimeFormat.SimpleEasyFormat(item.RegisterationDate, DateTimeKind.Local);
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer,
-                                        selvimexentity.CoverImage, "coverimage", null);
+                                        selvimexentity.CoverImage, "coverimage", null, false);
 
                                 ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);

@@ -1,0 +1,313 @@
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Globalization;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Data;
+using DravaRen.Helpers;
+using LocalizationResourceManager.Maui;
+using Microsoft.Maui.Graphics;
+using RensaTix.Helpers;
+using RensaTix.Views.Common;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+
+namespace RensaTix.ViewModel
+{
+    /// <summary>
+    /// The robot tab: the signed-in user's own RensaTix objet (its robot record, fuel and counts) and
+    /// the list of chat rooms the user belongs to, each with a shell item ("Chat.{key}") to open it.
+    /// The page's one-second timer drives PeriodicProcess, which reloads the list every minute.
+    /// </summary>
+    public partial class RensaTixRobotManagerViewModel
+    {
+        private bool _isLoggedIn;
+        private bool _isLoading;
+        private bool _isfirstloading = true;
+        private ObroLixDataEntity _obrolixentity;
+        private int _periodicTicks;
+
+        /// <summary>Seconds (timer ticks) between two reloads of the chat list.</summary>
+        const int ChattingListReloadTicks = 60;
+
+        public ObservableCollection<ChattingItemViewModel> ChattingItemViewModelList { get; } = new();
+
+        [ObservableProperty] bool isMainViewSimmerActive;
+        [ObservableProperty] int pELTAVIAMessageCount;
+        [ObservableProperty] string pELTAVIAMessageCountText;
+
+        public RensaTixRobotManagerViewModel()
+        {
+            WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
+            {
+                if (m.Command is "LoginComplete" or "SilentLoginComplete")
+                {
+                    _isLoggedIn = true;
+                    LoadRobotSessionAfterLogin();
+                }
+            });
+        }
+
+        public void ApplyQueryAttributes(IDictionary<string, object> query)
+        {
+            if (query != null && query.TryGetValue("CurrentShellShareData", out var value) && value is ShellShareData { Kind: "Command", Param: "Reload" })
+                LoadChattingItems();
+        }
+
+        /// <summary>Called once a second by the page's timer: the chat list is reloaded every minute once signed in.</summary>
+        public void PeriodicProcess()
+        {
+            if (!_isLoggedIn)
+                return;
+            if (++_periodicTicks < ChattingListReloadTicks)
+                return;
+            _periodicTicks = 0;
+            LoadChattingItems();
+        }
+
+        public async void LoadChattingItems() => await LoadChattingItemList();
+
+        /// <summary>
+        /// The user's own RensaTix objet (made on first use) and its fuel record (made full on first
+        /// use); both go to GlobalParameters, and the user's own group is joined.
+        /// </summary>
+        public async Task LoadMyRensaTixConfig()
+        {
+            try
+            {
+                var user = GlobalParameters.Instance.UserEntity;
+                if (user == null)
+                    return;
+                if (_obrolixentity == null)
+                {
+                    _obrolixentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.PartitionKey == user.RowKey && e.Kind == "RensaTix");
+                    if (_obrolixentity == null)
+                    {
+                        _obrolixentity = new ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), user.RowKey)
+                        {
+                            Kind = "RensaTix",
+                            ObroLixClassCode = user.ObroLixClassCode,
+                            ObroLixCode = user.ObroLixCode,
+                            Title = user.UserName + "님의 RensaTix",
+                            Description = user.UserName + "님의 RensaTix입니다.",
+                            AccessControl = "Private",
+                            AccessControlOwner = user.RowKey,
+                        };
+                        await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(_obrolixentity);
+                    }
+                    GlobalParameters.Instance.ObroLixEntity = _obrolixentity;
+                    RensaTixWebPubSubManager.Instance.Connect(user.RowKey);
+                }
+
+                var fuel = await ObroLixServiceManager.Instance.GetObroLixFuelDataEntityAsync(_obrolixentity.RowKey);
+                if (fuel == null)
+                {
+                    fuel = new ObroLixFuelDataEntity(user.RowKey, _obrolixentity.RowKey)
+                    {
+                        Kind = "RensaTix",
+                        Status = "Active",
+                        Capacity = 1000.0,
+                        CurrentLevel = 1000.0,
+                    };
+                    await ObroLixServiceManager.Instance.SaveObroLixFuelDataEntityAsync(fuel);
+                }
+                GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.CreateLogWithException("Error", $"{GetType().Name} LoadMyRensaTixConfig", ex);
+            }
+        }
+
+        /// <summary>The header (the user's name, picture and last visit), the objet's robot and the fuel gauge.</summary>
+        public async Task Update()
+        {
+            var user = GlobalParameters.Instance.UserEntity;
+            if (user == null)
+                return;
+            IamName = user.UserName;
+            IamImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user.RowKey);
+            LastAccessDate = DateTimeFormat.SimpleEasyFormat(user.LastAccessDate, DateTimeKind.Local);
+            _obrolixentity ??= GlobalParameters.Instance.ObroLixEntity;
+            if (_obrolixentity != null)
+                await LoadRensaTixRobot(_obrolixentity);
+            await LoadPELTAVIAFuelInfo();
+        }
+
+        /// <summary>The fuel record of the objet (GlobalParameters, else the store) as a percentage and a "level / capacity" text.</summary>
+        async Task LoadPELTAVIAFuelInfo()
+        {
+            var fuel = GlobalParameters.Instance.ObroLixFuelDataEntity;
+            if (fuel == null && _obrolixentity != null)
+            {
+                fuel = await ObroLixServiceManager.Instance.GetObroLixFuelDataEntityAsync(_obrolixentity.RowKey);
+                GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
+            }
+            if (fuel == null)
+                return;
+            PeltaViaFuelGauge = (double)fuel.CurrentLevel / (double)fuel.Capacity * 100;
+            FuelText = new LocalizedString(() => string.Format(CultureInfo.CurrentCulture, "{0:N0} / {1:N0}", fuel.CurrentLevel, fuel.Capacity));
+        }
+
+        /// <summary>
+        /// Shows the objet (code, names, cover, counts, access) and its agent robot record, which is
+        /// made on first use and kept in GlobalParameters.
+        /// </summary>
+        async Task LoadRensaTixRobot(ObroLixDataEntity entity)
+        {
+            ObroLixCode = entity.ObroLixCode;
+            SelectedObroLixCode = entity.ObroLixCode;
+            ObroLixClassCode = entity.ObroLixClassCode;
+            ObjetNameText = entity.ObjetName;
+            ObjetKindName = entity.Kind;
+            TitleText = entity.Title;
+            DescriptionText = entity.Description;
+            Date = DateTimeFormat.EasyFormat(entity.RegitserationTimeStamp);
+            FollowerText = entity.FollowerCount.ToString(CultureInfo.CurrentCulture);
+            FollowingText = entity.FollowingCount.ToString(CultureInfo.CurrentCulture);
+            AccessControlText = AppUtilityHelper.GetObroLixAccessControl(entity);
+            ObroLixBadgeIcon = entity.CertificationKey == "Certificated" ? "obrolixbadge.png" : "licensed.png";
+            CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
+                string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
+            var user = GlobalParameters.Instance.UserEntity;
+            ObjetOwner = user?.UserName;
+            ObjetOwnerTImage = IamImage;
+
+            var robot = GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity;
+            if (robot == null || robot.PartitionKey != entity.RowKey)
+            {
+                robot = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixAgentRobotDataEntity>(e => e.PartitionKey == entity.RowKey);
+                if (robot == null)
+                {
+                    robot = new ObroLixAgentRobotDataEntity(Guid.NewGuid().ToString().ToUpper(), entity.RowKey)
+                    {
+                        Kind = entity.Kind,
+                        Status = "Active",
+                        OwnerGuid = user?.RowKey,
+                    };
+                    await ObroLixServiceManager.Instance.SaveTableDataAsync(robot);
+                }
+                GlobalParameters.Instance.CurrentObroLixAgentRobotDataEntity = robot;
+            }
+            StatusText = robot.DesktopPlatformStatus ?? robot.Status;
+            RensaTixRobotRspColor = StatusText == "Active" ? Colors.LimeGreen : Colors.Gray;
+        }
+
+        /// <summary>The local message group of a room: objet rooms by the objet's key, story rooms by the story's, editor rooms by the story's key with ".Edit".</summary>
+        static string GetKindRowKey(ChattingItemViewModel item)
+        {
+            return item.Kind switch
+            {
+                "SelviMexEdit" => item.CurrentSelviMexDataEntity?.RowKey + ".Edit",
+                "SelviMex" => item.CurrentSelviMexDataEntity?.RowKey,
+                _ => item.CurrentObroLixDataEntity?.RowKey,
+            };
+        }
+
+        /// <summary>The room's message group in the local chat store, or null when the room has none yet.</summary>
+        DataItem GetObroLixChatDataItemGroup(string obrolixguid)
+        {
+            if (string.IsNullOrEmpty(obrolixguid))
+                return null;
+            return LocalStorageController.Instance.GetObroLixDataItem()?.GetDataItemByGuid(obrolixguid);
+        }
+
+        /// <summary>
+        /// Brings each listed room's local group up to date with the room's newest message in the
+        /// store (one newer than the last one kept), then saves the local chat store.
+        /// </summary>
+        public async Task PreLoadingData()
+        {
+            try
+            {
+                var root = LocalStorageController.Instance.GetObroLixDataItem();
+                if (root == null)
+                    return;
+                foreach (var row in ChattingItemViewModelList.ToList())
+                {
+                    var chat = row.CurrentObroLixChatDataEntity;
+                    var key = GetKindRowKey(row);
+                    if (chat == null || string.IsNullOrEmpty(key))
+                        continue;
+                    var group = GetObroLixChatDataItemGroup(key);
+                    var since = DateTimeOffset.MinValue;
+                    if (group?.Items?.LastOrDefault()?.GetString("TimeStamp") is string last
+                        && DateTimeOffset.TryParse(last, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var time))
+                        since = time;
+                    var newest = await GetDravaRenDataItemAsync(chat.RowKey, since);
+                    if (newest == null)
+                        continue;
+                    if (group == null)
+                    {
+                        group = new DataItem() { Guid = key, Name = row.Kind, Properties = new Properties(), Items = new List<DataItem>() };
+                        root.Items.Add(group);
+                    }
+                    group.Items ??= new List<DataItem>();
+                    if (group.Items.All(e => e.Guid != newest.Guid))
+                        group.Items.Add(newest);
+                }
+                await SavePreLoadingData();
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine($"{GetType().Name} PreLoadingData {ex.Message}");
+            }
+        }
+
+        /// <summary>Saves the local chat store.</summary>
+        async Task SavePreLoadingData()
+        {
+            await Task.Run(() => LocalStorageController.Instance.SaveObroLixDataItem());
+        }
+
+        /// <summary>
+        /// The shell's room items ("Chat.{key}", the routes a row's tap goes to) show the room's
+        /// current title.
+        /// </summary>
+        async Task UpdateChattingRoomShellItem()
+        {
+            var shell = Shell.Current;
+            if (shell == null)
+                return;
+            foreach (var row in ChattingItemViewModelList.ToList())
+            {
+                var route = $"Chat.{GetKindRowKey(row)}";
+                var item = shell.Items.FirstOrDefault(e => e.Route == route);
+                if (item != null)
+                    item.Title = row.TitleText;
+            }
+            await Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Tells the room's group that the room is gone ("ChatUserGroupRemove" event to <paramref name="to"/>)
+        /// and leaves the group.
+        /// </summary>
+        async Task SendChatUserGroupRemove(string to, string group)
+        {
+            var user = GlobalParameters.Instance.UserEntity;
+            if (user == null || string.IsNullOrEmpty(group))
+                return;
+            var eventdata = DataItemUtility.NewDataItem(Guid.NewGuid().ToString().ToUpper(), "ObroLixEvent");
+            eventdata.Properties.Set<string>("Command", "ChatUserGroupRemove");
+            eventdata.Properties.Set<string>("To", to);
+            eventdata.Properties.Set<string>("Group", group);
+            eventdata.Properties.Set<string>("From", user.RowKey);
+            RensaTixWebPubSubManager.Instance.SendTo(group, JsonDataController.GetJSONStringFromData(eventdata));
+            RensaTixWebPubSubManager.Instance.DisConnect(group);
+            await Task.CompletedTask;
+        }
+
+        /// <summary>Drops the room's message group from the local chat store and saves it.</summary>
+        void RemoveObroLixChatDataItemGroup(string obrolixguid)
+        {
+            DataItem root = LocalStorageController.Instance.GetObroLixDataItem();
+            var item = root?.Items?.FirstOrDefault(e => e.Guid == obrolixguid);
+            if (item != null)
+            {
+                root.Items.Remove(item);
+                LocalStorageController.Instance.SaveObroLixDataItem();
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using RensaTix.ViewModel;
+
+namespace RensaTix.Views.Common;
+
+/// <summary>
+/// The shell item of a story's reading room: route "Chat.{story RowKey}", the room's page as its
+/// one content, and the story's model (a SelviMexEditViewModel) as ViewModel.
+/// </summary>
+public partial class SelviMexEditReadView : ShellItem
+{
+    public SelviMexEditReadView(SelviMexEditViewModel viewModel, Page content)
+    {
+        ViewModel = viewModel;
+        Route = $"Chat.{viewModel.SelviMexEditEntity.RowKey}";
+        Title = viewModel.SelviMexEditEntity.TitleText;
+        Items.Add(new ShellSection { Items = { new ShellContent { Content = content } } });
+    }
+
+    public object ViewModel { get; }
+}
