@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Globalization;
+using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
@@ -36,8 +37,12 @@ namespace RensaTix.ViewModel
         [ObservableProperty] int pELTAVIAMessageCount;
         [ObservableProperty] string pELTAVIAMessageCountText;
 
+        /// <summary>The page's buttons and taps (OnNavigateCommand's cases).</summary>
+        public ICommand NavigateCommand { get; }
+
         public RensaTixRobotManagerViewModel()
         {
+            NavigateCommand = new Command<string>(OnNavigateCommand);
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
             {
                 if (m.Command is "LoginComplete" or "SilentLoginComplete")
