@@ -235,7 +235,7 @@ namespace RensaTix.ViewModel
                     if (chat == null || string.IsNullOrEmpty(key))
                         continue;
                     var group = GetObroLixChatDataItemGroup(key);
-                    var since = DateTimeOffset.MinValue;
+                    var since = DateTimeOffset.UnixEpoch;
                     if (group?.Items?.LastOrDefault()?.GetString("TimeStamp") is string last
                         && DateTimeOffset.TryParse(last, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var time))
                         since = time;
