@@ -266,8 +266,10 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// The shell's room items ("Chat.{key}", the routes a row's tap goes to) show the room's
-        /// current title.
+        /// Each listed room has its shell item ("Chat.{key}", the route a row's tap goes to: an
+        /// ObroLixSplitView for objet rooms, a SelviMexEditView / SelviMexEditReadView for a story's
+        /// editing / reading room) showing the room's title; a room's group is joined when its item
+        /// is made.
         /// </summary>
         async Task UpdateChattingRoomShellItem()
         {
@@ -276,8 +278,24 @@ namespace RensaTix.ViewModel
                 return;
             foreach (var row in ChattingItemViewModelList.ToList())
             {
-                var route = $"Chat.{GetKindRowKey(row)}";
-                var item = shell.Items.FirstOrDefault(e => e.Route == route);
+                var key = GetKindRowKey(row);
+                if (string.IsNullOrEmpty(key))
+                    continue;
+                var item = shell.Items.FirstOrDefault(e => e.Route == $"Chat.{key}");
+#if RENSATIX_PANEL_IN // TEMP (robot): ObroLixChatManagerPage (panel area) is not in the build yet; delete this #if/#endif pair when it is
+                if (item == null)
+                {
+                    item = row.Kind switch
+                    {
+                        "SelviMexEdit" => new SelviMexEditView(new SelviMexEditViewModel(row.CurrentSelviMexDataEntity), new DataTemplate(() => new ObroLixChatManagerPage(row.CurrentSelviMexDataEntity, true))),
+                        "SelviMex" => new SelviMexEditReadView(new SelviMexEditViewModel(row.CurrentSelviMexDataEntity), new DataTemplate(() => new ObroLixChatManagerPage(row.CurrentSelviMexDataEntity, false))),
+                        _ => new ObroLixSplitView(new RensaTixObjetViewModel(row.CurrentObroLixDataEntity), new DataTemplate(() => new ObroLixChatManagerPage(row.CurrentObroLixDataEntity))),
+                    };
+                    shell.Items.Add(item);
+                    if (!RensaTixWebPubSubManager.Instance.IsGroupConnected(key))
+                        RensaTixWebPubSubManager.Instance.Connect(key);
+                }
+#endif
                 if (item != null)
                     item.Title = row.TitleText;
             }

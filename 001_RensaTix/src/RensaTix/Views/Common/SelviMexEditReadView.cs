@@ -3,17 +3,17 @@ using RensaTix.ViewModel;
 namespace RensaTix.Views.Common;
 
 /// <summary>
-/// The shell item of a story's reading room: route "Chat.{story RowKey}", the room's page as its
-/// one content, and the story's model (a SelviMexEditViewModel) as ViewModel.
+/// The shell item of a story's reading room: route "Chat.{story RowKey}", the room's page (made when
+/// first shown) as its one content, and the story's model (a SelviMexEditViewModel) as ViewModel.
 /// </summary>
 public partial class SelviMexEditReadView : ShellItem
 {
-    public SelviMexEditReadView(SelviMexEditViewModel viewModel, Page content)
+    public SelviMexEditReadView(SelviMexEditViewModel viewModel, DataTemplate content)
     {
         ViewModel = viewModel;
         Route = $"Chat.{viewModel.SelviMexEditEntity.RowKey}";
         Title = viewModel.SelviMexEditEntity.TitleText;
-        Items.Add(new ShellSection { Items = { new ShellContent { Content = content } } });
+        Items.Add(new ShellSection { Items = { new ShellContent { ContentTemplate = content } } });
     }
 
     public object ViewModel { get; }
