@@ -46,10 +46,7 @@ namespace RensaTix.ViewModel
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
             {
                 if (m.Command is "LoginComplete" or "SilentLoginComplete")
-                {
                     _isLoggedIn = true;
-                    LoadRobotSessionAfterLogin();
-                }
             });
         }
 
@@ -74,7 +71,8 @@ namespace RensaTix.ViewModel
 
         /// <summary>
         /// The user's own RensaTix objet (made on first use) and its fuel record (made full on first
-        /// use); both go to GlobalParameters, and the user's own group is joined.
+        /// use); both go to GlobalParameters, and the user's own group is joined. Then the robot's
+        /// session is loaded (once signed in).
         /// </summary>
         public async Task LoadMyRensaTixConfig()
         {
@@ -117,6 +115,9 @@ namespace RensaTix.ViewModel
                     await ObroLixServiceManager.Instance.SaveObroLixFuelDataEntityAsync(fuel);
                 }
                 GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
+
+                // The robot's session (fuel, robot record, desktop status) follows once the objet is known.
+                LoadRobotSessionAfterLogin();
             }
             catch (Exception ex)
             {
@@ -147,6 +148,9 @@ namespace RensaTix.ViewModel
             {
                 fuel = await ObroLixServiceManager.Instance.GetObroLixFuelDataEntityAsync(_obrolixentity.RowKey);
                 GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
+
+                // The robot's session (fuel, robot record, desktop status) follows once the objet is known.
+                LoadRobotSessionAfterLogin();
             }
             if (fuel == null)
                 return;
