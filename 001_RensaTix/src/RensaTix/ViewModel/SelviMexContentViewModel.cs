@@ -1070,8 +1070,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                     ).ToList();
                     
             // Each remaining property is turned into its own JSON node, and the nodes are joined
-            // into one object.
-            var headerJsonData = "{ " + string.Join(",", headerData.ConvertAll(t =>SelviMexContentViewItemViewModel.ExtractJsonNode(t))) + " }";
+            // as the members that open the file's one object (the payloads below add the braces).
+            var headerJsonData = string.Join(",", headerData.ConvertAll(t =>SelviMexContentViewItemViewModel.ExtractJsonNode(t)));
             var itemsData = (CurrentSelviMexContent.Items ?? new List<DataItem>())
                 .ConvertAll(x => JsonHelper2.ToIndentedJson(x)).ToList();
             // The item list is taken from the live content, not from the copy. A null Items list
