@@ -2,6 +2,7 @@ using RensaTix.Helpers;
 using RensaTix.Services;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;
+using VelleRio.CloudService.Azure.TableDataEntity;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Primitives;
 using CommunityToolkit.Mvvm.Messaging;
@@ -28,6 +29,24 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
         InitializeComponent();
 
         
+    }
+
+    /// <summary>
+    /// The chat page of an objet (its objet chat, not the user's own RensaTix chat).
+    /// </summary>
+    public ObroLixChatManagerPage(ObroLixDataEntity entity)
+    {
+        InitializeComponent();
+        BindingContext = new RensaTixChatViewModel(entity, false);
+    }
+
+    /// <summary>
+    /// The chat page of a story book; isEditorMode is true for the book's editor chat.
+    /// </summary>
+    public ObroLixChatManagerPage(SelviMexDataEntity entity, bool isEditorMode)
+    {
+        InitializeComponent();
+        BindingContext = new RensaTixChatViewModel(entity, isEditorMode);
     }
 
     async void obrolixChatPanel_Scrolled(object sender, ItemsViewScrolledEventArgs e)
@@ -113,11 +132,11 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
                             if (viemodel.IsScrollTimeStampVisible is false)
                             {
                                 viemodel.IsScrollTimeStampVisible = true;
-                                viemodel.ScrollTimeStampText = viemodel.TalkDataItemViewList[_centerItemPosition]?.Date;
+                                viemodel.ScrollTimeStampText = viemodel.TalkDataItemViewList[_centerItemPosition]?.EventTimeStamp;
                             }
                             else
                             {
-                                viemodel.ScrollTimeStampText = viemodel.TalkDataItemViewList[_centerItemPosition]?.Date;
+                                viemodel.ScrollTimeStampText = viemodel.TalkDataItemViewList[_centerItemPosition]?.EventTimeStamp;
 
                                 if (viemodel.TalkDataItemViewList.Count > 0)
                                 {
@@ -224,9 +243,9 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
     {
         if (message is CommandParamData msg)
         {
-            Trace.WriteLine($"{this.GetType().Name} = " + msg.Command);
+            Trace.WriteLine($"{this.GetType().Name} = " + msg.CommandParam);
 
-            switch (msg.Command)
+            switch (msg.CommandParam)
             {
                 case nameof(MessageHelper.ScollToBottomCommand):
                 {

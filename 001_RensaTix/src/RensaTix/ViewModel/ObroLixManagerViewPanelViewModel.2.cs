@@ -715,7 +715,7 @@ namespace RensaTix.ViewModel
                 // A member without a sign-in record is left out of the list.
                 if (userInfoEntity != null)
                 {
-                    CollabAXIuserViewModel CollabAXIuserViewModel = new CollabAXIuserViewModel(item)
+                    CollabAXIuserViewModel CollabAXIuserViewModel = new CollabAXIuserViewModel(item.RowKey)
                     {
                         Guid = userInfoEntity?.RowKey,
                         UserName = userInfoEntity?.UserName,

@@ -5,6 +5,7 @@ using DravaRen.Helpers;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Syncfusion.Maui.Data;
+using Syncfusion.Maui.DataSource.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -16,7 +17,7 @@ namespace RensaTix.ViewModel
 {
     public partial class ObroLixManagerViewPanelViewModel : ObservableObject, IDisposable
     {
-        public async Task LoadItems()
+        public async Task LoadObroLixItems()
         {
             if (GlobalParameters.Instance.UserEntity == null)
             {
@@ -254,7 +255,7 @@ namespace RensaTix.ViewModel
                                                         ObroLixClassCode = obrolixitementity.ObroLixClassCode,
 
 
-                                                        CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, obrolixitementity.CoverImage, "coverimage", "ObroLixCoverImage"),
+                                                        CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, obrolixitementity.CoverImage, "coverimage", "ObroLixCoverImage", false),
                                                         UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user?.RowKey),
                                                         User = user?.UserName,
                                              
@@ -320,7 +321,7 @@ namespace RensaTix.ViewModel
 
                                                             CoverImage = await SCUtility.Instance.GetImageFileAsync(
                                                                                                 ObroLixServiceManager.SelviMexDataContainer, selvimexentity.CoverImage,
-                                                                                                "coverimage", "SelviMexCoverImage"),
+                                                                                                "coverimage", "SelviMexCoverImage", false),
                                                             UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user?.RowKey),
                                                             User = user?.UserName,
                                                             MicroQRCode = $"http://www.qrcode-viewer.example/view?guid={selvimexentity.MicroDocumentGuid}",

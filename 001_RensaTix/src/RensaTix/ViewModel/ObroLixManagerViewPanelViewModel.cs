@@ -22,6 +22,7 @@ using VelleRio.CloudService.Azure;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using DravaRen.Helpers;
+using RensaTix.Resources.Strings;
 
 namespace RensaTix.ViewModel
 {
@@ -213,7 +214,7 @@ namespace RensaTix.ViewModel
         bool _itemProgIndeterminate;
 
         [ObservableProperty]
-        double _peltaViaFuelGauge = 100;
+        double _pELTAVIAFuelGauge = 100;
 
         [ObservableProperty]
         bool _enableObroLixFriendsEdit = true;

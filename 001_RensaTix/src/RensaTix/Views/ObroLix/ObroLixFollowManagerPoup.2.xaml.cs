@@ -53,7 +53,7 @@ public partial class ObroLixFollowManagerPoup : Popup<bool>
         bookResources.SetAndCreateSource<SelviMexDictionary>(new global::System.Uri("/Views/SelviMexDictionary.xaml;assembly=RensaTix", global::System.UriKind.RelativeOrAbsolute));
         resources.MergedDictionaries.Add(bookResources);
 
-        var selectTemplate = new DataTemplate(LoadDataTemplate);
+        var selectTemplate = new DataTemplate(new FollowItemTemplate().LoadDataTemplate);
         resources.Add("obroLixSelectTemplate", selectTemplate);
         resources.Add("InvertedBoolConverter", new InvertedBoolConverter());
         resources.Add("IsNotNullConverter", new IsNotNullConverter());

@@ -44,6 +44,11 @@ namespace VelleRio.CloudService.Azure.TableDataEntity
         public string Status { get; set; }
 
         /// <summary>
+        /// The member's access as the friend list keeps it: "Active", "Rejected", "Blocked" or "Expel".
+        /// </summary>
+        public string AccessStatus { get; set; }
+
+        /// <summary>
         /// Role and Status are free strings. Their allowed values are not defined here.
         /// </summary>
         public string Role { get; set; }
