@@ -10,8 +10,7 @@ namespace RensaTix.Tests;
 /// </summary>
 public class AppStartTests
 {
-    // TEMP (start): remove Skip when AppShell.xaml's pages are all in the build (checked passing with them stood in).
-    [Fact(Skip = "AppShell.xaml names five pages not in the build yet (RensaTixRobotManager, ObroLixSocialFeedManager, PELTAVIASocialBookManager, SelviMexContentManager, RensaTixObjetMainPage)")]
+    [Fact]
     public void TheAppStartsIntoItsShellAndGoesToSignInWithNoSavedSignIn()
     {
         // A fresh local folder: no saved sign-in.

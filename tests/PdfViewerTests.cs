@@ -1,4 +1,10 @@
+using Azure.Storage.Blobs;
+using DravaRen.Data;
+using RensaTix.Host.Platform;
+using RensaTix.ViewModel;
+using RensaTix.Views.SelviMex.Viewer;
 using Syncfusion.Maui.PdfViewer;
+using VelleRio.CloudService.Azure.CloudServices;
 using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Fonts.Standard14Fonts;
 using UglyToad.PdfPig.Writer;
@@ -100,6 +106,42 @@ public class PdfViewerTests
 
         Assert.True(pages.Wait(TimeSpan.FromSeconds(60)));
         Assert.Equal(2, pages.Result);
+    }
+
+    [Fact]
+    public void TheStoryPdfPageShowsThePageCountOfTheBlocksPdf()
+    {
+        // The story's PDF block names its file in the story container (local storage emulator).
+        var blob = $"test/{Guid.NewGuid():N}.pdf";
+        var file = Path.GetTempFileName();
+        File.WriteAllBytes(file, TwoPagePdf());
+        new BlobContainerClient(ObroLixServiceManager.GetStorageConnectionString(), ObroLixServiceManager.SelviMexDataContainer).CreateIfNotExists();
+        Assert.True(ObroLixServiceManager.Instance.UploadFileToContainerAsync(file, blob, ObroLixServiceManager.SelviMexDataContainer, null).Result);
+        var block = DataItemHelper.BuildDefaultDataItem(Guid.NewGuid().ToString().ToUpper(), "PDFDocument");
+        DataItemHelper.SetString(block, "Block.Source", blob);
+
+        // The app runs (its resources are the page's), and the story opens the page as it does: modal, over the shell.
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-pdf-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        CalvaRo viewer = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            host.StartApp();
+            var page = new PDFViewPage(new SelviMexPDFViewerViewModel(block));
+            viewer = page.FindByName<CalvaRo>("pdfViewer");
+            viewer.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(CalvaRo.PageCount))
+                    stop.Cancel();
+            };
+            await Shell.Current.Navigation.PushModalAsync(page);
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
+        ui.Start();
+        ui.Join();
+
+        Assert.Equal(2, viewer.PageCount);
     }
 
     sealed class UiThreadDispatcherProvider : Microsoft.Maui.Dispatching.IDispatcherProvider
