@@ -10,6 +10,7 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 using Plugin.Maui.Audio;
 using DravaRen.Data;
 using DravaRen.Helpers;
+using DravaRen.Constants;
 using X.Web.MetaExtractor;
 using System.Diagnostics;
 using YoutubeExplode;

@@ -1,3 +1,4 @@
+using static RensaTix.ViewModel.MyRensaTixObjetManagerViewModel;
 using RensaTix.Controls;
 using RensaTix.Helpers;
 using RensaTix.Views;

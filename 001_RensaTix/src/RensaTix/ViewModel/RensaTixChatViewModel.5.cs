@@ -38,8 +38,7 @@ namespace RensaTix.ViewModel
         /// Dispatches one item-menu action by its string key. Each branch acts only on the first
         /// item with IsSelected set; keys with no branch fall through to the trace at the end.
         /// </summary>
-        [RelayCommand]
-        async Task RensaTixItemMenuCommand(string param)
+        async Task ProcessRensaTixItemMenuCommand(string param)
         {
 
           if (param == "OpenContent")
@@ -118,7 +117,7 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "PrivateAuth":
                               
-                                      UserDataEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                                       // The owner is recognised by the book's PartitionKey
                                       // equalling the current user's RowKey, and skips the role
                                       // lookup. This dereferences
@@ -186,7 +185,7 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "Private":
 
-                                      UserDataEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                                       if (obrolixentity.PartitionKey != meuserneity.RowKey)
                                       {
                                           // Objects use the role name "Read" where books use
@@ -409,7 +408,7 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "PrivateAuth":
                               
-                                      UserDataEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                                       if (selvimexentity.PartitionKey != meuserneity.RowKey)
                                       {
                                           var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == selvimexentity.RowKey && e.RowKey == meuserneity.RowKey
@@ -462,7 +461,7 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "Private":
 
-                                      UserDataEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                                       if (obrolixentity.PartitionKey != meuserneity.RowKey)
                                       {
                                           var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixUserDataEntity>(e => e.PartitionKey == obrolixentity.RowKey && e.RowKey == meuserneity.RowKey

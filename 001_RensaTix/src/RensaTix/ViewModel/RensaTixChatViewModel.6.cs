@@ -20,8 +20,7 @@ namespace RensaTix.ViewModel
 		/// Entry point for every tap, long press, menu and share action on a chat item. Only a
 		/// CommandParamData is handled, and nothing happens when no item matches its Guid.
 		/// </summary>
-		[RelayCommand]
-		private async Task RensaTixItemCommand(object param)
+		private async Task ProcessRensaTixItemCommand(object param)
 		{
 			if (param is CommandParamData cp)
 			{

@@ -28,7 +28,7 @@ namespace RensaTix.ViewModel
         /// Handles taps on the e-book list. The command parameter must be a CommandParamData whose
         /// Guid matches a listed book; any other parameter is ignored.
         /// </summary>
-        async void SelviMexItemCommand(object param)
+        async Task ProcessSelviMexItemCommand(object param)
         {
             if (param == null)
                 return;
@@ -59,7 +59,7 @@ namespace RensaTix.ViewModel
                     // delays opening the viewer. The object and user keys may be null when there
                     // is no current object or signed-in user.
                     PELTAVIAPlatformWebApiHelper.SendObroLixObservationEventWitoutAwait(
-                        nameof(SelviMexReadEvent),
+                        "SelviMexReadEvent",
                         data.Entity.RowKey, _currentObroLixDataEntity?.RowKey,
                         GlobalParameters.Instance.UserEntity?.RowKey);
 
@@ -107,7 +107,7 @@ namespace RensaTix.ViewModel
         /// selection is exclusive across FoundObroLixItems even for "Share" and "LongPressSelect",
         /// which otherwise do nothing.
         /// </summary>
-        private async Task ObroLixCollectionCommand(CommandParamData param)
+        private async Task ProcessObroLixCommand(CommandParamData param)
         {
             var a = param;
             foreach (var s in FoundObroLixItems)

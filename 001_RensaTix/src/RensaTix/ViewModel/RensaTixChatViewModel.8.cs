@@ -208,7 +208,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                               // The toast is shown only after the enqueue has completed; if the
                               // enqueue throws, the exception is logged and no toast appears.
                               await  PELTAVIAQueueServiceManager.Instance.EnqueueAsync("axiagent", JsonDataController.GetJSONStringFromData(itemEvent));
-                              SystemMessageHelper.ToastMessage("감사합니다! ", ToastDuration.Short,font: 14);
+                              SystemMessageHelper.ToastMessage("감사합니다! ", ToastDuration.Short,textSize: 14);
                                 
                             }
                             break;
@@ -219,7 +219,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                 var itemEvent = new DataItem { Guid = dislikedModel.Guid, Name = "RensaTixEvent", Items = new(), Properties = new() };
                                 itemEvent.Properties.Set("EventCommand", m.CommandParam);
                                 await PELTAVIAQueueServiceManager.Instance.EnqueueAsync("axiagent", JsonDataController.GetJSONStringFromData(itemEvent));
-                                SystemMessageHelper.ToastMessage("넵 알겠습니다.!", ToastDuration.Short, font: 14);
+                                SystemMessageHelper.ToastMessage("넵 알겠습니다.!", ToastDuration.Short, textSize: 14);
 
                             }
                             break;
@@ -230,7 +230,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                 var itemEvent = new DataItem { Guid = likevedModel.Guid, Name = "RensaTixEvent", Items = new(), Properties = new() };
                                 itemEvent.Properties.Set("EventCommand", m.CommandParam);
                                 await PELTAVIAQueueServiceManager.Instance.EnqueueAsync("axiagent", JsonDataController.GetJSONStringFromData(itemEvent));
-                                SystemMessageHelper.ToastMessage("감사합니다! 사랑받는 챗엑시가 되도록 노력하겠습니다!", ToastDuration.Short, font: 14);
+                                SystemMessageHelper.ToastMessage("감사합니다! 사랑받는 챗엑시가 되도록 노력하겠습니다!", ToastDuration.Short, textSize: 14);
 
                             }
                             break;

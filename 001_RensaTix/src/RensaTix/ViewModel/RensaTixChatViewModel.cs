@@ -1,3 +1,4 @@
+using static RensaTix.ViewModel.MyRensaTixObjetManagerViewModel;
 using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;

@@ -175,4 +175,16 @@ public partial class SelviMexChatManagerPopup : CommunityToolkit.Maui.Views.Popu
                 }
         }
     }
+
+    /// <summary>
+    /// Called by the story page when it lets the popup go: drops the popup's messenger
+    /// registrations and event handlers and its view model (the page disposes the view model).
+    /// </summary>
+    public void ReleaseManagedResources()
+    {
+        WeakReferenceMessenger.Default.UnregisterAll(this);
+        Closed -= Popup_Closed;
+        Opened -= Popup_Opened;
+        BindingContext = null;
+    }
 }
