@@ -51,7 +51,7 @@ namespace RensaTix.ViewModel
                                 // This is a deferred query over ObroLixItems. It is evaluated
                                 // again on each use, so every later enumeration sees the cards as
                                 // they are at that moment, including any removals.
-                                var localitemEntities = ObroLixItems.Where(x => x.Guid == item.RowKey);
+                                var localitemEntities = ObroLixItems.Where(x => x.Guid == item.SelviMexGuid);
                                 if (localitemEntities.Any())
                                 {
                                     localitemEntities.ForEach(x => x.isMine = true);
