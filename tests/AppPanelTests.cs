@@ -28,6 +28,7 @@ public class AppPanelTests
     {
         IPlatformApplication.Current ??= new NoPlatform();
         var owner = Guid.NewGuid().ToString().ToUpper();
+        var signedIn = GlobalParameters.Instance.UserEntity;
         GlobalParameters.Instance.UserEntity ??= new PELTAVIAPlatformUserSignInItemEntity { RowKey = owner, PartitionKey = owner };
 
         var objet = new ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), owner) { Title = "panel" };
@@ -48,6 +49,7 @@ public class AppPanelTests
         }
         finally
         {
+            GlobalParameters.Instance.UserEntity = signedIn;
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(linked);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
