@@ -39,7 +39,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                     await Task.Delay(500); //Viewmodel上のInitでDisplayOrneasに表示はいによりレンダリングが再度走って挙動おかしくなる
                     // Initialisation runs only while the view mode is still None. A repeated
                     // InitPlatform message after setup does not reload data.
-                    if (BindingContext is RensaTixChatViewModel && ((RensaTixChatViewModel)BindingContext).CurrentRensaTixChatViewMode == RensaTixViewMode.None)
+                    if (BindingContext is RensaTixChatViewModel && ((RensaTixChatViewModel)BindingContext).CurrentRensaTixChatViewMode == RensaTixChatViewMode.None)
                         await InitViewModel();
 
                     break;

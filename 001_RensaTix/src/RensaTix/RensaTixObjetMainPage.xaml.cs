@@ -245,7 +245,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                     return;
                 }
 
-                switch (m.TargetString)
+                switch (m.Command)
                 {
                     case "PageJumpHome":
                         {
@@ -260,7 +260,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                         break;
                     case "PageJumpBack":
                         {
-                            if (Shell.Current is RensaTixShell shell)
+                            if (Shell.Current is AppShell shell)
                             {
                                 shell.ExitPage();
                             }
@@ -273,7 +273,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                                 viewModel._formerPageJumpRequested = true;
                             }
 
-                            if (Shell.Current is RensaTixShell shell)
+                            if (Shell.Current is AppShell shell)
                             {
                                 shell.ExitPage();
                             }
@@ -328,12 +328,12 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                         break;
                     case "ShowAlert":
                         {
-                            await Shell.Current.DisplayAlert(m.OkPostAction, m.Message, "Ok");
+                            await Shell.Current.DisplayAlert(m.CommandParam, m.CommandOption, "Ok");
                         }
                         break;
                     case "ShowConfirmToast":
                         {
-                            await Shell.Current.DisplayAlert(m.OkPostAction, m.Message, "Cancel", "Ok");
+                            await Shell.Current.DisplayAlert(m.CommandParam, m.CommandOption, "Cancel", "Ok");
                         }
                         break;
                     default:

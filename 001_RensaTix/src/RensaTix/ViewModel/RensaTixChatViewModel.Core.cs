@@ -67,6 +67,7 @@ namespace RensaTix.ViewModel
             _resourceManager = IPlatformApplication.Current?.Services.GetService<ILocalizationResourceManager>();
             _moduleUserControl = this;
             InitPage();
+            RensaTixCommand = NavigateCommand;
             RensaTixObjetViewList = new ObservableCollection<ContentView>();
             WeakReferenceMessenger.Default.Register<RensaTixItemMessage>(this, (r, m) => OnPELTAVIAItemCommandAsync(m));
         }
@@ -183,6 +184,33 @@ namespace RensaTix.ViewModel
 
         [ObservableProperty]
         private double _containerExpandedHeight;
+
+        [ObservableProperty]
+        private LayoutAlignment _chatFooterPanelXAlign = LayoutAlignment.Fill;
+
+        [ObservableProperty]
+        private double _chatFooterPaddingHorizontal = 16;
+
+        [ObservableProperty]
+        private Thickness _chatFooterMargin = new Thickness(16, 0, 16, 0);
+
+        [ObservableProperty]
+        private double _chatFooterMaximumWidth = 1000;
+
+        /// <summary>While true the page does not scroll the list on data updates.</summary>
+        [ObservableProperty]
+        private bool _isLockUpdateTopicList;
+
+        /// <summary>The list position (index text) and message id at the centre of the chat page after scrolling.</summary>
+        public string modelIndexString { get; set; }
+
+        public string PELTAVIATalkGuid { get; set; }
+
+        /// <summary>Set by the chat page when it leaves asking to keep its state for the return.</summary>
+        public bool _formerPageJumpRequested;
+
+        /// <summary>The chat page's actions ("StartingSpeaking" ...), handled like NavigateCommand.</summary>
+        public ICommand RensaTixCommand { get; set; }
         #endregion
 
         #region Dispose
@@ -315,6 +343,50 @@ namespace RensaTix.ViewModel
         }
 
         private string checkMD5(string path) => Utility.checkMD5(path);
+
+        /// <summary>
+        /// Leaves the chat (its messaging group and registrations) and goes back one page.
+        /// </summary>
+        public async void BackButtonPressed()
+        {
+            Dispose();
+            try
+            {
+                await Shell.Current.GoToAsync("..", true);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.CreateLogWithException("Error", GetType().Name + " BackButtonPressed", ex);
+            }
+        }
+
+        /// <summary>
+        /// Loads the conversation's new messages into the list; with scrollToEnd the pending
+        /// older ones are shown too, so the end of the list is complete.
+        /// </summary>
+        public async Task LoadChatDataItems(bool scrollToEnd)
+        {
+            await LoadPELTAVIATalkData();
+            if (scrollToEnd)
+            {
+                while (_talkDataItemViewLazyList.Count > 0)
+                {
+                    await UpdateCollectionViewItems();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called as the chat page scrolls: near the top of the list (within the first 20 items)
+        /// the next older messages waiting in the pending list are shown.
+        /// </summary>
+        public async Task ExecuteLoadMoreChat(int lastVisibleIndex)
+        {
+            if (lastVisibleIndex < 20 && _talkDataItemViewLazyList.Count > 0)
+            {
+                await UpdateCollectionViewItems();
+            }
+        }
         #endregion
 
         #region Commands' work

@@ -10,6 +10,24 @@ namespace RensaTix.Views.PELTAVIATalk
     {
         IAudioPlayer? _audioPlayer;
 
+        /// <summary>The bubble's place in the shown list, as text (the chat page numbers the bubbles after scrolling).</summary>
+        public string? Source { get; set; }
+
+        /// <summary>The message's id (its DataItem Guid).</summary>
+        public string? PELTAVIATalkGuid => Guid;
+
+        /// <summary>
+        /// Makes sure the bubble's contents are shown before the page scrolls to it.
+        /// </summary>
+        public Task ExpandAKContentsViewItemsIfRequired(bool expand)
+        {
+            if (expand && !MakeVisible)
+            {
+                MakeVisible = true;
+            }
+            return Task.CompletedTask;
+        }
+
         /// <summary>The message DataItem's Name ("TalkData", "TalkDataTimestamp", "TalkDataExitGroupEvent" ...).</summary>
         public string? DataName => Data?.Name;
 
