@@ -75,6 +75,7 @@ namespace RensaTix.ViewModel
         /// <summary>
         /// An objet's chat. isMyRensaTix is true for the signed-in user's own RensaTix objet, whose
         /// chat is the user's own chat (MyRensaTixChatViewMode); otherwise it is the objet's chat.
+        /// The chat joins and loads itself once the app's dispatcher runs it.
         /// </summary>
         public RensaTixChatViewModel(ObroLixDataEntity entity, bool isMyRensaTix) : this()
         {
@@ -82,8 +83,9 @@ namespace RensaTix.ViewModel
             _currentRensaTixChatViewMode = isMyRensaTix ? RensaTixChatViewMode.MyRensaTixChatViewMode : RensaTixChatViewMode.ObroLixChatViewMode;
             if (entity != null)
             {
-                MainThread.BeginInvokeOnMainThread(async () => await LoadObroLixData(entity));
+                _ = LoadObroLixData(entity);
             }
+            Application.Current?.Dispatcher.Dispatch(UpdateVisible);
         }
 
         /// <summary>
@@ -95,6 +97,7 @@ namespace RensaTix.ViewModel
             _currentSelviMexDataEntity = entity;
             _isEditorMode = isEditorMode;
             _currentRensaTixChatViewMode = RensaTixChatViewMode.SelviMexChatViewMode;
+            Application.Current?.Dispatcher.Dispatch(UpdateVisible);
         }
         #endregion
 
@@ -296,6 +299,17 @@ namespace RensaTix.ViewModel
             catch (Exception ex)
             {
                 LogHelper.CreateLogWithException("Error", GetType().Name + " UpdateVisible", ex);
+            }
+        }
+
+        /// <summary>
+        /// A page showing this chat coming into view joins the chat again (and loads it the first time).
+        /// </summary>
+        partial void OnIsPageVisibleChanged(bool value)
+        {
+            if (value)
+            {
+                UpdateVisible();
             }
         }
 
