@@ -85,7 +85,7 @@ namespace RensaTix.ViewModel
             {
                 _ = LoadObroLixData(entity);
             }
-            Application.Current?.Dispatcher.Dispatch(UpdateVisible);
+            Application.Current?.Dispatcher?.Dispatch(UpdateVisible);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace RensaTix.ViewModel
             _currentSelviMexDataEntity = entity;
             _isEditorMode = isEditorMode;
             _currentRensaTixChatViewMode = RensaTixChatViewMode.SelviMexChatViewMode;
-            Application.Current?.Dispatcher.Dispatch(UpdateVisible);
+            Application.Current?.Dispatcher?.Dispatch(UpdateVisible);
         }
         #endregion
 
