@@ -67,6 +67,7 @@ namespace RensaTix.ViewModel
             _resourceManager = IPlatformApplication.Current?.Services.GetService<ILocalizationResourceManager>();
             _moduleUserControl = this;
             InitPage();
+            RensaTixCommand = NavigateCommand;
             RensaTixObjetViewList = new ObservableCollection<ContentView>();
             WeakReferenceMessenger.Default.Register<RensaTixItemMessage>(this, (r, m) => OnPELTAVIAItemCommandAsync(m));
         }
@@ -74,6 +75,7 @@ namespace RensaTix.ViewModel
         /// <summary>
         /// An objet's chat. isMyRensaTix is true for the signed-in user's own RensaTix objet, whose
         /// chat is the user's own chat (MyRensaTixChatViewMode); otherwise it is the objet's chat.
+        /// The chat joins and loads itself once the app's dispatcher runs it.
         /// </summary>
         public RensaTixChatViewModel(ObroLixDataEntity entity, bool isMyRensaTix) : this()
         {
@@ -81,8 +83,9 @@ namespace RensaTix.ViewModel
             _currentRensaTixChatViewMode = isMyRensaTix ? RensaTixChatViewMode.MyRensaTixChatViewMode : RensaTixChatViewMode.ObroLixChatViewMode;
             if (entity != null)
             {
-                MainThread.BeginInvokeOnMainThread(async () => await LoadObroLixData(entity));
+                _ = LoadObroLixData(entity);
             }
+            Application.Current?.Dispatcher.Dispatch(UpdateVisible);
         }
 
         /// <summary>
@@ -94,6 +97,7 @@ namespace RensaTix.ViewModel
             _currentSelviMexDataEntity = entity;
             _isEditorMode = isEditorMode;
             _currentRensaTixChatViewMode = RensaTixChatViewMode.SelviMexChatViewMode;
+            Application.Current?.Dispatcher.Dispatch(UpdateVisible);
         }
         #endregion
 
@@ -183,6 +187,33 @@ namespace RensaTix.ViewModel
 
         [ObservableProperty]
         private double _containerExpandedHeight;
+
+        [ObservableProperty]
+        private LayoutAlignment _chatFooterPanelXAlign = LayoutAlignment.Fill;
+
+        [ObservableProperty]
+        private double _chatFooterPaddingHorizontal = 16;
+
+        [ObservableProperty]
+        private Thickness _chatFooterMargin = new Thickness(16, 0, 16, 0);
+
+        [ObservableProperty]
+        private double _chatFooterMaximumWidth = 1000;
+
+        /// <summary>While true the page does not scroll the list on data updates.</summary>
+        [ObservableProperty]
+        private bool _isLockUpdateTopicList;
+
+        /// <summary>The list position (index text) and message id at the centre of the chat page after scrolling.</summary>
+        public string modelIndexString { get; set; }
+
+        public string PELTAVIATalkGuid { get; set; }
+
+        /// <summary>Set by the chat page when it leaves asking to keep its state for the return.</summary>
+        public bool _formerPageJumpRequested;
+
+        /// <summary>The chat page's actions ("StartingSpeaking" ...), handled like NavigateCommand.</summary>
+        public ICommand RensaTixCommand { get; set; }
         #endregion
 
         #region Dispose
@@ -272,6 +303,17 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
+        /// A page showing this chat coming into view joins the chat again (and loads it the first time).
+        /// </summary>
+        partial void OnIsPageVisibleChanged(bool value)
+        {
+            if (value)
+            {
+                UpdateVisible();
+            }
+        }
+
+        /// <summary>
         /// Clears the robot connection icon when no acknowledgement follows within 20 seconds; a
         /// new acknowledgement restarts the wait.
         /// </summary>
@@ -315,6 +357,50 @@ namespace RensaTix.ViewModel
         }
 
         private string checkMD5(string path) => Utility.checkMD5(path);
+
+        /// <summary>
+        /// Leaves the chat (its messaging group and registrations) and goes back one page.
+        /// </summary>
+        public async void BackButtonPressed()
+        {
+            Dispose();
+            try
+            {
+                await Shell.Current.GoToAsync("..", true);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.CreateLogWithException("Error", GetType().Name + " BackButtonPressed", ex);
+            }
+        }
+
+        /// <summary>
+        /// Loads the conversation's new messages into the list; with scrollToEnd the pending
+        /// older ones are shown too, so the end of the list is complete.
+        /// </summary>
+        public async Task LoadChatDataItems(bool scrollToEnd)
+        {
+            await LoadPELTAVIATalkData();
+            if (scrollToEnd)
+            {
+                while (_talkDataItemViewLazyList.Count > 0)
+                {
+                    await UpdateCollectionViewItems();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called as the chat page scrolls: near the top of the list (within the first 20 items)
+        /// the next older messages waiting in the pending list are shown.
+        /// </summary>
+        public async Task ExecuteLoadMoreChat(int lastVisibleIndex)
+        {
+            if (lastVisibleIndex < 20 && _talkDataItemViewLazyList.Count > 0)
+            {
+                await UpdateCollectionViewItems();
+            }
+        }
         #endregion
 
         #region Commands' work
