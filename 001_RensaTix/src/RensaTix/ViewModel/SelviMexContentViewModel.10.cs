@@ -600,10 +600,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     {
       if (Shell.Current.Items.FirstOrDefault(item => item.Route == "Chat." + _currentSelviMexDataEntity.RowKey) == null)
       {
-#if RENSATIX_PANEL_IN // TEMP (content): ObroLixChatManagerPage (panel area) is not in the build yet; delete this #if/#endif pair when it is
         var chatContent = new ShellContent { Content = new ObroLixChatManagerPage(_currentSelviMexDataEntity, true), Route = "Chat." + _currentSelviMexDataEntity.RowKey };
         Shell.Current.Items.Add(chatContent);
-#endif
         // Waits briefly after adding the Shell item before connecting and navigating.
         await Task.Delay(100);
         // Editor mode joins the group RowKey + ".Edit". Reading mode joins the group RowKey, so
@@ -622,10 +620,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     {
       if (Shell.Current.Items.FirstOrDefault(item => item.Route == "Chat." + _currentSelviMexDataEntity.RowKey) == null)
       {
-#if RENSATIX_PANEL_IN // TEMP (content): ObroLixChatManagerPage (panel area) is not in the build yet; delete this #if/#endif pair when it is
         var chatContent = new ShellContent { Content = new ObroLixChatManagerPage(_currentSelviMexDataEntity, false), Route = "Chat." + _currentSelviMexDataEntity.RowKey };
         Shell.Current.Items.Add(chatContent);
-#endif
         await Task.Delay(100);
         if (!RensaTixWebPubSubManager.Instance.IsGroupConnected(_currentSelviMexDataEntity.RowKey ?? ""))
         {

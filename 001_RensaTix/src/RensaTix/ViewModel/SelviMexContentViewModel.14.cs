@@ -356,12 +356,10 @@ namespace RensaTix.ViewModel
                 WeakReferenceMessenger.Default.Unregister<MessageData, string>(this, $"RensaTix{_currentSelviMexDataEntity?.RowKey}");
                 WeakReferenceMessenger.Default.Unregister<MessageData, string>(this, $"RensaTix{_currentSelviMexDataEntity?.RowKey}.Edit");
                 WeakReferenceMessenger.Default.Unregister<MessageData, string>(this, "SystemUIEvents");
-#if RENSATIX_CHAT_IN // TEMP (content): SelviMexChatManagerPopup/RensaTixChatViewModel (chat area) are not in the build yet; delete this #if/#endif pair when they are
                 (_selviMexChatManagerPopupPopup?.BindingContext as RensaTixChatViewModel)?.Dispose();
                 _selviMexChatManagerPopupPopup = null;
                 (_selviMexEditChatManagerPopupPopup?.BindingContext as RensaTixChatViewModel)?.Dispose();
                 _selviMexEditChatManagerPopupPopup = null;
-#endif
 
                 _currentSelviMexDataEntity = null;
                 CurrentSelviMexContent = null;

@@ -120,10 +120,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     bool _restoreScrollPending;
     double _scrollTopToRestore;
     
-#if RENSATIX_CHAT_IN // TEMP (content): SelviMexChatManagerPopup/RensaTixChatViewModel (chat area) are not in the build yet; delete this #if/#endif pair when they are
     private SelviMexChatManagerPopup? _selviMexChatManagerPopupPopup;
     private SelviMexChatManagerPopup? _selviMexEditChatManagerPopupPopup;
-#endif
 
     private bool _isDataLoaded;
 
@@ -254,12 +252,10 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                                 _isEditorMode = false;
                                             }
 
-#if RENSATIX_CHAT_IN // TEMP (content): SelviMexChatManagerPopup/RensaTixChatViewModel (chat area) are not in the build yet; delete this #if/#endif pair when they are
                                             (_selviMexChatManagerPopupPopup?.BindingContext as RensaTixChatViewModel)?.Dispose();
                                             _selviMexChatManagerPopupPopup = null;
                                             (_selviMexEditChatManagerPopupPopup?.BindingContext as RensaTixChatViewModel)?.Dispose();
                                             _selviMexEditChatManagerPopupPopup = null;
-#endif
                                             
                                             _currentSelviMexDataEntity = entity;
                                             // Clearing the content and the saved copy forces the
@@ -322,13 +318,11 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
             WeakReferenceMessenger.Default.UnregisterAll(spinningWheel);
             WeakReferenceMessenger.Default.UnregisterAll(this);
             
-#if RENSATIX_CHAT_IN // TEMP (content): SelviMexChatManagerPopup/RensaTixChatViewModel (chat area) are not in the build yet; delete this #if/#endif pair when they are
             _selviMexChatManagerPopupPopup?.ReleaseManagedResources();
             _selviMexChatManagerPopupPopup = null;
             
             _selviMexEditChatManagerPopupPopup?.ReleaseManagedResources();
             _selviMexEditChatManagerPopupPopup = null;
-#endif
             
             // Views in ItemCollection own their view models through BindingContext, so each
             // disposable context is disposed before the views are dropped.
