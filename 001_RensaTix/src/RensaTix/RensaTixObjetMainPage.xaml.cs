@@ -337,6 +337,8 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                         }
                         break;
                     default:
+                        // The other commands on this channel ("InitPlatform" ...) go to the page's view-model message handler.
+                        OnViewModelMessageReceived(recipient, m);
                         break;
 
                 }
