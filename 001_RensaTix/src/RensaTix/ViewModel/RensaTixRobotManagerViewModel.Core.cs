@@ -286,7 +286,6 @@ namespace RensaTix.ViewModel
                 if (string.IsNullOrEmpty(key))
                     continue;
                 var item = shell.Items.FirstOrDefault(e => e.Route == $"Chat.{key}");
-#if RENSATIX_PANEL_IN // TEMP (robot): ObroLixChatManagerPage (panel area) is not in the build yet; delete this #if/#endif pair when it is
                 if (item == null)
                 {
                     item = row.Kind switch
@@ -299,7 +298,6 @@ namespace RensaTix.ViewModel
                     if (!RensaTixWebPubSubManager.Instance.IsGroupConnected(key))
                         RensaTixWebPubSubManager.Instance.Connect(key);
                 }
-#endif
                 if (item != null)
                     item.Title = row.TitleText;
             }
