@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Extensions;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows.Input;
@@ -406,8 +407,8 @@ namespace RensaTix.ViewModel
         #region Commands' work
         /// <summary>
         /// The page and panel actions: "Loaded"/"Opened"/"OnAppearing" show the chat,
-        /// "SendMessage"/"SendText" send the typed text, "SendTalkMenu" opens or closes the send menu,
-        /// "GotoBottom" scrolls to the newest message, "ExitObroLixContainer" closes the found
+        /// "SendMessage"/"SendText" send the typed text, "FollowingMenu"/"FollowersMenu" open the
+        /// objet's follow lists, "GotoBottom" scrolls to the newest message, "ExitObroLixContainer" closes the found
         /// objets, "ExitPELTAVIAChatPanel"/"ExitPage"/"Save" ask the view to close.
         /// </summary>
         private async Task ProcessRensaTixNavigateCommand(string param)
@@ -434,9 +435,23 @@ namespace RensaTix.ViewModel
                         await SendText(text);
                     }
                     break;
-                case "SendTalkMenu":
-                    IsTalkSendMenuVisible = !IsTalkSendMenuVisible;
-                    TalkSendIcon = IsTalkSendMenuVisible ? "close_48.png" : "plus_48.png";
+                case "FollowingMenu":
+                    // Only the objet's owner sees whom the objet follows.
+                    if (_currentObroLixDataEntity != null && _currentObroLixDataEntity.PartitionKey == GlobalParameters.Instance.UserEntity?.RowKey)
+                    {
+                        await Shell.Current.ShowPopupAsync<bool>(new RensaTix.Views.ObroLix.ObroLixFollowManagerPoup(new ObroLixFollowManagerViewModel(_currentObroLixDataEntity, "Following")));
+                    }
+                    break;
+                case "FollowersMenu":
+                    if (_currentObroLixDataEntity != null)
+                    {
+                        await Shell.Current.ShowPopupAsync<bool>(new RensaTix.Views.ObroLix.ObroLixFollowManagerPoup(new ObroLixFollowManagerViewModel(_currentObroLixDataEntity, "Follower")));
+                        if (CurrentObroLixViewModel != null)
+                        {
+                            CurrentObroLixViewModel.FollowerText = Utility.FormattedCount(_currentObroLixDataEntity.FollowerCount) ?? "";
+                            CurrentObroLixViewModel.FollowingText = Utility.FormattedCount(_currentObroLixDataEntity.FollowingCount) ?? "";
+                        }
+                    }
                     break;
                 case "GotoBottom":
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "ScrollToEnd", CommandSubParam = "Animated" }), GetHashCode().ToString());
