@@ -50,6 +50,9 @@ public class ImageEditorTests
         public IDispatcher GetForCurrentThread() => this;
     }
 
+    // The editor's host stays alive after the test: the save popup hides itself on a timer later.
+    static ContentView? host;
+
     static (int Width, int Height) SizeOf(Stream stream)
     {
         using var bitmap = SKBitmap.Decode(stream);
@@ -76,7 +79,7 @@ public class ImageEditorTests
         }
 
         var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
-        _ = new ContentView { Content = editor, Handler = new HostHandler() };
+        host = new ContentView { Content = editor, Handler = new HostHandler() };
         editor.Measure(400, 400);
         editor.Arrange(new Rect(0, 0, 400, 400));
 

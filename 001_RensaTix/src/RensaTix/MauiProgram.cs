@@ -117,6 +117,7 @@ public static class MauiProgram
         });
 
         builder.Services.AddSingleton<Services.IPushRensaTixNotificationActionService, Services.PushRensaTixNotificationActionService>();
+        builder.Services.AddSingleton<Services.ISoftKeyboardService, Services.SoftKeyboardService>();
         builder.Services.AddSingleton<ViewModel.SelviMexSelectorViewModel>(); // the story selector popup and its callers share this one instance (GetService)
         builder.Services.AddSingleton<Helpers.OpenAiImageHelper>(sp =>
         {
