@@ -119,6 +119,8 @@ public static class MauiProgram
         builder.Services.AddSingleton<Services.IPushRensaTixNotificationActionService, Services.PushRensaTixNotificationActionService>();
         builder.Services.AddSingleton<Services.ISoftKeyboardService, Services.SoftKeyboardService>();
         builder.Services.AddSingleton<ViewModel.SelviMexSelectorViewModel>(); // the story selector popup and its callers share this one instance (GetService)
+        builder.Services.AddTransient<ViewModel.PELTAVIAMessageViewerViewModel>(); // the message viewer page is built with its view model
+        Routing.RegisterRoute("PELTAVIAMessageViewer", typeof(Views.PELTAVIAMessage.PELTAVIAMessageViewer)); // the message list opens a message by this route
         builder.Services.AddSingleton<Helpers.OpenAiImageHelper>(sp =>
         {
             var endpoint = "https://image-service.example/";

@@ -12,7 +12,7 @@ namespace RensaTix.ViewModel;
 /// <summary>
 /// View model of PELTAVIAMessageEditor: the title, the HTML body the editor writes into HtmlText
 /// and the receivers picked through PELTAVIAPlatformUserSelector. "Send" stores one message per
-/// receiver ("UserMessage", status "Received") and then closes the page through a "Save"
+/// receiver ("UserMessage", status "Received", through PELTAVIAMessagingHelper) and then closes the page through a "Save"
 /// ViewActionMessage; "ExitPage" closes it without sending. The token is this instance's hash code.
 /// </summary>
 public partial class PELTAVIAMessageEditorViewModel : ObservableObject
@@ -91,17 +91,10 @@ public partial class PELTAVIAMessageEditorViewModel : ObservableObject
         {
             foreach (var receiver in SelectedUsers)
             {
-                var entity = new PELTAVIAMessageDataItemEntity(Guid.NewGuid().ToString(), "UserMessage")
-                {
-                    SenderKind = "PELTAVIAUser",
-                    Sender = sender.RowKey,
-                    ReceiverKind = "PELTAVIAUser",
-                    Receiver = receiver.Guid,
-                    Status = "Received",
-                    Title = TitleText,
-                    Content = HtmlText,
-                };
-                if (!await ObroLixServiceManager.Instance.SaveTableDataAsync(entity))
+                // The app's messaging helper stores the body in Content and ContentMore (a table
+                // property holds at most 32000 characters), which the message list reads back.
+                if (!await RensaTix.Helpers.PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync(
+                        "UserMessage", "Received", "PELTAVIAUser", receiver.Guid, TitleText, HtmlText ?? string.Empty, "Html"))
                     return false;
             }
             return true;

@@ -228,7 +228,7 @@ public partial class PELTAVIAMessageManager : ContentPage
         };
         Grid.SetRow(pullToRefresh, 2);
         pullToRefresh.SetBinding(SfPullToRefresh.IsRefreshingProperty, new Binding("IsRefreshing"));
-        pullToRefresh.SetBinding(SfPullToRefresh.RefreshCommandProperty, new Binding("RefreshCommand"));
+        pullToRefresh.SetBinding(SfPullToRefresh.RefreshCommandProperty, new Binding("LoadItemsCommand"));
         pullToRefresh.SetAppTheme<object>(SfPullToRefresh.ProgressBackgroundProperty, GetResource("Black"), GetResource("White"));
         pullToRefresh.SetAppTheme<object>(SfPullToRefresh.ProgressColorProperty, GetResource("White"), GetResource("Black"));
 

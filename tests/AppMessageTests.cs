@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Helpers;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui;
+using RensaTix.Host.Platform;
+using RensaTix.ViewModel;
+using RensaTix.Views.PELTAVIAMessage;
+using Syncfusion.Maui.PullToRefresh;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+/// <summary>
+/// The messages tab: a message written in the editor (PELTAVIAMessageEditorViewModel) is stored in the
+/// message table (local storage emulator) and shows up in the receiver's message list
+/// (PELTAVIAMessageManagerViewModel) when the list loads; pulling the list down loads it again.
+/// </summary>
+public class AppMessageTests
+{
+    sealed class NoPlatform : IPlatformApplication
+    {
+        public IServiceProvider Services { get; } = new ServiceCollection().BuildServiceProvider();
+        public IApplication Application => null!;
+    }
+
+    static string NewKey() => Guid.NewGuid().ToString().ToUpper();
+
+    static void StopListTimer(PELTAVIAMessageManagerViewModel list) =>
+        typeof(PELTAVIAMessageManagerViewModel).GetMethod("StopPeriodicWork", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(list, null);
+
+    [Fact]
+    public async Task MessageSentThroughTheEditor_ShowsInTheReceiversListAfterItLoads()
+    {
+        IPlatformApplication.Current ??= new NoPlatform();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var senderKey = NewKey();
+        var sender = new PELTAVIAPlatformUserSignInItemEntity { RowKey = senderKey, PartitionKey = senderKey, UserName = "sender", UserID = "id-" + senderKey };
+        var receiverKey = NewKey();
+        var receiver = new PELTAVIAPlatformUserSignInItemEntity { RowKey = receiverKey, PartitionKey = receiverKey, UserName = "receiver" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(sender));
+        // A long body (more than one table property holds).
+        var body = "<p>" + new string('m', 40000) + " &amp; more</p>";
+        PELTAVIAMessageManagerViewModel list = null;
+        try
+        {
+            GlobalParameters.Instance.UserEntity = sender;
+            var editor = new PELTAVIAMessageEditorViewModel { TitleText = "hello", HtmlText = body };
+            editor.SelectedUsers.Add(new PELTAVIAMessageEditorViewModel.MessageReceiver { Guid = receiverKey, Title = "receiver" });
+            // The editor page closes on the view model's "Save" (its token is the view model's hash code).
+            var closed = new TaskCompletionSource<string>();
+            var page = new object();
+            WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(page, editor.GetHashCode().ToString(), (r, m) => closed.TrySetResult(m.Value.CommandParam));
+            editor.NavigateCommand.Execute("Send");
+            Assert.Equal("Save", await closed.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+            WeakReferenceMessenger.Default.UnregisterAll(page);
+
+            GlobalParameters.Instance.UserEntity = receiver;
+            list = new PELTAVIAMessageManagerViewModel();
+            await ((IAsyncRelayCommand<string>)list.NavigateCommand).ExecuteAsync("OnAppearing");
+
+            var row = Assert.Single(list.PELTAVIAMessageList, r => r.Entity.Sender == senderKey);
+            Assert.Equal("hello", row.TitleText);
+            Assert.Equal("sender", row.SenderName);
+            Assert.Equal(body, row.ContentText);
+            Assert.EndsWith(" & more", row.ContentToDisplayText);
+            Assert.Equal("받은메세지", row.MsgKind);
+            Assert.False(row.IsRead);
+        }
+        finally
+        {
+            if (list != null)
+                StopListTimer(list);
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await foreach (var message in ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == receiverKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(sender);
+        }
+    }
+
+    [Fact]
+    public async Task PullingTheMessageListDown_LoadsItAgain()
+    {
+        // The list loads on the UI thread (MainThread): the host stand-in's dispatcher runs it.
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-message-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        using var stop = new CancellationTokenSource();
+        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
+        ui.Start();
+        var app = Application.Current;
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var userKey = NewKey();
+        var message = new PELTAVIAMessageDataItemEntity(NewKey(), "UserMessage")
+        {
+            SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = userKey, Status = "Received", Title = "notice", Content = "<p>hi</p>"
+        };
+        try
+        {
+            // The page reads its bar height from the app's resources.
+            Application.Current = new Application();
+            Application.Current.Resources["TopBannerBarHeight"] = 48d;
+            GlobalParameters.Instance.UserEntity = new PELTAVIAPlatformUserSignInItemEntity { RowKey = userKey, PartitionKey = userKey };
+            var page = new PELTAVIAMessageManager();
+            var list = (PELTAVIAMessageManagerViewModel)page.BindingContext;
+            var pull = page.GetVisualTreeDescendants().OfType<SfPullToRefresh>().Single();
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(message));
+
+            pull.RefreshCommand.Execute(null);
+
+            for (var i = 0; i < 200 && (list.IsRefreshing || !list.PELTAVIAMessageList.Any()); i++)
+                await Task.Delay(100);
+            var row = Assert.Single(list.PELTAVIAMessageList);
+            Assert.Equal(message.RowKey, row.Guid);
+            Assert.Equal("관리자", row.SenderName);
+            Assert.False(list.IsRefreshing);
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            Application.Current = app;
+            stop.Cancel();
+            ui.Join();
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
+        }
+    }
+}
