@@ -22,7 +22,8 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The messages tab: a message written in the editor (PELTAVIAMessageEditorViewModel) is stored in the
 /// message table (local storage emulator) and shows up in the receiver's message list
-/// (PELTAVIAMessageManagerViewModel) when the list loads; pulling the list down loads it again.
+/// (PELTAVIAMessageManagerViewModel) when the list loads; pulling the list down loads it again, and
+/// a message deleted from the table leaves it.
 /// </summary>
 public class AppMessageTests
 {
@@ -87,7 +88,7 @@ public class AppMessageTests
     }
 
     [Fact]
-    public async Task PullingTheMessageListDown_LoadsItAgain()
+    public async Task PullingTheMessageListDown_LoadsItAgain_AndDeletedMessagesLeaveIt()
     {
         // The list loads on the UI thread (MainThread): the host stand-in's dispatcher runs it.
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-message-" + Guid.NewGuid().ToString("N")));
@@ -121,6 +122,13 @@ public class AppMessageTests
             Assert.Equal(message.RowKey, row.Guid);
             Assert.Equal("관리자", row.SenderName);
             Assert.False(list.IsRefreshing);
+
+            // A message deleted from the table leaves the list on the next pull.
+            Assert.True(await ObroLixServiceManager.Instance.DeleteTableDataAsync(message));
+            pull.RefreshCommand.Execute(null);
+            for (var i = 0; i < 200 && (list.IsRefreshing || list.PELTAVIAMessageList.Any()); i++)
+                await Task.Delay(100);
+            Assert.Empty(list.PELTAVIAMessageList);
         }
         finally
         {

@@ -344,6 +344,10 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
                 // item after the last newer one and keep the whole list in descending order.
                 _list = _list.OrderByDescending(s => s.RegisterationTimeStamp).ToList();
 
+                // Mark-and-sweep: every listed item starts as "NotFound"; the loop marks the ones
+                // still stored "Found", and the rest are removed after it.
+                PELTAVIAMessageList.ForEach(s => s.Option = "NotFound");
+
                 foreach (PELTAVIAMessageDataItemEntity entity in _list)
                 {
                     // Matching is by RowKey against the item Guid; an already listed message is
@@ -670,9 +674,7 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
 
                 }
 
-                // Only items with Option "NotFound" are removed here. The shown loop sets Option
-                // to "Found" on matched and new items and never sets "NotFound", so a row deleted
-                // in table storage stays in the list until something else marks it.
+                // Items no stored message matched (deleted in table storage) leave the list.
                 var notFoundItems = PELTAVIAMessageList.Where(s => s.Option == "NotFound").ToList();
                 if (notFoundItems.Any())
                 {
