@@ -43,12 +43,23 @@ public partial class RensaTixSignInManager : ContentPage {
                 if (_resultTcs.TrySetResult(result) && Navigation.ModalStack.Contains(this)) {
                     await Navigation.PopModalAsync();
                 }
-                else if (data.CommandParam == "SignInSuccess") {
-                    // Shown as the shell's sign-in route: the shell's "SignIn" handler takes the user.
-                    WeakReferenceMessenger.Default.Send(new MessageData() { Command = "SignInSucess", Data = data.Data }, "SignIn");
+                else {
+                    // Shown as the shell's sign-in route: the page opens the sign-up itself, the shell's
+                    // "SignIn" handler takes the signed-in (or new) user, and the main tabs show.
+                    var user = data.CommandParam == "SignInSuccess" ? data.Data : await SignUpAsync();
+                    if (user != null) {
+                        WeakReferenceMessenger.Default.Send(new MessageData() { Command = "SignInSucess", Data = user }, "SignIn");
+                        await Shell.Current.GoToAsync("//MainTab");
+                    }
                 }
                 break;
         }
+    }
+
+    private async Task<object?> SignUpAsync() {
+        var signup = new RensaTixSignUpManager();
+        await Navigation.PushModalAsync(signup);
+        return await signup.ResultTask;
     }
 
     protected override bool OnBackButtonPressed() {
