@@ -62,6 +62,7 @@ public class AppSignInTests
         var secondLocations = new List<string>();
         try
         {
+            var before = loggedIn;
             Run(new HostPlatform(folder), async shell =>
             {
                 var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager"
@@ -82,7 +83,7 @@ public class AppSignInTests
                 }
                 form.NavigateCommand.Execute("Save");
 
-                await Until(() => loggedIn == 1 ? "" : null);
+                await Until(() => loggedIn > before ? "" : null);
                 firstLocation = shell.CurrentState.Location.OriginalString;
             });
 
@@ -92,6 +93,7 @@ public class AppSignInTests
 
             // The next start, with the sign-in saved in the same local folder.
             GlobalParameters.Instance.UserEntity = null;
+            before = loggedIn;
             Run(new HostPlatform(folder), async shell =>
             {
                 shell.PropertyChanged += (s, e) =>
@@ -99,7 +101,7 @@ public class AppSignInTests
                     if (e.PropertyName == nameof(Shell.CurrentState))
                         secondLocations.Add(shell.CurrentState.Location.OriginalString);
                 };
-                await Until(() => loggedIn == 2 || secondLocations.Count > 0 ? "" : null);
+                await Until(() => loggedIn > before || secondLocations.Count > 0 ? "" : null);
                 secondLocations.Add(shell.CurrentState.Location.OriginalString);
             });
 

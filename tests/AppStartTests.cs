@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using Xunit;
@@ -41,6 +42,7 @@ public class AppStartTests
         var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
         ui.Start();
         ui.Join();
+        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
 
         Assert.Equal(new[] { "RensaTixRobotManager", "ObroLixCollection", "SelviMex", "ChattingManager", "ObroLixFeed" }, tabs);
         Assert.Equal("Start", appState);

@@ -140,6 +140,7 @@ public class PdfViewerTests
         var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
         ui.Start();
         ui.Join();
+        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
 
         Assert.Equal(2, viewer.PageCount);
     }
