@@ -39,22 +39,18 @@ public class AppFeedTests
 
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
 
-    [Fact]
-    public async Task PublicPost_ShowsUpInTheFeedList_AfterTheFeedLoads()
+    /// <summary>
+    /// Stores the post as PostPublicSocialFeed stores it and the user's feed row the agent writes
+    /// for it, then runs the feed's load as LoadSocialFeedData joins it once the agent reports new
+    /// content (LoadRecent, then the list update).
+    /// </summary>
+    static async Task<(ObroLixSocialFeedManagerViewModel vm, SelviMexDataItemEntity post, AXIOSMFeedItemDataEntity feedrow)> PostAndLoadFeed(DataItem data)
     {
         IPlatformApplication.Current ??= new NoPlatform();
         // Essentials' own hook for the file system (the feed keeps its preload cache there).
         typeof(FileSystem).GetMethod("SetCurrent", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!
             .Invoke(null, [new TempFileSystem(Path.Combine(Path.GetTempPath(), "feedtests", NewGuid()))]);
-        var storage = ObroLixServiceManager.Instance;
-        var signedIn = GlobalParameters.Instance.UserEntity;
-        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
-        GlobalParameters.Instance.UserEntity = user;
-
-        // The post as PostPublicSocialFeed stores it.
-        DataItem data = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
-        DataItemHelper.SetString(data, "Document.EditingMode", "Social");
-        DataItemHelper.SetString(data, "Block.Text", "hello feed");
+        var user = GlobalParameters.Instance.UserEntity!;
         var post = new SelviMexDataItemEntity(NewGuid(), "PublicObroLixFeed")
         {
             RecordTimestamp = DateTimeOffset.UtcNow,
@@ -64,18 +60,34 @@ public class AppFeedTests
             DataMode = "Social",
             Author = user.RowKey,
         };
-        // The user's feed row for it (the agent's part).
         var feedrow = new AXIOSMFeedItemDataEntity(post.RowKey, user.RowKey) { Kind = "PublicFeedItem", Status = "Active" };
-        Assert.True(await storage.SaveSelviMexDataItemEntityAsync(post));
-        Assert.True(await storage.SaveTableDataAsync(feedrow));
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(feedrow));
+
+        var vm = new ObroLixSocialFeedManagerViewModel();
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        await (Task)typeof(ObroLixSocialFeedManagerViewModel).GetMethod("LoadRecent", flags)!.Invoke(vm, [await vm.PreLoadingData()])!;
+        typeof(ObroLixSocialFeedManagerViewModel).GetMethod("UpdateCollectionViewItems", flags)!.Invoke(vm, null);
+        return (vm, post, feedrow);
+    }
+
+    static DataItem NewPost(string text)
+    {
+        DataItem data = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
+        DataItemHelper.SetString(data, "Document.EditingMode", "Social");
+        DataItemHelper.SetString(data, "Block.Text", text);
+        return data;
+    }
+
+    [Fact]
+    public async Task PublicPost_ShowsUpInTheFeedList_AfterTheFeedLoads()
+    {
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        GlobalParameters.Instance.UserEntity = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var data = NewPost("hello feed");
+        var (vm, post, feedrow) = await PostAndLoadFeed(data);
         try
         {
-            var vm = new ObroLixSocialFeedManagerViewModel();
-            var maxdate = await vm.PreLoadingData();
-            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            await (Task)typeof(ObroLixSocialFeedManagerViewModel).GetMethod("LoadRecent", flags)!.Invoke(vm, [maxdate])!;
-            typeof(ObroLixSocialFeedManagerViewModel).GetMethod("UpdateCollectionViewItems", flags)!.Invoke(vm, null);
-
             var shown = Assert.Single(vm.SelviMexContentItems);
             Assert.Equal(data.Guid, shown.Data.Guid);
             Assert.Equal("hello feed", DataItemHelper.GetString(shown.Data, "Block.Text"));
@@ -87,8 +99,46 @@ public class AppFeedTests
         finally
         {
             GlobalParameters.Instance.UserEntity = signedIn;
-            await storage.DeleteTableDataAsync(feedrow);
-            await storage.DeleteTableDataAsync(post);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(feedrow);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+        }
+    }
+
+    [Fact]
+    public async Task TappingAStoryInAPost_OpensItThroughTheFeed_AndRecordsItInTheReadingHistory()
+    {
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        GlobalParameters.Instance.UserEntity = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var book = new SelviMexDataEntity(NewGuid(), NewGuid()) { BookKind = "Social" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(book));
+        // A post holding a link to a story, as the editor stores its items.
+        var data = NewPost("read this");
+        var link = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
+        DataItemHelper.SetString(link, "SocialFeedData.Kind", "ObroLix");
+        DataItemHelper.SetString(link, "SocialFeedData.ObroLixKind", "SelviMex");
+        DataItemHelper.SetString(link, "SocialFeedData.ObroLixGuid", book.RowKey);
+        data.Items = [link];
+        var (vm, post, feedrow) = await PostAndLoadFeed(data);
+        try
+        {
+            // The post's own load (its view's Loaded), then a tap on its story item.
+            var shown = Assert.Single(vm.SelviMexContentItems);
+            await shown.LoadedCommand.ExecuteAsync(null);
+            var item = Assert.Single(shown.PELTAVIASocialFeedDataItemList!);
+            item.Command.Execute(item.CommandParam);
+
+            // The feed opens the story: it looks the book up and records the reading first.
+            var history = LocalStorageController.Instance.GetDataItem(LocalStorageController.Instance.GetHistoryDataItem(), "SelviMexHistoryCollection");
+            for (int i = 0; i < 50 && history.Items.FirstOrDefault()?.Guid != book.RowKey; i++)
+                await Task.Delay(100);
+            Assert.Equal(book.RowKey, history.Items.First().Guid);
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(feedrow);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
         }
     }
 }

@@ -138,6 +138,9 @@ namespace RensaTix.Views.SelviMex
                                 this.CaptionInfo = "MAP";
                                 await LoadMapContainerData(Data, this.ContentKind, this.Blobcontainer, this._option);
                                 break;
+                            case "SocialFeedData":
+                                await this.LoadSocialFeedData(Data, this.ContentKind, this.Blobcontainer, this._option);
+                                break;
                             default:
                                 break;
                         }
@@ -199,11 +202,6 @@ namespace RensaTix.Views.SelviMex
 
                          break;
 
-                    case "SocialFeedData":
-                        {
-                            await this.LoadSocialFeedData(Data, this.ContentKind, this.Blobcontainer, this._option);
-                            break;
-                        }
                     default:
                         break;
 

@@ -227,7 +227,7 @@ namespace RensaTix.Views.SelviMex
                 };
                 vm.IsVideoPlayMode = vm.Kind == "Video";
                 vm.VideoSource = vm.IsVideoPlayMode ? vm.FilePath : null;
-                vm.CommandParam = new CommandParamData { Guid = this.Guid, CommandParam = "SocialFeedItem", Data = item };
+                vm.CommandParam = new CommandParamData { Guid = this.Guid, CommandParam = "FeedItemSelect", CommandSubParam = item.Guid, Data = item };
                 var cover = DataItemHelper.GetString(item, "SocialFeedData.CoverImage");
                 if (!string.IsNullOrEmpty(cover))
                     vm.Coverimage = await SCUtility.Instance.GetImageFileAsync(blobcontainer, cover, "coverimage");
