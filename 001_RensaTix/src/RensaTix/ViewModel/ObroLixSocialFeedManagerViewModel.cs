@@ -970,7 +970,7 @@ namespace RensaTix.ViewModel
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     // When the app goes to sleep, every video is stopped.
-                    if (m.Command == "OnSleep")
+                    if (m.Command == "Sleep")
                     {
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
