@@ -19,7 +19,7 @@ namespace RensaTix.Tests;
 /// The social feed tab (ObroLixSocialFeedManagerViewModel): a public post stored the way the tab's
 /// "PostPublicSocialFeed" stores it, with the user's feed row the agent writes for it, shows up in
 /// the feed's list once the feed's table read (LoadRecent, run when the agent reports new content)
-/// and the list update after it have run.
+/// and the list update after it have run; a story linked in a post opens through the feed when tapped.
 /// </summary>
 public class AppFeedTests
 {
