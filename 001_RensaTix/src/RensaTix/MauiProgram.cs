@@ -121,6 +121,13 @@ public static class MauiProgram
         builder.Services.AddSingleton<ViewModel.SelviMexSelectorViewModel>(); // the story selector popup and its callers share this one instance (GetService)
         builder.Services.AddTransient<ViewModel.PELTAVIAMessageViewerViewModel>(); // the message viewer page is built with its view model
         Routing.RegisterRoute("PELTAVIAMessageViewer", typeof(Views.PELTAVIAMessage.PELTAVIAMessageViewer)); // the message list opens a message by this route
+        // The story and media pages the app opens by these routes, each built with its view model.
+        builder.Services.AddTransient<ViewModel.SelviMexContentViewModel>();
+        builder.Services.AddTransient<ViewModel.MediaViewerManagerViewModel>();
+        Routing.RegisterRoute("SelviMexViewrManager", typeof(Views.SelviMex.SelviMexContentManager));
+        Routing.RegisterRoute("SelviMexShortStoryViewrManager", typeof(Views.SelviMex.SelviMexShortMediaContentManager));
+        Routing.RegisterRoute("MediaViewerManager", typeof(Views.Common.MediaViewerManager));
+        Routing.RegisterRoute("WebViewViewerManager", typeof(Views.Common.WebViewViewerManager));
         builder.Services.AddSingleton<Helpers.OpenAiImageHelper>(sp =>
         {
             var endpoint = "https://image-service.example/";
