@@ -30,16 +30,28 @@ namespace RensaTix.ViewModel
         [ObservableProperty] private double _pELTAVIAFuelGauge;
 
         /// <summary>
-        /// A row's tap: the room (by its RowKey) becomes the selected one.
+        /// A row's tap: the room (by its RowKey) becomes the selected one and opens at its shell item
+        /// ("//Chat.{key}", the route the robot tab's list makes for each room), as the robot tab's rows do.
         /// </summary>
         public ICommand ChattingItemCommand { get; }
 
         public ChattingManagerViewModel()
         {
-            ChattingItemCommand = new Command<string>(rowKey =>
+            ChattingItemCommand = new Command<string>(async rowKey =>
             {
                 foreach (var item in ChattingItemViewModelList)
                     item.IsSelected = item.CommandParam == rowKey;
+                if (ChattingItemViewModelList.FirstOrDefault(e => e.IsSelected) is not ChattingItemViewModel row)
+                    return;
+                try
+                {
+                    var shared = new ShellShareData { Guid = row.Guid, Kind = "ObroLix", Data = (object)row.CurrentObroLixDataEntity ?? row.CurrentSelviMexDataEntity, Option = "//MainTab/ChattingManager", Param = "FromChattingManager" };
+                    await Shell.Current.GoToAsync($"//Chat.{ChatKey(row)}", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", shared } });
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.CreateLogWithException("Error", $"{GetType().Name} ChattingItemCommand", ex);
+                }
             });
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
             {
@@ -152,8 +164,9 @@ namespace RensaTix.ViewModel
         /// </summary>
         static DataItem GetChatGroup(ChattingItemViewModel row)
         {
-            var key = row.Kind == "SelviMexEdit" ? row.Guid + ".Edit" : row.Guid;
-            return LocalStorageController.Instance.GetObroLixDataItem()?.GetDataItemByGuid(key);
+            return LocalStorageController.Instance.GetObroLixDataItem()?.GetDataItemByGuid(ChatKey(row));
         }
+
+        static string ChatKey(ChattingItemViewModel row) => row.Kind == "SelviMexEdit" ? row.Guid + ".Edit" : row.Guid;
     }
 }
