@@ -38,6 +38,7 @@ public sealed class HostPlatform : IPlatformApplication
         SetHook(typeof(Connectivity), "SetCurrent", new HostConnectivity());
         SetHook(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
         SetHook(typeof(AppInfo), "SetCurrent", new HostAppInfo(typeof(global::RensaTix.MauiProgram).Assembly));
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new HostFontNamedSize());
     }
 
     /// <summary>

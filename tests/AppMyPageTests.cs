@@ -1,0 +1,112 @@
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Helpers;
+using RensaTix.Host.Platform;
+using RensaTix.ViewModel;
+using RensaTix.Views.UserManagement;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+/// <summary>
+/// The My page (route MyData) as the app runs it (the host stand-in, the storage emulator): the signed-in user
+/// renames itself through the page's user-info editor; the user table keeps it and the next start shows it.
+/// </summary>
+public class AppMyPageTests
+{
+    /// <summary>
+    /// Starts the app in the folder and runs the script on its UI thread; ends when the script does.
+    /// </summary>
+    static void Run(HostPlatform host, Func<Shell, Task> script)
+    {
+        host.InstallServices();
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        Exception failure = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try { await script((Shell)host.StartApp().Page); }
+            catch (Exception ex) { failure = ex; }
+            finally { stop.Cancel(); }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
+        ui.Start();
+        ui.Join();
+        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
+        if (failure != null)
+            throw failure;
+    }
+
+    static async Task<T> Until<T>(Func<T> get) where T : class
+    {
+        for (var i = 0; i < 200; i++, await Task.Delay(50))
+            if (get() is T value)
+                return value;
+        throw new TimeoutException(typeof(T).Name);
+    }
+
+    /// <summary>Signs in (the saved silent sign-in) and opens the My page as the app's GoUserInfo does.</summary>
+    static async Task<MyPageViewModel> OpenMyPage(Shell shell, string rowKey)
+    {
+        await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == rowKey ? "" : null);
+        await shell.GoToAsync("//MyData");
+        var page = await Until(() => shell.CurrentPage as MyPage);
+        return (MyPageViewModel)page.BindingContext;
+    }
+
+    [Fact]
+    public async Task RenamingOnTheMyPage_IsSavedToTheUserTableAndShownOnTheNextStart()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "rensatix-mypage-" + Guid.NewGuid().ToString("N"));
+        var code = "MYPAGE-" + Guid.NewGuid().ToString("N");
+        var user = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "User")
+        {
+            ObroLixCode = code, UserName = "before", UserID = code + "@example.com", UserStatus = "Active",
+        };
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var preferences = new HostPreferences(Directory.CreateDirectory(folder).FullName);
+        preferences.Set("IsSilentSignIn", "True");
+        preferences.Set("LastSignInObroLixCode", code);
+        Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        string shownFirst = null, shownNext = null;
+        try
+        {
+            Run(new HostPlatform(folder), async shell =>
+            {
+                var my = await OpenMyPage(shell, user.RowKey);
+                shownFirst = await Until(() => my.UserNameText is { Length: > 0 } name ? name : null);
+                my.NavigateCommand.Execute("EditUserInfo");
+                var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
+                var form = (UserInfoEditorPageViewModel)editor.BindingContext;
+                Assert.Equal("before", ((Entry)editor.FindByName("userNameText")).Text);
+                form.UserNameText = "after";
+                form.NavigateCommand.Execute("UpdateName");
+                await Until(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.UserName == "after");
+            });
+
+            GlobalParameters.Instance.UserEntity = null;
+            Run(new HostPlatform(folder), async shell =>
+            {
+                var my = await OpenMyPage(shell, user.RowKey);
+                shownNext = await Until(() => my.UserNameText is { Length: > 0 } name ? name : null);
+            });
+
+            Assert.Equal("before", shownFirst);
+            Assert.Equal("after", shownNext);
+        }
+        finally
+        {
+            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+            GlobalParameters.Instance.UserEntity = signedIn;
+            Directory.Delete(folder, true);
+        }
+    }
+
+    static async Task Until(Func<Task<bool>> done)
+    {
+        for (var i = 0; i < 200; i++, await Task.Delay(50))
+            if (await done())
+                return;
+        throw new TimeoutException("saved");
+    }
+}
