@@ -1,5 +1,7 @@
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
+using System.Security.Cryptography;
+using System.Text;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.UserManagement;
@@ -54,45 +56,27 @@ public class AppMyPageTests
         return (MyPageViewModel)page.BindingContext;
     }
 
-    [Fact]
-    public async Task RenamingOnTheMyPage_IsSavedToTheUserTableAndShownOnTheNextStart()
+    /// <summary>
+    /// A user in the user table whose sign-in the app's folder keeps (the next start signs in silently);
+    /// the test runs with it, then the user, the folder and the signed-in user are put back.
+    /// </summary>
+    static async Task WithSavedSignIn(Func<string, PELTAVIAPlatformUserSignInItemEntity, Task> test)
     {
         var folder = Path.Combine(Path.GetTempPath(), "rensatix-mypage-" + Guid.NewGuid().ToString("N"));
         var code = "MYPAGE-" + Guid.NewGuid().ToString("N");
         var user = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "User")
         {
             ObroLixCode = code, UserName = "before", UserID = code + "@example.com", UserStatus = "Active",
+            Password = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes("current1"))),
         };
         var signedIn = GlobalParameters.Instance.UserEntity;
         var preferences = new HostPreferences(Directory.CreateDirectory(folder).FullName);
         preferences.Set("IsSilentSignIn", "True");
         preferences.Set("LastSignInObroLixCode", code);
         Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
-        string shownFirst = null, shownNext = null;
         try
         {
-            Run(new HostPlatform(folder), async shell =>
-            {
-                var my = await OpenMyPage(shell, user.RowKey);
-                shownFirst = await Until(() => my.UserNameText is { Length: > 0 } name ? name : null);
-                my.NavigateCommand.Execute("EditUserInfo");
-                var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
-                var form = (UserInfoEditorPageViewModel)editor.BindingContext;
-                Assert.Equal("before", ((Entry)editor.FindByName("userNameText")).Text);
-                form.UserNameText = "after";
-                form.NavigateCommand.Execute("UpdateName");
-                await Until(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.UserName == "after");
-            });
-
-            GlobalParameters.Instance.UserEntity = null;
-            Run(new HostPlatform(folder), async shell =>
-            {
-                var my = await OpenMyPage(shell, user.RowKey);
-                shownNext = await Until(() => my.UserNameText is { Length: > 0 } name ? name : null);
-            });
-
-            Assert.Equal("before", shownFirst);
-            Assert.Equal("after", shownNext);
+            await test(folder, user);
         }
         finally
         {
@@ -101,6 +85,60 @@ public class AppMyPageTests
             Directory.Delete(folder, true);
         }
     }
+
+    [Fact]
+    public Task RenamingOnTheMyPage_IsSavedToTheUserTableAndShownOnTheNextStart() => WithSavedSignIn(async (folder, user) =>
+    {
+        string shownFirst = null, shownNext = null;
+        Run(new HostPlatform(folder), async shell =>
+        {
+            var my = await OpenMyPage(shell, user.RowKey);
+            shownFirst = await Until(() => my.UserNameText is { Length: > 0 } name ? name : null);
+            my.NavigateCommand.Execute("EditUserInfo");
+            var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
+            var form = (UserInfoEditorPageViewModel)editor.BindingContext;
+            Assert.Equal("before", ((Entry)editor.FindByName("userNameText")).Text);
+            form.UserNameText = "after";
+            form.NavigateCommand.Execute("UpdateName");
+            await Until(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.UserName == "after");
+        });
+
+        GlobalParameters.Instance.UserEntity = null;
+        Run(new HostPlatform(folder), async shell =>
+        {
+            var my = await OpenMyPage(shell, user.RowKey);
+            shownNext = await Until(() => my.UserNameText is { Length: > 0 } name ? name : null);
+        });
+
+        Assert.Equal("before", shownFirst);
+        Assert.Equal("after", shownNext);
+    });
+
+    /// <summary>
+    /// A new password the editor refuses: the editor shows its reason under the new password (the page read it
+    /// under a name the view model does not set) and the stored password stays.
+    /// </summary>
+    [Fact]
+    public Task AWeakNewPassword_ShowsTheEditorsReasonAndKeepsThePassword() => WithSavedSignIn(async (folder, user) =>
+    {
+        string reason = null, expected = null;
+        Run(new HostPlatform(folder), async shell =>
+        {
+            var my = await OpenMyPage(shell, user.RowKey);
+            my.NavigateCommand.Execute("EditUserInfo");
+            var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
+            var form = (UserInfoEditorPageViewModel)editor.BindingContext;
+            form.CurrentPwdText = "current1";
+            form.NewPwdText = form.RetryNewPwdText = "ab1";
+            form.NavigateCommand.Execute("ChangePWD");
+            expected = form.PwdErrorMsg;
+            reason = ((Label)editor.FindByName("pwdErrorMsg")).Text;
+        });
+
+        Assert.False(string.IsNullOrEmpty(expected));
+        Assert.Equal(expected, reason);
+        Assert.Equal(user.Password, (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.Password);
+    });
 
     static async Task Until(Func<Task<bool>> done)
     {
