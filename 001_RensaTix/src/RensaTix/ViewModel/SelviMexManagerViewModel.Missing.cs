@@ -26,7 +26,8 @@ namespace RensaTix.ViewModel
 
         [ObservableProperty] private bool _isBusy;
         [ObservableProperty] private double _collectionViewWidth = double.NaN;
-        [ObservableProperty] private bool _isSheeSelviMexMenuVisible;
+        /// <summary>The card menu's flag (IsSheetSelviMexMenuVisible), under the name the menu's commands close it by.</summary>
+        public bool IsSheeSelviMexMenuVisible { get => IsSheetSelviMexMenuVisible; set => IsSheetSelviMexMenuVisible = value; }
         [ObservableProperty] private bool _isBookKindSelectionMenuVisible;
         [ObservableProperty] private bool _isEnableSelviMex = true;
         [ObservableProperty] private bool _isObroLixPostingMenuVisible;

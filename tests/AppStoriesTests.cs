@@ -1,0 +1,106 @@
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Helpers;
+using RensaTix.Host.Platform;
+using RensaTix.ViewModel;
+using RensaTix.Views.SelviMex;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+using Xunit;
+
+namespace RensaTix.Tests;
+
+/// <summary>
+/// The story tab (SelviMexManagerPage over SelviMexManagerViewModel) in the running app (the host stand-in,
+/// the storage emulator): the signed-in user's stories, stored as the app stores them (partition = the
+/// user's row key), fill the tab's list when it shows; a card opens its story on the story page.
+/// </summary>
+public class AppStoriesTests
+{
+    static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+
+    static async Task<T> Until<T>(Func<T> get) where T : class
+    {
+        for (var i = 0; i < 200; i++, await Task.Delay(50))
+            if (get() is T value)
+                return value;
+        throw new TimeoutException(typeof(T).Name);
+    }
+
+    /// <summary>
+    /// Stores a story of a new signed-in user, starts the app, goes to the story tab once the start has
+    /// reached the sign-in page and runs the script on the UI thread with the tab's view model and its card.
+    /// </summary>
+    static async Task WithStoryTab(Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, SelviMexDataEntity, Task> script)
+    {
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "my story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        Exception failure = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try
+            {
+                var shell = (Shell)host.StartApp().Page;
+                await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? "" : null);
+                GlobalParameters.Instance.UserEntity = user;
+                await shell.GoToAsync("//MainTab/SelviMex");
+                var page = (SelviMexManagerPage)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
+                var vm = (SelviMexManagerViewModel)page.BindingContext;
+                var card = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey));
+                await script(shell, vm, card, book);
+            }
+            catch (Exception ex) { failure = ex; }
+            finally { stop.Cancel(); }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
+        ui.Start();
+        ui.Join();
+        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
+        GlobalParameters.Instance.UserEntity = signedIn;
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+        if (failure != null)
+            throw failure;
+    }
+
+    [Fact]
+    public async Task TheUsersStoryShowsInTheStoryTab_AndTappingItsCardOpensIt()
+    {
+        ObroLixCoverViewModel shown = null;
+        Page opened = null;
+        await WithStoryTab(async (shell, vm, card, book) =>
+        {
+            shown = card;
+            card.Command.Execute(card.CommandParam);
+            opened = await Until(() => shell.CurrentPage as SelviMexContentManager);
+            await Until(() => ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity);
+        });
+
+        Assert.Equal(("my story", "SelviMex"), (shown.TitleText, shown.SelviMexClass));
+        Assert.Equal(shown.Guid, ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity.RowKey);
+    }
+
+    [Fact]
+    public async Task EditingAStoryFromItsCardMenu_ClosesTheMenuAndOpensTheStoryForEditing()
+    {
+        bool menuOpened = false, menuOpenAfter = true;
+        SelviMexContentViewModel opened = null;
+        await WithStoryTab(async (shell, vm, card, book) =>
+        {
+            card.Command.Execute(card.LongPressCommandParam);
+            await Until(() => vm.IsSheetSelviMexMenuVisible ? "" : null);
+            menuOpened = true;
+            vm.NavigateCommandCommand.Execute("EditSelviMex");
+            opened = await Until(() => (shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel);
+            await Until(() => opened.CurrentSelviMexDataEntity);
+            menuOpenAfter = vm.IsSheetSelviMexMenuVisible;
+        });
+
+        Assert.True(menuOpened);
+        Assert.False(menuOpenAfter);
+        Assert.True(opened.IsEditorMode);
+    }
+}
