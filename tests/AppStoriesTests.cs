@@ -12,7 +12,8 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The story tab (SelviMexManagerPage over SelviMexManagerViewModel) in the running app (the host stand-in,
 /// the storage emulator): the signed-in user's stories, stored as the app stores them (partition = the
-/// user's row key), fill the tab's list when it shows; a card opens its story on the story page.
+/// user's row key) and those linked into the user's collection, fill the tab's list when it shows; a card
+/// opens its story on the story page.
 /// </summary>
 public class AppStoriesTests
 {
@@ -30,10 +31,9 @@ public class AppStoriesTests
     /// Stores a story of a new signed-in user, starts the app, goes to the story tab once the start has
     /// reached the sign-in page and runs the script on the UI thread with the tab's view model and its card.
     /// </summary>
-    static async Task WithStoryTab(Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, SelviMexDataEntity, Task> script)
+    static async Task WithStoryTab(PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, SelviMexDataEntity, Task> script)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
-        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "my story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N")));
@@ -67,19 +67,30 @@ public class AppStoriesTests
     }
 
     [Fact]
-    public async Task TheUsersStoryShowsInTheStoryTab_AndTappingItsCardOpensIt()
+    public async Task TheUsersStoriesShowInTheStoryTab_AndTappingACardOpensItsStory()
     {
-        ObroLixCoverViewModel shown = null;
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        // Another user's story, linked into this user's list as the tab's code entry stores it.
+        var other = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "their story", BookKind = "Story" };
+        var link = new ObroLixMyCollectionDataEntity(Guid.NewGuid().ToString(), user.RowKey) { Kind = "SelviMex", ItemGuid = other.RowKey };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(other));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
+        ObroLixCoverViewModel shown = null, linked = null;
         Page opened = null;
-        await WithStoryTab(async (shell, vm, card, book) =>
+        await WithStoryTab(user, async (shell, vm, card, book) =>
         {
             shown = card;
+            linked = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
             card.Command.Execute(card.CommandParam);
             opened = await Until(() => shell.CurrentPage as SelviMexContentManager);
             await Until(() => ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity);
         });
 
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(link);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(other);
+
         Assert.Equal(("my story", "SelviMex"), (shown.TitleText, shown.SelviMexClass));
+        Assert.Equal(("their story", "LinkedSelviMex", link.RowKey), (linked.TitleText, linked.SelviMexClass, linked.SelviMexGuid));
         Assert.Equal(shown.Guid, ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity.RowKey);
     }
 
@@ -88,7 +99,7 @@ public class AppStoriesTests
     {
         bool menuOpened = false, menuOpenAfter = true;
         SelviMexContentViewModel opened = null;
-        await WithStoryTab(async (shell, vm, card, book) =>
+        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (shell, vm, card, book) =>
         {
             card.Command.Execute(card.LongPressCommandParam);
             await Until(() => vm.IsSheetSelviMexMenuVisible ? "" : null);

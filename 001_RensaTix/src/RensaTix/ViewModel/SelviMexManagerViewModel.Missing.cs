@@ -156,7 +156,8 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// Loads the signed-in user's stories (partition = the user's id or row key), newest first:
+        /// Loads the signed-in user's stories (partition = the user's id or row key) and the stories linked
+        /// into the user's collection, newest first:
         /// known cards are refreshed when their entity changed, new ones added, vanished ones removed.
         /// </summary>
         async Task LoadSelviMexList()
@@ -174,6 +175,16 @@ namespace RensaTix.ViewModel
                         .GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == userentity.UserID || e.PartitionKey == userentity.RowKey))
                     {
                         entities.Add(item);
+                    }
+                    // Stories linked into the list (the tab's code entry and search, a shared link): the
+                    // user's collection rows of kind "SelviMex"; their card keeps the row's key.
+                    var links = new Dictionary<string, ObroLixMyCollectionDataEntity>();
+                    await foreach (var link in ObroLixServiceManager.Instance
+                        .GetTableDataAsync<ObroLixMyCollectionDataEntity>(e => e.PartitionKey == userentity.RowKey && e.Kind == "SelviMex"))
+                    {
+                        var linked = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == link.ItemGuid);
+                        if (linked != null && links.TryAdd(linked.RowKey, link))
+                            entities.Add(linked);
                     }
 
                     foreach (var item in Contentltems)
@@ -203,15 +214,16 @@ namespace RensaTix.ViewModel
                             continue;
                         }
 
+                        links.TryGetValue(entity.RowKey, out var collectionRow);
                         var view = new SelviMexCoverViewModel(entity)
                         {
                             ViewWidth = GetSelviMexItemWidth(),
                             ViewHeight = GetSelviMexItemHeight(),
-                            SelviMexClass = "SelviMex",
+                            SelviMexClass = collectionRow is null ? "SelviMex" : "LinkedSelviMex",
                             Guid = entity.RowKey,
                             Command = SelviMexItemCommand,
                             MenuCommand = SelviMexItemCommand,
-                            SelviMexGuid = entity.MicroDocumentGuid,
+                            SelviMexGuid = collectionRow?.RowKey ?? entity.MicroDocumentGuid,
                             TitleText = entity.TitleText,
                             AbstractText = entity.AbstractText,
                             TimeStamp = DateTimeFormat.SimpleEasyFormat(entity.DocumentCreationTimeStamp),
