@@ -6,6 +6,7 @@ using RensaTix.ViewModel;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
@@ -17,14 +18,6 @@ namespace RensaTix.Tests;
 public class AppChattingTests
 {
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
-
-    static async Task<T> Until<T>(Func<T> get) where T : class
-    {
-        for (var i = 0; i < 300; i++, await Task.Delay(50))
-            if (get() is T value)
-                return value;
-        throw new TimeoutException(typeof(T).Name);
-    }
 
     [Fact]
     public async Task ATextSentInARoom_ShowsInTheRoomAnotherMemberEnteredFromTheChatTab()

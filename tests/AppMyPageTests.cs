@@ -1,4 +1,3 @@
-using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using System.Security.Cryptography;
 using System.Text;
@@ -8,6 +7,7 @@ using RensaTix.Views.UserManagement;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
@@ -17,36 +17,6 @@ namespace RensaTix.Tests;
 /// </summary>
 public class AppMyPageTests
 {
-    /// <summary>
-    /// Starts the app in the folder and runs the script on its UI thread; ends when the script does.
-    /// </summary>
-    static void Run(HostPlatform host, Func<Shell, Task> script)
-    {
-        host.InstallServices();
-        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
-        Exception failure = null;
-        host.Dispatcher.Dispatch(async () =>
-        {
-            try { await script((Shell)host.StartApp().Page); }
-            catch (Exception ex) { failure = ex; }
-            finally { stop.Cancel(); }
-        });
-        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
-        ui.Start();
-        ui.Join();
-        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
-        if (failure != null)
-            throw failure;
-    }
-
-    static async Task<T> Until<T>(Func<T> get) where T : class
-    {
-        for (var i = 0; i < 200; i++, await Task.Delay(50))
-            if (get() is T value)
-                return value;
-        throw new TimeoutException(typeof(T).Name);
-    }
-
     /// <summary>Signs in (the saved silent sign-in) and opens the My page as the app's GoUserInfo does.</summary>
     static async Task<MyPageViewModel> OpenMyPage(Shell shell, string rowKey)
     {
@@ -100,7 +70,7 @@ public class AppMyPageTests
             Assert.Equal("before", ((Entry)editor.FindByName("userNameText")).Text);
             form.UserNameText = "after";
             form.NavigateCommand.Execute("UpdateName");
-            await Until(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.UserName == "after");
+            await UntilTrue(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.UserName == "after");
         });
 
         GlobalParameters.Instance.UserEntity = null;
@@ -140,7 +110,7 @@ public class AppMyPageTests
         Assert.Equal(user.Password, (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.Password);
     });
 
-    static async Task Until(Func<Task<bool>> done)
+    static async Task UntilTrue(Func<Task<bool>> done)
     {
         for (var i = 0; i < 200; i++, await Task.Delay(50))
             if (await done())

@@ -6,6 +6,7 @@ using RensaTix.Views.UserManagement;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
@@ -15,36 +16,6 @@ namespace RensaTix.Tests;
 /// </summary>
 public class AppSignInTests
 {
-    /// <summary>
-    /// Starts the app in the host's folder and runs the script on its UI thread; ends when the script does.
-    /// </summary>
-    static void Run(HostPlatform host, Func<Shell, Task> script)
-    {
-        host.InstallServices();
-        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
-        Exception failure = null;
-        host.Dispatcher.Dispatch(async () =>
-        {
-            try { await script((Shell)host.StartApp().Page); }
-            catch (Exception ex) { failure = ex; }
-            finally { stop.Cancel(); }
-        });
-        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
-        ui.Start();
-        ui.Join();
-        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
-        if (failure != null)
-            throw failure;
-    }
-
-    static async Task<T> Until<T>(Func<T> get) where T : class
-    {
-        for (var i = 0; i < 200; i++, await Task.Delay(50))
-            if (get() is T value)
-                return value;
-        throw new TimeoutException(typeof(T).Name);
-    }
-
     [Fact]
     public async Task SignUpOnTheSignInPage_ThenTheNextStartSignsInSilentlyIntoTheMainTabs()
     {

@@ -6,6 +6,7 @@ using RensaTix.Views.SelviMex;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
@@ -18,14 +19,6 @@ namespace RensaTix.Tests;
 public class AppStoriesTests
 {
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
-
-    static async Task<T> Until<T>(Func<T> get) where T : class
-    {
-        for (var i = 0; i < 200; i++, await Task.Delay(50))
-            if (get() is T value)
-                return value;
-        throw new TimeoutException(typeof(T).Name);
-    }
 
     /// <summary>
     /// Stores a story of a new signed-in user, starts the app, goes to the story tab once the start has

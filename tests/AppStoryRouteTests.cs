@@ -1,5 +1,3 @@
-using CommunityToolkit.Mvvm.Messaging;
-using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.SelviMex;
@@ -18,29 +16,14 @@ public class AppStoryRouteTests
     public void OpeningAStoryByItsRoute_ShowsTheStoryPageWithItsViewModel()
     {
         var book = new SelviMexDataEntity(Guid.NewGuid().ToString().ToUpper(), Guid.NewGuid().ToString().ToUpper()) { TitleText = "route test" };
-        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-route-" + Guid.NewGuid().ToString("N")));
-        host.InstallServices();
-        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
         Page shown = null;
-        Exception failure = null;
-        host.Dispatcher.Dispatch(async () =>
+        AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-route-" + Guid.NewGuid().ToString("N"))), async shell =>
         {
-            try
-            {
-                var shell = (Shell)host.StartApp().Page;
-                var data = new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book, Option = "//MainTab/SelviMex" };
-                await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", data } });
-                shown = shell.CurrentPage;
-            }
-            catch (Exception ex) { failure = ex; }
-            finally { stop.Cancel(); }
+            var data = new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book, Option = "//MainTab/SelviMex" };
+            await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", data } });
+            shown = shell.CurrentPage;
         });
-        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
-        ui.Start();
-        ui.Join();
-        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
 
-        Assert.Null(failure);
         var page = Assert.IsType<SelviMexContentManager>(shown);
         Assert.IsType<SelviMexContentViewModel>(page.BindingContext);
     }

@@ -1,0 +1,42 @@
+using CommunityToolkit.Mvvm.Messaging;
+using RensaTix.Host.Platform;
+
+namespace RensaTix.Tests;
+
+/// <summary>
+/// The app run over the host stand-in, for the tests of its jobs.
+/// </summary>
+static class AppHost
+{
+    /// <summary>
+    /// Starts the app in the host's folder and runs the script on its UI thread; ends when the script does, then
+    /// lets go of the shell's message handlers (a later start's messages are its own).
+    /// </summary>
+    public static void Run(HostPlatform host, Func<Shell, Task> script)
+    {
+        host.InstallServices();
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        Exception failure = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try { await script((Shell)host.StartApp().Page); }
+            catch (Exception ex) { failure = ex; }
+            finally { stop.Cancel(); }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
+        ui.Start();
+        ui.Join();
+        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
+        if (failure != null)
+            throw failure;
+    }
+
+    /// <summary>Waits (up to 15 s) until the value is there.</summary>
+    public static async Task<T> Until<T>(Func<T> get) where T : class
+    {
+        for (var i = 0; i < 300; i++, await Task.Delay(50))
+            if (get() is T value)
+                return value;
+        throw new TimeoutException(typeof(T).Name);
+    }
+}
