@@ -1,4 +1,7 @@
+using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.Messaging;
+using PELTAVIAAgent.PELTAVIAData;
+using RensaTix.AgentService;
 using RensaTix.Host.Platform;
 
 namespace RensaTix.Tests;
@@ -8,6 +11,12 @@ namespace RensaTix.Tests;
 /// </summary>
 static class AppHost
 {
+    /// <summary>
+    /// The app's agent web API for every test of the process, before any app start: the in-process stand-in.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void StartAgentService() => PELTAVIAAgentManager.AgentEndpoint = new AgentServer().Start();
+
     /// <summary>
     /// Starts the app in the host's folder and runs the script on its UI thread; ends when the script does, then
     /// lets go of the shell's message handlers (a later start's messages are its own).

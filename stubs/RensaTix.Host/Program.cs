@@ -1,6 +1,7 @@
 // Entry of the platform stand-in: starts the app as the phone would, prints which page and route show
 // and each navigation after, and keeps running until stopped (Ctrl+C or SIGTERM).
 // Local folder: RENSATIX_HOST_DATA, else .rensatix-host under the current folder.
+// The app's agent web API: RENSATIX_AGENT_ENDPOINT, else the in-process stand-in (stubs/RensaTix.AgentService).
 using System.Runtime.InteropServices;
 using RensaTix.Host.Platform;
 
@@ -11,6 +12,9 @@ Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Cancel(); };
 using var sigterm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Cancel(); });
 
 host.InstallServices();
+using var agent = new RensaTix.AgentService.AgentServer();
+PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint = Environment.GetEnvironmentVariable("RENSATIX_AGENT_ENDPOINT") ?? agent.Start();
+Console.WriteLine($"[host] agent API at {PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint}");
 host.Dispatcher.Dispatch(() =>
 {
     var window = host.StartApp();

@@ -14,9 +14,14 @@ namespace PELTAVIAAgent.PELTAVIAData
     /// </summary>
     public class PELTAVIAAgentManager
     {
+        /// <summary>
+        /// The agent service's base address (ending in "/"); every method's URL is built from it.
+        /// </summary>
+        public static string AgentEndpoint { get; set; } = "https://agent-api.example/";
+
         public static async Task<PELTAVIAAgentData> BuildOSMContent(string userguid, DataItem data)
         {
-            var client = new RestClient("https://agent-api.example/api/obrolixosm/builduserosmcontent");
+            var client = new RestClient(AgentEndpoint + "api/obrolixosm/builduserosmcontent");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -45,7 +50,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         public static async Task<ObroLixAgentResponseData> SendToAXIOLM(DataItem data)
         {
-            var client = new RestClient("https://agent-api.example/api/obrolixolm/obrolixolmrequest");
+            var client = new RestClient(AgentEndpoint + "api/obrolixolm/obrolixolmrequest");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -83,7 +88,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         public static async Task<PELTAVIAAgentData> SendPELTAVIAMessageTo(string to, DataItem data)
         {
-            var client = new RestClient("https://agent-api.example/api/obrolix/sendmessageto");
+            var client = new RestClient(AgentEndpoint + "api/obrolix/sendmessageto");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -107,7 +112,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> CreateSelviMex(string selvimexkind, string selvimexoption, string titletext, string abstracttext, string coverimage, string userguid, string locale)
         {
-            var client = new RestClient("https://agent-api.example/api/selvimex/createselvimex");
+            var client = new RestClient(AgentEndpoint + "api/selvimex/createselvimex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -133,7 +138,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> RemoveSelviMex(string selvimexguid, string userguid)
         {
-            var client = new RestClient("https://agent-api.example/api/selvimex/deleteselvimex");
+            var client = new RestClient(AgentEndpoint + "api/selvimex/deleteselvimex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -155,7 +160,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> CopySelviMex(string selvimexguid,  string userguid)
         {
-            var client = new RestClient("https://agent-api.example/api/selvimex/copyselvimex");
+            var client = new RestClient(AgentEndpoint + "api/selvimex/copyselvimex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -177,7 +182,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> SetObroLixChatModel(string kind, string guid, string chatguid, string userguid, string locale)
         {
-            var client = new RestClient("https://agent-api.example/api/obrolix/obrolixchatmodel");
+            var client = new RestClient(AgentEndpoint + "api/obrolix/obrolixchatmodel");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -205,7 +210,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient("https://agent-api.example/api/axiagent/axiagentresult");
+            var client = new RestClient(AgentEndpoint + "api/axiagent/axiagentresult");
 
             var key_Param = "<API_KEY>";
             // No Method is set, so RestSharp sends its default GET. Every argument travels in the
@@ -240,7 +245,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient("https://agent-api.example/api/obrolixagent/obrolixagentresult");
+            var client = new RestClient(AgentEndpoint + "api/obrolixagent/obrolixagentresult");
 
             var key_Param = "<API_KEY>";
             // With no Method set, this is a GET like GetPELTAVIAAgentResult. The extra obrolixchatguid
@@ -279,7 +284,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient("https://agent-api.example/api/obrolixagent/obrolixagentresponse");
+            var client = new RestClient(AgentEndpoint + "api/obrolixagent/obrolixagentresponse");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -306,7 +311,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient("https://agent-api.example/api/obrolixindexing/createobrolixindex");
+            var client = new RestClient(AgentEndpoint + "api/obrolixindexing/createobrolixindex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -328,7 +333,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         public static async Task<PELTAVIAAgentData> GetSecreteKey(string key,
                                                              string userguid)
         {
-            var client = new RestClient("https://agent-api.example/api/axiplatform/getsecretkey");
+            var client = new RestClient(AgentEndpoint + "api/axiplatform/getsecretkey");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();
@@ -354,7 +359,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> GetInitLoginResult(string guid, string kind, string locale)
         {
-            var client = new RestClient("https://agent-api.example/api/axiplatform/initlogin");
+            var client = new RestClient(AgentEndpoint + "api/axiplatform/initlogin");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();
@@ -380,7 +385,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> DeleteCurrentAccount(string guid, string certiid)
         {
-            var client = new RestClient("https://agent-api.example/api/axiplatform/deleteaccount");
+            var client = new RestClient(AgentEndpoint + "api/axiplatform/deleteaccount");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();
@@ -403,7 +408,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> ChangeCurrentPassword(string guid, string certiid)
         {
-            var client = new RestClient("https://agent-api.example/api/axiplatform/changepassword");
+            var client = new RestClient(AgentEndpoint + "api/axiplatform/changepassword");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();
