@@ -14,7 +14,8 @@ namespace RensaTix.Tests;
 /// The story tab (SelviMexManagerPage over SelviMexManagerViewModel) in the running app (the host stand-in,
 /// the storage emulator): the signed-in user's stories, stored as the app stores them (partition = the
 /// user's row key) and those linked into the user's collection, fill the tab's list when it shows; a card
-/// opens its story on the story page.
+/// opens its story on the story page; a story added through the tab's kind picker is created by the agent
+/// API (its stand-in) and shows as a card.
 /// </summary>
 public class AppStoriesTests
 {
@@ -106,5 +107,31 @@ public class AppStoriesTests
         Assert.True(menuOpened);
         Assert.False(menuOpenAfter);
         Assert.True(opened.IsEditorMode);
+    }
+
+    [Fact]
+    public async Task AStoryAddedThroughTheKindPicker_IsCreatedByTheAgentAndShowsAsACard()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var title = "added " + NewGuid();
+        ObroLixCoverViewModel added = null;
+        await WithStoryTab(user, async (shell, vm, card, book) =>
+        {
+            // The tab's "AddSelviMex": the kind picker opens; the first kind is picked, titled and confirmed.
+            vm.NavigateCommandCommand.Execute("AddSelviMex");
+            var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SelviMexKindSelectorPopup>().FirstOrDefault());
+            var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
+            await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
+            picker.TitleText = title;
+            for (int i = 0; i < 3; i++)
+                picker.NavigateCommand.Execute("GoNext");
+            added = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
+        });
+
+        var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
+        if (stored != null)
+            await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
+
+        Assert.Equal((stored?.RowKey, "SelviMex", "Story"), (added.Guid, added.SelviMexClass, added.SelviMexKind));
     }
 }
