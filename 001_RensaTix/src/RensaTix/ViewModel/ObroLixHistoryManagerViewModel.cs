@@ -1,7 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Windows.Input;
-using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using VelleRio.CloudService.Azure.CloudServices;
 
@@ -12,52 +9,15 @@ namespace RensaTix.ViewModel
     /// (GlobalParameters' active objet panels); picking one makes it CurrentObroLixHistoryItemViewModel
     /// and closes the popup with true.
     /// </summary>
-    public partial class ObroLixHistoryManagerViewModel : ObservableObject
+    public partial class ObroLixHistoryManagerViewModel : HistoryManagerViewModel<ObroLixHistoryItemViewModel>
     {
-        public ObservableCollection<ObroLixHistoryItemViewModel> ObroLixHistoryltems { get; } = new();
+        public ObservableCollection<ObroLixHistoryItemViewModel> ObroLixHistoryltems => Items;
 
-        public ObroLixHistoryItemViewModel CurrentObroLixHistoryItemViewModel { get; private set; }
+        public ObroLixHistoryItemViewModel CurrentObroLixHistoryItemViewModel => Current;
 
-        public ICommand NavigateCommand { get; }
-
-        public ICommand ItemCommand { get; }
-
-        public ObroLixHistoryManagerViewModel()
+        protected override async Task LoadHistory()
         {
-            NavigateCommand = new Command<string>(async (param) =>
-            {
-                switch (param)
-                {
-                    case "Opened":
-                        await LoadHistory();
-                        break;
-                    case "Save":
-                    case "ExitPage":
-                        SendViewAction(param);
-                        break;
-                }
-            });
-            ItemCommand = new Command<CommandParamData>((param) =>
-            {
-                var selected = ObroLixHistoryltems.FirstOrDefault(item => item.Guid == param?.Guid);
-                if (selected == null)
-                    return;
-                foreach (var item in ObroLixHistoryltems)
-                    item.IsSelected = item == selected;
-                CurrentObroLixHistoryItemViewModel = selected;
-                if (param.CommandParam == "Select")
-                    SendViewAction("Save");
-            });
-        }
-
-        void SendViewAction(string action)
-        {
-            WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = action }), this.GetHashCode().ToString());
-        }
-
-        async Task LoadHistory()
-        {
-            ObroLixHistoryltems.Clear();
+            Items.Clear();
             foreach (var panel in GlobalParameters.Instance.GetActiveObroLixManagerViewlList().Values.ToList())
             {
                 var entity = panel?.GetObroLixDataEntity();
@@ -73,7 +33,7 @@ namespace RensaTix.ViewModel
                     ObroLixCode = entity.ObroLixCode,
                     ObroLixClassCode = entity.ObroLixClassCode
                 };
-                ObroLixHistoryltems.Add(vm);
+                Items.Add(vm);
                 if (!string.IsNullOrEmpty(entity.CoverImage))
                     vm.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, entity.CoverImage, "coverimage");
             }

@@ -1,7 +1,5 @@
 using System.Collections.ObjectModel;
-using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
 using DravaRen.Helpers;
 using VelleRio.CloudService.Azure.CloudServices;
@@ -32,52 +30,15 @@ namespace RensaTix.ViewModel
     /// most recent first); picking one makes it CurrentSelviMexHistoryItemViewModel and closes the popup
     /// with true.
     /// </summary>
-    public partial class SelviMexHistoryManagerViewModel : ObservableObject
+    public partial class SelviMexHistoryManagerViewModel : HistoryManagerViewModel<SelviMexHistoryItemViewModel>
     {
-        public ObservableCollection<SelviMexHistoryItemViewModel> SelviMexHistoryltems { get; } = new();
+        public ObservableCollection<SelviMexHistoryItemViewModel> SelviMexHistoryltems => Items;
 
-        public SelviMexHistoryItemViewModel CurrentSelviMexHistoryItemViewModel { get; private set; }
+        public SelviMexHistoryItemViewModel CurrentSelviMexHistoryItemViewModel => Current;
 
-        public ICommand NavigateCommand { get; }
-
-        public ICommand ItemCommand { get; }
-
-        public SelviMexHistoryManagerViewModel()
+        protected override async Task LoadHistory()
         {
-            NavigateCommand = new Command<string>(async (param) =>
-            {
-                switch (param)
-                {
-                    case "Opened":
-                        await LoadHistory();
-                        break;
-                    case "Save":
-                    case "ExitPage":
-                        SendViewAction(param);
-                        break;
-                }
-            });
-            ItemCommand = new Command<CommandParamData>((param) =>
-            {
-                var selected = SelviMexHistoryltems.FirstOrDefault(item => item.Guid == param?.Guid);
-                if (selected == null)
-                    return;
-                foreach (var item in SelviMexHistoryltems)
-                    item.IsSelected = item == selected;
-                CurrentSelviMexHistoryItemViewModel = selected;
-                if (param.CommandParam == "Select")
-                    SendViewAction("Save");
-            });
-        }
-
-        void SendViewAction(string action)
-        {
-            WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = action }), this.GetHashCode().ToString());
-        }
-
-        async Task LoadHistory()
-        {
-            SelviMexHistoryltems.Clear();
+            Items.Clear();
             DataItem historyitem = LocalStorageController.Instance.GetHistoryDataItem();
             DataItem historysubitem = LocalStorageController.Instance.GetDataItem(historyitem, "SelviMexHistoryCollection");
             foreach (var item in historysubitem.Items.ToList())
@@ -90,7 +51,7 @@ namespace RensaTix.ViewModel
                     continue;
                 var vm = new SelviMexHistoryItemViewModel(entity) { Command = ItemCommand };
                 vm.TimeStamp = item.GetString("LastAccessDate") ?? string.Empty;
-                SelviMexHistoryltems.Add(vm);
+                Items.Add(vm);
                 vm.LoadedCommand?.Execute(null);
             }
         }
