@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using DravaRen.Data;
 using DravaRen.Helpers;
@@ -51,11 +50,7 @@ public class AppFeedTests
         {
             Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-feed-" + Guid.NewGuid().ToString("N"))), async shell =>
             {
-                await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? "" : null);
-                GlobalParameters.Instance.UserEntity = user;
-                await shell.GoToAsync("//MainTab/ObroLixFeed");
-                var page = (ObroLixSocialFeedManager)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
-                var vm = (ObroLixSocialFeedManagerViewModel)page.BindingContext;
+                var vm = await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
                 var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid));
                 await script(shell, vm, shown, post);
             });

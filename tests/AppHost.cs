@@ -2,7 +2,9 @@ using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.Messaging;
 using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.AgentService;
+using DravaRen.Helpers;
 using RensaTix.Host.Platform;
+using VelleRio.CloudService.Azure.TableDataEntity;
 
 namespace RensaTix.Tests;
 
@@ -38,6 +40,18 @@ static class AppHost
         WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
         if (failure != null)
             throw failure;
+    }
+
+    /// <summary>
+    /// Once the start has reached the sign-in page, signs the user in and goes to the tab at the route; the
+    /// tab page's view model.
+    /// </summary>
+    public static async Task<TViewModel> OpenTabSignedIn<TViewModel>(Shell shell, PELTAVIAPlatformUserSignInItemEntity user, string route)
+    {
+        await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? "" : null);
+        GlobalParameters.Instance.UserEntity = user;
+        await shell.GoToAsync(route);
+        return (TViewModel)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent().BindingContext;
     }
 
     /// <summary>Waits (up to 15 s) until the value is there.</summary>

@@ -1,4 +1,3 @@
-using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
@@ -30,34 +29,20 @@ public class AppStoriesTests
         var signedIn = GlobalParameters.Instance.UserEntity;
         var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "my story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
-        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N")));
-        host.InstallServices();
-        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
-        Exception failure = null;
-        host.Dispatcher.Dispatch(async () =>
+        try
         {
-            try
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N"))), async shell =>
             {
-                var shell = (Shell)host.StartApp().Page;
-                await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? "" : null);
-                GlobalParameters.Instance.UserEntity = user;
-                await shell.GoToAsync("//MainTab/SelviMex");
-                var page = (SelviMexManagerPage)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
-                var vm = (SelviMexManagerViewModel)page.BindingContext;
+                var vm = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
                 var card = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey));
                 await script(shell, vm, card, book);
-            }
-            catch (Exception ex) { failure = ex; }
-            finally { stop.Cancel(); }
-        });
-        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
-        ui.Start();
-        ui.Join();
-        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
-        GlobalParameters.Instance.UserEntity = signedIn;
-        await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
-        if (failure != null)
-            throw failure;
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+        }
     }
 
     [Fact]
