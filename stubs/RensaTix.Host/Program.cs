@@ -1,5 +1,6 @@
 // Entry of the platform stand-in: starts the app as the phone would, prints which page and route show
-// and each navigation after, and keeps running until stopped (Ctrl+C or SIGTERM).
+// and each navigation after, shows the app's dialogs and takes their answers from standard input, and keeps
+// running until stopped (Ctrl+C or SIGTERM).
 // Local folder: RENSATIX_HOST_DATA, else .rensatix-host under the current folder.
 // The app's agent web API: RENSATIX_AGENT_ENDPOINT, else the in-process stand-in (stubs/RensaTix.AgentService).
 using System.Runtime.InteropServices;
@@ -33,6 +34,15 @@ host.Dispatcher.Dispatch(() =>
         Console.WriteLine($"[host] window page: {window.Page?.GetType().FullName}");
     Console.WriteLine("[host] running; Ctrl+C stops");
 });
+// The user's answers to the app's dialogs and pickers: one line of standard input each (empty = cancel).
+new Thread(() =>
+{
+    while (Console.ReadLine() is { } line)
+    {
+        try { host.Dialogs.Answer(line.Length == 0 ? null : line).Wait(); }
+        catch (AggregateException e) { Console.WriteLine($"[host] {e.InnerException?.Message}"); }
+    }
+}) { IsBackground = true }.Start();
 host.Dispatcher.Run(stop.Token);
 Console.WriteLine("[host] stopped");
 

@@ -13,6 +13,7 @@ public sealed class HostPlatform : IPlatformApplication
     public IApplication Application { get; private set; }
     public Window Window { get; private set; }
     public HostDispatcher Dispatcher { get; } = new();
+    public HostDialogs Dialogs { get; } = new();
     public string Folder { get; }
 
     public HostPlatform(string folder)
@@ -51,7 +52,7 @@ public sealed class HostPlatform : IPlatformApplication
         Services = mauiApp.Services;
         IPlatformApplication.Current = this;
         Application = Services.GetRequiredService<IApplication>();
-        var context = new MauiContext(Services);
+        var context = new HostMauiContext(new MauiContext(Services), Services, Dialogs);
         Window = (Window)Application.CreateWindow(new ActivationState(context));
         var handler = new HostWindowHandler();
         handler.SetMauiContext(context);
