@@ -3,7 +3,9 @@
 // (MauiProgram.CreateMauiApp), create its window (App.CreateWindow) and start it (Created/Activated).
 using System.Diagnostics;
 using System.Reflection;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Media;
 
 namespace RensaTix.Host.Platform;
 
@@ -23,7 +25,7 @@ public sealed class HostPlatform : IPlatformApplication
 
     /// <summary>
     /// Installs the dispatcher (also as Essentials' main thread) and the Essentials services (the host's
-    /// local folder keeps their data).
+    /// local folder keeps their data; the pickers ask through the host's dialogs).
     /// </summary>
     public void InstallServices()
     {
@@ -39,6 +41,11 @@ public sealed class HostPlatform : IPlatformApplication
         SetHook(typeof(Connectivity), "SetCurrent", new HostConnectivity());
         SetHook(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
         SetHook(typeof(AppInfo), "SetCurrent", new HostAppInfo(typeof(global::RensaTix.MauiProgram).Assembly));
+        SetHook(typeof(Share), "SetDefault", new HostShare());
+        SetHook(typeof(FilePicker), "SetDefault", new HostFilePicker(Dialogs));
+        SetHook(typeof(MediaPicker), "SetDefault", new HostMediaPicker(Dialogs));
+        HostFilePicker.InstallFiles();
+        HostPermissions.Install();
         DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new HostFontNamedSize());
     }
 
