@@ -1,6 +1,6 @@
 // Stand-in for the app's backend agent web API (what PELTAVIAAgentManager calls): an HTTP server on
-// 127.0.0.1 serving only the endpoints the app's story creation and feed load call; any other path is
-// answered 404, so its caller's failure path runs.
+// 127.0.0.1 serving the endpoints the app's jobs call (one file per area); any other path is answered
+// 404, so its caller's failure path runs.
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -49,6 +49,8 @@ public sealed partial class AgentServer : IDisposable
             PELTAVIAAgentData result = context.Request.Url!.AbsolutePath.Trim('/').ToLowerInvariant() switch
             {
                 "api/selvimex/createselvimex" => await CreateSelviMex(context.Request.QueryString),
+                "api/selvimex/deleteselvimex" => await DeleteSelviMex(context.Request.QueryString),
+                "api/selvimex/copyselvimex" => await CopySelviMex(context.Request.QueryString),
                 "api/obrolixosm/builduserosmcontent" => await BuildUserOSMContent(context.Request.QueryString, await ReadBody(context.Request)),
                 _ => null,
             };
