@@ -14,10 +14,15 @@ namespace RensaTix.Tests;
 static class AppHost
 {
     /// <summary>
-    /// The app's agent web API for every test of the process, before any app start: the in-process stand-in.
+    /// The app's agent web API and text-message route for every test of the process, before any app start: the
+    /// in-process stand-in.
     /// </summary>
     [ModuleInitializer]
-    internal static void StartAgentService() => PELTAVIAAgentManager.AgentEndpoint = new AgentServer().Start();
+    internal static void StartAgentService()
+    {
+        PELTAVIAAgentManager.AgentEndpoint = new AgentServer().Start();
+        SMSToolKit.SmsEndpoint = PELTAVIAAgentManager.AgentEndpoint + "sms/send";
+    }
 
     /// <summary>
     /// Starts the app in the host's folder and runs the script on its UI thread; ends when the script does, then

@@ -1,4 +1,4 @@
-// Stand-in for Azure.Messaging.WebPubSub.Client: a Web PubSub client whose hub lives in this process. Clients started on the same hub URL share groups; a message sent to a group reaches every started client that joined it.
+// Stand-in for Azure.Messaging.WebPubSub.Client: a Web PubSub client whose hub lives in this process. Clients started on the same hub URL share groups; a message sent to a group reaches every started client that joined it, and every started client's upstream handler (the server behind the hub).
 using System.Collections.Concurrent;
 
 namespace Azure.Messaging.WebPubSub.Clients;
@@ -98,6 +98,9 @@ public partial class WebPubSubClient : IAsyncDisposable
     public event Func<WebPubSubGroupMessageEventArgs, Task> GroupMessageReceived;
     public event Func<WebPubSubServerMessageEventArgs, Task> ServerMessageReceived;
 
+    /// <summary>The service's upstream (the server behind the hub): every group message sent on the hub, joined or not.</summary>
+    public event Func<WebPubSubGroupMessageEventArgs, Task> UpstreamMessageReceived;
+
     public async Task StartAsync(CancellationToken cancellationToken = default)
     {
         if (ConnectionId != null)
@@ -146,6 +149,9 @@ public partial class WebPubSubClient : IAsyncDisposable
             if (client._groups.ContainsKey(group) && client.GroupMessageReceived != null)
                 await client.GroupMessageReceived(new WebPubSubGroupMessageEventArgs(new GroupDataMessage(group, dataType, content, null)));
         }
+        foreach (var client in clients.Keys)
+            if (client.UpstreamMessageReceived != null)
+                await client.UpstreamMessageReceived(new WebPubSubGroupMessageEventArgs(new GroupDataMessage(group, dataType, content, null)));
     }
 
     public async ValueTask DisposeAsync()

@@ -5,7 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
-using PELTAVIAAgent.PELTAVIAData;
+using DravaRen.Data;
 
 namespace RensaTix.AgentService;
 
@@ -24,10 +24,15 @@ public sealed partial class AgentServer : IDisposable
         _listener.Prefixes.Add(address);
         _listener.Start();
         _ = Task.Run(Listen);
+        JoinHub();
         return address;
     }
 
-    public void Dispose() => _listener.Close();
+    public void Dispose()
+    {
+        _listener.Close();
+        _hub.StopAsync().Wait();
+    }
 
     async Task Listen()
     {
@@ -46,12 +51,16 @@ public sealed partial class AgentServer : IDisposable
         var response = context.Response;
         try
         {
-            PELTAVIAAgentData result = context.Request.Url!.AbsolutePath.Trim('/').ToLowerInvariant() switch
+            var query = context.Request.QueryString;
+            object result = context.Request.Url!.AbsolutePath.Trim('/').ToLowerInvariant() switch
             {
-                "api/selvimex/createselvimex" => await CreateSelviMex(context.Request.QueryString),
-                "api/selvimex/deleteselvimex" => await DeleteSelviMex(context.Request.QueryString),
-                "api/selvimex/copyselvimex" => await CopySelviMex(context.Request.QueryString),
-                "api/obrolixosm/builduserosmcontent" => await BuildUserOSMContent(context.Request.QueryString, await ReadBody(context.Request)),
+                "api/selvimex/createselvimex" => await CreateSelviMex(query),
+                "api/selvimex/deleteselvimex" => await DeleteSelviMex(query),
+                "api/selvimex/copyselvimex" => await CopySelviMex(query),
+                "api/obrolixosm/builduserosmcontent" => await BuildUserOSMContent(query, await ReadDataItem(context.Request)),
+                "api/obrolix/sendmessageto" => await SendMessageTo(query, await ReadDataItem(context.Request)),
+                "api/obrolixindexing/createobrolixindex" => await CreateObroLixIndex(await ReadDataItem(context.Request)),
+                "sms/send" => SendSms(await ReadBody(context.Request)),
                 _ => null,
             };
             if (result == null)
@@ -79,5 +88,14 @@ public sealed partial class AgentServer : IDisposable
     {
         using var reader = new StreamReader(request.InputStream, request.ContentEncoding ?? Encoding.UTF8);
         return await reader.ReadToEndAsync();
+    }
+
+    /// <summary>The app's DataItem, sent as JSON text; read whether or not it came wrapped as a JSON string.</summary>
+    static async Task<DataItem> ReadDataItem(HttpListenerRequest request)
+    {
+        var body = await ReadBody(request);
+        if (body.StartsWith('"'))
+            body = JSONDataController.LoadDataFromJSON<string>(body);
+        return JSONDataController.LoadDataFromJSON<DataItem>(body);
     }
 }

@@ -12,15 +12,11 @@ namespace RensaTix.AgentService;
 
 public sealed partial class AgentServer
 {
-    static async Task<PELTAVIAAgentData> BuildUserOSMContent(NameValueCollection query, string body)
+    static async Task<PELTAVIAAgentData> BuildUserOSMContent(NameValueCollection query, DataItem request)
     {
         var userguid = query["userguid"];
         if (string.IsNullOrEmpty(userguid))
             return new PELTAVIAAgentData { Status = "OK", Command = "NoMoreContent" };
-        // The app sends its DataItem as JSON text; read it whether or not it came wrapped as a JSON string.
-        if (body.StartsWith('"'))
-            body = JSONDataController.LoadDataFromJSON<string>(body);
-        var request = JSONDataController.LoadDataFromJSON<DataItem>(body);
         var maxdate = DataItemHelper.GetDateTime(request, "MaxDate").dateTimeoffset ?? DateTimeOffset.MinValue;
 
         int written = 0;

@@ -14,6 +14,8 @@ using var sigterm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c
 host.InstallServices();
 using var agent = new RensaTix.AgentService.AgentServer();
 PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint = Environment.GetEnvironmentVariable("RENSATIX_AGENT_ENDPOINT") ?? agent.Start();
+if (Environment.GetEnvironmentVariable("RENSATIX_AGENT_ENDPOINT") == null)
+    DravaRen.Helpers.SMSToolKit.SmsEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "sms/send";
 Console.WriteLine($"[host] agent API at {PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint}");
 host.Dispatcher.Dispatch(() =>
 {
