@@ -31,6 +31,9 @@ static class DataFormExample
         [DataType(DataType.Password)]
         public string Code { get; set; } = "1234";
 
+        [DataType(DataType.PhoneNumber)]
+        public string Phone { get; set; }
+
         [Display(AutoGenerateField = false)]
         public int InternalId { get; set; } = 42;
     }
@@ -39,7 +42,13 @@ static class DataFormExample
     {
         var objet = new ObjetInfo();
         var editors = new EditorRecorder();
-        var form = new SfDataForm { ItemManager = editors, DataObject = objet };
+        var form = new SfDataForm { ItemManager = editors };
+        form.GenerateDataFormItem += (s, e) =>
+        {
+            if (e.DataFormItem is DataFormMaskedTextItem phone)
+                phone.Mask = "000-0000";
+        };
+        form.DataObject = objet;
 
         foreach (var item in form.Items)
         {
@@ -58,6 +67,11 @@ static class DataFormExample
         Console.WriteLine($"Validate with a name: {form.Validate()}");
         form.Commit();
         Console.WriteLine($"Committed name: {objet.Name}");
+
+        // The phone field's mask takes digits only and puts its dash in.
+        var phoneEntry = (Entry)editors.Editors[form.Items.OfType<DataFormItem>().First(i => i.FieldName == "Phone")];
+        phoneEntry.Text = "555abc1234";
+        Console.WriteLine($"Phone typed as 555abc1234: {phoneEntry.Text}");
     }
 
     static void Print(DataFormViewItem item, string indent, EditorRecorder editors)

@@ -55,4 +55,28 @@ public class DataFormTests
         form.Commit();
         Assert.Equal("Storm lantern", objet.Name);
     }
+
+    public class Contact
+    {
+        [DataType(DataType.PhoneNumber)]
+        public string Phone { get; set; }
+    }
+
+    // A phone field's mask takes digits where it wants them and puts its dash in; letters are refused.
+    [Fact]
+    public void MaskedField_RefusesLettersWhereTheMaskWantsDigits()
+    {
+        var editors = new EditorRecorder();
+        var form = new SfDataForm { ItemManager = editors };
+        form.GenerateDataFormItem += (s, e) =>
+        {
+            if (e.DataFormItem is DataFormMaskedTextItem phone)
+                phone.Mask = "000-0000";
+        };
+        form.DataObject = new Contact();
+
+        var entry = Assert.IsType<Entry>(editors.Editors["Phone"]);
+        entry.Text = "555abc1234";
+        Assert.Equal("555-1234", entry.Text);
+    }
 }

@@ -82,12 +82,21 @@ public class SchedulerTests
         Assert.Equal(new[] { 3, 4, 6, 7, 8 }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).OrderBy(d => d));
     }
 
+    // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday.
+    [Fact]
+    public void WorkWeek_StartsOnTheWeeksMonday()
+    {
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment>(), SchedulerView.WorkWeek);
+
+        Assert.Equal(Enumerable.Range(3, 5).Select(d => new DateTime(2025, 3, d)), view.VisibleDates);
+    }
+
     // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
     // headless, and returns the day view's appointment layer of the visible week.
-    static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments)
+    static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView = SchedulerView.Week)
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
-        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
+        var scheduler = new SfScheduler { View = schedulerView, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
         scheduler.DaysView.TimeRulerWidth = 0;
         ((IView)scheduler).Measure(700, 1400);
         ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));

@@ -148,7 +148,53 @@ namespace Syncfusion.Maui.DataForm
     {
         public DataFormMaskedTextEditor(IDataFormItemInfo info) : base(info) { }
 
+        protected override View CreateView(DataFormItem dataFormItem)
+        {
+            var view = (InputView)base.CreateView(dataFormItem);
+            if (dataFormItem is DataFormMaskedTextItem { Mask.Length: > 0 } maskedItem)
+            {
+                view.TextChanged += (s, e) => view.Text = ApplyMask(maskedItem.Mask, e.NewTextValue);
+            }
+
+            return view;
+        }
+
         protected override InputView CreateInputView() => new Entry { Keyboard = Keyboard.Telephone };
+
+        /// <summary>
+        /// The text as the mask takes it: 0, 9 and # take a digit, L and ? a letter, A and a a letter or digit; any
+        /// other mask character stands as typed; a character the mask refuses is dropped.
+        /// </summary>
+        internal static string ApplyMask(string mask, string text)
+        {
+            var result = new System.Text.StringBuilder();
+            int position = 0;
+            foreach (var c in text ?? string.Empty)
+            {
+                int next = position;
+                while (next < mask.Length && !IsSlot(mask[next]) && mask[next] != c)
+                {
+                    next++;
+                }
+
+                if (next < mask.Length && (!IsSlot(mask[next]) || Accepts(mask[next], c)))
+                {
+                    result.Append(mask, position, next - position).Append(c);
+                    position = next + 1;
+                }
+            }
+
+            return result.ToString();
+        }
+
+        static bool IsSlot(char maskChar) => "09#L?Aa".IndexOf(maskChar) >= 0;
+
+        static bool Accepts(char slot, char c) => slot switch
+        {
+            '0' or '9' or '#' => char.IsDigit(c),
+            'L' or '?' => char.IsLetter(c),
+            _ => char.IsLetterOrDigit(c),
+        };
     }
 
     internal class DataFormNumericEditor : DataFormEditorBase

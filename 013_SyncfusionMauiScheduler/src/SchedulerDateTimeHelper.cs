@@ -190,7 +190,8 @@ namespace Syncfusion.Maui.Scheduler
         {
             bool isWorkWeek = schedulerViewInfo.View == SchedulerView.WorkWeek || schedulerViewInfo.View == SchedulerView.TimelineWorkWeek;
             var hiddenDays = hideNonWorkingDays || isWorkWeek ? nonWorkingDays : SchedulerWeekDays.None;
-            return GetVisibleDates(date, hiddenDays, firstDayOfWeek, visibleDatesCount, schedulerViewInfo.View == SchedulerView.Month);
+            var start = isWorkWeek ? GetFirstDayOfWeek(7, date, firstDayOfWeek) : schedulerViewInfo.View == SchedulerView.TimelineMonth ? new DateTime(date.Year, date.Month, 1) : date;
+            return GetVisibleDates(start, hiddenDays, firstDayOfWeek, visibleDatesCount, schedulerViewInfo.View == SchedulerView.Month);
         }
 
         /// <summary>
