@@ -26,7 +26,7 @@ public class ImageEditorTests
     }
 
     [Fact]
-    public void RotateCropSaveAndUndo_ChangeTheSavedImage()
+    public void LoadRotateCropSaveAndUndo_ChangeTheSavedImage()
     {
         DispatcherProvider.SetCurrent(new InlineDispatcher());
         string folder = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N"));
@@ -44,10 +44,14 @@ public class ImageEditorTests
             bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
         }
 
-        var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
+        var editor = new SfImageEditor();
+        int loads = 0;
+        editor.ImageLoaded += (s, e) => loads++;
+        editor.Source = ImageSource.FromFile(source);
         host = new ContentView { Content = editor, Handler = new HostHandler() };
         editor.Measure(400, 400);
         editor.Arrange(new Rect(0, 0, 400, 400));
+        Assert.Equal(1, loads);
 
         editor.Rotate();
         Assert.Equal((100, 200), SizeOf(editor.GetImageStream().Result));

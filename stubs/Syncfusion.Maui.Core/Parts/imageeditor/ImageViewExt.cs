@@ -14,6 +14,7 @@ namespace Syncfusion.Maui.Core.Internals
         SKBitmap bitmap;
         SKBitmap effectBase;
         bool isSettingSource;
+        bool isLoadPending;
 
         /// <summary>Raised when the pixels of a new source are loaded.</summary>
         internal event EventHandler ImageLoaded;
@@ -36,8 +37,24 @@ namespace Syncfusion.Maui.Core.Internals
             this.effectBase = null;
             this.bitmap = this.Source == null ? null : ImageEditorHelper.DecodeImageSource(this.Source);
             this.InvalidateMeasure();
-            if (this.bitmap != null)
+            this.isLoadPending = this.bitmap != null;
+            this.RaiseImageLoaded();
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            this.RaiseImageLoaded();
+        }
+
+        /// <summary>
+        /// As on a platform, a source counts as loaded once the view stands in its layout: raised then, once a source.
+        /// </summary>
+        void RaiseImageLoaded()
+        {
+            if (this.isLoadPending && this.Parent != null)
             {
+                this.isLoadPending = false;
                 this.ImageLoaded?.Invoke(this, EventArgs.Empty);
             }
         }
