@@ -1,0 +1,201 @@
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Data;
+using DravaRen.Helpers;
+using RensaTix.AgentService;
+using RensaTix.Host.Platform;
+using RensaTix.ViewModel;
+using RensaTix.Views.Common;
+using RensaTix.Views.PELTAVIATalk;
+using RensaTix.Views.SelviMex;
+using RensaTix.Views.UserManagement;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+using Xunit;
+using static RensaTix.Tests.AppHost;
+
+namespace RensaTix.Tests;
+
+/// <summary>
+/// The app's jobs that call its backend agent web API (its stand-in, stubs/RensaTix.AgentService, on the storage
+/// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: a story copied
+/// and deleted from the story tab's card menu, a friend request from the objet tab's code entry, a question in a
+/// robot tab room and its answer, the My page editor's phone change with the texted code.
+/// </summary>
+public class AgentTests
+{
+    static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+
+    static readonly ObroLixServiceManager Storage = ObroLixServiceManager.Instance;
+
+    /// <summary>Runs the app in a new folder (its saved preferences first set) and puts the signed-in user back after.</summary>
+    static void RunApp(Func<HostPlatform, Shell, Task> script, params (string Key, string Value)[] preferences)
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "rensatix-agent-" + Guid.NewGuid().ToString("N"))).FullName;
+        foreach (var (key, value) in preferences)
+            new HostPreferences(folder).Set(key, value);
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var host = new HostPlatform(folder);
+        try { Run(host, shell => script(host, shell)); }
+        finally { GlobalParameters.Instance.UserEntity = signedIn; }
+    }
+
+    /// <summary>The popup of the type once it shows.</summary>
+    static Task<T> Popup<T>(Shell shell) where T : Element
+        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
+
+    [Fact]
+    public async Task AStoryCopiedFromItsCardMenu_ShowsAsACopy_AndDeletingTheCopyRemovesItsRowsAndLinks()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner", Timestamp = DateTimeOffset.UtcNow };
+        var book = await SelviMexHelper.Instance.CreateSelviMexAsync(user, "EditPELTAVIAStoryBook", null, "to copy " + NewGuid());
+        // Another user's collection link to the copy, as the story tab's code entry stores one.
+        var link = new ObroLixMyCollectionDataEntity(NewGuid(), NewGuid()) { Kind = "SelviMex" };
+        ObroLixCoverViewModel copy = null;
+        bool shownAfterDelete = true;
+        try
+        {
+            RunApp(async (host, shell) =>
+            {
+                var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
+                var card = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey));
+                card.Command.Execute(card.LongPressCommandParam);
+                tab.NavigateCommandCommand.Execute("CopySelviMex");
+                var picker = (SelviMexCopyManagerViewModel)(await Popup<SelviMexCopyManagerPopup>(shell)).BindingContext;
+                await Until(() => picker.SelectedCollabPELTAVIAUserltemsList.FirstOrDefault());
+                picker.NavigateCommand.Execute("Save");
+                copy = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid != book.RowKey && c.TitleText.StartsWith(book.TitleText)));
+
+                link.ItemGuid = copy.Guid;
+                Assert.True(await Storage.SaveTableDataAsync(link));
+                copy.Command.Execute(copy.LongPressCommandParam);
+                tab.NavigateCommandCommand.Execute("RemoveSelviMex");
+                await host.Dialogs.Answer("예, 삭제합니다.");
+                await Until(() => tab.FilteredContentltems.Contains(copy) ? null : "");
+                shownAfterDelete = false;
+            });
+        }
+        finally
+        {
+            await Storage.DeleteSelviMexAllDataItemEntityAsync(book);
+        }
+
+        Assert.False(shownAfterDelete);
+        Assert.Equal(book.TitleText + " - 복사본", copy.TitleText);
+        Assert.Null(await Storage.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == copy.Guid));
+        Assert.Empty(await Storage.GetSelviMexDataItemEntityAsync(copy.Guid));
+        Assert.Null(await Storage.GetObroLixMyCollectionDataEntityAsync(link.RowKey));
+    }
+
+    [Fact]
+    public async Task AFriendRequestByAnObjetCode_ReachesTheOtherUser()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "asking" };
+        var other = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "asked" };
+        var code = string.Concat(Enumerable.Range(0, 11).Select(_ => Random.Shared.Next(10)));
+        var robot = new ObroLixDataEntity(NewGuid(), other.RowKey) { Kind = "RensaTix", ObroLixCode = code, Title = "asked's robot" };
+        Assert.True(await Storage.SaveTableDataAsync(other));
+        Assert.True(await Storage.SaveTableDataAsync(robot));
+        DataItem received = null;
+        var otherApp = new object();
+        try
+        {
+            RunApp(async (host, shell) =>
+            {
+                var tab = await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                // The other user's app: its own group on the hub, its messages handed on as the app hands them.
+                await RensaTixWebPubSubManager.Instance.Connect(other.RowKey);
+                WeakReferenceMessenger.Default.Register<RensaTixMessage>(otherApp, (r, m) => received ??= m.Value.GetString("To") == other.RowKey ? m.Value : null);
+
+                tab.NavigateCommand.Execute("QueryObjetIndex");
+                var keypad = (NumberInputModeManagerViewModel)(await Popup<NumberInputModeManager>(shell)).BindingContext;
+                foreach (var digit in code)
+                    keypad.NavigateCommand.Execute("KeyPad" + digit);
+                keypad.NavigateCommand.Execute("SaveKeyPadResult");
+                await Until(() => received);
+            });
+        }
+        finally
+        {
+            WeakReferenceMessenger.Default.UnregisterAll(otherApp);
+            await Storage.DeleteTableDataAsync(robot);
+            await Storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(other);
+        }
+
+        Assert.Equal(("PELTAVIAMessageSend", "MakeRensaTixFriend", user.RowKey), (received.GetString("Command"), received.GetString("CommandParam"), received.GetString("From")));
+    }
+
+    [Fact]
+    public async Task AQuestionTypedInARobotTabRoom_GetsTheRobotsAnswerShownInTheRoom()
+    {
+        var owner = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "owner" };
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "asking", ObroLixCode = "AGENT-" + NewGuid() };
+        var objet = new ObroLixDataEntity(NewGuid(), owner.RowKey) { Kind = "TObjet", Title = "robot room" };
+        var chat = new ObroLixChatDataEntity(NewGuid(), objet.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = owner.RowKey };
+        Assert.True(await Storage.SaveTableDataAsync(owner));
+        Assert.True(await Storage.SaveTableDataAsync(user));
+        Assert.True(await Storage.SaveTableDataAsync(objet));
+        Assert.True(await Storage.SaveTableDataAsync(chat));
+        Assert.True(await Storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) }));
+        PELTAVIATalkViewItemViewModel answer = null;
+        try
+        {
+            RunApp(async (host, shell) =>
+            {
+                var tab = shell.Items.OfType<TabBar>().SelectMany(t => t.Items).Single(s => s.CurrentItem.Route == "RensaTixRobotManager");
+                var robot = (RensaTixRobotManagerViewModel)((IShellContentController)tab.CurrentItem).GetOrCreateContent().BindingContext;
+                var room = await Until(() => robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == chat.RowKey));
+                room.Command.Execute(room.CommandParam);
+                await Until(() => shell.CurrentState?.Location.OriginalString == "//Chat." + objet.RowKey ? "" : null);
+                var page = (RensaTixChatViewModel)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent().BindingContext;
+                await Until(() => page.IsBusy || page.TitleText == null ? null : "");
+                await Task.Delay(2000); // the page's first load of the room
+
+                page.ChatMessageText = "how are you today";
+                page.NavigateCommand.Execute("SendMessage");
+                answer = await Until(() => page.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DIR") == "OToU"));
+            }, ("IsSilentSignIn", "True"), ("LastSignInObroLixCode", user.ObroLixCode));
+        }
+        finally
+        {
+            foreach (var member in new[] { owner, user })
+                await Storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(member);
+        }
+
+        Assert.Equal((objet.RowKey, user.RowKey), (answer.Data.GetString("From"), answer.Data.GetString("To")));
+        Assert.Contains("how are you today", answer.Data.GetString("ChatMessageText"));
+    }
+
+    [Fact]
+    public async Task APhoneChange_TakesTheCodeTextedToTheNewNumber()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "phone owner", UserPhoneNumberID = "01000000000" };
+        var phone = "010" + Random.Shared.Next(10000000, 99999999);
+        Assert.True(await Storage.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        HostDialog done = null;
+        PELTAVIAPlatformUserSignInItemEntity stored;
+        try
+        {
+            RunApp(async (host, shell) =>
+            {
+                var my = await OpenTabSignedIn<MyPageViewModel>(shell, user, "//MyData");
+                my.NavigateCommand.Execute("EditUserInfo");
+                var editor = (UserInfoEditorPageViewModel)(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage)).BindingContext;
+                editor.UserMobilephoneText = phone;
+                editor.NavigateCommand.Execute("ChangeMobilePhone");
+                await host.Dialogs.Answer("예");
+                var text = await Until(() => AgentServer.LastText(phone));
+                editor.UserMobilephoneCertificationKeyText = text[(text.IndexOf('[') + 1)..text.IndexOf(']')];
+                editor.NavigateCommand.Execute("CheckMobilePhoneNumber");
+                done = await host.Dialogs.Answer("확인");
+            });
+            stored = await Storage.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey);
+        }
+        finally
+        {
+            await Storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        }
+
+        Assert.Equal("새로운 휴대폰 번호로 변경되었습니다.", done.Message);
+        Assert.Equal(phone, stored.UserPhoneNumberID);
+    }
+}
