@@ -16,16 +16,15 @@ public class HostDialogTests
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
 
     [Fact]
-    public async Task RemovingALinkedStoryFromItsCardMenu_AsksFirst_AndTheYesAnswerDeletesTheLink()
+    public async Task DeletingAStoryFromItsCardMenu_AsksFirst_AndTheYesAnswerDeletesTheStory()
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
-        var story = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "their story", BookKind = "Story" };
-        var link = new ObroLixMyCollectionDataEntity(Guid.NewGuid().ToString(), user.RowKey) { Kind = "SelviMex", ItemGuid = story.RowKey };
+        var story = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "my story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(story));
-        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
         var signedIn = GlobalParameters.Instance.UserEntity;
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-dialogs-" + Guid.NewGuid().ToString("N")));
         HostDialog asked = null;
+        SelviMexDataEntity left;
         try
         {
             Run(host, async shell =>
@@ -37,6 +36,7 @@ public class HostDialogTests
                 asked = await host.Dialogs.Answer("예, 삭제합니다.");
                 await Until(() => vm.FilteredContentltems.Contains(card) ? null : "");
             });
+            left = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == story.RowKey);
         }
         finally
         {
@@ -45,7 +45,7 @@ public class HostDialogTests
         }
 
         Assert.Equal(("alert", "확인", "예, 삭제합니다.|아니요"), (asked.Kind, asked.Title, string.Join("|", asked.Buttons)));
-        Assert.Contains("their story", asked.Message);
-        Assert.Null(await ObroLixServiceManager.Instance.GetObroLixMyCollectionDataEntityAsync(link.RowKey));
+        Assert.Contains("my story", asked.Message);
+        Assert.Null(left);
     }
 }
