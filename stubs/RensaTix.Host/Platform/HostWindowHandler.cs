@@ -20,18 +20,15 @@ public sealed class HostWindowHandler() : ElementHandler<IWindow, object>(Mapper
     protected override void ConnectHandler(object platformView) =>
         ((Window)VirtualView).DescendantAdded += (s, e) => Show(e.Element as Page);
 
+    /// <summary>Gives the page and the pages in it (the shell's) their platform handlers.</summary>
     void Show(Page page)
     {
-        if (page == null)
-            return;
-        if (page.Handler == null)
+        foreach (var shown in page?.GetVisualTreeDescendants().OfType<Page>().Where(p => p.Handler == null) ?? [])
         {
             var handler = new HostPageHandler();
             handler.SetMauiContext(MauiContext);
-            page.Handler = handler;
+            shown.Handler = handler;
         }
-        foreach (var shown in page.GetVisualTreeDescendants().OfType<Page>().Where(p => p != page))
-            Show(shown);
     }
 }
 
