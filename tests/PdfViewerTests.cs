@@ -94,18 +94,162 @@ public class PdfViewerTests
     [Fact]
     public void TheViewerControlShowsTheDocumentsPageCount()
     {
-        // The control runs on a thread of its own that stands for the UI thread (no test synchronization context).
-        var pages = Task.Run(() =>
+        OnUiThread(() => Assert.Equal(2, Show(TwoPagePdf()).PageCount));
+    }
+
+    /// <summary>One page with a form: a text field "name" (Ann) and an unchecked check box "agree".</summary>
+    private static byte[] FormPdf()
+    {
+        string[] objects =
+        {
+            "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",
+            "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Annots [4 0 R 5 0 R] >>",
+            "<< /Type /Annot /Subtype /Widget /FT /Tx /T (name) /V (Ann) /Rect [72 700 272 720] /P 3 0 R >>",
+            "<< /Type /Annot /Subtype /Widget /FT /Btn /T (agree) /V /Off /AS /Off /Rect [72 650 92 670] /P 3 0 R /AP << /N << /Yes 6 0 R /Off 6 0 R >> >> >>",
+            "<< /Length 0 >>\nstream\n\nendstream",
+        };
+        var pdf = new System.Text.StringBuilder("%PDF-1.7\n");
+        var offsets = new List<int>();
+        for (int i = 0; i < objects.Length; i++)
+        {
+            offsets.Add(pdf.Length);
+            pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+        }
+
+        int xref = pdf.Length;
+        pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
+        offsets.ForEach(offset => pdf.Append($"{offset:D10} 00000 n \n"));
+        pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+        return System.Text.Encoding.ASCII.GetBytes(pdf.ToString());
+    }
+
+    [Theory]
+    [InlineData(DataFormat.Fdf)]
+    [InlineData(DataFormat.XFdf)]
+    [InlineData(DataFormat.Json)]
+    [InlineData(DataFormat.Xml)]
+    public void AFormsFieldsLoadOnEveryLoadAndTheirValuesRoundTrip(DataFormat format)
+    {
+        OnUiThread(() =>
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Equal(2, Show(FormPdf()).FormFields.Count);
+            }
+
+            var viewer = Show(FormPdf());
+            viewer.FormFields.OfType<TextFormField>().Single().Text = "Bo (the second)";
+            viewer.FormFields.OfType<CheckboxFormField>().Single().IsChecked = true;
+            var data = new MemoryStream();
+            viewer.ExportFormData(data, format);
+
+            var other = Show(FormPdf());
+            data.Position = 0;
+            other.ImportFormData(data, format);
+            Assert.Equal("Bo (the second)", other.FormFields.OfType<TextFormField>().Single().Text);
+            Assert.True(other.FormFields.OfType<CheckboxFormField>().Single().IsChecked);
+        });
+    }
+
+    /// <summary>
+    /// A sticky note, a stamp and a red free text come back after a save (done twice) and reload, or an export and
+    /// import, each once.
+    /// </summary>
+    [Theory]
+    [InlineData(null)]
+    [InlineData(AnnotationDataFormat.XFdf)]
+    [InlineData(AnnotationDataFormat.Json)]
+    [InlineData(AnnotationDataFormat.Fdf)]
+    public void AnnotationsSurviveSaveAndReloadAndExportAndImport(AnnotationDataFormat? format)
+    {
+        OnUiThread(() =>
+        {
+            var viewer = Show(TwoPagePdf());
+            viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100)));
+            viewer.AddAnnotation(new StampAnnotation(StampType.Approved, 2, new PointF(20, 50)));
+            viewer.AddAnnotation(new FreeTextAnnotation("Free", 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red });
+            var data = new MemoryStream();
+            CalvaRo other;
+            if (format is AnnotationDataFormat dataFormat)
+            {
+                viewer.ExportAnnotations(data, dataFormat);
+                other = Show(TwoPagePdf());
+                data.Position = 0;
+                other.ImportAnnotations(data, dataFormat);
+            }
+            else
+            {
+                viewer.SaveDocument(new MemoryStream());
+                viewer.SaveDocument(data);
+                other = Show(data.ToArray());
+            }
+
+            var note = Assert.Single(other.Annotations.OfType<StickyNoteAnnotation>());
+            Assert.Equal(("A note", StickyNoteIcon.Help, 1), (note.Text, note.Icon, note.PageNumber));
+            var stamp = Assert.Single(other.Annotations.OfType<StampAnnotation>());
+            Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
+            Assert.Equal(Colors.Red.ToArgbHex(), Assert.Single(other.Annotations.OfType<FreeTextAnnotation>()).Color.ToArgbHex());
+        });
+    }
+
+    [Fact]
+    public void ARedactedWordIsFoundNeitherByTheSearchNorInTheSavedFile()
+    {
+        OnUiThread(() =>
+        {
+            // "word" stands on the first page's line at y = 700 (842 - 700 = 142 from the top), after "Find the ".
+            var viewer = Show(TwoPagePdf());
+            var reloaded = new ManualResetEventSlim();
+            viewer.DocumentLoaded += (s, e) => reloaded.Set();
+            viewer.AddRedactionMark(new RedactionMark(new RectF(116, 128, 30, 18), 1));
+            viewer.RedactAsync().GetAwaiter().GetResult();
+            var saved = new MemoryStream();
+            viewer.SaveDocument(saved);
+
+            // The viewer opens the redacted document again.
+            Assert.True(reloaded.Wait(TimeSpan.FromSeconds(30)));
+
+            Assert.Equal(0, viewer.SearchTextAsync("word").GetAwaiter().GetResult()?.TotalMatchesCount);
+            Assert.Equal(2, viewer.SearchTextAsync("story").GetAwaiter().GetResult()?.TotalMatchesCount);
+            using var file = UglyToad.PdfPig.PdfDocument.Open(saved.ToArray());
+            Assert.Equal("Find the story here", string.Join(" ", file.GetPage(1).GetWords().Select(w => w.Text)));
+        });
+    }
+
+    [Fact]
+    public void SelectingAnAnnotationRaisesAnnotationSelected()
+    {
+        OnUiThread(() =>
+        {
+            var viewer = Show(TwoPagePdf());
+            var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1);
+            viewer.AddAnnotation(square);
+            Annotation? selected = null;
+            viewer.AnnotationSelected += (s, e) => selected = e.Annotation;
+            viewer.SelectAnnotation(square);
+            Assert.Same(square, selected);
+        });
+    }
+
+    /// <summary>Puts a viewer on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
+    private static CalvaRo Show(byte[] pdf)
+    {
+        var viewer = new CalvaRo();
+        _ = new Window(new ContentPage { Content = viewer });
+        viewer.LoadDocument(new MemoryStream(pdf));
+        return viewer;
+    }
+
+    /// <summary>Runs the viewer's work on a thread of its own that stands for the UI thread (no test synchronization context).</summary>
+    private static void OnUiThread(Action work)
+    {
+        var run = Task.Run(() =>
         {
             Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(new UiThreadDispatcherProvider());
-            var viewer = new CalvaRo();
-            _ = new Window(new ContentPage { Content = viewer });
-            viewer.LoadDocument(new MemoryStream(TwoPagePdf()));
-            return viewer.PageCount;
+            work();
         });
-
-        Assert.True(pages.Wait(TimeSpan.FromSeconds(60)));
-        Assert.Equal(2, pages.Result);
+        Assert.True(run.Wait(TimeSpan.FromSeconds(60)));
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using Syncfusion.Pdf.Interactive;
@@ -22,7 +23,17 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void Save(Stream stream)
         {
-            PdfLoadedDocument? document = m_documentManager?.LoadedDocument;
+            if (m_documentManager != null)
+            {
+                lock (m_documentManager.DocumentLock)
+                {
+                    Save(stream, m_documentManager.LoadedDocument);
+                }
+            }
+        }
+
+        private void Save(Stream stream, PdfLoadedDocument? document)
+        {
             if (document == null)
             {
                 return;
@@ -92,7 +103,7 @@ namespace Syncfusion.Maui.PdfViewer
         #region Annotation data
 
         /// <summary>
-        /// Writes the annotations (all, or the given ones) as XFDF or JSON: kind, page, bounds and points in page units
+        /// Writes the annotations (all, or the given ones) as FDF, XFDF or JSON: kind, page, bounds and points in page units
         /// from the page's top-left corner, colours, opacity, author and text.
         /// </summary>
         internal void ExportAnnotations(Stream stream, AnnotationDataFormat dataFormat, CancellationToken cancellationToken, List<Annotation>? annotations = null)
@@ -123,8 +134,9 @@ namespace Syncfusion.Maui.PdfViewer
                 case AnnotationDataFormat.Json:
                     JsonSerializer.Serialize(stream, new Dictionary<string, object> { ["annotations"] = records });
                     break;
-                default:
-                    throw new NotSupportedException("Annotations are exported as XFDF or JSON.");
+                case AnnotationDataFormat.Fdf:
+                    WriteFdf(stream, "Annots", records);
+                    break;
             }
         }
 
@@ -157,8 +169,9 @@ namespace Syncfusion.Maui.PdfViewer
                         }
                     }
                     break;
-                default:
-                    throw new NotSupportedException("Annotations are imported from XFDF or JSON.");
+                case AnnotationDataFormat.Fdf:
+                    records = ReadFdf(stream);
+                    break;
             }
 
             var result = new List<Annotation>();
@@ -209,6 +222,7 @@ namespace Syncfusion.Maui.PdfViewer
                 SquigglyAnnotation => "squiggly",
                 FreeTextAnnotation => "freetext",
                 StickyNoteAnnotation => "text",
+                StampAnnotation { IsCustomStamp: false } => "stamp",
                 _ => null,
             };
             if (type == null)
@@ -251,6 +265,9 @@ namespace Syncfusion.Maui.PdfViewer
                 case StickyNoteAnnotation note:
                     record["icon"] = note.Icon.ToString();
                     break;
+                case StampAnnotation stamp:
+                    record["icon"] = stamp.StampType.ToString();
+                    break;
             }
 
             return record;
@@ -282,12 +299,15 @@ namespace Syncfusion.Maui.PdfViewer
                 "squiggly" => new SquigglyAnnotation(pageNumber, new List<RectF> { bounds }, bounds),
                 "freetext" => new FreeTextAnnotation(contents, pageNumber, bounds),
                 "text" => new StickyNoteAnnotation(Enum.TryParse(record.GetValueOrDefault("icon"), out StickyNoteIcon icon) ? icon : default, contents, pageNumber, new Point(r[0], r[1])),
+                "stamp" => new StampAnnotation(Enum.TryParse(record.GetValueOrDefault("icon"), out StampType stampType) ? stampType : StampType.Draft, pageNumber, new PointF(r[0], r[1])),
                 _ => null,
             };
             if (annotation == null)
             {
                 return null;
             }
+
+            annotation.SetBounds(bounds);
 
             if (record.TryGetValue("color", out string? color))
             {
@@ -375,15 +395,7 @@ namespace Syncfusion.Maui.PdfViewer
             switch (dataFormat)
             {
                 case DataFormat.Fdf:
-                    var fdf = new StringBuilder("%FDF-1.2\n1 0 obj\n<< /FDF << /Fields [");
-                    foreach (var pair in values)
-                    {
-                        fdf.Append("<< /T (").Append(EscapeFdf(pair.Key)).Append(") /V (").Append(EscapeFdf(pair.Value)).Append(") >>");
-                    }
-
-                    fdf.Append("] >> >>\nendobj\ntrailer\n<< /Root 1 0 R >>\n%%EOF\n");
-                    byte[] bytes = Encoding.Latin1.GetBytes(fdf.ToString());
-                    stream.Write(bytes, 0, bytes.Length);
+                    WriteFdf(stream, "Fields", values.Select(p => new Dictionary<string, string> { ["T"] = p.Key, ["V"] = p.Value }));
                     break;
                 case DataFormat.XFdf:
                     new XDocument(new XElement("xfdf", new XElement("fields", values.Select(p => new XElement("field", new XAttribute("name", p.Key), new XElement("value", p.Value)))))).Save(stream);
@@ -407,9 +419,7 @@ namespace Syncfusion.Maui.PdfViewer
             switch (dataFormat)
             {
                 case DataFormat.Fdf:
-                    string text = new StreamReader(stream, Encoding.Latin1).ReadToEnd();
-                    var match = System.Text.RegularExpressions.Regex.Matches(text, @"/T\s*\((?<t>(?:\\.|[^\\)])*)\)\s*/V\s*\((?<v>(?:\\.|[^\\)])*)\)");
-                    values.AddRange(match.Select(m => new KeyValuePair<string, string>(UnescapeFdf(m.Groups["t"].Value), UnescapeFdf(m.Groups["v"].Value))));
+                    values.AddRange(ReadFdf(stream).Where(d => d.ContainsKey("T")).Select(d => new KeyValuePair<string, string>(d["T"], d.GetValueOrDefault("V", string.Empty))));
                     break;
                 case DataFormat.XFdf:
                     values.AddRange(XDocument.Load(stream).Descendants("field").Select(f => new KeyValuePair<string, string>((string?)f.Attribute("name") ?? string.Empty, (string?)f.Element("value") ?? string.Empty)));
@@ -441,9 +451,45 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
+        private const string FdfString = @"/(?<k>[^\s/()<>\[\]]+)\s*\((?<v>(?:\\.|[^\\)])*)\)";
+
+        /// <summary>
+        /// Writes an FDF file whose /FDF dictionary holds the named array (form /Fields, /Annots) of dictionaries,
+        /// each entry a string.
+        /// </summary>
+        private static void WriteFdf(Stream stream, string arrayName, IEnumerable<Dictionary<string, string>> items)
+        {
+            var fdf = new StringBuilder("%FDF-1.2\n1 0 obj\n<< /FDF << /").Append(arrayName).Append(" [");
+            foreach (var item in items)
+            {
+                fdf.Append("<<");
+                foreach (var pair in item)
+                {
+                    fdf.Append(" /").Append(pair.Key).Append(" (").Append(EscapeFdf(pair.Value)).Append(')');
+                }
+
+                fdf.Append(" >>");
+            }
+
+            fdf.Append("] >> >>\nendobj\ntrailer\n<< /Root 1 0 R >>\n%%EOF\n");
+            byte[] bytes = Encoding.Latin1.GetBytes(fdf.ToString());
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>
+        /// Reads the dictionaries of string entries an FDF file written by <see cref="WriteFdf"/> holds.
+        /// </summary>
+        private static List<Dictionary<string, string>> ReadFdf(Stream stream)
+        {
+            string text = new StreamReader(stream, Encoding.Latin1).ReadToEnd();
+            return Regex.Matches(text, @"<<((?:\s*" + FdfString + @")+)\s*>>")
+                .Select(m => Regex.Matches(m.Groups[1].Value, FdfString).ToDictionary(p => p.Groups["k"].Value, p => UnescapeFdf(p.Groups["v"].Value)))
+                .ToList();
+        }
+
         private static string EscapeFdf(string value) => value.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
 
-        private static string UnescapeFdf(string value) => System.Text.RegularExpressions.Regex.Replace(value, @"\\(.)", "$1");
+        private static string UnescapeFdf(string value) => Regex.Replace(value, @"\\(.)", "$1");
 
         /// <summary>
         /// A field name as an XML element name: characters an element name cannot hold become underscores.

@@ -123,6 +123,14 @@ namespace Syncfusion.Maui.PdfViewer
                     return new HighlightAnnotation(pageNumber, markup.BoundsCollection.Select(ToRectF).ToList(), bounds);
                 case PdfLoadedTextMarkupAnnotation markup when markup.TextMarkupAnnotationType == PdfTextMarkupAnnotationType.Squiggly:
                     return new SquigglyAnnotation(pageNumber, markup.BoundsCollection.Select(ToRectF).ToList(), bounds);
+                case PdfLoadedTextMarkupAnnotation markup when markup.TextMarkupAnnotationType == PdfTextMarkupAnnotationType.Underline:
+                    return new UnderlineAnnotation(pageNumber, markup.BoundsCollection.Select(ToRectF).ToList(), bounds);
+                case PdfLoadedTextMarkupAnnotation markup when markup.TextMarkupAnnotationType == PdfTextMarkupAnnotationType.StrikeOut:
+                    return new StrikeOutAnnotation(pageNumber, markup.BoundsCollection.Select(ToRectF).ToList(), bounds);
+                case PdfLoadedPopupAnnotation note:
+                    return new StickyNoteAnnotation((StickyNoteIcon)note.Icon, note.Text, pageNumber, new Point(bounds.X, bounds.Y));
+                case PdfLoadedRubberStampAnnotation stamp:
+                    return new StampAnnotation(bounds, pageNumber, stamp);
                 case PdfLoadedFreeTextAnnotation freeText:
                     return new FreeTextAnnotation(freeText.Text, pageNumber, bounds);
                 default:
@@ -147,14 +155,18 @@ namespace Syncfusion.Maui.PdfViewer
 
         private static void ApplyCommonValues(Annotation annotation, PdfAnnotation source)
         {
-            if (!source.Color.IsEmpty)
+            // A free text's text colour is its markup colour; its /C colour is the fill.
+            var freeText = source as PdfLoadedFreeTextAnnotation;
+            PdfColor color = freeText?.TextMarkupColor ?? source.Color;
+            PdfColor fill = freeText?.Color ?? source.InnerColor;
+            if (!color.IsEmpty)
             {
-                annotation.SetColor(ToColor(source.Color));
+                annotation.SetColor(ToColor(color));
             }
 
-            if (!source.InnerColor.IsEmpty)
+            if (!fill.IsEmpty)
             {
-                annotation.SetFillColor(ToColor(source.InnerColor));
+                annotation.SetFillColor(ToColor(fill));
             }
 
             annotation.SetOpacity(source.Opacity);
@@ -175,6 +187,8 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void AddToAnnotationsList(Annotation annotation)
         {
+            // The document's own annotations are read first: reading them replaces the list.
+            m_documentManager?.WaitForAnnotationLoading();
             lock (m_annotationsLock)
             {
                 if (!Annotations.Contains(annotation))

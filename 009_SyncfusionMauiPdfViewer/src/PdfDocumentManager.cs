@@ -62,6 +62,12 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal PdfLoadedDocument? LoadedDocument { get; private set; }
 
+        /// <summary>
+        /// Held while the loaded document is swapped for another and while it is written, so a save never writes a
+        /// document that a reload has just closed.
+        /// </summary>
+        internal object DocumentLock { get; } = new object();
+
         internal int PageCount
         {
             get => m_pageCount;
@@ -171,7 +177,10 @@ namespace Syncfusion.Maui.PdfViewer
             try
             {
                 byte[] bytes = ReadAll(stream);
-                return Open(bytes, stream, password, flattenOptions, cancellationTokenSource ?? CancellationTokenSource, out incorrectPassword);
+                lock (DocumentLock)
+                {
+                    return Open(bytes, stream, password, flattenOptions, cancellationTokenSource ?? CancellationTokenSource, out incorrectPassword);
+                }
             }
             finally
             {
@@ -190,14 +199,25 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Opens the last loaded document again from the bytes it was read from.
+        /// Opens the document again as it now stands: the live document, with its annotations, form values and
+        /// redactions, is written and read back.
         /// </summary>
         internal void ReloadDocument()
         {
-            if (m_documentBytes != null)
+            lock (DocumentLock)
             {
-                byte[] bytes = m_documentBytes;
-                Load(new MemoryStream(bytes), out _, CancellationTokenSource, m_password, m_flattenOptions);
+                if (LoadedDocument != null && annotationsLoader != null)
+                {
+                    using var live = new MemoryStream();
+                    annotationsLoader.Save(live);
+                    m_documentBytes = live.ToArray();
+                }
+
+                if (m_documentBytes != null)
+                {
+                    byte[] bytes = m_documentBytes;
+                    Load(new MemoryStream(bytes), out _, CancellationTokenSource, m_password, m_flattenOptions);
+                }
             }
         }
 
@@ -270,6 +290,8 @@ namespace Syncfusion.Maui.PdfViewer
             }, token);
             m_annotationsLoadingTask = Task.Run(() =>
             {
+                // Annotations are read after the form fields: reading the viewer's annotations cancels the token.
+                WaitForFormFieldLoading();
                 for (int i = 0; i < document.PageCount && !token.IsCancellationRequested; i++)
                 {
                     _ = document.Pages[i].Annotations;
@@ -394,28 +416,29 @@ namespace Syncfusion.Maui.PdfViewer
 
         #region Annotations
 
+        /// <summary>
+        /// Waits until the annotations are read; a cancelled or failed load leaves them as far as they were read.
+        /// </summary>
         internal void WaitForAnnotationLoading()
         {
-            try
-            {
-                m_annotationsLoadingTask?.Wait();
-            }
-            catch (AggregateException)
-            {
-                // A cancelled or failed load leaves the annotations as far as they were read.
-            }
+            WaitFor(m_annotationsLoadingTask);
         }
 
+        /// <summary>
+        /// Waits until the form is read; a cancelled or failed read leaves the form unread until it is asked for.
+        /// </summary>
         internal void WaitForFormFieldLoading()
         {
-            try
-            {
-                m_formFieldLoadingTask?.Wait();
-            }
-            catch (AggregateException)
-            {
-                // A cancelled or failed read leaves the form unread until it is asked for.
-            }
+            WaitFor(m_formFieldLoadingTask);
+        }
+
+        /// <summary>
+        /// Waits for a loading task without running it on this thread: its end raises events that read the
+        /// annotations on the UI thread, which would then wait for the task running beneath them.
+        /// </summary>
+        private static void WaitFor(Task? task)
+        {
+            ((IAsyncResult?)task)?.AsyncWaitHandle.WaitOne();
         }
 
         internal void CancelAnnotationsLoadingTask(bool wait)
@@ -433,14 +456,17 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void UnloadCurrentDocument()
         {
-            CancelAnnotationsLoadingTask(true);
-            PdfPageCacheManager?.Unload();
-            PageContentManager.DestroyCurrentPageContentProvider();
-            LoadedDocument?.Dispose();
-            LoadedDocument = null;
-            PagesBoundsInfo = null;
-            MaxPageWidth = 0;
-            PageCount = 0;
+            lock (DocumentLock)
+            {
+                CancelAnnotationsLoadingTask(true);
+                PdfPageCacheManager?.Unload();
+                PageContentManager.DestroyCurrentPageContentProvider();
+                LoadedDocument?.Dispose();
+                LoadedDocument = null;
+                PagesBoundsInfo = null;
+                MaxPageWidth = 0;
+                PageCount = 0;
+            }
         }
 
         public void Dispose()

@@ -759,7 +759,16 @@ namespace Syncfusion.Maui.PdfViewer
         internal void SelectAnnotation(Annotation annotation)
         {
             annotation.IsSelected = true;
-            GetPage(annotation.PageNumber - 1)?.SelectAnnotation(annotation);
+            PdfPageView? view = GetPage(annotation.PageNumber - 1);
+            if (view == null)
+            {
+                // With no view for the page, the selection event is raised directly, as the deselection's is.
+                annotationsLoader?.OnAnnotationSelected(new AnnotationEventArgs(annotation));
+            }
+            else
+            {
+                view.SelectAnnotation(annotation);
+            }
         }
 
         internal void DeselectAnnotation(Annotation? annotation)

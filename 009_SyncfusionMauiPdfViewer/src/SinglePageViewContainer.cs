@@ -1663,7 +1663,16 @@ namespace Syncfusion.Maui.PdfViewer
         internal void SelectAnnotation(Annotation annotation)
         {
             annotation.IsSelected = true;
-            this.GetPage(annotation.PageNumber)?.SelectAnnotation(annotation);
+            var pageView = this.GetPage(annotation.PageNumber);
+            if (pageView == null)
+            {
+                // When the page is not loaded the selection event is still raised through the loader.
+                this.m_annotationLoader?.OnAnnotationSelected(new AnnotationEventArgs(annotation));
+            }
+            else
+            {
+                pageView.SelectAnnotation(annotation);
+            }
         }
 
         /// <summary>

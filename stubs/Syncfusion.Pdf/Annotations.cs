@@ -298,7 +298,8 @@ namespace Syncfusion.Pdf.Interactive
         private readonly PdfPageBase page;
         /// <summary>Set when an annotation was added, removed or reordered since the page was read.</summary>
         internal bool Changed { get; set; }
-        public new void Add(PdfAnnotation annotation) { annotation.Page = page; base.Add(annotation); Changed = true; }
+        /// <summary>Adds an annotation the page does not hold yet (saving again passes the same one back).</summary>
+        public new void Add(PdfAnnotation annotation) { if (Contains(annotation)) return; annotation.Page = page; base.Add(annotation); Changed = true; }
         public new void Insert(int index, PdfAnnotation annotation) { annotation.Page = page; base.Insert(index, annotation); Changed = true; }
         public new bool Remove(PdfAnnotation annotation) { Changed = true; return base.Remove(annotation); }
         public new void RemoveAt(int index) { Changed = true; base.RemoveAt(index); }

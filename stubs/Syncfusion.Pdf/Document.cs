@@ -123,6 +123,9 @@ namespace Syncfusion.Pdf
         public override PdfGraphics Graphics => graphics ??= new PdfGraphics { ClientSize = Size };
         internal bool HasDrawing => graphics != null && graphics.Commands.Count > 0;
 
+        /// <summary>Areas (points from the top-left corner) whose text redaction took out of the page.</summary>
+        internal List<RectangleF> RedactedAreas { get; } = new();
+
         /// <summary>Converts a PDF rectangle (bottom-left origin) to page points from the top-left corner.</summary>
         internal RectangleF FromPdf(PigLib.Core.PdfRectangle r)
         {
@@ -226,7 +229,7 @@ namespace Syncfusion.Pdf.Parsing
                 return false;
             }
             var page = (PdfLoadedPage)Pages[index];
-            var letters = page.PigPage.Letters;
+            var letters = page.PigPage.Letters.Where(letter => !TextRedactor.IsRedacted(page, letter)).ToList();
             var sb = new System.Text.StringBuilder();
             var owners = new List<int>();
             for (int i = 0; i < letters.Count; i++)
@@ -267,7 +270,7 @@ namespace Syncfusion.Pdf.Parsing
             return gap > Math.Max(a.PointSize, 1) * 0.2;
         }
 
-        private static void AddMatchBounds(PdfLoadedPage page, IReadOnlyList<PigLib.Content.Letter> letters, List<int> owners, int start, int end, List<RectangleF> result)
+        private static void AddMatchBounds(PdfLoadedPage page, List<PigLib.Content.Letter> letters, List<int> owners, int start, int end, List<RectangleF> result)
         {
             double l = double.MaxValue, b = double.MaxValue, r = double.MinValue, t = double.MinValue;
             double line = double.NaN;

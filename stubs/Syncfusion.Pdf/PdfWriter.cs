@@ -176,23 +176,36 @@ namespace Syncfusion.Pdf
             }
             entries[NameToken.Create("Annots")] = new ArrayToken(refs);
             entries[NameToken.Create("Rotate")] = new NumericToken((int)page.Rotation * 90);
+            var contents = new List<IToken>();
+            if (page.RedactedAreas.Count > 0)
+            {
+                // The page's own content gives way to the same content without the redacted text.
+                contents.Add(WriteStream(update, TextRedactor.Content(page)));
+            }
+            else if (page.PigPage.Dictionary.Data.TryGetValue("Contents", out var existing))
+            {
+                if (existing is ArrayToken arr) contents.AddRange(arr.Data); else contents.Add(existing);
+            }
             if (flattened.Length > 0)
             {
-                long streamNumber = update.NextNumber++;
-                var content = Encoding.Latin1.GetBytes("q\n" + flattened + "Q\n");
-                var head = Encoding.ASCII.GetBytes($"<< /Length {content.Length} >>\nstream\n");
-                update.Write(streamNumber, 0, head.Concat(content).Concat(Encoding.ASCII.GetBytes("\nendstream")).ToArray());
-                var contents = new List<IToken>();
-                if (page.PigPage.Dictionary.Data.TryGetValue("Contents", out var existing))
-                {
-                    if (existing is ArrayToken arr) contents.AddRange(arr.Data); else contents.Add(existing);
-                }
-                contents.Add(new IndirectReferenceToken(new IndirectReference(streamNumber, 0)));
+                contents.Add(WriteStream(update, Encoding.Latin1.GetBytes("q\n" + flattened + "Q\n")));
+            }
+            if (flattened.Length > 0 || page.RedactedAreas.Count > 0)
+            {
                 entries[NameToken.Create("Contents")] = new ArrayToken(contents);
             }
             using var ms = new MemoryStream();
             TokenWriter.Instance.WriteToken(new DictionaryToken(entries), ms);
             update.Write(pageRef.ObjectNumber, pageRef.Generation, ms.ToArray());
+        }
+
+        /// <summary>Writes a content stream as a new object of the update and returns its reference.</summary>
+        private static IndirectReferenceToken WriteStream(Update update, byte[] content)
+        {
+            long number = update.NextNumber++;
+            var head = Encoding.ASCII.GetBytes($"<< /Length {content.Length} >>\nstream\n");
+            update.Write(number, 0, head.Concat(content).Concat(Encoding.ASCII.GetBytes("\nendstream")).ToArray());
+            return new IndirectReferenceToken(new IndirectReference(number, 0));
         }
 
         private static bool IsModelled(PdfAnnotation a) => a.GetType() != typeof(PdfLoadedAnnotation);
@@ -211,7 +224,7 @@ namespace Syncfusion.Pdf
             if (!string.IsNullOrEmpty(a.Name)) sb.Append(" /NM ").Append(Str(a.Name));
             sb.Append(" /M ").Append(Str(Date(a.ModifiedDate)));
             sb.Append(" /F ").Append((int)a.AnnotationFlags);
-            if (!a.Color.IsEmpty) sb.Append(" /C ").Append(Rgb(a.Color));
+            if (!a.Color.IsEmpty && a.Color.A > 0) sb.Append(" /C ").Append(Rgb(a.Color));
             if (!a.InnerColor.IsEmpty && a.InnerColor.A > 0) sb.Append(" /IC ").Append(Rgb(a.InnerColor));
             if (a.Opacity < 1f) sb.Append(" /CA ").Append(N(a.Opacity));
             sb.Append(" /BS << /W ").Append(N(a.Border.Width)).Append(" >>");
@@ -238,8 +251,8 @@ namespace Syncfusion.Pdf
                 case PdfLoadedTextMarkupAnnotation ltm: sb.Append(" /QuadPoints ").Append(Quads(page, ltm.BoundsCollection.Count > 0 ? ltm.BoundsCollection : new List<RectangleF> { ltm.Bounds })); break;
                 case PdfPopupAnnotation p: sb.Append(" /Name /").Append(p.Icon); break;
                 case PdfLoadedPopupAnnotation lp: sb.Append(" /Name /").Append(lp.Icon); break;
-                case PdfFreeTextAnnotation ft: sb.Append(" /DA ").Append(Str("/Helv " + N(ft.Font?.Size ?? 10) + " Tf 0 g")); break;
-                case PdfLoadedFreeTextAnnotation lft: sb.Append(" /DA ").Append(Str("/Helv " + N(lft.Font?.Size ?? 10) + " Tf 0 g")); break;
+                case PdfFreeTextAnnotation ft: sb.Append(" /DA ").Append(TextAppearance(ft.Font, ft.TextMarkupColor)); break;
+                case PdfLoadedFreeTextAnnotation lft: sb.Append(" /DA ").Append(TextAppearance(lft.Font, lft.TextMarkupColor)); break;
             }
             foreach (var kv in a.CustomValues) sb.Append(" /").Append(kv.Key).Append(' ').Append(Str(kv.Value));
             foreach (var kv in a.Dictionary.Items)
@@ -254,6 +267,10 @@ namespace Syncfusion.Pdf
             }
             return sb.Append(" >>").ToString();
         }
+
+        /// <summary>A free text's default appearance: its font size and its text colour.</summary>
+        private static string TextAppearance(PdfFont font, PdfColor text) =>
+            Str("/Helv " + N(font?.Size ?? 10) + " Tf " + N(text.R / 255.0) + " " + N(text.G / 255.0) + " " + N(text.B / 255.0) + " rg");
 
         private static string Ink(List<List<float>> strokes) => "[" + string.Join(" ", strokes.Select(s => "[" + string.Join(" ", s.Select(v => N(v))) + "]")) + "]";
 

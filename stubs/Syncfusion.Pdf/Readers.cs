@@ -196,6 +196,7 @@ namespace Syncfusion.Pdf
                         {
                             free.Font = new PdfStandardFont(PdfFontFamily.Helvetica, size);
                         }
+                        free.TextMarkupColor = TextColour(parts);
                     }
                     a = free;
                     break;
@@ -267,6 +268,19 @@ namespace Syncfusion.Pdf
             }
 
             return new PdfLoadedAnnotation("Link") { Original = dict };
+        }
+
+        /// <summary>The text colour a default appearance string (its parts) sets with "r g b rg"; black without one.</summary>
+        internal static PdfColor TextColour(string[] parts)
+        {
+            int rg = Array.IndexOf(parts, "rg");
+            if (rg >= 3 && float.TryParse(parts[rg - 3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cr)
+                && float.TryParse(parts[rg - 2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cg)
+                && float.TryParse(parts[rg - 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cbl))
+            {
+                return new PdfColor(cr, cg, cbl);
+            }
+            return new PdfColor((byte)0, (byte)0, (byte)0);
         }
 
         internal static PdfLineEndingStyle LineEnding(string name) => name switch
@@ -434,17 +448,7 @@ namespace Syncfusion.Pdf
             {
                 item.Font = new PdfStandardFont(PdfFontFamily.Helvetica, size);
             }
-            int rg = Array.IndexOf(parts, "rg");
-            if (rg >= 3 && float.TryParse(parts[rg - 3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cr)
-                && float.TryParse(parts[rg - 2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cg)
-                && float.TryParse(parts[rg - 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cbl))
-            {
-                item.ForeColor = new PdfColor(cr, cg, cbl);
-            }
-            else
-            {
-                item.ForeColor = new PdfColor((byte)0, (byte)0, (byte)0);
-            }
+            item.ForeColor = AnnotationReader.TextColour(parts);
             int flags = (int)(Tokens.Number(doc, dict, "F") ?? 4);
             item.Visibility = (flags & 2) != 0 ? PdfFormFieldVisibility.Hidden : (flags & 4) != 0 ? PdfFormFieldVisibility.Visible : PdfFormFieldVisibility.VisibleNotPrintable;
             if (owner.ObjectNumber == 0 && field.Dictionary != null)

@@ -1,10 +1,16 @@
-// Stand-in for the vendor's redaction: each area is painted over with its fill colour in the page content
-// when the document is saved. Text and images under the area stay in the file (covered, not removed).
+// Stand-in for the vendor's redaction: the text under each area is taken out of the page content (each glyph
+// whose centre lies in the area; the text after it keeps its place) and the area is painted over with its fill
+// colour when the document is saved. Images under the area stay in the file (covered, not removed).
+using System.Globalization;
+using System.Text;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Interactive;
 using Syncfusion.Pdf.Parsing;
 using Color = Syncfusion.Drawing.Color;
 using RectangleF = Syncfusion.Drawing.RectangleF;
+using UglyToad.PdfPig.Graphics.Operations.TextShowing;
+using UglyToad.PdfPig.Graphics.Operations.TextState;
+using UglyToad.PdfPig.Tokens;
 
 namespace Syncfusion.Pdf.Redaction
 {
@@ -42,7 +48,10 @@ namespace Syncfusion.Pdf.Redaction
             Pending.GetOrCreateValue(page.Document).Add(redaction);
         }
 
-        /// <summary>Turns every added area into a filled rectangle drawn into its page when the document is saved.</summary>
+        /// <summary>
+        /// Takes the text under every added area out of its page and turns the area into a filled rectangle drawn
+        /// into the page when the document is saved.
+        /// </summary>
         public static List<PdfRedactionResult> Redact(this PdfLoadedDocument document)
         {
             var results = new List<PdfRedactionResult>();
@@ -56,12 +65,114 @@ namespace Syncfusion.Pdf.Redaction
                     Flatten = true,
                 };
                 cover.Border.Width = 0;
+                redaction.Page.RedactedAreas.Add(redaction.Bounds);
                 redaction.Page.Annotations.Add(cover);
                 results.Add(new PdfRedactionResult(redaction.Page.Index + 1, redaction.Bounds, true));
             }
             list.Clear();
             return results;
         }
+    }
+}
+
+namespace Syncfusion.Pdf
+{
+    /// <summary>Writes a page's content without the glyphs under its redacted areas.</summary>
+    internal static class TextRedactor
+    {
+        private static string N(double v) => v.ToString("0.###", CultureInfo.InvariantCulture);
+
+        /// <summary>Whether the letter's centre lies in one of the page's redacted areas.</summary>
+        internal static bool IsRedacted(PdfLoadedPage page, UglyToad.PdfPig.Content.Letter letter)
+        {
+            var box = page.FromPdf(letter.GlyphRectangle);
+            return page.RedactedAreas.Any(area => area.Contains(box.X + box.Width / 2, box.Y + box.Height / 2));
+        }
+
+        /// <summary>
+        /// The page's content operations, each text-showing one with its redacted glyphs replaced by the space they
+        /// took (as a TJ array). The page's letters stand in the order its text operations show them.
+        /// </summary>
+        internal static byte[] Content(PdfLoadedPage page)
+        {
+            var doc = page.Document;
+            var letters = page.PigPage.Letters;
+            var fonts = Tokens.Get<DictionaryToken>(doc, Tokens.Get<DictionaryToken>(doc, page.PigPage.Dictionary, "Resources"), "Font");
+            int next = 0, codeLength = 1;
+            using var output = new MemoryStream();
+            foreach (var operation in page.PigPage.Operations)
+            {
+                if (operation is SetFontAndSize font)
+                {
+                    codeLength = Tokens.Text(doc, Tokens.Get<DictionaryToken>(doc, fonts, font.Font.Data), "Subtype") == "Type0" ? 2 : 1;
+                }
+
+                IReadOnlyList<IToken> shown = operation switch
+                {
+                    ShowText tj => new IToken[] { new HexToken(Hex(tj.Bytes.ToArray())) },
+                    MoveToNextLineShowText quote => new IToken[] { new HexToken(Hex(quote.Bytes.ToArray())) },
+                    MoveToNextLineShowTextWithSpacing spaced => new IToken[] { new HexToken(Hex(spaced.Bytes.ToArray())) },
+                    ShowTextsWithPositioning array => array.Array,
+                    _ => null,
+                };
+                string redacted = shown == null ? null : Without(page, shown, letters, ref next, codeLength);
+                if (redacted == null)
+                {
+                    operation.Write(output);
+                    output.WriteByte((byte)'\n');
+                    continue;
+                }
+
+                string prefix = operation switch
+                {
+                    MoveToNextLineShowText => "T* ",
+                    MoveToNextLineShowTextWithSpacing spaced => N(spaced.WordSpacing) + " Tw " + N(spaced.CharacterSpacing) + " Tc T* ",
+                    _ => string.Empty,
+                };
+                output.Write(Encoding.ASCII.GetBytes(prefix + redacted + " TJ\n"));
+            }
+
+            return output.ToArray();
+        }
+
+        /// <summary>The shown strings as a TJ array without the redacted glyphs, or null when none is redacted.</summary>
+        private static string Without(PdfLoadedPage page, IReadOnlyList<IToken> shown, IReadOnlyList<UglyToad.PdfPig.Content.Letter> letters, ref int next, int codeLength)
+        {
+            var array = new StringBuilder("[");
+            bool any = false;
+            foreach (var token in shown)
+            {
+                byte[] bytes = token switch { StringToken s => s.GetBytes(), HexToken h => h.Bytes.ToArray(), _ => null };
+                if (bytes == null)
+                {
+                    array.Append(' ').Append(token is NumericToken n ? N(n.Double) : "0").Append(' ');
+                    continue;
+                }
+
+                var kept = new StringBuilder();
+                for (int i = 0; i < bytes.Length; i += codeLength)
+                {
+                    string code = Hex(bytes.Skip(i).Take(codeLength).ToArray());
+                    var letter = next < letters.Count ? letters[next++] : null;
+                    if (letter == null || !IsRedacted(page, letter))
+                    {
+                        kept.Append(code);
+                        continue;
+                    }
+
+                    any = true;
+                    double advance = Math.Sqrt(Math.Pow(letter.EndBaseLine.X - letter.StartBaseLine.X, 2) + Math.Pow(letter.EndBaseLine.Y - letter.StartBaseLine.Y, 2));
+                    array.Append('<').Append(kept).Append("> ").Append(N(-advance * 1000 / Math.Max(letter.PointSize, 0.001))).Append(' ');
+                    kept.Clear();
+                }
+
+                array.Append('<').Append(kept).Append('>');
+            }
+
+            return any ? array.Append(']').ToString() : null;
+        }
+
+        private static string Hex(byte[] bytes) => Convert.ToHexString(bytes);
     }
 }
 
