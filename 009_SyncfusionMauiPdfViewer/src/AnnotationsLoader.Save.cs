@@ -307,7 +307,11 @@ namespace Syncfusion.Maui.PdfViewer
                 return null;
             }
 
-            annotation.SetBounds(bounds);
+            if (annotation is StampAnnotation)
+            {
+                // A stamp is made at its kind's size; it takes back the size it was exported with.
+                annotation.SetBounds(bounds);
+            }
 
             if (record.TryGetValue("color", out string? color))
             {
