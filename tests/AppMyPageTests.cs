@@ -11,12 +11,29 @@ using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
+/// <summary>A tap as the user makes it: the control in the tree whose command parameter is the one given.</summary>
+static class Taps
+{
+    /// <summary>Runs the command of the first control, gesture or behaviour under root sending the parameter.</summary>
+    public static void Tap(Element root, string parameter)
+    {
+        var senders = root.GetVisualTreeDescendants().OfType<Element>()
+            .SelectMany(e => new object[] { e }.Concat(e is View v ? v.GestureRecognizers : []).Concat(e is VisualElement ve ? ve.Behaviors : []));
+        var (command, value) = senders.Select(o => (Command: o.GetType().GetProperty("Command")?.GetValue(o) as System.Windows.Input.ICommand, Value: o.GetType().GetProperty("CommandParameter")?.GetValue(o)))
+            .First(c => c.Command != null && Equals(c.Value, parameter));
+        command.Execute(value);
+    }
+}
+
 /// <summary>
 /// The My page (route MyData) as the app runs it (the host stand-in, the storage emulator): the signed-in user
 /// renames itself through the page's user-info editor; the user table keeps it and the next start shows it.
 /// </summary>
 public class AppMyPageTests
 {
+    /// <summary>A password as the user table stores it (Base64 SHA-256).</summary>
+    internal static string Hash(string password) => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(password)));
+
     /// <summary>Signs in (the saved silent sign-in) and opens the My page as the app's GoUserInfo does.</summary>
     static async Task<MyPageViewModel> OpenMyPage(Shell shell, string rowKey)
     {
@@ -37,7 +54,7 @@ public class AppMyPageTests
         var user = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "User")
         {
             ObroLixCode = code, UserName = "before", UserID = code + "@example.com", UserStatus = "Active",
-            Password = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes("current1"))),
+            Password = Hash("current1"),
         };
         var signedIn = GlobalParameters.Instance.UserEntity;
         var preferences = new HostPreferences(Directory.CreateDirectory(folder).FullName);
@@ -108,6 +125,27 @@ public class AppMyPageTests
         Assert.False(string.IsNullOrEmpty(expected));
         Assert.Equal(expected, reason);
         Assert.Equal(user.Password, (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.Password);
+    });
+
+    /// <summary>
+    /// The robot tab's profile opens the My page; through its editor the user changes the password, and the
+    /// user table keeps the new one's hash.
+    /// </summary>
+    [Fact]
+    public Task TheRobotTabsProfileOpensTheMyPage_WhereThePasswordChanges() => WithSavedSignIn(async (folder, user) =>
+    {
+        Run(new HostPlatform(folder), async shell =>
+        {
+            await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey ? shell.CurrentPage as RensaTixRobotManager : null);
+            Taps.Tap(shell.CurrentPage, "GoUserInfo");
+            Taps.Tap(await Until(() => shell.CurrentPage as MyPage), "EditUserInfo");
+            var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
+            var form = (UserInfoEditorPageViewModel)editor.BindingContext;
+            form.CurrentPwdText = "current1";
+            form.NewPwdText = form.RetryNewPwdText = "newpass2";
+            Taps.Tap(editor, "ChangePWD");
+            await UntilTrue(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.Password == Hash("newpass2"));
+        });
     });
 
     static async Task UntilTrue(Func<Task<bool>> done)

@@ -2,17 +2,20 @@ using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.PELTAVIAMessage;
 using RensaTix.Views.UserManagement;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
 using static RensaTix.Tests.AppHost;
+using static RensaTix.Tests.AppMyPageTests;
 
 namespace RensaTix.Tests;
 
 /// <summary>
 /// The sign-up / sign-in job as the app runs it (the host stand-in, the storage emulator): sign up from
-/// the shell's sign-in page, then the next start with that saved sign-in.
+/// the shell's sign-in page with an ID and a password, then the next start with that saved sign-in; sign
+/// in with the ID and password.
 /// </summary>
 public class AppSignInTests
 {
@@ -21,6 +24,9 @@ public class AppSignInTests
     {
         var folder = Path.Combine(Path.GetTempPath(), "rensatix-signin-" + Guid.NewGuid().ToString("N"));
         var code = "SIGNIN-" + Guid.NewGuid().ToString("N");
+        var id = code + "@example.com";
+        string mismatch = null;
+        PELTAVIAPlatformUserSignInItemEntity found = null;
         var signedIn = GlobalParameters.Instance.UserEntity;
         var loggedIn = 0;
         var recipient = new object();
@@ -31,6 +37,7 @@ public class AppSignInTests
         });
         string firstLocation = null;
         var secondLocations = new List<string>();
+        string[] startLocations = null;
         try
         {
             var before = loggedIn;
@@ -38,12 +45,13 @@ public class AppSignInTests
             {
                 var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager"
                     ? ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent() as RensaTixSignInManager : null);
-                ((RensaTixSignInManagerViewModel)signIn.BindingContext).NavigateCommand.Execute("GoToSignUp");
+                Taps.Tap(signIn, "GoToSignUp");
 
                 var signUp = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTixSignUpManager);
                 var form = (RensaTixSignUpManagerViewModel)signUp.BindingContext;
                 form.UserName = "sign-in test";
                 form.ObroLixCode = code;
+                form.UserEmailAddress = id;
                 // Each box ticked opens its contract; the user agrees.
                 foreach (Action tick in new Action[] { () => form.IsEulaAgreed = true, () => form.IsServiceAgreed = true, () => form.IsPrivacyAgreed = true })
                 {
@@ -52,14 +60,21 @@ public class AppSignInTests
                     contract.NavigateCommand.Execute("Select");
                     await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTixSignUpManager);
                 }
-                form.NavigateCommand.Execute("Save");
+                // A confirmation that differs: the form says so and stays.
+                form.Password = "secret1";
+                form.PasswordConfirm = "secret2";
+                Taps.Tap(signUp, "Save");
+                mismatch = await Until(() => form.HasError ? form.ErrorText : null);
+                form.PasswordConfirm = "secret1";
+                Taps.Tap(signUp, "Save");
 
                 await Until(() => loggedIn > before ? "" : null);
                 firstLocation = shell.CurrentState.Location.OriginalString;
             });
 
             var user = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code);
-            Assert.Equal("sign-in test", user?.UserName);
+            Assert.Equal("The password and its confirmation differ.", mismatch);
+            Assert.Equal(("sign-in test", id, Hash("secret1"), "USERID"), (user?.UserName, user.UserID, user.Password, user.AuthMode));
             Assert.Equal("//MainTab/RensaTixRobotManager", firstLocation);
 
             // The next start, with the sign-in saved in the same local folder.
@@ -74,10 +89,21 @@ public class AppSignInTests
                 };
                 await Until(() => loggedIn > before || secondLocations.Count > 0 ? "" : null);
                 secondLocations.Add(shell.CurrentState.Location.OriginalString);
+                startLocations = secondLocations.ToArray();
+
+                // The user search (a message's receivers, from the robot tab's message box) finds the user by its ID.
+                Taps.Tap(shell.CurrentPage, "GoPELTAVIAMessageBox");
+                Taps.Tap(await Until(() => shell.CurrentPage as PELTAVIAMessageManager), "AddPELTAVIAMsg");
+                Taps.Tap(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIAMessageEditor), "AddUser");
+                var selector = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<PELTAVIAPlatformUserSelector>().FirstOrDefault());
+                ((PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext).SearchText = id;
+                Taps.Tap(selector, "DoSearch");
+                found = (await Until(() => ((PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault())).UserEntity;
             });
 
-            Assert.Equal(new[] { "//MainTab/RensaTixRobotManager" }, secondLocations);
+            Assert.Equal(new[] { "//MainTab/RensaTixRobotManager" }, startLocations);
             Assert.Equal(user.RowKey, GlobalParameters.Instance.UserEntity?.RowKey);
+            Assert.Equal(user.RowKey, found?.RowKey);
         }
         finally
         {

@@ -9,13 +9,17 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 namespace RensaTix.ViewModel;
 
 /// <summary>
-/// Sign-in page model: "SignIn" looks the entered ObroLix code up in the user table and hands the
+/// Sign-in page model: "SignIn" looks the entered ID up in the user table, compares the password as
+/// the user editor stores it, refuses a blocked user as the shell's silent sign-in does, and hands the
 /// user to the page (token: this view model's hash code); "GoToSignUp" asks for the sign-up page.
 /// </summary>
 public partial class RensaTixSignInManagerViewModel : ObservableObject
 {
     [ObservableProperty]
-    private string _obroLixCode = string.Empty;
+    private string _userID = string.Empty;
+
+    [ObservableProperty]
+    private string _password = string.Empty;
 
     [ObservableProperty]
     private string _errorText = string.Empty;
@@ -45,17 +49,19 @@ public partial class RensaTixSignInManagerViewModel : ObservableObject
     async Task SignInAsync()
     {
         HasError = false;
-        var code = ObroLixCode?.Trim();
-        if (string.IsNullOrEmpty(code))
+        var id = UserID?.Trim();
+        if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(Password))
         {
-            ShowError("ObroLix code?");
+            ShowError("ID and password?");
             return;
         }
         try
         {
-            var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code);
-            if (entity == null)
-                ShowError("No user has this ObroLix code.");
+            var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.UserID == id);
+            if (entity?.Password == null || !UserInfoEditorPageViewModel.IsPassword(entity, Password))
+                ShowError("Wrong ID or password.");
+            else if (entity.UserStatus == "Blocked")
+                await Shell.Current.DisplayAlertAsync("계정 차단", $"(주)예시컴퍼니의 사용자 약관에 의거하여, 귀하의 사용자 계정이 차단되었습니다. 관리자에게 문의하세요.", "확인");
             else
                 Send("SignInSuccess", entity);
         }

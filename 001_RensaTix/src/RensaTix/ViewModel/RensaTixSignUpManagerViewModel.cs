@@ -14,7 +14,8 @@ namespace RensaTix.ViewModel;
 /// <summary>
 /// Sign-up page model: the three contract boxes (each opens its contract; the document addresses
 /// are the settings EulaUrl, ServiceAgreementUrl, PrivacyPolicyUrl), then "Save" builds the new
-/// user (ObroLix code not yet taken) and hands it to the page; "ExitPage" hands back nothing.
+/// user (ObroLix code and ID, its e-mail, not yet taken; the password confirmed and stored as the user
+/// editor reads it) and hands it to the page; "ExitPage" hands back nothing.
 /// Messages go with this view model's hash code as token.
 /// </summary>
 public partial class RensaTixSignUpManagerViewModel : ObservableObject
@@ -27,6 +28,12 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
 
     [ObservableProperty]
     private string _obroLixCode = string.Empty;
+
+    [ObservableProperty]
+    private string _password = string.Empty;
+
+    [ObservableProperty]
+    private string _passwordConfirm = string.Empty;
 
     [ObservableProperty]
     private bool _isEulaAgreed;
@@ -98,29 +105,42 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
         HasError = false;
         var code = ObroLixCode?.Trim();
         var name = UserName?.Trim();
+        var id = UserEmailAddress?.Trim();
         if (!(IsEulaAgreed && IsServiceAgreed && IsPrivacyAgreed))
         {
             ShowError("Agree to all three contracts first.");
             return;
         }
-        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(code))
+        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(code) || string.IsNullOrEmpty(id) || string.IsNullOrEmpty(Password))
         {
-            ShowError("Name and ObroLix code?");
+            ShowError("Name, e-mail (ID), ObroLix code and password?");
+            return;
+        }
+        if (!UserInfoEditorPageViewModel.ValidatePassword(Password, out var reason))
+        {
+            ShowError(reason);
+            return;
+        }
+        if (Password != PasswordConfirm)
+        {
+            ShowError("The password and its confirmation differ.");
             return;
         }
         try
         {
-            var taken = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code);
+            var taken = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code || e.UserID == id);
             if (taken != null)
             {
-                ShowError("This ObroLix code is taken.");
+                ShowError("This ObroLix code or ID is taken.");
                 return;
             }
             var entity = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString(), "PELTAVIAUser")
             {
                 UserKind = "PELTAVIAUser",
                 UserName = name,
-                UserEmailAddress = UserEmailAddress?.Trim(),
+                UserEmailAddress = id,
+                UserID = id,
+                Password = UserInfoEditorPageViewModel.HashPassword(Password),
                 ObroLixCode = code,
                 AuthMode = "USERID",
                 FirstRegisteredDate = DateTimeOffset.UtcNow,

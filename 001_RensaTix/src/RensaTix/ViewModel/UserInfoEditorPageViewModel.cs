@@ -123,8 +123,7 @@ public partial class UserInfoEditorPageViewModel : ObservableObject
                             return;
                         }
 
-                        string _originPwd = _ssUserSignInEntity.Password.Length == 44 ? Convert.ToBase64String(GetSHA256(CurrentPwdText)) : Convert.ToBase64String(GetSHA1(CurrentPwdText));
-                        if (string.Equals(_originPwd, _ssUserSignInEntity.Password))
+                        if (IsPassword(_ssUserSignInEntity, CurrentPwdText))
                         {
                             IsPasswordErrorVisible = false;
                             string errorMessage = string.Empty;
@@ -150,7 +149,7 @@ public partial class UserInfoEditorPageViewModel : ObservableObject
                                 IsPasswordRetryErrorVisible = false;
                             }
 
-                            _ssUserSignInEntity.Password = Convert.ToBase64String(GetSHA256(NewPwdText));
+                            _ssUserSignInEntity.Password = HashPassword(NewPwdText);
 
                             if (await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(_ssUserSignInEntity))
                             {
@@ -273,6 +272,18 @@ public partial class UserInfoEditorPageViewModel : ObservableObject
     }
 
 
+    /// <summary>The password as the user table stores it: Base64 of its SHA-256.</summary>
+    internal static string HashPassword(string password) => Convert.ToBase64String(GetSHA256(password));
+
+    /// <summary>
+    /// The password matches the user's stored one (SHA-256, or SHA-1 for a stored value of another length).
+    /// </summary>
+    internal static bool IsPassword(PELTAVIAPlatformUserSignInItemEntity user, string password)
+    {
+        string _originPwd = user.Password.Length == 44 ? HashPassword(password) : Convert.ToBase64String(GetSHA1(password));
+        return string.Equals(_originPwd, user.Password);
+    }
+
     private static byte[] GetSHA1(string password)
     {
         using (var sha1 = SHA1.Create())
@@ -306,7 +317,7 @@ public partial class UserInfoEditorPageViewModel : ObservableObject
 
    
 
-    private bool ValidatePassword(string password, out string ErrorMessage)
+    internal static bool ValidatePassword(string password, out string ErrorMessage)
     {
         var input = password;
         ErrorMessage = string.Empty;

@@ -46,6 +46,13 @@ public partial class UserInfoEditorPage : ContentPage
                 
                 break;
 
+            case "currentPwdText":
+            case "newPwdText":
+            case "retryNewPwdText":
+                // An empty password field: the entry of that name takes the focus.
+                (FindByName(message.Value.CommandParam) as Entry)?.Focus();
+                break;
+
             case "Save":
                 try
                 {
