@@ -6,10 +6,15 @@ using System.Threading.Tasks;
 using DravaRen.Data;
 using DravaRen.Helpers;
 using Microsoft.Maui.Storage;
+using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
+using RensaTix.Views.PELTAVIARobot;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
+using CommunityToolkit.Maui.Extensions;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
@@ -66,5 +71,98 @@ public class RobotTests
 
         Assert.Same(row, viewModel.ChattingItemViewModelList.Single());
         Assert.Equal(("hello", 1), (row.LastMessageText, row.UnreadCount));
+    }
+
+    /// <summary>Starts the app, signs the user in at the robot tab and runs the script on the UI thread.</summary>
+    static void RunSignedIn(PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Task> script)
+    {
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-robot-" + NewGuid())), async shell =>
+            {
+                await OpenTabSignedIn<RensaTixRobotManagerViewModel>(shell, user, "//MainTab/RensaTixRobotManager");
+                await script(shell);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+        }
+    }
+
+    static PELTAVIAPlatformUserSignInItemEntity NewUser() => new(NewGuid(), "PELTAVIAPlatformUser") { UserName = "robot user" };
+
+    static Task<ObroLixDataEntity> Stored(ObroLixDataEntity objet) => ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == objet.RowKey);
+
+    /// <summary>
+    /// A private robot device nobody owns, offered for registration as the object search shows it: the
+    /// popup takes the user as its owner, and Apply stores the user as owner with the access kept private.
+    /// </summary>
+    [Fact]
+    public async Task RegisteringAnUnownedRobotDevice_MakesTheUserItsOwnerAndKeepsItPrivate()
+    {
+        var user = NewUser();
+        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice") { ObjetKind = "PELTAVIARobot", AccessControl = "Private", Title = "robot" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(robot));
+        PELTAVIARobotManager manager = null;
+        var applied = false;
+        RunSignedIn(user, async shell =>
+        {
+            manager = new PELTAVIARobotManager(robot);
+            var shown = shell.ShowPopupAsync<bool>(manager);
+            // The owner switch the popup shows once loaded (a device nobody owns is the user's to take).
+            await Until(() => manager.IsOwner ? manager : null);
+            Taps.Tap(manager, "Apply");
+            applied = (await shown).Result;
+        });
+        var stored = await Stored(robot);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(robot);
+
+        Assert.Equal((true, user.RowKey, "Private", "robot"), (applied, stored.AccessControlOwner, stored.AccessControl, manager.TitleText));
+    }
+
+    /// <summary>The signage robot's page, opened as the objet panel's edit opens it: Save stores the edited title, then closes.</summary>
+    [Fact]
+    public async Task SavingASignageRobotsSetting_StoresItThenCloses()
+    {
+        var robot = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "before" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(robot));
+        var saved = false;
+        RunSignedIn(NewUser(), async shell =>
+        {
+            var page = new PELTAVIASignageRobotManager(new PELTAVIASignageRobotManagerViewModel(robot));
+            await shell.Navigation.PushModalAsync(page);
+            await Until(() => page.IsLoaded ? page : null);
+            ((Entry)page.FindByName("titleEntry")).Text = "after";
+            Taps.Tap(page, "Save");
+            saved = await page.ResultTask;
+            await Until(() => shell.Navigation.ModalStack.Contains(page) ? null : "");
+        });
+        var stored = await Stored(robot);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(robot);
+
+        Assert.Equal((true, "after"), (saved, stored.Title));
+    }
+
+    /// <summary>
+    /// The code keypad's microphone, opened as the objet tab's code query opens it: the speech service
+    /// cancels (its stand-in), and the page hears it (the speaking view closes).
+    /// </summary>
+    [Fact]
+    public void AVoiceRequest_ReportsTheCancelToThePage()
+    {
+        var speaking = false;
+        RunSignedIn(NewUser(), async shell =>
+        {
+            var keypad = new NumberInputModeManagerViewModel();
+            _ = shell.ShowPopupAsync<bool>(new NumberInputModeManager(keypad));
+            var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<NumberInputModeManager>().FirstOrDefault());
+            Taps.Tap(popup, "SpeechRecoginiztionForObroLixIndexing");
+            speaking = keypad.IsSpeakingViewActive;
+            // Fails (times out) unless the recognizer's callback closes the speaking view.
+            await Until(() => keypad.IsSpeakingViewActive ? null : "");
+        });
+        Assert.True(speaking);
     }
 }

@@ -26,12 +26,12 @@ namespace RensaTix.Helpers
 
         private  async   void  InitVoiceRecoginition()
         {
-            // Without microphone permission no recognizer is created at all; a later
-            // PeformVoiceRecoginition call then fails on the null recognizer and only logs it.
-            if (await CheckAndRequestMicrophonePermission() != PermissionStatus.Granted)
-                return;
             try
             {
+                // Without microphone permission no recognizer is created at all; a later
+                // PeformVoiceRecoginition call then fails on the null recognizer and reports it.
+                if (await CheckAndRequestMicrophonePermission() != PermissionStatus.Granted)
+                    return;
                 if (recognizer == null)
                 {
 
@@ -196,6 +196,8 @@ namespace RensaTix.Helpers
                 catch (Exception ex)
                 {
                     System.Diagnostics.Trace.WriteLine("ex.Message =" + ex.Message);
+                    // No recognizer (no permission, or not set up yet): the caller hears the failure.
+                    _function?.Invoke(false, null);
                 }
                 // The flag stays true after the call returns, so the next call or a cancel issues
                 // a stop first.

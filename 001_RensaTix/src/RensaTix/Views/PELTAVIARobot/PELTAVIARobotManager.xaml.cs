@@ -60,15 +60,16 @@ public partial class PELTAVIARobotManager : Popup<bool>
     }
 
     /// <summary>
-    /// Ownership is decided once the popup is loaded, by matching the signed-in user's RowKey with
-    /// AccessControlOwner. The user list is loaded only after IsOwner has been raised.
+    /// Ownership is decided once the popup is loaded: a device nobody owns yet (the one offered for
+    /// registration) or one whose AccessControlOwner is the signed-in user's RowKey. The user list is
+    /// loaded only after IsOwner has been raised.
     /// </summary>
     private void PELTAVIARobotManager_Loaded(object sender, EventArgs e)
     {
         Dispatcher.Dispatch(async () =>
         {
             PELTAVIAPlatformUserSignInItemEntity param = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
-            if (_entity.AccessControlOwner == param.RowKey)
+            if (string.IsNullOrEmpty(_entity.AccessControlOwner) || _entity.AccessControlOwner == param.RowKey)
             {
                 IsOwner = true;
             }
@@ -353,6 +354,8 @@ public partial class PELTAVIARobotManager : Popup<bool>
             ObroLixClassCode = _entity.ObroLixClassCode,
             ObjetKindName = "Robot"
         };
+        TitleText = _entity.Title;
+        DescriptionText = _entity.Description;
         // Must exist before Loaded fires, since LoadAXObjetUserList clears it and the Select and
         // DeleteUser paths enumerate it.
         this.ObroLixUserList = new System.Collections.ObjectModel.ObservableCollection<ViewModel.ObroLixUserViewModel>();
