@@ -115,4 +115,55 @@ public class AppSignInTests
             Directory.Delete(folder, true);
         }
     }
+
+    /// <summary>
+    /// Sign-in with the ID and password: a wrong password is refused on the page, a blocked user (with the
+    /// right one) gets the shell's blocked-account alert, and the right password signs in to the main tabs.
+    /// </summary>
+    [Fact]
+    public async Task SignIn_RefusesAWrongPasswordAndABlockedUser_AndTakesTheRightOne()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "rensatix-signin-" + Guid.NewGuid().ToString("N"));
+        PELTAVIAPlatformUserSignInItemEntity NewUser(string status) => new(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAUser")
+        {
+            ObroLixCode = "SIGNIN-" + Guid.NewGuid().ToString("N"), UserID = Guid.NewGuid().ToString("N") + "@example.com",
+            UserName = status, UserStatus = status, Password = Hash("secret1"),
+        };
+        var user = NewUser("Active");
+        var blocked = NewUser("Blocked");
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        string wrong = null, alert = null, location = null;
+        foreach (var u in new[] { user, blocked })
+            Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
+        try
+        {
+            var host = new HostPlatform(folder);
+            Run(host, async shell =>
+            {
+                var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager"
+                    ? ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent() as RensaTixSignInManager : null);
+                var form = (RensaTixSignInManagerViewModel)signIn.BindingContext;
+                (form.UserID, form.Password) = (user.UserID, "secret2");
+                Taps.Tap(signIn, "SignIn");
+                wrong = await Until(() => form.HasError ? form.ErrorText : null);
+
+                (form.UserID, form.Password) = (blocked.UserID, "secret1");
+                Taps.Tap(signIn, "SignIn");
+                alert = (await host.Dialogs.Answer("확인")).Title;
+
+                form.UserID = user.UserID;
+                Taps.Tap(signIn, "SignIn");
+                location = await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey && shell.CurrentState.Location.OriginalString.StartsWith("//MainTab") ? shell.CurrentState.Location.OriginalString : null);
+            });
+        }
+        finally
+        {
+            foreach (var u in new[] { user, blocked })
+                await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(u);
+            GlobalParameters.Instance.UserEntity = signedIn;
+            Directory.Delete(folder, true);
+        }
+
+        Assert.Equal(("Wrong ID or password.", "계정 차단", "//MainTab/RensaTixRobotManager"), (wrong, alert, location));
+    }
 }
