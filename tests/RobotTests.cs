@@ -165,4 +165,18 @@ public class RobotTests
         });
         Assert.True(speaking);
     }
+
+    /// <summary>The robot tab's chat button opens the assistant's chat page (route RensaTix).</summary>
+    [Fact]
+    public void TheRobotTabsChatButton_OpensTheAssistantsChat()
+    {
+        string location = null;
+        RunSignedIn(NewUser(), async shell =>
+        {
+            Taps.Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
+            location = shell.CurrentState.Location.OriginalString;
+        });
+        Assert.Equal("//RensaTix", location);
+    }
 }
