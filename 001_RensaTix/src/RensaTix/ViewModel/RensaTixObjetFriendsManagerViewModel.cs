@@ -63,6 +63,18 @@ namespace RensaTix.ViewModel
             return null;
         }
 
+        public RensaTixObjetFriendsManagerViewModel()
+        {
+            FriendsViewModeList =
+            [
+                new CommonChipViewModel() { Key = "All", Text = "전체" },
+                new CommonChipViewModel() { Key = "Friend", Text = "친구" },
+                new CommonChipViewModel() { Key = "PendingFriend", Text = "친구요청" },
+                new CommonChipViewModel() { Key = "BlockedFriend", Text = "친구차단" },
+            ];
+            InitPage();
+        }
+
         public ICommand NavigateCommand { get; set; }
 
         public ICommand ContentItemCommand { get; set; }
