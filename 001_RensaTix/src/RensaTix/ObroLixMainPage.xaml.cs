@@ -47,6 +47,11 @@ namespace RensaTix
                 }
             };
         }
+        private async void KindChip_Clicked(object sender, EventArgs e)
+        {
+            if (BindingContext is ObroLixMainPageViewModel viewModel)
+                await viewModel.ChipSelectionChangedAsync(new Syncfusion.Maui.Core.Chips.SelectionChangedEventArgs(sender, null));
+        }
         private void ObroLixCollectionView_SizeChanged(object sender, EventArgs e)
         {
             var viewModel = BindingContext as ObroLixMainPageViewModel;

@@ -63,4 +63,8 @@ public partial class CollabAXIuserViewModel : ObservableObject
     private string _date;
 
     public ICommand Command { get; set; }
+
+    /// <summary>What a tap and a long press on the user's row send with Command (the lists' templates bind them).</summary>
+    public CommandParamData CommandParam => new() { Guid = Guid, CommandParam = "Select" };
+    public CommandParamData LongPressCommandParam => new() { Guid = Guid, CommandParam = "LongPressSelect" };
 }

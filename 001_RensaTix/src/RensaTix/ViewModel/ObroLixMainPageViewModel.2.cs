@@ -158,7 +158,7 @@ namespace RensaTix.ViewModel
                                 break;
                             }
 
-                        case "ObroLixCodeSelect":
+                        case "ObroLixCodeMenuSelect":
                             foreach (ObroLixViewModel item in MyObjetItems)
                             {
                                 item.IsSelected = item.Guid == data.Guid;

@@ -522,7 +522,7 @@ namespace RensaTix.ViewModel
 							{ "CurrentShellShareData", shareData }
 						};
 
-						await Shell.Current.GoToAsync("//MainTab/RensaTix", true, query);
+						await Shell.Current.GoToAsync("//RensaTix", true, query);
 						Trace.WriteLine("//RensaTix data =" + selected.Guid + " shelldata = " + shareData.ToString());
 					}
 					break;
@@ -696,7 +696,7 @@ namespace RensaTix.ViewModel
 						{
 							Guid = entity.RowKey,
 							Command = MyObjetCommand,
-							Kind = "MyObjet",
+							Kind = "LinkedObjet",
 							TitleText = entity.Title,
 							DescriptionText = entity.Description,
 							Date = DateTimeFormat.EasyFormat(entity.RegitserationTimeStamp, DateTimeKind.Utc),

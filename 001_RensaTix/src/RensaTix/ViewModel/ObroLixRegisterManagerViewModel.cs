@@ -9,7 +9,7 @@ namespace RensaTix.ViewModel;
 
 /// <summary>
 /// View model of ObroLixRegisterManager. "FindObroLix" looks an objet up by the code typed in
-/// ObroLixCodeText (one already among the caller's objets is refused); "CreateObroLixCode" makes a
+/// ObroLixCodeText (one already among the caller's objets is refused) and links it into the user's collection; "CreateObroLixCode" makes a
 /// new objet of the signed-in user with that code and the typed names. "Save" does the mode's work
 /// and, when Entity is set, closes the page through a "Save" ViewActionMessage; "ExitPage" closes
 /// it. The token is this instance's hash code.
@@ -76,7 +76,10 @@ public partial class ObroLixRegisterManagerViewModel : ObservableObject
                     if (_myItems?.Any(e => e.ObroLixCode == code) == true)
                         return false;
                     Entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.ObroLixCode == code);
-                    return Entity != null;
+                    if (Entity == null || GlobalParameters.Instance.UserEntity is not { } owner)
+                        return false;
+                    // The found objet is linked into the user's collection, as the tab's search links one.
+                    return await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixMyCollectionDataEntity(Guid.NewGuid().ToString(), owner.RowKey) { Kind = "ObroLix", ItemGuid = Entity.RowKey });
                 case "CreateObroLixCode":
                     var user = GlobalParameters.Instance.UserEntity;
                     if (user == null)

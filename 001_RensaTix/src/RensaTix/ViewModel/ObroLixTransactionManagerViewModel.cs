@@ -230,13 +230,13 @@ namespace RensaTix.ViewModel
                         {
                             case "SelectOwnerToTransact":
                                 // With no friend selected, Next leaves the state unchanged. With
-                                // one selected, the state goes straight to CompleteTransaction and
-                                // the summary fields for both sides are filled.
+                                // one selected, the state goes to DoTransaction (the next Next
+                                // transfers) and the summary fields for both sides are filled.
                                 var collabaxi = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected);
                                 if (collabaxi != null)
                                 {
                                     Trace.WriteLine("CollabAXIuserViewModel Selected : " + collabaxi.Guid);
-                                    CurrentState = "CompleteTransaction";
+                                    CurrentState = "DoTransaction";
                                     TransferContent = GetTransactionKindTitle(SelectedTransactionKindItem.Title) + " 방식으로 " + GetTransactionKindTitle(SelectedTransactionModeKindItem.Title) + " 방법으로 오브제를 아래 친구에게 전송하였습니다.";
 
                                     PeerName = collabaxi.UserName;
@@ -410,10 +410,10 @@ namespace RensaTix.ViewModel
                                                     // by the objet's RowKey directly.
                                                     var rensatixentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == _entity.RowKey);
 
-                                                    var rensatixuserdataentity = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == rensatixentity.RowKey).ToListAsync();
-                                                    result = await ObroLixServiceManager.Instance.DeleteTableDataBatchAsync(rensatixuserdataentity);
-                                                    if (result)
+                                                    if (rensatixentity != null)
                                                     {
+                                                        var rensatixuserdataentity = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == rensatixentity.RowKey).ToListAsync();
+                                                        result = await ObroLixServiceManager.Instance.DeleteTableDataBatchAsync(rensatixuserdataentity);
                                                     }
 
                                                     var rensatixitementity = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == _entity.RowKey).ToListAsync();

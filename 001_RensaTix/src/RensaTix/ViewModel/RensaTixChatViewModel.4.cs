@@ -39,10 +39,18 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                 Trace.WriteLine(
                     $"CurrentShellShareData {GetType().Name} = {_shellsharedata.Guid} {_shellsharedata.Kind} {_shellsharedata.Param} {_shellsharedata.Data}");
 
-                MainThread.BeginInvokeOnMainThread(async () =>
-                {
-                   
-                });
+                // An objet given to show is loaded as the page's InitViewModel loads one: the user's own
+                // RensaTix objet as the user's chat, any other as that objet's chat.
+                if (_shellsharedata.Data is ObroLixDataEntity entity)
+                    MainThread.BeginInvokeOnMainThread(async () =>
+                    {
+                        _currentObroLixDataEntity = entity;
+                        _currentRensaTixChatViewMode = entity.RowKey == DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity?.RowKey ? RensaTixChatViewMode.MyRensaTixChatViewMode : RensaTixChatViewMode.ObroLixChatViewMode;
+                        _axiobjchatentity = null;
+                        _isLoaded = false;
+                        await LoadObroLixData(entity);
+                        UpdateVisible();
+                    });
                
             }
         }
