@@ -46,12 +46,12 @@ public class AppObjetTests
     }
 
     /// <summary>Starts the app signed in as the user at the tab's route and runs the script with the tab's page.</summary>
-    static void WithTab(PELTAVIAPlatformUserSignInItemEntity user, string route, Func<Shell, Page, Task> script)
+    static void WithTab(PELTAVIAPlatformUserSignInItemEntity user, string route, Func<Shell, Page, Task> script, HostPlatform host = null)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
         try
         {
-            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-objet-" + Guid.NewGuid().ToString("N"))), async shell =>
+            Run(host ?? NewHost(), async shell =>
             {
                 await OpenTabSignedIn<object>(shell, user, route);
                 await script(shell, shell.CurrentPage);
@@ -63,8 +63,10 @@ public class AppObjetTests
         }
     }
 
-    static void WithObjetTab(PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Page, ObroLixMainPageViewModel, Task> script) =>
-        WithTab(user, "//MainTab/ObroLixCollection", (shell, page) => script(shell, page, (ObroLixMainPageViewModel)page.BindingContext));
+    static HostPlatform NewHost() => new(Path.Combine(Path.GetTempPath(), "rensatix-objet-" + Guid.NewGuid().ToString("N")));
+
+    static void WithObjetTab(PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Page, ObroLixMainPageViewModel, Task> script, HostPlatform host = null) =>
+        WithTab(user, "//MainTab/ObroLixCollection", (shell, page) => script(shell, page, (ObroLixMainPageViewModel)page.BindingContext), host);
 
     /// <summary>Taps the control in the tree that sends the parameter (a button's or a tap gesture's command), as a tap would.</summary>
     static void Tap(Element root, string param)
@@ -124,6 +126,32 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal([("their objet", "LinkedObjet"), (title, "MyObjet")], listed.Select(i => (i.TitleText, i.Kind)).OrderBy(i => i.Kind));
+    }
+
+    [Fact]
+    public async Task RemovingALinkedObjetFromItsMenu_DeletesItsLink()
+    {
+        var user = await NewUser("objet owner");
+        var theirs = await NewObjet(NewGuid(), "their objet");
+        Assert.True(await Store.SaveTableDataAsync(new ObroLixMyCollectionDataEntity(Guid.NewGuid().ToString(), user.RowKey) { Kind = "ObroLix", ItemGuid = theirs.RowKey }));
+        var host = NewHost();
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
+            item.Command.Execute(item.LongPressCommandParam);
+            await Until(() => vm.IsObroLixMenuVisible ? "" : null);
+            Tap(page, "RemoveObroLix");
+            await host.Dialogs.Answer("예");
+            await Until(() => vm.MyObjetItems.Contains(item) ? null : "");
+        }, host);
+
+        var links = await Store.GetObroLixMyCollectionDataEntityByOwnerGuidAsync(user.RowKey);
+        foreach (var link in links)
+            await Store.DeleteTableDataAsync(link);
+        await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.Empty(links);
     }
 
     [Fact]

@@ -92,7 +92,8 @@ namespace RensaTix.ViewModel
         /// Loads the signed-in user's objets, accepted friends' objets and linked objets into the
         /// list: rows already listed are refreshed when their entity changed, new ones added, ones no
         /// longer there removed; a given entity is kept in even if none of the lookups return it.
-        /// Then the kind filter is applied.
+        /// A linked objet keeps its link row's key (TagData), which its removal deletes. Then the
+        /// kind filter is applied.
         /// </summary>
         public async Task LoadObroLixContent(ObroLixDataEntity entity)
         {
@@ -121,7 +122,7 @@ namespace RensaTix.ViewModel
                 {
                     var linked = await ObroLixServiceManager.Instance.GetObroLixDataEntityAsync(link.ItemGuid);
                     if (linked != null)
-                        await AddOrUpdateObjet(linked, "LinkedObjet", null, found);
+                        await AddOrUpdateObjet(linked, "LinkedObjet", null, found, link.RowKey);
                 }
 
                 if (entity != null && !found.Contains(entity.RowKey))
@@ -142,7 +143,7 @@ namespace RensaTix.ViewModel
             }
         }
 
-        async Task AddOrUpdateObjet(ObroLixDataEntity entity, string kind, PELTAVIARensaTixObjetFriendDataEntity friend, HashSet<string> found)
+        async Task AddOrUpdateObjet(ObroLixDataEntity entity, string kind, PELTAVIARensaTixObjetFriendDataEntity friend, HashSet<string> found, string link = null)
         {
             if (!found.Add(entity.RowKey))
                 return;
@@ -150,6 +151,7 @@ namespace RensaTix.ViewModel
             if (listed != null)
             {
                 listed.Option = "Found";
+                listed.TagData ??= link;
                 if (listed.Entity?.Timestamp != entity.Timestamp)
                 {
                     listed.Entity = entity;
@@ -181,6 +183,7 @@ namespace RensaTix.ViewModel
                 Option = "Found",
                 AccessControlText = AppUtilityHelper.GetObroLixAccessControl(entity),
                 ObroLixFriendEntity = friend,
+                TagData = link,
             });
             Trace.WriteLine($"ObroLixMainPageViewModel: {kind} {entity.RowKey}");
         }
