@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Windows.Input;
@@ -9,7 +11,9 @@ namespace RensaTix.ViewModel;
 /// View model of the objet property editors (ObroLixPropertyEditManager and its friends and air
 /// posting forms, told apart by EditMode). "Save" writes the edited texts into the objet entity
 /// and stores it, then closes the page through a "Save" ViewActionMessage; "ExitPage" closes it
-/// unchanged. The token is this instance's hash code.
+/// unchanged. The token is this instance's hash code. In "EditFriendsMode" it lists the objet's
+/// chat friends (its ObroLixUserDataEntity rows, which the objet panel reloads after the edit) on
+/// "OnAppearing", and "AddFriends" adds those picked in the friends picker.
 /// </summary>
 public partial class ObroLixPropertyEditViewModel : ObservableObject
 {
@@ -35,6 +39,8 @@ public partial class ObroLixPropertyEditViewModel : ObservableObject
 
     public ICommand NavigateCommand { get; set; }
 
+    public ObservableCollection<CollabAXIuserViewModel> FriendItems { get; } = new();
+
     public ObroLixPropertyEditViewModel(ObroLixDataEntity entity, string mode = null)
     {
         Entity = entity;
@@ -52,12 +58,42 @@ public partial class ObroLixPropertyEditViewModel : ObservableObject
                     if (await SaveAsync())
                         WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
                     break;
+                case "OnAppearing" when EditMode == "EditFriendsMode" && Entity != null:
+                    await LoadFriendsAsync();
+                    break;
+                case "AddFriends" when Entity != null:
+                    await AddFriendsAsync();
+                    break;
                 case "ExitPage":
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "ExitPage" }), this.GetHashCode().ToString());
                     break;
             }
             System.Diagnostics.Trace.WriteLine($"NavigateCommand = {param}");
         });
+    }
+
+    async Task LoadFriendsAsync()
+    {
+        FriendItems.Clear();
+        await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixUserDataEntity>(e => e.PartitionKey == Entity.RowKey))
+        {
+            var user = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == row.RowKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID"]);
+            if (user != null)
+                FriendItems.Add(new CollabAXIuserViewModel(row.RowKey) { UserName = user.UserName, UserEntity = user });
+        }
+    }
+
+    async Task AddFriendsAsync()
+    {
+        var picker = new RensaTixObjetFriendsManagerViewModel();
+        var result = await Shell.Current.ShowPopupAsync<bool>(new Views.Common.RensaTixObjetFriendsManager(picker));
+        if (result.WasDismissedByTappingOutsideOfPopup || !result.Result)
+            return;
+        foreach (var friend in picker.SelectedCollabPELTAVIAUserltemsList.Where(f => FriendItems.All(i => i.Guid != f.Guid)))
+        {
+            if (await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixUserDataEntity(friend.Guid, Entity.RowKey) { UserKind = "PELTAVIAUser" }))
+                FriendItems.Add(friend);
+        }
     }
 
     async Task<bool> SaveAsync()
