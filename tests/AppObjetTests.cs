@@ -45,6 +45,30 @@ public class AppObjetTests
         Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(b, a) { Ack = "Allow", Status = "Accepted" }));
     }
 
+    static async Task Unfriend(string a, string b)
+    {
+        await Store.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(a, b));
+        await Store.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(b, a));
+    }
+
+    /// <summary>Deletes the user's link rows; those there were.</summary>
+    static async Task<List<ObroLixMyCollectionDataEntity?>> DeleteLinks(string user)
+    {
+        var links = await Store.GetObroLixMyCollectionDataEntityByOwnerGuidAsync(user);
+        foreach (var link in links)
+            await Store.DeleteTableDataAsync(link);
+        return links;
+    }
+
+    /// <summary>Opens the listed objet's menu as its more button does; the objet's card.</summary>
+    static async Task<ObroLixViewModel> OpenMenu(ObroLixMainPageViewModel vm, string objet)
+    {
+        var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet));
+        item.Command.Execute(item.LongPressCommandParam);
+        await Until(() => vm.IsObroLixMenuVisible ? "" : null);
+        return item;
+    }
+
     /// <summary>Starts the app signed in as the user at the tab's route and runs the script with the tab's page.</summary>
     static void WithTab(PELTAVIAPlatformUserSignInItemEntity user, string route, Func<Shell, Page, Task> script, HostPlatform host = null)
     {
@@ -117,9 +141,7 @@ public class AppObjetTests
         WithObjetTab(user, async (shell, page, vm) =>
             listed = await Until(() => vm.FilteredMyObjetItems.Count >= 2 ? vm.FilteredMyObjetItems.ToList() : null));
 
-        var links = await Store.GetObroLixMyCollectionDataEntityByOwnerGuidAsync(user.RowKey);
-        foreach (var link in links)
-            await Store.DeleteTableDataAsync(link);
+        var links = await DeleteLinks(user.RowKey);
         foreach (var objet in await Store.GetObroLixDataEntityByOwnerGuidAsync(user.RowKey))
             await Store.DeleteTableDataAsync(objet);
         await Store.DeleteTableDataAsync(theirs);
@@ -137,17 +159,13 @@ public class AppObjetTests
         var host = NewHost();
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
-            item.Command.Execute(item.LongPressCommandParam);
-            await Until(() => vm.IsObroLixMenuVisible ? "" : null);
+            var item = await OpenMenu(vm, theirs.RowKey);
             Tap(page, "RemoveObroLix");
             await host.Dialogs.Answer("예");
             await Until(() => vm.MyObjetItems.Contains(item) ? null : "");
         }, host);
 
-        var links = await Store.GetObroLixMyCollectionDataEntityByOwnerGuidAsync(user.RowKey);
-        foreach (var link in links)
-            await Store.DeleteTableDataAsync(link);
+        var links = await DeleteLinks(user.RowKey);
         await Store.DeleteTableDataAsync(theirs);
         await Store.DeleteTableDataAsync(user);
 
@@ -172,9 +190,7 @@ public class AppObjetTests
         });
 
         var friendRow = await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == friend.RowKey);
-        foreach (var row in new[] { friendRow, await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == friend.RowKey && e.RowKey == user.RowKey) })
-            if (row != null)
-                await Store.DeleteTableDataAsync(row);
+        await Unfriend(user.RowKey, friend.RowKey);
         await Store.DeleteTableDataAsync(theirs);
         await Store.DeleteTableDataAsync(friend);
         await Store.DeleteTableDataAsync(user);
@@ -192,9 +208,7 @@ public class AppObjetTests
         string stateAfterFriend = null;
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
-            item.Command.Execute(item.LongPressCommandParam);
-            await Until(() => vm.IsObroLixMenuVisible ? "" : null);
+            var item = await OpenMenu(vm, objet.RowKey);
             Tap(page, "DoObroLixTransaction");
             var popup = await Shown<ObroLixTransactionManagerPopup>(shell);
             var trade = (ObroLixTransactionManagerViewModel)popup.BindingContext;
@@ -212,8 +226,7 @@ public class AppObjetTests
         var moved = await Store.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == objet.RowKey);
         await Store.DeleteTableDataAsync(transaction);
         await Store.DeleteTableDataAsync(moved);
-        foreach (var (a, b) in new[] { (user.RowKey, friend.RowKey), (friend.RowKey, user.RowKey) })
-            await Store.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(a, b));
+        await Unfriend(user.RowKey, friend.RowKey);
         await Store.DeleteTableDataAsync(friend);
         await Store.DeleteTableDataAsync(user);
 
@@ -230,9 +243,7 @@ public class AppObjetTests
         Label title = null;
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
-            item.Command.Execute(item.LongPressCommandParam);
-            await Until(() => vm.IsObroLixMenuVisible ? "" : null);
+            var item = await OpenMenu(vm, objet.RowKey);
             Tap(page, "GotoRensaTix");
             var opened = await Until(() => shell.CurrentPage as RensaTix.RensaTixObjetMainPage);
             title = await Until(() => opened.GetVisualTreeDescendants().OfType<Label>().FirstOrDefault(l => l.Text == objet.Title));
@@ -261,8 +272,7 @@ public class AppObjetTests
             picked = friends.SelectedCollabPELTAVIAUserltemsList;
         });
 
-        foreach (var (a, b) in new[] { (user.RowKey, friend.RowKey), (friend.RowKey, user.RowKey) })
-            await Store.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(a, b));
+        await Unfriend(user.RowKey, friend.RowKey);
         await Store.DeleteTableDataAsync(friend);
         await Store.DeleteTableDataAsync(user);
 
