@@ -210,14 +210,13 @@ namespace RensaTix.ViewModel
                     // duplicate entries.
                     CollabPELTAVIAUserltems.Clear();
                     // The signed-in user is always added first and preselected, labelled with the
-                    // fixed "나" text; Timestamp is dereferenced with !, so a null Timestamp throws
-                    // and the catch below leaves the list holding only what was added so far.
+                    // fixed "나" text; a user just signed up has no Timestamp until its row is read back.
                     var T = new CollabAXIuserViewModel(myssusernentity.RowKey)
                     {
                         Command = this.ContentItemCommand,
                         UserName = myssusernentity.UserName,
                         UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(myssusernentity.RowKey),
-                        Date = DateTimeFormat.EasyFormat(myssusernentity.Timestamp!.Value),
+                        Date = myssusernentity.Timestamp is { } stamp ? DateTimeFormat.EasyFormat(stamp) : null,
                         Guid = myssusernentity.RowKey,
                         UserEntity = myssusernentity,
                         IsSelected = true,

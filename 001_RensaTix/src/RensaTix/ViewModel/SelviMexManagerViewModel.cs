@@ -659,8 +659,6 @@ namespace RensaTix.ViewModel
                     break;
                 case "EditSelviMexCollabUser":
                     {
-                        bool isBook = false;
-                        bool isPost = false;
                         {
                             IsSheeSelviMexMenuVisible = false;
                             CurrentSelviMexPropertiesState = "CollabUserEditSelector";
@@ -669,24 +667,8 @@ namespace RensaTix.ViewModel
                         var selected = this.Contentltems.Where(x => x.IsSelected).FirstOrDefault();
                         if (selected is not null)
                         {
-
-
-                            MainThread.BeginInvokeOnMainThread(() => // UI스레드에서 하는 행위
-                            {
-
-                                if (Contentltems.Where(x => x.IsSelected).FirstOrDefault() is SelviMexCoverViewModel)
-                                {
-                                    isBook = true;
-                                    isPost = false;
-                                }
-                                else
-                                {
-                                    isBook = false;
-                                    isPost = false;
-                                }
-
-
-                            });
+                            var popup = new SelviMexCollabUsersManager(new SelviMexCollabUsersManagerViewModel(selected.Entity));
+                            await Shell.Current.ShowPopupAsync<bool>(popup);
                         }
 
 
@@ -791,6 +773,7 @@ namespace RensaTix.ViewModel
 
                                                 }
                                             }
+                                            IsBusy = false;
                                         }
                                         break;
                                     case "LinkedSelviMex":

@@ -78,7 +78,7 @@ namespace RensaTix.ViewModel
 
             AuthModeSelectionChangedCommand = new Command<object>(async (args) =>
             {
-                if ((args as Syncfusion.Maui.Core.Chips.SelectionChangedEventArgs)?.AddedItem is not SelviMexAuthModeItem mode)
+                if (SelectedAuthMode is not SelviMexAuthModeItem mode)
                     return;
                 if (mode.Kind == _entity.AccessLevel)
                     return;
