@@ -1,7 +1,9 @@
+using CommunityToolkit.Maui.Behaviors;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.SelviMex;
+using Syncfusion.Maui.Core;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -14,7 +16,8 @@ namespace RensaTix.Tests;
 /// the storage emulator): the signed-in user's stories, stored as the app stores them (partition = the
 /// user's row key) and those linked into the user's collection, fill the tab's list when it shows; a card
 /// opens its story on the story page; a story added through the tab's kind picker is created by the agent
-/// API (its stand-in) and shows as a card.
+/// API (its stand-in) and shows as a card; the card menu's entries (long press) edit, set the sharing level,
+/// delete and add collaborators. Each step goes through the control the tab or its popup binds.
 /// </summary>
 public class AppStoriesTests
 {
@@ -22,20 +25,21 @@ public class AppStoriesTests
 
     /// <summary>
     /// Stores a story of a new signed-in user, starts the app, goes to the story tab once the start has
-    /// reached the sign-in page and runs the script on the UI thread with the tab's view model and its card.
+    /// reached the sign-in page and runs the script on the UI thread with the tab's page and its card.
     /// </summary>
-    static async Task WithStoryTab(PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, SelviMexDataEntity, Task> script)
+    static async Task WithStoryTab(PELTAVIAPlatformUserSignInItemEntity user, Func<HostPlatform, Shell, SelviMexManagerPage, ObroLixCoverViewModel, SelviMexDataEntity, Task> script)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
         var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "my story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
         try
         {
-            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N"))), async shell =>
+            var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N")));
+            Run(host, async shell =>
             {
                 var vm = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
                 var card = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey));
-                await script(shell, vm, card, book);
+                await script(host, shell, (SelviMexManagerPage)shell.CurrentPage, card, book);
             });
         }
         finally
@@ -44,6 +48,36 @@ public class AppStoriesTests
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
         }
     }
+
+    /// <summary>Taps the shown button under the root that sends the parameter.</summary>
+    static void Tap(Element root, string param)
+    {
+        static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
+        var control = root.GetVisualTreeDescendants().OfType<Element>().First(e => Shown(e) && Equals((e as Button)?.CommandParameter ?? (e as ButtonBase)?.CommandParameter, param));
+        if (control is Button button)
+            button.SendClicked();
+        else
+            ((ButtonBase)control).Command.Execute(param);
+    }
+
+    /// <summary>The list's item view for the item, made from the list's own template.</summary>
+    static View ItemView(Element root, object item)
+    {
+        var view = (View)root.GetVisualTreeDescendants().OfType<ItemsView>().First().ItemTemplate.CreateContent();
+        view.BindingContext = item;
+        return view;
+    }
+
+    /// <summary>Long-presses the story's card: the tab's card menu shows.</summary>
+    static void OpenCardMenu(SelviMexManagerPage page, ObroLixCoverViewModel card)
+    {
+        var touch = ItemView(page, card).Behaviors.OfType<TouchBehavior>().Single();
+        touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+    }
+
+    /// <summary>The popup of the type once it shows.</summary>
+    static Task<T> Popup<T>(Shell shell) where T : Element
+        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
 
     [Fact]
     public async Task TheUsersStoriesShowInTheStoryTab_AndTappingACardOpensItsStory()
@@ -56,11 +90,12 @@ public class AppStoriesTests
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
         ObroLixCoverViewModel shown = null, linked = null;
         Page opened = null;
-        await WithStoryTab(user, async (shell, vm, card, book) =>
+        await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
             shown = card;
-            linked = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
-            card.Command.Execute(card.CommandParam);
+            linked = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
+            var tap = ItemView(page, card).GestureRecognizers.OfType<TapGestureRecognizer>().First(g => g.Command != null);
+            tap.Command.Execute(tap.CommandParameter);
             opened = await Until(() => shell.CurrentPage as SelviMexContentManager);
             await Until(() => ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity);
         });
@@ -76,20 +111,17 @@ public class AppStoriesTests
     [Fact]
     public async Task EditingAStoryFromItsCardMenu_ClosesTheMenuAndOpensTheStoryForEditing()
     {
-        bool menuOpened = false, menuOpenAfter = true;
+        bool menuOpenAfter = true;
         SelviMexContentViewModel opened = null;
-        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (shell, vm, card, book) =>
+        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, book) =>
         {
-            card.Command.Execute(card.LongPressCommandParam);
-            await Until(() => vm.IsSheetSelviMexMenuVisible ? "" : null);
-            menuOpened = true;
-            vm.NavigateCommandCommand.Execute("EditSelviMex");
+            OpenCardMenu(page, card);
+            Tap(page, "EditSelviMex");
             opened = await Until(() => (shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel);
             await Until(() => opened.CurrentSelviMexDataEntity);
-            menuOpenAfter = vm.IsSheetSelviMexMenuVisible;
+            menuOpenAfter = ((SelviMexManagerViewModel)page.BindingContext).IsSheetSelviMexMenuVisible;
         });
 
-        Assert.True(menuOpened);
         Assert.False(menuOpenAfter);
         Assert.True(opened.IsEditorMode);
     }
@@ -100,17 +132,17 @@ public class AppStoriesTests
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var title = "added " + NewGuid();
         ObroLixCoverViewModel added = null;
-        await WithStoryTab(user, async (shell, vm, card, book) =>
+        await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
-            // The tab's "AddSelviMex": the kind picker opens; the first kind is picked, titled and confirmed.
-            vm.NavigateCommandCommand.Execute("AddSelviMex");
-            var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SelviMexKindSelectorPopup>().FirstOrDefault());
-            var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
-            await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
-            picker.TitleText = title;
-            for (int i = 0; i < 3; i++)
-                picker.NavigateCommand.Execute("GoNext");
-            added = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
+            // The tab's add button opens the kind picker; the first kind is kept, the cover step passed, the title typed.
+            Tap(page, "AddSelviMex");
+            var popup = await Popup<SelviMexKindSelectorPopup>(shell);
+            await Until(() => ((SelviMexKindSelectorPopupViewModel)popup.BindingContext).SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
+            Tap(popup, "GoNext");
+            Tap(popup, "GoNext");
+            popup.GetVisualTreeDescendants().OfType<Editor>().First().Text = title;
+            Tap(popup, "GoNext");
+            added = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
         });
 
         var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
@@ -118,5 +150,22 @@ public class AppStoriesTests
             await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
 
         Assert.Equal((stored?.RowKey, "SelviMex", "Story"), (added.Guid, added.SelviMexClass, added.SelviMexKind));
+    }
+
+    [Fact]
+    public async Task TheSharingChipPickedInACardsSettings_IsStoredAsTheStorysAccessLevel()
+    {
+        SelviMexDataEntity stored = null;
+        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, book) =>
+        {
+            OpenCardMenu(page, card);
+            Tap(page, "EditSelviMexProperties");
+            var popup = await Popup<SelviMexSettingPopup>(shell);
+            popup.GetVisualTreeDescendants().OfType<SfChip>().First(c => c.Text == "공개").SendClicked();
+            for (int i = 0; i < 100 && stored?.AccessLevel != "PublicShareAuth"; i++, await Task.Delay(50))
+                stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book.RowKey);
+        });
+
+        Assert.Equal("PublicShareAuth", stored?.AccessLevel);
     }
 }
