@@ -1,5 +1,6 @@
 using CommunityToolkit.Maui.Behaviors;
 using DravaRen.Helpers;
+using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.SelviMex;
@@ -167,5 +168,63 @@ public class AppStoriesTests
         });
 
         Assert.Equal("PublicShareAuth", stored?.AccessLevel);
+    }
+
+    [Fact]
+    public async Task DeletingAStoryFromItsCardMenu_AfterTheConfirmation_RemovesItsRowAndItsCard()
+    {
+        HostDialog asked = null;
+        string book = null;
+        bool busyAfter = true;
+        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, stored) =>
+        {
+            var vm = (SelviMexManagerViewModel)page.BindingContext;
+            book = stored.RowKey;
+            OpenCardMenu(page, card);
+            Tap(page, "RemoveSelviMex");
+            asked = await host.Dialogs.Answer("예, 삭제합니다.");
+            await Until(() => vm.FilteredContentltems.Any(c => c.Guid == book) ? null : "");
+            busyAfter = vm.IsBusy;
+        });
+
+        Assert.Equal(("alert", "예, 삭제합니다."), (asked.Kind, asked.Buttons[0]));
+        Assert.Null(await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book));
+        Assert.False(busyAfter);
+    }
+
+    [Fact]
+    public async Task ADeleteTheAgentAnswersNothingTo_KeepsTheCardAndLetsTheTabReload()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var later = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "later story", BookKind = "Story" };
+        var endpoint = PELTAVIAAgentManager.AgentEndpoint;
+        bool kept = false;
+        try
+        {
+            await WithStoryTab(user, async (host, shell, page, card, book) =>
+            {
+                var vm = (SelviMexManagerViewModel)page.BindingContext;
+                PELTAVIAAgentManager.AgentEndpoint = endpoint + "gone/";
+                OpenCardMenu(page, card);
+                Tap(page, "RemoveSelviMex");
+                await host.Dialogs.Answer("예, 삭제합니다.");
+                Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(later));
+                // The user leaves the tab and comes back: the tab loads its list again.
+                await Until(() =>
+                {
+                    ((IPageController)page).SendDisappearing();
+                    ((IPageController)page).SendAppearing();
+                    return vm.FilteredContentltems.FirstOrDefault(c => c.Guid == later.RowKey);
+                });
+                kept = vm.FilteredContentltems.Contains(card);
+            });
+        }
+        finally
+        {
+            PELTAVIAAgentManager.AgentEndpoint = endpoint;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(later);
+        }
+
+        Assert.True(kept);
     }
 }
