@@ -3,6 +3,7 @@ using DravaRen.Helpers;
 using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
 using RensaTix.Views.SelviMex;
 using Syncfusion.Maui.Core;
 using VelleRio.CloudService.Azure.CloudServices;
@@ -226,5 +227,37 @@ public class AppStoriesTests
         }
 
         Assert.True(kept);
+    }
+
+    [Fact]
+    public async Task AFriendAddedAsCollaboratorFromTheCardMenu_IsStoredAsTheStorysMember()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "a friend" };
+        var friendship = new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, friend.RowKey) { Status = "Accepted" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friend));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendship));
+        SelviMexUserDataEntity member = null;
+        await WithStoryTab(user, async (host, shell, page, card, book) =>
+        {
+            OpenCardMenu(page, card);
+            Tap(page, "EditSelviMexCollabUser");
+            var collaborators = await Popup<SelviMexCollabUsersManager>(shell);
+            Tap(collaborators, "AddMyFriends");
+            var picker = await Popup<RensaTixObjetFriendsManager>(shell);
+            var item = await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+            var touch = ItemView(picker, item).Behaviors.OfType<TouchBehavior>().Single();
+            touch.Command.Execute(touch.CommandParameter);
+            Tap(picker, "Save");
+            await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+            member = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == book.RowKey && e.RowKey == friend.RowKey);
+            if (member != null)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(member);
+        });
+
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendship);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
+
+        Assert.Equal(("PELTAVIAPlatformUser", "SelviMexEdit"), (member?.UserKind, member?.RootAuthroity));
     }
 }
