@@ -28,7 +28,9 @@ public class AppNavigateTests
         var vm = new SelviMexSettingViewModel(book);
         Assert.Equal("PrivateAuth", vm.SelectedAuthMode.Kind);
         var shared = vm.AuthModeList[3];
-        vm.AuthModeSelectionChangedCommand.Execute(new ChipSelection(shared, vm.SelectedAuthMode));
+        var previous = vm.SelectedAuthMode;
+        vm.SelectedAuthMode = shared; // the chip group's two-way selection binding, then its event
+        vm.AuthModeSelectionChangedCommand.Execute(new ChipSelection(shared, previous));
 
         SelviMexDataEntity? read = null;
         for (var i = 0; i < 100 && read?.AccessLevel != "PublicShareAuth"; i++)
