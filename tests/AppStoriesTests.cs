@@ -51,11 +51,12 @@ public class AppStoriesTests
         }
     }
 
-    /// <summary>Taps the shown button under the root that sends the parameter.</summary>
-    static void Tap(Element root, string param)
+    /// <summary>Taps the shown button under the root that sends the parameter, once it is enabled.</summary>
+    static async Task Tap(Element root, string param)
     {
         static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
-        var control = root.GetVisualTreeDescendants().OfType<Element>().First(e => Shown(e) && Equals((e as Button)?.CommandParameter ?? (e as ButtonBase)?.CommandParameter, param));
+        var control = await Until(() => root.GetVisualTreeDescendants().OfType<VisualElement>().FirstOrDefault(e => Shown(e) && e.IsEnabled
+            && Equals((e as Button)?.CommandParameter ?? (e as ButtonBase)?.CommandParameter, param)));
         if (control is Button button)
             button.SendClicked();
         else
@@ -75,6 +76,19 @@ public class AppStoriesTests
     {
         var touch = ItemView(page, card).Behaviors.OfType<TouchBehavior>().Single();
         touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+    }
+
+    /// <summary>Adds a story through the tab's add button and kind picker (the first kind, no cover, the title typed); its card.</summary>
+    static async Task<ObroLixCoverViewModel> AddStory(Shell shell, SelviMexManagerPage page, string title)
+    {
+        await Tap(page, "AddSelviMex");
+        var popup = await Popup<SelviMexKindSelectorPopup>(shell);
+        await Until(() => ((SelviMexKindSelectorPopupViewModel)popup.BindingContext).SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
+        await Tap(popup, "GoNext");
+        await Tap(popup, "GoNext");
+        popup.GetVisualTreeDescendants().OfType<Editor>().First().Text = title;
+        await Tap(popup, "GoNext");
+        return await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
     }
 
     /// <summary>The popup of the type once it shows.</summary>
@@ -118,7 +132,7 @@ public class AppStoriesTests
         await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, book) =>
         {
             OpenCardMenu(page, card);
-            Tap(page, "EditSelviMex");
+            await Tap(page, "EditSelviMex");
             opened = await Until(() => (shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel);
             await Until(() => opened.CurrentSelviMexDataEntity);
             menuOpenAfter = ((SelviMexManagerViewModel)page.BindingContext).IsSheetSelviMexMenuVisible;
@@ -134,18 +148,7 @@ public class AppStoriesTests
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var title = "added " + NewGuid();
         ObroLixCoverViewModel added = null;
-        await WithStoryTab(user, async (host, shell, page, card, book) =>
-        {
-            // The tab's add button opens the kind picker; the first kind is kept, the cover step passed, the title typed.
-            Tap(page, "AddSelviMex");
-            var popup = await Popup<SelviMexKindSelectorPopup>(shell);
-            await Until(() => ((SelviMexKindSelectorPopupViewModel)popup.BindingContext).SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
-            Tap(popup, "GoNext");
-            Tap(popup, "GoNext");
-            popup.GetVisualTreeDescendants().OfType<Editor>().First().Text = title;
-            Tap(popup, "GoNext");
-            added = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
-        });
+        await WithStoryTab(user, async (host, shell, page, card, book) => added = await AddStory(shell, page, title));
 
         var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
         if (stored != null)
@@ -161,7 +164,7 @@ public class AppStoriesTests
         await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, book) =>
         {
             OpenCardMenu(page, card);
-            Tap(page, "EditSelviMexProperties");
+            await Tap(page, "EditSelviMexProperties");
             var popup = await Popup<SelviMexSettingPopup>(shell);
             popup.GetVisualTreeDescendants().OfType<SfChip>().First(c => c.Text == "공개").SendClicked();
             for (int i = 0; i < 100 && stored?.AccessLevel != "PublicShareAuth"; i++, await Task.Delay(50))
@@ -182,7 +185,7 @@ public class AppStoriesTests
             var vm = (SelviMexManagerViewModel)page.BindingContext;
             book = stored.RowKey;
             OpenCardMenu(page, card);
-            Tap(page, "RemoveSelviMex");
+            await Tap(page, "RemoveSelviMex");
             asked = await host.Dialogs.Answer("예, 삭제합니다.");
             await Until(() => vm.FilteredContentltems.Any(c => c.Guid == book) ? null : "");
             busyAfter = vm.IsBusy;
@@ -207,7 +210,7 @@ public class AppStoriesTests
                 var vm = (SelviMexManagerViewModel)page.BindingContext;
                 PELTAVIAAgentManager.AgentEndpoint = endpoint + "gone/";
                 OpenCardMenu(page, card);
-                Tap(page, "RemoveSelviMex");
+                await Tap(page, "RemoveSelviMex");
                 await host.Dialogs.Answer("예, 삭제합니다.");
                 Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(later));
                 // The user leaves the tab and comes back: the tab loads its list again.
@@ -241,14 +244,14 @@ public class AppStoriesTests
         await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
             OpenCardMenu(page, card);
-            Tap(page, "EditSelviMexCollabUser");
+            await Tap(page, "EditSelviMexCollabUser");
             var collaborators = await Popup<SelviMexCollabUsersManager>(shell);
-            Tap(collaborators, "AddMyFriends");
+            await Tap(collaborators, "AddMyFriends");
             var picker = await Popup<RensaTixObjetFriendsManager>(shell);
             var item = await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
             var touch = ItemView(picker, item).Behaviors.OfType<TouchBehavior>().Single();
             touch.Command.Execute(touch.CommandParameter);
-            Tap(picker, "Save");
+            await Tap(picker, "Save");
             await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
             member = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == book.RowKey && e.RowKey == friend.RowKey);
             if (member != null)
@@ -259,5 +262,30 @@ public class AppStoriesTests
         await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
 
         Assert.Equal(("PELTAVIAPlatformUser", "SelviMexEdit"), (member?.UserKind, member?.RootAuthroity));
+    }
+
+    [Fact]
+    public async Task AStoryCopiedFromItsCardMenu_ForAUserJustSignedUp_IsCopiedByTheAgentAndShowsAsACard()
+    {
+        // A user just signed up: its row has not been read back, so it has no Timestamp.
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var title = "copied " + NewGuid();
+        ObroLixCoverViewModel added = null, copy = null;
+        await WithStoryTab(user, async (host, shell, page, card, book) =>
+        {
+            added = await AddStory(shell, page, title);
+            OpenCardMenu(page, added);
+            await Tap(page, "CopySelviMex");
+            var popup = await Popup<SelviMexCopyManagerPopup>(shell);
+            await Until(() => ((SelviMexCopyManagerViewModel)popup.BindingContext).SelectedCollabPELTAVIAUserltemsList.FirstOrDefault(u => u.Guid == user.RowKey));
+            await Tap(popup, "Save");
+            copy = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid != book.RowKey && c != added));
+        });
+
+        var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.RowKey == added.Guid || e.RowKey == copy.Guid).ToListAsync();
+        foreach (var story in stored)
+            await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(story);
+
+        Assert.Equal(user.RowKey, stored.Single(e => e.RowKey == copy.Guid).PartitionKey);
     }
 }

@@ -411,7 +411,7 @@ public partial class SelviMexCopyManagerPopup : Popup<bool>
             StrokeShape = new RoundRectangle { CornerRadius = 4 },
             Content = cardGrid
         };
-        cardBorder.SetBinding(BindingContextProperty, new Binding("CurrentAXIBookCoverViewModel"));
+        cardBorder.SetBinding(BindingContextProperty, new Binding("CurrentSelviMexCoverViewModel"));
 
         // Collaborating friends
         var emptyImage = new Image
@@ -442,9 +442,9 @@ public partial class SelviMexCopyManagerPopup : Popup<bool>
         emptyView.Children.Add(emptyImage);
         emptyView.Children.Add(emptyLabel);
 
-        if (!Resources.TryGetValue("CollabAXIUserTemplate", out var userTemplate))
+        if (!Resources.TryGetValue("CollabPELTAVIAUserTemplate", out var userTemplate))
         {
-            Application.Current?.Resources.TryGetValue("CollabAXIUserTemplate", out userTemplate);
+            Application.Current?.Resources.TryGetValue("CollabPELTAVIAUserTemplate", out userTemplate);
         }
 
         var collabUserListView = new CollectionView
@@ -457,7 +457,7 @@ public partial class SelviMexCopyManagerPopup : Popup<bool>
             EmptyView = emptyView
         };
         Grid.SetRow(collabUserListView, 1);
-        collabUserListView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("CollabAXIUserltems"));
+        collabUserListView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("CollabPELTAVIAUserltems"));
         nameScope.RegisterName("collabAXIuserListView", collabUserListView);
         collabUserListView.StyleId ??= "collabAXIuserListView";
 
