@@ -47,6 +47,13 @@ namespace RensaTix.ViewModel
         [ObservableProperty] private double _activeViewHeight = -1;
         [ObservableProperty] private double _viewWidth = -1;
         [ObservableProperty] private double _viewHeight = -1;
+        [ObservableProperty] private double _imageViewWidth = -1;
+        [ObservableProperty] private double _imageViewHeight = -1;
+        [ObservableProperty] private Thickness _feedItemThickness;
+
+        /// <summary>Run by the feed templates once the item's view has loaded, and on a swipe ("SwipeLeft"/"SwipeRight").</summary>
+        public ICommand LoadedCommand { get; set; }
+        public ICommand SwipeCommand { get; set; }
 
         /// <summary>The parameter the item's views run Command with: this item's Guid.</summary>
         public CommandParamData SelectCommandParam => new CommandParamData() { CommandParam = "Select", Guid = Data?.Guid };

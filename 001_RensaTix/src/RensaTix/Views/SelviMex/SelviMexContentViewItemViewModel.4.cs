@@ -794,7 +794,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
             };
             ApplyLabelStyle(normalSpan);
             spans.Add(normalSpan);
-            _currentFormattedText = formattedText;
+            CurrentFormattedText = formattedText;
             return;
         }
 
@@ -855,7 +855,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
             spans.Add(normalSpan);
         }
 
-        _currentFormattedText = formattedText;
+        CurrentFormattedText = formattedText;
     }
 
     #endregion

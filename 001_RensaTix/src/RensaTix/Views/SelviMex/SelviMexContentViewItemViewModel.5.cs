@@ -290,6 +290,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
                 if (textKind != "Html")
                 {
                     this.Text = text;
+                    RebuildFormattedString(text);
                     if(string.IsNullOrEmpty(text))
                     {
                         // These loaders only clear HasText and never set it back to true, so once
@@ -552,6 +553,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
                 var abstractText = data.Properties.Get("Abstract.Text") as string;
 
                 this.Text = text;
+                RebuildFormattedString(text);
                 if (string.IsNullOrEmpty(text))
                 {
                     this.HasText = false;

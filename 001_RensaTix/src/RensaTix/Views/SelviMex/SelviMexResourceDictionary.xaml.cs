@@ -11,5 +11,50 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
     {
         // Loads the XAML-declared resources; without it the dictionary stays empty.
         InitializeComponent();
+
+        // The story blocks' templates are generated loaders: each goes in the selector slots of the
+        // block kinds its bindings read.
+        var titleTemplate = new DataTemplate(() => new asf { root = this }.LoadDataTemplate());
+        var chapterTemplate = new DataTemplate(() => new asg().LoadDataTemplate());
+        var collectionTemplate = new DataTemplate(() => new BookContentItemTemplate { root = this }.LoadDataTemplate());
+        var imageListTemplate = new DataTemplate(() => new ass().LoadDataTemplate());
+        var textTemplate = new DataTemplate(() => new asz { root = this }.LoadDataTemplate());
+        var commonTemplate = new DataTemplate(() => new asu { root = this }.LoadDataTemplate());
+        var videoTemplate = new DataTemplate(() => new asw { root = this }.LoadDataTemplate());
+        var selviMexItemDataTemplateSelector = new SelviMexItemDataTemplateSelector
+        {
+            EndofBookDataTemplate = this.SelviMexEndOfBookTemplate,
+            GenericBookTitleDataTemplate = titleTemplate,
+            ShortMediaBookTitleDataTemplate = titleTemplate,
+            BookChapterDataTemplate = chapterTemplate,
+            CollectionDataTemplate = collectionTemplate,
+            CollectionFullModeDataTemplate = collectionTemplate,
+            CollectionTitleDataTemplate = collectionTemplate,
+            ImageListBlockDataTemplate = imageListTemplate,
+            ImageListBlockSlideDataTemplate = imageListTemplate,
+            ImageListBlockFullListDataTemplate = imageListTemplate,
+            ImageListBlockSortStoryDataTemplate = imageListTemplate,
+            VideoBlockDataTemplate = videoTemplate,
+            VideoShortStoryBlockDataTemplate = new DataTemplate(() => new asx { root = this }.LoadDataTemplate()),
+            HtmlBlockDataTemplate = textTemplate,
+            TextBlockDataTemplate = textTemplate,
+            DecoratorBlockDataTemplate = new DataTemplate(() => new atb { root = this }.LoadDataTemplate()),
+            HeaderTextBlockDataTemplate = new DataTemplate(() => new atb { root = this }.LoadDataTemplate()),
+            CommonBlockDataTemplate = commonTemplate,
+            CommonBlockDataHorzTemplate = commonTemplate,
+            FeeditemDataTemplate = new DataTemplate(() => new atc { root = this }.LoadDataTemplate()),
+            FeeditemDataDeskTopTemplate = new DataTemplate(() => new atg { root = this }.LoadDataTemplate()),
+        };
+        this.Add("selviMexItemDataTemplateSelector", selviMexItemDataTemplateSelector);
+
+        var feedVideoTemplate = new DataTemplate(() => new atj { root = this }.LoadDataTemplate());
+        var socialFeedItemDataTemplateSelector = new SocialFeedItemDataTemplateSelector
+        {
+            SocialFeedImageItemDataTemplate = new DataTemplate(() => new ati { root = this }.LoadDataTemplate()),
+            SocialFeedVideoItemDataTemplate = feedVideoTemplate,
+            SocialFeedMacVideoItemDataTemplate = feedVideoTemplate,
+            SocialFeedWebUrlItemDataTemplate = new DataTemplate(() => new atl { root = this }.LoadDataTemplate()),
+        };
+        this.Add("socialFeedItemDataTemplateSelector", socialFeedItemDataTemplateSelector);
     }
 }

@@ -1,0 +1,24 @@
+namespace RensaTix.Views.SelviMex;
+
+/// <summary>
+/// The fields the XAML compiler hands the generated item-template loaders: the dictionary itself, and
+/// the parents a StaticResource lookup walks.
+/// </summary>
+public partial class SelviMexResourceDictionary
+{
+    private sealed partial class asf { internal ResourceDictionary root; }
+    private sealed partial class asg { internal object[] parentValues = []; }
+    private sealed partial class BookContentItemTemplate { internal ResourceDictionary root; }
+    private sealed partial class ask { internal sealed partial class asl { internal ResourceDictionary root; } }
+    private sealed partial class asu { internal ResourceDictionary root; }
+    private sealed partial class asx { internal ResourceDictionary root; }
+    private sealed partial class asz { internal ResourceDictionary root; }
+    private sealed partial class atb { internal ResourceDictionary root; }
+    private sealed partial class atc { internal ResourceDictionary root; }
+    private sealed partial class atg { internal ResourceDictionary root; }
+    private sealed partial class atj { internal ResourceDictionary root; }
+    private sealed partial class atl { internal ResourceDictionary root; }
+    private sealed partial class ati { internal ResourceDictionary root; }
+    private sealed partial class asw { internal ResourceDictionary root; }
+    private sealed partial class DetailsTemplateLoader { internal sealed partial class ImageDetailsItemLoader { internal ResourceDictionary root; } }
+}
