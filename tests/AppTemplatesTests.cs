@@ -1,7 +1,10 @@
+using CommunityToolkit.Maui.Behaviors;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.Common;
+using RensaTix.Views.SelviMex;
+using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
 using static RensaTix.Tests.AppHost;
@@ -10,7 +13,8 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The first commit's generated item templates in the running app (the host stand-in): the objet chat
-/// panel's chat item (ObroLixResourceDictionary).
+/// panel's chat item (ObroLixResourceDictionary); a story's blocks through the story page's template selector
+/// (SelviMexResourceDictionary).
 /// </summary>
 public class AppTemplatesTests
 {
@@ -48,5 +52,76 @@ public class AppTemplatesTests
 
         Assert.Contains("open objet", Texts(card));
         Assert.Contains("its chat", Texts(card));
+    }
+
+    /// <summary>Opens the story from its card in the story tab; the story page's view model once it has loaded.</summary>
+    static async Task<(SelviMexContentManager, SelviMexContentViewModel)> OpenStory(Shell shell, SelviMexManagerViewModel tab, string title)
+    {
+        var card = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
+        card.Command.Execute(card.CommandParam);
+        var page = await Until(() => shell.CurrentPage as SelviMexContentManager);
+        var vm = (SelviMexContentViewModel)page.BindingContext;
+        await Until(() => vm.SelviMexContentItems.Count > 0 ? "" : null);
+        return (page, vm);
+    }
+
+    [Fact]
+    public async Task AStorysTextImageListAndPdfBlocks_AddedOnTheStoryPage_ShowThroughTheSelectorsTemplatesWhenReopened()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var title = "blocks " + NewGuid();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var shown = new Dictionary<string, (DataTemplate Template, View View)>();
+        SelviMexItemDataTemplateSelector selector = null;
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-templates-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                // A story added through the story tab's kind picker (the first kind), as the user adds one.
+                var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
+                tab.NavigateCommandCommand.Execute("AddSelviMex");
+                var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SelviMexKindSelectorPopup>().FirstOrDefault());
+                var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
+                await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
+                picker.TitleText = title;
+                for (int i = 0; i < 3; i++)
+                    picker.NavigateCommand.Execute("GoNext");
+
+                var (_, story) = await OpenStory(shell, tab, title);
+                foreach (var add in new[] { "AddPDFMDXItem", "AddImageMDXItem", "AddTextMDXItem" })
+                    await story.ExecuteCommandBCommand.ExecuteAsync(add);
+                await shell.GoToAsync("//MainTab/SelviMex");
+
+                var (page, reopened) = await OpenStory(shell, tab, title);
+                var list = page.FindByName<CollectionView>("collectionView");
+                selector = (SelviMexItemDataTemplateSelector)list.ItemTemplate;
+                foreach (var kind in new[] { "Text", "ImageList", "PDFDocument" })
+                {
+                    var item = await Until(() => reopened.SelviMexContentItems.FirstOrDefault(i => i.Kind == kind));
+                    var template = selector.SelectTemplate(item, list);
+                    var view = (View)template.CreateContent();
+                    view.BindingContext = item;
+                    // The host shows no views, so what the template's Loaded behavior runs is run here.
+                    foreach (var loaded in view.GetVisualTreeDescendants().OfType<VisualElement>().SelectMany(e => e.Behaviors).OfType<EventToCommandBehavior>().Where(b => b.EventName == "Loaded"))
+                        loaded.Command?.Execute(loaded.CommandParameter);
+                    shown[kind] = (template, view);
+                }
+                await Until(() => Texts(shown["Text"].View).Contains("새로운 문장을 입력하세요") ? "" : null);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
+            if (stored != null)
+                await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
+        }
+
+        Assert.Same(selector.TextBlockDataTemplate, shown["Text"].Template);
+        Assert.Contains("새로운 문장을 입력하세요", Texts(shown["Text"].View));
+        Assert.Same(selector.ImageListBlockDataTemplate, shown["ImageList"].Template);
+        Assert.Contains("여기를 클릭해서 사진(들)을 추가하세요", Texts(shown["ImageList"].View));
+        Assert.Same(selector.CommonBlockDataTemplate, shown["PDFDocument"].Template);
+        Assert.Contains(shown["PDFDocument"].View.GetVisualTreeDescendants().OfType<Image>(), i => (i.Source as FileImageSource)?.File == "pdf_w_64.png");
     }
 }
