@@ -8,8 +8,8 @@ namespace RensaTix.Views.SelviMex
 {
   /// <summary>
   /// Chooses the DataTemplate for each book item and writes the item's display sizes onto its view
-  /// model. XAML supplies the templates through the properties below. Any template left unset is
-  /// returned as null for the item kinds that map to it.
+  /// model. SelviMexResourceDictionary's constructor supplies the templates through the properties
+  /// below. Any template left unset is returned as null for the item kinds that map to it.
   /// </summary>
   public class SelviMexItemDataTemplateSelector : DataTemplateSelector
 	{
