@@ -39,10 +39,6 @@ public class AgentTests
         finally { GlobalParameters.Instance.UserEntity = signedIn; }
     }
 
-    /// <summary>The popup of the type once it shows.</summary>
-    static Task<T> Popup<T>(Shell shell) where T : Element
-        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
-
     [Fact]
     public async Task AStoryCopiedFromItsCardMenu_ShowsAsACopy_AndDeletingTheCopyRemovesItsRowsAndLinks()
     {

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using System.Windows.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.AgentService;
@@ -58,6 +59,28 @@ static class AppHost
         await shell.GoToAsync(route);
         return (TViewModel)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent().BindingContext;
     }
+
+    /// <summary>
+    /// Taps, once it is shown and enabled, the control under the root that sends the parameter: a button (clicked, so
+    /// its Clicked handlers run too), another view's command, or a gesture recognizer's or behaviour's command.
+    /// </summary>
+    public static async Task Tap(Element root, string parameter)
+    {
+        static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
+        // Found by name: some controls shadow Command with their own property.
+        static object Get(object o, string name) => o.GetType().GetProperties().FirstOrDefault(p => p.Name == name)?.GetValue(o);
+        var sender = await Until(() => root.GetVisualTreeDescendants().OfType<VisualElement>().Where(e => Shown(e) && e.IsEnabled)
+            .SelectMany(e => new object[] { e }.Concat(e is View v ? v.GestureRecognizers : []).Concat(e.Behaviors))
+            .FirstOrDefault(o => Get(o, "Command") is ICommand && Equals(Get(o, "CommandParameter"), parameter)));
+        if (sender is Button button)
+            button.SendClicked();
+        else
+            ((ICommand)Get(sender, "Command")).Execute(parameter);
+    }
+
+    /// <summary>The popup (or modal page) of the type once the app shows it on top.</summary>
+    public static Task<T> Popup<T>(Shell shell) where T : Element
+        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
 
     /// <summary>Waits (up to 15 s) until the value is there.</summary>
     public static async Task<T> Until<T>(Func<T> get) where T : class

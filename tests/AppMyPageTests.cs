@@ -11,20 +11,6 @@ using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
-/// <summary>A tap as the user makes it: the control in the tree whose command parameter is the one given.</summary>
-static class Taps
-{
-    /// <summary>Runs the command of the first control, gesture or behaviour under root sending the parameter.</summary>
-    public static void Tap(Element root, string parameter)
-    {
-        var senders = root.GetVisualTreeDescendants().OfType<Element>()
-            .SelectMany(e => new object[] { e }.Concat(e is View v ? v.GestureRecognizers : []).Concat(e is VisualElement ve ? ve.Behaviors : []));
-        var (command, value) = senders.Select(o => (Command: o.GetType().GetProperty("Command")?.GetValue(o) as System.Windows.Input.ICommand, Value: o.GetType().GetProperty("CommandParameter")?.GetValue(o)))
-            .First(c => c.Command != null && Equals(c.Value, parameter));
-        command.Execute(value);
-    }
-}
-
 /// <summary>
 /// The My page (route MyData) as the app runs it (the host stand-in, the storage emulator): the signed-in user
 /// renames itself through the page's user-info editor; the user table keeps it and the next start shows it.
@@ -137,13 +123,13 @@ public class AppMyPageTests
         Run(new HostPlatform(folder), async shell =>
         {
             await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey ? shell.CurrentPage as RensaTixRobotManager : null);
-            Taps.Tap(shell.CurrentPage, "GoUserInfo");
-            Taps.Tap(await Until(() => shell.CurrentPage as MyPage), "EditUserInfo");
+            await Tap(shell.CurrentPage, "GoUserInfo");
+            await Tap(await Until(() => shell.CurrentPage as MyPage), "EditUserInfo");
             var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
             var form = (UserInfoEditorPageViewModel)editor.BindingContext;
             form.CurrentPwdText = "current1";
             form.NewPwdText = form.RetryNewPwdText = "newpass2";
-            Taps.Tap(editor, "ChangePWD");
+            await Tap(editor, "ChangePWD");
             await UntilTrue(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.Password == Hash("newpass2"));
         });
     });

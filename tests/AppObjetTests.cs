@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
@@ -92,31 +91,6 @@ public class AppObjetTests
     static void WithObjetTab(PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Page, ObroLixMainPageViewModel, Task> script, HostPlatform host = null) =>
         WithTab(user, "//MainTab/ObroLixCollection", (shell, page) => script(shell, page, (ObroLixMainPageViewModel)page.BindingContext), host);
 
-    /// <summary>Taps the control in the tree that sends the parameter (a button's or a tap gesture's command), as a tap would.</summary>
-    static void Tap(Element root, string param)
-    {
-        foreach (var view in root.GetVisualTreeDescendants().OfType<View>())
-        {
-            var type = view.GetType();
-            if (type.GetProperties().FirstOrDefault(p => p.Name == "Command")?.GetValue(view) is ICommand command
-                && Equals(type.GetProperties().FirstOrDefault(p => p.Name == "CommandParameter")?.GetValue(view), param))
-            {
-                command.Execute(param);
-                return;
-            }
-            if (view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(t => Equals(t.CommandParameter, param)) is { } tap)
-            {
-                tap.Command.Execute(param);
-                return;
-            }
-        }
-        throw new InvalidOperationException("no control sends " + param);
-    }
-
-    /// <summary>The popup or modal page of the type the app has shown on top.</summary>
-    static Task<T> Shown<T>(Shell shell) where T : Element =>
-        Until(() => shell.Navigation.ModalStack.LastOrDefault() is { } top ? top as T ?? top.GetVisualTreeDescendants().OfType<T>().FirstOrDefault() : null);
-
     [Fact]
     public async Task AnObjetRegisteredAndOneRegisteredByAnotherUsersCode_BothListAfterReload()
     {
@@ -127,13 +101,13 @@ public class AppObjetTests
         {
             foreach (var (command, code, name) in new[] { ("AddObroLixCommand", NewCode(), title), ("RegisterObroLixCommand", theirs.ObroLixCode, null) })
             {
-                Tap(page, "RegisterObroLix");
-                Tap(page, command);
-                var register = await Shown<RensaTix.ObroLixRegisterManager>(shell);
+                await Tap(page, "RegisterObroLix");
+                await Tap(page, command);
+                var register = await Popup<RensaTix.ObroLixRegisterManager>(shell);
                 var entries = register.GetVisualTreeDescendants().OfType<Entry>().ToList();
                 entries[0].Text = code;
                 entries[1].Text = name;
-                Tap(register, "Save");
+                await Tap(register, "Save");
                 await Until(() => shell.Navigation.ModalStack.Contains(register) ? null : "");
             }
         });
@@ -160,7 +134,7 @@ public class AppObjetTests
         WithObjetTab(user, async (shell, page, vm) =>
         {
             var item = await OpenMenu(vm, theirs.RowKey);
-            Tap(page, "RemoveObroLix");
+            await Tap(page, "RemoveObroLix");
             await host.Dialogs.Answer("예");
             await Until(() => vm.MyObjetItems.Contains(item) ? null : "");
         }, host);
@@ -181,11 +155,11 @@ public class AppObjetTests
         ObroLixViewModel found = null;
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            Tap(page, "QueryObjetIndex");
-            var keypad = await Shown<NumberInputModeManager>(shell);
+            await Tap(page, "QueryObjetIndex");
+            var keypad = await Popup<NumberInputModeManager>(shell);
             foreach (var digit in theirs.ObroLixCode)
-                Tap(keypad, "KeyPad" + digit);
-            Tap(keypad, "SaveKeyPadResult");
+                await Tap(keypad, "KeyPad" + digit);
+            await Tap(keypad, "SaveKeyPadResult");
             found = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
         });
 
@@ -209,16 +183,16 @@ public class AppObjetTests
         WithObjetTab(user, async (shell, page, vm) =>
         {
             var item = await OpenMenu(vm, objet.RowKey);
-            Tap(page, "DoObroLixTransaction");
-            var popup = await Shown<ObroLixTransactionManagerPopup>(shell);
+            await Tap(page, "DoObroLixTransaction");
+            var popup = await Popup<ObroLixTransactionManagerPopup>(shell);
             var trade = (ObroLixTransactionManagerViewModel)popup.BindingContext;
             var row = await Until(() => trade.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
             row.Command.Execute(row.CommandParam);
-            Tap(popup, "Next");
+            await Tap(popup, "Next");
             stateAfterFriend = trade.CurrentState;
-            Tap(popup, "Next");
+            await Tap(popup, "Next");
             await Until(() => trade.CurrentState == "CompleteTransaction" ? "" : null);
-            Tap(popup, "Next");
+            await Tap(popup, "Next");
             await Until(() => vm.MyObjetItems.Contains(item) ? null : "");
         });
 
@@ -244,7 +218,7 @@ public class AppObjetTests
         WithObjetTab(user, async (shell, page, vm) =>
         {
             var item = await OpenMenu(vm, objet.RowKey);
-            Tap(page, "GotoRensaTix");
+            await Tap(page, "GotoRensaTix");
             var opened = await Until(() => shell.CurrentPage as RensaTix.RensaTixObjetMainPage);
             title = await Until(() => opened.GetVisualTreeDescendants().OfType<Label>().FirstOrDefault(l => l.Text == objet.Title));
         });
@@ -264,8 +238,8 @@ public class AppObjetTests
         List<CollabAXIuserViewModel> picked = null;
         WithTab(user, "//MainTab/RensaTixRobotManager", async (shell, page) =>
         {
-            Tap(page, "GoMyFriends");
-            var popup = await Shown<MyRensaTixFriendsManagerPopup>(shell);
+            await Tap(page, "GoMyFriends");
+            var popup = await Popup<MyRensaTixFriendsManagerPopup>(shell);
             var friends = (RensaTixObjetFriendsManagerViewModel)popup.BindingContext;
             var row = await Until(() => friends.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
             row.Command.Execute(row.CommandParam);

@@ -45,7 +45,7 @@ public class AppSignInTests
             {
                 var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager"
                     ? ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent() as RensaTixSignInManager : null);
-                Taps.Tap(signIn, "GoToSignUp");
+                await Tap(signIn, "GoToSignUp");
 
                 var signUp = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTixSignUpManager);
                 var form = (RensaTixSignUpManagerViewModel)signUp.BindingContext;
@@ -56,17 +56,17 @@ public class AppSignInTests
                 foreach (Action tick in new Action[] { () => form.IsEulaAgreed = true, () => form.IsServiceAgreed = true, () => form.IsPrivacyAgreed = true })
                 {
                     tick();
-                    var contract = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<ContractAgreementPopup>().FirstOrDefault());
+                    var contract = await Popup<ContractAgreementPopup>(shell);
                     contract.NavigateCommand.Execute("Select");
                     await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTixSignUpManager);
                 }
                 // A confirmation that differs: the form says so and stays.
                 form.Password = "secret1";
                 form.PasswordConfirm = "secret2";
-                Taps.Tap(signUp, "Save");
+                await Tap(signUp, "Save");
                 mismatch = await Until(() => form.HasError ? form.ErrorText : null);
                 form.PasswordConfirm = "secret1";
-                Taps.Tap(signUp, "Save");
+                await Tap(signUp, "Save");
 
                 await Until(() => loggedIn > before ? "" : null);
                 firstLocation = shell.CurrentState.Location.OriginalString;
@@ -92,12 +92,12 @@ public class AppSignInTests
                 startLocations = secondLocations.ToArray();
 
                 // The user search (a message's receivers, from the robot tab's message box) finds the user by its ID.
-                Taps.Tap(shell.CurrentPage, "GoPELTAVIAMessageBox");
-                Taps.Tap(await Until(() => shell.CurrentPage as PELTAVIAMessageManager), "AddPELTAVIAMsg");
-                Taps.Tap(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIAMessageEditor), "AddUser");
-                var selector = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<PELTAVIAPlatformUserSelector>().FirstOrDefault());
+                await Tap(shell.CurrentPage, "GoPELTAVIAMessageBox");
+                await Tap(await Until(() => shell.CurrentPage as PELTAVIAMessageManager), "AddPELTAVIAMsg");
+                await Tap(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIAMessageEditor), "AddUser");
+                var selector = await Popup<PELTAVIAPlatformUserSelector>(shell);
                 ((PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext).SearchText = id;
-                Taps.Tap(selector, "DoSearch");
+                await Tap(selector, "DoSearch");
                 found = (await Until(() => ((PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault())).UserEntity;
             });
 
@@ -144,15 +144,15 @@ public class AppSignInTests
                     ? ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent() as RensaTixSignInManager : null);
                 var form = (RensaTixSignInManagerViewModel)signIn.BindingContext;
                 (form.UserID, form.Password) = (user.UserID, "secret2");
-                Taps.Tap(signIn, "SignIn");
+                await Tap(signIn, "SignIn");
                 wrong = await Until(() => form.HasError ? form.ErrorText : null);
 
                 (form.UserID, form.Password) = (blocked.UserID, "secret1");
-                Taps.Tap(signIn, "SignIn");
+                await Tap(signIn, "SignIn");
                 alert = (await host.Dialogs.Answer("확인")).Title;
 
                 form.UserID = user.UserID;
-                Taps.Tap(signIn, "SignIn");
+                await Tap(signIn, "SignIn");
                 location = await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey && shell.CurrentState.Location.OriginalString.StartsWith("//MainTab") ? shell.CurrentState.Location.OriginalString : null);
             });
         }

@@ -51,18 +51,6 @@ public class AppStoriesTests
         }
     }
 
-    /// <summary>Taps the shown button under the root that sends the parameter, once it is enabled.</summary>
-    static async Task Tap(Element root, string param)
-    {
-        static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
-        var control = await Until(() => root.GetVisualTreeDescendants().OfType<VisualElement>().FirstOrDefault(e => Shown(e) && e.IsEnabled
-            && Equals((e as Button)?.CommandParameter ?? (e as ButtonBase)?.CommandParameter, param)));
-        if (control is Button button)
-            button.SendClicked();
-        else
-            ((ButtonBase)control).Command.Execute(param);
-    }
-
     /// <summary>The list's item view for the item, made from the list's own template.</summary>
     static View ItemView(Element root, object item)
     {
@@ -90,10 +78,6 @@ public class AppStoriesTests
         await Tap(popup, "GoNext");
         return await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
     }
-
-    /// <summary>The popup of the type once it shows.</summary>
-    static Task<T> Popup<T>(Shell shell) where T : Element
-        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
 
     [Fact]
     public async Task TheUsersStoriesShowInTheStoryTab_AndTappingACardOpensItsStory()

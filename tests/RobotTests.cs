@@ -113,7 +113,7 @@ public class RobotTests
             var shown = shell.ShowPopupAsync<bool>(manager);
             // The owner switch the popup shows once loaded (a device nobody owns is the user's to take).
             await Until(() => manager.IsOwner ? manager : null);
-            Taps.Tap(manager, "Apply");
+            await Tap(manager, "Apply");
             applied = (await shown).Result;
         });
         var stored = await Stored(robot);
@@ -135,7 +135,7 @@ public class RobotTests
             await shell.Navigation.PushModalAsync(page);
             await Until(() => page.IsLoaded ? page : null);
             ((Entry)page.FindByName("titleEntry")).Text = "after";
-            Taps.Tap(page, "Save");
+            await Tap(page, "Save");
             saved = await page.ResultTask;
             await Until(() => shell.Navigation.ModalStack.Contains(page) ? null : "");
         });
@@ -157,8 +157,8 @@ public class RobotTests
         {
             var keypad = new NumberInputModeManagerViewModel();
             _ = shell.ShowPopupAsync<bool>(new NumberInputModeManager(keypad));
-            var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<NumberInputModeManager>().FirstOrDefault());
-            Taps.Tap(popup, "SpeechRecoginiztionForObroLixIndexing");
+            var popup = await Popup<NumberInputModeManager>(shell);
+            await Tap(popup, "SpeechRecoginiztionForObroLixIndexing");
             speaking = keypad.IsSpeakingViewActive;
             // Fails (times out) unless the recognizer's callback closes the speaking view.
             await Until(() => keypad.IsSpeakingViewActive ? null : "");
@@ -173,7 +173,7 @@ public class RobotTests
         string location = null;
         RunSignedIn(NewUser(), async shell =>
         {
-            Taps.Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
             location = shell.CurrentState.Location.OriginalString;
         });
