@@ -17,9 +17,9 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The app's jobs that call its backend agent web API (its stand-in, stubs/RensaTix.AgentService, on the storage
-/// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: a story copied
-/// and deleted from the story tab's card menu, a friend request from the objet tab's code entry, a question in a
-/// robot tab room and its answer, the My page editor's phone change with the texted code.
+/// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: a friend request
+/// from the objet tab's code entry, a question in a robot tab room and its answer, the My page editor's phone change
+/// with the texted code.
 /// </summary>
 public class AgentTests
 {
@@ -37,49 +37,6 @@ public class AgentTests
         var host = new HostPlatform(folder);
         try { Run(host, shell => script(host, shell)); }
         finally { GlobalParameters.Instance.UserEntity = signedIn; }
-    }
-
-    [Fact]
-    public async Task AStoryCopiedFromItsCardMenu_ShowsAsACopy_AndDeletingTheCopyRemovesItsRowsAndLinks()
-    {
-        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner", Timestamp = DateTimeOffset.UtcNow };
-        var book = await SelviMexHelper.Instance.CreateSelviMexAsync(user, "EditPELTAVIAStoryBook", null, "to copy " + NewGuid());
-        // Another user's collection link to the copy, as the story tab's code entry stores one.
-        var link = new ObroLixMyCollectionDataEntity(NewGuid(), NewGuid()) { Kind = "SelviMex" };
-        ObroLixCoverViewModel copy = null;
-        bool shownAfterDelete = true;
-        try
-        {
-            RunApp(async (host, shell) =>
-            {
-                var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
-                var card = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey));
-                card.Command.Execute(card.LongPressCommandParam);
-                tab.NavigateCommandCommand.Execute("CopySelviMex");
-                var picker = (SelviMexCopyManagerViewModel)(await Popup<SelviMexCopyManagerPopup>(shell)).BindingContext;
-                await Until(() => picker.SelectedCollabPELTAVIAUserltemsList.FirstOrDefault());
-                picker.NavigateCommand.Execute("Save");
-                copy = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid != book.RowKey && c.TitleText.StartsWith(book.TitleText)));
-
-                link.ItemGuid = copy.Guid;
-                Assert.True(await Storage.SaveTableDataAsync(link));
-                copy.Command.Execute(copy.LongPressCommandParam);
-                tab.NavigateCommandCommand.Execute("RemoveSelviMex");
-                await host.Dialogs.Answer("예, 삭제합니다.");
-                await Until(() => tab.FilteredContentltems.Contains(copy) ? null : "");
-                shownAfterDelete = false;
-            });
-        }
-        finally
-        {
-            await Storage.DeleteSelviMexAllDataItemEntityAsync(book);
-        }
-
-        Assert.False(shownAfterDelete);
-        Assert.Equal(book.TitleText + " - 복사본", copy.TitleText);
-        Assert.Null(await Storage.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == copy.Guid));
-        Assert.Empty(await Storage.GetSelviMexDataItemEntityAsync(copy.Guid));
-        Assert.Null(await Storage.GetObroLixMyCollectionDataEntityAsync(link.RowKey));
     }
 
     [Fact]

@@ -145,6 +145,7 @@ public class AppStoriesTests
     public async Task TheSharingChipPickedInACardsSettings_IsStoredAsTheStorysAccessLevel()
     {
         SelviMexDataEntity stored = null;
+        string shownLevel = null;
         await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, book) =>
         {
             OpenCardMenu(page, card);
@@ -153,9 +154,10 @@ public class AppStoriesTests
             popup.GetVisualTreeDescendants().OfType<SfChip>().First(c => c.Text == "공개").SendClicked();
             for (int i = 0; i < 100 && stored?.AccessLevel != "PublicShareAuth"; i++, await Task.Delay(50))
                 stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book.RowKey);
+            shownLevel = await Until(() => ((SelviMexSettingViewModel)popup.BindingContext).AccessControlText is { Length: > 0 } text ? text : null);
         });
 
-        Assert.Equal("PublicShareAuth", stored?.AccessLevel);
+        Assert.Equal(("PublicShareAuth", "공개"), (stored?.AccessLevel, shownLevel));
     }
 
     [Fact]
@@ -163,11 +165,16 @@ public class AppStoriesTests
     {
         HostDialog asked = null;
         string book = null;
+        ObroLixMyCollectionDataEntity link = null;
         bool busyAfter = true;
         await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, stored) =>
         {
             var vm = (SelviMexManagerViewModel)page.BindingContext;
             book = stored.RowKey;
+            // One of the story's item rows, and another user's collection link to it: the delete takes both.
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(new SelviMexDataItemEntity(NewGuid(), book)));
+            link = new ObroLixMyCollectionDataEntity(NewGuid(), NewGuid()) { Kind = "SelviMex", ItemGuid = book };
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
             OpenCardMenu(page, card);
             await Tap(page, "RemoveSelviMex");
             asked = await host.Dialogs.Answer("예, 삭제합니다.");
@@ -175,8 +182,11 @@ public class AppStoriesTests
             busyAfter = vm.IsBusy;
         });
 
-        Assert.Equal(("alert", "예, 삭제합니다."), (asked.Kind, asked.Buttons[0]));
+        Assert.Equal(("alert", "확인", "예, 삭제합니다.|아니요"), (asked.Kind, asked.Title, string.Join("|", asked.Buttons)));
+        Assert.Contains("my story", asked.Message);
         Assert.Null(await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book));
+        Assert.Empty(await ObroLixServiceManager.Instance.GetSelviMexDataItemEntityAsync(book));
+        Assert.Null(await ObroLixServiceManager.Instance.GetObroLixMyCollectionDataEntityAsync(link.RowKey));
         Assert.False(busyAfter);
     }
 
@@ -270,6 +280,7 @@ public class AppStoriesTests
         foreach (var story in stored)
             await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(story);
 
+        Assert.Equal(title + " - 복사본", copy.TitleText);
         Assert.Equal(user.RowKey, stored.Single(e => e.RowKey == copy.Guid).PartitionKey);
     }
 }
