@@ -17,9 +17,8 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The app's jobs that call its backend agent web API (its stand-in, stubs/RensaTix.AgentService, on the storage
-/// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: a friend request
-/// from the objet tab's code entry, a question in a robot tab room and its answer, the My page editor's phone change
-/// with the texted code.
+/// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: a question in a
+/// robot tab room and its answer, the My page editor's phone change with the texted code.
 /// </summary>
 public class AgentTests
 {
@@ -37,44 +36,6 @@ public class AgentTests
         var host = new HostPlatform(folder);
         try { Run(host, shell => script(host, shell)); }
         finally { GlobalParameters.Instance.UserEntity = signedIn; }
-    }
-
-    [Fact]
-    public async Task AFriendRequestByAnObjetCode_ReachesTheOtherUser()
-    {
-        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "asking" };
-        var other = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "asked" };
-        var code = string.Concat(Enumerable.Range(0, 11).Select(_ => Random.Shared.Next(10)));
-        var robot = new ObroLixDataEntity(NewGuid(), other.RowKey) { Kind = "RensaTix", ObroLixCode = code, Title = "asked's robot" };
-        Assert.True(await Storage.SaveTableDataAsync(other));
-        Assert.True(await Storage.SaveTableDataAsync(robot));
-        DataItem received = null;
-        var otherApp = new object();
-        try
-        {
-            RunApp(async (host, shell) =>
-            {
-                var tab = await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
-                // The other user's app: its own group on the hub, its messages handed on as the app hands them.
-                await RensaTixWebPubSubManager.Instance.Connect(other.RowKey);
-                WeakReferenceMessenger.Default.Register<RensaTixMessage>(otherApp, (r, m) => received ??= m.Value.GetString("To") == other.RowKey ? m.Value : null);
-
-                tab.NavigateCommand.Execute("QueryObjetIndex");
-                var keypad = (NumberInputModeManagerViewModel)(await Popup<NumberInputModeManager>(shell)).BindingContext;
-                foreach (var digit in code)
-                    keypad.NavigateCommand.Execute("KeyPad" + digit);
-                keypad.NavigateCommand.Execute("SaveKeyPadResult");
-                await Until(() => received);
-            });
-        }
-        finally
-        {
-            WeakReferenceMessenger.Default.UnregisterAll(otherApp);
-            await Storage.DeleteTableDataAsync(robot);
-            await Storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(other);
-        }
-
-        Assert.Equal(("PELTAVIAMessageSend", "MakeRensaTixFriend", user.RowKey), (received.GetString("Command"), received.GetString("CommandParam"), received.GetString("From")));
     }
 
     [Fact]
@@ -104,7 +65,7 @@ public class AgentTests
                 await Task.Delay(2000); // the page's first load of the room
 
                 page.ChatMessageText = "how are you today";
-                page.NavigateCommand.Execute("SendMessage");
+                await Tap(shell.CurrentPage, "SendMessage");
                 answer = await Until(() => page.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DIR") == "OToU"));
             }, ("IsSilentSignIn", "True"), ("LastSignInObroLixCode", user.ObroLixCode));
         }
@@ -130,15 +91,16 @@ public class AgentTests
         {
             RunApp(async (host, shell) =>
             {
-                var my = await OpenTabSignedIn<MyPageViewModel>(shell, user, "//MyData");
-                my.NavigateCommand.Execute("EditUserInfo");
-                var editor = (UserInfoEditorPageViewModel)(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage)).BindingContext;
+                await OpenTabSignedIn<MyPageViewModel>(shell, user, "//MyData");
+                await Tap(shell.CurrentPage, "EditUserInfo");
+                var page = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
+                var editor = (UserInfoEditorPageViewModel)page.BindingContext;
                 editor.UserMobilephoneText = phone;
-                editor.NavigateCommand.Execute("ChangeMobilePhone");
+                editor.NavigateCommand.Execute("ChangeMobilePhone"); // its button's row is hidden in the page
                 await host.Dialogs.Answer("예");
                 var text = await Until(() => AgentServer.LastText(phone));
                 editor.UserMobilephoneCertificationKeyText = text[(text.IndexOf('[') + 1)..text.IndexOf(']')];
-                editor.NavigateCommand.Execute("CheckMobilePhoneNumber");
+                await Tap(page, "CheckMobilePhoneNumber");
                 done = await host.Dialogs.Answer("확인");
             });
             stored = await Storage.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey);

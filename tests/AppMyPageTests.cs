@@ -67,12 +67,12 @@ public class AppMyPageTests
         {
             var my = await OpenMyPage(shell, user.RowKey);
             shownFirst = await Until(() => my.UserNameText is { Length: > 0 } name ? name : null);
-            my.NavigateCommand.Execute("EditUserInfo");
+            await Tap(shell.CurrentPage, "EditUserInfo");
             var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
             var form = (UserInfoEditorPageViewModel)editor.BindingContext;
             Assert.Equal("before", ((Entry)editor.FindByName("userNameText")).Text);
             form.UserNameText = "after";
-            form.NavigateCommand.Execute("UpdateName");
+            await Tap(editor, "UpdateName");
             await UntilTrue(async () => (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.UserName == "after");
         });
 
@@ -97,13 +97,13 @@ public class AppMyPageTests
         string reason = null, expected = null;
         Run(new HostPlatform(folder), async shell =>
         {
-            var my = await OpenMyPage(shell, user.RowKey);
-            my.NavigateCommand.Execute("EditUserInfo");
+            await OpenMyPage(shell, user.RowKey);
+            await Tap(shell.CurrentPage, "EditUserInfo");
             var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
             var form = (UserInfoEditorPageViewModel)editor.BindingContext;
             form.CurrentPwdText = "current1";
             form.NewPwdText = form.RetryNewPwdText = "ab1";
-            form.NavigateCommand.Execute("ChangePWD");
+            await Tap(editor, "ChangePWD");
             expected = form.PwdErrorMsg;
             reason = ((Label)editor.FindByName("pwdErrorMsg")).Text;
         });

@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.Messaging;
+using DravaRen.Data;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
@@ -12,8 +14,9 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The objet tab (ObroLixMainPage over ObroLixMainPageViewModel) in the running app (the host stand-in, the storage
-/// emulator), worked through the controls its screens bind: registering objets, the number keypad, the transfer
-/// popup, the objet's own page; and the friends list the robot tab opens (RensaTixObjetFriendsManagerViewModel).
+/// emulator), worked through the controls its screens bind: registering objets, the number keypad (a friend request
+/// the agent hands to the friend's app), the transfer popup, the objet's own page; and the friends list the robot tab
+/// opens (RensaTixObjetFriendsManagerViewModel).
 /// </summary>
 public class AppObjetTests
 {
@@ -153,15 +156,22 @@ public class AppObjetTests
         var friend = await NewUser("friend");
         var theirs = await NewObjet(friend.RowKey, "friend's objet", "RensaTix");
         ObroLixViewModel found = null;
+        DataItem received = null;
+        var friendsApp = new object();
         WithObjetTab(user, async (shell, page, vm) =>
         {
+            // The friend's app: its own group on the hub, its messages handed on as the app hands them.
+            await RensaTixWebPubSubManager.Instance.Connect(friend.RowKey);
+            WeakReferenceMessenger.Default.Register<RensaTixMessage>(friendsApp, (r, m) => received ??= m.Value.GetString("To") == friend.RowKey ? m.Value : null);
             await Tap(page, "QueryObjetIndex");
             var keypad = await Popup<NumberInputModeManager>(shell);
             foreach (var digit in theirs.ObroLixCode)
                 await Tap(keypad, "KeyPad" + digit);
             await Tap(keypad, "SaveKeyPadResult");
             found = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
+            await Until(() => received);
         });
+        WeakReferenceMessenger.Default.UnregisterAll(friendsApp);
 
         var friendRow = await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == friend.RowKey);
         await Unfriend(user.RowKey, friend.RowKey);
@@ -170,6 +180,7 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal(("FriendsObjet", "Accepted"), (found.Kind, friendRow?.Status));
+        Assert.Equal(("PELTAVIAMessageSend", "MakeRensaTixFriend", user.RowKey), (received.GetString("Command"), received.GetString("CommandParam"), received.GetString("From")));
     }
 
     [Fact]

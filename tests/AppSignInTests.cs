@@ -57,7 +57,7 @@ public class AppSignInTests
                 {
                     tick();
                     var contract = await Popup<ContractAgreementPopup>(shell);
-                    contract.NavigateCommand.Execute("Select");
+                    await Tap(contract, "Select");
                     await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTixSignUpManager);
                 }
                 // A confirmation that differs: the form says so and stays.

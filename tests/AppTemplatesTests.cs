@@ -35,10 +35,11 @@ public class AppTemplatesTests
         {
             Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-templates-" + Guid.NewGuid().ToString("N"))), async shell =>
             {
-                var vm = await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
                 GlobalParameters.Instance.GetObroLixManagerView(objet);
-                vm.NavigateCommand.Execute("SelectObroLixChatPanel");
-                var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<ObroLixChatManager>().FirstOrDefault());
+                await Tap(shell.CurrentPage, "GoMenu");
+                await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+                var popup = await Popup<ObroLixChatManager>(shell);
                 var item = await Until(() => popup.ObroLixChatItems.FirstOrDefault(i => i.Guid == objet.RowKey));
                 card = (View)popup.FindByName<CollectionView>("ObroLixCollectionView").ItemTemplate.CreateContent();
                 card.BindingContext = item;
@@ -79,13 +80,13 @@ public class AppTemplatesTests
             {
                 // A story added through the story tab's kind picker (the first kind), as the user adds one.
                 var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
-                tab.NavigateCommandCommand.Execute("AddSelviMex");
-                var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SelviMexKindSelectorPopup>().FirstOrDefault());
+                await Tap(shell.CurrentPage, "AddSelviMex");
+                var popup = await Popup<SelviMexKindSelectorPopup>(shell);
                 var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
                 await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
                 picker.TitleText = title;
                 for (int i = 0; i < 3; i++)
-                    picker.NavigateCommand.Execute("GoNext");
+                    await Tap(popup, "GoNext");
 
                 var (_, story) = await OpenStory(shell, tab, title);
                 foreach (var add in new[] { "AddPDFMDXItem", "AddImageMDXItem", "AddTextMDXItem" })
