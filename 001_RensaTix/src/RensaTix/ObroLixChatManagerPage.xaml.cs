@@ -38,6 +38,8 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
     {
         InitializeComponent();
         BindingContext = new RensaTixChatViewModel(entity, false);
+        Loaded += OnLoaded;
+        Unloaded += OnUnloaded;
     }
 
     /// <summary>
@@ -47,7 +49,33 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
     {
         InitializeComponent();
         BindingContext = new RensaTixChatViewModel(entity, isEditorMode);
+        Loaded += OnLoaded;
+        Unloaded += OnUnloaded;
     }
+
+    /// <summary>
+    /// The view model's view actions (on its hash): the scroll requests and "ExitPage", which goes
+    /// back to the route the page was opened from (the query's Option).
+    /// </summary>
+    void OnLoaded(object? sender, EventArgs e)
+    {
+        WeakReferenceMessenger.Default.UnregisterAll(this);
+        WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, BindingContext.GetHashCode().ToString(), (r, m) =>
+        {
+            if (m.Value.CommandParam == "ExitPage")
+            {
+                MainThread.BeginInvokeOnMainThread(async () => await Shell.Current.GoToAsync(_shellsharedata?.Option ?? "//MainTab/ChattingManager", true));
+                return;
+            }
+            OnCommandExcuteHendler(this, m.Value);
+        });
+    }
+
+    void OnUnloaded(object? sender, EventArgs e) => WeakReferenceMessenger.Default.UnregisterAll(this);
+
+    void sendMenu_StateChanged(object? sender, Syncfusion.Maui.Toolkit.BottomSheet.StateChangedEventArgs e) => (BindingContext as RensaTixChatViewModel)?.SendMoreMenuStateChangedCommand.Execute(e);
+
+    void itemMenu_StateChanged(object? sender, Syncfusion.Maui.Toolkit.BottomSheet.StateChangedEventArgs e) => (BindingContext as RensaTixChatViewModel)?.ChatItemMenuStateChangedCommand.Execute(e);
 
     async void obrolixChatPanel_Scrolled(object sender, ItemsViewScrolledEventArgs e)
     {
@@ -402,8 +430,12 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
         }
     }
 
+    ShellShareData? _shellsharedata;
+
     public void ApplyQueryAttributes(IDictionary<string, object> query)
-    { 
-    
+    {
+        if (query.TryGetValue("CurrentShellShareData", out var value))
+            _shellsharedata = value as ShellShareData;
+        (BindingContext as RensaTixChatViewModel)?.ApplyQueryAttributes(query);
     }
 }

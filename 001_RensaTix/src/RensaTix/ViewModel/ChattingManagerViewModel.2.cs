@@ -75,9 +75,7 @@ namespace RensaTix.ViewModel
                     break;
                 case "OnAppearing":
                 case "NavigatedTo":
-                    MainThread.BeginInvokeOnMainThread(async () =>
-                    {
-                    });
+                    await LoadChattingItemList();
                     break;
                 case "ExitChattingRoom":
                     IsChattingRoomItemMenuVisible = false;
@@ -120,7 +118,7 @@ namespace RensaTix.ViewModel
                                                     await ObroLixServiceManager.Instance.DeleteTableDataAsync<ObroLixChatItemDataEntity>(chatItem);
                                                 }
 
-                                                var chatUserList = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == found.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
+                                                var chatUserList = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == found.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
 
                                                 foreach (var chatUserData in chatUserList)
                                                 {
@@ -153,7 +151,7 @@ namespace RensaTix.ViewModel
                                                     await ObroLixServiceManager.Instance.DeleteTableDataAsync<ObroLixChatItemDataEntity>(chatItem);
                                                 }
 
-                                                var chatUserList = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == found.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
+                                                var chatUserList = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == found.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
 
                                                 foreach (var chatUserData in chatUserList)
                                                 {
@@ -187,7 +185,7 @@ namespace RensaTix.ViewModel
                                                     await ObroLixServiceManager.Instance.DeleteTableDataAsync<ObroLixChatItemDataEntity>(chatItem);
                                                 }
 
-                                                var chatUserList = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == found.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
+                                                var chatUserList = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == found.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
 
                                                 foreach (var chatUserData in chatUserList)
                                                 {

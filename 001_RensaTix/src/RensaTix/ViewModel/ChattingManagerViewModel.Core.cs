@@ -35,13 +35,18 @@ namespace RensaTix.ViewModel
         /// </summary>
         public ICommand ChattingItemCommand { get; }
 
+        /// <summary>
+        /// A row's long press: the room (by its RowKey) becomes the selected one and the room menu
+        /// ("채팅방 나가기") shows.
+        /// </summary>
+        public ICommand ChattingItemMenuCommand { get; }
+
         public ChattingManagerViewModel()
         {
+            ChattingItemMenuCommand = new Command<string>(rowKey => IsChattingRoomItemMenuVisible = SelectRow(rowKey) != null);
             ChattingItemCommand = new Command<string>(async rowKey =>
             {
-                foreach (var item in ChattingItemViewModelList)
-                    item.IsSelected = item.CommandParam == rowKey;
-                if (ChattingItemViewModelList.FirstOrDefault(e => e.IsSelected) is not ChattingItemViewModel row)
+                if (SelectRow(rowKey) is not ChattingItemViewModel row)
                     return;
                 try
                 {
@@ -61,6 +66,13 @@ namespace RensaTix.ViewModel
                     ObjectSubscribe_OnLoggedInDone();
                 }
             });
+        }
+
+        ChattingItemViewModel SelectRow(string rowKey)
+        {
+            foreach (var item in ChattingItemViewModelList)
+                item.IsSelected = item.CommandParam == rowKey;
+            return ChattingItemViewModelList.FirstOrDefault(e => e.IsSelected);
         }
 
         public void ApplyQueryAttributes(IDictionary<string, object> query)

@@ -47,7 +47,7 @@ namespace RensaTix.ViewModel
 
             NavigateCommand = new Command<string>(async (param) =>
             {
-
+                await ExecuteCommand(param);
             }, (arg) => true);
 
 

@@ -8,6 +8,7 @@ using DravaRen.Data;
 using DravaRen.Helpers;
 using LocalizationResourceManager.Maui;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Media;
 using RensaTix.Helpers;
 using RensaTix.Views.PELTAVIATalk;
 using VelleRio.CloudService.Azure.CloudServices;
@@ -407,7 +408,8 @@ namespace RensaTix.ViewModel
         #region Commands' work
         /// <summary>
         /// The page and panel actions: "Loaded"/"Opened"/"OnAppearing" show the chat,
-        /// "SendMessage"/"SendText" send the typed text, "FollowingMenu"/"FollowersMenu" open the
+        /// "SendMessage"/"SendText" send the typed text, "SendMoreMenu" opens or closes the send menu,
+        /// whose "SendImages"/"SendFiles" send the pictures or files the user picks, "FollowingMenu"/"FollowersMenu" open the
         /// objet's follow lists, "GotoBottom" scrolls to the newest message, "ExitObroLixContainer" closes the found
         /// objets, "ExitPELTAVIAChatPanel"/"ExitPage"/"Save" ask the view to close.
         /// </summary>
@@ -452,6 +454,20 @@ namespace RensaTix.ViewModel
                             CurrentObroLixViewModel.FollowingText = Utility.FormattedCount(_currentObroLixDataEntity.FollowingCount) ?? "";
                         }
                     }
+                    break;
+                case "SendMoreMenu":
+                    IsTalkSendMenuVisible = !IsTalkSendMenuVisible;
+                    TalkSendIcon = IsTalkSendMenuVisible ? "close_48.png" : "plus_48.png";
+                    break;
+                case "SendImages":
+                    IsTalkSendMenuVisible = false;
+                    var photos = await MediaPicker.Default.PickPhotosAsync(new MediaPickerOptions { SelectionLimit = 20 });
+                    await SendImageFiles(photos?.Select(e => e.FullPath).ToList() ?? []);
+                    break;
+                case "SendFiles":
+                    IsTalkSendMenuVisible = false;
+                    var files = await FilePicker.Default.PickMultipleAsync();
+                    await SendFiles(files?.Select(e => e.FullPath).ToList() ?? []);
                     break;
                 case "GotoBottom":
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "ScrollToEnd", CommandSubParam = "Animated" }), GetHashCode().ToString());

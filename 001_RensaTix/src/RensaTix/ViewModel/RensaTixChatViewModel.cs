@@ -555,8 +555,7 @@ namespace RensaTix.ViewModel
                                     break;
 
                                 // Any existing file that is not a recognised image or video
-                                // extension falls into the text list. That list is built but never
-                                // sent; only m.Value.Text is sent as text.
+                                // extension falls into the text list, sent as files.
                                 default:
                                     textfiles.Add(file);
                                     break;
@@ -576,6 +575,10 @@ namespace RensaTix.ViewModel
                         {
                             await SendFiles([file]);
                         }
+                    }
+                    if (textfiles.Count > 0)
+                    {
+                        await SendFiles(textfiles);
                     }
                     if (!string.IsNullOrEmpty(m.Value.Text))
                     {
@@ -632,6 +635,7 @@ namespace RensaTix.ViewModel
                 if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SaveObroLixChatItemDataEntityAsync(talkentity))
                 {
                     await LoadPELTAVIATalkData();
+                    SendChatItemEventToPeer(talkentity);
                 }
             }
         }
@@ -680,6 +684,7 @@ namespace RensaTix.ViewModel
                             // fails, the text is kept for the next file.
                             ChatMessageText = null;
                             await LoadPELTAVIATalkData();
+                            SendChatItemEventToPeer(talkentity);
                             fnlist.Clear();
                         }
                     }

@@ -7,6 +7,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using RensaTix.Helpers;
 using RensaTix.Views.SelviMex;
 using RensaTix.Views.PELTAVIATalk;
+using VelleRio.CloudService.Azure.CloudServices;
 using DravaRen.Data;
 using DravaRen.Helpers;
 using Microsoft.Maui.Controls;
@@ -972,6 +973,12 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
         // from the query and so never registers here.
         if (_currentSelviMexDataEntity != null)
         {
+            // A chat item written into this book (a book chat or the objet chat's "write to story").
+            WeakReferenceMessenger.Default.Register<MessageData, string>(this, "RensaTix" + _currentSelviMexDataEntity.RowKey, (r, m) =>
+            {
+                if (m.Command == "AddRensaTixItemData" && m.Data is PELTAVIATalkViewItemViewModel chatData)
+                    MainThread.BeginInvokeOnMainThread(async () => await AddRensaTixItemData(chatData));
+            });
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "RensaTix" + _currentSelviMexDataEntity.RowKey + ".Edit", (r, m) =>
             {
                 var message = m as MessageData;
@@ -988,6 +995,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                 break;
                             case "SelviMexEditMenuCloseTapped":
                                 CloseSelviMexEditMenu();
+                                break;
+                            case "AddRensaTixItemData" when message.Data is PELTAVIATalkViewItemViewModel chatData:
+                                await AddRensaTixItemData(chatData);
                                 break;
                         }
                     }
@@ -1128,6 +1138,49 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
             // Releases the wait taken at the start of the method, on every path that reached the
             // try block.
             DataManager.DataManagerSemaphore.Release();
+        }
+    }
+
+    /// <summary>
+    /// Adds a chat item to the book as a block: a text as Text, a map or web page with its cover
+    /// image, the videos or images of a file message with their files (copied from the chat's data
+    /// container into the book's).
+    /// </summary>
+    async Task AddRensaTixItemData(PELTAVIATalkViewItemViewModel chatData)
+    {
+        Trace.WriteLine($"MessageData = {GetType().Name} = AddRensaTixItemData -{chatData.DataExtKind}");
+        switch (chatData.DataKind)
+        {
+            case "Text":
+                await AddSelviMexItemData("Text", chatData.Data?.Properties.Get("ChatModel") as string, chatData.Data?.Properties.Get("ChatMessageText") as string, null, null, chatData.Data);
+                SystemMessageHelper.ToastMessage("현재 SelviMex에 저장되었습니다.", CommunityToolkit.Maui.Core.ToastDuration.Long);
+                break;
+            case "MapData":
+            case "UrlData":
+                var coverimage = chatData.Data?.Properties.Get("CoverImage") as string;
+                var fileName = $"{Guid.NewGuid()}{Path.GetExtension(coverimage)}";
+                await ObroLixServiceManager.Instance.CopyBlobAsync(ObroLixServiceManager.RensatixDataContainer, ObroLixServiceManager.SelviMexDataContainer, coverimage, fileName);
+                await AddSelviMexItemData(chatData.DataKind == "MapData" ? "MapContainer" : "Webpage", null, null, fileName, null, chatData.Data);
+                SystemMessageHelper.ToastMessage("현재 SelviMex에 저장되었습니다.", CommunityToolkit.Maui.Core.ToastDuration.Long);
+                break;
+            case "FileData" when chatData.DataExtKind != "File":
+                var video = chatData.DataExtKind == "VideoFile";
+                var attachments = new List<CopyBlobData>();
+                foreach (var item in chatData.Data.Items.Where(e => e.Name == (video ? "FileDataItem" : "ImageDataItem")))
+                {
+                    var source = item.Properties.Get(video ? "FileData" : "ImageData") as string;
+                    var cover = item.Properties.Get("CoverImageData") as string;
+                    var target = $"{Guid.NewGuid().ToString().ToUpper()}{Path.GetExtension(source)}";
+                    var covertarget = $"{Guid.NewGuid().ToString().ToUpper()}{Path.GetExtension(cover)}";
+                    if (await ObroLixServiceManager.Instance.CopyBlobAsync(ObroLixServiceManager.RensatixDataContainer, ObroLixServiceManager.SelviMexDataContainer, source, target)
+                        & await ObroLixServiceManager.Instance.CopyBlobAsync(ObroLixServiceManager.RensatixDataContainer, ObroLixServiceManager.SelviMexDataContainer, cover, covertarget))
+                        attachments.Add(new CopyBlobData() { CoverImage = covertarget, Source = target, Size = item.Properties.Get("FileSize") as string });
+                    else
+                        Trace.WriteLine($"Failed to copy blob file {source} or {cover} to SelviMexDataContainer");
+                }
+                if (attachments.Count > 0)
+                    SystemMessageHelper.ToastMessage(await AddSelviMexItemData(video ? "Video" : "ImageList", null, null, null, attachments, null) ? "현재 SelviMex에 저장되었습니다." : "오류로 인해, 저장되지 않았습니다.", CommunityToolkit.Maui.Core.ToastDuration.Long);
+                break;
         }
     }
 }
