@@ -3,6 +3,7 @@ using DravaRen.Helpers;
 using Microsoft.Maui.Storage;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.PELTAVIATalk;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -11,63 +12,101 @@ using static RensaTix.Tests.AppHost;
 namespace RensaTix.Tests;
 
 /// <summary>
-/// The chat tab as the app runs it (the host stand-in, the storage emulator, the in-process Web PubSub hub): a member
-/// signed in silently finds the objet's room in the chat tab, enters it by tapping it, and a text another member sends
-/// through that member's chat view model is stored in the room and shows in the entered room's chat list.
+/// The chat as the app runs it (the host stand-in, the storage emulator, the in-process Web PubSub hub), in an objet's
+/// room that its creator and a member belong to: entering it from the chat tab or the objet's panel, a text another
+/// member sends showing in the entered room, and the room page's back button.
 /// </summary>
 public class AppChattingTests
 {
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
 
+    internal sealed record Room(PELTAVIAPlatformUserSignInItemEntity Creator, PELTAVIAPlatformUserSignInItemEntity Member, ObroLixDataEntity Objet, ObroLixChatDataEntity Chat)
+    {
+        public async Task Delete()
+        {
+            foreach (var user in new[] { Creator, Member })
+                await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        }
+    }
+
+    /// <summary>An objet's room with its creator and one member (membership rows: PartitionKey user, RowKey room).</summary>
+    internal static async Task<Room> NewRoom()
+    {
+        var storage = ObroLixServiceManager.Instance;
+        var creator = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "creator", ObroLixCode = "CHAT-" + NewGuid() };
+        var member = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "member", ObroLixCode = "CHAT-" + NewGuid() };
+        var objet = new ObroLixDataEntity(NewGuid(), creator.RowKey) { Kind = "TObjet", Title = "chatting room" };
+        var chat = new ObroLixChatDataEntity(NewGuid(), objet.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = creator.RowKey };
+        foreach (var entity in new Azure.Data.Tables.ITableEntity[] { creator, member, objet, chat })
+            Assert.True(await storage.SaveTableDataAsync((dynamic)entity));
+        foreach (var user in new[] { creator, member })
+            Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) }));
+        return new Room(creator, member, objet, chat);
+    }
+
+    /// <summary>The page the shell shows.</summary>
+    internal static Page Shown(Shell shell) => ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
+
+    internal static Task Location(Shell shell, string route) => Until(() => shell.CurrentState?.Location.OriginalString == route ? "" : null);
+
+    /// <summary>Taps the button in the tree that sends the command parameter.</summary>
+    internal static void Tap(IVisualTreeElement root, string param)
+    {
+        var (command, parameter) = root.GetVisualTreeDescendants().Select(e => e switch
+        {
+            Button b => (b.Command, b.CommandParameter),
+            ImageButton i => (i.Command, i.CommandParameter),
+            _ => (null, null),
+        }).First(c => Equals(c.Item2, param));
+        command.Execute(parameter);
+    }
+
+    /// <summary>A host whose saved sign-in is the user's: the start signs in silently.</summary>
+    internal static HostPlatform SignedIn(string name, PELTAVIAPlatformUserSignInItemEntity user)
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), $"rensatix-{name}-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        Preferences.Default.Set("IsSilentSignIn", "True");
+        Preferences.Default.Set("LastSignInObroLixCode", user.ObroLixCode);
+        return host;
+    }
+
+    /// <summary>The chat tab's page, once it lists the room.</summary>
+    internal static async Task<Page> ChatTab(Shell shell, Room room)
+    {
+        var tab = shell.Items.OfType<TabBar>().SelectMany(t => t.Items).Single(s => s.CurrentItem.Route == "ChattingManager");
+        var page = ((IShellContentController)tab.CurrentItem).GetOrCreateContent();
+        await Until(() => ((ChattingManagerViewModel)page.BindingContext).ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
+        return page;
+    }
+
+    /// <summary>Enters the room by tapping its row in the chat tab; the room page, once it has joined the room's group.</summary>
+    internal static async Task<Page> EnterFromChatTab(Shell shell, Room room)
+    {
+        var row = ((ChattingManagerViewModel)(await ChatTab(shell, room)).BindingContext).ChattingItemViewModelList.First(e => e.CommandParam == room.Chat.RowKey);
+        row.Command.Execute(row.CommandParam);
+        await Location(shell, "//Chat." + room.Objet.RowKey);
+        var page = Shown(shell);
+        await Until(() => ((RensaTixChatViewModel)page.BindingContext).IsBusy || !RensaTixWebPubSubManager.Instance.IsGroupConnected(room.Objet.RowKey) ? null : "");
+        return page;
+    }
+
     [Fact]
     public async Task ATextSentInARoom_ShowsInTheRoomAnotherMemberEnteredFromTheChatTab()
     {
-        var storage = ObroLixServiceManager.Instance;
-        var sender = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "sender", ObroLixCode = "CHAT-" + NewGuid() };
-        var reader = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "reader", ObroLixCode = "CHAT-" + NewGuid() };
-        var objet = new ObroLixDataEntity(NewGuid(), sender.RowKey) { Kind = "TObjet", Title = "chatting room" };
-        var chat = new ObroLixChatDataEntity(NewGuid(), objet.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = sender.RowKey };
-        Assert.True(await storage.SaveTableDataAsync(sender));
-        Assert.True(await storage.SaveTableDataAsync(reader));
-        Assert.True(await storage.SaveTableDataAsync(objet));
-        Assert.True(await storage.SaveTableDataAsync(chat));
-        foreach (var member in new[] { sender, reader })
-            Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(member.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) }));
-
+        var room = await NewRoom();
         var signedIn = GlobalParameters.Instance.UserEntity;
-        var folder = Path.Combine(Path.GetTempPath(), "rensatix-chatting-" + Guid.NewGuid().ToString("N"));
-        var host = new HostPlatform(folder);
-        host.InstallServices();
-        // The reader's saved sign-in: the start signs in silently.
-        Preferences.Default.Set("IsSilentSignIn", "True");
-        Preferences.Default.Set("LastSignInObroLixCode", reader.ObroLixCode);
-
-        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(90));
-        Exception failure = null;
-        Page entered = null;
         string shown = null;
-        host.Dispatcher.Dispatch(async () =>
+        try
         {
-            try
+            Run(SignedIn("chatting", room.Member), async shell =>
             {
-                var shell = (Shell)host.StartApp().Page;
-                var tab = shell.Items.OfType<TabBar>().SelectMany(t => t.Items).Single(s => s.CurrentItem.Route == "ChattingManager");
-                var chatting = (ChattingManagerViewModel)((IShellContentController)tab.CurrentItem).GetOrCreateContent().BindingContext;
-
-                // The chat tab lists the room; the reader taps it and is in the room's chat page.
-                var row = await Until(() => chatting.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == chat.RowKey));
-                row.Command.Execute(row.CommandParam);
-                // The platform shows the page of the new shell state (and so builds its templated page).
-                await Until(() => shell.CurrentState?.Location.OriginalString == "//Chat." + objet.RowKey ? "" : null);
-                entered = ((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
-                Assert.Same(entered, shell.CurrentPage);
-                var readerChat = (RensaTixChatViewModel)entered.BindingContext;
-                await Until(() => readerChat.IsBusy || !RensaTixWebPubSubManager.Instance.IsGroupConnected(objet.RowKey) ? null : "");
+                var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
                 await Task.Delay(2000);
 
                 // The other member's chat view model of the same room sends a text.
-                GlobalParameters.Instance.UserEntity = sender;
-                var senderChat = new RensaTixChatViewModel(objet, false);
+                GlobalParameters.Instance.UserEntity = room.Creator;
+                var senderChat = new RensaTixChatViewModel(room.Objet, false);
                 await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
                 await Task.Delay(2000);
                 senderChat.ChatMessageText = "hello, reader";
@@ -76,28 +115,64 @@ public class AppChattingTests
                 var item = await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "hello, reader"));
                 shown = item.Data.GetString("From");
                 senderChat.Dispose();
-            }
-            catch (Exception ex) { failure = ex; }
-            finally { stop.Cancel(); }
-        });
-        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
-        ui.Start();
-        ui.Join();
-        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
-        GlobalParameters.Instance.UserEntity = signedIn;
-
-        try
-        {
-            Assert.Null(failure);
-            Assert.Equal(sender.RowKey, shown);
-            var stored = await storage.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == chat.RowKey).ToListAsync();
-            Assert.Contains(stored, e => e.From == sender.RowKey && e.JsonData.Contains("hello, reader"));
+            });
+            Assert.Equal(room.Creator.RowKey, shown);
+            var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.Chat.RowKey).ToListAsync();
+            Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
         }
         finally
         {
-            foreach (var user in new[] { sender, reader })
-                await storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
-            try { Directory.Delete(folder, true); } catch (IOException) { }
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await room.Delete();
+        }
+    }
+
+    [Fact]
+    public async Task TheObjetPanelsChatButton_OpensTheObjetsRoom()
+    {
+        var room = await NewRoom();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(SignedIn("panel-chat", room.Member), async shell =>
+            {
+                await ChatTab(shell, room);
+                var panel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(room.Objet));
+
+                Tap(panel, "OpenChatContainer");
+
+                await Location(shell, "//Chat." + room.Objet.RowKey);
+                var chat = Assert.IsType<RensaTixChatViewModel>(Shown(shell).BindingContext);
+                Assert.Equal(room.Objet.RowKey, chat.CurrentObroLixDataEntity.RowKey);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await room.Delete();
+        }
+    }
+
+    [Fact]
+    public async Task TheRoomPagesBackButton_ReturnsToTheChatTab()
+    {
+        var room = await NewRoom();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(SignedIn("chat-back", room.Member), async shell =>
+            {
+                var page = await EnterFromChatTab(shell, room);
+
+                Tap(page, "ExitPage");
+
+                await Location(shell, "//MainTab/ChattingManager");
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await room.Delete();
         }
     }
 }
