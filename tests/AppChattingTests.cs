@@ -14,7 +14,7 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The chat as the app runs it (the host stand-in, the storage emulator, the in-process Web PubSub hub), in an objet's
 /// room that its creator and a member belong to: entering it from the chat tab or the objet's panel, a text another
-/// member sends showing in the entered room, and the room page's back button.
+/// member sends showing in the entered room, the room page's back button, and leaving the room from the chat tab.
 /// </summary>
 public class AppChattingTests
 {
@@ -49,10 +49,10 @@ public class AppChattingTests
 
     internal static Task Location(Shell shell, string route) => Until(() => shell.CurrentState?.Location.OriginalString == route ? "" : null);
 
-    /// <summary>Taps the button in the tree that sends the command parameter.</summary>
+    /// <summary>Taps the shown button in the tree that sends the command parameter.</summary>
     internal static void Tap(IVisualTreeElement root, string param)
     {
-        var (command, parameter) = root.GetVisualTreeDescendants().Select(e => e switch
+        var (command, parameter) = root.GetVisualTreeDescendants().OfType<VisualElement>().Where(Shows).Select(e => e switch
         {
             Button b => (b.Command, b.CommandParameter),
             ImageButton i => (i.Command, i.CommandParameter),
@@ -60,6 +60,8 @@ public class AppChattingTests
         }).First(c => Equals(c.Item2, param));
         command.Execute(parameter);
     }
+
+    static bool Shows(VisualElement e) => e.IsVisible && (e.Parent is not VisualElement parent || Shows(parent));
 
     /// <summary>A host whose saved sign-in is the user's: the start signs in silently.</summary>
     internal static HostPlatform SignedIn(string name, PELTAVIAPlatformUserSignInItemEntity user)
@@ -168,6 +170,44 @@ public class AppChattingTests
 
                 await Location(shell, "//MainTab/ChattingManager");
             });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await room.Delete();
+        }
+    }
+
+    /// <summary>In the chat tab, the user long-presses the room's row and leaves it from the room menu, confirming.</summary>
+    static void LeaveRoom(HostPlatform host, Room room) => Run(host, async shell =>
+    {
+        var tab = await ChatTab(shell, room);
+        var rows = tab.FindByName<CollectionView>("chattingItemList");
+        var row = (View)rows.ItemTemplate.CreateContent();
+        row.BindingContext = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.First(e => e.CommandParam == room.Chat.RowKey);
+        var press = row.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
+        press.LongPressCommand.Execute(press.LongPressCommandParameter);
+
+        Tap(tab, "ExitChattingRoom");
+        Assert.Equal("채팅방 나가기", (await host.Dialogs.Answer("예")).Title);
+        await Until(() => ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
+    });
+
+    [Fact]
+    public async Task AMemberLeavesARoom_AndItsCreatorRemovesIt()
+    {
+        var room = await NewRoom();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var storage = ObroLixServiceManager.Instance;
+        try
+        {
+            LeaveRoom(SignedIn("leave-member", room.Member), room);
+            var left = await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
+            Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
+
+            LeaveRoom(SignedIn("leave-creator", room.Creator), room);
+            Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync());
+            Assert.Null(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == room.Chat.RowKey));
         }
         finally
         {
