@@ -259,6 +259,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                             _selviMexEditChatManagerPopupPopup = null;
                                             
                                             _currentSelviMexDataEntity = entity;
+                                            RegisterRensaTixItemData();
                                             // Clearing the content and the saved copy forces the
                                             // next load to read the new book's data instead of
                                             // reusing the old one.
@@ -973,12 +974,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
         // from the query and so never registers here.
         if (_currentSelviMexDataEntity != null)
         {
-            // A chat item written into this book (a book chat or the objet chat's "write to story").
-            WeakReferenceMessenger.Default.Register<MessageData, string>(this, "RensaTix" + _currentSelviMexDataEntity.RowKey, (r, m) =>
-            {
-                if (m.Command == "AddRensaTixItemData" && m.Data is PELTAVIATalkViewItemViewModel chatData)
-                    MainThread.BeginInvokeOnMainThread(async () => await AddRensaTixItemData(chatData));
-            });
+            RegisterRensaTixItemData();
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "RensaTix" + _currentSelviMexDataEntity.RowKey + ".Edit", (r, m) =>
             {
                 var message = m as MessageData;
@@ -1139,6 +1135,24 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
             // try block.
             DataManager.DataManagerSemaphore.Release();
         }
+    }
+
+    string _rensaTixItemToken;
+
+    /// <summary>
+    /// Listens for the chat items written into the current book ("RensaTix" + its RowKey: a book
+    /// chat or an objet chat's "write to story"), in place of the former book's.
+    /// </summary>
+    void RegisterRensaTixItemData()
+    {
+        if (_rensaTixItemToken != null)
+            WeakReferenceMessenger.Default.Unregister<MessageData, string>(this, _rensaTixItemToken);
+        _rensaTixItemToken = "RensaTix" + _currentSelviMexDataEntity.RowKey;
+        WeakReferenceMessenger.Default.Register<MessageData, string>(this, _rensaTixItemToken, (r, m) =>
+        {
+            if (m.Command == "AddRensaTixItemData" && m.Data is PELTAVIATalkViewItemViewModel chatData)
+                MainThread.BeginInvokeOnMainThread(async () => await AddRensaTixItemData(chatData));
+        });
     }
 
     /// <summary>
