@@ -56,6 +56,7 @@ public class AppChattingTests
         {
             Button b => (b.Command, b.CommandParameter),
             ImageButton i => (i.Command, i.CommandParameter),
+            Syncfusion.Maui.Buttons.SfButton f => (f.Command, f.CommandParameter),
             _ => (null, null),
         }).First(c => Equals(c.Item2, param));
         command.Execute(parameter);
@@ -121,6 +122,46 @@ public class AppChattingTests
             Assert.Equal(room.Creator.RowKey, shown);
             var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.Chat.RowKey).ToListAsync();
             Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await room.Delete();
+        }
+    }
+
+    [Fact]
+    public async Task AnImageAndAFileSentFromTheRoomPagesSendMenu_ShowInTheRoomAnotherMemberEntered()
+    {
+        var room = await NewRoom();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".txt");
+        File.WriteAllBytes(image, [0x89, 0x50, 0x4E, 0x47]);
+        File.WriteAllText(file, "a file");
+        var host = SignedIn("chat-files", room.Member);
+        try
+        {
+            Run(host, async shell =>
+            {
+                var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
+                await Task.Delay(2000);
+
+                // The creator's room page (in the same process) sends from its send menu.
+                GlobalParameters.Instance.UserEntity = room.Creator;
+                var page = new ObroLixChatManagerPage(room.Objet);
+                var senderChat = (RensaTixChatViewModel)page.BindingContext;
+                await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
+                await Task.Delay(2000);
+                foreach (var (menu, pick, kind) in new[] { ("SendImages", image, "Images"), ("SendFiles", file, "File") })
+                {
+                    Tap(page, "SendMoreMenu");
+                    Tap(page, menu);
+                    Assert.Equal("pick", (await host.Dialogs.Answer(pick)).Kind);
+                    await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == kind));
+                }
+                senderChat.Dispose();
+            });
         }
         finally
         {
