@@ -256,4 +256,55 @@ public class AppChattingTests
             await room.Delete();
         }
     }
+
+    [Fact]
+    public async Task ABubblesWriteMenu_WritesTheTextIntoTheObjetsStory()
+    {
+        var room = await NewRoom();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var storage = ObroLixServiceManager.Instance;
+        var content = new DravaRen.Data.DataItem { Guid = NewGuid(), Name = "TitleSection" };
+        content.Properties.Set("Document.EditingMode", "Story");
+        var book = new SelviMexDataEntity(NewGuid(), room.Member.RowKey) { TitleText = "the objet's story", Data = DravaRen.Data.JSONDataController.GetJSONStringFromData(content) };
+        var link = new ObroLixItemDataEntity(NewGuid(), room.Objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
+        Assert.True(await storage.SaveTableDataAsync(book));
+        Assert.True(await storage.SaveTableDataAsync(link));
+        try
+        {
+            Run(SignedIn("chat-story", room.Member), async shell =>
+            {
+                // The story is open (its page, by the story list's route).
+                await ChatTab(shell, room);
+                await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book } } });
+                var story = (SelviMexContentViewModel)shell.CurrentPage.BindingContext;
+                await Task.Delay(2000);
+
+                var page = await EnterFromChatTab(shell, room);
+                var chat = (RensaTixChatViewModel)page.BindingContext;
+                await Task.Delay(2000);
+                chat.ChatMessageText = "into the story";
+                Tap(page, "SendMessage");
+                var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story"));
+
+                // The bubble's tap and long press (its touch behaviour's commands), then the menu's "write".
+                bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+                bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
+                Tap(page, "WriteToSelviMex");
+                var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
+                var books = (WriteToSelviMexManagerViewModel)writer.BindingContext;
+                var cover = await Until(() => books.Contentltems.FirstOrDefault(e => e.Guid == book.RowKey));
+                cover.Command.Execute(cover.CommandParam);
+                Tap(writer, "WriteToSelviMex");
+
+                await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.Text") as string == "into the story"));
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await storage.DeleteTableDataAsync(link);
+            await storage.DeleteTableDataAsync(book);
+            await room.Delete();
+        }
+    }
 }
