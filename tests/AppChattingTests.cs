@@ -20,10 +20,14 @@ public class AppChattingTests
 {
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
 
-    internal sealed record Room(PELTAVIAPlatformUserSignInItemEntity Creator, PELTAVIAPlatformUserSignInItemEntity Member, ObroLixDataEntity Objet, ObroLixChatDataEntity Chat)
+    /// <summary>At its disposal the room's users are deleted and the signed-in user restored.</summary>
+    internal sealed record Room(PELTAVIAPlatformUserSignInItemEntity Creator, PELTAVIAPlatformUserSignInItemEntity Member, ObroLixDataEntity Objet, ObroLixChatDataEntity Chat) : IAsyncDisposable
     {
-        public async Task Delete()
+        readonly PELTAVIAPlatformUserSignInItemEntity _signedIn = GlobalParameters.Instance.UserEntity;
+
+        public async ValueTask DisposeAsync()
         {
+            GlobalParameters.Instance.UserEntity = _signedIn;
             foreach (var user in new[] { Creator, Member })
                 await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         }
@@ -97,126 +101,90 @@ public class AppChattingTests
     [Fact]
     public async Task ATextSentInARoom_ShowsInTheRoomAnotherMemberEnteredFromTheChatTab()
     {
-        var room = await NewRoom();
-        var signedIn = GlobalParameters.Instance.UserEntity;
+        await using var room = await NewRoom();
         string shown = null;
-        try
+        Run(SignedIn("chatting", room.Member), async shell =>
         {
-            Run(SignedIn("chatting", room.Member), async shell =>
-            {
-                var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
-                await Task.Delay(2000);
+            var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
+            await Task.Delay(2000);
 
-                // The other member's chat view model of the same room sends a text.
-                GlobalParameters.Instance.UserEntity = room.Creator;
-                var senderChat = new RensaTixChatViewModel(room.Objet, false);
-                await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
-                await Task.Delay(2000);
-                senderChat.ChatMessageText = "hello, reader";
-                senderChat.NavigateCommand.Execute("SendMessage");
+            // The other member's chat view model of the same room sends a text.
+            GlobalParameters.Instance.UserEntity = room.Creator;
+            var senderChat = new RensaTixChatViewModel(room.Objet, false);
+            await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
+            await Task.Delay(2000);
+            senderChat.ChatMessageText = "hello, reader";
+            senderChat.NavigateCommand.Execute("SendMessage");
 
-                var item = await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "hello, reader"));
-                shown = item.Data.GetString("From");
-                senderChat.Dispose();
-            });
-            Assert.Equal(room.Creator.RowKey, shown);
-            var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.Chat.RowKey).ToListAsync();
-            Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
-        }
-        finally
-        {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            await room.Delete();
-        }
+            var item = await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "hello, reader"));
+            shown = item.Data.GetString("From");
+            senderChat.Dispose();
+        });
+        Assert.Equal(room.Creator.RowKey, shown);
+        var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.Chat.RowKey).ToListAsync();
+        Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
     }
 
     [Fact]
     public async Task AnImageAndAFileSentFromTheRoomPagesSendMenu_ShowInTheRoomAnotherMemberEntered()
     {
-        var room = await NewRoom();
-        var signedIn = GlobalParameters.Instance.UserEntity;
+        await using var room = await NewRoom();
         var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
         var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".txt");
         File.WriteAllBytes(image, [0x89, 0x50, 0x4E, 0x47]);
         File.WriteAllText(file, "a file");
         var host = SignedIn("chat-files", room.Member);
-        try
+        Run(host, async shell =>
         {
-            Run(host, async shell =>
-            {
-                var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
-                await Task.Delay(2000);
+            var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
+            await Task.Delay(2000);
 
-                // The creator's room page (in the same process) sends from its send menu.
-                GlobalParameters.Instance.UserEntity = room.Creator;
-                var page = new ObroLixChatManagerPage(room.Objet);
-                var senderChat = (RensaTixChatViewModel)page.BindingContext;
-                await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
-                await Task.Delay(2000);
-                foreach (var (menu, pick, kind) in new[] { ("SendImages", image, "Images"), ("SendFiles", file, "File") })
-                {
-                    Tap(page, "SendMoreMenu");
-                    Tap(page, menu);
-                    Assert.Equal("pick", (await host.Dialogs.Answer(pick)).Kind);
-                    await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == kind));
-                }
-                senderChat.Dispose();
-            });
-        }
-        finally
-        {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            await room.Delete();
-        }
+            // The creator's room page (in the same process) sends from its send menu.
+            GlobalParameters.Instance.UserEntity = room.Creator;
+            var page = new ObroLixChatManagerPage(room.Objet);
+            var senderChat = (RensaTixChatViewModel)page.BindingContext;
+            await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
+            await Task.Delay(2000);
+            foreach (var (menu, pick, kind) in new[] { ("SendImages", image, "Images"), ("SendFiles", file, "File") })
+            {
+                Tap(page, "SendMoreMenu");
+                Tap(page, menu);
+                Assert.Equal("pick", (await host.Dialogs.Answer(pick)).Kind);
+                await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == kind));
+            }
+            senderChat.Dispose();
+        });
     }
 
     [Fact]
     public async Task TheObjetPanelsChatButton_OpensTheObjetsRoom()
     {
-        var room = await NewRoom();
-        var signedIn = GlobalParameters.Instance.UserEntity;
-        try
+        await using var room = await NewRoom();
+        Run(SignedIn("panel-chat", room.Member), async shell =>
         {
-            Run(SignedIn("panel-chat", room.Member), async shell =>
-            {
-                await ChatTab(shell, room);
-                var panel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(room.Objet));
+            await ChatTab(shell, room);
+            var panel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(room.Objet));
 
-                Tap(panel, "OpenChatContainer");
+            Tap(panel, "OpenChatContainer");
 
-                await Location(shell, "//Chat." + room.Objet.RowKey);
-                var chat = Assert.IsType<RensaTixChatViewModel>(Shown(shell).BindingContext);
-                Assert.Equal(room.Objet.RowKey, chat.CurrentObroLixDataEntity.RowKey);
-            });
-        }
-        finally
-        {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            await room.Delete();
-        }
+            await Location(shell, "//Chat." + room.Objet.RowKey);
+            var chat = Assert.IsType<RensaTixChatViewModel>(Shown(shell).BindingContext);
+            Assert.Equal(room.Objet.RowKey, chat.CurrentObroLixDataEntity.RowKey);
+        });
     }
 
     [Fact]
     public async Task TheRoomPagesBackButton_ReturnsToTheChatTab()
     {
-        var room = await NewRoom();
-        var signedIn = GlobalParameters.Instance.UserEntity;
-        try
+        await using var room = await NewRoom();
+        Run(SignedIn("chat-back", room.Member), async shell =>
         {
-            Run(SignedIn("chat-back", room.Member), async shell =>
-            {
-                var page = await EnterFromChatTab(shell, room);
+            var page = await EnterFromChatTab(shell, room);
 
-                Tap(page, "ExitPage");
+            Tap(page, "ExitPage");
 
-                await Location(shell, "//MainTab/ChattingManager");
-            });
-        }
-        finally
-        {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            await room.Delete();
-        }
+            await Location(shell, "//MainTab/ChattingManager");
+        });
     }
 
     /// <summary>In the chat tab, the user long-presses the room's row and leaves it from the room menu, confirming.</summary>
@@ -237,31 +205,21 @@ public class AppChattingTests
     [Fact]
     public async Task AMemberLeavesARoom_AndItsCreatorRemovesIt()
     {
-        var room = await NewRoom();
-        var signedIn = GlobalParameters.Instance.UserEntity;
+        await using var room = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
-        try
-        {
-            LeaveRoom(SignedIn("leave-member", room.Member), room);
-            var left = await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
-            Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
+        LeaveRoom(SignedIn("leave-member", room.Member), room);
+        var left = await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
+        Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
 
-            LeaveRoom(SignedIn("leave-creator", room.Creator), room);
-            Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync());
-            Assert.Null(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == room.Chat.RowKey));
-        }
-        finally
-        {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            await room.Delete();
-        }
+        LeaveRoom(SignedIn("leave-creator", room.Creator), room);
+        Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync());
+        Assert.Null(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == room.Chat.RowKey));
     }
 
     [Fact]
     public async Task ABubblesWriteMenu_WritesTheTextIntoTheObjetsStory()
     {
-        var room = await NewRoom();
-        var signedIn = GlobalParameters.Instance.UserEntity;
+        await using var room = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
         var content = new DravaRen.Data.DataItem { Guid = NewGuid(), Name = "TitleSection" };
         content.Properties.Set("Document.EditingMode", "Story");
@@ -269,42 +227,34 @@ public class AppChattingTests
         var link = new ObroLixItemDataEntity(NewGuid(), room.Objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
         Assert.True(await storage.SaveTableDataAsync(book));
         Assert.True(await storage.SaveTableDataAsync(link));
-        try
+        Run(SignedIn("chat-story", room.Member), async shell =>
         {
-            Run(SignedIn("chat-story", room.Member), async shell =>
-            {
-                // The story is open (its page, by the story list's route).
-                await ChatTab(shell, room);
-                await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book } } });
-                var story = (SelviMexContentViewModel)shell.CurrentPage.BindingContext;
-                await Task.Delay(2000);
+            // The story is open (its page, by the story list's route).
+            await ChatTab(shell, room);
+            await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book } } });
+            var story = (SelviMexContentViewModel)shell.CurrentPage.BindingContext;
+            await Task.Delay(2000);
 
-                var page = await EnterFromChatTab(shell, room);
-                var chat = (RensaTixChatViewModel)page.BindingContext;
-                await Task.Delay(2000);
-                chat.ChatMessageText = "into the story";
-                Tap(page, "SendMessage");
-                var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story"));
+            var page = await EnterFromChatTab(shell, room);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            await Task.Delay(2000);
+            chat.ChatMessageText = "into the story";
+            Tap(page, "SendMessage");
+            var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story"));
 
-                // The bubble's tap and long press (its touch behaviour's commands), then the menu's "write".
-                bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
-                bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
-                Tap(page, "WriteToSelviMex");
-                var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
-                var books = (WriteToSelviMexManagerViewModel)writer.BindingContext;
-                var cover = await Until(() => books.Contentltems.FirstOrDefault(e => e.Guid == book.RowKey));
-                cover.Command.Execute(cover.CommandParam);
-                Tap(writer, "WriteToSelviMex");
+            // The bubble's tap and long press (its touch behaviour's commands), then the menu's "write".
+            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+            bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
+            Tap(page, "WriteToSelviMex");
+            var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
+            var books = (WriteToSelviMexManagerViewModel)writer.BindingContext;
+            var cover = await Until(() => books.Contentltems.FirstOrDefault(e => e.Guid == book.RowKey));
+            cover.Command.Execute(cover.CommandParam);
+            Tap(writer, "WriteToSelviMex");
 
-                await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.Text") as string == "into the story"));
-            });
-        }
-        finally
-        {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            await storage.DeleteTableDataAsync(link);
-            await storage.DeleteTableDataAsync(book);
-            await room.Delete();
-        }
+            await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.Text") as string == "into the story"));
+        });
+        await storage.DeleteTableDataAsync(link);
+        await storage.DeleteTableDataAsync(book);
     }
 }
