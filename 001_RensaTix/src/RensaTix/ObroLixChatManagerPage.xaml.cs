@@ -55,7 +55,7 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
 
     /// <summary>
     /// The view model's view actions (on its hash): the scroll requests and "ExitPage", which goes
-    /// back to the route the page was opened from (the query's Option).
+    /// back to the route the page was opened from (the query's Option), or else one page back.
     /// </summary>
     void OnLoaded(object? sender, EventArgs e)
     {
@@ -64,7 +64,10 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
         {
             if (m.Value.CommandParam == "ExitPage")
             {
-                MainThread.BeginInvokeOnMainThread(async () => await Shell.Current.GoToAsync(_shellsharedata?.Option ?? "//MainTab/ChattingManager", true));
+                if (_shellsharedata?.Option is string route)
+                    MainThread.BeginInvokeOnMainThread(async () => await Shell.Current.GoToAsync(route, true));
+                else
+                    (Shell.Current as AppShell)?.ExitPage();
                 return;
             }
             OnCommandExcuteHendler(this, m.Value);
