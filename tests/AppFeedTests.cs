@@ -4,8 +4,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using DravaRen.Data;
 using DravaRen.Helpers;
+using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui;
+using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.Host.Platform;
+using RensaTix.Views.Common;
 using RensaTix.ViewModel;
 using RensaTix.Views.SelviMex;
 using VelleRio.CloudService.Azure.CloudServices;
@@ -20,7 +23,8 @@ namespace RensaTix.Tests;
 /// storage emulator, the agent API stand-in): a public post stored the way the tab's "PostPublicSocialFeed"
 /// stores it shows up in the feed's list once the tab's own load has run (the agent writes the user's feed
 /// row for it and reports new content, the feed reads its rows); a story linked in a post opens through the
-/// feed when tapped.
+/// feed when tapped; the feed's "+" posts a text through its editor popup; a post of an objet's social book
+/// takes a reaction and a comment through its band's buttons and is reported from its menu.
 /// </summary>
 public class AppFeedTests
 {
@@ -32,10 +36,11 @@ public class AppFeedTests
     /// script with the tab's view model and the post's item once it shows; then removes the post and the
     /// user's feed rows.
     /// </summary>
-    static async Task WithPostInFeed(DataItem data, Func<Shell, ObroLixSocialFeedManagerViewModel, SelviMexContentViewItemViewModel, SelviMexDataItemEntity, Task> script)
+    static async Task WithPostInFeed(DataItem data, Func<Shell, ObroLixSocialFeedManagerViewModel, SelviMexContentViewItemViewModel, SelviMexDataItemEntity, Task> script,
+        PELTAVIAPlatformUserSignInItemEntity user = null, HostPlatform host = null)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
-        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        user ??= NewUser();
         var post = new SelviMexDataItemEntity(NewGuid(), "PublicObroLixFeed")
         {
             RecordTimestamp = DateTimeOffset.UtcNow,
@@ -48,7 +53,7 @@ public class AppFeedTests
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
         try
         {
-            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-feed-" + Guid.NewGuid().ToString("N"))), async shell =>
+            Run(host ?? NewHost(), async shell =>
             {
                 var vm = await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
                 var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid));
@@ -59,10 +64,49 @@ public class AppFeedTests
         {
             GlobalParameters.Instance.UserEntity = signedIn;
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
-            await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync<AXIOSMFeedItemDataEntity>(e => e.PartitionKey == user.RowKey))
-                await ObroLixServiceManager.Instance.DeleteTableDataAsync(row);
+            await DeleteFeedRows(user);
         }
     }
+
+    static PELTAVIAPlatformUserSignInItemEntity NewUser() => new(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+
+    static HostPlatform NewHost() => new(Path.Combine(Path.GetTempPath(), "rensatix-feed-" + Guid.NewGuid().ToString("N")));
+
+    static async Task DeleteFeedRows(PELTAVIAPlatformUserSignInItemEntity user)
+    {
+        await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync<AXIOSMFeedItemDataEntity>(e => e.PartitionKey == user.RowKey))
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(row);
+    }
+
+    /// <summary>The rows of the table the filter finds, once there is one (waits up to 15 s).</summary>
+    internal static async Task<List<T>> Rows<T>(System.Linq.Expressions.Expression<Func<T, bool>> filter) where T : class, Azure.Data.Tables.ITableEntity, new()
+    {
+        var rows = new List<T>();
+        for (var i = 0; i < 150 && rows.Count == 0; i++, await Task.Delay(100))
+            await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync(filter))
+                rows.Add(row);
+        return rows;
+    }
+
+    /// <summary>Once a shown, enabled button under the root sends the parameter, runs its command as a tap does.</summary>
+    internal static async Task Tap(IVisualTreeElement root, object param)
+    {
+        var button = await Until(() => root.GetVisualTreeDescendants().OfType<VisualElement>().Where(e => e.IsEnabled && Shows(e)).Select(e => e switch
+        {
+            Button b => Tuple.Create(b.Command, b.CommandParameter),
+            Syncfusion.Maui.Core.ButtonBase b => Tuple.Create(b.Command, b.CommandParameter),
+            _ => null,
+        }).FirstOrDefault(c => c != null && Equals(c.Item2, param)));
+        button.Item1.Execute(param);
+    }
+
+    static bool Shows(VisualElement e) => e.IsVisible && (e.Parent is not VisualElement parent || Shows(parent));
+
+    /// <summary>The popup of the type once the app shows it.</summary>
+    internal static Task<T> Shown<T>(Shell shell) where T : class
+        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
+
+    static Task Closed(Shell shell) => Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
 
     static DataItem NewPost(string text)
     {
@@ -117,6 +161,110 @@ public class AppFeedTests
         finally
         {
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+        }
+    }
+
+    [Fact]
+    public async Task ThePlusButton_PostsTheTypedText_AndTheEditorsExitStoresNothing()
+    {
+        var user = NewUser();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        System.Linq.Expressions.Expression<Func<SelviMexDataItemEntity, bool>> mine = e => e.PartitionKey == "PublicObroLixFeed" && e.Author == user.RowKey;
+        try
+        {
+            Run(NewHost(), async shell =>
+            {
+                await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
+                var page = AppChattingTests.Shown(shell);
+                await Tap(page, "PostPublicSocialFeed");
+                await Tap(await Shown<SelviMexObjetSocialContentEditorPopup>(shell), "ExitPage");
+                await Closed(shell);
+
+                await Tap(page, "PostPublicSocialFeed");
+                var editor = await Shown<SelviMexObjetSocialContentEditorPopup>(shell);
+                editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "my first post";
+                await Tap(editor, "Save");
+
+                var post = Assert.Single(await Rows(mine));
+                Assert.Equal("my first post", DataItemHelper.GetString(JsonDataController.LoadDataFromJSON<DataItem>(post.Data), "Block.Text"));
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await foreach (var post in ObroLixServiceManager.Instance.GetTableDataAsync(mine))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+            await DeleteFeedRows(user);
+        }
+    }
+
+    [Fact]
+    public async Task APostOfAnObjetsSocialBook_TakesAReactionAndAComment_AndIsReportedAndRemovedFromItsMenu()
+    {
+        var user = NewUser();
+        var host = NewHost();
+        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
+        var data = NewPost("objet news");
+        DataItemHelper.SetString(data, "Comment.HasComment", "True");
+        var post = new SelviMexDataItemEntity(NewGuid(), book.RowKey)
+        {
+            RecordTimestamp = DateTimeOffset.UtcNow, Section = "BlockSection", Kind = "SocialFeedData",
+            Data = JsonDataController.GetJSONStringFromData(data), DataMode = "Social", Author = user.RowKey,
+        };
+        // The user's feed row for a post of their own objet's social book.
+        var row = new AXIOSMFeedItemDataEntity(post.RowKey, user.RowKey)
+        {
+            Kind = "MyObjet", Status = "Active", RecordTimestamp = post.RecordTimestamp, ObjetGuid = NewGuid(), ItemLinkGuid = book.RowKey,
+        };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(book));
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(row));
+        var mailEndpoint = SendEmailUsingNaverCloudService.MailEndpoint;
+        SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgentManager.AgentEndpoint + "mail";
+        try
+        {
+            await WithPostInFeed(NewPost("public news"), async (shell, vm, _, _) =>
+            {
+                var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid));
+                await shown.LoadedCommand.ExecuteAsync(null);
+                var card = (View)AppChattingTests.Shown(shell).FindByName<CollectionView>("collectionMainView").ItemTemplate.CreateContent();
+                card.BindingContext = shown;
+
+                await Tap(card, shown.InterestCommandParamData);
+                await Tap(await Shown<SelviMexReactionsManagerPopup>(shell), "LikeIt");
+                var reaction = Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey && e.ItemGuid == shown.Guid && e.Kind == "Reaction"));
+                Assert.Equal(("LikeIt", user.RowKey), (reaction.Data, reaction.OwnerGuid));
+                await Closed(shell);
+
+                await Tap(card, shown.CommentCommandParamData);
+                var comments = await Shown<SelviMexCommentManagerPopup>(shell);
+                comments.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "nice one";
+                var send = comments.GetVisualTreeDescendants().OfType<VisualElement>().SelectMany(e => e.Behaviors).OfType<TouchBehavior>().Single(b => Equals(b.CommandParameter, "WriteComment"));
+                send.Command.Execute(send.CommandParameter);
+                var comment = Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey && e.ItemGuid == shown.Guid && e.Kind == "Comment"));
+                Assert.Equal("nice one", comment.Data);
+                await Tap(comments, "ExitPage");
+                await Closed(shell);
+
+                // The post's menu: its report popup records the reason, then removes the post from the feed.
+                await Tap(card, shown.TimeLineMenuCommandParamData);
+                await Tap(AppChattingTests.Shown(shell), "ReportFeed");
+                var report = await Shown<ObroLixSocialPostReportPopup>(shell);
+                await Tap(report, "Spam");
+                var logged = Assert.Single(await Rows<LogItemEntity>(e => e.UserGuid == user.RowKey && e.Action == "SocialReport"));
+                Assert.Contains(post.RowKey, logged.Content);
+                await Tap(report, "RemoveSocialObroLix");
+                await host.Dialogs.Answer("삭제하기");
+                await Until(() => vm.SelviMexContentItems.Contains(shown) ? null : "");
+            }, user, host);
+        }
+        finally
+        {
+            SendEmailUsingNaverCloudService.MailEndpoint = mailEndpoint;
+            foreach (var entity in new Azure.Data.Tables.ITableEntity[] { book, post, row })
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)entity);
+            await foreach (var remark in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(remark);
         }
     }
 }
