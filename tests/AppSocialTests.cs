@@ -1,15 +1,24 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using DravaRen.Data;
+using DravaRen.Helpers;
 using Microsoft.Maui.Controls;
+using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
 /// <summary>
-/// The chat list: each message bubble (over its DataItem) picks its template by kind, peers on the left.
+/// The chat list: each message bubble (over its DataItem) picks its template by kind, peers on the left; an
+/// objet's social book opens from its panel and lists its stories.
 /// </summary>
 public class AppSocialTests
 {
@@ -51,5 +60,43 @@ public class AppSocialTests
         Assert.Equal("u1", peer.UserID);
         Assert.Equal("Select", peer.MenuCommandParamData.CommandParam);
         Assert.Equal(peer.Guid, peer.MenuCommandParamData.Guid);
+    }
+
+    [Fact]
+    public async Task TheObjetPanelsSocialBookButton_OpensTheObjetsSocialBook_WithItsStories()
+    {
+        static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "my objet" };
+        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
+        var link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey };
+        var data = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
+        var story = new SelviMexDataItemEntity(NewGuid(), book.RowKey)
+        {
+            RecordTimestamp = DateTimeOffset.UtcNow, Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(data),
+        };
+        var rows = new Azure.Data.Tables.ITableEntity[] { objet, book, link, story };
+        foreach (var row in rows)
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync((dynamic)row));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-socialbook-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                await AppFeedTests.Tap(new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(objet)), "OpenSocialStoryContainer");
+
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
+                var vm = Assert.IsType<PELTAVIASocialBookManagerViewModel>(AppChattingTests.Shown(shell).BindingContext);
+                var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Guid == data.Guid));
+                Assert.Equal((book.RowKey, "my objet"), (shown.OwnerEntity.RowKey, vm.TitleText));
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            foreach (var row in rows)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
+        }
     }
 }
