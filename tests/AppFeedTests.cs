@@ -226,6 +226,7 @@ public class AppFeedTests
             await WithPostInFeed(NewPost("public news"), async (shell, vm, _, _) =>
             {
                 var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid));
+                // The post's card as the feed list builds it, and the post's own load (its view's Loaded).
                 await shown.LoadedCommand.ExecuteAsync(null);
                 var card = (View)AppChattingTests.Shown(shell).FindByName<CollectionView>("collectionMainView").ItemTemplate.CreateContent();
                 card.BindingContext = shown;
