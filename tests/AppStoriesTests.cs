@@ -1,7 +1,11 @@
+using CommunityToolkit.Maui.Behaviors;
 using DravaRen.Helpers;
+using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
 using RensaTix.Views.SelviMex;
+using Syncfusion.Maui.Core;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -14,7 +18,8 @@ namespace RensaTix.Tests;
 /// the storage emulator): the signed-in user's stories, stored as the app stores them (partition = the
 /// user's row key) and those linked into the user's collection, fill the tab's list when it shows; a card
 /// opens its story on the story page; a story added through the tab's kind picker is created by the agent
-/// API (its stand-in) and shows as a card.
+/// API (its stand-in) and shows as a card; the card menu's entries (long press) edit, set the sharing level,
+/// delete and add collaborators. Each step goes through the control the tab or its popup binds.
 /// </summary>
 public class AppStoriesTests
 {
@@ -22,20 +27,21 @@ public class AppStoriesTests
 
     /// <summary>
     /// Stores a story of a new signed-in user, starts the app, goes to the story tab once the start has
-    /// reached the sign-in page and runs the script on the UI thread with the tab's view model and its card.
+    /// reached the sign-in page and runs the script on the UI thread with the tab's page and its card.
     /// </summary>
-    static async Task WithStoryTab(PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, SelviMexDataEntity, Task> script)
+    static async Task WithStoryTab(PELTAVIAPlatformUserSignInItemEntity user, Func<HostPlatform, Shell, SelviMexManagerPage, ObroLixCoverViewModel, SelviMexDataEntity, Task> script)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
         var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "my story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
         try
         {
-            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N"))), async shell =>
+            var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N")));
+            Run(host, async shell =>
             {
                 var vm = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
                 var card = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey));
-                await script(shell, vm, card, book);
+                await script(host, shell, (SelviMexManagerPage)shell.CurrentPage, card, book);
             });
         }
         finally
@@ -44,6 +50,50 @@ public class AppStoriesTests
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
         }
     }
+
+    /// <summary>Taps the shown button under the root that sends the parameter, once it is enabled.</summary>
+    static async Task Tap(Element root, string param)
+    {
+        static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
+        var control = await Until(() => root.GetVisualTreeDescendants().OfType<VisualElement>().FirstOrDefault(e => Shown(e) && e.IsEnabled
+            && Equals((e as Button)?.CommandParameter ?? (e as ButtonBase)?.CommandParameter, param)));
+        if (control is Button button)
+            button.SendClicked();
+        else
+            ((ButtonBase)control).Command.Execute(param);
+    }
+
+    /// <summary>The list's item view for the item, made from the list's own template.</summary>
+    static View ItemView(Element root, object item)
+    {
+        var view = (View)root.GetVisualTreeDescendants().OfType<ItemsView>().First().ItemTemplate.CreateContent();
+        view.BindingContext = item;
+        return view;
+    }
+
+    /// <summary>Long-presses the story's card: the tab's card menu shows.</summary>
+    static void OpenCardMenu(SelviMexManagerPage page, ObroLixCoverViewModel card)
+    {
+        var touch = ItemView(page, card).Behaviors.OfType<TouchBehavior>().Single();
+        touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+    }
+
+    /// <summary>Adds a story through the tab's add button and kind picker (the first kind, no cover, the title typed); its card.</summary>
+    static async Task<ObroLixCoverViewModel> AddStory(Shell shell, SelviMexManagerPage page, string title)
+    {
+        await Tap(page, "AddSelviMex");
+        var popup = await Popup<SelviMexKindSelectorPopup>(shell);
+        await Until(() => ((SelviMexKindSelectorPopupViewModel)popup.BindingContext).SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
+        await Tap(popup, "GoNext");
+        await Tap(popup, "GoNext");
+        popup.GetVisualTreeDescendants().OfType<Editor>().First().Text = title;
+        await Tap(popup, "GoNext");
+        return await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
+    }
+
+    /// <summary>The popup of the type once it shows.</summary>
+    static Task<T> Popup<T>(Shell shell) where T : Element
+        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
 
     [Fact]
     public async Task TheUsersStoriesShowInTheStoryTab_AndTappingACardOpensItsStory()
@@ -56,11 +106,12 @@ public class AppStoriesTests
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
         ObroLixCoverViewModel shown = null, linked = null;
         Page opened = null;
-        await WithStoryTab(user, async (shell, vm, card, book) =>
+        await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
             shown = card;
-            linked = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
-            card.Command.Execute(card.CommandParam);
+            linked = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
+            var tap = ItemView(page, card).GestureRecognizers.OfType<TapGestureRecognizer>().First(g => g.Command != null);
+            tap.Command.Execute(tap.CommandParameter);
             opened = await Until(() => shell.CurrentPage as SelviMexContentManager);
             await Until(() => ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity);
         });
@@ -76,20 +127,17 @@ public class AppStoriesTests
     [Fact]
     public async Task EditingAStoryFromItsCardMenu_ClosesTheMenuAndOpensTheStoryForEditing()
     {
-        bool menuOpened = false, menuOpenAfter = true;
+        bool menuOpenAfter = true;
         SelviMexContentViewModel opened = null;
-        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (shell, vm, card, book) =>
+        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, book) =>
         {
-            card.Command.Execute(card.LongPressCommandParam);
-            await Until(() => vm.IsSheetSelviMexMenuVisible ? "" : null);
-            menuOpened = true;
-            vm.NavigateCommandCommand.Execute("EditSelviMex");
+            OpenCardMenu(page, card);
+            await Tap(page, "EditSelviMex");
             opened = await Until(() => (shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel);
             await Until(() => opened.CurrentSelviMexDataEntity);
-            menuOpenAfter = vm.IsSheetSelviMexMenuVisible;
+            menuOpenAfter = ((SelviMexManagerViewModel)page.BindingContext).IsSheetSelviMexMenuVisible;
         });
 
-        Assert.True(menuOpened);
         Assert.False(menuOpenAfter);
         Assert.True(opened.IsEditorMode);
     }
@@ -100,23 +148,144 @@ public class AppStoriesTests
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var title = "added " + NewGuid();
         ObroLixCoverViewModel added = null;
-        await WithStoryTab(user, async (shell, vm, card, book) =>
-        {
-            // The tab's "AddSelviMex": the kind picker opens; the first kind is picked, titled and confirmed.
-            vm.NavigateCommandCommand.Execute("AddSelviMex");
-            var popup = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SelviMexKindSelectorPopup>().FirstOrDefault());
-            var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
-            await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
-            picker.TitleText = title;
-            for (int i = 0; i < 3; i++)
-                picker.NavigateCommand.Execute("GoNext");
-            added = await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
-        });
+        await WithStoryTab(user, async (host, shell, page, card, book) => added = await AddStory(shell, page, title));
 
         var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
         if (stored != null)
             await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
 
         Assert.Equal((stored?.RowKey, "SelviMex", "Story"), (added.Guid, added.SelviMexClass, added.SelviMexKind));
+    }
+
+    [Fact]
+    public async Task TheSharingChipPickedInACardsSettings_IsStoredAsTheStorysAccessLevel()
+    {
+        SelviMexDataEntity stored = null;
+        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, book) =>
+        {
+            OpenCardMenu(page, card);
+            await Tap(page, "EditSelviMexProperties");
+            var popup = await Popup<SelviMexSettingPopup>(shell);
+            popup.GetVisualTreeDescendants().OfType<SfChip>().First(c => c.Text == "공개").SendClicked();
+            for (int i = 0; i < 100 && stored?.AccessLevel != "PublicShareAuth"; i++, await Task.Delay(50))
+                stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book.RowKey);
+        });
+
+        Assert.Equal("PublicShareAuth", stored?.AccessLevel);
+    }
+
+    [Fact]
+    public async Task DeletingAStoryFromItsCardMenu_AfterTheConfirmation_RemovesItsRowAndItsCard()
+    {
+        HostDialog asked = null;
+        string book = null;
+        bool busyAfter = true;
+        await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, stored) =>
+        {
+            var vm = (SelviMexManagerViewModel)page.BindingContext;
+            book = stored.RowKey;
+            OpenCardMenu(page, card);
+            await Tap(page, "RemoveSelviMex");
+            asked = await host.Dialogs.Answer("예, 삭제합니다.");
+            await Until(() => vm.FilteredContentltems.Any(c => c.Guid == book) ? null : "");
+            busyAfter = vm.IsBusy;
+        });
+
+        Assert.Equal(("alert", "예, 삭제합니다."), (asked.Kind, asked.Buttons[0]));
+        Assert.Null(await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book));
+        Assert.False(busyAfter);
+    }
+
+    [Fact]
+    public async Task ADeleteTheAgentAnswersNothingTo_KeepsTheCardAndLetsTheTabReload()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var later = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "later story", BookKind = "Story" };
+        var endpoint = PELTAVIAAgentManager.AgentEndpoint;
+        bool kept = false;
+        try
+        {
+            await WithStoryTab(user, async (host, shell, page, card, book) =>
+            {
+                var vm = (SelviMexManagerViewModel)page.BindingContext;
+                PELTAVIAAgentManager.AgentEndpoint = endpoint + "gone/";
+                OpenCardMenu(page, card);
+                await Tap(page, "RemoveSelviMex");
+                await host.Dialogs.Answer("예, 삭제합니다.");
+                Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(later));
+                // The user leaves the tab and comes back: the tab loads its list again.
+                await Until(() =>
+                {
+                    ((IPageController)page).SendDisappearing();
+                    ((IPageController)page).SendAppearing();
+                    return vm.FilteredContentltems.FirstOrDefault(c => c.Guid == later.RowKey);
+                });
+                kept = vm.FilteredContentltems.Contains(card);
+            });
+        }
+        finally
+        {
+            PELTAVIAAgentManager.AgentEndpoint = endpoint;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(later);
+        }
+
+        Assert.True(kept);
+    }
+
+    [Fact]
+    public async Task AFriendAddedAsCollaboratorFromTheCardMenu_IsStoredAsTheStorysMember()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "a friend" };
+        var friendship = new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, friend.RowKey) { Status = "Accepted" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friend));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendship));
+        SelviMexUserDataEntity member = null;
+        await WithStoryTab(user, async (host, shell, page, card, book) =>
+        {
+            OpenCardMenu(page, card);
+            await Tap(page, "EditSelviMexCollabUser");
+            var collaborators = await Popup<SelviMexCollabUsersManager>(shell);
+            await Tap(collaborators, "AddMyFriends");
+            var picker = await Popup<RensaTixObjetFriendsManager>(shell);
+            var item = await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+            var touch = ItemView(picker, item).Behaviors.OfType<TouchBehavior>().Single();
+            touch.Command.Execute(touch.CommandParameter);
+            await Tap(picker, "Save");
+            await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+            member = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == book.RowKey && e.RowKey == friend.RowKey);
+            if (member != null)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(member);
+        });
+
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendship);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
+
+        Assert.Equal(("PELTAVIAPlatformUser", "SelviMexEdit"), (member?.UserKind, member?.RootAuthroity));
+    }
+
+    [Fact]
+    public async Task AStoryCopiedFromItsCardMenu_ForAUserJustSignedUp_IsCopiedByTheAgentAndShowsAsACard()
+    {
+        // A user just signed up: its row has not been read back, so it has no Timestamp.
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var title = "copied " + NewGuid();
+        ObroLixCoverViewModel added = null, copy = null;
+        await WithStoryTab(user, async (host, shell, page, card, book) =>
+        {
+            added = await AddStory(shell, page, title);
+            OpenCardMenu(page, added);
+            await Tap(page, "CopySelviMex");
+            var popup = await Popup<SelviMexCopyManagerPopup>(shell);
+            await Until(() => ((SelviMexCopyManagerViewModel)popup.BindingContext).SelectedCollabPELTAVIAUserltemsList.FirstOrDefault(u => u.Guid == user.RowKey));
+            await Tap(popup, "Save");
+            copy = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid != book.RowKey && c != added));
+        });
+
+        var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.RowKey == added.Guid || e.RowKey == copy.Guid).ToListAsync();
+        foreach (var story in stored)
+            await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(story);
+
+        Assert.Equal(user.RowKey, stored.Single(e => e.RowKey == copy.Guid).PartitionKey);
     }
 }
