@@ -88,24 +88,6 @@ public class AppFeedTests
         return rows;
     }
 
-    /// <summary>Once a shown, enabled button under the root sends the parameter, runs its command as a tap does.</summary>
-    internal static async Task Tap(IVisualTreeElement root, object param)
-    {
-        var button = await Until(() => root.GetVisualTreeDescendants().OfType<VisualElement>().Where(e => e.IsEnabled && Shows(e)).Select(e => e switch
-        {
-            Button b => Tuple.Create(b.Command, b.CommandParameter),
-            Syncfusion.Maui.Core.ButtonBase b => Tuple.Create(b.Command, b.CommandParameter),
-            _ => null,
-        }).FirstOrDefault(c => c != null && Equals(c.Item2, param)));
-        button.Item1.Execute(param);
-    }
-
-    static bool Shows(VisualElement e) => e.IsVisible && (e.Parent is not VisualElement parent || Shows(parent));
-
-    /// <summary>The popup of the type once the app shows it.</summary>
-    internal static Task<T> Shown<T>(Shell shell) where T : class
-        => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
-
     static Task Closed(Shell shell) => Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
 
     static DataItem NewPost(string text)
@@ -177,11 +159,11 @@ public class AppFeedTests
                 await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
                 var page = AppChattingTests.Shown(shell);
                 await Tap(page, "PostPublicSocialFeed");
-                await Tap(await Shown<SelviMexObjetSocialContentEditorPopup>(shell), "ExitPage");
+                await Tap(await Popup<SelviMexObjetSocialContentEditorPopup>(shell), "ExitPage");
                 await Closed(shell);
 
                 await Tap(page, "PostPublicSocialFeed");
-                var editor = await Shown<SelviMexObjetSocialContentEditorPopup>(shell);
+                var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
                 editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "my first post";
                 await Tap(editor, "Save");
 
@@ -232,16 +214,15 @@ public class AppFeedTests
                 card.BindingContext = shown;
 
                 await Tap(card, shown.InterestCommandParamData);
-                await Tap(await Shown<SelviMexReactionsManagerPopup>(shell), "LikeIt");
+                await Tap(await Popup<SelviMexReactionsManagerPopup>(shell), "LikeIt");
                 var reaction = Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey && e.ItemGuid == shown.Guid && e.Kind == "Reaction"));
                 Assert.Equal(("LikeIt", user.RowKey), (reaction.Data, reaction.OwnerGuid));
                 await Closed(shell);
 
                 await Tap(card, shown.CommentCommandParamData);
-                var comments = await Shown<SelviMexCommentManagerPopup>(shell);
+                var comments = await Popup<SelviMexCommentManagerPopup>(shell);
                 comments.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "nice one";
-                var send = comments.GetVisualTreeDescendants().OfType<VisualElement>().SelectMany(e => e.Behaviors).OfType<TouchBehavior>().Single(b => Equals(b.CommandParameter, "WriteComment"));
-                send.Command.Execute(send.CommandParameter);
+                await Tap(comments, "WriteComment");
                 var comment = Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey && e.ItemGuid == shown.Guid && e.Kind == "Comment"));
                 Assert.Equal("nice one", comment.Data);
                 await Tap(comments, "ExitPage");
@@ -250,7 +231,7 @@ public class AppFeedTests
                 // The post's menu: its report popup records the reason, then removes the post from the feed.
                 await Tap(card, shown.TimeLineMenuCommandParamData);
                 await Tap(AppChattingTests.Shown(shell), "ReportFeed");
-                var report = await Shown<ObroLixSocialPostReportPopup>(shell);
+                var report = await Popup<ObroLixSocialPostReportPopup>(shell);
                 await Tap(report, "Spam");
                 var logged = Assert.Single(await Rows<LogItemEntity>(e => e.UserGuid == user.RowKey && e.Action == "SocialReport"));
                 Assert.Contains(post.RowKey, logged.Content);

@@ -64,7 +64,7 @@ static class AppHost
     /// Taps, once it is shown and enabled, the control under the root that sends the parameter: a button (clicked, so
     /// its Clicked handlers run too), another view's command, or a gesture recognizer's or behaviour's command.
     /// </summary>
-    public static async Task Tap(Element root, string parameter)
+    public static async Task Tap(Element root, object parameter)
     {
         static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
         // Found by name: some controls shadow Command with their own property.
