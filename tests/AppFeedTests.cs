@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DravaRen.Data;
 using DravaRen.Helpers;
-using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui;
 using PELTAVIAAgent.PELTAVIAData;
 using RensaTix.Host.Platform;
