@@ -1,5 +1,7 @@
 using System.Collections.ObjectModel;
 using Microsoft.Maui.Dispatching;
+using Syncfusion.Maui.Core.Internals;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 using Syncfusion.Maui.Scheduler;
 using Xunit;
 
@@ -89,6 +91,22 @@ public class SchedulerTests
         var view = LayOutWeek(new ObservableCollection<SchedulerAppointment>(), SchedulerView.WorkWeek);
 
         Assert.Equal(Enumerable.Range(3, 5).Select(d => new DateTime(2025, 3, d)), view.VisibleDates);
+    }
+
+    // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
+    // keeping its length.
+    [Fact]
+    public void DragInTheWeekView_MovesTheAppointmentsTime()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
+
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, new Point(250, 480)));
+        ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(new Point(250, 480), GestureStatus.Started));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, new Point(450, 580)));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, new Point(450, 580)));
+
+        Assert.Equal((new DateTime(2025, 3, 6, 11, 15, 0), new DateTime(2025, 3, 6, 12, 30, 0)), (review.StartTime, review.EndTime));
     }
 
     // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged

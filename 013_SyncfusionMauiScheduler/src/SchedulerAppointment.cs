@@ -11,7 +11,7 @@ namespace Syncfusion.Maui.Scheduler
     {
         #region Fields
 
-        private object id;
+        private object id = Guid.NewGuid();
 
         private string subject = string.Empty;
 

@@ -359,7 +359,6 @@ namespace Syncfusion.Maui.Scheduler
         List<SchedulerAppointment> visibleAppointments;
         List<AppointmentViewInfo> appointmentViewsInfo = new List<AppointmentViewInfo>();
         bool isResizing;
-        bool isDraggingEnabled;
         double viewPortWidth;
 
         internal DayAppointmentsView(List<DateTime> visibleDates, List<SchedulerAppointment> visibleAppointments, ISchedulerViewInfo schedulerViewInfo, int timeSlotCount, Action<SemanticsNode> scrollTo, Action<SemanticsNode, bool> semanticsNodeClick, Func<double, double, List<SemanticsNode>> getDayViewSemanticsNodes)
@@ -392,7 +391,10 @@ namespace Syncfusion.Maui.Scheduler
 
         internal void EnableAppointmentDragging()
         {
-            this.isDraggingEnabled = this.SchedulerViewInfo.AllowAppointmentDrag;
+            if (this.SchedulerViewInfo.DragAndDropController != null)
+            {
+                this.SchedulerViewInfo.DragAndDropController.IsAppointmentDragging = true;
+            }
         }
 
         /// <summary>
@@ -404,11 +406,26 @@ namespace Syncfusion.Maui.Scheduler
             return slotHeight <= 0 ? null : yPosition % slotHeight;
         }
 
+        /// <summary>
+        /// Hands a press on an appointment, the moves after it and the release to the drag and drop controller,
+        /// which moves the appointment to the time under the release.
+        /// </summary>
         internal void OnTouch(Point point, Point currentPoint, GestureStatus status)
         {
-            if (status == GestureStatus.Completed || status == GestureStatus.Canceled)
+            var dragAndDropController = this.SchedulerViewInfo.DragAndDropController;
+            if (status == GestureStatus.Started)
             {
-                this.isDraggingEnabled = false;
+                var appointmentViewInfo = this.appointmentViewsInfo.FirstOrDefault(info => info.AppointmentViewRect.Contains(point));
+                dragAndDropController?.ProcessOnDragEnter(appointmentViewInfo!, point, this.Handler?.PlatformView, this.Width, this.Height);
+            }
+            else if (status == GestureStatus.Running)
+            {
+                dragAndDropController?.ProcessOnDragging(point, currentPoint);
+            }
+            else if (status == GestureStatus.Completed)
+            {
+                dragAndDropController?.ProcessOnDrop(point, currentPoint);
+                this.InvalidateDrawable();
             }
         }
 
