@@ -1,8 +1,9 @@
+using RensaTix.Host.Platform;
 using SkiaSharp;
 using Syncfusion.Maui.ImageEditor;
 
-// Part 007: an image editor without a screen. A 200x100 PNG is loaded, rotated, cropped and saved;
-// undo puts back the image from before the crop.
+// Part 007: an image editor without a screen. A 200x100 PNG is loaded, rotated, drawn on, cropped and saved
+// (the host grants the storage permission Save asks for); undo puts back the image from before the crop.
 static class ImageEditorExample
 {
     public static void Run()
@@ -30,6 +31,9 @@ static class ImageEditorExample
         editor.Rotate();
         Console.WriteLine($"Rotated: {Describe(editor.GetImageStream().Result)}");
 
+        editor.AddShape(AnnotationShape.Rectangle);
+        Console.WriteLine($"Rectangle drawn: {Describe(editor.GetImageStream().Result)}");
+
         editor.Crop(new Rect(0, 0, 50, 50));
         editor.SaveEdits();
         Console.WriteLine($"Cropped: {Describe(editor.GetImageStream().Result)}");
@@ -48,19 +52,20 @@ static class ImageEditorExample
     }
 
     /// <summary>
-    /// Saves through the editor's own save (the public Save first asks the device for storage
-    /// permission, which this machine has no way to grant) and reads back the file it wrote.
+    /// Saves through the editor's public Save (it first asks the platform for storage permission,
+    /// which the host grants) and reads back the file it wrote.
     /// </summary>
     static string Save(SfImageEditor editor, string folder, string name)
     {
-        string? location = null;
-        EventHandler<ImageSavedEventArgs> saved = (s, e) => location = e.Location;
+        HostPermissions.Install();
+        var location = new TaskCompletionSource<string>();
+        EventHandler<ImageSavedEventArgs> saved = (s, e) => location.TrySetResult(e.Location);
         editor.ImageSaved += saved;
-        var actions = (IToolbarActions)editor.Children.OfType<ImageEditLayout>().First();
-        actions.Save(ImageFileType.Png, folder, name, null).Wait();
+        editor.Save(ImageFileType.Png, folder, name);
+        location.Task.Wait(5000);
         editor.ImageSaved -= saved;
-        using var file = File.OpenRead(location!);
-        return $"{location} {Describe(file)}";
+        using var file = File.OpenRead(location.Task.Result);
+        return $"{location.Task.Result} {Describe(file)}";
     }
 
     sealed class InlineDispatcherProvider : IDispatcherProvider

@@ -1,3 +1,4 @@
+using RensaTix.Host.Platform;
 using SkiaSharp;
 using Syncfusion.Maui.ImageEditor;
 using Xunit;
@@ -61,10 +62,13 @@ public class ImageEditorTests
         editor.Crop(new Rect(50, 0, 50, 120));
         editor.SaveEdits();
 
-        string? location = null;
-        editor.ImageSaved += (s, e) => location = e.Location;
-        var actions = (IToolbarActions)editor.Children.OfType<ImageEditLayout>().Single();
-        actions.Save(ImageFileType.Png, folder, "edited", null).Wait();
+        // The host grants the storage permission Save asks for, as a platform does.
+        HostPermissions.Install();
+        var savedTo = new TaskCompletionSource<string>();
+        editor.ImageSaved += (s, e) => savedTo.TrySetResult(e.Location);
+        editor.Save(ImageFileType.Png, folder, "edited");
+        Assert.True(savedTo.Task.Wait(5000));
+        string location = savedTo.Task.Result;
 
         Assert.Equal(Path.Combine(folder, "edited.png"), location);
         using (var saved = SKBitmap.Decode(location))
@@ -80,5 +84,30 @@ public class ImageEditorTests
         Assert.Equal((200, 100), SizeOf(editor.GetImageStream().Result));
         Assert.False(editor.IsImageEdited);
         Directory.Delete(folder, true);
+    }
+    // A 240x160 image turned a quarter with a shape on it crops to the size asked, as it does with no shape.
+    [Fact]
+    public void RotatedAnnotatedImage_CropsToTheAskedSize()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcher());
+        string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
+        using (var bitmap = new SKBitmap(240, 160))
+        {
+            bitmap.Erase(SKColors.SteelBlue);
+            using var file = File.Create(source);
+            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+        }
+
+        var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
+        _ = new ContentView { Content = editor, Handler = new HostHandler() };
+        editor.Measure(400, 400);
+        editor.Arrange(new Rect(0, 0, 400, 400));
+        editor.AddShape(AnnotationShape.Rectangle);
+        editor.Rotate();
+        editor.Crop(new Rect(0, 0, 80, 120));
+        editor.SaveEdits();
+
+        Assert.Equal((80, 120), SizeOf(editor.GetImageStream().Result));
+        File.Delete(source);
     }
 }
