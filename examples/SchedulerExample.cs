@@ -1,10 +1,13 @@
 using System.Collections.ObjectModel;
 using Microsoft.Maui.Dispatching;
+using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Scheduler;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 
 // Part 013 (scheduler): a scheduler in week view with a few appointments, one recurring daily. The scheduler
 // expands the series for the visible week, and its day view lays the week's appointments out; the example
-// measures and arranges the scheduler headless and prints each appointment with its place in the day view.
+// measures and arranges the scheduler headless and prints each appointment with its place in the day view; a double
+// tap opens the editor on an appointment and a drag moves it.
 static class SchedulerExample
 {
     public static void Run()
@@ -46,6 +49,20 @@ static class SchedulerExample
             string kind = appointment.Type == SchedulerAppointmentType.Occurrence ? " (occurrence)" : string.Empty;
             Console.WriteLine($"  {appointment.ActualStartTime:ddd HH:mm}-{appointment.ActualEndTime:HH:mm}  {appointment.Subject + kind,-24} x {rect.X,5:0.#}  y {rect.Y,6:0.#}  w {rect.Width,5:0.#}  h {rect.Height,5:0.#}");
         }
+
+        // A double tap on the ticket review opens the editor on it; pressed, held and moved two days on and an
+        // hour later, it moves there.
+        var review = appointments[1];
+        var center = appointmentsView.AppointmentViewsInfo.Single(i => i.Appointment == review).AppointmentViewRect.Center;
+        double hour = appointmentsView.GetTimeIntervalHeight(appointmentsView.Height) * 60 / SchedulerViewHelper.GetTimeInterval(scheduler.DaysView);
+        var target = center.Offset(2 * appointmentsView.GetColumnWidth(appointmentsView.Width), hour);
+        scheduler.AppointmentEditorOpening += (s, e) => Console.WriteLine($"Double tap: the editor opens on {e.Appointment?.Subject}");
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(center, 2));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, center));
+        ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(center, GestureStatus.Started));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, target));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, target));
+        Console.WriteLine($"Dragged: {review.Subject} {review.StartTime:ddd HH:mm}-{review.EndTime:HH:mm}");
     }
 
     static T? Find<T>(IView view) where T : class, IView

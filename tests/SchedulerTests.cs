@@ -93,6 +93,34 @@ public class SchedulerTests
         Assert.Equal(Enumerable.Range(3, 5).Select(d => new DateTime(2025, 3, d)), view.VisibleDates);
     }
 
+    // A double tap on Tuesday's review (x 200-299, y 462.5-525 in the week's day view) opens the editor on it; one on
+    // an empty cell opens a new one at the cell's time, but not where AppointmentEditorMode allows editing only.
+    [Fact]
+    public void DoubleTap_OpensTheEditorOnTheAppointmentOrTheCell()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
+        Element view = dayView;
+        while (view is not SfScheduler)
+        {
+            view = view.Parent;
+        }
+
+        var scheduler = (SfScheduler)view;
+        var opened = new List<AppointmentEditorOpeningEventArgs>();
+        scheduler.AppointmentEditorOpening += (s, e) => opened.Add(e);
+
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(250, 480), 2));
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+        scheduler.AppointmentEditorMode = AppointmentEditorMode.Edit;
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+
+        Assert.Equal(2, opened.Count);
+        Assert.Same(review, opened[0].Appointment);
+        Assert.Null(opened[1].Appointment);
+        Assert.Equal(new DateTime(2025, 3, 6, 12, 0, 0), opened[1].DateTime);
+    }
+
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
     // keeping its length.
     [Fact]

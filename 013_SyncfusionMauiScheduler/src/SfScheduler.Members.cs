@@ -274,6 +274,14 @@ namespace Syncfusion.Maui.Scheduler
         void ISchedulerTouchGesture.OnDoubleTappedCallBack(SchedulerDoubleTappedEventArgs doubleTappedEventArgs)
         {
             ((IAppointmentViewInfo)this).TriggerDoubleTapCommand(doubleTappedEventArgs);
+            if (doubleTappedEventArgs.Element == SchedulerElement.Appointment && doubleTappedEventArgs.Appointments?.Count > 0)
+            {
+                this.AppointmentEditorController.EditAppointment(doubleTappedEventArgs.Appointments[0], doubleTappedEventArgs.Resource);
+            }
+            else if (doubleTappedEventArgs.Element == SchedulerElement.SchedulerCell && doubleTappedEventArgs.Date != null)
+            {
+                this.AppointmentEditorController.AddAppointment(doubleTappedEventArgs.Date.Value, false, doubleTappedEventArgs.Resource);
+            }
         }
 
         void ISchedulerTouchGesture.OnLongPressedCallBack(SchedulerLongPressedEventArgs longPressEventArgs)

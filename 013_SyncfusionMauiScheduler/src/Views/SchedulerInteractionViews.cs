@@ -1393,11 +1393,4 @@ namespace Syncfusion.Maui.Scheduler
             }
         }
     }
-
-    /// <summary>
-    /// The appointment editor of desktop layouts.
-    /// </summary>
-    internal class AppointmentEditorDesktop : ContentView
-    {
-    }
 }
