@@ -11,6 +11,15 @@ sealed class HostHandler : IViewHandler, IMauiContext, IServiceProvider, Microso
 
     public HostHandler() => this.animationManager = new Microsoft.Maui.Animations.AnimationManager(this);
 
+    /// <summary>Puts the editor in a host with this handler and lays it out 400x400, as a screen would.</summary>
+    public static ContentView Show(Syncfusion.Maui.ImageEditor.SfImageEditor editor)
+    {
+        var host = new ContentView { Content = editor, Handler = new HostHandler() };
+        editor.Measure(400, 400);
+        editor.Arrange(new Rect(0, 0, 400, 400));
+        return host;
+    }
+
     public bool HasContainer { get; set; }
     public object? ContainerView => null;
     public object? PlatformView => null;

@@ -23,9 +23,7 @@ static class ImageEditorExample
         }
 
         var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
-        _ = new ContentView { Content = editor, Handler = new HostHandler() };
-        editor.Measure(400, 400);
-        editor.Arrange(new Rect(0, 0, 400, 400));
+        HostHandler.Show(editor);
         Console.WriteLine($"Loaded {source}: {Describe(editor.GetImageStream().Result)}");
 
         editor.Rotate();

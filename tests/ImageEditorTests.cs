@@ -49,9 +49,7 @@ public class ImageEditorTests
         int loads = 0;
         editor.ImageLoaded += (s, e) => loads++;
         editor.Source = ImageSource.FromFile(source);
-        host = new ContentView { Content = editor, Handler = new HostHandler() };
-        editor.Measure(400, 400);
-        editor.Arrange(new Rect(0, 0, 400, 400));
+        host = HostHandler.Show(editor);
         Assert.Equal(1, loads);
 
         editor.Rotate();
@@ -99,9 +97,7 @@ public class ImageEditorTests
         }
 
         var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
-        _ = new ContentView { Content = editor, Handler = new HostHandler() };
-        editor.Measure(400, 400);
-        editor.Arrange(new Rect(0, 0, 400, 400));
+        HostHandler.Show(editor);
         editor.AddShape(AnnotationShape.Rectangle);
         editor.Rotate();
         editor.Crop(new Rect(0, 0, 80, 120));
