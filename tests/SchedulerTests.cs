@@ -137,9 +137,33 @@ public class SchedulerTests
         Assert.Equal((new DateTime(2025, 3, 6, 11, 15, 0), new DateTime(2025, 3, 6, 12, 30, 0)), (review.StartTime, review.EndTime));
     }
 
+    // The month and timeline pages get the visible appointments at the first layout, as the days views do: the month
+    // places Wednesday's review in its cells, the timeline week from Wednesday 09:15 (1200 a day, 50 an hour).
+    [Fact]
+    public void MonthAndTimelineViews_LayOutTheVisibleAppointments()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 15, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0) };
+
+        var month = Find<MonthAppointmentsView>(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.Month))!;
+        var timeline = Find<TimelineAppointmentView>(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.TimelineWeek))!;
+
+        Assert.True(month.CanSelectAppointment(review, out _));
+        Assert.True(timeline.CanSelectAppointment(review, out var rects));
+        Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
+    }
+
     // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
     // headless, and returns the day view's appointment layer of the visible week.
     static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView = SchedulerView.Week)
+    {
+        var dayView = Find<DayViewLayout>(LayOutPage(appointments, schedulerView))!;
+        ((IView)dayView).Measure(700, 1200);
+        ((IView)dayView).Arrange(new Rect(0, 0, 700, 1200));
+        return Find<DayAppointmentsView>(dayView)!;
+    }
+
+    // A scheduler in the view of 5 March 2025, 700x1400 with no time ruler, laid out headless: its current page.
+    static IView LayOutPage(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView)
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         var scheduler = new SfScheduler { View = schedulerView, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
@@ -147,10 +171,7 @@ public class SchedulerTests
         ((IView)scheduler).Measure(700, 1400);
         ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
         var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
-        var dayView = Find<DayViewLayout>(pages.Children[pages.CurrentChildIndex])!;
-        ((IView)dayView).Measure(700, 1200);
-        ((IView)dayView).Arrange(new Rect(0, 0, 700, 1200));
-        return Find<DayAppointmentsView>(dayView)!;
+        return pages.Children[pages.CurrentChildIndex];
     }
 
     static T? Find<T>(IView view) where T : class, IView

@@ -1258,6 +1258,7 @@ namespace Syncfusion.Maui.Scheduler
                 UpdateVisibleDates(displayDate);
                 UpdateVisibleDatesChange(schedulerView, previousVisibleDates);
                 this.AddScrollViewChildren();
+                this.UpdateVisibleAppointment(this.visibleAppointments);
                 ((IAppointmentViewInfo)this.schedulerInfo).StartBusyIndicator();
                 this.UpdateScrollPosition(displayDate);
             }
