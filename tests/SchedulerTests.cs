@@ -1,5 +1,7 @@
 using System.Collections.ObjectModel;
 using Microsoft.Maui.Dispatching;
+using Syncfusion.Maui.Core.Internals;
+using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 using Syncfusion.Maui.Scheduler;
 using Xunit;
 
@@ -91,9 +93,77 @@ public class SchedulerTests
         Assert.Equal(Enumerable.Range(3, 5).Select(d => new DateTime(2025, 3, d)), view.VisibleDates);
     }
 
+    // A double tap on Tuesday's review (x 200-299, y 462.5-525 in the week's day view) opens the editor on it; one on
+    // an empty cell opens a new one at the cell's time, but not where AppointmentEditorMode allows editing only.
+    [Fact]
+    public void DoubleTap_OpensTheEditorOnTheAppointmentOrTheCell()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
+        Element view = dayView;
+        while (view is not SfScheduler)
+        {
+            view = view.Parent;
+        }
+
+        var scheduler = (SfScheduler)view;
+        var opened = new List<AppointmentEditorOpeningEventArgs>();
+        scheduler.AppointmentEditorOpening += (s, e) => opened.Add(e);
+
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(250, 480), 2));
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+        scheduler.AppointmentEditorMode = AppointmentEditorMode.Edit;
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+
+        Assert.Equal(2, opened.Count);
+        Assert.Same(review, opened[0].Appointment);
+        Assert.Null(opened[1].Appointment);
+        Assert.Equal(new DateTime(2025, 3, 6, 12, 0, 0), opened[1].DateTime);
+    }
+
+    // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
+    // keeping its length.
+    [Fact]
+    public void DragInTheWeekView_MovesTheAppointmentsTime()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
+
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, new Point(250, 480)));
+        ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(new Point(250, 480), GestureStatus.Started));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, new Point(450, 580)));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, new Point(450, 580)));
+
+        Assert.Equal((new DateTime(2025, 3, 6, 11, 15, 0), new DateTime(2025, 3, 6, 12, 30, 0)), (review.StartTime, review.EndTime));
+    }
+
+    // The month and timeline pages get the visible appointments at the first layout, as the days views do: the month
+    // places Wednesday's review in its cells, the timeline week from Wednesday 09:15 (1200 a day, 50 an hour).
+    [Fact]
+    public void MonthAndTimelineViews_LayOutTheVisibleAppointments()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 15, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0) };
+
+        var month = Find<MonthAppointmentsView>(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.Month))!;
+        var timeline = Find<TimelineAppointmentView>(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.TimelineWeek))!;
+
+        Assert.True(month.CanSelectAppointment(review, out _));
+        Assert.True(timeline.CanSelectAppointment(review, out var rects));
+        Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
+    }
+
     // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
     // headless, and returns the day view's appointment layer of the visible week.
     static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView = SchedulerView.Week)
+    {
+        var dayView = Find<DayViewLayout>(LayOutPage(appointments, schedulerView))!;
+        ((IView)dayView).Measure(700, 1200);
+        ((IView)dayView).Arrange(new Rect(0, 0, 700, 1200));
+        return Find<DayAppointmentsView>(dayView)!;
+    }
+
+    // A scheduler in the view of 5 March 2025, 700x1400 with no time ruler, laid out headless: its current page.
+    static IView LayOutPage(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView)
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         var scheduler = new SfScheduler { View = schedulerView, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
@@ -101,10 +171,7 @@ public class SchedulerTests
         ((IView)scheduler).Measure(700, 1400);
         ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
         var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
-        var dayView = Find<DayViewLayout>(pages.Children[pages.CurrentChildIndex])!;
-        ((IView)dayView).Measure(700, 1200);
-        ((IView)dayView).Arrange(new Rect(0, 0, 700, 1200));
-        return Find<DayAppointmentsView>(dayView)!;
+        return pages.Children[pages.CurrentChildIndex];
     }
 
     static T? Find<T>(IView view) where T : class, IView
