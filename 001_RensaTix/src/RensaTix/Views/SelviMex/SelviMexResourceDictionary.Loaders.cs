@@ -10,6 +10,20 @@ public partial class SelviMexResourceDictionary
     private sealed partial class asg { internal object[] parentValues = []; }
     private sealed partial class BookContentItemTemplate { internal ResourceDictionary root; }
     private sealed partial class ask { internal sealed partial class asl { internal ResourceDictionary root; } }
+
+    /// <summary>The file block: its files (FileInfoItems), one row each through the file row loader.</summary>
+    private sealed partial class ask
+    {
+        internal ResourceDictionary root;
+
+        internal object LoadDataTemplate()
+        {
+            var files = new VerticalStackLayout { Spacing = 4 };
+            BindableLayout.SetItemTemplate(files, new DataTemplate(() => new asl { root = root }.LoadDataTemplate()));
+            files.SetBinding(BindableLayout.ItemsSourceProperty, "FileInfoItems");
+            return files;
+        }
+    }
     private sealed partial class asu { internal ResourceDictionary root; }
     private sealed partial class asx { internal ResourceDictionary root; }
     private sealed partial class asz { internal ResourceDictionary root; }

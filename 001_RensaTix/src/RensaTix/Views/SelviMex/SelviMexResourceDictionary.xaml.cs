@@ -30,6 +30,7 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
             CollectionDataTemplate = collectionTemplate,
             CollectionFullModeDataTemplate = collectionTemplate,
             CollectionTitleDataTemplate = collectionTemplate,
+            FileContainerDataTemplate = new DataTemplate(() => new ask { root = this }.LoadDataTemplate()),
             ImageListBlockDataTemplate = imageListTemplate,
             ImageListBlockSlideDataTemplate = imageListTemplate,
             ImageListBlockFullListDataTemplate = imageListTemplate,
