@@ -4,6 +4,7 @@ using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.Common;
 using RensaTix.Views.SelviMex;
+using RensaTix.Views.SelviMexEditor;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -66,16 +67,19 @@ public class AppTemplatesTests
     }
 
     [Fact]
-    public async Task AStorysTextImageListAndPdfBlocks_AddedOnTheStoryPage_ShowThroughTheSelectorsTemplatesWhenReopened()
+    public async Task AStorysTextImageListPdfAndFileBlocks_AddedOnTheStoryPage_ShowThroughTheSelectorsTemplatesWhenReopened()
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var title = "blocks " + NewGuid();
         var signedIn = GlobalParameters.Instance.UserEntity;
         var shown = new Dictionary<string, (DataTemplate Template, View View)>();
         SelviMexItemDataTemplateSelector selector = null;
+        var file = Path.Combine(Path.GetTempPath(), "story-file-" + NewGuid() + ".txt");
+        File.WriteAllText(file, "a story's file");
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-templates-" + Guid.NewGuid().ToString("N")));
         try
         {
-            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-templates-" + Guid.NewGuid().ToString("N"))), async shell =>
+            Run(host, async shell =>
             {
                 // A story added through the story tab's kind picker (the first kind), as the user adds one.
                 var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
@@ -90,12 +94,21 @@ public class AppTemplatesTests
                 var (_, story) = await OpenStory(shell, tab, title);
                 foreach (var add in new[] { "AddPDFMDXItem", "AddImageMDXItem", "AddTextMDXItem" })
                     await story.ExecuteCommandBCommand.ExecuteAsync(add);
+                // A file block, its file picked and saved in the block's editor (the new block is the selected one).
+                await story.ExecuteCommandBCommand.ExecuteAsync("AddFilesMDXItem");
+                var editing = story.ExecuteCommandBCommand.ExecuteAsync("EditTitleContent");
+                var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SELVIMEXFileContainerBlockEditorView>().FirstOrDefault());
+                Taps.Tap(editor, "AddFile");
+                await host.Dialogs.Answer(file);
+                await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).FileInfoList.FirstOrDefault());
+                Taps.Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+                await editing;
                 await shell.GoToAsync("//MainTab/SelviMex");
 
                 var (page, reopened) = await OpenStory(shell, tab, title);
                 var list = page.FindByName<CollectionView>("collectionView");
                 selector = (SelviMexItemDataTemplateSelector)list.ItemTemplate;
-                foreach (var kind in new[] { "Text", "ImageList", "PDFDocument" })
+                foreach (var kind in new[] { "Text", "ImageList", "PDFDocument", "FileContainer" })
                 {
                     var item = await Until(() => reopened.SelviMexContentItems.FirstOrDefault(i => i.Kind == kind));
                     var template = selector.SelectTemplate(item, list);
@@ -107,11 +120,13 @@ public class AppTemplatesTests
                     shown[kind] = (template, view);
                 }
                 await Until(() => Texts(shown["Text"].View).Contains("새로운 문장을 입력하세요") ? "" : null);
+                await Until(() => Texts(shown["FileContainer"].View).Contains(Path.GetFileName(file)) ? "" : null);
             });
         }
         finally
         {
             GlobalParameters.Instance.UserEntity = signedIn;
+            File.Delete(file);
             var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
             if (stored != null)
                 await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
@@ -123,5 +138,8 @@ public class AppTemplatesTests
         Assert.Contains("여기를 클릭해서 사진(들)을 추가하세요", Texts(shown["ImageList"].View));
         Assert.Same(selector.CommonBlockDataTemplate, shown["PDFDocument"].Template);
         Assert.Contains(shown["PDFDocument"].View.GetVisualTreeDescendants().OfType<Image>(), i => (i.Source as FileImageSource)?.File == "pdf_w_64.png");
+        Assert.Same(selector.FileContainerDataTemplate, shown["FileContainer"].Template);
+        Assert.IsType<VerticalStackLayout>(shown["FileContainer"].View);
+        Assert.Contains(Path.GetFileName(file), Texts(shown["FileContainer"].View));
     }
 }

@@ -698,6 +698,7 @@ namespace RensaTix.Views.SelviMex
 
 
         }
-        public ObservableCollection<FileInfo> FileInfoItems { get; set; }
+        public ObservableCollection<FileInfo> FileInfoItems { get => _fileInfoItems; set => SetProperty(ref _fileInfoItems, value); }
+        ObservableCollection<FileInfo> _fileInfoItems;
     }
 }

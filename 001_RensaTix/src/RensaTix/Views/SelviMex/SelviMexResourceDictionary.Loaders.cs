@@ -1,3 +1,5 @@
+using CommunityToolkit.Maui.Behaviors;
+
 namespace RensaTix.Views.SelviMex;
 
 /// <summary>
@@ -11,7 +13,10 @@ public partial class SelviMexResourceDictionary
     private sealed partial class BookContentItemTemplate { internal ResourceDictionary root; }
     private sealed partial class ask { internal sealed partial class asl { internal ResourceDictionary root; } }
 
-    /// <summary>The file block: its files (FileInfoItems), one row each through the file row loader.</summary>
+    /// <summary>
+    /// The file block: its files (FileInfoItems), one row each through the file row loader; Loaded runs the
+    /// block's LoadedCommand, which reads the files from the block's data.
+    /// </summary>
     private sealed partial class ask
     {
         internal ResourceDictionary root;
@@ -21,6 +26,10 @@ public partial class SelviMexResourceDictionary
             var files = new VerticalStackLayout { Spacing = 4 };
             BindableLayout.SetItemTemplate(files, new DataTemplate(() => new asl { root = root }.LoadDataTemplate()));
             files.SetBinding(BindableLayout.ItemsSourceProperty, "FileInfoItems");
+            var loadedBehavior = new EventToCommandBehavior { EventName = "Loaded" };
+            loadedBehavior.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: files));
+            loadedBehavior.SetBinding(EventToCommandBehavior.CommandProperty, new Binding("LoadedCommand", BindingMode.OneTime));
+            files.Behaviors.Add(loadedBehavior);
             return files;
         }
     }
