@@ -99,10 +99,10 @@ public class AppTemplatesTests
                 await story.ExecuteCommandBCommand.ExecuteAsync("AddFilesMDXItem");
                 var editing = story.ExecuteCommandBCommand.ExecuteAsync("EditTitleContent");
                 var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SELVIMEXFileContainerBlockEditorView>().FirstOrDefault());
-                Taps.Tap(editor, "AddFile");
+                await Tap(editor, "AddFile");
                 await host.Dialogs.Answer(file);
                 await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).FileInfoList.FirstOrDefault());
-                Taps.Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+                await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
                 await editing;
                 await shell.GoToAsync("//MainTab/SelviMex");
 
