@@ -151,6 +151,8 @@ public class AppChattingTests
                 Tap(page, menu);
                 Assert.Equal("pick", (await host.Dialogs.Answer(pick)).Kind);
                 await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == kind));
+                // The reader's first load of the room keeps its reload guard through a 1.5 s scroll pause.
+                await Task.Delay(2000);
             }
             senderChat.Dispose();
         });

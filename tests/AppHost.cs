@@ -26,7 +26,7 @@ static class AppHost
 
     /// <summary>
     /// Starts the app in the host's folder and runs the script on its UI thread; ends when the script does, then
-    /// lets go of the shell's message handlers (a later start's messages are its own).
+    /// lets go of the message handlers of its shell and pages (a later start's messages are its own).
     /// </summary>
     public static void Run(HostPlatform host, Func<Shell, Task> script)
     {
@@ -42,7 +42,14 @@ static class AppHost
         var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
         ui.Start();
         ui.Join();
-        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
+        if (host.Window?.Page is Shell shell)
+            foreach (var page in shell.Navigation.ModalStack.Prepend(shell))
+                foreach (var element in page.GetVisualTreeDescendants().OfType<Element>())
+                {
+                    WeakReferenceMessenger.Default.UnregisterAll(element);
+                    if (element.BindingContext != null)
+                        WeakReferenceMessenger.Default.UnregisterAll(element.BindingContext);
+                }
         if (failure != null)
             throw failure;
     }

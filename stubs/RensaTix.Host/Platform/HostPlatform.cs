@@ -18,6 +18,9 @@ public sealed class HostPlatform : IPlatformApplication
     public HostDialogs Dialogs { get; } = new();
     public string Folder { get; }
 
+    /// <summary>The device log's listener: one for the process, however many hosts install their services.</summary>
+    static readonly TraceListener DeviceLog = new TextWriterTraceListener(Console.Error) { TraceOutputOptions = TraceOptions.None };
+
     public HostPlatform(string folder)
     {
         Folder = Directory.CreateDirectory(folder).FullName;
@@ -30,7 +33,8 @@ public sealed class HostPlatform : IPlatformApplication
     public void InstallServices()
     {
         // The app's trace output goes where a phone's device log would: here, standard error.
-        Trace.Listeners.Add(new TextWriterTraceListener(Console.Error) { TraceOutputOptions = TraceOptions.None });
+        if (!Trace.Listeners.Contains(DeviceLog))
+            Trace.Listeners.Add(DeviceLog);
         Trace.AutoFlush = true;
         DispatcherProvider.SetCurrent(Dispatcher);
         SetHook(typeof(MainThread), "SetCustomImplementation",
