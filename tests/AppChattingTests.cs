@@ -53,21 +53,6 @@ public class AppChattingTests
 
     internal static Task Location(Shell shell, string route) => Until(() => shell.CurrentState?.Location.OriginalString == route ? "" : null);
 
-    /// <summary>Taps the shown button in the tree that sends the command parameter.</summary>
-    internal static void Tap(IVisualTreeElement root, string param)
-    {
-        var (command, parameter) = root.GetVisualTreeDescendants().OfType<VisualElement>().Where(Shows).Select(e => e switch
-        {
-            Button b => (b.Command, b.CommandParameter),
-            ImageButton i => (i.Command, i.CommandParameter),
-            Syncfusion.Maui.Buttons.SfButton f => (f.Command, f.CommandParameter),
-            _ => (null, null),
-        }).First(c => Equals(c.Item2, param));
-        command.Execute(parameter);
-    }
-
-    static bool Shows(VisualElement e) => e.IsVisible && (e.Parent is not VisualElement parent || Shows(parent));
-
     /// <summary>A host whose saved sign-in is the user's: the start signs in silently.</summary>
     internal static HostPlatform SignedIn(string name, PELTAVIAPlatformUserSignInItemEntity user)
     {
@@ -147,8 +132,8 @@ public class AppChattingTests
             await Task.Delay(2000);
             foreach (var (menu, pick, kind) in new[] { ("SendImages", image, "Images"), ("SendFiles", file, "File") })
             {
-                Tap(page, "SendMoreMenu");
-                Tap(page, menu);
+                await Tap(page, "SendMoreMenu");
+                await Tap(page, menu);
                 Assert.Equal("pick", (await host.Dialogs.Answer(pick)).Kind);
                 await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == kind));
                 // The reader's first load of the room keeps its reload guard through a 1.5 s scroll pause.
@@ -167,7 +152,7 @@ public class AppChattingTests
             await ChatTab(shell, room);
             var panel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(room.Objet));
 
-            Tap(panel, "OpenChatContainer");
+            await Tap(panel, "OpenChatContainer");
 
             await Location(shell, "//Chat." + room.Objet.RowKey);
             var chat = Assert.IsType<RensaTixChatViewModel>(Shown(shell).BindingContext);
@@ -183,7 +168,7 @@ public class AppChattingTests
         {
             var page = await EnterFromChatTab(shell, room);
 
-            Tap(page, "ExitPage");
+            await Tap(page, "ExitPage");
 
             await Location(shell, "//MainTab/ChattingManager");
         });
@@ -199,7 +184,7 @@ public class AppChattingTests
         var press = row.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
         press.LongPressCommand.Execute(press.LongPressCommandParameter);
 
-        Tap(tab, "ExitChattingRoom");
+        await Tap(tab, "ExitChattingRoom");
         Assert.Equal("채팅방 나가기", (await host.Dialogs.Answer("예")).Title);
         await Until(() => ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
     });
@@ -241,18 +226,18 @@ public class AppChattingTests
             var chat = (RensaTixChatViewModel)page.BindingContext;
             await Task.Delay(2000);
             chat.ChatMessageText = "into the story";
-            Tap(page, "SendMessage");
+            await Tap(page, "SendMessage");
             var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story"));
 
             // The bubble's tap and long press (its touch behaviour's commands), then the menu's "write".
             bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
             bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
-            Tap(page, "WriteToSelviMex");
+            await Tap(page, "WriteToSelviMex");
             var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
             var books = (WriteToSelviMexManagerViewModel)writer.BindingContext;
             var cover = await Until(() => books.Contentltems.FirstOrDefault(e => e.Guid == book.RowKey));
             cover.Command.Execute(cover.CommandParam);
-            Tap(writer, "WriteToSelviMex");
+            await Tap(writer, "WriteToSelviMex");
 
             await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.Text") as string == "into the story"));
         });
