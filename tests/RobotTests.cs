@@ -10,6 +10,7 @@ using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.Common;
 using RensaTix.Views.PELTAVIARobot;
+using RensaTix.Views.PELTAVIATalk;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using CommunityToolkit.Maui.Extensions;
@@ -166,17 +167,44 @@ public class RobotTests
         Assert.True(speaking);
     }
 
-    /// <summary>The robot tab's chat button opens the assistant's chat page (route RensaTix).</summary>
+    /// <summary>
+    /// A user signed in (the saved sign-in) taps the robot tab's chat button: the assistant's chat page (route
+    /// RensaTix) opens, and a question typed in its editor and sent with its send button gets the backend's answer
+    /// row in the page's list.
+    /// </summary>
     [Fact]
-    public void TheRobotTabsChatButton_OpensTheAssistantsChat()
+    public async Task TheRobotTabsChatButton_OpensTheAssistantsChat_WhichAnswersATypedQuestion()
     {
-        string location = null;
-        RunSignedIn(NewUser(), async shell =>
+        var user = NewUser();
+        user.ObroLixCode = "ROBOT-" + user.RowKey;
+        Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        string location = null, answer = null;
+        try
         {
-            Taps.Tap(shell.CurrentPage, "SelectObroLixChatPanel");
-            await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
-            location = shell.CurrentState.Location.OriginalString;
-        });
-        Assert.Equal("//RensaTix", location);
+            Run(AppChattingTests.SignedIn("robotchat", user), async shell =>
+            {
+                var tab = await Until(() => shell.CurrentPage as RensaTixRobotManager);
+                // The tab has loaded the user's own assistant (its objet) after the sign-in.
+                await Until(() => GlobalParameters.Instance.ObroLixEntity?.PartitionKey == user.RowKey ? "" : null);
+                Taps.Tap(tab, "SelectObroLixChatPanel");
+                var page = await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
+                location = shell.CurrentState.Location.OriginalString;
+                // The page's first load of the assistant's chat room (it makes the room, then loads it).
+                while (await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == user.RowKey) == null)
+                    await Task.Delay(50);
+                await Task.Delay(2000);
+                ((Editor)page.FindByName("editMessage")).Text = "how are you";
+                Taps.Tap(page, "SendMessage");
+                var list = (CollectionView)page.FindByName("obrolixChatPanel");
+                answer = await Until(() => list.ItemsSource.OfType<PELTAVIATalkViewItemViewModel>().FirstOrDefault(i => i.Data.GetString("DIR") == "OToU")?.ChatMessageText);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        }
+        Assert.Equal(("//RensaTix", "\"how are you\": 3 words, 11 characters."), (location, answer));
     }
 }

@@ -294,10 +294,10 @@ namespace RensaTix.ViewModel
                                         string? commandoption = DravaRen.Data.DataItemHelper.GetString(data, "CommandOption");
                                         string? To = DravaRen.Data.DataItemHelper.GetString(data, "To");
                                         string? From = DravaRen.Data.DataItemHelper.GetString(data, "From");
-                                        // Events are ignored unless the chat manager page is the
-                                        // current Shell page. That keeps background instances from
-                                        // reloading or playing sounds.
-                                        if(Shell.Current.CurrentPage is ObroLixChatManagerPage!=true)
+                                        // Events are ignored unless a chat page (the chat manager
+                                        // page or the RensaTix page) is the current Shell page. That
+                                        // keeps background instances from reloading or playing sounds.
+                                        if((Shell.Current.CurrentPage is ObroLixChatManagerPage || Shell.Current.CurrentPage is RensaTixObjetMainPage)!=true)
                                         {
                                             return;
                                         }
