@@ -207,4 +207,28 @@ public class RobotTests
         }
         Assert.Equal(("//RensaTix", "\"how are you\": 3 words, 11 characters."), (location, answer));
     }
+
+    /// <summary>A member long-presses a room's row in the robot tab and leaves it from the room menu, confirming.</summary>
+    [Fact]
+    public async Task ARoomsLongPressInTheRobotTab_OpensItsMenu_WhoseLeaveRemovesTheMembership()
+    {
+        await using var room = await AppChattingTests.NewRoom();
+        var host = AppChattingTests.SignedIn("robot-leave", room.Member);
+        Run(host, async shell =>
+        {
+            var tab = await Until(() => shell.CurrentPage as RensaTixRobotManager);
+            var vm = (RensaTixRobotManagerViewModel)tab.BindingContext;
+            var rows = tab.GetVisualTreeDescendants().OfType<CollectionView>().Single(c => c.ItemsSource == vm.ChattingItemViewModelList);
+            var row = (View)rows.ItemTemplate.CreateContent();
+            row.BindingContext = await Until(() => vm.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
+            var press = row.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
+            press.LongPressCommand.Execute(press.LongPressCommandParameter);
+
+            await Tap(tab, "ExitChattingRoom");
+            await host.Dialogs.Answer("예");
+            await Until(() => vm.ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
+        });
+        var left = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
+        Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
+    }
 }

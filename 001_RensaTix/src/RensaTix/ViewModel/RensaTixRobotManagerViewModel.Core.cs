@@ -40,9 +40,18 @@ namespace RensaTix.ViewModel
         /// <summary>The page's buttons and taps (OnNavigateCommand's cases).</summary>
         public ICommand NavigateCommand { get; }
 
+        /// <summary>A room row's long press: the row is selected and the room menu shows.</summary>
+        public ICommand ChattingItemMenuCommand { get; }
+
         public RensaTixRobotManagerViewModel()
         {
             NavigateCommand = new Command<string>(OnNavigateCommand);
+            ChattingItemMenuCommand = new Command<string>(rowKey =>
+            {
+                foreach (var item in ChattingItemViewModelList)
+                    item.IsSelected = item.CommandParam == rowKey;
+                IsChattingRoomItemMenuVisible = ChattingItemViewModelList.Any(e => e.IsSelected);
+            });
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
             {
                 if (m.Command is "LoginComplete" or "SilentLoginComplete")
