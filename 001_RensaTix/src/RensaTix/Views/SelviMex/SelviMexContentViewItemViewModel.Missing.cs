@@ -119,15 +119,69 @@ namespace RensaTix.Views.SelviMex
             set => SetProperty(ref _interestUsersCount, value);
         }
 
-        public CommandParamData MenuCommandParamData { get; set; }
-        public CommandParamData ViewTitleCommandParamData { get; set; }
-        public CommandParamData TimeLineMenuCommandParamData { get; set; }
-        public CommandParamData TimeLineBandMenuCommandParamData { get; set; }
-        public CommandParamData SpeechMenuCommandParamData { get; set; }
-        public CommandParamData ShareCommandParamData { get; set; }
-        public CommandParamData InterestCommandParamData { get; set; }
-        public CommandParamData InterestResultCommandParamData { get; set; }
-        public CommandParamData CommentCommandParamData { get; set; }
+        private CommandParamData _menuCommandParamData;
+        public CommandParamData MenuCommandParamData
+        {
+            get => _menuCommandParamData;
+            set => SetProperty(ref _menuCommandParamData, value);
+        }
+
+        private CommandParamData _viewTitleCommandParamData;
+        public CommandParamData ViewTitleCommandParamData
+        {
+            get => _viewTitleCommandParamData;
+            set => SetProperty(ref _viewTitleCommandParamData, value);
+        }
+
+        private CommandParamData _timeLineMenuCommandParamData;
+        public CommandParamData TimeLineMenuCommandParamData
+        {
+            get => _timeLineMenuCommandParamData;
+            set => SetProperty(ref _timeLineMenuCommandParamData, value);
+        }
+
+        private CommandParamData _timeLineBandMenuCommandParamData;
+        public CommandParamData TimeLineBandMenuCommandParamData
+        {
+            get => _timeLineBandMenuCommandParamData;
+            set => SetProperty(ref _timeLineBandMenuCommandParamData, value);
+        }
+
+        private CommandParamData _speechMenuCommandParamData;
+        public CommandParamData SpeechMenuCommandParamData
+        {
+            get => _speechMenuCommandParamData;
+            set => SetProperty(ref _speechMenuCommandParamData, value);
+        }
+
+        private CommandParamData _shareCommandParamData;
+        public CommandParamData ShareCommandParamData
+        {
+            get => _shareCommandParamData;
+            set => SetProperty(ref _shareCommandParamData, value);
+        }
+
+        private CommandParamData _interestCommandParamData;
+        public CommandParamData InterestCommandParamData
+        {
+            get => _interestCommandParamData;
+            set => SetProperty(ref _interestCommandParamData, value);
+        }
+
+        private CommandParamData _interestResultCommandParamData;
+        public CommandParamData InterestResultCommandParamData
+        {
+            get => _interestResultCommandParamData;
+            set => SetProperty(ref _interestResultCommandParamData, value);
+        }
+
+        private CommandParamData _commentCommandParamData;
+        public CommandParamData CommentCommandParamData
+        {
+            get => _commentCommandParamData;
+            set => SetProperty(ref _commentCommandParamData, value);
+        }
+
 
         private async Task LoadVideoData(DataItem data, string editingmode, string blobcontainer, string option = null)
         {
