@@ -8,8 +8,8 @@ namespace RensaTix.ViewModel;
 
 /// <summary>
 /// The shell's My page (route MyData): the signed-in user's name and ID as the app holds its sign-in
-/// record (GlobalParameters.Instance.UserEntity), the user-info editor that saves it, and sign-out (the
-/// shell's LogOutRequest).
+/// record (GlobalParameters.Instance.UserEntity), the user-info editor that saves it, sign-out (the
+/// shell's LogOutRequest) and the way back to the main tabs.
 /// </summary>
 public partial class MyPageViewModel : ObservableObject
 {
@@ -36,6 +36,9 @@ public partial class MyPageViewModel : ObservableObject
                     break;
                 case "LogOut":
                     WeakReferenceMessenger.Default.Send(new MessageData() { Command = "LogOutRequest" }, "ShellEvent");
+                    break;
+                case "ExitPage":
+                    await Shell.Current.GoToAsync("//MainTab", true);
                     break;
             }
         });
