@@ -144,6 +144,7 @@ public partial class RensaTixSignUpManagerViewModel : ObservableObject
                 ObroLixCode = code,
                 AuthMode = "USERID",
                 FirstRegisteredDate = DateTimeOffset.UtcNow,
+                LastAccessDate = DateTimeOffset.UtcNow,
             };
             Send("Save", entity);
         }
