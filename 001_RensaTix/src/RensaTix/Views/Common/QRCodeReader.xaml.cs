@@ -103,8 +103,7 @@ public partial class QRCodeReader : ContentPage
           cameraView.BarcodeDetected -= CameraView_BarcodeDetected1;
           WeakReferenceMessenger.Default.Unregister<MessageData, string>(this, "GlobalMessage");
           WeakReferenceMessenger.Default.Unregister<MessageData, string>(this, "GlobalMessage");
-          // ExitPage never completes _resultTcs, so a caller awaiting ResultTask keeps waiting
-          // after the page closes.
+          _resultTcs.TrySetResult(null);
           await Shell.Current.Navigation.PopModalAsync();
           break;
 
