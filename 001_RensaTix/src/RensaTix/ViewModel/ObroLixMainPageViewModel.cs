@@ -244,7 +244,7 @@ namespace RensaTix.ViewModel
 
 				case "ShowObroLixCode":
 				{
-					IsObroLixMenuVisible = false;
+					IsObroLixMenuVisible = IsObroLixCodeMenuVisible = false;
 					var selected = MyObjetItems.Where(s => s.IsSelected).FirstOrDefault();
 					if (selected != null)
 					{
