@@ -129,6 +129,14 @@ namespace RensaTix.ViewModel
                             {
                                 item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Accepted";
                                 var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
+                                // The requester's row (the pair's other half) is accepted too, as the objet tab's acceptance does.
+                                var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
+                                var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
+                                if (opposite != null)
+                                {
+                                    opposite.Status = "Accepted";
+                                    result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(opposite);
+                                }
                                 if (result)
                                 {
                                     // The status was set to "Accepted" just above, so only that
