@@ -134,6 +134,23 @@ public class AppMyPageTests
         });
     });
 
+    /// <summary>The My page opened from the robot tab's profile goes back to the main tabs by its back button.</summary>
+    [Fact]
+    public Task TheMyPageOpenedFromTheRobotTab_GoesBackToTheTabs() => WithSavedSignIn(async (folder, user) =>
+    {
+        string back = null;
+        Run(new HostPlatform(folder), async shell =>
+        {
+            await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey ? shell.CurrentPage as RensaTixRobotManager : null);
+            await Tap(shell.CurrentPage, "GoUserInfo");
+            await Tap(await Until(() => shell.CurrentPage as MyPage), "ExitPage");
+            await Until(() => shell.CurrentPage as RensaTixRobotManager);
+            back = shell.CurrentState.Location.OriginalString;
+        });
+
+        Assert.Equal("//MainTab/RensaTixRobotManager", back);
+    });
+
     static async Task UntilTrue(Func<Task<bool>> done)
     {
         for (var i = 0; i < 200; i++, await Task.Delay(50))
