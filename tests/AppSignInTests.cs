@@ -35,7 +35,7 @@ public class AppSignInTests
             if (m.Command == "LoginComplete")
                 Interlocked.Increment(ref loggedIn);
         });
-        string firstLocation = null;
+        string firstLocation = null, cardDate = null;
         var secondLocations = new List<string>();
         string[] startLocations = null;
         try
@@ -70,12 +70,16 @@ public class AppSignInTests
 
                 await Until(() => loggedIn > before ? "" : null);
                 firstLocation = shell.CurrentState.Location.OriginalString;
+                // The robot tab's card: the new user's last access, the sign-up just now.
+                var robot = (RensaTixRobotManagerViewModel)shell.CurrentPage.BindingContext;
+                cardDate = await Until(() => robot.LastAccessDate is { Length: > 0 } date ? date : null);
             });
 
             var user = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code);
             Assert.Equal("The password and its confirmation differ.", mismatch);
             Assert.Equal(("sign-in test", id, Hash("secret1"), "USERID"), (user?.UserName, user.UserID, user.Password, user.AuthMode));
             Assert.Equal("//MainTab/RensaTixRobotManager", firstLocation);
+            Assert.Equal("방금", cardDate);
 
             // The next start, with the sign-in saved in the same local folder.
             GlobalParameters.Instance.UserEntity = null;
