@@ -263,4 +263,87 @@ public class AppObjetTests
 
         Assert.Equal(["friend"], picked.Select(u => u.UserName));
     }
+
+    /// <summary>The QR reader closed without a code: the tab's command ends, so its buttons work again (the keypad opens).</summary>
+    [Fact]
+    public async Task AfterTheQRReaderIsClosed_TheTabsButtonsWork()
+    {
+        var user = await NewUser("objet owner");
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            await Tap(page, "GoMenu");
+            await Tap(page, "ConnectFromQR");
+            var reader = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as QRCodeReader);
+            await Tap(reader, "ExitPage");
+            await Until(() => shell.Navigation.ModalStack.Contains(reader) ? null : "");
+            await Tap(page, "QueryObjetIndex");
+            await Tap(await Popup<NumberInputModeManager>(shell), "ExitInputMode");
+        });
+
+        await Store.DeleteTableDataAsync(user);
+    }
+
+    /// <summary>The code menu an objet's code badge opens closes with the code popup it shows.</summary>
+    [Fact]
+    public async Task TheCodeMenu_ClosesWithItsCodePopup()
+    {
+        var user = await NewUser("objet owner");
+        var objet = await NewObjet(user.RowKey, "code menu objet");
+        bool codeMenuOpen = true;
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            // The objet's card as the list builds it.
+            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
+            var card = (View)page.FindByName<CollectionView>("objectCollectionView").ItemTemplate.CreateContent();
+            card.BindingContext = item;
+            await Tap(card, item.ObroLixCodeMneuCommandParam);
+            await Tap(page, "ShowObroLixCode");
+            await Tap(await Popup<RensaTix.ObroLixSharingPopup>(shell), "ExitPage");
+            await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+            codeMenuOpen = vm.IsObroLixCodeMenuVisible;
+        });
+
+        await Store.DeleteTableDataAsync(objet);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.False(codeMenuOpen);
+    }
+
+    /// <summary>
+    /// A friend request accepted in the friends manager the robot tab opens: the accepter's list shows the
+    /// requester as a friend, and the requester's list shows the accepter as one.
+    /// </summary>
+    [Fact]
+    public async Task AFriendRequestAcceptedInTheFriendsManager_ShowsBothAsFriends()
+    {
+        var requester = await NewUser("requester");
+        var accepter = await NewUser("accepter");
+        // The request as the objet tab stores it: a row each way, both pending.
+        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(accepter.RowKey, requester.RowKey) { Ack = "Allow", Status = "Pending" }));
+        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(requester.RowKey, accepter.RowKey) { Ack = "Request", Status = "Pending" }));
+        string accepted = null, shown = null;
+        WithTab(accepter, "//MainTab/RensaTixRobotManager", async (shell, page) =>
+        {
+            await Tap(page, "GoMyFriends");
+            var popup = await Popup<MyRensaTixFriendsManagerPopup>(shell);
+            var friends = (RensaTixObjetFriendsManagerViewModel)popup.BindingContext;
+            friends.SelectedFriendViewModel = friends.FriendsViewModeList.First(c => c.Key == "PendingFriend");
+            var row = await Until(() => friends.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == requester.RowKey));
+            row.Command.Execute(row.LongPressCommandParam);
+            await Tap(popup, "AllowFriend");
+            accepted = await Until(() => row.StatusText == "친구" ? row.StatusText : null);
+        });
+        WithTab(requester, "//MainTab/RensaTixRobotManager", async (shell, page) =>
+        {
+            await Tap(page, "GoMyFriends");
+            var friends = (RensaTixObjetFriendsManagerViewModel)(await Popup<MyRensaTixFriendsManagerPopup>(shell)).BindingContext;
+            shown = (await Until(() => friends.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == accepter.RowKey))).StatusText;
+        });
+
+        await Unfriend(requester.RowKey, accepter.RowKey);
+        await Store.DeleteTableDataAsync(requester);
+        await Store.DeleteTableDataAsync(accepter);
+
+        Assert.Equal(("친구", "친구"), (accepted, shown));
+    }
 }
