@@ -110,14 +110,17 @@ public class AppChattingTests
         Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
     }
 
+    /// <summary>Two files picked together: both show in the sender's and the reader's lists, each bubble with its name.</summary>
     [Fact]
-    public async Task AnImageAndAFileSentFromTheRoomPagesSendMenu_ShowInTheRoomAnotherMemberEntered()
+    public async Task AnImageAndTwoFilesSentFromTheRoomPagesSendMenu_ShowInTheRoomAnotherMemberEntered()
     {
         await using var room = await NewRoom();
         var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
         var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".txt");
+        var second = Path.Combine(Path.GetTempPath(), NewGuid() + ".txt");
         File.WriteAllBytes(image, [0x89, 0x50, 0x4E, 0x47]);
         File.WriteAllText(file, "a file");
+        File.WriteAllText(second, "another file");
         var host = SignedIn("chat-files", room.Member);
         Run(host, async shell =>
         {
@@ -130,16 +133,42 @@ public class AppChattingTests
             var senderChat = (RensaTixChatViewModel)page.BindingContext;
             await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
             await Task.Delay(2000);
-            foreach (var (menu, pick, kind) in new[] { ("SendImages", image, "Images"), ("SendFiles", file, "File") })
-            {
-                await Tap(page, "SendMoreMenu");
-                await Tap(page, menu);
-                Assert.Equal("pick", (await host.Dialogs.Answer(pick)).Kind);
-                await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == kind));
-                // The reader's first load of the room keeps its reload guard through a 1.5 s scroll pause.
-                await Task.Delay(2000);
-            }
+            await Tap(page, "SendMoreMenu");
+            await Tap(page, "SendImages");
+            Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
+            await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == "Images"));
+
+            await Tap(page, "SendMoreMenu");
+            await Tap(page, "SendFiles");
+            Assert.Equal("pick", (await host.Dialogs.Answer(file + "|" + second)).Kind);
+            var list = page.FindByName<CollectionView>("obrolixChatPanel");
+            foreach (var name in new[] { file, second }.Select(Path.GetFileName))
+                foreach (var chat in new[] { senderChat, readerChat })
+                {
+                    var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.FileName == name));
+                    var view = (View)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(bubble, list).CreateContent();
+                    view.BindingContext = bubble;
+                    Assert.Contains(view.GetVisualTreeDescendants().OfType<Label>(), e => e.Text == name);
+                }
             senderChat.Dispose();
+        });
+    }
+
+    [Fact]
+    public async Task ARoomJoinedAfterTheRobotTabListed_IsEnteredByItsRowInTheChatTab()
+    {
+        await using var room = await NewRoom();
+        await using var joined = await NewRoom();
+        Run(SignedIn("chat-first", room.Member), async shell =>
+        {
+            // The robot tab has listed the user's rooms; then the user joins another one.
+            var robot = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
+            await Until(() => robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Member.RowKey, joined.Chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow }));
+
+            await Tap(await ChatTab(shell, room), "OnAppearing");
+
+            await EnterFromChatTab(shell, joined);
         });
     }
 
@@ -174,10 +203,14 @@ public class AppChattingTests
         });
     }
 
-    /// <summary>In the chat tab, the user long-presses the room's row and leaves it from the room menu, confirming.</summary>
+    /// <summary>
+    /// In the chat tab, the user long-presses the room's row and leaves it from the room menu, confirming; the room's
+    /// route then opens no page.
+    /// </summary>
     static void LeaveRoom(HostPlatform host, Room room) => Run(host, async shell =>
     {
         var tab = await ChatTab(shell, room);
+        await Until(() => shell.Items.FirstOrDefault(e => e.Route == "Chat." + room.Objet.RowKey));
         var rows = tab.FindByName<CollectionView>("chattingItemList");
         var row = (View)rows.ItemTemplate.CreateContent();
         row.BindingContext = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.First(e => e.CommandParam == room.Chat.RowKey);
@@ -187,6 +220,7 @@ public class AppChattingTests
         await Tap(tab, "ExitChattingRoom");
         Assert.Equal("채팅방 나가기", (await host.Dialogs.Answer("예")).Title);
         await Until(() => ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
+        await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
     });
 
     [Fact]
@@ -203,8 +237,9 @@ public class AppChattingTests
         Assert.Null(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == room.Chat.RowKey));
     }
 
+    /// <summary>A text and then an image, each written from its bubble's menu into the open story, show there as blocks.</summary>
     [Fact]
-    public async Task ABubblesWriteMenu_WritesTheTextIntoTheObjetsStory()
+    public async Task ABubblesWriteMenu_WritesTheTextAndTheImageIntoTheObjetsStory()
     {
         await using var room = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
@@ -214,7 +249,10 @@ public class AppChattingTests
         var link = new ObroLixItemDataEntity(NewGuid(), room.Objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
         Assert.True(await storage.SaveTableDataAsync(book));
         Assert.True(await storage.SaveTableDataAsync(link));
-        Run(SignedIn("chat-story", room.Member), async shell =>
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+        var host = SignedIn("chat-story", room.Member);
+        Run(host, async shell =>
         {
             // The story is open (its page, by the story list's route).
             await ChatTab(shell, room);
@@ -227,19 +265,28 @@ public class AppChattingTests
             await Task.Delay(2000);
             chat.ChatMessageText = "into the story";
             await Tap(page, "SendMessage");
-            var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story"));
-
-            // The bubble's tap and long press (its touch behaviour's commands), then the menu's "write".
-            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
-            bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
-            await Tap(page, "WriteToSelviMex");
-            var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
-            var books = (WriteToSelviMexManagerViewModel)writer.BindingContext;
-            var cover = await Until(() => books.Contentltems.FirstOrDefault(e => e.Guid == book.RowKey));
-            cover.Command.Execute(cover.CommandParam);
-            await Tap(writer, "WriteToSelviMex");
-
+            await WriteIntoTheStory(await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story")));
             await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.Text") as string == "into the story"));
+
+            await Tap(page, "SendMoreMenu");
+            await Tap(page, "SendImages");
+            await host.Dialogs.Answer(image);
+            await WriteIntoTheStory(await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images")));
+            await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.BlockKind") as string == "ImageList"));
+
+            // The bubble's tap and long press (its touch behaviour's commands), then the menu's "write" into the book.
+            async Task WriteIntoTheStory(PELTAVIATalkViewItemViewModel bubble)
+            {
+                bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+                bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
+                await Tap(page, "WriteToSelviMex");
+                var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
+                var books = (WriteToSelviMexManagerViewModel)writer.BindingContext;
+                var cover = await Until(() => books.Contentltems.FirstOrDefault(e => e.Guid == book.RowKey));
+                cover.Command.Execute(cover.CommandParam);
+                await Tap(writer, "WriteToSelviMex");
+                await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().Any() ? null : "");
+            }
         });
         await storage.DeleteTableDataAsync(link);
         await storage.DeleteTableDataAsync(book);

@@ -326,16 +326,16 @@ namespace RensaTix.ViewModel
                                     ChattingItemViewModelList.Remove(found);
                                 }
 
-                                // This runs even when the room entity was null. It drops any open
-                                // shell item whose route carries this room's key, so that stale
-                                // chat pages are not reachable after leaving.
+                                // This runs even when the room entity was null. It drops the room's
+                                // shell item ("Chat.{key}"), so that stale chat pages are not
+                                // reachable after leaving.
                                 switch (found.Kind)
                                 {
                                     case "ObroLix":
                                     {
                                         var removingChattingItem = Shell.Current.Items.FirstOrDefault(e =>
                                             e.GetValue(Routing.RouteProperty)?.ToString() ==
-                                            "//ObroLixChat/" + found.CurrentObroLixChatDataEntity.RowKey);
+                                            "Chat." + ChatKey(found));
 
                                         if (removingChattingItem != null)
                                         {
@@ -348,7 +348,7 @@ namespace RensaTix.ViewModel
                                     {
                                         var removingChattingItem = Shell.Current.Items.FirstOrDefault(e =>
                                             e.GetValue(Routing.RouteProperty)?.ToString() ==
-                                            "//SelviMexEditChat/" + found.CurrentObroLixChatDataEntity.RowKey);
+                                            "Chat." + ChatKey(found));
 
                                         if (removingChattingItem != null)
                                         {
@@ -358,12 +358,11 @@ namespace RensaTix.ViewModel
                                         break;
                                     case "SelviMex":
                                     {
-                                        // Book rooms are matched under the same
-                                        // "//ObroLixChat/" route prefix as objet rooms. Only
-                                        // book edit rooms use their own prefix.
+                                        // Book rooms are matched by the story's key, edit
+                                        // rooms by the key with ".Edit".
                                         var removingChattingItem = Shell.Current.Items.FirstOrDefault(e =>
                                             e.GetValue(Routing.RouteProperty)?.ToString() ==
-                                            "//ObroLixChat/" + found.CurrentObroLixChatDataEntity.RowKey);
+                                            "Chat." + ChatKey(found));
 
                                         if (removingChattingItem != null)
                                         {

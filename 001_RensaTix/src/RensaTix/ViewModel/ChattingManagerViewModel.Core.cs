@@ -31,7 +31,7 @@ namespace RensaTix.ViewModel
 
         /// <summary>
         /// A row's tap: the room (by its RowKey) becomes the selected one and opens at its shell item
-        /// ("//Chat.{key}", the route the robot tab's list makes for each room), as the robot tab's rows do.
+        /// ("//Chat.{key}", made when a list, this one or the robot tab's, first shows the room), as the robot tab's rows do.
         /// </summary>
         public ICommand ChattingItemCommand { get; }
 
@@ -108,6 +108,7 @@ namespace RensaTix.ViewModel
                         ChattingItemViewModelList.Add(row);
                     row.Date = DateTimeFormat.SimpleEasyFormat(membership.RegisterationDate, DateTimeKind.Local);
                     row.Update(GetChatGroup(row), membership.LastAccessTimestamp);
+                    RensaTixRobotManagerViewModel.AddChattingRoomShellItem(row);
                 }
                 foreach (var gone in ChattingItemViewModelList.Where(e => !listed.Contains(e.CurrentObroLixChatDataEntity?.RowKey)).ToList())
                     ChattingItemViewModelList.Remove(gone);

@@ -12,7 +12,7 @@ using VelleRio.CloudService.Azure.CloudServices;
 namespace RensaTix.ViewModel
 {
     /// <summary>
-    /// The full-screen viewer of a chat bubble's images: the images are the message's "FileDataItem"
+    /// The full-screen viewer of a chat bubble's images: the images are the message's "ImageDataItem"
     /// items, kept in the local chat folder (fetched from the Rensatix data container when missing).
     /// </summary>
     public partial class PELTAVIATalkImageContentManagerViewModel : ObservableObject
@@ -111,7 +111,7 @@ namespace RensaTix.ViewModel
                     var local = LocalPath(files[i]);
                     ImageItems.Add(new ImageItem
                     {
-                        Header = files[i].Properties.Get("FileDataFileName") as string ?? Path.GetFileName(local),
+                        Header = PELTAVIATalkViewItemViewModel.FileNameOf(files[i]) ?? Path.GetFileName(local),
                         Index = $"{i + 1}/{files.Count}",
                         FilePath = local,
                         CoverImage = File.Exists(local) ? ImageSource.FromFile(local) : null,
@@ -127,9 +127,9 @@ namespace RensaTix.ViewModel
         }
 
         IEnumerable<DataItem> FileItems() =>
-            _talkItem.Data?.Items?.Where(i => i.Name == "FileDataItem" && !string.IsNullOrEmpty(i.Properties.Get("FileData") as string))
+            _talkItem.Data?.Items?.Where(i => !string.IsNullOrEmpty(PELTAVIATalkViewItemViewModel.Blob(i)))
             ?? Enumerable.Empty<DataItem>();
 
-        static string LocalPath(DataItem fileItem) => Path.Combine(FileSystem.CacheDirectory, "chat", (string)fileItem.Properties.Get("FileData"));
+        static string LocalPath(DataItem fileItem) => Path.Combine(FileSystem.CacheDirectory, "chat", PELTAVIATalkViewItemViewModel.Blob(fileItem)!);
     }
 }

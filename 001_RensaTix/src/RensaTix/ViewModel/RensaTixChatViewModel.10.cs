@@ -36,11 +36,15 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
 
         try
         {
-            // Re-entry guard. A call made while a load is running returns at once instead of
-            // queueing, so its rows come in on the next call.
+            // Re-entry guard. A call made while a load is running returns at once; the running
+            // load then loads once more, so its rows come in.
             if(_isTalkDataLoading)
+            {
+                _isTalkDataLoadAsked = true;
                 return;
+            }
             _isTalkDataLoading = true;
+            _isTalkDataLoadAsked = false;
             
             if(GlobalParameters.Instance.UserEntity != null)
             {
@@ -51,6 +55,9 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                     // overwrites it with a parsed or registration time.
                     var lastupdatetimestamp = DateTimeOffset.MinValue;
                     var lastupdate    = model.Properties.Get("LastUpdateDate") as string;
+                    // The sync time is taken before the fetch, so a row written during the fetch
+                    // comes in on the next one (the Guid check drops rows fetched twice).
+                    var fetchtime     = DateTimeOffset.UtcNow.ToString("O");
                     // With a chat user entity, the user sees only rows stamped at or after their
                     // registration. Without one, the whole partition is read.
                     if (_axiuserentity != null)
@@ -87,10 +94,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                     // non-null items reach the duplicate check.
                                     model.Items.Add(dataitem);
                                 }
-                                // The sync time is taken after the fetch, so a row written during
-                                // the fetch with an earlier stamp may be missed next time. The >=
-                                // bound only covers rows stamped exactly at this value.
-                                model.Properties.Set("LastUpdateDate", DateTimeOffset.UtcNow.ToString("O"));
+                                model.Properties.Set("LastUpdateDate", fetchtime);
                                 LocalStorageController.Instance.SaveObroLixDataItem();
                             }
                         }
@@ -137,7 +141,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                             }
                             // In this branch the sync time and save run even when the query
                             // returns null. In the other branches they run only when it does not.
-                            model.Properties.Set("LastUpdateDate", DateTimeOffset.UtcNow.ToString("O"));
+                            model.Properties.Set("LastUpdateDate", fetchtime);
                             LocalStorageController.Instance.SaveObroLixDataItem();
                         }
                     }
@@ -165,7 +169,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
 
                                     model.Items.Add(dataitem);
                                 }
-                                model.Properties.Set("LastUpdateDate", DateTimeOffset.UtcNow.ToString("O"));
+                                model.Properties.Set("LastUpdateDate", fetchtime);
                                 LocalStorageController.Instance.SaveObroLixDataItem();
                             }
                         }
@@ -192,7 +196,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
 
                                     model.Items.Add(dataitem);
                                 }
-                                model.Properties.Set("LastUpdateDate", DateTimeOffset.UtcNow.ToString("O"));
+                                model.Properties.Set("LastUpdateDate", fetchtime);
                                 LocalStorageController.Instance.SaveObroLixDataItem();
                             }
                         }
@@ -313,6 +317,8 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
         // block later loads.
         _isTalkDataLoading = false;
         _isFirstLoading = false;
+        if (_isTalkDataLoadAsked)
+            await LoadPELTAVIATalkData();
     }
 
     #endregion

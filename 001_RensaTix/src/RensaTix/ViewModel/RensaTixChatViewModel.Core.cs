@@ -53,6 +53,8 @@ namespace RensaTix.ViewModel
         /// <summary>The last message DataItem turned into a talk item; later loads start after it.</summary>
         private DataItem _lastupdateddata;
         private bool _isTalkDataLoading;
+        /// <summary>A load was asked for while another ran; the running one loads again when done.</summary>
+        private bool _isTalkDataLoadAsked;
         private bool _isChattingDataLoad;
         private bool _isFirstLoading = true;
         private bool _isLoaded;
@@ -557,10 +559,14 @@ namespace RensaTix.ViewModel
 
         /// <summary>
         /// Attaches the files to a chat message: each is copied into the local chat folder under
-        /// a new blob name, uploaded to the Rensatix data container and listed as a
-        /// "FileDataItem" child whose "FileData" is the blob name. The message becomes
-        /// "FileData" with DataExtKind "Images" (kind "Images"), "VideoFile" (only videos) or
-        /// "File". progress, when given, gets the number of files attached so far.
+        /// a new blob name, uploaded to the Rensatix data container and listed as a child, with
+        /// its size ("FileSize"): an image as "ImageDataItem" ("ImageData" the blob name,
+        /// "ImageDataFileName", "CoverImageData" its scaled-down copy, or the image itself when
+        /// it cannot be scaled), any other file as "FileDataItem" ("FileData", "FileDataFileName";
+        /// a video's stored thumbnail, if any, as "CoverImageData"), the names a story reads when
+        /// the message is written into it. The message becomes "FileData" with DataExtKind
+        /// "Images" (kind "Images"), "VideoFile" (only videos) or "File". progress, when given,
+        /// gets the number of files attached so far.
         /// </summary>
         private async Task SendTalkFileData(DataItem talkitem, List<string> files, IProgress<int> progress, string kind)
         {
@@ -583,9 +589,17 @@ namespace RensaTix.ViewModel
                 {
                     continue;
                 }
-                var fileitem = DataItemUtility.NewDataItem(blob, "FileDataItem");
-                fileitem.Properties.Set("FileData", blob);
-                fileitem.Properties.Set("FileDataFileName", Path.GetFileName(file));
+                var image = extkind == "Images";
+                var fileitem = DataItemUtility.NewDataItem(blob, image ? "ImageDataItem" : "FileDataItem");
+                fileitem.Properties.Set(image ? "ImageData" : "FileData", blob);
+                fileitem.Properties.Set(image ? "ImageDataFileName" : "FileDataFileName", Path.GetFileName(file));
+                fileitem.Properties.Set("FileSize", new FileInfo(file).Length.ToString());
+                var cover = Guid.NewGuid().ToString().ToUpper() + ".jpg";
+                var coverlocal = image ? Path.Combine(FileSystem.CacheDirectory, "chat", cover) : LocalVideoThumbnailService.ThumbnailPath(file, 600);
+                if (image && !await Utility.ResizeImageAsync(local, coverlocal, 512))
+                    fileitem.Properties.Set("CoverImageData", blob);
+                else if (File.Exists(coverlocal) && await UploadFileOnSSAzureContainer(coverlocal, cover, ObroLixServiceManager.RensatixDataContainer))
+                    fileitem.Properties.Set("CoverImageData", cover);
                 talkitem.Items.Add(fileitem);
                 progress?.Report(++count);
             }

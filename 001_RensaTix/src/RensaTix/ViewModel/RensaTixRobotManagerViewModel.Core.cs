@@ -286,14 +286,21 @@ namespace RensaTix.ViewModel
         /// </summary>
         async Task UpdateChattingRoomShellItem()
         {
-            var shell = Shell.Current;
-            if (shell == null)
-                return;
             foreach (var row in ChattingItemViewModelList.ToList())
+                AddChattingRoomShellItem(row);
+            await Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The room's shell item ("Chat.{key}"), made once (its group joined then) and titled with the
+        /// room's title; the robot tab's and the chat tab's lists both call it for each room they list.
+        /// </summary>
+        internal static void AddChattingRoomShellItem(ChattingItemViewModel row)
+        {
+            var shell = Shell.Current;
+            var key = GetKindRowKey(row);
+            if (shell != null && !string.IsNullOrEmpty(key))
             {
-                var key = GetKindRowKey(row);
-                if (string.IsNullOrEmpty(key))
-                    continue;
                 var item = shell.Items.FirstOrDefault(e => e.Route == $"Chat.{key}");
                 if (item == null)
                 {
@@ -310,7 +317,6 @@ namespace RensaTix.ViewModel
                 if (item != null)
                     item.Title = row.TitleText;
             }
-            await Task.CompletedTask;
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace RensaTix.Views.PELTAVIATalk
         {
             foreach (var item in FileItems())
             {
-                var blob = (string)item.Properties.Get("FileData");
+                var blob = Blob(item)!;
                 var local = LocalPath(blob);
                 if (!File.Exists(local))
                 {

@@ -16,7 +16,8 @@ namespace RensaTix.Views.PELTAVIATalk
     /// One bubble of the chat list: a message DataItem (or a day header) with what its templates bind.
     /// The message's values live in Data.Properties ("DataKind", "DataExtKind", "ChatMessageText",
     /// "From", "TimeStamp", "Url", "UrlTitle", "ObroLixCode" ...); attached files are its Items named
-    /// "FileDataItem" whose "FileData" is the blob name in the Rensatix data container.
+    /// "ImageDataItem" (an image, "ImageData" the blob name in the Rensatix data container) or
+    /// "FileDataItem" (any other file, "FileData" the blob name).
     /// </summary>
     public partial class PELTAVIATalkViewItemViewModel : ObservableObject
     {
@@ -186,12 +187,21 @@ namespace RensaTix.Views.PELTAVIATalk
         }
 
         IEnumerable<DataItem> FileItems() =>
-            Data?.Items?.Where(i => i.Name == "FileDataItem" && !string.IsNullOrEmpty(i.Properties.Get("FileData") as string))
+            Data?.Items?.Where(i => !string.IsNullOrEmpty(Blob(i)))
             ?? Enumerable.Empty<DataItem>();
+
+        /// <summary>The blob name of an attached file: an "ImageDataItem"'s "ImageData", a "FileDataItem"'s "FileData".</summary>
+        internal static string? Blob(DataItem item) => item.Properties.Get(item.Name switch { "ImageDataItem" => "ImageData", "FileDataItem" => "FileData", _ => "" }) as string;
+
+        /// <summary>The attached file's own name ("ImageDataFileName" / "FileDataFileName").</summary>
+        internal static string? FileNameOf(DataItem item) => item.Properties.Get(item.Name == "ImageDataItem" ? "ImageDataFileName" : "FileDataFileName") as string;
+
+        /// <summary>The names of the message's files, shown in a file bubble.</summary>
+        public string FileName => string.Join(", ", FileItems().Select(FileNameOf));
 
         static string LocalPath(string blob) => Path.Combine(FileSystem.CacheDirectory, "chat", blob);
 
-        IEnumerable<string> LocalFiles() => FileItems().Select(i => LocalPath((string)i.Properties.Get("FileData")));
+        IEnumerable<string> LocalFiles() => FileItems().Select(i => LocalPath(Blob(i)!));
 
         /// <summary>
         /// True when a file of this message is not yet in the local chat folder.

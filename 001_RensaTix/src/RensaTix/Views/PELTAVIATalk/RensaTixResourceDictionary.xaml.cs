@@ -168,7 +168,10 @@ namespace RensaTix.Views.PELTAVIATalk
     		return this.CreateTalkBubble(image);
     	}
 
-    	private object LoadFilesDataTemplate() => this.CreateTalkBubble(this.CreateIconRow("file_48.png", nameof(PELTAVIATalkViewItemViewModel.ChatMessageText), null));
+    	/// <summary>
+    	/// A file: its name, and the message text under it.
+    	/// </summary>
+    	private object LoadFilesDataTemplate() => this.CreateTalkBubble(this.CreateIconRow("file_48.png", nameof(PELTAVIATalkViewItemViewModel.FileName), nameof(PELTAVIATalkViewItemViewModel.ChatMessageText)));
 
     	private object LoadUrlDataTemplate() => this.CreateTalkBubble(this.CreateIconRow("link_w_64.png", nameof(PELTAVIATalkViewItemViewModel.UrlTitle), nameof(PELTAVIATalkViewItemViewModel.Url)));
 
