@@ -124,7 +124,7 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                         ImageList.Add(DataItemHelper.GetString(selected, "SocialFeedData.Source"));
                     }
                     ImagePosition = position;
-                    TitleText = selected?.Name ?? string.Empty;
+                    TitleText = DataItemHelper.GetString(selected, "Media.Caption") ?? string.Empty;
                     IsImageList = true;
                 }
                 break;
@@ -132,7 +132,7 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                 {
                     var source = selected is null ? null : DataItemHelper.GetString(selected, "SocialFeedData.Source");
                     VideoSource = string.IsNullOrEmpty(source) ? null : File.Exists(source) ? MediaSource.FromFile(source) : MediaSource.FromUri(source);
-                    TitleText = selected?.Name ?? string.Empty;
+                    TitleText = DataItemHelper.GetString(selected, "Media.Caption") ?? string.Empty;
                     IsVideo = true;
                 }
                 break;

@@ -941,6 +941,10 @@ namespace RensaTix.ViewModel
                                         await Shell.Current.ShowPopupAsync<bool>(commentpopup);
                                     }
                                     break;
+                                case "Share":
+                                    // The band's share: the post menu's share, of the post just selected.
+                                    NavigateCommand.Execute("Share");
+                                    break;
                                 case "TimeLineMenu":
                                 case "MDXContentTapped":
                                     {

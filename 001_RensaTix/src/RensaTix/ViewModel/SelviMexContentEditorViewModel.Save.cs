@@ -28,7 +28,7 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// Writes the social post (title, text, post view mode and the feed items not marked
+        /// Writes the social post (title, text, post view mode, comments on, author and the feed items not marked
         /// "Remove") into the data item, uploading the feed items picked on this device first.
         /// Reports "Edit" or "Add" with the item; result false when there is no item or an upload
         /// failed.
@@ -46,6 +46,9 @@ namespace RensaTix.ViewModel
                 data.SetString("Block.TitleText", TitleText);
                 data.SetString("Block.Text", ContentText);
                 data.SetString("Block.PostViewMode", SelectedCommonChipViewModel?.Key);
+                // What the feed reads: the post takes comments (its band), and its author.
+                data.SetString("Comment.HasComment", "True");
+                data.SetString("CopyrightData.OwnerUserGuid", GlobalParameters.Instance.UserEntity?.RowKey);
 
                 var items = new List<DataItem>();
                 foreach (var vm in PELTAVIASocialFeedDataItemList)
@@ -58,7 +61,7 @@ namespace RensaTix.ViewModel
                         if (!await UploadFileOnSSAzureContainer(vm.FilePath, blob, container))
                             return new ContentUpdateResult() { result = false, status = status };
                         vm.Data.SetString("SocialFeedData.Source", blob);
-                        if (vm.Kind == "Image")
+                        if (vm.Kind is "Image" or "WebUrl")
                             vm.Data.SetString("SocialFeedData.CoverImage", blob);
                         vm.Location = "Remote";
                         vm.Status = "None";
@@ -66,6 +69,12 @@ namespace RensaTix.ViewModel
                     vm.Data.SetString("Media.Caption", vm.TitleText);
                     vm.Data.SetString("Media.Date", vm.MediaDate);
                     vm.Data.SetString("Media.Place", vm.MediaPlace);
+                    if (vm.Kind == "WebUrl")
+                    {
+                        vm.Data.SetString("SocialFeedData.Url", vm.UrlText);
+                        vm.Data.SetString("SocialFeedData.UrlTitle", vm.TitleText);
+                        vm.Data.SetString("SocialFeedData.UrlDescription", vm.DescriptionText);
+                    }
                     items.Add(vm.Data);
                 }
                 data.Items = items;

@@ -258,7 +258,7 @@ namespace RensaTix.Views.SelviMex
 
         /// <summary>
         /// Builds a social post's items from its child items (image, video, web link, story/objet
-        /// reference): kind, stored source, cover, caption, date and place.
+        /// reference): kind, stored source, cover, caption, date and place; and the post's text.
         /// </summary>
         private async Task LoadSocialFeedData(DataItem data, string editingmode, string blobcontainer, string option = null)
         {
@@ -279,6 +279,12 @@ namespace RensaTix.Views.SelviMex
                     MediaDate = DataItemHelper.GetString(item, "Media.Date"),
                     MediaPlace = DataItemHelper.GetString(item, "Media.Place"),
                 };
+                if (vm.Kind == "WebUrl")
+                {
+                    vm.TitleText = DataItemHelper.GetString(item, "SocialFeedData.UrlTitle");
+                    vm.DescriptionText = DataItemHelper.GetString(item, "SocialFeedData.UrlDescription");
+                    vm.UrlText = DataItemHelper.GetString(item, "SocialFeedData.Url");
+                }
                 vm.IsVideoPlayMode = vm.Kind == "Video";
                 vm.VideoSource = vm.IsVideoPlayMode ? vm.FilePath : null;
                 vm.CommandParam = new CommandParamData { Guid = this.Guid, CommandParam = "FeedItemSelect", CommandSubParam = item.Guid, Data = item };
@@ -288,7 +294,9 @@ namespace RensaTix.Views.SelviMex
                 list.Add(vm);
             }
             PELTAVIASocialFeedDataItemList = list;
-            LoadCommonData(data, editingmode, blobcontainer, option);
+            RebuildFormattedString(DataItemHelper.GetString(data, "Block.Text"));
+            // The post's own editing mode (Social), so its author and band load as a timeline entry's.
+            LoadCommonData(data, EditingMode ?? editingmode, blobcontainer, option);
         }
     }
 

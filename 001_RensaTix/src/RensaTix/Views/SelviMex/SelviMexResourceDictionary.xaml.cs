@@ -55,6 +55,7 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
             SocialFeedVideoItemDataTemplate = feedVideoTemplate,
             SocialFeedMacVideoItemDataTemplate = feedVideoTemplate,
             SocialFeedWebUrlItemDataTemplate = new DataTemplate(() => new atl { root = this }.LoadDataTemplate()),
+            SocialFeedObroLixItemDataTemplate = LoadDataTemplate(),
         };
         this.Add("socialFeedItemDataTemplateSelector", socialFeedItemDataTemplateSelector);
     }
