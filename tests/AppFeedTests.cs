@@ -89,6 +89,19 @@ public class AppFeedTests
 
     static Task Closed(Shell shell) => Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
 
+    /// <summary>The post's card as the feed list builds it, after the post's own load (its view's Loaded) has set its buttons.</summary>
+    static async Task<View> Card(Shell shell, SelviMexContentViewItemViewModel shown)
+    {
+        await shown.LoadedCommand.ExecuteAsync(null);
+        // Its buttons' parameters are set once the post's author has loaded.
+        await Until(() => shown.TimeLineMenuCommandParamData);
+        var card = (View)AppChattingTests.Shown(shell).FindByName<CollectionView>("collectionMainView").ItemTemplate.CreateContent();
+        card.BindingContext = shown;
+        return card;
+    }
+
+    static string Text(View card) => card.GetVisualTreeDescendants().OfType<Label>().First().FormattedText?.ToString();
+
     static DataItem NewPost(string text)
     {
         DataItem data = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
@@ -108,6 +121,7 @@ public class AppFeedTests
             Assert.Equal(post.RowKey, shown.CurrentSelviMexDataItemEntity.RowKey);
             Assert.Equal(post.RowKey, shown.ObjetLinkGuid);
             Assert.Equal("공개", shown.AuthMode);
+            Assert.Equal("hello feed", Text(await Card(shell, shown)));
         });
     }
 
@@ -127,10 +141,9 @@ public class AppFeedTests
         {
             await WithPostInFeed(data, async (shell, vm, shown, post) =>
             {
-                // The post's own load (its view's Loaded), then a tap on its story item.
-                await shown.LoadedCommand.ExecuteAsync(null);
-                var item = Assert.Single(shown.PELTAVIASocialFeedDataItemList!);
-                item.Command.Execute(item.CommandParam);
+                // A tap on the post's story tile.
+                var card = await Card(shell, shown);
+                await Tap(card, Assert.Single(shown.PELTAVIASocialFeedDataItemList!).CommandParam);
 
                 // The feed opens the story: it looks the book up and records the reading first.
                 var history = LocalStorageController.Instance.GetDataItem(LocalStorageController.Instance.GetHistoryDataItem(), "SelviMexHistoryCollection");
@@ -146,28 +159,62 @@ public class AppFeedTests
     }
 
     [Fact]
-    public async Task ThePlusButton_PostsTheTypedText_AndTheEditorsExitStoresNothing()
+    public async Task ThePlusButton_PostsTheTypedTextAPictureAndALink_ThePostShowsThemAndItsBand_AndItsAuthorIsBlockedFromItsMenu()
     {
         var user = NewUser();
+        var host = NewHost();
         var signedIn = GlobalParameters.Instance.UserEntity;
         System.Linq.Expressions.Expression<Func<SelviMexDataItemEntity, bool>> mine = e => e.PartitionKey == "PublicObroLixFeed" && e.Author == user.RowKey;
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
+            File.WriteAllBytes(image, bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100).ToArray());
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(user));
         try
         {
-            Run(NewHost(), async shell =>
+            Run(host, async shell =>
             {
-                await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
+                var vm = await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
                 var page = AppChattingTests.Shown(shell);
                 await Tap(page, "PostPublicSocialFeed");
                 await Tap(await Popup<SelviMexObjetSocialContentEditorPopup>(shell), "ExitPage");
                 await Closed(shell);
 
+                // The popup's text, a picture from the album, and a web link with its picture.
                 await Tap(page, "PostPublicSocialFeed");
                 var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
                 editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "my first post";
+                await Tap(editor, "AddSocialImageData");
+                await Tap(await Popup<ImageKindSelectorPopup>(shell), "SelectAlbumn");
+                Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
+                await Tap(editor, "AddSocialWebpageData");
+                var entries = editor.GetVisualTreeDescendants().OfType<Entry>().ToList();
+                entries.Single(e => e.Placeholder == "URL").Text = "https://example.org/news";
+                entries.Single(e => e.Placeholder == "제목").Text = "the news";
+                await Tap(editor, "AddWebUrlImage");
+                Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
+                await Tap(editor, "SaveWebUrl");
                 await Tap(editor, "Save");
 
                 var post = Assert.Single(await Rows(mine));
                 Assert.Equal("my first post", DataItemHelper.GetString(JsonDataController.LoadDataFromJSON<DataItem>(post.Data), "Block.Text"));
+
+                // The post in the feed: its text, its picture and its link, its band and its author.
+                var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.CurrentSelviMexDataItemEntity?.RowKey == post.RowKey));
+                var card = await Card(shell, shown);
+                Assert.Equal("my first post", Text(card));
+                var items = shown.PELTAVIASocialFeedDataItemList!;
+                Assert.Equal(["Image", "WebUrl"], items.Select(i => i.Kind));
+                Assert.All(items, i => Assert.NotNull(i.Coverimage));
+                Assert.Equal(("https://example.org/news", "the news"), (items[1].UrlText, items[1].TitleText));
+                await Until(() => card.GetVisualTreeDescendants().OfType<SelviMexBottomBandView>().Single().IsVisible && shown.UserGuid == user.RowKey ? "" : null);
+
+                // Its menu blocks its author: the post leaves the feed and its feed row is blocked.
+                await Tap(card, shown.TimeLineMenuCommandParamData);
+                await Tap(page, "ProfileClose");
+                await host.Dialogs.Answer("차단하기");
+                await host.Dialogs.Answer("확인");
+                Assert.DoesNotContain(shown, vm.SelviMexContentItems);
+                Assert.Equal("Blocked", Assert.Single(await Rows<AXIOSMFeedItemDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == post.RowKey)).Status);
             });
         }
         finally
@@ -176,11 +223,15 @@ public class AppFeedTests
             await foreach (var post in ObroLixServiceManager.Instance.GetTableDataAsync(mine))
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
             await DeleteFeedRows(user);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
+            File.Delete(image);
+            await foreach (var friend in ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == user.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
         }
     }
 
     [Fact]
-    public async Task APostOfAnObjetsSocialBook_TakesAReactionAndAComment_AndIsReportedAndRemovedFromItsMenu()
+    public async Task APostOfAnObjetsSocialBook_ShowsItsText_CountsAReactionAndAComment_IsSharedFromItsMenuAndBand_AndIsReportedAndRemoved()
     {
         var user = NewUser();
         var host = NewHost();
@@ -202,21 +253,22 @@ public class AppFeedTests
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(row));
         var mailEndpoint = SendEmailUsingNaverCloudService.MailEndpoint;
         SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgentManager.AgentEndpoint + "mail";
+        var (stdout, shared) = (Console.Out, new StringWriter());
+        Console.SetOut(TextWriter.Synchronized(shared));
         try
         {
             await WithPostInFeed(NewPost("public news"), async (shell, vm, _, _) =>
             {
                 var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid));
-                // The post's card as the feed list builds it, and the post's own load (its view's Loaded).
-                await shown.LoadedCommand.ExecuteAsync(null);
-                var card = (View)AppChattingTests.Shown(shell).FindByName<CollectionView>("collectionMainView").ItemTemplate.CreateContent();
-                card.BindingContext = shown;
+                var card = await Card(shell, shown);
+                Assert.Equal("objet news", Text(card));
 
                 await Tap(card, shown.InterestCommandParamData);
                 await Tap(await Popup<SelviMexReactionsManagerPopup>(shell), "LikeIt");
                 var reaction = Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey && e.ItemGuid == shown.Guid && e.Kind == "Reaction"));
                 Assert.Equal(("LikeIt", user.RowKey), (reaction.Data, reaction.OwnerGuid));
                 await Closed(shell);
+                await Until(() => shown.InterestUsersCount == "1" ? "" : null);
 
                 await Tap(card, shown.CommentCommandParamData);
                 var comments = await Popup<SelviMexCommentManagerPopup>(shell);
@@ -226,6 +278,13 @@ public class AppFeedTests
                 Assert.Equal("nice one", comment.Data);
                 await Tap(comments, "ExitPage");
                 await Closed(shell);
+                await Until(() => shown.CommentCount == "1" ? "" : null);
+
+                // Shared from the post's menu, then from its band: the host's share sheet gets the post's link twice.
+                await Tap(card, shown.TimeLineMenuCommandParamData);
+                await Tap(AppChattingTests.Shown(shell), "Share");
+                await Tap(card, shown.ShareCommandParamData);
+                await Until(() => shared.ToString().Split("itemguid=" + post.RowKey).Length == 3 ? "" : null);
 
                 // The post's menu: its report popup records the reason, then removes the post from the feed.
                 await Tap(card, shown.TimeLineMenuCommandParamData);
@@ -242,6 +301,7 @@ public class AppFeedTests
         finally
         {
             SendEmailUsingNaverCloudService.MailEndpoint = mailEndpoint;
+            Console.SetOut(stdout);
             foreach (var entity in new Azure.Data.Tables.ITableEntity[] { book, post, row })
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)entity);
             await foreach (var remark in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey))

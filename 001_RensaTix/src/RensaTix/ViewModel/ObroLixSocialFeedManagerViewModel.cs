@@ -932,6 +932,7 @@ namespace RensaTix.ViewModel
                                                 ParentCommentGuid = "Root"
                                             };
                                             await ObroLixServiceManager.Instance.SaveTableDataAsync(reactionentity);
+                                            selecteditem.UpdateBottomBandStatus();
                                         }
                                     }
                                     break;
@@ -939,6 +940,7 @@ namespace RensaTix.ViewModel
                                     {
                                         var commentpopup = new RensaTix.Views.SelviMex.SelviMexCommentManagerPopup(new SelviMexCommentViewModel(selecteditem.OwnerEntity, selecteditem));
                                         await Shell.Current.ShowPopupAsync<bool>(commentpopup);
+                                        selecteditem.UpdateBottomBandStatus();
                                     }
                                     break;
                                 case "Share":
