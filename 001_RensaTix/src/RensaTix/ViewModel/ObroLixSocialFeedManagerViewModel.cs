@@ -932,6 +932,7 @@ namespace RensaTix.ViewModel
                                                 ParentCommentGuid = "Root"
                                             };
                                             await ObroLixServiceManager.Instance.SaveTableDataAsync(reactionentity);
+                                            selecteditem.UpdateBottomBandStatus();
                                         }
                                     }
                                     break;
@@ -939,7 +940,12 @@ namespace RensaTix.ViewModel
                                     {
                                         var commentpopup = new RensaTix.Views.SelviMex.SelviMexCommentManagerPopup(new SelviMexCommentViewModel(selecteditem.OwnerEntity, selecteditem));
                                         await Shell.Current.ShowPopupAsync<bool>(commentpopup);
+                                        selecteditem.UpdateBottomBandStatus();
                                     }
+                                    break;
+                                case "Share":
+                                    // The band's share: the post menu's share, of the post just selected.
+                                    NavigateCommand.Execute("Share");
                                     break;
                                 case "TimeLineMenu":
                                 case "MDXContentTapped":
