@@ -241,16 +241,15 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                             // was found or newly added.
                                             LocalStorageController.Instance.SaveHistoryDataItem();
                                             
-                                            // This sets the backing field, not the generated
-                                            // property, so no change notification is raised for
-                                            // IsEditorMode here.
+                                            // Through the property, so the page's editing bar
+                                            // follows the mode.
                                             if (_shellsharedata?.Kind == "EditSelviMex")
                                             {
-                                                _isEditorMode = true;
+                                                IsEditorMode = true;
                                             }
                                             else
                                             {
-                                                _isEditorMode = false;
+                                                IsEditorMode = false;
                                             }
 
                                             (_selviMexChatManagerPopupPopup?.BindingContext as RensaTixChatViewModel)?.Dispose();
@@ -889,7 +888,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
 
         // "GoMenu" opens the edit menu only while an item is selected. Any other command clears
         // the previous selection when a different item is passed, so at most the new item stays
-        // selected.
+        // selected, and goes on to ItemSelected (its tap, comment, reaction and feed cases).
         SelviMexItemCommand = new Command<CommandParamData>(async (param) =>
         {
             try
@@ -912,6 +911,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                         getCurrentSelectedSelviMexIemViewModel.IsItemSelected = false;    
                     }
                 }
+                await ItemSelected(new ShellShareData { Guid = param.Guid, CommandParam = param.CommandParam, CommandSubParam = param.CommandSubParam, SelectedData = param.Data });
             }
             catch (Exception e)
             {
