@@ -2,7 +2,11 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
+using CommunityToolkit.Maui.Extensions;
+using DravaRen.Data;
 using DravaRen.Helpers;
+using PELTAVIAAgent.PELTAVIAData;
+using RensaTix.Views.Common;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 
@@ -69,6 +73,9 @@ namespace RensaTix.ViewModel
                             Title = "스토리북 공유하기"
                         });
                         break;
+                    case "MakeObroLixCode":
+                        await MakeObroLixCode();
+                        break;
                     case "ExitPage":
                         WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = _isChanged ? "Save" : "ExitPage" }), this.GetHashCode().ToString());
                         break;
@@ -94,6 +101,89 @@ namespace RensaTix.ViewModel
                     _entity.AccessLevel = previous;
                 }
             });
+        }
+
+        /// <summary>
+        /// Gives the story an index code as the story tab's index-code entry does: asked first, 1000 of the user's
+        /// fuel (topped up in the fuel popup when short), the agent's new index paid for by a credit row and the
+        /// user's credit, any other story holding the code losing it, the code stored on the story and the index
+        /// pointing to it; the popup then shows the code.
+        /// </summary>
+        async Task MakeObroLixCode()
+        {
+            var mileagerequirements = 1000d;
+            var userentity = GlobalParameters.Instance.UserEntity;
+            if (!string.IsNullOrEmpty(_entity.ObroLixCode) || userentity is null
+                || !await Shell.Current.DisplayAlertAsync("알림", "엑시북에 인덱스 코드를 생성하시겠습니까?", "예", "아니오"))
+                return;
+            var userfuelentity = GlobalParameters.Instance.ObroLixFuelDataEntity;
+            if (userfuelentity.CurrentLevel < mileagerequirements)
+            {
+                var result = await Shell.Current.ShowPopupAsync<bool>(new RensaTixFuelManagerPopup(new RensaTixFuelManagerViewModel(GlobalParameters.Instance.ObroLixEntity, userfuelentity)));
+                if (result.WasDismissedByTappingOutsideOfPopup || !result.Result)
+                    return;
+                userfuelentity = GlobalParameters.Instance.ObroLixFuelDataEntity;
+                if (userfuelentity?.CurrentLevel < mileagerequirements)
+                {
+                    await Shell.Current.DisplayAlertAsync("알림", "현재 사용가능한 연료가 부족합니다. 충전해 주세요.", "확인");
+                    return;
+                }
+            }
+            if (userfuelentity != null)
+            {
+                userfuelentity.CurrentLevel -= mileagerequirements;
+                await ObroLixServiceManager.Instance.SaveObroLixFuelDataEntityAsync(userfuelentity);
+            }
+
+            var request = new DataItem { Guid = System.Guid.NewGuid().ToString().ToUpper(), Name = "CreateObroLixIndex", Properties = new Properties(), Items = new List<DataItem>() };
+            request.Properties.Set("ObroLixKind", "SelviMex");
+            request.Properties.Set("SelviMexEntity", _entity.RowKey);
+            request.Properties.Set("UserEntity", userentity.RowKey);
+            var resultfromserver = await PELTAVIAAgentManager.GetObroLixIndexing(request);
+            if (resultfromserver is null || resultfromserver.Status != "OK" || resultfromserver.Data is null)
+            {
+                SystemMessageHelper.ToastMessage("인덱스 코드가 발급되지 않았습니다.");
+                return;
+            }
+            if (resultfromserver.Message != "Complete")
+                return;
+
+            var resultindex = await ObroLixServiceManager.Instance.GetObroLixIndexingDataEntityAsync(resultfromserver.Data.Guid);
+            var creditentity = new PELTAVIACreditItemDataEntity(System.Guid.NewGuid().ToString().ToUpper(), userentity.RowKey)
+            {
+                Kind = "Consume",
+                LinkGuid = resultindex.RowKey,
+                Amount = mileagerequirements,
+                Status = "Paid",
+            };
+            resultindex.PaymentTimeStamp = DateTimeOffset.UtcNow;
+            resultindex.PaymentStatus = "Paid";
+            resultindex.Version = "1.0";
+            resultindex.PaymentGuid = creditentity.RowKey;
+            resultindex.Status = "Assign";
+            if (!await ObroLixServiceManager.Instance.SaveObroLixIndexingDataEntityAsync(resultindex))
+                return;
+            userentity.PELTAVIACreditAmount -= mileagerequirements;
+            if (!await ObroLixServiceManager.Instance.SavePELTAVIACreditItemDataEntityAsync(creditentity)
+                || !await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(userentity))
+                return;
+            foreach (var item in await ObroLixServiceManager.Instance.GetSelviMexDataEntityByObroLixIndexingCodeAsync(resultindex.ObroLixClassCode, resultindex.ObroLixCode))
+            {
+                item.ObroLixClassCode = string.Empty;
+                item.ObroLixCode = string.Empty;
+                await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(item);
+            }
+            _entity.ObroLixClassCode = resultindex.ObroLixClassCode;
+            _entity.ObroLixCode = resultindex.ObroLixCode;
+            if (await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(_entity))
+            {
+                resultindex.ObroLixGuid = _entity.RowKey;
+                resultindex.ObroLixKind = "SelviMex";
+                await ObroLixServiceManager.Instance.SaveObroLixIndexingDataEntityAsync(resultindex);
+                ObroLixClassCode = _entity.ObroLixClassCode;
+                ObroLixCode = _entity.ObroLixCode;
+                _isChanged = true;
+            }
         }
     }
 }
