@@ -1,18 +1,26 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
+using DravaRen.Helpers;
 using Newtonsoft.Json.Linq;
+using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
 using RensaTix.Views.SelviMex;
+using RensaTix.Views.SelviMexEditor;
+using SkiaSharp;
+using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
 /// <summary>
-/// The story page: the book (read from its local file when not in memory) is handed to the editor as one JSON file (header without the
+/// The story page: its editing bar (editor mode), its blocks' taps, comments; the book (read from its local file when not in memory) is handed to the editor as one JSON file (header without the
 /// book/author keys, then its blocks), with the selected block's Guid.
 /// </summary>
 public class AppContentTests
@@ -55,5 +63,184 @@ public class AppContentTests
         Assert.Equal("hello", (string?)json["Items"]![0]!["Properties"]!["properties"]!["Block.Text"]);
 
         WeakReferenceMessenger.Default.UnregisterAll(recipient);
+    }
+
+    static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+
+    /// <summary>
+    /// Signs a new user in, adds a story through the story tab's kind picker (the first kind) and runs the script with
+    /// the tab's view model and the story's card; the story is deleted afterwards.
+    /// </summary>
+    static async Task WithNewStory(HostPlatform host, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, Task> script)
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var title = "story " + NewGuid();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(host, async shell =>
+            {
+                var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
+                await Tap(shell.CurrentPage, "AddSelviMex");
+                var popup = await Popup<SelviMexKindSelectorPopup>(shell);
+                var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
+                await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
+                picker.TitleText = title;
+                for (int i = 0; i < 3; i++)
+                    await Tap(popup, "GoNext");
+                await script(shell, tab, await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.TitleText == title)));
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
+            if (stored != null)
+                await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
+        }
+    }
+
+    /// <summary>Opens the story from its card (for reading) or its card menu's edit entry; the story page once it has loaded.</summary>
+    static async Task<SelviMexContentManager> Open(Shell shell, ObroLixCoverViewModel card, bool editing)
+    {
+        await shell.GoToAsync("//MainTab/SelviMex");
+        var tab = (SelviMexManagerPage)shell.CurrentPage;
+        var touch = ItemView(tab.FindByName<CollectionView>("selviMexList"), card).Behaviors.OfType<TouchBehavior>().Single();
+        if (editing)
+        {
+            touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+            await Tap(tab, "EditSelviMex");
+        }
+        else
+            card.Command.Execute(card.CommandParam);
+        var page = await Until(() => shell.CurrentPage as SelviMexContentManager);
+        var vm = (SelviMexContentViewModel)page.BindingContext;
+        await Until(() => vm.SelviMexContentItems.Count > 0 && !vm.IsBusy ? "" : null);
+        return page;
+    }
+
+    /// <summary>The view the list's template (selector) makes for the item, its Loaded behaviours run (the host shows no views).</summary>
+    static View ItemView(ItemsView list, object item)
+    {
+        var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+        var view = (View)template.CreateContent();
+        view.BindingContext = item;
+        foreach (var loaded in view.GetVisualTreeDescendants().OfType<VisualElement>().SelectMany(e => e.Behaviors).OfType<EventToCommandBehavior>().Where(b => b.EventName == "Loaded"))
+            loaded.Command?.Execute(loaded.CommandParameter);
+        return view;
+    }
+
+    /// <summary>The story page's block of the kind (waited for).</summary>
+    static Task<SelviMexContentViewItemViewModel> Block(SelviMexContentManager page, string kind)
+        => Until(() => ((SelviMexContentViewModel)page.BindingContext).SelviMexContentItems.FirstOrDefault(i => i.Kind == kind));
+
+    /// <summary>Taps the block's control that sends the command (the block's tap: "MDXContentTapped", its comment: "Comment").</summary>
+    static async Task TapBlock(SelviMexContentManager page, SelviMexContentViewItemViewModel block, string command)
+    {
+        var view = ItemView(page.FindByName<CollectionView>("collectionView"), block);
+        var parameter = await Until(() => view.GetVisualTreeDescendants().SelectMany(e => new object[] { e }.Concat(e is View v ? v.Behaviors : []))
+            .Select(o => o.GetType().GetProperty("CommandParameter")?.GetValue(o)).OfType<CommandParamData>().FirstOrDefault(p => p.CommandParam == command));
+        await Tap(view, parameter);
+    }
+
+    [Fact]
+    public async Task InEditorMode_BlocksAddedEditedAndDeletedThroughThePagesBar_AreThereWhenTheStoryIsReopened()
+    {
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        using (var bitmap = new SKBitmap(8, 8))
+        {
+            bitmap.Erase(SKColors.Red);
+            File.WriteAllBytes(image, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
+        }
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        HostDialog asked = null;
+        List<string> kinds = null;
+        int images = -1;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            foreach (var (add, kind) in new[] { ("AddTextMDXItem", "Text"), ("AddImageMDXItem", "ImageList"), ("AddPDFMDXItem", "PDFDocument") })
+            {
+                await Tap(page, add);
+                await Block(page, kind);
+            }
+            // The image block, selected by its tap, edited: an image picked through the host in its image collection editor.
+            var imageBlock = await Block(page, "ImageList");
+            await TapBlock(page, imageBlock, "MDXContentTapped");
+            await Until(() => imageBlock.IsItemSelected ? "" : null);
+            await Tap(page, "EditTitleContent");
+            var editor = await Popup<SELVIMEXImageBlockEditorView>(shell);
+            await Tap(editor, "AddImage");
+            await host.Dialogs.Answer(image);
+            await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentImageCollectionEditor.ImageItems.FirstOrDefault());
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => imageBlock.Data.Items.Count > 0 && !imageBlock.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+            // The PDF block, selected by its tap, deleted after the host's confirmation; then the story saved.
+            await TapBlock(page, await Block(page, "PDFDocument"), "MDXContentTapped");
+            await Tap(page, "DeleteSelectedMDXItem");
+            asked = await host.Dialogs.Answer("예");
+            await Until(() => vm.SelviMexContentItems.Any(i => i.Kind == "PDFDocument") ? null : "");
+            await Tap(page, "SaveOnDBSelectedMDXItem");
+            await Until(() => vm.IsBusy ? null : "");
+
+            var reopened = await Open(shell, card, editing: false);
+            await Block(reopened, "ImageList");
+            kinds = ((SelviMexContentViewModel)reopened.BindingContext).SelviMexContentItems.Select(i => i.Kind).ToList();
+            images = (await Block(reopened, "ImageList")).Data.Items.Count;
+        });
+        File.Delete(image);
+
+        Assert.Equal(("alert", "확인"), (asked.Kind, asked.Title));
+        Assert.Contains("Text", kinds);
+        Assert.DoesNotContain("PDFDocument", kinds);
+        Assert.Equal(1, images);
+    }
+
+    [Fact]
+    public async Task ForReading_APdfAndAWebBlockOpenOnTheirTap_AndACommentOnABlockIsStoredAndCounted()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        Page pdf = null, web = null;
+        ObroLixCommentDataEntity stored = null;
+        string count = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            await Tap(page, "AddPDFMDXItem");
+            // The PDF block takes comments (a new block's are off), stored with the story when the next block is added.
+            (await Block(page, "PDFDocument")).Data.SetString("Comment.HasComment", "True");
+            await Tap(page, "AddWebsiteMDXItem");
+            await Block(page, "Webpage");
+
+            page = await Open(shell, card, editing: false);
+            await TapBlock(page, await Block(page, "PDFDocument"), "MDXContentTapped");
+            pdf = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTix.Views.SelviMex.Viewer.PDFViewPage);
+            await shell.Navigation.PopModalAsync();
+            await TapBlock(page, await Block(page, "Webpage"), "MDXContentTapped");
+            web = await Until(() => shell.CurrentPage as WebViewViewerManager);
+            await shell.Navigation.PopAsync();
+
+            var block = await Block(page, "PDFDocument");
+            await TapBlock(page, block, "Comment");
+            var popup = await Popup<SelviMexCommentManagerPopup>(shell);
+            popup.GetVisualTreeDescendants().OfType<Editor>().First().Text = "a comment";
+            await Tap(popup, "WriteComment");
+            await Until(() => ((SelviMexCommentViewModel)popup.BindingContext).Comments.FirstOrDefault());
+            stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixCommentDataEntity>(e => e.ItemGuid == block.Guid && e.Kind == "Comment");
+            await Tap(popup, "ExitPage");
+
+            var reopened = await Open(shell, card, editing: false);
+            var counted = await Block(reopened, "PDFDocument");
+            var view = ItemView(reopened.FindByName<CollectionView>("collectionView"), counted);
+            count = await Until(() => view.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Buttons.SfButton>().FirstOrDefault(b => b.CommandParameter == counted.CommentCommandParamData && b.Text == "1")?.Text);
+        });
+        if (stored != null)
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(stored);
+
+        Assert.NotNull(pdf);
+        Assert.NotNull(web);
+        Assert.Equal(("a comment", "SelviMex"), (stored?.Data, stored?.ObjetKind));
+        Assert.Equal("1", count);
     }
 }
