@@ -161,6 +161,45 @@ public class AppStoriesTests
     }
 
     [Fact]
+    public async Task TheCodeMadeInACardsSettings_IsTheStorysIndexCodeAndShows()
+    {
+        var fuel = GlobalParameters.Instance.ObroLixFuelDataEntity;
+        HostDialog asked = null;
+        string shown = null;
+        SelviMexDataEntity stored = null;
+        ObroLixIndexingDataEntity index = null;
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        try
+        {
+            await WithStoryTab(user, async (host, shell, page, card, book) =>
+            {
+                GlobalParameters.Instance.ObroLixFuelDataEntity = new ObroLixFuelDataEntity(user.RowKey, NewGuid()) { CurrentLevel = 1500 };
+                OpenCardMenu(page, card);
+                await Tap(page, "EditSelviMexProperties");
+                var popup = await Popup<SelviMexSettingPopup>(shell);
+                await Tap(popup, "MakeObroLixCode");
+                asked = await host.Dialogs.Answer("예");
+                shown = await Until(() => ((SelviMexSettingViewModel)popup.BindingContext).ObroLixCode is { Length: > 0 } code ? code : null);
+                stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book.RowKey);
+                index = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixIndexingDataEntity>(e => e.PartitionKey == user.RowKey);
+            });
+        }
+        finally
+        {
+            var level = GlobalParameters.Instance.ObroLixFuelDataEntity;
+            GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
+            if (index != null)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(index);
+            if (level != null)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(level);
+        }
+
+        Assert.Equal(("alert", "알림"), (asked.Kind, asked.Title));
+        Assert.Equal(shown, stored?.ObroLixCode);
+        Assert.Equal((shown, stored?.RowKey, "Assign", "Paid"), (index?.ObroLixCode, index?.ObroLixGuid, index?.Status, index?.PaymentStatus));
+    }
+
+    [Fact]
     public async Task DeletingAStoryFromItsCardMenu_AfterTheConfirmation_RemovesItsRowAndItsCard()
     {
         HostDialog asked = null;
