@@ -121,6 +121,38 @@ public class SchedulerTests
         Assert.Equal(new DateTime(2025, 3, 6, 12, 0, 0), opened[1].DateTime);
     }
 
+    // Two new appointments saved in a row from the editor a double tap on an empty cell opens: each is stored, and the
+    // popup closes each time (the form's reset on close included), so a double tap then opens the editor again.
+    [Fact]
+    public void EditorSavesInARow_StoreEachAppointmentAndTheEditorOpensAgain()
+    {
+        var appointments = new ObservableCollection<SchedulerAppointment>();
+        var dayView = (DayViewLayout)LayOutWeek(appointments).Parent;
+        Element scheduler = dayView;
+        while (scheduler is not SfScheduler)
+        {
+            scheduler = scheduler.Parent;
+        }
+
+        // The editor's popup and the form it shows (headless, the popup only keeps its open state).
+        var popup = (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField("popup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(((SfScheduler)scheduler).AppointmentEditorController)!;
+        var form = (Element)popup.ContentTemplate.CreateContent();
+
+        foreach (var (subject, x) in new[] { ("Ticket sale", 450), ("Box office", 550) })
+        {
+            ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(x, 610), 2));
+            Assert.True(popup.IsOpen);
+            form.FindByName<Entry>("subjectEntry").Text = subject;
+            popup.AcceptCommand.Execute(null);
+            Assert.False(popup.IsOpen);
+        }
+
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+
+        Assert.Equal(new[] { ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
+        Assert.True(popup.IsOpen);
+    }
+
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
     // keeping its length.
     [Fact]
