@@ -83,9 +83,10 @@ public class ImageEditorTests
         Assert.False(editor.IsImageEdited);
         Directory.Delete(folder, true);
     }
-    // A 240x160 image turned a quarter with a shape on it crops to the size asked, as it does with no shape.
+    // A 240x160 image turned a quarter crops to the size asked, as it does with no edit: with a shape on it, and after an
+    // effect saved and undone (the view then lays out the turned pixels the undo puts back).
     [Fact]
-    public void RotatedAnnotatedImage_CropsToTheAskedSize()
+    public void RotatedImage_CropsToTheAskedSize_WithAShapeOrAfterAnUndoneEffect()
     {
         DispatcherProvider.SetCurrent(new InlineDispatcher());
         string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
@@ -96,14 +97,31 @@ public class ImageEditorTests
             bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
         }
 
-        var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
-        HostHandler.Show(editor);
-        editor.AddShape(AnnotationShape.Rectangle);
-        editor.Rotate();
-        editor.Crop(new Rect(0, 0, 80, 120));
-        editor.SaveEdits();
+        foreach (var undoneEffect in new[] { false, true })
+        {
+            var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
+            HostHandler.Show(editor);
+            if (!undoneEffect)
+            {
+                editor.AddShape(AnnotationShape.Rectangle);
+            }
 
-        Assert.Equal((80, 120), SizeOf(editor.GetImageStream().Result));
+            editor.Rotate();
+            if (undoneEffect)
+            {
+                editor.ImageEffect(ImageEffect.Brightness, 0.5);
+                editor.SaveEdits();
+                editor.Undo();
+                editor.Measure(400, 400);
+                editor.Arrange(new Rect(0, 0, 400, 400));
+            }
+
+            editor.Crop(new Rect(0, 0, 80, 120));
+            editor.SaveEdits();
+
+            Assert.Equal((80, 120), SizeOf(editor.GetImageStream().Result));
+        }
+
         File.Delete(source);
     }
 }

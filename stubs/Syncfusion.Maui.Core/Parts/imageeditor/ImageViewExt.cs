@@ -173,9 +173,11 @@ namespace Syncfusion.Maui.Core.Internals
                 return null;
             }
 
-            bool isQuarterTurn = Math.Abs((this.Rotation / 90) % 2) == 1;
+            // The view shows its pixels fitted, aspect kept; the edited image (turned, or already turned pixels after an
+            // undo) is shown at that scale.
             Size shown = this.Width > 0 && this.Height > 0 ? new Size(this.Width, this.Height) : this.DesiredSize;
-            Size renderSize = isQuarterTurn ? new Size(shown.Height, shown.Width) : shown;
+            double scale = shown.Width / this.bitmap.Width;
+            Size renderSize = new Size(image.Width * scale, image.Height * scale);
             if (annotationsLayout != null)
             {
                 image = ImageEditorHelper.GetMergedImage(image, annotationsLayout, fileType);
