@@ -45,12 +45,8 @@ public class ImageEditorTests
             bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
         }
 
-        var editor = new SfImageEditor();
-        int loads = 0;
-        editor.ImageLoaded += (s, e) => loads++;
-        editor.Source = ImageSource.FromFile(source);
+        var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
         host = HostHandler.Show(editor);
-        Assert.Equal(1, loads);
 
         editor.Rotate();
         Assert.Equal((100, 200), SizeOf(editor.GetImageStream().Result));
@@ -83,6 +79,55 @@ public class ImageEditorTests
         Assert.False(editor.IsImageEdited);
         Directory.Delete(folder, true);
     }
+    // As a caller writes it, on a UI thread: the editor made with its source, ImageLoaded handled after. The handler hears
+    // the load once; a new source (the editor resets for it) is heard once more.
+    [Fact]
+    public void ImageLoaded_ReachesAHandlerAttachedAfterTheSource_OnceALoad()
+    {
+        string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
+        using (var bitmap = new SKBitmap(120, 80))
+        {
+            bitmap.Erase(SKColors.SteelBlue);
+            using var file = File.Create(source);
+            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+        }
+
+        var ui = new HostDispatcher();
+        DispatcherProvider.SetCurrent(ui);
+        var loads = new List<int>();
+        Exception? failure = null;
+        ui.Dispatch(async () =>
+        {
+            try
+            {
+                var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
+                int count = 0;
+                editor.ImageLoaded += (s, e) => count++;
+                host = HostHandler.Show(editor);
+                await Task.Delay(100);
+                loads.Add(count);
+                editor.Source = ImageSource.FromStream(() => File.OpenRead(source));
+                await Task.Delay(100);
+                loads.Add(count);
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
+            finally
+            {
+                ui.Stop();
+            }
+        });
+        var thread = new Thread(() => ui.Run(CancellationToken.None));
+        thread.Start();
+        thread.Join();
+
+        Assert.Null(failure);
+        Assert.Equal(new[] { 1, 2 }, loads);
+        File.Delete(source);
+    }
+
     // A 240x160 image turned a quarter crops to the size asked, as it does with no edit: with a shape on it, and after an
     // effect saved and undone (the view then lays out the turned pixels the undo puts back).
     [Fact]

@@ -48,13 +48,15 @@ namespace Syncfusion.Maui.Core.Internals
         }
 
         /// <summary>
-        /// As on a platform, a source counts as loaded once the view stands in its layout: raised then, once a source.
+        /// As on a platform, a source counts as loaded once the view stands in its layout, and the load is told after
+        /// the work that set the source is done (posted to the UI thread's loop): raised then, once a source.
         /// </summary>
-        void RaiseImageLoaded()
+        async void RaiseImageLoaded()
         {
             if (this.isLoadPending && this.Parent != null)
             {
                 this.isLoadPending = false;
+                await Task.Yield();
                 this.ImageLoaded?.Invoke(this, EventArgs.Empty);
             }
         }
