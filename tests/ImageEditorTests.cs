@@ -103,7 +103,7 @@ public class ImageEditorTests
                 var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
                 int count = 0;
                 editor.ImageLoaded += (s, e) => count++;
-                host = HostHandler.Show(editor);
+                HostHandler.Show(editor);
                 await Task.Delay(100);
                 loads.Add(count);
                 editor.Source = ImageSource.FromStream(() => File.OpenRead(source));
