@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
 using DravaRen.Helpers;
@@ -18,7 +19,8 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The app's jobs that call its backend agent web API (its stand-in, stubs/RensaTix.AgentService, on the storage
 /// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: a question in a
-/// robot tab room and its answer, the My page editor's phone change with the texted code.
+/// robot tab room and its answer, the My page editor's phone and ID changes with the texted and mailed codes, index codes
+/// made for stories from the story tab.
 /// </summary>
 public class AgentTests
 {
@@ -80,12 +82,13 @@ public class AgentTests
     }
 
     [Fact]
-    public async Task APhoneChange_TakesTheCodeTextedToTheNewNumber()
+    public async Task AnIdAndAPhoneChange_TakeTheCodesMailedToTheNewAddressAndTextedToTheNewNumber()
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "phone owner", UserPhoneNumberID = "01000000000" };
         var phone = "010" + Random.Shared.Next(10000000, 99999999);
+        var mail = $"id-{Guid.NewGuid():N}@mail.example";
         Assert.True(await Storage.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
-        HostDialog done = null;
+        HostDialog done = null, changed = null;
         PELTAVIAPlatformUserSignInItemEntity stored;
         try
         {
@@ -102,6 +105,16 @@ public class AgentTests
                 editor.UserMobilephoneCertificationKeyText = text[(text.IndexOf('[') + 1)..text.IndexOf(']')];
                 await Tap(page, "CheckMobilePhoneNumber");
                 done = await host.Dialogs.Answer("확인");
+
+                // The ID (an e-mail address): the popup mails a code to it when it opens; the code typed in confirms it.
+                page.FindByName<Entry>("userIDText").Text = mail;
+                await Tap(page, "UpdateUserID");
+                var popup = await Popup<CheckEmailPopup>(shell);
+                var body = await Until(() => AgentServer.LastMail(mail));
+                ((CheckEmailPopupViewModel)popup.BindingContext).VerificationCode = body[(body.IndexOf("<h1>") + 4)..body.IndexOf("</h1>")];
+                await Tap(popup, "ConfirmEmail");
+                await host.Dialogs.Answer("확인");
+                changed = await host.Dialogs.Answer("확인");
             });
             stored = await Storage.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey);
         }
@@ -111,6 +124,51 @@ public class AgentTests
         }
 
         Assert.Equal("새로운 휴대폰 번호로 변경되었습니다.", done.Message);
-        Assert.Equal(phone, stored.UserPhoneNumberID);
+        Assert.Equal("새로운 아이디로 변경되었습니다.", changed.Message);
+        Assert.Equal((phone, mail, "Confirm"), (stored.UserPhoneNumberID, stored.UserID, stored.UserEmailAddressStatus));
+    }
+
+    [Fact]
+    public async Task IndexCodesMadeForTwoStoriesInARow_AreBothIssuedByTheAgentAndLinkedToTheStories()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "coder" };
+        var books = Enumerable.Range(0, 2).Select(i => new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "coded " + i, BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow }).ToList();
+        foreach (var book in books)
+            Assert.True(await Storage.SaveSelviMexDataEntityAsync(book));
+        var fuel = GlobalParameters.Instance.ObroLixFuelDataEntity;
+        var stored = new List<SelviMexDataEntity>();
+        try
+        {
+            RunApp(async (host, shell) =>
+            {
+                var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
+                GlobalParameters.Instance.ObroLixFuelDataEntity = new ObroLixFuelDataEntity(user.RowKey, NewGuid()) { Capacity = 5000, CurrentLevel = 5000 };
+                var page = (SelviMexManagerPage)shell.CurrentPage;
+                foreach (var book in books)
+                {
+                    // The card's long press selects it and opens the card menu, whose button makes the code.
+                    var card = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey));
+                    var view = (View)page.GetVisualTreeDescendants().OfType<ItemsView>().First().ItemTemplate.CreateContent();
+                    view.BindingContext = card;
+                    var touch = view.Behaviors.OfType<TouchBehavior>().Single();
+                    touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+                    await Tap(page, "SaveObroLixPhoto");
+                    await host.Dialogs.Answer("예");
+                    await Until(() => string.IsNullOrEmpty(card.ObroLixCode) ? null : card.ObroLixCode);
+                }
+            });
+            foreach (var book in books)
+                stored.Add(await Storage.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == book.RowKey));
+        }
+        finally
+        {
+            GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
+            foreach (var book in books)
+                await Storage.DeleteTableDataAsync(book);
+            await Storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        }
+
+        Assert.All(stored, e => Assert.False(string.IsNullOrEmpty(e.ObroLixCode)));
+        Assert.NotEqual(stored[0].ObroLixCode, stored[1].ObroLixCode);
     }
 }

@@ -15,7 +15,7 @@ namespace RensaTix.Tests;
 static class AppHost
 {
     /// <summary>
-    /// The app's agent web API and text-message route for every test of the process, before any app start: the
+    /// The app's agent web API and text-message and mail routes for every test of the process, before any app start: the
     /// in-process stand-in.
     /// </summary>
     [ModuleInitializer]
@@ -23,6 +23,7 @@ static class AppHost
     {
         PELTAVIAAgentManager.AgentEndpoint = new AgentServer().Start();
         SMSToolKit.SmsEndpoint = PELTAVIAAgentManager.AgentEndpoint + "sms/send";
+        SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgentManager.AgentEndpoint + "mail";
     }
 
     /// <summary>

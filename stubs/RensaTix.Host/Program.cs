@@ -16,7 +16,10 @@ host.InstallServices();
 using var agent = new RensaTix.AgentService.AgentServer();
 PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint = Environment.GetEnvironmentVariable("RENSATIX_AGENT_ENDPOINT") ?? agent.Start();
 if (Environment.GetEnvironmentVariable("RENSATIX_AGENT_ENDPOINT") == null)
+{
     DravaRen.Helpers.SMSToolKit.SmsEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "sms/send";
+    DravaRen.Helpers.SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "mail";
+}
 Console.WriteLine($"[host] agent API at {PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint}");
 host.Dispatcher.Dispatch(() =>
 {
