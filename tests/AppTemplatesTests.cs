@@ -68,7 +68,7 @@ public class AppTemplatesTests
     }
 
     [Fact]
-    public async Task AStorysTextImageListPdfAndFileBlocks_AddedOnTheStoryPage_ShowThroughTheSelectorsTemplatesWhenReopened()
+    public async Task AStorysTextImageListPdfAndFileBlocks_AddedOnTheStoryPageWithTheirFilesPicked_ShowThroughTheSelectorsTemplatesWhenReopened()
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var title = "blocks " + NewGuid();
@@ -77,6 +77,10 @@ public class AppTemplatesTests
         SelviMexItemDataTemplateSelector selector = null;
         var file = Path.Combine(Path.GetTempPath(), "story-file-" + NewGuid() + ".txt");
         File.WriteAllText(file, "a story's file");
+        var pdf = Path.ChangeExtension(file, ".pdf");
+        var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
+        builder.AddPage(200, 200);
+        File.WriteAllBytes(pdf, builder.Build());
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-templates-" + Guid.NewGuid().ToString("N")));
         try
         {
@@ -93,17 +97,21 @@ public class AppTemplatesTests
                     await Tap(popup, "GoNext");
 
                 var (_, story) = await OpenStory(shell, tab, title);
-                foreach (var add in new[] { "AddPDFMDXItem", "AddImageMDXItem", "AddTextMDXItem" })
+                foreach (var add in new[] { "AddImageMDXItem", "AddTextMDXItem" })
                     await story.ExecuteCommandBCommand.ExecuteAsync(add);
-                // A file block, its file picked and saved in the block's editor (the new block is the selected one).
-                await story.ExecuteCommandBCommand.ExecuteAsync("AddFilesMDXItem");
-                var editing = story.ExecuteCommandBCommand.ExecuteAsync("EditTitleContent");
-                var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<SELVIMEXFileContainerBlockEditorView>().FirstOrDefault());
-                await Tap(editor, "AddFile");
-                await host.Dialogs.Answer(file);
-                await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).FileInfoList.FirstOrDefault());
-                await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
-                await editing;
+                // A PDF block and a file block, each with its file picked and saved in the block's editor (the new block is the selected one).
+                foreach (var (add, pick, path) in new[] { ("AddPDFMDXItem", "AddPdfFile", pdf), ("AddFilesMDXItem", "AddFile", file) })
+                {
+                    await story.ExecuteCommandBCommand.ExecuteAsync(add);
+                    var editing = story.ExecuteCommandBCommand.ExecuteAsync("EditTitleContent");
+                    var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<ContentView>().FirstOrDefault(e => e is SELVIMEXPDFBlockEditorView or SELVIMEXFileContainerBlockEditorView));
+                    await Tap(editor, pick);
+                    await host.Dialogs.Answer(path);
+                    var vm = (SelviMexContentEditorViewModel)editor.BindingContext;
+                    await Until(() => vm.PdfDocumentStream ?? (object)vm.FileInfoList.FirstOrDefault());
+                    await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+                    await editing;
+                }
                 await shell.GoToAsync("//MainTab/SelviMex");
 
                 var (page, reopened) = await OpenStory(shell, tab, title);
@@ -128,6 +136,7 @@ public class AppTemplatesTests
         {
             GlobalParameters.Instance.UserEntity = signedIn;
             File.Delete(file);
+            File.Delete(pdf);
             var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
             if (stored != null)
                 await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
@@ -139,6 +148,7 @@ public class AppTemplatesTests
         Assert.Contains("여기를 클릭해서 사진(들)을 추가하세요", Texts(shown["ImageList"].View));
         Assert.Same(selector.CommonBlockDataTemplate, shown["PDFDocument"].Template);
         Assert.Contains(shown["PDFDocument"].View.GetVisualTreeDescendants().OfType<Image>(), i => (i.Source as FileImageSource)?.File == "pdf_w_64.png");
+        Assert.EndsWith(".pdf", DravaRen.Data.DataItemHelper.GetString(((SelviMexContentViewItemViewModel)shown["PDFDocument"].View.BindingContext).Data, "Block.Source"));
         Assert.Same(selector.FileContainerDataTemplate, shown["FileContainer"].Template);
         Assert.IsType<VerticalStackLayout>(shown["FileContainer"].View);
         Assert.Contains(Path.GetFileName(file), Texts(shown["FileContainer"].View));

@@ -1,9 +1,9 @@
 // Stand-ins for the platform's share sheet and file and photo pickers (Essentials Share, FilePicker,
 // MediaPicker): a share request is printed as what would be shared; a picker is a dialog (HostDialogs, kind
 // "pick") answered with the picked file path(s), whose content is read from the path. There is no camera:
-// capture is not supported. Essentials' plain build has no file types (PickOptions.Images ...) and reads
-// no picked file; InstallFiles puts the platform's part in place of those bodies (Lib.Harmony), as a
-// platform's build of Essentials supplies its own.
+// capture is not supported. Essentials' plain build has no file types (PickOptions.Images ...), reads an
+// app's own type only for a platform it names, and reads no picked file; InstallFiles puts the platform's
+// part in place of those bodies (Lib.Harmony), as a platform's build of Essentials supplies its own.
 using HarmonyLib;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
@@ -46,6 +46,7 @@ public sealed class HostFilePicker(HostDialogs dialogs) : IFilePicker
         foreach (var type in new[] { "Image", "Png", "Jpeg", "Video", "Pdf" })
             harmony.Patch(AccessTools.Method(typeof(FilePickerFileType), $"Platform{type}FileType"),
                 prefix: new HarmonyMethod(typeof(HostFilePicker), $"{type}Types"));
+        harmony.Patch(AccessTools.Method(typeof(FilePickerFileType), "GetPlatformFileType"), prefix: new HarmonyMethod(typeof(HostFilePicker), nameof(OwnTypes)));
         harmony.Patch(AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"), prefix: new HarmonyMethod(typeof(HostFilePicker), nameof(OpenRead)));
         return harmony;
     });
@@ -58,6 +59,16 @@ public sealed class HostFilePicker(HostDialogs dialogs) : IFilePicker
     static bool JpegTypes(ref FilePickerFileType __result) => Types(ref __result, ".jpg", ".jpeg");
     static bool VideoTypes(ref FilePickerFileType __result) => Types(ref __result, ".mp4", ".mov", ".m4v", ".avi", ".webm");
     static bool PdfTypes(ref FilePickerFileType __result) => Types(ref __result, ".pdf");
+
+    // An app's own type names its entries per phone and desktop platform, none for this host: the host, a desktop, takes
+    // the desktop's (WinUI's) file extensions, each with its dot, as that platform's picker reads them.
+    static bool OwnTypes(DevicePlatform platform, IDictionary<DevicePlatform, IEnumerable<string>> ___fileTypes, ref IEnumerable<string> __result)
+    {
+        if (___fileTypes.ContainsKey(platform) || !___fileTypes.TryGetValue(DevicePlatform.WinUI, out var extensions))
+            return true;
+        __result = extensions.Select(e => e.StartsWith('.') ? e : "." + e).ToList();
+        return false;
+    }
 
     static bool Types(ref FilePickerFileType result, params string[] extensions)
     {
