@@ -18,8 +18,8 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The app's jobs that call its backend agent web API (its stand-in, stubs/RensaTix.AgentService, on the storage
-/// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: a question in a
-/// robot tab room and its answer, the My page editor's phone and ID changes with the texted and mailed codes, index codes
+/// emulator and the in-process Web PubSub hub), each through the app's own call in the running app: no robot answer to a
+/// text in a room between two users, the My page editor's phone and ID changes with the texted and mailed codes, index codes
 /// made for stories from the story tab.
 /// </summary>
 public class AgentTests
@@ -40,8 +40,12 @@ public class AgentTests
         finally { GlobalParameters.Instance.UserEntity = signedIn; }
     }
 
+    /// <summary>
+    /// A text in an objet room between two users, typed in the room opened from the robot tab, gets no robot answer:
+    /// only the assistant's own chat is addressed to the robot (RobotTests: a question there is answered).
+    /// </summary>
     [Fact]
-    public async Task AQuestionTypedInARobotTabRoom_GetsTheRobotsAnswerShownInTheRoom()
+    public async Task ATextInARoomBetweenTwoUsers_GetsNoRobotAnswer()
     {
         var owner = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "owner" };
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "asking", ObroLixCode = "AGENT-" + NewGuid() };
@@ -51,8 +55,10 @@ public class AgentTests
         Assert.True(await Storage.SaveTableDataAsync(user));
         Assert.True(await Storage.SaveTableDataAsync(objet));
         Assert.True(await Storage.SaveTableDataAsync(chat));
-        Assert.True(await Storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) }));
-        PELTAVIATalkViewItemViewModel answer = null;
+        foreach (var member in new[] { owner, user })
+            Assert.True(await Storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(member.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) }));
+        RensaTixChatViewModel page = null;
+        List<ObroLixChatItemDataEntity> rows;
         try
         {
             RunApp(async (host, shell) =>
@@ -62,14 +68,16 @@ public class AgentTests
                 var room = await Until(() => robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == chat.RowKey));
                 room.Command.Execute(room.CommandParam);
                 await Until(() => shell.CurrentState?.Location.OriginalString == "//Chat." + objet.RowKey ? "" : null);
-                var page = (RensaTixChatViewModel)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent().BindingContext;
+                page = (RensaTixChatViewModel)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent().BindingContext;
                 await Until(() => page.IsBusy || page.TitleText == null ? null : "");
                 await Task.Delay(2000); // the page's first load of the room
 
                 page.ChatMessageText = "how are you today";
                 await Tap(shell.CurrentPage, "SendMessage");
-                answer = await Until(() => page.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DIR") == "OToU"));
+                await Until(() => page.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DIR") == "UToO"));
+                await Task.Delay(3000); // well past the pause after which the robot answers a question
             }, ("IsSilentSignIn", "True"), ("LastSignInObroLixCode", user.ObroLixCode));
+            rows = await Storage.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == chat.RowKey).ToListAsync();
         }
         finally
         {
@@ -77,8 +85,8 @@ public class AgentTests
                 await Storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(member);
         }
 
-        Assert.Equal((objet.RowKey, user.RowKey), (answer.Data.GetString("From"), answer.Data.GetString("To")));
-        Assert.Contains("how are you today", answer.Data.GetString("ChatMessageText"));
+        Assert.Equal(user.RowKey, Assert.Single(rows).From);
+        Assert.DoesNotContain(page.TalkDataItemViewList, e => e.Data?.GetString("DIR") == "OToU");
     }
 
     [Fact]

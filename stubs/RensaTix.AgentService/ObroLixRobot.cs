@@ -1,8 +1,9 @@
 // Stand-in for the app's backend, the robot's answers: as the server behind the app's Web PubSub hub it sees each
-// chat event; for a text question to the robot in a room (the event's stored chat row: To = "RensaTix",
-// DIR = "UToO", DataKind = "Text") it writes the answer row in that room (From = the room's objet, To = the user,
-// DIR = "OToU") and sends the room's group an "ObroLixSend" event naming the objet, on which the chat view model
-// reloads the room. There is no language model here: the answer is a plain stand-in computed from the question.
+// chat event; for a text question to the robot in the assistant's room (the user's own chat, a room of kind
+// "RensaTixRobot"; the event's stored chat row: To = "RensaTix", DIR = "UToO", DataKind = "Text") it writes the
+// answer row in that room (From = the room's objet, To = the user, DIR = "OToU") and sends the room's group an
+// "ObroLixSend" event naming the objet, on which the chat view model reloads the room; rooms between people get no
+// answer. There is no language model here: the answer is a plain stand-in computed from the question.
 using Azure.Messaging.WebPubSub.Clients;
 using DravaRen.Data;
 using DravaRen.Helpers;
@@ -25,6 +26,10 @@ public sealed partial class AgentServer
         var row = await storage.GetTableDataItemAsync<ObroLixChatItemDataEntity>(e => e.RowKey == question.Guid);
         var talk = row == null ? null : JsonDataController.LoadDataFromJSON<DataItem>(row.JsonData + row.JsonExtData);
         if (row?.To != "RensaTix" || talk?.GetString("DIR") != "UToO" || talk.GetString("DataKind") != "Text")
+            return;
+        // Only the assistant's own room (the one the app makes for the user's own chat) is addressed to the robot.
+        var room = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == row.PartitionKey);
+        if (room?.ObjetKind != "RensaTixRobot")
             return;
         await Task.Delay(AnswerPause);
 
