@@ -259,7 +259,7 @@ public class AppStoriesTests
     }
 
     [Fact]
-    public async Task AStoryCopiedFromItsCardMenu_ForAUserJustSignedUp_IsCopiedByTheAgentAndShowsAsACard()
+    public async Task AStoryCopiedFromItsCardMenu_ForAUserJustSignedUp_IsCopiedByTheAgentAndShowsAsACard_AndOpensWithItsBlocks()
     {
         // A user just signed up: its row has not been read back, so it has no Timestamp.
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
@@ -268,12 +268,22 @@ public class AppStoriesTests
         await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
             added = await AddStory(shell, page, title);
+            // A text block added on the story page, opened from the card.
+            added.Command.Execute(added.CommandParam);
+            var story = (SelviMexContentViewModel)(await Until(() => shell.CurrentPage as SelviMexContentManager)).BindingContext;
+            await Until(() => story.SelviMexContentItems.Count > 0 ? "" : null);
+            await story.ExecuteCommandBCommand.ExecuteAsync("AddTextMDXItem");
+            await shell.GoToAsync("//MainTab/SelviMex");
             OpenCardMenu(page, added);
             await Tap(page, "CopySelviMex");
             var popup = await Popup<SelviMexCopyManagerPopup>(shell);
             await Until(() => ((SelviMexCopyManagerViewModel)popup.BindingContext).SelectedCollabPELTAVIAUserltemsList.FirstOrDefault(u => u.Guid == user.RowKey));
             await Tap(popup, "Save");
             copy = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid != book.RowKey && c != added));
+            copy.Command.Execute(copy.CommandParam);
+            var opened = await Until(() => (shell.CurrentPage as SelviMexContentManager)?.BindingContext is SelviMexContentViewModel { CurrentSelviMexDataEntity.RowKey: var key } vm && key == copy.Guid ? vm : null);
+            // The copy opens with the original's block.
+            await Until(() => opened.SelviMexContentItems.FirstOrDefault(i => i.Kind == "Text"));
         });
 
         var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.RowKey == added.Guid || e.RowKey == copy.Guid).ToListAsync();

@@ -4,9 +4,11 @@
 // "CreateComplete" with the new story's row key in Data, as the story tab's caller reads it; deleteselvimex
 // deletes the owner's story with its rows, blobs, comments, collaborators and the collection links to it
 // ("DeleteComplete"); copyselvimex copies a story under the target user's partition as the app's own
-// SelviMexHelper.CopySelviMexAsync does ("CopyComplete" with the copy's row key in Data).
+// SelviMexHelper.CopySelviMexAsync does and writes the copy's document blob from its rows ("CopyComplete" with the
+// copy's row key in Data).
 using System.Collections.Specialized;
 using System.Globalization;
+using DravaRen.Data;
 using DravaRen.Helpers;
 using Microsoft.Maui.Storage;
 using PELTAVIAAgent.PELTAVIAData;
@@ -78,7 +80,11 @@ public sealed partial class AgentServer
         if (book == null || string.IsNullOrEmpty(userguid))
             return answer;
         var copy = await SelviMexHelper.Instance.CopySelviMexAsync(book, new PELTAVIAPlatformUserSignInItemEntity(userguid, "PELTAVIAPlatformUser"));
-        if (copy == null)
+        // The app's copy writes the copy's rows but no document under its blob name, which the story page reads the
+        // story from: the copy's document is written from its rows, as a story's own save writes it.
+        var document = copy == null ? null : await SelviMexHelper.Instance.LoadFromDBAsync(copy);
+        if (document == null || !await ObroLixServiceManager.Instance.UploadStringToContainerAsync(JSONDataController.GetJSONStringFromData(document),
+                copy.MicroDocumentBloBName, ObroLixServiceManager.SelviMexDataContainer))
             return answer;
         answer.Status = "CopyComplete";
         answer.Data = answer.PELTAVIADataGuid = copy.RowKey;
