@@ -173,6 +173,8 @@ public class AgentTests
             GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
             foreach (var book in books)
                 await Storage.DeleteTableDataAsync(book);
+            await foreach (var index in Storage.GetTableDataAsync<ObroLixIndexingDataEntity>(e => e.PartitionKey == user.RowKey))
+                await Storage.DeleteTableDataAsync(index);
             await Storage.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         }
 
