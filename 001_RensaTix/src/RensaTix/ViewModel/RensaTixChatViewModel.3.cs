@@ -300,6 +300,9 @@ namespace RensaTix.ViewModel
                             }
                             break;
                         case RensaTixChatViewMode.MyRensaTixChatViewMode:
+                            TitleText = _currentObroLixDataEntity.Title;
+                            DescriptionText = _currentObroLixDataEntity.Description;
+                            TitleIcon = "cataxi_icon.png";
                             var mychatconfig = GlobalParameters.Instance.ObroLixFuelDataEntity;
                             if (mychatconfig != null)
                             {

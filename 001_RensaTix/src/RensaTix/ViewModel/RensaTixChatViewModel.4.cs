@@ -1,7 +1,9 @@
+using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using RensaTix.Views.Common;
 using RensaTix.Views.PELTAVIATalk;
 using MetadataExtractor;
 using DravaRen.Data;
@@ -48,9 +50,13 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                         _currentRensaTixChatViewMode = entity.RowKey == DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity?.RowKey ? RensaTixChatViewMode.MyRensaTixChatViewMode : RensaTixChatViewMode.ObroLixChatViewMode;
                         _axiobjchatentity = null;
                         _isLoaded = false;
+                        ShowObroLixManagerView(entity);
                         await LoadObroLixData(entity);
                         UpdateVisible();
                     });
+                // A "Command" share (the robot tab's) asks for the action its Param names.
+                else if (_shellsharedata.Kind == "Command")
+                    MainThread.BeginInvokeOnMainThread(async () => await RunShareCommand(_shellsharedata.Param));
                
             }
         }
@@ -58,6 +64,49 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
         {
             Trace.WriteLine("RensaTixMainPage ApplyQueryAttributes Exception = " +
                             ex.Message);
+        }
+    }
+
+    /// <summary>
+    /// The objet's panel (GlobalParameters.GetObroLixManagerView) joins RensaTixObjetViewList, the only one shown there,
+    /// and the list is shown.
+    /// </summary>
+    private void ShowObroLixManagerView(ObroLixDataEntity entity)
+    {
+        IsRensaTixObjetViewListViewVisible = true;
+        var currentview = DravaRen.Helpers.GlobalParameters.Instance.GetObroLixManagerView(entity);
+        foreach (var c in RensaTixObjetViewList)
+            c.IsVisible = false;
+        currentview.IsVisible = true;
+        if (!RensaTixObjetViewList.Contains(currentview))
+            RensaTixObjetViewList.Add(currentview);
+    }
+
+    /// <summary>
+    /// A "Command" share's action: "QueryObjetIndex" finds the objet of the code typed on the number keypad (as the objet
+    /// tab does) and opens it as a found objet; "RensaTixObjet" shows the user's own RensaTix objet's panel.
+    /// </summary>
+    private async Task RunShareCommand(string param)
+    {
+        switch (param)
+        {
+            case "QueryObjetIndex":
+                var keypadViewModel = new NumberInputModeManagerViewModel();
+                var result = await Shell.Current.ShowPopupAsync<bool>(new NumberInputModeManager(keypadViewModel));
+                if (!result.WasDismissedByTappingOutsideOfPopup && result.Result)
+                {
+                    string keyPadInputData = keypadViewModel.ObroLixCode;
+                    var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(s => s.ObroLixCode == keyPadInputData);
+                    if (entity != null)
+                        await OpenFoundObroLix(entity.RowKey, entity);
+                    else
+                        DravaRen.Helpers.SystemMessageHelper.ToastMessage(keyPadInputData + "는 존재하지 않는 오브제 코드입니다.", CommunityToolkit.Maui.Core.ToastDuration.Long, 14);
+                }
+                break;
+            case "RensaTixObjet":
+                if (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity is ObroLixDataEntity own)
+                    ShowObroLixManagerView(own);
+                break;
         }
     }
 

@@ -158,166 +158,7 @@ namespace RensaTix.ViewModel
                             // rowkey is taken from the list entity, not from the object entity. It
                             // is the key used for the user-permission lookup.
                             var rowkey = currentItem.Entity.RowKey;
-                            var obrolix = currentItem.CurrentObroLixDataEntity;
-                            // An object item without a loaded object entity is ignored.
-                            if (obrolix == null)
-                                break;
-
-                            Trace.WriteLine($"obrolixentity ={obrolix.PartitionKey}, {obrolix.Title}, {obrolix.Description} {obrolix.Kind} guid = {rowkey}");
-                            // Only CObjectDevice objects get the in-chat manager panel. Every
-                            // other partition opens the object collection page.
-                            if (obrolix.PartitionKey == "CObjectDevice")
-                            {
-                                // Only non-public robot devices go through the permission checks.
-                                // A public robot, or any other CObjectDevice kind, falls through
-                                // with no panel and no navigation.
-                                if (obrolix.ObjetKind == "PELTAVIARobot" && obrolix.AccessControl != "Public")
-                                {
-                                    var userEntity = GlobalParameters.Instance.UserEntity;
-
-                                    // An empty owner means the robot is not registered yet, so the
-                                    // registration popup is offered first.
-                                    if (string.IsNullOrEmpty(obrolix.AccessControlOwner))
-                                    {
-                                        var manager = new PELTAVIARobotManager(obrolix);
-                                        var result = await Application.Current.MainPage.ShowPopupAsync<bool>(manager);
-                                        // A tap outside the popup counts as cancel. Only an
-                                        // explicit true result goes on to the owner check below.
-                                        if (!result.WasDismissedByTappingOutsideOfPopup)
-                                        {
-                                            if (result.Result == true)
-                                            {
-                                                // The owner is re-read after the popup, so the panel
-                                                // opens only if the popup set AccessControlOwner to
-                                                // the current user. If the popup returns true
-                                                // without setting it, the tap ends silently.
-                                                if (obrolix.AccessControlOwner == userEntity.RowKey)
-                                                {
-                                                    IsRensaTixObjetViewListViewVisible = true;
-                                                    var currentview = GlobalParameters.Instance.GetObroLixManagerView(obrolix);
-
-                                                    // Each device has one panel, taken from
-                                                    // GetObroLixManagerView. If that panel is already
-                                                    // in the list, it is shown again rather than added
-                                                    // twice. Either way, every other manager panel is
-                                                    // hidden first, so at most one is visible.
-                                                    if (RensaTixObjetViewList.Contains(currentview))
-                                                    {
-                                                        foreach (var c in RensaTixObjetViewList)
-                                                        {
-                                                            if (c is ObroLixManagerViewPanel)
-                                                                (c as ObroLixManagerViewPanel).IsVisible = false;
-                                                        }
-                                                        currentview.IsVisible = true;
-                                                    }
-                                                    else
-                                                    {
-                                                        foreach (var c in RensaTixObjetViewList)
-                                                        {
-                                                            if (c is ObroLixManagerViewPanel)
-                                                                (c as ObroLixManagerViewPanel).IsVisible = false;
-                                                        }
-
-                                                        // A newly added panel keeps whatever IsVisible it
-                                                        // was created with; only the other panels are
-                                                        // hidden.
-                                                        RensaTixObjetViewList.Add(currentview);
-                                                    }
-
-
-                                                }
-                                            }
-                                        }
-                                    }
-                                    else
-                                    {
-                                        // If a different owner is set, the user may still get in
-                                        // through a per-object "ObroLixUser" record keyed by
-                                        // object row key and user row key.
-                                        if (obrolix.AccessControlOwner == userEntity.RowKey)
-                                        {
-
-                                            IsRensaTixObjetViewListViewVisible = true;
-                                            var currentview = GlobalParameters.Instance.GetObroLixManagerView(obrolix);
-                                            if (RensaTixObjetViewList.Contains(currentview))
-                                            {
-                                                foreach (var c in RensaTixObjetViewList)
-                                                {
-                                                    if (c is ObroLixManagerViewPanel)
-                                                        (c as ObroLixManagerViewPanel).IsVisible = false;
-                                                }
-                                                currentview.IsVisible = true;
-                                            }
-                                            else
-                                            {
-                                                foreach (var c in RensaTixObjetViewList)
-                                                {
-                                                    if (c is ObroLixManagerViewPanel)
-                                                        (c as ObroLixManagerViewPanel).IsVisible = false;
-                                                }
-                                                RensaTixObjetViewList.Add(currentview);
-                                            }
-                                        }
-                                        else
-                                        {
-                                            // current obrolix에 있는 권한이 있는지 체크
-                                            var obroLixUserEntity = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(rowkey, userEntity.RowKey, "ObroLixUser");
-                                            // Unlike the owner branches, this one does not set
-                                            // IsRensaTixObjetViewListViewVisible. The panel is
-                                            // added or shown inside the list, but the list itself
-                                            // is not made visible here.
-                                            if (obroLixUserEntity != null)
-                                            {
-                                                var currentview = GlobalParameters.Instance.GetObroLixManagerView(obrolix);
-                                                if (RensaTixObjetViewList.Contains(currentview))
-                                                {
-                                                    foreach (var c in RensaTixObjetViewList)
-                                                    {
-                                                        if (c is ObroLixManagerViewPanel)
-                                                            (c as ObroLixManagerViewPanel).IsVisible = false;
-                                                    }
-                                                    currentview.IsVisible = true;
-                                                }
-                                                else
-                                                {
-                                                    foreach (var c in RensaTixObjetViewList)
-                                                    {
-                                                        if (c is ObroLixManagerViewPanel)
-                                                            (c as ObroLixManagerViewPanel).IsVisible = false;
-                                                    }
-                                                    RensaTixObjetViewList.Add(currentview);
-                                                }
-
-                                            }
-                                            else
-                                            {
-                                                await Application.Current.MainPage.DisplayAlertAsync("사용자 정보 ",
-                                                "소유자가 접근을 허용하지 않았습니다.", "확인");
-                                            }
-
-                                        }
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                // Option "//RensaTix" is passed as the route the collection page
-                                // uses to come back.
-                                var objetDataToPass = new ShellShareData
-                                {
-                                    Guid = obrolix.RowKey,
-                                    Kind = "ObroLix",
-                                    Data = obrolix,
-                                    Option = "//RensaTix"
-                                };
-
-                                var objetParameters = new ShellNavigationQueryParameters { { "CurrentShellShareData", objetDataToPass } };
-
-                                await Shell.Current.GoToAsync("//MainTab/ObroLixCollection", true, objetParameters);
-
-
-                            }
-
+                            await OpenFoundObroLix(rowkey, currentItem.CurrentObroLixDataEntity);
                             break;
                         default:
                             break;
@@ -334,5 +175,171 @@ namespace RensaTix.ViewModel
 
         }
 
+        /// <summary>
+        /// Opens a found objet (a tapped found item, or one the number keypad found by its code): a device robot's
+        /// panel joins RensaTixObjetViewList (an unregistered one first offering registration), any other objet opens
+        /// in the objet collection tab. rowkey is the key of the user-permission lookup.
+        /// </summary>
+        private async Task OpenFoundObroLix(string rowkey, ObroLixDataEntity obrolix)
+        {
+            // An object item without a loaded object entity is ignored.
+            if (obrolix == null)
+                return;
+
+            Trace.WriteLine($"obrolixentity ={obrolix.PartitionKey}, {obrolix.Title}, {obrolix.Description} {obrolix.Kind} guid = {rowkey}");
+            // Only CObjectDevice objects get the in-chat manager panel. Every
+            // other partition opens the object collection page.
+            if (obrolix.PartitionKey == "CObjectDevice")
+            {
+                // Only non-public robot devices go through the permission checks.
+                // A public robot, or any other CObjectDevice kind, falls through
+                // with no panel and no navigation.
+                if (obrolix.ObjetKind == "PELTAVIARobot" && obrolix.AccessControl != "Public")
+                {
+                    var userEntity = GlobalParameters.Instance.UserEntity;
+
+                    // An empty owner means the robot is not registered yet, so the
+                    // registration popup is offered first.
+                    if (string.IsNullOrEmpty(obrolix.AccessControlOwner))
+                    {
+                        var manager = new PELTAVIARobotManager(obrolix);
+                        var result = await Application.Current.MainPage.ShowPopupAsync<bool>(manager);
+                        // A tap outside the popup counts as cancel. Only an
+                        // explicit true result goes on to the owner check below.
+                        if (!result.WasDismissedByTappingOutsideOfPopup)
+                        {
+                            if (result.Result == true)
+                            {
+                                // The owner is re-read after the popup, so the panel
+                                // opens only if the popup set AccessControlOwner to
+                                // the current user. If the popup returns true
+                                // without setting it, the tap ends silently.
+                                if (obrolix.AccessControlOwner == userEntity.RowKey)
+                                {
+                                    IsRensaTixObjetViewListViewVisible = true;
+                                    var currentview = GlobalParameters.Instance.GetObroLixManagerView(obrolix);
+
+                                    // Each device has one panel, taken from
+                                    // GetObroLixManagerView. If that panel is already
+                                    // in the list, it is shown again rather than added
+                                    // twice. Either way, every other manager panel is
+                                    // hidden first, so at most one is visible.
+                                    if (RensaTixObjetViewList.Contains(currentview))
+                                    {
+                                        foreach (var c in RensaTixObjetViewList)
+                                        {
+                                            if (c is ObroLixManagerViewPanel)
+                                                (c as ObroLixManagerViewPanel).IsVisible = false;
+                                        }
+                                        currentview.IsVisible = true;
+                                    }
+                                    else
+                                    {
+                                        foreach (var c in RensaTixObjetViewList)
+                                        {
+                                            if (c is ObroLixManagerViewPanel)
+                                                (c as ObroLixManagerViewPanel).IsVisible = false;
+                                        }
+
+                                        // A newly added panel keeps whatever IsVisible it
+                                        // was created with; only the other panels are
+                                        // hidden.
+                                        RensaTixObjetViewList.Add(currentview);
+                                    }
+
+
+                                }
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // If a different owner is set, the user may still get in
+                        // through a per-object "ObroLixUser" record keyed by
+                        // object row key and user row key.
+                        if (obrolix.AccessControlOwner == userEntity.RowKey)
+                        {
+
+                            IsRensaTixObjetViewListViewVisible = true;
+                            var currentview = GlobalParameters.Instance.GetObroLixManagerView(obrolix);
+                            if (RensaTixObjetViewList.Contains(currentview))
+                            {
+                                foreach (var c in RensaTixObjetViewList)
+                                {
+                                    if (c is ObroLixManagerViewPanel)
+                                        (c as ObroLixManagerViewPanel).IsVisible = false;
+                                }
+                                currentview.IsVisible = true;
+                            }
+                            else
+                            {
+                                foreach (var c in RensaTixObjetViewList)
+                                {
+                                    if (c is ObroLixManagerViewPanel)
+                                        (c as ObroLixManagerViewPanel).IsVisible = false;
+                                }
+                                RensaTixObjetViewList.Add(currentview);
+                            }
+                        }
+                        else
+                        {
+                            // current obrolix에 있는 권한이 있는지 체크
+                            var obroLixUserEntity = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(rowkey, userEntity.RowKey, "ObroLixUser");
+                            // Unlike the owner branches, this one does not set
+                            // IsRensaTixObjetViewListViewVisible. The panel is
+                            // added or shown inside the list, but the list itself
+                            // is not made visible here.
+                            if (obroLixUserEntity != null)
+                            {
+                                var currentview = GlobalParameters.Instance.GetObroLixManagerView(obrolix);
+                                if (RensaTixObjetViewList.Contains(currentview))
+                                {
+                                    foreach (var c in RensaTixObjetViewList)
+                                    {
+                                        if (c is ObroLixManagerViewPanel)
+                                            (c as ObroLixManagerViewPanel).IsVisible = false;
+                                    }
+                                    currentview.IsVisible = true;
+                                }
+                                else
+                                {
+                                    foreach (var c in RensaTixObjetViewList)
+                                    {
+                                        if (c is ObroLixManagerViewPanel)
+                                            (c as ObroLixManagerViewPanel).IsVisible = false;
+                                    }
+                                    RensaTixObjetViewList.Add(currentview);
+                                }
+
+                            }
+                            else
+                            {
+                                await Application.Current.MainPage.DisplayAlertAsync("사용자 정보 ",
+                                "소유자가 접근을 허용하지 않았습니다.", "확인");
+                            }
+
+                        }
+                    }
+                }
+            }
+            else
+            {
+                // Option "//RensaTix" is passed as the route the collection page
+                // uses to come back.
+                var objetDataToPass = new ShellShareData
+                {
+                    Guid = obrolix.RowKey,
+                    Kind = "ObroLix",
+                    Data = obrolix,
+                    Option = "//RensaTix"
+                };
+
+                var objetParameters = new ShellNavigationQueryParameters { { "CurrentShellShareData", objetDataToPass } };
+
+                await Shell.Current.GoToAsync("//MainTab/ObroLixCollection", true, objetParameters);
+
+
+            }
+        }
     }
 }

@@ -38,7 +38,12 @@ namespace RensaTix.ViewModel
             // never disable themselves.
             NavigateCommand = new Command<string>(async (param) =>
             {
-                if (param != null)
+                // The objet panel's chat and social-book buttons run the panel view model's cases.
+                if (param is "OpenChatContainer" or "OpenSocialStoryContainer")
+                {
+                    await new ObroLixManagerViewPanelViewModel(_currentObroLixDataEntity).ExecuteCommand(param);
+                }
+                else if (param != null)
                 {
                     await ProcessRensaTixNavigateCommand(param);
                 }
