@@ -1,0 +1,151 @@
+using DravaRen.Data;
+using DravaRen.Helpers;
+using RensaTix.Host.Platform;
+using RensaTix.ViewModel;
+using RensaTix.Views.Common;
+using RensaTix.Views.ObroLix;
+using RensaTix.Views.PELTAVIARobot;
+using RensaTix.Views.PELTAVIATalk;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
+using Xunit;
+using static RensaTix.Tests.AppHost;
+
+namespace RensaTix.Tests;
+
+/// <summary>
+/// The RensaTix page (route RensaTix, RensaTixObjetMainPage over RensaTixChatViewModel) in the running app: the objet
+/// panels it lists (RensaTixObjetViewList) and what they open, the robot tab's keypad and chat buttons that go there,
+/// the assistant's header and an answer's menu.
+/// </summary>
+public class AppRensaTixPageTests
+{
+    static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+    static ObroLixServiceManager Store => ObroLixServiceManager.Instance;
+
+    static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
+
+    /// <summary>The RensaTix page once the shell shows it.</summary>
+    static Task<RensaTixObjetMainPage> RensaTixPage(Shell shell) => Until(() => shell.CurrentPage as RensaTixObjetMainPage);
+
+    /// <summary>The objet's panel once the page shows it (the only panel shown).</summary>
+    static Task<ObroLixManagerViewPanel> Panel(Page page, string objet) => Until(() =>
+    {
+        var shown = page.GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>().Where(Shown).ToList();
+        return shown.Count == 1 && shown[0].GetObroLixDataEntity()?.RowKey == objet ? shown[0] : null;
+    });
+
+    /// <summary>
+    /// Starts the app with the user's saved sign-in and runs the script once the start is done; then lets go of the objets'
+    /// panels.
+    /// </summary>
+    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, HostPlatform, Task> script, params string[] objets)
+    {
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var host = AppChattingTests.SignedIn(name, user);
+        try
+        {
+            Run(host, async shell =>
+            {
+                // The start has signed in and the RensaTix page has loaded the user's assistant.
+                var page = (Page)((IShellContentController)shell.Items.SelectMany(i => i.Items).Single(s => s.CurrentItem.Route == "RensaTix").CurrentItem).GetOrCreateContent();
+                await Until(() => page.BindingContext is RensaTixChatViewModel { CurrentRensaTixChatViewMode: RensaTixChatViewMode.MyRensaTixChatViewMode, IsBusy: false } ? "" : null);
+                // The first load of a chat keeps its reload guard through a 1.5 s scroll pause.
+                await Task.Delay(2000);
+                await script(shell, host);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            foreach (var objet in objets)
+                GlobalParameters.Instance.GetActiveObroLixManagerViewlList().Remove(objet);
+        }
+    }
+
+    static async Task<PELTAVIAPlatformUserSignInItemEntity> NewUser()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "page user" };
+        user.ObroLixCode = "PAGE-" + user.RowKey;
+        Assert.True(await Store.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        return user;
+    }
+
+    /// <summary>
+    /// Objet A's chat holds an objet item of B. A opened from the objet tab ("열기") shows A's panel on the RensaTix page;
+    /// a tap on B's item there goes to the objet tab, and B opened from it shows B's panel alone. B's panel opens its
+    /// followers, its social book and its chat (the room and the user's membership stored); the objet tab's "오브제 채팅"
+    /// popup then lists B.
+    /// </summary>
+    [Fact]
+    public async Task AnObjetOpenedOnTheRensaTixPage_ShowsItsPanel_WhoseFollowersSocialBookAndChatOpen()
+    {
+        var user = await NewUser();
+        var a = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet A", ObroLixCode = NewGuid() };
+        var b = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet B", ObroLixCode = NewGuid() };
+        var chat = new ObroLixChatDataEntity(NewGuid(), a.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = user.RowKey };
+        var member = new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) };
+        var talk = new DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new Properties(), Items = [] };
+        talk.Properties.Set("From", user.RowKey);
+        talk.Properties.Set("DataKind", "ObroLix");
+        talk.Properties.Set("ObroLixCode", b.ObroLixCode);
+        talk.Properties.Set("ObroLixGuid", b.RowKey);
+        talk.Properties.Set("ChatMessageText", b.Title);
+        talk.Properties.Set("TimeStamp", DateTimeOffset.UtcNow.ToString("O"));
+        var item = new ObroLixChatItemDataEntity(talk.Guid, chat.RowKey) { From = user.RowKey, JsonData = JsonDataController.GetJSONStringFromData(talk) };
+        var rows = new Azure.Data.Tables.ITableEntity[] { a, b, chat, member, item };
+        foreach (var row in rows)
+            Assert.True(await Store.SaveTableDataAsync((dynamic)row));
+        List<string> listed = null;
+        Signed("page-objet", user, async (shell, host) =>
+        {
+            await shell.GoToAsync("//MainTab/ObroLixCollection");
+            var tab = (ObroLixMainPage)AppChattingTests.Shown(shell);
+            var objets = (ObroLixMainPageViewModel)tab.BindingContext;
+            await OpenMenu(objets, a.RowKey);
+            await Tap(tab, "GotoRensaTix");
+            var page = await RensaTixPage(shell);
+            await Panel(page, a.RowKey);
+
+            var chatVm = (RensaTixChatViewModel)page.BindingContext;
+            var bubble = await Until(() => chatVm.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ObroLixGuid") == b.RowKey));
+            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+            await AppChattingTests.Location(shell, "//MainTab/ObroLixCollection");
+            await OpenMenu(objets, b.RowKey);
+            await Tap(tab, "GotoRensaTix");
+            var panel = await Panel(await RensaTixPage(shell), b.RowKey);
+
+            await Tap(panel, "FollowersMenu");
+            await Tap(await Popup<ObroLixFollowManagerPoup>(shell), "ExitPage");
+            await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+            await Tap(panel, "OpenSocialStoryContainer");
+            await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
+            await shell.GoToAsync("//RensaTix");
+            await Tap(panel, "OpenChatContainer");
+            await AppChattingTests.Location(shell, "//Chat." + b.RowKey);
+
+            await shell.GoToAsync("//MainTab/ObroLixCollection");
+            await Tap(tab, "GoMenu");
+            await Tap(tab, "SelectObroLixChatPanel");
+            var popup = await Popup<ObroLixChatManager>(shell);
+            listed = (await Until(() => popup.ObroLixChatItems.Count > 0 ? popup.ObroLixChatItems : null)).Select(e => e.Guid).ToList();
+        }, a.RowKey, b.RowKey);
+
+        var room = await Store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == b.RowKey);
+        var membership = room == null ? null : await Store.GetObroLixChatUserDataEntityAsync(room.RowKey, user.RowKey, "PELTAVIAUser");
+        foreach (var row in rows)
+            await Store.DeleteTableDataAsync((dynamic)row);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+
+        Assert.NotNull(membership);
+        Assert.Contains(b.RowKey, listed);
+    }
+
+    /// <summary>Opens the listed objet's menu as its more button does.</summary>
+    static async Task OpenMenu(ObroLixMainPageViewModel vm, string objet)
+    {
+        var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet));
+        item.Command.Execute(item.LongPressCommandParam);
+        await Until(() => vm.IsObroLixMenuVisible ? "" : null);
+    }
+}
