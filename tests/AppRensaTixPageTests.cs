@@ -39,9 +39,11 @@ public class AppRensaTixPageTests
     /// Starts the app with the user's saved sign-in and runs the script once the start is done; then lets go of the objets'
     /// panels.
     /// </summary>
-    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, HostPlatform, Task> script, params string[] objets)
+    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, HostPlatform, Task> script)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
+        var panels = GlobalParameters.Instance.GetActiveObroLixManagerViewlList();
+        var before = panels.Keys.ToList();
         var host = AppChattingTests.SignedIn(name, user);
         try
         {
@@ -58,8 +60,8 @@ public class AppRensaTixPageTests
         finally
         {
             GlobalParameters.Instance.UserEntity = signedIn;
-            foreach (var objet in objets)
-                GlobalParameters.Instance.GetActiveObroLixManagerViewlList().Remove(objet);
+            foreach (var objet in panels.Keys.Except(before).ToList())
+                panels.Remove(objet);
         }
     }
 
@@ -129,7 +131,7 @@ public class AppRensaTixPageTests
             await Tap(tab, "SelectObroLixChatPanel");
             var popup = await Popup<ObroLixChatManager>(shell);
             listed = (await Until(() => popup.ObroLixChatItems.Count > 0 ? popup.ObroLixChatItems : null)).Select(e => e.Guid).ToList();
-        }, a.RowKey, b.RowKey);
+        });
 
         var room = await Store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == b.RowKey);
         var membership = room == null ? null : await Store.GetObroLixChatUserDataEntityAsync(room.RowKey, user.RowKey, "PELTAVIAUser");
@@ -139,6 +141,75 @@ public class AppRensaTixPageTests
 
         Assert.NotNull(membership);
         Assert.Contains(b.RowKey, listed);
+    }
+
+    /// <summary>
+    /// The robot tab's [오브제 찾기] opens the keypad on the RensaTix page; the typed code finds a robot objet nobody owns,
+    /// whose registration is offered, and applied it shows the robot's panel, the robot now the user's.
+    /// </summary>
+    [Fact]
+    public async Task TheRobotTabsObjetSearch_FindsATypedRobot_WhoseRegistrationShowsItsPanel()
+    {
+        var user = await NewUser();
+        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice")
+        {
+            ObjetKind = "PELTAVIARobot", AccessControl = "Private", Title = "robot", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString()
+        };
+        Assert.True(await Store.SaveTableDataAsync(robot));
+        Signed("page-robot", user, async (shell, host) =>
+        {
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Tap(shell.CurrentPage, "QueryObjetIndex");
+            var keypad = await Popup<NumberInputModeManager>(shell);
+            foreach (var digit in robot.ObroLixCode)
+                await Tap(keypad, "KeyPad" + digit);
+            await Tap(keypad, "SaveKeyPadResult");
+            // The registration popup offers the unowned robot to the user as its owner.
+            var registration = await Popup<PELTAVIARobotManager>(shell);
+            await Until(() => registration.IsOwner ? "" : null);
+            await Tap(registration, "Apply");
+            await Panel(await RensaTixPage(shell), robot.RowKey);
+        });
+
+        var registered = await Store.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == robot.RowKey);
+        await Store.DeleteTableDataAsync(robot);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal(user.RowKey, registered.AccessControlOwner);
+    }
+
+    /// <summary>
+    /// The robot tab's chat button shows the user's assistant on the RensaTix page: its title in the header and its
+    /// objet's panel. A question's answer tapped and long-pressed shows the answer's menu entries.
+    /// </summary>
+    [Fact]
+    public async Task TheAssistantsPage_ShowsItsTitleAndPanel_AndAnAnswersMenuItsEntries()
+    {
+        var user = await NewUser();
+        string title = null;
+        List<string> entries = null;
+        Signed("page-assistant", user, async (shell, host) =>
+        {
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            var page = await RensaTixPage(shell);
+            var own = GlobalParameters.Instance.ObroLixEntity;
+            await Panel(page, own.RowKey);
+            var header = (Layout)page.FindByName("menuContainer");
+            title = await Until(() => header.GetVisualTreeDescendants().OfType<Label>().FirstOrDefault(l => l.Text == own.Title)?.Text);
+
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            chat.ChatMessageText = "how are you";
+            await Tap(page, "SendMessage");
+            var answer = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.Data?.GetString("DIR") == "OToU"));
+            answer.ChatItemCommand.Execute(answer.MenuCommandParamData);
+            answer.ChatItemCommand.Execute(answer.LongPressMenuCommandParamData);
+            entries = await Until(() => page.GetVisualTreeDescendants().OfType<Button>().Where(b => Shown(b) && b.Command == chat.RensaTixItemMenuCommand)
+                .Select(b => b.Text).ToList() is { Count: > 0 } shown ? shown : null);
+        });
+
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal(user.UserName + "님의 RensaTix", title);
+        Assert.Equal(["쓰기", "복사"], entries);
     }
 
     /// <summary>Opens the listed objet's menu as its more button does.</summary>

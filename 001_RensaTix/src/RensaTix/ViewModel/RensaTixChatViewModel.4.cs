@@ -54,9 +54,19 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                         await LoadObroLixData(entity);
                         UpdateVisible();
                     });
-                // A "Command" share (the robot tab's) asks for the action its Param names.
-                else if (_shellsharedata.Kind == "Command")
-                    MainThread.BeginInvokeOnMainThread(async () => await RunShareCommand(_shellsharedata.Param));
+                // A "Command" share (the robot tab's) asks for the action its Param names; it runs once the navigation to
+                // the page has ended, since the end of a shell navigation closes a popup shown during it.
+                else if (_shellsharedata.Kind == "Command" && Shell.Current is Shell shell)
+                {
+                    var param = _shellsharedata.Param;
+                    EventHandler<ShellNavigatedEventArgs> navigated = null;
+                    navigated = async (s, e) =>
+                    {
+                        shell.Navigated -= navigated;
+                        await RunShareCommand(param);
+                    };
+                    shell.Navigated += navigated;
+                }
                
             }
         }
