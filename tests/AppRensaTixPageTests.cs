@@ -1,6 +1,5 @@
 using DravaRen.Data;
 using DravaRen.Helpers;
-using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.Common;
 using RensaTix.Views.ObroLix;
@@ -39,7 +38,7 @@ public class AppRensaTixPageTests
     /// Starts the app with the user's saved sign-in and runs the script once the start is done; then lets go of the objets'
     /// panels.
     /// </summary>
-    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, HostPlatform, Task> script)
+    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Task> script)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
         var panels = GlobalParameters.Instance.GetActiveObroLixManagerViewlList();
@@ -54,7 +53,7 @@ public class AppRensaTixPageTests
                 await Until(() => page.BindingContext is RensaTixChatViewModel { CurrentRensaTixChatViewMode: RensaTixChatViewMode.MyRensaTixChatViewMode, IsBusy: false } ? "" : null);
                 // The first load of a chat keeps its reload guard through a 1.5 s scroll pause.
                 await Task.Delay(2000);
-                await script(shell, host);
+                await script(shell);
             });
         }
         finally
@@ -99,7 +98,7 @@ public class AppRensaTixPageTests
         foreach (var row in rows)
             Assert.True(await Store.SaveTableDataAsync((dynamic)row));
         List<string> listed = null;
-        Signed("page-objet", user, async (shell, host) =>
+        Signed("page-objet", user, async shell =>
         {
             await shell.GoToAsync("//MainTab/ObroLixCollection");
             var tab = (ObroLixMainPage)AppChattingTests.Shown(shell);
@@ -156,7 +155,7 @@ public class AppRensaTixPageTests
             ObjetKind = "PELTAVIARobot", AccessControl = "Private", Title = "robot", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString()
         };
         Assert.True(await Store.SaveTableDataAsync(robot));
-        Signed("page-robot", user, async (shell, host) =>
+        Signed("page-robot", user, async shell =>
         {
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "QueryObjetIndex");
@@ -187,7 +186,7 @@ public class AppRensaTixPageTests
         var user = await NewUser();
         string title = null;
         List<string> entries = null;
-        Signed("page-assistant", user, async (shell, host) =>
+        Signed("page-assistant", user, async shell =>
         {
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
