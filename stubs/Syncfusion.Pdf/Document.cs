@@ -203,6 +203,9 @@ namespace Syncfusion.Pdf.Parsing
         internal string Password { get; }
         internal PigLib.PdfDocument Pig { get; }
 
+        /// <summary>The number after the last object number a save of this document handed out.</summary>
+        internal long NextObjectNumber { get; set; }
+
         public PdfLoadedPageCollection Pages { get; }
         public int PageCount => Pages.Count;
         public bool IsEncrypted => Pig.IsEncrypted;

@@ -61,7 +61,8 @@ namespace Syncfusion.Pdf
         {
             var original = doc.Bytes;
             var trailer = doc.Pig.Structure.Trailer;
-            var update = new Update { Base = original.Length + 1, NextNumber = (int)Math.Max(trailer.Size, MaxObjectNumber(doc) + 1) };
+            // New objects take numbers after the file's and after those an earlier save of this document handed out.
+            var update = new Update { Base = original.Length + 1, NextNumber = (int)Math.Max(Math.Max(trailer.Size, MaxObjectNumber(doc) + 1), doc.NextObjectNumber) };
 
             foreach (var page in doc.Pages.Loaded)
             {
@@ -70,6 +71,7 @@ namespace Syncfusion.Pdf
             }
 
             if (doc.FormRead) WriteFields(doc, update);
+            doc.NextObjectNumber = update.NextNumber;
 
             if (update.Offsets.Count == 0)
             {
@@ -98,11 +100,20 @@ namespace Syncfusion.Pdf
             }
             sb.Append("trailer\n<< /Size ").Append(update.NextNumber)
               .Append(" /Root ").Append(trailer.Root.ObjectNumber).Append(' ').Append(trailer.Root.Generation).Append(" R")
-              .Append(" /Prev ").Append(doc.Pig.Structure.XrefOffset);
+              .Append(" /Prev ").Append(LastXref(doc));
             if (trailer.Info is IndirectReferenceToken info) sb.Append(" /Info ").Append(info.Data.ObjectNumber).Append(' ').Append(info.Data.Generation).Append(" R");
             sb.Append(" >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
             output.Write(Encoding.ASCII.GetBytes(sb.ToString()));
             return output.ToArray();
+        }
+
+        /// <summary>Where the file's last cross-reference section starts (its last startxref): an update follows on from it.</summary>
+        private static long LastXref(PdfLoadedDocument doc)
+        {
+            int at = doc.Bytes.AsSpan().LastIndexOf("startxref"u8);
+            if (at < 0) return doc.Pig.Structure.XrefOffset;
+            var rest = Encoding.ASCII.GetString(doc.Bytes, at + 9, Math.Min(40, doc.Bytes.Length - at - 9));
+            return long.Parse(rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)[0], CultureInfo.InvariantCulture);
         }
 
         private static long MaxObjectNumber(PdfLoadedDocument doc)
