@@ -98,17 +98,27 @@ public class PdfViewerTests
     }
 
     /// <summary>One page with a form: a text field "name" (Ann) and an unchecked check box "agree".</summary>
-    private static byte[] FormPdf()
+    private static byte[] FormPdf() => Pdf(
+        "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",
+        "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Annots [4 0 R 5 0 R] >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Tx /T (name) /V (Ann) /Rect [72 700 272 720] /P 3 0 R >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Btn /T (agree) /V /Off /AS /Off /Rect [72 650 92 670] /P 3 0 R /AP << /N << /Yes 6 0 R /Off 6 0 R >> >> >>",
+        "<< /Length 0 >>\nstream\n\nendstream");
+
+    /// <summary>The pages of <see cref="TwoPagePdf"/>, their text shown from literal strings by Tj.</summary>
+    private static byte[] TjPdf() => Pdf(
+        "<< /Type /Catalog /Pages 2 0 R >>",
+        "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 7 0 R >> >> /Contents 5 0 R >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 400] /Resources << /Font << /F1 7 0 R >> >> /Contents 6 0 R >>",
+        "<< /Length 55 >>\nstream\nBT /F1 12 Tf 72 700 Td (Find the word story here) Tj ET\nendstream",
+        "<< /Length 44 >>\nstream\nBT /F1 12 Tf 20 300 Td (Another story) Tj ET\nendstream",
+        "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>");
+
+    /// <summary>A file of the objects (numbered from 1), its cross-reference table and trailer.</summary>
+    private static byte[] Pdf(params string[] objects)
     {
-        string[] objects =
-        {
-            "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",
-            "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Annots [4 0 R 5 0 R] >>",
-            "<< /Type /Annot /Subtype /Widget /FT /Tx /T (name) /V (Ann) /Rect [72 700 272 720] /P 3 0 R >>",
-            "<< /Type /Annot /Subtype /Widget /FT /Btn /T (agree) /V /Off /AS /Off /Rect [72 650 92 670] /P 3 0 R /AP << /N << /Yes 6 0 R /Off 6 0 R >> >> >>",
-            "<< /Length 0 >>\nstream\n\nendstream",
-        };
         var pdf = new System.Text.StringBuilder("%PDF-1.7\n");
         var offsets = new List<int>();
         for (int i = 0; i < objects.Length; i++)
@@ -153,8 +163,8 @@ public class PdfViewerTests
     }
 
     /// <summary>
-    /// A sticky note, a stamp and a red free text come back after a save (done twice) and reload, or an export and
-    /// import, each once.
+    /// A sticky note, a stamp and a red free text, saved, and an ink added after, come back after a second save and
+    /// reload, or an export and import, each once on its page.
     /// </summary>
     [Theory]
     [InlineData(null)]
@@ -169,6 +179,9 @@ public class PdfViewerTests
             viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100)));
             viewer.AddAnnotation(new StampAnnotation(StampType.Approved, 2, new PointF(20, 50)));
             viewer.AddAnnotation(new FreeTextAnnotation("Free", 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red });
+            // One more after a save.
+            viewer.SaveDocument(new MemoryStream());
+            viewer.AddAnnotation(new InkAnnotation(new List<List<float>> { new() { 30, 30, 80, 60, 120, 40 } }, 2));
             var data = new MemoryStream();
             CalvaRo other;
             if (format is AnnotationDataFormat dataFormat)
@@ -180,7 +193,6 @@ public class PdfViewerTests
             }
             else
             {
-                viewer.SaveDocument(new MemoryStream());
                 viewer.SaveDocument(data);
                 other = Show(data.ToArray());
             }
@@ -190,6 +202,7 @@ public class PdfViewerTests
             var stamp = Assert.Single(other.Annotations.OfType<StampAnnotation>());
             Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
             Assert.Equal(Colors.Red.ToArgbHex(), Assert.Single(other.Annotations.OfType<FreeTextAnnotation>()).Color.ToArgbHex());
+            Assert.Equal(2, Assert.Single(other.Annotations.OfType<InkAnnotation>()).PageNumber);
         });
     }
 
@@ -198,22 +211,26 @@ public class PdfViewerTests
     {
         OnUiThread(() =>
         {
-            // "word" stands on the first page's line at y = 700 (842 - 700 = 142 from the top), after "Find the ".
-            var viewer = Show(TwoPagePdf());
-            var reloaded = new ManualResetEventSlim();
-            viewer.DocumentLoaded += (s, e) => reloaded.Set();
-            viewer.AddRedactionMark(new RedactionMark(new RectF(116, 128, 30, 18), 1));
-            viewer.RedactAsync().GetAwaiter().GetResult();
-            var saved = new MemoryStream();
-            viewer.SaveDocument(saved);
+            // Several runs: the save right after the redaction each time writes the redacted document.
+            for (int run = 0; run < 5; run++)
+            {
+                // "word" stands on the first page's line at y = 700 (842 - 700 = 142 from the top), after "Find the ".
+                var viewer = Show(TjPdf());
+                var square = new SquareAnnotation(new RectF(60, 300, 120, 60), 1);
+                viewer.AddAnnotation(square);
+                viewer.AddRedactionMark(new RedactionMark(new RectF(116, 128, 30, 18), 1));
+                viewer.RedactAsync().GetAwaiter().GetResult();
+                var saved = new MemoryStream();
+                viewer.SaveDocument(saved);
 
-            // The viewer opens the redacted document again.
-            Assert.True(reloaded.Wait(TimeSpan.FromSeconds(30)));
+                // The redaction had ended: the viewer shows the redacted document reopened, its square read from it.
+                Assert.NotSame(square, Assert.Single(viewer.Annotations.OfType<SquareAnnotation>()));
 
-            Assert.Equal(0, viewer.SearchTextAsync("word").GetAwaiter().GetResult()?.TotalMatchesCount);
-            Assert.Equal(2, viewer.SearchTextAsync("story").GetAwaiter().GetResult()?.TotalMatchesCount);
-            using var file = UglyToad.PdfPig.PdfDocument.Open(saved.ToArray());
-            Assert.Equal("Find the story here", string.Join(" ", file.GetPage(1).GetWords().Select(w => w.Text)));
+                Assert.Equal(0, viewer.SearchTextAsync("word").GetAwaiter().GetResult()?.TotalMatchesCount);
+                Assert.Equal(2, viewer.SearchTextAsync("story").GetAwaiter().GetResult()?.TotalMatchesCount);
+                using var file = UglyToad.PdfPig.PdfDocument.Open(saved.ToArray());
+                Assert.Equal("Find the story here", string.Join(" ", file.GetPage(1).GetWords().Select(w => w.Text)));
+            }
         });
     }
 

@@ -25,6 +25,8 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (m_documentManager != null)
             {
+                // The document's own annotations are read first: reading them replaces the list.
+                m_documentManager.WaitForAnnotationLoading();
                 lock (m_documentManager.DocumentLock)
                 {
                     Save(stream, m_documentManager.LoadedDocument);

@@ -741,6 +741,9 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
+        /// <summary>The reload that follows the last applied redaction (OnRedactionApplied).</summary>
+        private Task redactionReloaded = Task.CompletedTask;
+
         /// <summary>
         /// Allows to redact the redaction marks which are present in the viewer
         /// and removes the annotations within the redacted bounds.
@@ -765,6 +768,8 @@ namespace Syncfusion.Maui.PdfViewer
                 this.RedactionManager.ApplyRedactionAsync(cancellationToken);
 
             }, cancellationToken);
+            // The redacted document is reloaded on the UI thread; it ends the redaction.
+            await this.redactionReloaded;
         }
 
         private void RedactionPageDialog_SaveRequested(object? sender, EventArgs e)

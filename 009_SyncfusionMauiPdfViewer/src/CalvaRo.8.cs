@@ -835,26 +835,35 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // The order matters. Marks are cleared first, then the document is reloaded, then undo
             // history is dropped, because entries made before the redaction may refer to content
-            // that no longer exists.
+            // that no longer exists. RedactAsync ends once this has run.
+            var reloaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            this.redactionReloaded = reloaded.Task;
             DispatcherUtils.Dispatch(
                 this,
                 () =>
             {
-                // Refresh view and reload PDF document.
-                if (this.PageLayoutMode == PageLayoutMode.Single)
+                try
                 {
-                    // In single page layout the annotation views are removed explicitly before the
-                    // reload.
-                    this.SinglePageViewContainer?.ClearAnnotationViews();
-                }
+                    // Refresh view and reload PDF document.
+                    if (this.PageLayoutMode == PageLayoutMode.Single)
+                    {
+                        // In single page layout the annotation views are removed explicitly before the
+                        // reload.
+                        this.SinglePageViewContainer?.ClearAnnotationViews();
+                    }
 
-                ResetRedactionManager();
-                ReloadDocument();
-                this.CheckChangeTrackerReady();
-                changeTracker?.ClearStacks();
-                this.modificationMade = true;
-                this.UpdateUndoRedoButtons();
-                this.UpdateUndoRedoToolbarVisibility();
+                    ResetRedactionManager();
+                    ReloadDocument();
+                    this.CheckChangeTrackerReady();
+                    changeTracker?.ClearStacks();
+                    this.modificationMade = true;
+                    this.UpdateUndoRedoButtons();
+                    this.UpdateUndoRedoToolbarVisibility();
+                }
+                finally
+                {
+                    reloaded.TrySetResult();
+                }
             });
         }
 

@@ -109,9 +109,9 @@ namespace Syncfusion.Pdf
 
                 IReadOnlyList<IToken> shown = operation switch
                 {
-                    ShowText tj => new IToken[] { new HexToken(Hex(tj.Bytes.ToArray())) },
-                    MoveToNextLineShowText quote => new IToken[] { new HexToken(Hex(quote.Bytes.ToArray())) },
-                    MoveToNextLineShowTextWithSpacing spaced => new IToken[] { new HexToken(Hex(spaced.Bytes.ToArray())) },
+                    ShowText tj => new IToken[] { new HexToken(Hex(Shown(tj.Text, tj.Bytes))) },
+                    MoveToNextLineShowText quote => new IToken[] { new HexToken(Hex(Shown(quote.Text, quote.Bytes))) },
+                    MoveToNextLineShowTextWithSpacing spaced => new IToken[] { new HexToken(Hex(Shown(spaced.Text, spaced.Bytes))) },
                     ShowTextsWithPositioning array => array.Array,
                     _ => null,
                 };
@@ -173,6 +173,9 @@ namespace Syncfusion.Pdf
         }
 
         private static string Hex(byte[] bytes) => Convert.ToHexString(bytes);
+
+        /// <summary>A shown string's codes: PdfPig keeps a literal string's as text (one byte a character), a hex string's as bytes.</summary>
+        private static byte[] Shown(string text, ReadOnlyMemory<byte> bytes) => text != null ? Encoding.Latin1.GetBytes(text) : bytes.ToArray();
     }
 }
 
