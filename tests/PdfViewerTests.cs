@@ -94,7 +94,7 @@ public class PdfViewerTests
     [Fact]
     public void TheViewerControlShowsTheDocumentsPageCount()
     {
-        OnUiThread(() => Assert.Equal(2, Show(TwoPagePdf()).PageCount));
+        OnUiThread(async () => Assert.Equal(2, (await Show(TwoPagePdf())).PageCount));
     }
 
     /// <summary>One page with a form: a text field "name" (Ann) and an unchecked check box "agree".</summary>
@@ -141,20 +141,20 @@ public class PdfViewerTests
     [InlineData(DataFormat.Xml)]
     public void AFormsFieldsLoadOnEveryLoadAndTheirValuesRoundTrip(DataFormat format)
     {
-        OnUiThread(() =>
+        OnUiThread(async () =>
         {
             for (int i = 0; i < 5; i++)
             {
-                Assert.Equal(2, Show(FormPdf()).FormFields.Count);
+                Assert.Equal(2, (await Show(FormPdf())).FormFields.Count);
             }
 
-            var viewer = Show(FormPdf());
+            var viewer = await Show(FormPdf());
             viewer.FormFields.OfType<TextFormField>().Single().Text = "Bo (the second)";
             viewer.FormFields.OfType<CheckboxFormField>().Single().IsChecked = true;
             var data = new MemoryStream();
             viewer.ExportFormData(data, format);
 
-            var other = Show(FormPdf());
+            var other = await Show(FormPdf());
             data.Position = 0;
             other.ImportFormData(data, format);
             Assert.Equal("Bo (the second)", other.FormFields.OfType<TextFormField>().Single().Text);
@@ -173,9 +173,9 @@ public class PdfViewerTests
     [InlineData(AnnotationDataFormat.Fdf)]
     public void AnnotationsSurviveSaveAndReloadAndExportAndImport(AnnotationDataFormat? format)
     {
-        OnUiThread(() =>
+        OnUiThread(async () =>
         {
-            var viewer = Show(TwoPagePdf());
+            var viewer = await Show(TwoPagePdf());
             viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100)));
             viewer.AddAnnotation(new StampAnnotation(StampType.Approved, 2, new PointF(20, 50)));
             viewer.AddAnnotation(new FreeTextAnnotation("Free", 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red });
@@ -187,14 +187,14 @@ public class PdfViewerTests
             if (format is AnnotationDataFormat dataFormat)
             {
                 viewer.ExportAnnotations(data, dataFormat);
-                other = Show(TwoPagePdf());
+                other = await Show(TwoPagePdf());
                 data.Position = 0;
                 other.ImportAnnotations(data, dataFormat);
             }
             else
             {
                 viewer.SaveDocument(data);
-                other = Show(data.ToArray());
+                other = await Show(data.ToArray());
             }
 
             var note = Assert.Single(other.Annotations.OfType<StickyNoteAnnotation>());
@@ -209,25 +209,25 @@ public class PdfViewerTests
     [Fact]
     public void ARedactedWordIsFoundNeitherByTheSearchNorInTheSavedFile()
     {
-        OnUiThread(() =>
+        OnUiThread(async () =>
         {
             // Several runs: the save right after the redaction each time writes the redacted document.
             for (int run = 0; run < 5; run++)
             {
                 // "word" stands on the first page's line at y = 700 (842 - 700 = 142 from the top), after "Find the ".
-                var viewer = Show(TjPdf());
+                var viewer = await Show(TjPdf());
                 var square = new SquareAnnotation(new RectF(60, 300, 120, 60), 1);
                 viewer.AddAnnotation(square);
                 viewer.AddRedactionMark(new RedactionMark(new RectF(116, 128, 30, 18), 1));
-                viewer.RedactAsync().GetAwaiter().GetResult();
+                await viewer.RedactAsync();
                 var saved = new MemoryStream();
                 viewer.SaveDocument(saved);
 
                 // The redaction had ended: the viewer shows the redacted document reopened, its square read from it.
                 Assert.NotSame(square, Assert.Single(viewer.Annotations.OfType<SquareAnnotation>()));
 
-                Assert.Equal(0, viewer.SearchTextAsync("word").GetAwaiter().GetResult()?.TotalMatchesCount);
-                Assert.Equal(2, viewer.SearchTextAsync("story").GetAwaiter().GetResult()?.TotalMatchesCount);
+                Assert.Equal(0, (await viewer.SearchTextAsync("word"))?.TotalMatchesCount);
+                Assert.Equal(2, (await viewer.SearchTextAsync("story"))?.TotalMatchesCount);
                 using var file = UglyToad.PdfPig.PdfDocument.Open(saved.ToArray());
                 Assert.Equal("Find the story here", string.Join(" ", file.GetPage(1).GetWords().Select(w => w.Text)));
             }
@@ -237,9 +237,9 @@ public class PdfViewerTests
     [Fact]
     public void SelectingAnAnnotationRaisesAnnotationSelected()
     {
-        OnUiThread(() =>
+        OnUiThread(async () =>
         {
-            var viewer = Show(TwoPagePdf());
+            var viewer = await Show(TwoPagePdf());
             var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1);
             viewer.AddAnnotation(square);
             Annotation? selected = null;
@@ -250,23 +250,34 @@ public class PdfViewerTests
     }
 
     /// <summary>Puts a viewer on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
-    private static CalvaRo Show(byte[] pdf)
+    private static async Task<CalvaRo> Show(byte[] pdf)
     {
         var viewer = new CalvaRo();
         _ = new Window(new ContentPage { Content = viewer });
+        var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+        viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
         viewer.LoadDocument(new MemoryStream(pdf));
+        await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
         return viewer;
     }
 
-    /// <summary>Runs the viewer's work on a thread of its own that stands for the UI thread (no test synchronization context).</summary>
-    private static void OnUiThread(Action work)
+    /// <summary>Runs the viewer's work on the host's UI thread (one thread and its queue, as the phone's main loop).</summary>
+    private static void OnUiThread(Func<Task> work)
     {
-        var run = Task.Run(() =>
+        var ui = new HostDispatcher();
+        Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(ui);
+        Exception failure = null;
+        ui.Dispatch(async () =>
         {
-            Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(new UiThreadDispatcherProvider());
-            work();
+            try { await work(); }
+            catch (Exception ex) { failure = ex; }
+            finally { ui.Stop(); }
         });
-        Assert.True(run.Wait(TimeSpan.FromSeconds(60)));
+        var thread = new Thread(() => ui.Run(CancellationToken.None));
+        thread.Start();
+        Assert.True(thread.Join(TimeSpan.FromSeconds(60)));
+        if (failure != null)
+            throw failure;
     }
 
     [Fact]
@@ -304,38 +315,5 @@ public class PdfViewerTests
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
 
         Assert.Equal(2, viewer.PageCount);
-    }
-
-    sealed class UiThreadDispatcherProvider : Microsoft.Maui.Dispatching.IDispatcherProvider
-    {
-        readonly UiThreadDispatcher dispatcher = new();
-
-        public Microsoft.Maui.Dispatching.IDispatcher GetForCurrentThread() => this.dispatcher;
-    }
-
-    /// <summary>Work dispatched on the thread that made it runs at once; from other threads, on the thread pool.</summary>
-    sealed class UiThreadDispatcher : Microsoft.Maui.Dispatching.IDispatcher
-    {
-        readonly int uiThread = Environment.CurrentManagedThreadId;
-
-        public bool IsDispatchRequired => Environment.CurrentManagedThreadId != this.uiThread;
-
-        public bool Dispatch(Action action)
-        {
-            if (this.IsDispatchRequired)
-            {
-                Task.Run(action);
-            }
-            else
-            {
-                action();
-            }
-
-            return true;
-        }
-
-        public bool DispatchDelayed(TimeSpan delay, Action action) => this.Dispatch(action);
-
-        public Microsoft.Maui.Dispatching.IDispatcherTimer CreateTimer() => throw new NotSupportedException();
     }
 }
