@@ -71,7 +71,7 @@ public class AppContentTests
     /// Signs a new user in, adds a story through the story tab's kind picker (the first kind) and runs the script with
     /// the tab's view model and the story's card; the story is deleted afterwards.
     /// </summary>
-    static async Task WithNewStory(HostPlatform host, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, Task> script)
+    internal static async Task WithNewStory(HostPlatform host, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, Task> script)
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var title = "story " + NewGuid();

@@ -70,9 +70,6 @@ public class AppTemplatesTests
     [Fact]
     public async Task AStorysTextImageListPdfAndFileBlocks_AddedOnTheStoryPageWithTheirFilesPicked_ShowThroughTheSelectorsTemplatesWhenReopened()
     {
-        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
-        var title = "blocks " + NewGuid();
-        var signedIn = GlobalParameters.Instance.UserEntity;
         var shown = new Dictionary<string, (DataTemplate Template, View View)>();
         SelviMexItemDataTemplateSelector selector = null;
         var file = Path.Combine(Path.GetTempPath(), "story-file-" + NewGuid() + ".txt");
@@ -84,19 +81,10 @@ public class AppTemplatesTests
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-templates-" + Guid.NewGuid().ToString("N")));
         try
         {
-            Run(host, async shell =>
+            // A story added through the story tab's kind picker (the first kind), as the user adds one.
+            await AppContentTests.WithNewStory(host, async (shell, tab, card) =>
             {
-                // A story added through the story tab's kind picker (the first kind), as the user adds one.
-                var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
-                await Tap(shell.CurrentPage, "AddSelviMex");
-                var popup = await Popup<SelviMexKindSelectorPopup>(shell);
-                var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
-                await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
-                picker.TitleText = title;
-                for (int i = 0; i < 3; i++)
-                    await Tap(popup, "GoNext");
-
-                var (_, story) = await OpenStory(shell, tab, title);
+                var (_, story) = await OpenStory(shell, tab, card.TitleText);
                 foreach (var add in new[] { "AddImageMDXItem", "AddTextMDXItem" })
                     await story.ExecuteCommandBCommand.ExecuteAsync(add);
                 // A PDF block and a file block, each with its file picked and saved in the block's editor (the new block is the selected one).
@@ -114,7 +102,7 @@ public class AppTemplatesTests
                 }
                 await shell.GoToAsync("//MainTab/SelviMex");
 
-                var (page, reopened) = await OpenStory(shell, tab, title);
+                var (page, reopened) = await OpenStory(shell, tab, card.TitleText);
                 var list = page.FindByName<CollectionView>("collectionView");
                 selector = (SelviMexItemDataTemplateSelector)list.ItemTemplate;
                 foreach (var kind in new[] { "Text", "ImageList", "PDFDocument", "FileContainer" })
@@ -134,12 +122,8 @@ public class AppTemplatesTests
         }
         finally
         {
-            GlobalParameters.Instance.UserEntity = signedIn;
             File.Delete(file);
             File.Delete(pdf);
-            var stored = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey && e.TitleText == title);
-            if (stored != null)
-                await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(stored);
         }
 
         Assert.Same(selector.TextBlockDataTemplate, shown["Text"].Template);
