@@ -40,7 +40,7 @@ public class AppMyPageTests
         var user = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "User")
         {
             ObroLixCode = code, UserName = "before", UserID = code + "@example.com", UserStatus = "Active",
-            Password = Hash("current1"),
+            Password = Hash("current1"), CertificationID = Guid.NewGuid().ToString("N"),
         };
         var signedIn = GlobalParameters.Instance.UserEntity;
         var preferences = new HostPreferences(Directory.CreateDirectory(folder).FullName);
@@ -149,6 +149,29 @@ public class AppMyPageTests
         });
 
         Assert.Equal("//MainTab/RensaTixRobotManager", back);
+    });
+
+    /// <summary>
+    /// 회원탈퇴 in the editor: after the user's "예" the agent deletes the user's sign-in row, the shell says the
+    /// withdrawal is done and shows the sign-in page (where the deleted ID signs in no more).
+    /// </summary>
+    [Fact]
+    public Task WithdrawingInTheEditor_DeletesTheSignInRowAndShowsTheSignInPage() => WithSavedSignIn(async (folder, user) =>
+    {
+        string done = null, location = null;
+        var host = new HostPlatform(folder);
+        Run(host, async shell =>
+        {
+            await OpenMyPage(shell, user.RowKey);
+            await Tap(shell.CurrentPage, "EditUserInfo");
+            await Tap(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage), "MemberShipWithdrawal");
+            await host.Dialogs.Answer("예");
+            done = (await host.Dialogs.Answer("확인")).Title;
+            location = await Until(() => shell.CurrentState.Location.OriginalString is "//RensaTixSignInManager" and var l && shell.Navigation.ModalStack.Count == 0 ? l : null);
+        });
+
+        Assert.Equal(("회원탈퇴완료", "//RensaTixSignInManager"), (done, location));
+        Assert.Null(await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey));
     });
 
     static async Task UntilTrue(Func<Task<bool>> done)
