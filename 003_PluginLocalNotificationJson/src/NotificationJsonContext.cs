@@ -14,8 +14,6 @@ namespace Plugin.LocalNotification.Json;
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationImage))]
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequestGeofence))]
 [global::System.Text.Json.Serialization.JsonSerializableAttribute(typeof(global::Plugin.LocalNotification.Core.Models.NotificationRequestGeofence.Position))]
-// The options stand once, on the .3.cs piece (named floating-point literals; quoted numbers only where a property allows them).
-//[global::System.Text.Json.Serialization.JsonSourceGenerationOptionsAttribute(WriteIndented = false, PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, NumberHandling = JsonNumberHandling.AllowReadingFromString)]
 internal sealed partial class NotificationJsonContext : global::System.Text.Json.Serialization.JsonSerializerContext
 {
 }
