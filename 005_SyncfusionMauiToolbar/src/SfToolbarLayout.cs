@@ -253,6 +253,17 @@ namespace Syncfusion.Maui.Toolbar
             }
         }
 
+        /// <summary>
+        /// Makes this layout the content of the toolbar's scroll view when the toolbar scrolls its items.
+        /// </summary>
+        internal void SetParentToScrollView()
+        {
+            if (this.toolbar.ScrollView is { } scrollView && scrollView.Content != this)
+            {
+                scrollView.Content = this;
+            }
+        }
+
         internal void DisposeToolbarLayout()
         {
             foreach (var item in this.toolbar.ToolbarItems ?? new List<BaseToolbarItem>())

@@ -6,12 +6,9 @@ namespace Syncfusion.Maui.ImageEditor
     using Microsoft.Maui;
     using Microsoft.Maui.Controls;
     using Microsoft.Maui.Graphics;
-    // using CoreGraphics; (UIKit only, nothing here uses it)
-    // using UIKit; (UIKit only, nothing here uses it)
     using PointF = Microsoft.Maui.Graphics.PointF;
     using RectF = Microsoft.Maui.Graphics.RectF;
     using Rect = Microsoft.Maui.Graphics.Rect;
-    // using SizeF = CoreGraphics.CGSize; (UIKit only, nothing here uses it)
     using RectangleF = System.Drawing.RectangleF;
 
     /// <summary>

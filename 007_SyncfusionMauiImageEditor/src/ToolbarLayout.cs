@@ -2687,13 +2687,11 @@ namespace Syncfusion.Maui.ImageEditor
 
 		void GetIconPosition(View view, ref double x, ref double y)
 		{
-			// The toolbar's layout already has its scroll view as parent (SfToolbar sets it as the
-			// scroll view's content), and SfToolbarLayout has no SetParentToScrollView.
-			// if (view.Parent != null)
-			// {
-			// 	if (view.Parent is SfToolbarLayout toolbarLayout)
-			// 		toolbarLayout.SetParentToScrollView();
-			// }
+			if (view.Parent != null)
+			{
+				if (view.Parent is SfToolbarLayout toolbarLayout)
+					toolbarLayout.SetParentToScrollView();
+			}
 			x += view.X;
 			y += view.Y;
 			// The walk stops at this layout, so x and y are relative to the toolbar layout.

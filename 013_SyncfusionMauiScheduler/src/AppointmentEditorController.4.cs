@@ -14,7 +14,7 @@ using Syncfusion.Maui.Inputs.DropDownControls;
 using System.Collections.ObjectModel;
 using Syncfusion.Maui.Scheduler.Internals;
 using Syncfusion.Maui.Buttons;
-// using Syncfusion.Maui.Core.Utils; (unused)
+using Syncfusion.Maui.Core.Utils;
 
 namespace Syncfusion.Maui.Scheduler;
 

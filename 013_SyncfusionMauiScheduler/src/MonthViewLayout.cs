@@ -1,6 +1,6 @@
 using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 using Syncfusion.Maui.Core.Internals;
-// using Syncfusion.Maui.Core.Carousel; (unused)
+using Syncfusion.Maui.Core.Carousel;
 using Syncfusion.Maui.Core.Hosting;
 #if WINDOWS
 using Microsoft.UI.Xaml.Data;

@@ -10,14 +10,12 @@ using Syncfusion.Maui.Picker;
 using Color = Microsoft.Maui.Graphics.Color;
 using Rect = Microsoft.Maui.Graphics.Rect;
 using System.Collections.ObjectModel;
-// using Syncfusion.Maui.Scheduler.Exporting; (no such namespace here; nothing in the file uses it)
-// using PopupLayout = Syncfusion.Maui.Popup.PopupLayout; (unused)
+using PopupLayout = Syncfusion.Maui.Popup.PopupLayout;
 using Syncfusion.Maui.Popup;
 using Syncfusion.Maui.Inputs;
-// using Syncfusion.Maui.Core.Carousel; (unused)
+using Syncfusion.Maui.Core.Carousel;
 using Syncfusion.Maui.Calendar;
 using FlowDirection = Microsoft.Maui.FlowDirection;
-// using PathF = Microsoft.Maui.Graphics.Platform.PlatformPath; (platform type, unused)
 using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Scheduler.Internals;
 using Syncfusion.Maui.Themes;

@@ -6,7 +6,6 @@ using System.Linq;
 using Syncfusion.Maui.Core;
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Picker;
-// using Syncfusion.Maui.Scheduler.Core; (unused)
 using Syncfusion.Maui.Themes;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Dispatching;

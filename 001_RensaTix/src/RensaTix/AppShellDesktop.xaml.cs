@@ -21,12 +21,8 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 
 using DravaRen.Helpers;
 
-// using static RensaTix.Helpers.CreateResource; (dead: the type exists nowhere and nothing here uses it)
-// using static RensaTix.Helpers.RootUtils; (dead: the type exists nowhere and nothing here uses it)
 
-// using TaskHelper = RensaTix.Helpers.TaskHelper; (dead: the type exists nowhere and nothing here uses it)
 using System.Diagnostics;
-// using static RensaTix.Controls.BaseDravaRenObjetControl; (dead: the type exists nowhere and nothing here uses it)
 using RensaTix.Models;
 using RensaTix.Views.Common;
 using CommunityToolkit.Maui.Behaviors;

@@ -12,7 +12,6 @@ using System.Diagnostics;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using System.Windows.Input;
-//using static DravaRen.Helpers.AppEnumHelper;
 
 namespace RensaTix.ViewModel
 {
