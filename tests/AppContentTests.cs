@@ -198,6 +198,38 @@ public class AppContentTests
     }
 
     [Fact]
+    public async Task InEditorMode_AYoutubeBlockDeletedThroughThePagesBar_TakesItsCoverImageFromStorage()
+    {
+        var cover = NewGuid() + ".png";
+        var file = Path.Combine(Path.GetTempPath(), cover);
+        using (var bitmap = new SKBitmap(8, 8))
+        {
+            bitmap.Erase(SKColors.Red);
+            File.WriteAllBytes(file, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
+        }
+        var container = ObroLixServiceManager.SelviMexDataContainer;
+        Assert.True(await ObroLixServiceManager.Instance.UploadFileToContainerAsync(file, cover, container, null));
+        File.Delete(file);
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddYoutubeMDXItem");
+            // The cover the YouTube editor's save stores on the block (it reads the site's image from the web).
+            var block = await Block(page, "YoutubeVideo");
+            block.Data.SetString("Block.CoverImage", cover);
+            await TapBlock(page, block, "MDXContentTapped");
+            await Until(() => block.IsItemSelected ? "" : null);
+            await Tap(page, "DeleteSelectedMDXItem");
+            await host.Dialogs.Answer("예");
+            await Until(() => vm.SelviMexContentItems.Contains(block) ? null : "");
+        });
+
+        Assert.False(await ObroLixServiceManager.Instance.IsBolbExistsAsync(cover, container));
+    }
+
+    [Fact]
     public async Task ForReading_APdfAndAWebBlockOpenOnTheirTap_AndACommentOnABlockIsStoredAndCounted()
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));

@@ -283,6 +283,7 @@ namespace DravaRen.Helpers
                             }
                                 break;
                             case "YouttubeVideo":
+                            case "YoutubeVideo":
                             {
                                 if (string.IsNullOrEmpty(timage) == false)
                                 {
@@ -591,6 +592,7 @@ namespace DravaRen.Helpers
                         // Linked kinds such as hosted videos, web pages, maps and book links keep
                         // only a cover image in storage; their source is not a file here.
                         case "YouttubeVideo":
+                        case "YoutubeVideo":
                             if (string.IsNullOrEmpty(text3) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(

@@ -482,6 +482,7 @@ namespace DravaRen.Helpers
 									}
 
 								case "YouttubeVideo":
+								case "YoutubeVideo":
 									{
 										long? contentlength = GetContentLength(dataitem, "CoverImage");
 										if (contentlength != null)
@@ -1183,6 +1184,7 @@ namespace DravaRen.Helpers
 								// Only the cover image is stored for this kind, so it is the only
 								// blob removed.
 								case "YouttubeVideo":
+								case "YoutubeVideo":
 									{
 										// An early break replaces the null check used in the other
 										// cases, with the same effect.
@@ -1373,6 +1375,7 @@ namespace DravaRen.Helpers
 											break;
 										}
 									case "YouttubeVideo":
+									case "YoutubeVideo":
 										{
 											if (string.IsNullOrEmpty(timage)) break;
 											await ObroLixServiceManager.Instance.RemoveFileAtContainer(timage, ObroLixServiceManager.SelviMexDataContainer);
@@ -1643,6 +1646,7 @@ namespace DravaRen.Helpers
 										break;
 									}
 								case "YouttubeVideo":
+								case "YoutubeVideo":
 									{
 										if (string.IsNullOrEmpty(timage)) break;
 										await ObroLixServiceManager.Instance.RemoveFileAtContainer(timage, ObroLixServiceManager.SelviMexDataContainer);

@@ -330,6 +330,7 @@ public class SelviMexUtilityHelpers
                         // An external video stores only its cover image in this container, so only
                         // the cover is counted.
                         case "YouttubeVideo":
+                        case "YoutubeVideo":
                             {
                                 Int64? len = GetContentLength(item, "CoverImage");
                                 if (len != null)

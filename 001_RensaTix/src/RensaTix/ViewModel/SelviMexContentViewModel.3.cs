@@ -402,6 +402,7 @@ namespace RensaTix.ViewModel
                                     }
 
                                 case "YouttubeVideo":
+                                case "YoutubeVideo":
                                     {
                                         // Linked or hosted content such as external videos, web
                                         // pages, book links, map containers and linked documents

@@ -183,6 +183,7 @@ namespace RensaTix.ViewModel
                                 // Only the cover image is stored for this kind. The video itself
                                 // is not in the container.
                                 case "YouttubeVideo":
+                                case "YoutubeVideo":
                                     if (!string.IsNullOrEmpty(blockcoimagesource))
                                     {
                                         await ObroLixServiceManager.Instance.RemoveFileAtContainer(blockcoimagesource, ObroLixServiceManager.SelviMexDataContainer);
