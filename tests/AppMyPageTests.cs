@@ -1,8 +1,11 @@
+using CommunityToolkit.Maui.Behaviors;
+using DravaRen.Data;
 using DravaRen.Helpers;
 using System.Security.Cryptography;
 using System.Text;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
 using RensaTix.Views.UserManagement;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
@@ -172,6 +175,46 @@ public class AppMyPageTests
 
         Assert.Equal(("회원탈퇴완료", "//RensaTixSignInManager"), (done, location));
         Assert.Null(await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey));
+    });
+
+    /// <summary>
+    /// Settings' 파일함 lists a file the box keeps; the tile's long press selects it and shows the menu, whose
+    /// 삭제하기 takes the file off the list, out of the box's saved records and off the disk.
+    /// </summary>
+    [Fact]
+    public Task TheFileBoxsMenu_DeletesTheLongPressedFile() => WithSavedSignIn(async (folder, user) =>
+    {
+        string path = null;
+        var record = DataItemHelper.BuildDefaultDataItem(Guid.NewGuid().ToString().ToUpper(), "FileItem");
+        bool selected = false, menu = false;
+        Run(new HostPlatform(folder), async shell =>
+        {
+            await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey ? shell.CurrentPage as RensaTixRobotManager : null);
+            var box = LocalStorageController.Instance;
+            path = Path.Combine(box.FileBoxDataPath, "note.txt");
+            File.WriteAllText(path, "kept");
+            foreach (var (key, value) in new[] { ("FilePath", path), ("FileName", "note.txt"), ("FileDate", DateTimeOffset.UtcNow.ToString("O")), ("FileSize", "4") })
+                DataItemHelper.SetString(record, key, value);
+            box.GetFileBoxDataItem().Items.Insert(0, record);
+            box.SaveFileBoxDataItem();
+
+            await Tap(shell.CurrentPage, "GoMenu");
+            await Tap(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTixSettingPage), "OpenFileBox");
+            var page = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as FileBoxManager);
+            var files = (FileBoxManagerViewModel)page.BindingContext;
+            var item = await Until(() => files.FilteredFileBoxItems.FirstOrDefault(i => i.Guid == record.Guid));
+            var tile = (View)page.GetVisualTreeDescendants().OfType<ItemsView>().First().ItemTemplate.CreateContent();
+            tile.BindingContext = item;
+            var touch = tile.Behaviors.OfType<TouchBehavior>().Single();
+            touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+            (selected, menu) = (item.IsSelected, files.IsMainMenuVisible);
+            await Tap(page, "Delete");
+            await Until(() => files.FilteredFileBoxItems.Contains(item) ? null : "");
+        });
+
+        Assert.True(selected && menu);
+        Assert.False(File.Exists(path));
+        Assert.DoesNotContain(record, LocalStorageController.Instance.GetFileBoxDataItem().Items);
     });
 
     static async Task UntilTrue(Func<Task<bool>> done)

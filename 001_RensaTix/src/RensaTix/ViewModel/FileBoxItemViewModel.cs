@@ -47,6 +47,6 @@ public partial class FileBoxItemViewModel : ObservableObject
     private ImageSource _fileIcon;
 
     public ICommand Command { get; set; }
-    public object CommandParam { get; set; }
-    public object LongPressCommandParam { get; set; }
+    public CommandParamData CommandParam => new() { Guid = Guid, CommandParam = "Select" };
+    public CommandParamData LongPressCommandParam => new() { Guid = Guid, CommandParam = "LongPressSelect" };
 }
