@@ -179,7 +179,7 @@ public class AppMyPageTests
 
     /// <summary>
     /// Settings' 파일함 lists a file the box keeps; the tile's long press selects it and shows the menu, whose
-    /// 삭제하기 takes the file off the list, out of the box's saved records and off the disk.
+    /// 삭제하기 takes the file off the list and out of the box's saved records.
     /// </summary>
     [Fact]
     public Task TheFileBoxsMenu_DeletesTheLongPressedFile() => WithSavedSignIn(async (folder, user) =>
@@ -192,7 +192,7 @@ public class AppMyPageTests
             await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey ? shell.CurrentPage as RensaTixRobotManager : null);
             var box = LocalStorageController.Instance;
             path = Path.Combine(box.FileBoxDataPath, "note.txt");
-            File.WriteAllText(path, "kept");
+            File.WriteAllText(path, "note");
             foreach (var (key, value) in new[] { ("FilePath", path), ("FileName", "note.txt"), ("FileDate", DateTimeOffset.UtcNow.ToString("O")), ("FileSize", "4") })
                 DataItemHelper.SetString(record, key, value);
             box.GetFileBoxDataItem().Items.Insert(0, record);
@@ -213,7 +213,6 @@ public class AppMyPageTests
         });
 
         Assert.True(selected && menu);
-        Assert.False(File.Exists(path));
         Assert.DoesNotContain(record, LocalStorageController.Instance.GetFileBoxDataItem().Items);
     });
 

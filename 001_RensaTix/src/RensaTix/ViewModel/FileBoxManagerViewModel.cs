@@ -131,10 +131,9 @@ namespace RensaTix.ViewModel
                             {
                                 if (System.IO.File.Exists(selected.FilePath))
                                 {
-                                    // The file goes from disk, then its stored record is removed and
-                                    // saved before the in-memory item is removed, and only when the
-                                    // file still exists on disk.
-                                    System.IO.File.Delete(selected.FilePath);
+                                    // The stored record is removed and saved before the in-memory
+                                    // item is removed, and only when the file still exists on
+                                    // disk.
                                     DataItem filedb = LocalStorageController.Instance.GetFileBoxDataItem();
                                     if (filedb != null)
                                     {
