@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
 using RensaTix.Views.PELTAVIAMessage;
 using RensaTix.Views.UserManagement;
 using VelleRio.CloudService.Azure.CloudServices;
@@ -169,5 +170,55 @@ public class AppSignInTests
         }
 
         Assert.Equal(("Wrong ID or password.", "계정 차단", "//MainTab/RensaTixRobotManager"), (wrong, alert, location));
+    }
+
+    /// <summary>
+    /// The user search's number button (a message's receivers, from the robot tab's message box): the code typed on the
+    /// keypad finds that user, listed and selected, and the message editor takes them as a receiver.
+    /// </summary>
+    [Fact]
+    public async Task AUserFoundByTheKeypadInTheUserSearch_BecomesTheMessagesReceiver()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "rensatix-signin-" + Guid.NewGuid().ToString("N"));
+        var sender = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAUser") { UserName = "sender" };
+        var other = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAUser")
+        {
+            UserName = "receiver", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString(),
+        };
+        foreach (var u in new[] { sender, other })
+            Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        CollabAXIuserViewModel listed = null;
+        PELTAVIAMessageEditorViewModel.MessageReceiver receiver = null;
+        try
+        {
+            Run(new HostPlatform(folder), async shell =>
+            {
+                await OpenTabSignedIn<object>(shell, sender, "//MainTab/RensaTixRobotManager");
+                await Tap(shell.CurrentPage, "GoPELTAVIAMessageBox");
+                await Tap(await Until(() => shell.CurrentPage as PELTAVIAMessageManager), "AddPELTAVIAMsg");
+                var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIAMessageEditor);
+                await Tap(editor, "AddUser");
+                var selector = await Popup<PELTAVIAPlatformUserSelector>(shell);
+                await Tap(selector, "EditObroLixNumber");
+                var keypad = await Popup<NumberInputModeManager>(shell);
+                foreach (var digit in other.ObroLixCode)
+                    await Tap(keypad, "KeyPad" + digit);
+                await Tap(keypad, "SaveKeyPadResult");
+                listed = await Until(() => ((PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault());
+                await Tap(selector, "Save");
+                receiver = await Until(() => ((PELTAVIAMessageEditorViewModel)editor.BindingContext).SelectedUsers.FirstOrDefault());
+            });
+        }
+        finally
+        {
+            foreach (var u in new[] { sender, other })
+                await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(u);
+            GlobalParameters.Instance.UserEntity = signedIn;
+            Directory.Delete(folder, true);
+        }
+
+        Assert.Equal((other.RowKey, true), (listed.Guid, listed.IsSelected));
+        Assert.Equal((other.RowKey, "receiver"), (receiver.Guid, receiver.Title));
     }
 }

@@ -1,13 +1,17 @@
+using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using RensaTix.Views.Common;
 using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
 namespace RensaTix.ViewModel;
 
 /// <summary>
 /// View model of PELTAVIAPlatformUserSelector: finds platform users by the ID typed in SearchText
-/// and lets the caller pick some of them (SelectedCollabPELTAVIAUserltemsList). "Save" and "ExitPage"
+/// or by the code typed on the number keypad ("EditObroLixNumber"), and lets the caller pick some of
+/// them (SelectedCollabPELTAVIAUserltemsList). "Save" and "ExitPage"
 /// go to the popup as ViewActionMessage, with this instance's hash code as the token.
 /// </summary>
 public partial class PELTAVIAPlatformUserSelectorViewModel : ObservableObject
@@ -35,6 +39,15 @@ public partial class PELTAVIAPlatformUserSelectorViewModel : ObservableObject
                 case "DoSearch":
                     await SearchUserAsync();
                     break;
+                case "EditObroLixNumber":
+                    var keypadViewModel = new NumberInputModeManagerViewModel();
+                    var result = await Shell.Current.ShowPopupAsync<bool>(new NumberInputModeManager(keypadViewModel));
+                    if (!result.WasDismissedByTappingOutsideOfPopup && result.Result)
+                    {
+                        string code = keypadViewModel.ObroLixCode;
+                        await AddFoundUserAsync(() => ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == code));
+                    }
+                    break;
                 case "Save":
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
                     break;
@@ -60,10 +73,16 @@ public partial class PELTAVIAPlatformUserSelectorViewModel : ObservableObject
         if (string.IsNullOrEmpty(text))
             return;
 
+        await AddFoundUserAsync(() => ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(ObroLixServiceManager.UserDataQueryKind.UserID, text));
+    }
+
+    /// <summary>The user the lookup finds joins the found list once, selected.</summary>
+    async Task AddFoundUserAsync(Func<Task<PELTAVIAPlatformUserSignInItemEntity>> lookup)
+    {
         IsBusy = true;
         try
         {
-            var entity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(ObroLixServiceManager.UserDataQueryKind.UserID, text);
+            var entity = await lookup();
             if (entity != null && !CollabPELTAVIAUserltems.Any(e => e.Guid == entity.RowKey))
             {
                 CollabPELTAVIAUserltems.Add(new CollabAXIuserViewModel(entity.RowKey)
