@@ -20,7 +20,7 @@ using static RensaTix.Tests.AppHost;
 namespace RensaTix.Tests;
 
 /// <summary>
-/// The story page: its editing bar (editor mode), its blocks' taps, comments; the book (read from its local file when not in memory) is handed to the editor as one JSON file (header without the
+/// The story page: its editing bar (editor mode), its bar's edit room (a chat text written into the story), its blocks' taps, comments; the book (read from its local file when not in memory) is handed to the editor as one JSON file (header without the
 /// book/author keys, then its blocks), with the selected block's Guid.
 /// </summary>
 public class AppContentTests
@@ -242,5 +242,50 @@ public class AppContentTests
         Assert.NotNull(web);
         Assert.Equal(("a comment", "SelviMex"), (stored?.Data, stored?.ObjetKind));
         Assert.Equal("1", count);
+    }
+
+    /// <summary>
+    /// A story opened for reading: its bar switches it to editor mode and opens its edit room; a text written into the
+    /// story from the room's bubble menu is added to the story; back on the story, the bar opens the same room again.
+    /// </summary>
+    [Fact]
+    public async Task ForReading_TheBarOpensTheEditRoomInEditorMode_OnceOnly_AndATextWrittenFromItIsAddedToTheStory()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        string route = null;
+        bool same = false;
+        int rooms = -1;
+        SelviMexContentViewItemViewModel written = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: false);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            route = "//Chat." + vm.CurrentSelviMexDataEntity.RowKey + ".Edit";
+            await Tap(page, "ChangeEditorMode");
+            await Until(() => vm.IsEditorMode && !vm.IsBusy ? "" : null);
+            await Tap(page, "OpenRensaTix");
+            await AppChattingTests.Location(shell, route);
+            var room = AppChattingTests.Shown(shell);
+            var chat = (RensaTixChatViewModel)room.BindingContext;
+            await Until(() => chat.IsBusy || !RensaTixWebPubSubManager.Instance.IsGroupConnected(vm.CurrentSelviMexDataEntity.RowKey + ".Edit") ? null : "");
+            chat.ChatMessageText = "into the story";
+            await Tap(room, "SendMessage");
+            var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story"));
+            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+            bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
+            await Tap(room, "WriteToSelviMex");
+            written = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.Text") as string == "into the story"));
+
+            await Tap(room, "ExitPage");
+            await Until(() => shell.CurrentPage == page ? "" : null);
+            await Tap(page, "OpenRensaTix");
+            await AppChattingTests.Location(shell, route);
+            same = AppChattingTests.Shown(shell) == room;
+            rooms = shell.Items.Count(e => "//" + e.Route == route || e.Items.SelectMany(s => s.Items).Any(c => "//" + c.Route == route));
+        });
+
+        Assert.NotNull(written);
+        Assert.True(same);
+        Assert.Equal(1, rooms);
     }
 }

@@ -598,9 +598,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
   {
     if (_isEditorMode)
     {
-      if (Shell.Current.Items.FirstOrDefault(item => item.Route == "Chat." + _currentSelviMexDataEntity.RowKey) == null)
+      if (Shell.Current.Items.FirstOrDefault(item => item.Route == "Chat." + _currentSelviMexDataEntity.RowKey + ".Edit") == null)
       {
-        var chatContent = new ShellContent { Content = new ObroLixChatManagerPage(_currentSelviMexDataEntity, true), Route = "Chat." + _currentSelviMexDataEntity.RowKey };
+        var chatContent = new RensaTix.Views.Common.SelviMexEditView(new SelviMexEditViewModel(_currentSelviMexDataEntity), new DataTemplate(() => new ObroLixChatManagerPage(_currentSelviMexDataEntity, true)));
         Shell.Current.Items.Add(chatContent);
         // Waits briefly after adding the Shell item before connecting and navigating.
         await Task.Delay(100);
@@ -620,7 +620,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     {
       if (Shell.Current.Items.FirstOrDefault(item => item.Route == "Chat." + _currentSelviMexDataEntity.RowKey) == null)
       {
-        var chatContent = new ShellContent { Content = new ObroLixChatManagerPage(_currentSelviMexDataEntity, false), Route = "Chat." + _currentSelviMexDataEntity.RowKey };
+        var chatContent = new RensaTix.Views.Common.SelviMexEditReadView(new SelviMexEditViewModel(_currentSelviMexDataEntity), new DataTemplate(() => new ObroLixChatManagerPage(_currentSelviMexDataEntity, false)));
         Shell.Current.Items.Add(chatContent);
         await Task.Delay(100);
         if (!RensaTixWebPubSubManager.Instance.IsGroupConnected(_currentSelviMexDataEntity.RowKey ?? ""))
@@ -818,6 +818,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
           }
           SelviMexContentItems.Clear();
           await Task.Delay(100);
+          // The written chat items come from the chat of the mode now shown.
+          if (_currentSelviMexDataEntity != null)
+            RegisterRensaTixItemData();
           await LoadCurrentSelviMex(true);
           HasToCData = true;
         }

@@ -1141,13 +1141,14 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
 
     /// <summary>
     /// Listens for the chat items written into the current book ("RensaTix" + its RowKey: a book
-    /// chat or an objet chat's "write to story"), in place of the former book's.
+    /// chat or an objet chat's "write to story"; in editor mode with ".Edit", the book's editor
+    /// chat), in place of the former book's or mode's.
     /// </summary>
     void RegisterRensaTixItemData()
     {
         if (_rensaTixItemToken != null)
             WeakReferenceMessenger.Default.Unregister<MessageData, string>(this, _rensaTixItemToken);
-        _rensaTixItemToken = "RensaTix" + _currentSelviMexDataEntity.RowKey;
+        _rensaTixItemToken = "RensaTix" + _currentSelviMexDataEntity.RowKey + (IsEditorMode ? ".Edit" : "");
         WeakReferenceMessenger.Default.Register<MessageData, string>(this, _rensaTixItemToken, (r, m) =>
         {
             if (m.Command == "AddRensaTixItemData" && m.Data is PELTAVIATalkViewItemViewModel chatData)
