@@ -170,4 +170,60 @@ public class AppSignInTests
 
         Assert.Equal(("Wrong ID or password.", "계정 차단", "//MainTab/RensaTixRobotManager"), (wrong, alert, location));
     }
+
+    /// <summary>
+    /// A user's first sign-in makes the user's default books (home story, story book, memo book; the home story
+    /// posted on the user's RensaTix objet), which the story tab lists; the next sign-in makes none again.
+    /// </summary>
+    [Fact]
+    public async Task TheFirstSignInMakesTheUsersDefaultBooks_TheNextSignInMakesNoMore()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAPlatformUser") { UserName = "new user", ObroLixCode = "BOOKS-" + Guid.NewGuid().ToString("N") };
+        Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var initialized = 0;
+        var recipient = new object();
+        WeakReferenceMessenger.Default.Register<MessageData, string>(recipient, "GlobalMessage", (r, m) =>
+        {
+            if (m.Command == "InitPlatform")
+                Interlocked.Increment(ref initialized);
+        });
+        var shown = new List<SelviMexDataEntity[]>();
+        List<ObroLixItemDataEntity> posted = null;
+        try
+        {
+            for (var run = 0; run < 2; run++)
+            {
+                var before = initialized;
+                Run(AppChattingTests.SignedIn("books", user), async shell =>
+                {
+                    // The sign-in's setup is done (the robot tab sends InitPlatform after it); then the story tab.
+                    await Until(() => initialized > before ? "" : null);
+                    await shell.GoToAsync("//MainTab/SelviMex");
+                    var tab = (SelviMexManagerViewModel)shell.CurrentPage.BindingContext;
+                    shown.Add(await Until(() => tab.FilteredContentltems.Count >= 3 ? tab.FilteredContentltems.Select(c => c.Entity).OrderBy(e => e.BookMode).ToArray() : null));
+                });
+            }
+            var objet = GlobalParameters.Instance.ObroLixEntity;
+            posted = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey).ToListAsync();
+        }
+        finally
+        {
+            WeakReferenceMessenger.Default.UnregisterAll(recipient);
+            await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+            await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == user.RowKey))
+            {
+                await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
+                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
+            }
+            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+            GlobalParameters.Instance.UserEntity = signedIn;
+        }
+
+        Assert.Equal(new[] { "MyHomePageBook", "MyMemoBook", "MyStoryBook" }, shown[0].Select(e => e.BookMode));
+        Assert.Equal(shown[0].Select(e => e.RowKey), shown[1].Select(e => e.RowKey));
+        Assert.Equal(shown[0][0].RowKey, Assert.Single(posted).SelviMexGuid);
+    }
 }

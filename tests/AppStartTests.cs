@@ -42,7 +42,13 @@ public class AppStartTests
         var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
         ui.Start();
         ui.Join();
-        WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
+        // The shell's pages let go of their message handlers too (a later start's sign-in is its own).
+        foreach (var element in host.Window.Page.GetVisualTreeDescendants().OfType<Element>())
+        {
+            WeakReferenceMessenger.Default.UnregisterAll(element);
+            if (element.BindingContext != null)
+                WeakReferenceMessenger.Default.UnregisterAll(element.BindingContext);
+        }
 
         Assert.Equal(new[] { "RensaTixRobotManager", "ObroLixCollection", "SelviMex", "ChattingManager", "ObroLixFeed" }, tabs);
         Assert.Equal("Start", appState);

@@ -312,7 +312,13 @@ public class PdfViewerTests
         var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
         ui.Start();
         ui.Join();
-        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(host.Window?.Page?.BindingContext);
+        // The shell's pages let go of their message handlers too (a later start's sign-in is its own).
+        foreach (var element in host.Window.Page.GetVisualTreeDescendants().OfType<Element>())
+        {
+            CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(element);
+            if (element.BindingContext != null)
+                CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(element.BindingContext);
+        }
 
         Assert.Equal(2, viewer.PageCount);
     }

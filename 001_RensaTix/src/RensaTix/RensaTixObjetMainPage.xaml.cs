@@ -90,7 +90,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
     public bool IsSpeakingViewActive { get; set; } = false;
     public bool ItemProgEnable { get; set; } = false;
 
-    async Task LoadMyRensaTixConfig()
+    internal async Task LoadMyRensaTixConfig()
     {
         try
         {

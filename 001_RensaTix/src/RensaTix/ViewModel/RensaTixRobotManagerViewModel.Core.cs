@@ -79,54 +79,23 @@ namespace RensaTix.ViewModel
         public async void LoadChattingItems() => await LoadChattingItemList();
 
         /// <summary>
-        /// The user's own RensaTix objet (made on first use) and its fuel record (made full on first
-        /// use); both go to GlobalParameters, and the user's own group is joined. Then the robot's
-        /// session is loaded (once signed in).
+        /// The user's RensaTix setup at sign-in, as the RensaTix page (the shell's rensatixMainPage) makes it:
+        /// the user's own objet (made on first use), the default books a new user lacks, the group joined and
+        /// the fuel record, all into GlobalParameters. Then the robot's session is loaded (once signed in).
         /// </summary>
         public async Task LoadMyRensaTixConfig()
         {
             try
             {
-                var user = GlobalParameters.Instance.UserEntity;
-                if (user == null)
+                if (GlobalParameters.Instance.UserEntity == null)
                     return;
-                if (_obrolixentity == null)
-                {
-                    _obrolixentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.PartitionKey == user.RowKey && e.Kind == "RensaTix");
-                    if (_obrolixentity == null)
-                    {
-                        _obrolixentity = new ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), user.RowKey)
-                        {
-                            Kind = "RensaTix",
-                            ObroLixClassCode = user.ObroLixClassCode,
-                            ObroLixCode = user.ObroLixCode,
-                            Title = user.UserName + "님의 RensaTix",
-                            Description = user.UserName + "님의 RensaTix입니다.",
-                            AccessControl = "Private",
-                            AccessControlOwner = user.RowKey,
-                        };
-                        await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(_obrolixentity);
-                    }
-                    GlobalParameters.Instance.ObroLixEntity = _obrolixentity;
-                    RensaTixWebPubSubManager.Instance.Connect(user.RowKey);
-                }
-
-                var fuel = await ObroLixServiceManager.Instance.GetObroLixFuelDataEntityAsync(_obrolixentity.RowKey);
-                if (fuel == null)
-                {
-                    fuel = new ObroLixFuelDataEntity(user.RowKey, _obrolixentity.RowKey)
-                    {
-                        Kind = "RensaTix",
-                        Status = "Active",
-                        Capacity = 1000.0,
-                        CurrentLevel = 1000.0,
-                    };
-                    await ObroLixServiceManager.Instance.SaveObroLixFuelDataEntityAsync(fuel);
-                }
-                GlobalParameters.Instance.ObroLixFuelDataEntity = fuel;
+                if (Shell.Current?.FindByName("rensatixMainPage") is RensaTixObjetMainPage page)
+                    await page.LoadMyRensaTixConfig();
+                _obrolixentity = GlobalParameters.Instance.ObroLixEntity;
 
                 // The robot's session (fuel, robot record, desktop status) follows once the objet is known.
-                LoadRobotSessionAfterLogin();
+                if (_obrolixentity != null)
+                    LoadRobotSessionAfterLogin();
             }
             catch (Exception ex)
             {
