@@ -3,16 +3,9 @@ namespace RensaTix.Views;
 using RensaTix.Model;
 using RensaTix.ViewModel;
 
-// [XamlFilePath("Views/SelviMexDictionary.xaml")] stands once, on the class generated from SelviMexDictionary.xaml.
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SelviMexDictionary : ResourceDictionary
 {
-	
-	// Constructor built once, in SelviMexDictionary.xaml.cs.
-//	public SelviMexDictionary()
-//	{
-//		InitializeComponent();
-//	}
 	
 	#region object cover
 	

@@ -23,12 +23,6 @@ public partial class ImageCollectionEditor : ContentView
 	Label progMsg;
 	ActivityIndicator busyIndicator;
 
-	// The constructor is ImageCollectionEditor.xaml.cs's (it also hooks Loaded/Unloaded).
-	//public ImageCollectionEditor()
-	//{
-	//	InitializeComponent();
-	//}
-
 	/// <summary>
 	/// Built in code; the overlay is added to rootGrid last so it draws above the editor.
 	/// </summary>

@@ -11,8 +11,6 @@ using CommunityToolkit.Mvvm.Input;
 using RensaTix.ViewModel;
 namespace RensaTix.Views.ObroLix;
 
-// XamlFilePath comes with the XAML (generated once).
-//[XamlFilePath("Views/ObroLix/ObroLixResourceDictionary.xaml")]
 public partial class ObroLixResourceDictionary : ResourceDictionary
 {
 }

@@ -25,19 +25,6 @@ public partial class PELTAVIAMessageManager : ContentPage
     private Grid bottomsheetmenuContainer;
     private ActivityIndicator busyIndicator;
 
-    // Constructor built once, in PELTAVIAMessageManager.xaml.cs.
-//    public PELTAVIAMessageManager()
-//    {
-//        // Ensure necessary services are provided
-//        if (MainPage.ServiceProvider == null)
-//        {
-//            // Only logs the missing provider; construction goes on regardless.
-//            Debug.WriteLine($"################################### MainPage.ServiceProvider is NULL");
-//        }
-//        // Builds the whole page in code, so this must run before anything reads the fields.
-//        InitializeComponent();
-//    }
-
     /// <summary>
     /// Every field listed here must be assigned before this method returns, or the nullable checks
     /// no longer hold.

@@ -1,4 +1,4 @@
-//using RensaTix.ViewModels;
+using RensaTix.ViewModels;
 using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui.Storage;
 using Syncfusion.Maui.Core.Internals;

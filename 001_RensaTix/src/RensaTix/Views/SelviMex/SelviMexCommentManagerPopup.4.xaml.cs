@@ -14,17 +14,6 @@ public partial class SelviMexCommentManagerPopup : Popup<bool>
     public static readonly DataTemplate CommentItemTemplate = new DataTemplate(CreateCommentItem);
 
     /// <summary>
-    /// The view model becomes the binding context for the XAML part. The popup's result type is
-    /// bool.
-    /// </summary>
-    // The popup is built by its constructor in SelviMexCommentManagerPopup.xaml.cs (view model SelviMexCommentViewModel); this one from another version stays as a note.
-//    public SelviMexCommentManagerPopup(SelviMexCommentManagerViewModel vm)
-//    {
-//        InitializeComponent();
-//        BindingContext = vm;
-//    }
-
-    /// <summary>
     /// Builds one comment row. Column 0 holds the avatar and column 1 a body of header (name,
     /// date), wrapped text and action buttons.
     /// </summary>

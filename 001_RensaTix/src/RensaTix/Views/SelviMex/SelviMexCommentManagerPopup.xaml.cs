@@ -1,6 +1,4 @@
 using System.Diagnostics;
-//using AI.ViewModel;
-//using AI.Views;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Core.Behaviors;
 using CommunityToolkit.Mvvm.Messaging;

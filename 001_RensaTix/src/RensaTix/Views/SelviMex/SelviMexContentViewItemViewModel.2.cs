@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using CommunityToolkit.Mvvm.ComponentModel;
-//using RensaTix.ViewModels;
 using RensaTix.Models;
 using DravaRen.Helpers;
 using DravaRen.Data;

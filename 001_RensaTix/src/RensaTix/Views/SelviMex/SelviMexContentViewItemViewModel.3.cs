@@ -170,7 +170,7 @@ namespace RensaTix.Views.SelviMex
         }
 
         [ObservableProperty]
-        string? _addressText;
+        string? _addressText = string.Empty;
 
         public async void UpdateMapContainerData(DataItem data, string container)
         {
@@ -984,9 +984,15 @@ namespace RensaTix.Views.SelviMex
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 int nextpos = int.MinValue;
+                // A swipe ("SwipeLeft" forward, "SwipeRight" back) stops at either end, where the
+                // current image is selected again.
+                if (direction == "SwipeLeft" || direction == "SwipeRight")
+                {
+                    nextpos = direction == "SwipeLeft" ? Math.Min(ImageListPosition + 1, ImageListViewDetails.Count - 1) : Math.Max(ImageListPosition - 1, 0);
+                }
                 // Going back from the first image wraps to the last one. For example, with 5
                 // images, Left at position 0 gives position 4.
-                if (ImageListPosition == 0 && (direction == "Left" || direction == "Up"))
+                else if (ImageListPosition == 0 && (direction == "Left" || direction == "Up"))
                 {
                     nextpos = ImageListViewDetails.Count - 1;
                 }
@@ -1005,6 +1011,7 @@ namespace RensaTix.Views.SelviMex
         [RelayCommand]
         private async Task CarouselScrolled(ItemsViewScrolledEventArgs e)
         {
+            VideoIndex(e.CenterItemIndex);
 
             // An index of -1 means no item is visible, so the selection is kept.
             if (e.FirstVisibleItemIndex > -1)

@@ -914,6 +914,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
     private async Task Scrolled(ItemsViewScrolledEventArgs e)
     {        
         var centervisibleitemindex = e.CenterItemIndex;      
+        VideoIndex(centervisibleitemindex);
         
 
         if (e.FirstVisibleItemIndex > -1)

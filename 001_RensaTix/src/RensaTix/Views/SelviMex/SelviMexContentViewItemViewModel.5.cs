@@ -12,7 +12,6 @@ using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Controls.Shapes;
 using System.Globalization;
 using System.Net.NetworkInformation;
-//using static RensaTix.AzureMaps.AzureMapSearchManager;
 using Azure.Messaging.WebPubSub;
 using Newtonsoft.Json;
 using Azure;
@@ -75,13 +74,6 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
 
     [ObservableProperty]
     private string _selviMexStoryKind = string.Empty;
-
-    /// <summary>
-    /// Generates SelviMexMoreInfo, which differs only in letter case from the SelviMexMoreInfo
-    /// generated above. The map loader writes this one.
-    /// </summary>
-//    [ObservableProperty]
-//    private string _selviMexMoreInfo = string.Empty;
 
     [ObservableProperty]
     private string _authMode = string.Empty;
@@ -167,7 +159,6 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
     private Color _textBlockTextColor = Colors.Black;
 
     //Fort ImageList
-//    private string _addressText = string.Empty;
     public bool HasDetailViewMenu { get; set; } = true;
     [ObservableProperty]
     private string _imageListItemIndicatorText = string.Empty;
@@ -441,9 +432,10 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
 
     public static string DecodeUnicodeEscapeByCustom(string input)
     {
+        // Null and empty input both give an empty string, never null.
         if (string.IsNullOrEmpty(input))
         {
-            return input;
+            return string.Empty;
         }
 
         return Regex.Replace(input, @"\\u([0-9A-Fa-f]{4})", match =>
@@ -691,8 +683,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
             var mapGPSX = data.Properties.Get("Block.MapGPSX") as string;
             var mapGPSY = data.Properties.Get("Block.MapGPSY") as string;
             var address = data.Properties.Get("Block.MapAddress") as string;
-            // A missing address becomes an empty string, so the bound text is never null. This
-            // writes SelviMexMoreInfo, generated from _selviMexMoreInfo, not SelviMexMoreInfo.
+            // A missing address becomes an empty string, so the bound text is never null.
             this.SelviMexMoreInfo = address ?? "";
 
             switch (Locale)

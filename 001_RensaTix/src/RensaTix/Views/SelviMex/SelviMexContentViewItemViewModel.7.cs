@@ -13,245 +13,153 @@ namespace RensaTix.Views.SelviMex;
 public partial class SelviMexContentViewItemViewModel : ObservableObject, IDisposable
 {
 
-//    [ObservableProperty]
-//    public string yearText;
-
-//    [ObservableProperty]
-//    public string dayOfWeekText;
-
-//    [ObservableProperty]
-//    public string timeText;
-
-//    [ObservableProperty]
-//    public bool isEditorMode;
-
-//    [ObservableProperty]
-//    public ImageSource previewIcon;
-
-//    [ObservableProperty]
-//    public ImageSource actionImageIcon;
-
-//    [ObservableProperty]
-//    public ImageSource coverImageIcon;
-
-//    [ObservableProperty]
-//    public ImageSource coverImage;
-
-//    [ObservableProperty]
-//    public bool hasCoverImage;
-
     #region body
 
-//    [ObservableProperty]
-//    public string titleText;
+    partial void OnHasCaptionTextChanged(bool oldValue, bool newValue)
+    {
+        // This only turns the description section on. Clearing the flag leaves
+        // HasDescriptionSection unchanged.
+        if (HasCaptionText == true)
+        {
+            HasDescriptionSection = true;
+        }
+    }
 
-//    [ObservableProperty]
-//    public string abstractText;
-
-//    [ObservableProperty]
-//    public string captionText;
-
-//    [ObservableProperty]
-//    public string captionInfo;
-
-//    [ObservableProperty]
-//    public bool hasDescriptionSection;
-
-//    [ObservableProperty]
-//    bool hasCaptionText;
-
-//    partial void OnHasCaptionTextChanged(bool oldValue, bool newValue)
-//    {
-//        // This only turns the description section on. Clearing the flag leaves
-//        // HasDescriptionSection unchanged.
-//        if (HasCaptionText == true)
-//        {
-//            HasDescriptionSection = true;
-//        }
-//    }
-
-//    [ObservableProperty]
-//    bool hasAbstractText;
-
-//    partial void OnHasAbstractTextChanged(bool oldValue, bool newValue)
-//    {
-//        // Either abstract or caption text is enough to show the description section.
-//        if(HasAbstractText == true)
-//        {
-//            HasDescriptionSection = true;
-//        }
-//    }
-
-//    [ObservableProperty]
-//    public bool isTimeLineDocument;
-
-//    [ObservableProperty]
-//    public string createDate;
-
-//    [ObservableProperty]
-//    public string updateDate;
+    partial void OnHasAbstractTextChanged(bool oldValue, bool newValue)
+    {
+        // Either abstract or caption text is enough to show the description section.
+        if(HasAbstractText == true)
+        {
+            HasDescriptionSection = true;
+        }
+    }
 
     #endregion body
 
 
     #region footer
-//    [ObservableProperty]
-//    public string collabUserInfo;
-
-//    [ObservableProperty]
-//    public string timeStamp;
-
-//    [ObservableProperty]
-//    public ImageSource userTImage;
-
-//    [ObservableProperty]
-//    public string obroLixClassCode;
-
-//    [ObservableProperty]
-//    public string obroLixCode;
-
     #endregion footer
 
-//    [ObservableProperty]
-//    public DateTimeOffset? timestamp;
-
-//    [ObservableProperty]
-//    public bool isVisibleOn;
-//    partial void OnIsVisibleOnChanging(bool value)
-//    {
-//       
-//    }
+    partial void OnIsVisibleOnChanging(bool value)
+    {
+       
+    }
     /// <summary>
     /// Playback follows visibility. Setting IsVideoPlay also runs SetVideoPlayState through
     /// OnIsVideoPlayChanged.
     /// </summary>
-//    partial void OnIsVisibleOnChanged(bool value)
-//    {
-//        if (IsVisibleOn)
-//        {
-//            this.IsVideoPlay = true;
-//        }
-//        else
-//        {
-//            this.IsVideoPlay = false;
-//        }
-//    }
+    partial void OnIsVisibleOnChanged(bool value)
+    {
+        if (IsVisibleOn)
+        {
+            this.IsVideoPlay = true;
+        }
+        else
+        {
+            this.IsVideoPlay = false;
+        }
+    }
 
 
-//    [ObservableProperty]
-//    public bool isShortVideoStory;
+    partial void OnIsShortVideoStoryChanging(bool value)
+    {
+       
+    }
+    partial void OnIsShortVideoStoryChanged(bool value)
+    {
 
-//    partial void OnIsShortVideoStoryChanging(bool value)
-//    {
-//       
-//    }
-//    partial void OnIsShortVideoStoryChanged(bool value)
-//    {
-//
-//    }
+    }
 
-//    [ObservableProperty]
-//    private bool isVideoPlay;
+    partial void OnIsVideoPlayChanging(bool value)
+    {
+       
+    }
 
-//    partial void OnIsVideoPlayChanging(bool value)
-//    {
-//       
-//    }
+    partial void OnIsVideoPlayChanged(bool value)
+    {
+        SetVideoPlayState();
+    }
 
-//    partial void OnIsVideoPlayChanged(bool value)
-//    {
-//        SetVideoPlayState();
-//    }
+    partial void OnVideoSourceChanging(string value)
+    {
 
-//    [ObservableProperty]
-//    public string videoSource;
-//    partial void OnVideoSourceChanging(string value)
-//    {
-//
-//    }
-//    partial void OnVideoSourceChanged(string value)
-//    {
-//
-//    }
+    }
+    partial void OnVideoSourceChanged(string value)
+    {
+
+    }
 
 
-//    [ObservableProperty]
-//    private int imageListPosition = 0;
-//    partial void OnImageListPositionChanged( int value)
-//    {
-//        Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
-//        {
-//            if (ImageListViewDetails?.Count > 1)
-//            {
-//                // The counter is 1-based: position 2 of 5 images shows "3/5". With one image or
-//                // none, the text is not updated.
-//                ImageListItemIndicatorText = $"{ImageListPosition + 1}/{ImageListViewDetails.Count}";
-//            }
-//        });
-//    }
+    partial void OnImageListPositionChanged( int value)
+    {
+        Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
+        {
+            if (ImageListViewDetails?.Count > 1)
+            {
+                // The counter is 1-based: position 2 of 5 images shows "3/5". With one image or
+                // none, the text is not updated.
+                ImageListItemIndicatorText = $"{ImageListPosition + 1}/{ImageListViewDetails.Count}";
+            }
+        });
+    }
 
     [ObservableProperty]
     public Action<int> imageListIndexChangedCallback;
 
     #region Editor Propety
-//    [ObservableProperty]
-//    private int chapterIndex;
-//    partial void OnChapterIndexChanged(int value)
-//    {
-//        this.ChapterIndexText = value.ToString() ?? "";
-//    }
+    partial void OnChapterIndexChanged(int value)
+    {
+        this.ChapterIndexText = value.ToString() ?? "";
+    }
 
     #endregion
 
-//    [ObservableProperty]
-//    private int feedPosition = 0;
+    partial void OnFeedPositionChanged(int value)
+    {
+        // Position changes made before loading finishes are ignored, so the counter and buttons
+        // stay as they are.
+        if (_isLoaded == false)
+        {
+            return;
+        }
 
-//    partial void OnFeedPositionChanged(int value)
-//    {
-//        // Position changes made before loading finishes are ignored, so the counter and buttons
-//        // stay as they are.
-//        if (_isLoaded == false)
-//        {
-//            return;
-//        }
-//
-//        Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
-//        {
-//                if (PELTAVIASocialFeedDataItemList?.Count > 1)
-//                {
-//                    FeedItemIndicatorText = $"{FeedPosition + 1}/{PELTAVIASocialFeedDataItemList.Count}";
-//                }
-//
-//                // The prev and next buttons are only changed in desktop mode. The first item turns
-//                // prev off, the last turns next off, and anything in between turns both on.
-//                if (FeedPosition == 0)
-//                {
-//                    if (this.IsDeskTopMode)
-//                    {
-//                        IsPrevButtonEnable = false;
-//                        IsNextButtonEnable = true;
-//                    }
-//                }
-//                else
-//                    if (FeedPosition == PELTAVIASocialFeedDataItemList.Count - 1)
-//                {
-//                    if (this.IsDeskTopMode)
-//                    {
-//                        IsPrevButtonEnable = true;
-//                        IsNextButtonEnable = false;
-//                    }
-//                }
-//                else
-//                {
-//                    if (this.IsDeskTopMode)
-//                    {
-//                        IsPrevButtonEnable = true;
-//                        IsNextButtonEnable = true;
-//                    }
-//                }
-//
-//            });
-//    }
+        Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
+        {
+                if (PELTAVIASocialFeedDataItemList?.Count > 1)
+                {
+                    FeedItemIndicatorText = $"{FeedPosition + 1}/{PELTAVIASocialFeedDataItemList.Count}";
+                }
+
+                // The prev and next buttons are only changed in desktop mode. The first item turns
+                // prev off, the last turns next off, and anything in between turns both on.
+                if (FeedPosition == 0)
+                {
+                    if (this.IsDeskTopMode)
+                    {
+                        IsPrevButtonEnable = false;
+                        IsNextButtonEnable = true;
+                    }
+                }
+                else
+                    if (FeedPosition == PELTAVIASocialFeedDataItemList.Count - 1)
+                {
+                    if (this.IsDeskTopMode)
+                    {
+                        IsPrevButtonEnable = true;
+                        IsNextButtonEnable = false;
+                    }
+                }
+                else
+                {
+                    if (this.IsDeskTopMode)
+                    {
+                        IsPrevButtonEnable = true;
+                        IsNextButtonEnable = true;
+                    }
+                }
+
+            });
+    }
 
     [ObservableProperty]
     public Action<int> feedIndexChangedCallback;
@@ -260,86 +168,77 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
     [ObservableProperty]
     public Action<PELTAVIASocialFeedDataItemViewModel> feedChangedCallback;
 
-//    [ObservableProperty]
-//    bool isPrevButtonEnable;
 
-//    [ObservableProperty]
-//    bool isNextButtonEnable;
+    partial void OnSelectedSocialFeedItemChanging(PELTAVIASocialFeedDataItemViewModel value)
+    {
+        _ = PELTAVIASocialFeedDataItemList.IndexOf(value);
+    }
 
+    partial void OnSelectedSocialFeedItemChanged(PELTAVIASocialFeedDataItemViewModel value)
+    {
+        var viewmodel = value;
+        // Selection changes made before loading finishes are ignored; no counter or playback
+        // update is queued for them.
+        if (_isLoaded == false)
+        {
+            return;
+        }
 
-//    [ObservableProperty]
-//    public PELTAVIASocialFeedDataItemViewModel selectedSocialFeedItem;
+        Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
+        {
+            // Yields once so the work runs in a later pass of the main-thread queue, not inside
+            // the property setter.
+            await Task.Yield();
 
-//    partial void OnSelectedSocialFeedItemChanging(PELTAVIASocialFeedDataItemViewModel value)
-//    {
-//        _ = PELTAVIASocialFeedDataItemList.IndexOf(value);
-//    }
+            try
+            {
+                var index = PELTAVIASocialFeedDataItemList.IndexOf(viewmodel);
+                if (index > -1)
+                {
+                    if (PELTAVIASocialFeedDataItemList?.Count > 1)
+                    {
+                        FeedItemIndicatorText = $"{index + 1}/{PELTAVIASocialFeedDataItemList.Count}";
+                    }
+                }
 
-//    partial void OnSelectedSocialFeedItemChanged(PELTAVIASocialFeedDataItemViewModel value)
-//    {
-//        var viewmodel = value;
-//        // Selection changes made before loading finishes are ignored; no counter or playback
-//        // update is queued for them.
-//        if (_isLoaded == false)
-//        {
-//            return;
-//        }
-//
-//        Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
-//        {
-//            // Yields once so the work runs in a later pass of the main-thread queue, not inside
-//            // the property setter.
-//            await Task.Yield();
-//
-//            try
-//            {
-//                var index = PELTAVIASocialFeedDataItemList.IndexOf(viewmodel);
-//                if (index > -1)
-//                {
-//                    if (PELTAVIASocialFeedDataItemList?.Count > 1)
-//                    {
-//                        FeedItemIndicatorText = $"{index + 1}/{PELTAVIASocialFeedDataItemList.Count}";
-//                    }
-//                }
-//
-//                // n counts every item, including those skipped below, so it stays equal to the
-//                // item's position in the list and can be compared with index.
-//                int n = 0;
-//                foreach (var item in PELTAVIASocialFeedDataItemList)
-//                {
-//                    await Task.Yield();
-//
-//                    // Items not in video play mode are skipped and their IsVideoPlay is left
-//                    // unchanged.
-//                    if (item.IsVideoPlayMode == false)
-//                    {
-//                        n++;
-//                        continue;
-//                    }
-//
-//                    // Only the selected item plays and its position is kept in _lastVisibleIndex;
-//                    // every other video item is stopped. If the value is not in the list, index is
-//                    // -1 and all of them stop.
-//                    if (n == index)
-//                    {
-//                        if (item.IsVideoPlay == false)
-//                        {
-//                            item.IsVideoPlay = true;
-//                        }
-//                        this._lastVisibleIndex = n;
-//                    }
-//                    else
-//                    {
-//                        item.IsVideoPlay = false;
-//                    }
-//                    n++;
-//                }
-//            }
-//            catch (Exception ee)
-//            {
-//
-//            }
-//        });
-//
-//    }
+                // n counts every item, including those skipped below, so it stays equal to the
+                // item's position in the list and can be compared with index.
+                int n = 0;
+                foreach (var item in PELTAVIASocialFeedDataItemList)
+                {
+                    await Task.Yield();
+
+                    // Items not in video play mode are skipped and their IsVideoPlay is left
+                    // unchanged.
+                    if (item.IsVideoPlayMode == false)
+                    {
+                        n++;
+                        continue;
+                    }
+
+                    // Only the selected item plays and its position is kept in _lastVisibleIndex;
+                    // every other video item is stopped. If the value is not in the list, index is
+                    // -1 and all of them stop.
+                    if (n == index)
+                    {
+                        if (item.IsVideoPlay == false)
+                        {
+                            item.IsVideoPlay = true;
+                        }
+                        this._lastVisibleIndex = n;
+                    }
+                    else
+                    {
+                        item.IsVideoPlay = false;
+                    }
+                    n++;
+                }
+            }
+            catch (Exception ee)
+            {
+
+            }
+        });
+
+    }
 }

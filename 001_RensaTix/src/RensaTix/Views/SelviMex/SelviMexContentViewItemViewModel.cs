@@ -30,9 +30,7 @@ using System.IO.Compression;
 using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using FFImageLoading.Maui;
-//using static VelleRio.Models.NotificationDataCenterModel;
 using Syncfusion.Maui.Core.Rotator;
-//using static DravaRen.Helpers.LocationHelpers;
 using Microsoft.Maui.ApplicationModel;
 using CommunityToolkit.Maui.Views;
 using DravaRen.Helpers;
@@ -44,7 +42,6 @@ using RensaTix.Views;
 using Microsoft.Maui.Platform;
 using Microsoft.Maui.Layouts;
 using RestSharp;
-//using IBX.Queue;
 
 namespace RensaTix.Views.SelviMex
 {
@@ -95,7 +92,7 @@ namespace RensaTix.Views.SelviMex
         [ObservableProperty]
         private SImageDetailsViewItem _currentImageContent;
         [ObservableProperty]
-        private ObservableCollection<SImageDetailsViewItem> _imageListViewDetails;
+        private ObservableCollection<SImageDetailsViewItem> _imageListViewDetails = new();
         [ObservableProperty]
         private FontAttributes _textBlockFontAttributes;
         [ObservableProperty]
@@ -201,7 +198,11 @@ namespace RensaTix.Views.SelviMex
 
         }
 
-        [ObservableProperty]
+        /// <summary>
+        /// A position change also raises a change notification for the selected item, so bindings
+        /// to either stay in step.
+        /// </summary>
+        [ObservableProperty, NotifyPropertyChangedFor(nameof(SelectedSImageDetailsViewItem))]
         private int _imageListPosition;
         [ObservableProperty]
         private SImageDetailsViewItem _selectedSImageDetailsViewItem;

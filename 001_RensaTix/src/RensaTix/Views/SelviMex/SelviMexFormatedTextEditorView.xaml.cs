@@ -1,5 +1,4 @@
 using RensaTix.Services;
-//using RensaTix.ViewModels;
 
 namespace RensaTix.Views.SelviMex;
 

@@ -1,4 +1,3 @@
-//using RensaTix.Common;
 using RensaTix.Views.Common;
 using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Maui.Converters;
@@ -23,11 +22,6 @@ public partial class SelviMexKindSelectorPopup : Popup<bool>
 	/// application resources, or step buttons get no style.
 	/// </summary>
 	private const string StepButtonStyleKey = "LightSfButtonCommonStateChangeKey";
-
-	public SelviMexKindSelectorPopup()
-	{
-		InitializeComponent();
-	}
 
 	private void InitializeComponent()
 	{

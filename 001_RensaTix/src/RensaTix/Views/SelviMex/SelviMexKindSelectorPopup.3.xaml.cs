@@ -21,40 +21,40 @@ namespace RensaTix.Views.SelviMex
         /// If InitializeComponent throws, the popup falls back to a title and one button. That
         /// button closes the popup with true.
         /// </summary>
-//        public SelviMexKindSelectorPopup()
-//        {
-//            try
-//            {
-//                InitializeComponent();
-//            }
-//            catch (Exception ex)
-//            {
-//                // 오류 발생 시 간단한 UI로 대체
-//                Content = new VerticalStackLayout
-//                {
-//                    Padding = new Thickness(20),
-//                    BackgroundColor = Colors.White,
-//                    Children =
-//                    {
-//                        new Label
-//                        {
-//                            // Fallback text is set in code here. It does not depend on anything
-//                            // from the XAML that failed to load.
-//                            Text = "PELTAVIA 북스 선택",
-//                            FontSize = 18,
-//                            FontAttributes = FontAttributes.Bold,
-//                            HorizontalOptions = LayoutOptions.Center,
-//                            Margin = new Thickness(0, 0, 0, 20)
-//                        },
-//                        new Button
-//                        {
-//                            Text = "확인",
-//                            Command = new AsyncRelayCommand(async () => await CloseAsync(true))
-//                        }
-//                    }
-//                };
-//            }
-//        }
+        public SelviMexKindSelectorPopup()
+        {
+            try
+            {
+                InitializeComponent();
+            }
+            catch (Exception ex)
+            {
+                // 오류 발생 시 간단한 UI로 대체
+                Content = new VerticalStackLayout
+                {
+                    Padding = new Thickness(20),
+                    BackgroundColor = Colors.White,
+                    Children =
+                    {
+                        new Label
+                        {
+                            // Fallback text is set in code here. It does not depend on anything
+                            // from the XAML that failed to load.
+                            Text = "PELTAVIA 북스 선택",
+                            FontSize = 18,
+                            FontAttributes = FontAttributes.Bold,
+                            HorizontalOptions = LayoutOptions.Center,
+                            Margin = new Thickness(0, 0, 0, 20)
+                        },
+                        new Button
+                        {
+                            Text = "확인",
+                            Command = new AsyncRelayCommand(async () => await CloseAsync(true))
+                        }
+                    }
+                };
+            }
+        }
 
         /// <summary>
         /// Page resources are checked before application resources. The method returns null when

@@ -51,24 +51,24 @@ public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
     }
 
 
-//    public SelviMexObjetSocialContentEditorPopup()
-//    {
-//
-//        InitializeComponent();
-//        viewModel = (PELTAVIASocialFeedDataItemViewModel)BindingContext;
-//        viewModel.PropertyChanged += OnViewModelPropertyChanged;
-//        viewModel.EditFlag = EditFlag;
-//        _editor = this.Editor;
-//        _prompt = this.PromptView;
-//        _picker = this.PhotoPickerView;
-//        _gallery = this.AddonGalleryView;
-//         // すでに登録済みのハンドラを一旦解除
-//        viewModel.Command = null;
-//        viewModel.CommandParam = null;
-//        viewModel.PropertyChanged -= OnViewModelPropertyChanged;
-//        // 解除処理
-//        CleanupView();
-//    }
+    public SelviMexObjetSocialContentEditorPopup()
+    {
+
+        InitializeComponent();
+        viewModel = (PELTAVIASocialFeedDataItemViewModel)BindingContext;
+        viewModel.PropertyChanged += OnViewModelPropertyChanged;
+        viewModel.EditFlag = EditFlag;
+        _editor = this.Editor;
+        _prompt = this.PromptView;
+        _picker = this.PhotoPickerView;
+        _gallery = this.AddonGalleryView;
+         // すでに登録済みのハンドラを一旦解除
+        viewModel.Command = null;
+        viewModel.CommandParam = null;
+        viewModel.PropertyChanged -= OnViewModelPropertyChanged;
+        // 解除処理
+        CleanupView();
+    }
 
     /// <summary>
     /// The toast is hidden first, then all four panels are hidden before IsOpen is cleared, so no

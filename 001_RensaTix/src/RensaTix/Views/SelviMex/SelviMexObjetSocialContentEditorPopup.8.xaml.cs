@@ -5,8 +5,8 @@ using FFImageLoading;
 using Microsoft.Maui.Storage;
 using Microsoft.Maui.Media;
 using System.Windows.Input;
-//using AdaptiveCards.ObjectModel.WinUI3;
-//using AdaptiveCards.Rendering.Maui;
+using AdaptiveCards.ObjectModel.WinUI3;
+using AdaptiveCards.Rendering.Maui;
 using System.Text.Json.Nodes;
 #if IOS
 using UIKit;
@@ -16,77 +16,77 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
 {
-//    public SelviMexObjetSocialContentEditorPopup()
-//    {
-//        InitializeComponent();
-//        BindingContext = this;
-//        SaveCommand = new Command(OnSave);
-//        CancelCommand = new Command(OnCancel);
-//        RemoveLinkCommand = new Command<CommonChipViewModel>(OnRemoveLink);
-//
-//        // Set dynamic title based on mode
-//        bool isEditMode = IsEditMode;
-//        TitleImage.Source = isEditMode ? UiConstants.Icons.PENCIL : UiConstants.Icons.CREATE;
-//        
-//        if (BindingContext is SelviMexObjetSocialContentEditorPopupViewModel viewModel)
-//        {
-//            JsonObject? jsonObjet = JSON.DeserializeJSON(viewModel.Content);
-//
-//            if (jsonObjet != null)
-//            {
-//                // Parcourt tout l'objet JSON à la recherche de type "Image"
-//                foreach (var element in jsonObjet)
-//                {
-//                    AdaptiveFactory.GetInstance().AdaptiveObjectModelJsonObject = jsonObjet;
-//                    var value = element.Value;
-//                    Image image = GetImageFromJsonArray(value);
-//                    if (image != null)
-//                    {
-//                        if (image.Url != null)
-//                        {
-//                            if (image.Url.IsInternet)
-//                            {
-//                                viewModel.Url = image.Url;
-//                            }
-//                            else
-//                            {
-//                                viewModel.ImageURL = image.Url;
-//                            }
-//                        }
-//                        else
-//                        {
-//                            viewModel.ImageURL = image.FallbackText;
-//                        }
-//
-//
-//                    }
-//
-//                    viewModel.Contenu = (string)AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_TEXT];
-//                    viewModel.Titre = (string)AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_TITLE];
-//                    viewModel.Souscontenu = (string)AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_SUBTITLE];
-//                    try
-//                    {
-//                        if (AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_ACTIONS] is JsonArray actions)
-//                        {
-//                            for (int i = 1; i < actions.Count; i++)
-//                            {
-//                                viewModel.ListLinkCommonChipViewModel.Add(new CommonChipViewModel()
-//                                {
-//                                    Text = (string)actions[i][UiConstants.CARD_PROPERTY_TITLE],
-//                                    ImageSource = (string)actions[i][UiConstants.CARD_PROPERTY_ICONURL]
-//                                });
-//                            }
-//                        }
-//                    }
-//                    catch (Exception ex)
-//                    {
-//                        LogManager.GetInstance().LogException(ex);
-//                    }
-//                }
-//            }
-//        }
-//
-//    }
+    public SelviMexObjetSocialContentEditorPopup()
+    {
+        InitializeComponent();
+        BindingContext = this;
+        SaveCommand = new Command(OnSave);
+        CancelCommand = new Command(OnCancel);
+        RemoveLinkCommand = new Command<CommonChipViewModel>(OnRemoveLink);
+
+        // Set dynamic title based on mode
+        bool isEditMode = IsEditMode;
+        TitleImage.Source = isEditMode ? UiConstants.Icons.PENCIL : UiConstants.Icons.CREATE;
+        
+        if (BindingContext is SelviMexObjetSocialContentEditorPopupViewModel viewModel)
+        {
+            JsonObject? jsonObjet = JSON.DeserializeJSON(viewModel.Content);
+
+            if (jsonObjet != null)
+            {
+                // Parcourt tout l'objet JSON à la recherche de type "Image"
+                foreach (var element in jsonObjet)
+                {
+                    AdaptiveFactory.GetInstance().AdaptiveObjectModelJsonObject = jsonObjet;
+                    var value = element.Value;
+                    Image image = GetImageFromJsonArray(value);
+                    if (image != null)
+                    {
+                        if (image.Url != null)
+                        {
+                            if (image.Url.IsInternet)
+                            {
+                                viewModel.Url = image.Url;
+                            }
+                            else
+                            {
+                                viewModel.ImageURL = image.Url;
+                            }
+                        }
+                        else
+                        {
+                            viewModel.ImageURL = image.FallbackText;
+                        }
+
+
+                    }
+
+                    viewModel.Contenu = (string)AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_TEXT];
+                    viewModel.Titre = (string)AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_TITLE];
+                    viewModel.Souscontenu = (string)AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_SUBTITLE];
+                    try
+                    {
+                        if (AdaptiveFactory.GetInstance().Body?[element.Key]?[UiConstants.CARD_PROPERTY_ACTIONS] is JsonArray actions)
+                        {
+                            for (int i = 1; i < actions.Count; i++)
+                            {
+                                viewModel.ListLinkCommonChipViewModel.Add(new CommonChipViewModel()
+                                {
+                                    Text = (string)actions[i][UiConstants.CARD_PROPERTY_TITLE],
+                                    ImageSource = (string)actions[i][UiConstants.CARD_PROPERTY_ICONURL]
+                                });
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LogManager.GetInstance().LogException(ex);
+                    }
+                }
+            }
+        }
+
+    }
 
     Image GetImageFromJsonArray(JsonNode parse)
     {

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Maui.Storage;
-//using static RensaTix.Pages.AI.AI_Models;
 using System.Timers;
 using Newtonsoft.Json.Linq;
 using CommunityToolkit.Mvvm;

@@ -21,11 +21,6 @@ public partial class SelviMexPostingOptionPopup : CommunityToolkit.Maui.Views.Po
     private Editor TextEdit;
     private IndicatorView PagerIndicator;
 
-//    public SelviMexPostingOptionPopup()
-//    {
-//        InitializeComponent();
-//    }
-
     /// <summary>
     /// Looks in the popup's own resources first, then the application's; returns null when neither
     /// has the key.

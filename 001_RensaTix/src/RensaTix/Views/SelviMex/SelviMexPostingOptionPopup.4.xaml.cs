@@ -62,19 +62,5 @@ public partial class SelviMexPostingOptionPopup : Popup<bool>
     /// Initializes a new instance of SelviMexPostingOptionPopup.
     /// </summary>
     internal static SelviMexPostingOptionPopup? Instance { get; set; }
-    /// <summary>
-    /// The constructor runs InitializeComponent before publishing itself, so Instance never exposes
-    /// a popup whose XAML elements are still unbuilt. Instance is static, so each new popup
-    /// replaces the previous one and there is at most one reference at a time. That reference is
-    /// never cleared here, so it can outlive a closed popup. Code that reads Instance must handle
-    /// null, because it stays null until the first popup is constructed.
-    /// </summary>
-//    public SelviMexPostingOptionPopup()
-//	{
-//		InitializeComponent();
-//         // Assigned only after InitializeComponent so the stored popup is already fully built.
-//         Instance = this;
-//    }
-
     #endregion
 }

@@ -37,6 +37,7 @@ public partial class SelviMexPostingOptionPopup : Popup<bool>
     public SelviMexPostingOptionPopup()
     {
         InitializeComponent();
+        Instance = this;
 
     }
     int currentdatetimeeditmode;

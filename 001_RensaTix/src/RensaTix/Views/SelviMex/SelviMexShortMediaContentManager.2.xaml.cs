@@ -4,7 +4,7 @@ using Microsoft.Maui.Layouts;
 
 using System.Text.Json;
 using Newtonsoft.Json.Linq;
-//using StorageService;
+using StorageService;
 using Microsoft.Maui.Controls.Shapes;
 using static System.String;
 using static Microsoft.Maui.Controls.LayoutOptions;
@@ -17,10 +17,10 @@ using SkiaSharp;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Platform;
 
-//using Grial.Models;
+using Grial.Models;
 using Azure;
-//using Grial.Models.Questions;
-//using Grial.Models.Events;
+using Grial.Models.Questions;
+using Grial.Models.Events;
 
 
 namespace RensaTix.Views.SelviMex;
@@ -35,14 +35,14 @@ public partial class SelviMexShortMediaContentManager : ContentPage, IQueryAttri
     SelviMexShortMediaContentManagerViewModel viewModel;
     // constructor
 
-//    public SelviMexShortMediaContentManager()
-//    {
-//        viewModel = new(this);
-//        InitializeComponent();
-//
-//
-//        carouselView.Scrolled += OnCarouselViewScrolled;
-//    }
+    public SelviMexShortMediaContentManager()
+    {
+        viewModel = new(this);
+        InitializeComponent();
+
+
+        carouselView.Scrolled += OnCarouselViewScrolled;
+    }
 
     private void OnCarouselViewScrolled(object? sender, ItemsViewScrolledEventArgs e)
     {
@@ -67,44 +67,44 @@ public partial class SelviMexShortMediaContentManager : ContentPage, IQueryAttri
     /// Only acts when the query carries NavigationParameters.EventArgs; any other query leaves the
     /// view model untouched.
     /// </summary>
-//    public void ApplyQueryAttributes(IDictionary<string, object> query)
-//    {
-//        if (query.ContainsKey(NavigationParameters.EventArgs))
-//        {
-//            NavigationEventArgs arg = (NavigationEventArgs)query[NavigationParameters.EventArgs];
-//
-//            NavigationData nvData = arg.NavigationData;
-//
-//            // A standalone new text item takes its guid from CustomData rather than arg.Guid, and
-//            // returns before Init runs.
-//            if (nvData.Sender == "NewTextMediaContentStandalone")
-//            {
-//                viewModel.Operation = "New";
-//                viewModel.QBContentGuid = nvData.CustomData;
-//                return;
-//            }
-//
-//            viewModel.Operation = "View";
-//
-//            // Both branches set the same values; they differ only in whether SelectedContentIndex
-//            // is reset to 0 before or after Init, so anything Init reads or writes on that index
-//            // depends on this order.
-//            if (nvData.Sender == nameof(SelviMexShortMediaContentCollectionViewModel))
-//            {
-//                viewModel.SelectedContentIndex = 0;
-//
-//                viewModel.QBContentGuid = arg.Guid;
-//                viewModel.Init();
-//            }
-//            else
-//            {
-//                viewModel.QBContentGuid = arg.Guid;
-//                viewModel.Init();
-//
-//                viewModel.SelectedContentIndex = 0;
-//            }
-//        }
-//    }
+    public void ApplyQueryAttributes(IDictionary<string, object> query)
+    {
+        if (query.ContainsKey(NavigationParameters.EventArgs))
+        {
+            NavigationEventArgs arg = (NavigationEventArgs)query[NavigationParameters.EventArgs];
+
+            NavigationData nvData = arg.NavigationData;
+
+            // A standalone new text item takes its guid from CustomData rather than arg.Guid, and
+            // returns before Init runs.
+            if (nvData.Sender == "NewTextMediaContentStandalone")
+            {
+                viewModel.Operation = "New";
+                viewModel.QBContentGuid = nvData.CustomData;
+                return;
+            }
+
+            viewModel.Operation = "View";
+
+            // Both branches set the same values; they differ only in whether SelectedContentIndex
+            // is reset to 0 before or after Init, so anything Init reads or writes on that index
+            // depends on this order.
+            if (nvData.Sender == nameof(SelviMexShortMediaContentCollectionViewModel))
+            {
+                viewModel.SelectedContentIndex = 0;
+
+                viewModel.QBContentGuid = arg.Guid;
+                viewModel.Init();
+            }
+            else
+            {
+                viewModel.QBContentGuid = arg.Guid;
+                viewModel.Init();
+
+                viewModel.SelectedContentIndex = 0;
+            }
+        }
+    }
 
     private void OnElementPropertyChanged(object sender,
             PropertyChangedEventArgs e)

@@ -1,6 +1,4 @@
-//using Models;
 
-//using Service;
 
 
 namespace RensaTix.Views.SelviMex;

@@ -28,11 +28,6 @@ public partial class SELVIMEXFileContainerBlockEditorView : ContentView
 	Label CustomContentProgressBarLabel = null!;
 	Label progMsg = null!;
 
-//	public SELVIMEXFileContainerBlockEditorView()
-//	{
-//		InitializeComponent();
-//	}
-
 	private void InitializeComponent()
 	{
 		var allTrueConverter = new AllTrueMultiConverter();

@@ -2,7 +2,6 @@ namespace RensaTix.Views.SelviMexEditor;
 using RensaTix.Helpers;
 using RensaTix.Models;
 using RensaTix.Services;
-//using RensaTix.ViewModels;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Graphics;
 

@@ -5,7 +5,6 @@ using Microsoft.Maui.Devices.Sensors;
 using System;
 using System.Diagnostics;
 using System.Text.Json;
-//using static RensaTix.Views.SelviMexEditor.SelviMexContentEditorView;
 
 namespace RensaTix.Views.SelviMexEditor;
 

@@ -1,8 +1,8 @@
-//using RensaTix.Common;
+using RensaTix.Common;
 using RensaTix.ViewModel;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
-//using RTLayout.Maui;
+using RTLayout.Maui;
 
 namespace RensaTix.Views.SelviMexEditor;
 

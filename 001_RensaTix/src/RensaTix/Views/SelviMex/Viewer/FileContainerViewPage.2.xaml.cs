@@ -14,7 +14,6 @@ using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Timers;
-//using static RensaTix.Views.SelviMex.Viewer.ToyFileRequests;
 
 
 

@@ -1,6 +1,5 @@
 using System;
 using RensaTix.Models;
-//using RensaTix.ViewModels.SelviMex;
 using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -139,8 +138,4 @@ public partial class ImageViewPage : ContentPage, IDisposable
             return containerGrid;
         });
     }
-
-//    public void Dispose()
-//    {
-//    }
 }

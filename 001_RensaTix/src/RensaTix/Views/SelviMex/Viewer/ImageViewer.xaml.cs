@@ -2,7 +2,6 @@ using RensaTix.ViewModel;
 using CommunityToolkit.Mvvm.Messaging;
 using Syncfusion.Maui.Toolkit.Carousel;
 using Syncfusion.Maui.Toolkit.Picker;
-//using static PushNotificationWebPubSub.WebPubSubClientHelper;
 
 namespace RensaTix.Views.SelviMex.Viewer;
 

@@ -1,6 +1,5 @@
 using RensaTix.Helpers;
 using RensaTix.Models;
-//using RensaTix.ViewModels;
 using HtmlAgilityPack;
 using Microsoft.Maui.Layouts;
 using System.Diagnostics.Contracts;
