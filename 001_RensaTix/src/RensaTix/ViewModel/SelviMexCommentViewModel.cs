@@ -19,6 +19,7 @@ namespace RensaTix.ViewModel
         readonly SelviMexDataEntity _ownerEntity;
         readonly SelviMexContentViewItemViewModel _item;
         string _replyToGuid = "Root";
+        int _loads;
 
         public ObservableCollection<SelviMexCommentViewItemViewModel> Comments { get; } = new();
 
@@ -100,6 +101,7 @@ namespace RensaTix.ViewModel
             if (_ownerEntity == null || string.IsNullOrEmpty(ItemGuid))
                 return;
             IsLoading = true;
+            var load = ++_loads;
             try
             {
                 var partition = _ownerEntity.RowKey;
@@ -107,6 +109,9 @@ namespace RensaTix.ViewModel
                 var rows = new List<ObroLixCommentDataEntity>();
                 await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == partition && e.ItemGuid == itemGuid && e.ObjetKind == "SelviMex" && e.Kind == "Comment"))
                     rows.Add(row);
+                // A load started later (after a write or delete) holds the newer rows: this one's are dropped.
+                if (load != _loads)
+                    return;
 
                 Comments.Clear();
                 var userRowKey = GlobalParameters.Instance.UserEntity?.RowKey;
@@ -144,7 +149,8 @@ namespace RensaTix.ViewModel
             }
             finally
             {
-                IsLoading = false;
+                if (load == _loads)
+                    IsLoading = false;
             }
         }
 
