@@ -1,19 +1,27 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DravaRen.Helpers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.ObroLix;
+using RensaTix.Views.PELTAVIATalk;
+using RensaTix.Views.SelviMex;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
+using static RensaTix.Tests.AppHost;
 
 namespace RensaTix.Tests;
 
 /// <summary>
 /// The objet panel (ObroLixManagerViewPanelViewModel): its item list shows the objets registered on
-/// the objet (item rows in the local storage emulator), one card each, however often it reloads.
+/// the objet (item rows in the local storage emulator), one card each, however often it reloads;
+/// in the running app, its story card's menu and the objet's own pages over it.
 /// </summary>
 public class AppPanelTests
 {
@@ -54,5 +62,84 @@ public class AppPanelTests
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(linked);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
         }
+    }
+
+    static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+
+    /// <summary>Starts the app signed in as a new user owning a new objet and runs the script; then deletes the rows.</summary>
+    static async Task WithObjet(Func<Shell, PELTAVIAPlatformUserSignInItemEntity, ObroLixDataEntity, Task> script)
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "my objet" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(objet));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-panel-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                await script(shell, user, objet);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
+        }
+    }
+
+    /// <summary>A story registered on the objet, edited from its card's menu in the objet's panel, opens for editing.</summary>
+    [Fact]
+    public async Task AStoryEditedFromItsCardMenuInThePanel_Opens()
+    {
+        SelviMexDataEntity book = null;
+        ObroLixItemDataEntity link = null;
+        string opened = null;
+        await WithObjet(async (shell, user, objet) =>
+        {
+            book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "panel story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
+            link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
+            var vm = new ObroLixManagerViewPanelViewModel(objet);
+            var panel = new ObroLixManagerViewPanel(vm);
+            await vm.LoadObroLixItems();
+            var card = Assert.Single(vm.ObroLixItems);
+            card.Command.Execute(card.LongPressCommandParam);
+
+            await Tap(panel, "EditSelviMex");
+
+            var story = await Until(() => (shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel);
+            opened = (await Until(() => story.CurrentSelviMexDataEntity)).RowKey;
+        });
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(link);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+        Assert.Equal(book.RowKey, opened);
+    }
+
+    /// <summary>
+    /// The objet's item page and manager page (modal, over the panel's view model): each one's followers button opens the
+    /// objet's followers; the manager page's close button closes it.
+    /// </summary>
+    [Fact]
+    public async Task TheObjetPages_FollowersButtonOpensTheFollowers_TheManagerPagesCloseButtonClosesIt()
+    {
+        await WithObjet(async (shell, user, objet) =>
+        {
+            var itemPage = new ObroLixItemManagerPage(new ObroLixManagerViewPanelViewModel(objet));
+            var managerPage = new ObroLixManagerPage(new ObroLixManagerViewPanelViewModel(objet));
+            foreach (var page in new ContentPage[] { itemPage, managerPage })
+            {
+                await shell.Navigation.PushModalAsync(page);
+                await Until(() => ((ObroLixManagerViewPanelViewModel)page.BindingContext).CurrentObroLixViewModel);
+                await Tap(page, "FollowersMenu");
+                await Tap(await Popup<ObroLixFollowManagerPoup>(shell), "ExitPage");
+                await Until(() => shell.Navigation.ModalStack.LastOrDefault() == page ? "" : null);
+            }
+
+            await Tap(managerPage, "ExitPELTAVIAChatPanel");
+
+            await Until(() => shell.Navigation.ModalStack.LastOrDefault() == itemPage ? "" : null);
+        });
     }
 }

@@ -147,6 +147,39 @@ public class RobotTests
     }
 
     /// <summary>
+    /// The objet panel of a signage robot: its robot button shows once the panel has loaded when nobody owns the robot,
+    /// and opens the robot's page; for a robot another user owns it stays hidden.
+    /// </summary>
+    [Fact]
+    public async Task TheObjetPanelsRobotButton_ShowsForARobotTheUserMaySet_AndOpensItsPage()
+    {
+        var open = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "open robot" };
+        var owned = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "owned robot", AccessControlOwner = NewGuid() };
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(open));
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(owned));
+        bool ownedShown = true;
+        RunSignedIn(NewUser(), async shell =>
+        {
+            var ownedPanel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(owned));
+            var openPanel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(open));
+            foreach (var panel in new[] { ownedPanel, openPanel })
+            {
+                await Tap(panel, "Loaded");
+                await Until(() => ((ObroLixManagerViewPanelViewModel)panel.BindingContext).IsBusy ? null : "");
+            }
+            ownedShown = ownedPanel.GetVisualTreeDescendants().OfType<Button>().Single(b => Equals(b.CommandParameter, "EditObroLixManager")).IsVisible;
+
+            await Tap(openPanel, "EditObroLixManager");
+
+            await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIASignageRobotManager);
+        });
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(open);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(owned);
+
+        Assert.False(ownedShown);
+    }
+
+    /// <summary>
     /// The code keypad's microphone, opened as the objet tab's code query opens it: the speech service
     /// cancels (its stand-in), and the page hears it (the speaking view closes).
     /// </summary>

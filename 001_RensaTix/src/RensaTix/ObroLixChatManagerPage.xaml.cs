@@ -279,6 +279,7 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
             switch (msg.CommandParam)
             {
                 case nameof(MessageHelper.ScollToBottomCommand):
+                case "ScrollToEnd": // the chat view model's GotoBottom
                 {
                     var viewmodel = BindingContext as RensaTixChatViewModel;
 
