@@ -68,10 +68,10 @@ public class AppContentTests
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
 
     /// <summary>
-    /// Signs a new user in, adds a story through the story tab's kind picker (the first kind) and runs the script with
+    /// Signs a new user in, adds a story through the story tab's kind picker (the first kind, or the one whose option is given) and runs the script with
     /// the tab's view model and the story's card; the story is deleted afterwards.
     /// </summary>
-    internal static async Task WithNewStory(HostPlatform host, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, Task> script)
+    internal static async Task WithNewStory(HostPlatform host, Func<Shell, SelviMexManagerViewModel, ObroLixCoverViewModel, Task> script, string kind = null)
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var title = "story " + NewGuid();
@@ -85,6 +85,11 @@ public class AppContentTests
                 var popup = await Popup<SelviMexKindSelectorPopup>(shell);
                 var picker = (SelviMexKindSelectorPopupViewModel)popup.BindingContext;
                 await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.IsSelected));
+                if (kind != null)
+                {
+                    var other = await Until(() => picker.SelviMexKindltems.FirstOrDefault(e => e.Option == kind));
+                    other.Command.Execute(other.CommandParam);
+                }
                 picker.TitleText = title;
                 for (int i = 0; i < 3; i++)
                     await Tap(popup, "GoNext");
@@ -319,5 +324,27 @@ public class AppContentTests
         Assert.NotNull(written);
         Assert.True(same);
         Assert.Equal(1, rooms);
+    }
+
+    [Fact]
+    public async Task AShortStory_OpensInTheShortViewer_WhoseEditingBarAddsABlockForItsAuthor_AndWhoseBarLeavesIt()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        SelviMexContentViewItemViewModel added = null;
+        Page left = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            card.Command.Execute(card.CommandParam);
+            var page = await Until(() => shell.CurrentPage as SelviMexShortMediaContentManager);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            // The author's editing bar (a short story is not switched to editor mode).
+            await Tap(page, "AddTextMDXItem");
+            added = await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Kind == "Text"));
+            await Tap(page, "ExitPage");
+            left = await Until(() => shell.CurrentPage as SelviMexManagerPage);
+        }, "EditAsPELTAVIAShortStoryBook");
+
+        Assert.NotNull(added);
+        Assert.NotNull(left);
     }
 }
