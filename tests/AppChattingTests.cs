@@ -204,6 +204,35 @@ public class AppChattingTests
     }
 
     /// <summary>
+    /// The chat tab's bar: 내 정보 shows My page, 내 오브제 the objet tab with the user's objet selected, 엑시 채팅 the
+    /// RensaTix page, ≡ the settings page and 코드 the code popup.
+    /// </summary>
+    [Fact]
+    public async Task TheChatTabsBar_OpensMyPageTheUsersObjetTheRensaTixPageSettingsAndTheCodePopup()
+    {
+        await using var room = await NewRoom();
+        Run(SignedIn("chat-bar", room.Member), async shell =>
+        {
+            var tab = await ChatTab(shell, room);
+            var own = await Until(() => GlobalParameters.Instance.ObroLixEntity);
+            foreach (var (parameter, route) in new[] { ("GoUserInfo", "//MyData"), ("OpenRensaTixObjet", "//MainTab/ObroLixCollection"), ("SelectObroLixChatPanel", "//RensaTix") })
+            {
+                await shell.GoToAsync("//MainTab/ChattingManager");
+                await Tap(tab, parameter);
+                await Location(shell, route);
+                if (parameter == "OpenRensaTixObjet")
+                    await Until(() => ((ObroLixMainPageViewModel)Shown(shell).BindingContext).MyObjetItems.FirstOrDefault(i => i.Guid == own.RowKey && i.IsSelected));
+            }
+
+            await shell.GoToAsync("//MainTab/ChattingManager");
+            await Tap(tab, "GoMenu");
+            await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTixSettingPage);
+            await Tap(tab, "ShowObroLixCode");
+            await Popup<RensaTixRobotPopup>(shell);
+        });
+    }
+
+    /// <summary>
     /// In the chat tab, the user long-presses the room's row and leaves it from the room menu, confirming; the room's
     /// route then opens no page.
     /// </summary>

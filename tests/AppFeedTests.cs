@@ -21,7 +21,7 @@ namespace RensaTix.Tests;
 /// The social feed tab (ObroLixSocialFeedManagerViewModel) in the running app (the host stand-in, the
 /// storage emulator, the agent API stand-in): a public post stored the way the tab's "PostPublicSocialFeed"
 /// stores it shows up in the feed's list once the tab's own load has run (the agent writes the user's feed
-/// row for it and reports new content, the feed reads its rows), and again after the menu's reset; a story linked in a post opens through the
+/// row for it and reports new content, the feed reads its rows), and again after the menu's reset and the bar's refresh; a story linked in a post opens through the
 /// feed when tapped; the feed's "+" posts a text through its editor popup; a post of an objet's social book
 /// takes a reaction and a comment through its band's buttons and is reported from its menu.
 /// </summary>
@@ -111,7 +111,7 @@ public class AppFeedTests
     }
 
     [Fact]
-    public async Task PublicPost_ShowsUpInTheFeedList_AfterTheFeedLoads_AndAgainAfterTheMenusReset()
+    public async Task PublicPost_ShowsUpInTheFeedList_AfterTheFeedLoads_AndAgainAfterTheMenusResetAndTheBarsRefresh()
     {
         var data = NewPost("hello feed");
         await WithPostInFeed(data, async (shell, vm, shown, post) =>
@@ -125,7 +125,10 @@ public class AppFeedTests
 
             await Tap(shell.CurrentPage, "GoMenu");
             await Tap(shell.CurrentPage, "ResetSocialFeed");
-            await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid && e != shown));
+            var reset = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid && e != shown));
+
+            await Tap(shell.CurrentPage, "Refresh");
+            await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid && e != shown && e != reset));
         });
     }
 

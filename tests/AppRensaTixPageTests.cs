@@ -38,12 +38,12 @@ public class AppRensaTixPageTests
     /// Starts the app with the user's saved sign-in and runs the script once the start is done; then lets go of the objets'
     /// panels.
     /// </summary>
-    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Task> script)
+    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Task> script, RensaTix.Host.Platform.HostPlatform host = null)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
         var panels = GlobalParameters.Instance.GetActiveObroLixManagerViewlList();
         var before = panels.Keys.ToList();
-        var host = AppChattingTests.SignedIn(name, user);
+        host ??= AppChattingTests.SignedIn(name, user);
         try
         {
             Run(host, async shell =>
@@ -209,6 +209,71 @@ public class AppRensaTixPageTests
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(user.UserName + "님의 RensaTix", title);
         Assert.Equal(["쓰기", "복사"], entries);
+    }
+
+    /// <summary>The assistant's send menu sends a picked picture and a picked file into its chat.</summary>
+    [Fact]
+    public async Task TheAssistantsSendMenu_SendsAPickedPictureAndFile()
+    {
+        var user = await NewUser();
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".txt");
+        File.WriteAllBytes(image, [0x89, 0x50, 0x4E, 0x47]);
+        File.WriteAllText(file, "a file");
+        var host = AppChattingTests.SignedIn("page-send", user);
+        Signed("page-send", user, async shell =>
+        {
+            await shell.GoToAsync("//RensaTix");
+            var page = await RensaTixPage(shell);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            await Tap(page, "SendMoreMenu");
+            await Tap(page, "SendImages");
+            Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == "Images"));
+            await Tap(page, "SendMoreMenu");
+            await Tap(page, "SendFiles");
+            Assert.Equal("pick", (await host.Dialogs.Answer(file)).Kind);
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.FileName == Path.GetFileName(file)));
+        }, host);
+
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+    }
+
+    /// <summary>
+    /// A GPS scan message written into the assistant's room comes in with the page's bottom button; tapped, it shows
+    /// the scan's address above the postings found around it, and 닫기 closes them.
+    /// </summary>
+    [Fact]
+    public async Task AGpsScanMessageTapped_ShowsItsAddressAndFoundPostings_UntilClosed()
+    {
+        var user = await NewUser();
+        bool shown = false, closed = false;
+        ObroLixChatItemDataEntity item = null;
+        Signed("page-scan", user, async shell =>
+        {
+            await shell.GoToAsync("//RensaTix");
+            var page = await RensaTixPage(shell);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            var room = await Store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == user.RowKey);
+            var talk = new DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new Properties(), Items = [] };
+            foreach (var (key, value) in new[] { ("From", user.RowKey), ("DataKind", "Text"), ("Operation", "GPSScan"), ("ScanLatitude", "37.5"), ("ScanLongitude", "127.0"),
+                ("ScanRange", "500"), ("ScanAddress", "scan street"), ("ChatMessageText", "scan"), ("TimeStamp", DateTimeOffset.UtcNow.ToString("O")) })
+                talk.Properties.Set(key, value);
+            item = new ObroLixChatItemDataEntity(talk.Guid, room.RowKey) { From = user.RowKey, JsonData = JsonDataController.GetJSONStringFromData(talk) };
+            Assert.True(await Store.SaveTableDataAsync(item));
+
+            await Tap(page, "GotoBottom");
+            var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Guid == talk.Guid));
+            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+            await Until(() => page.GetVisualTreeDescendants().OfType<Label>().FirstOrDefault(l => l.Text == "scan street" && Shown(l)));
+            shown = true;
+            await Tap(page, "ExitObroLixContainer");
+            closed = !chat.IsSelviMexStoryContainerVisible;
+        });
+
+        await Store.DeleteTableDataAsync(item);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.True(shown && closed);
     }
 
     /// <summary>Opens the listed objet's menu as its more button does.</summary>

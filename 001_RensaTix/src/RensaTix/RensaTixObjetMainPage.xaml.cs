@@ -587,6 +587,8 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
     {
     }
 
+    void sendMenu_StateChanged(object? sender, Syncfusion.Maui.Toolkit.BottomSheet.StateChangedEventArgs e) => (BindingContext as RensaTixChatViewModel)?.SendMoreMenuStateChangedCommand.Execute(e);
+
     void itemMenu_StateChanged(object? sender, Syncfusion.Maui.Toolkit.BottomSheet.StateChangedEventArgs e) => (BindingContext as RensaTixChatViewModel)?.ChatItemMenuStateChangedCommand.Execute(e);
 
     private void mainViewPanel_SizeChanged(object sender, EventArgs e)
