@@ -264,6 +264,44 @@ public class AppObjetTests
         Assert.Equal(["friend"], picked.Select(u => u.UserName));
     }
 
+    /// <summary>
+    /// A friend's objet card: its long press opens the objet menu; its ⋯ the friend menu, whose 친구 끊기 sets both friend
+    /// rows pending.
+    /// </summary>
+    [Fact]
+    public async Task AFriendsObjetCardsMoreButton_OpensTheFriendMenu_WhoseUnfriendSetsBothRowsPending()
+    {
+        var user = await NewUser("objet owner");
+        var friend = await NewUser("friend");
+        var theirs = await NewObjet(friend.RowKey, "friend's objet", "RensaTix");
+        await MakeFriends(user.RowKey, friend.RowKey);
+        bool objetMenu = false;
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
+            var card = (View)page.FindByName<CollectionView>("objectCollectionView").ItemTemplate.CreateContent();
+            card.BindingContext = item;
+            var press = card.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
+            press.LongPressCommand.Execute(press.LongPressCommandParameter);
+            await Until(() => vm.IsObroLixMenuVisible ? "" : null);
+            objetMenu = !vm.IsObroLixUserItemMenuVisible;
+
+            await Tap(card, item.MoreMneuCommandParam);
+            await Tap(page, "PendingFriend");
+            await Until(() => item.StatusText == "친구요청" ? "" : null);
+        });
+
+        var rows = new[] { await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == friend.RowKey),
+            await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == friend.RowKey && e.RowKey == user.RowKey) };
+        await Unfriend(user.RowKey, friend.RowKey);
+        await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(friend);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.True(objetMenu);
+        Assert.Equal(["Pending", "Pending"], rows.Select(r => r?.Status));
+    }
+
     /// <summary>The QR reader closed without a code: the tab's command ends, so its buttons work again (the keypad opens).</summary>
     [Fact]
     public async Task AfterTheQRReaderIsClosed_TheTabsButtonsWork()

@@ -37,6 +37,7 @@ public partial class ObroLixViewModel
         CommandParam = new CommandParamData() { Guid = entity.RowKey, CommandParam = "Select" };
         LongPressCommandParam = new CommandParamData() { Guid = entity.RowKey, CommandParam = "LongPressSelect" };
         ObroLixCodeMneuCommandParam = new CommandParamData() { Guid = entity.RowKey, CommandParam = "ObroLixCodeMenuSelect" };
+        MoreMneuCommandParam = new CommandParamData() { Guid = entity.RowKey, CommandParam = "MoreMenuSelect" };
     }
 
     /// <summary>Refreshes every binding of the card after its caller has changed fields.</summary>
@@ -56,6 +57,7 @@ public partial class ObroLixViewModel
     public CommandParamData CommandParam { get; set; }
     public CommandParamData LongPressCommandParam { get; set; }
     public CommandParamData ObroLixCodeMneuCommandParam { get; set; }
+    public CommandParamData MoreMneuCommandParam { get; set; }
 
     [ObservableProperty]
     private string _titleText;
