@@ -159,6 +159,8 @@ public class ImageEditorTests
                 editor.Undo();
                 editor.Measure(400, 400);
                 editor.Arrange(new Rect(0, 0, 400, 400));
+                // The undo puts back turned pixels and no turn of the view over them: shown upright, 160x240.
+                Assert.Equal(new Size(160, 240), editor.GetVisualTreeDescendants().OfType<ImageLayout>().Single().Frame.Size);
             }
 
             editor.Crop(new Rect(0, 0, 80, 120));

@@ -1000,13 +1000,14 @@ namespace Syncfusion.Maui.ImageEditor
                 if (editorAction.CachedImage != null)
                 {
                     // The native image is set for immediate display, and Source is then set from
-                    // the same pixels so the MAUI view agrees.
+                    // the same pixels so the MAUI view agrees. The cached pixels already hold every
+                    // turn and flip, so UpdateImageSoure zeroes the view's, as after a crop.
                     imageView.SetNativeImage(editorAction.CachedImage);
                     using Stream stream = Syncfusion.Maui.Core.Internals.ImageEditorHelper.GetUIImageStream(editorAction.CachedImage!, toolbarActions.ImageFileType.ToString());
                     byte[] imageBytes = Syncfusion.Maui.Core.Internals.ImageEditorHelper.GetImageStreamAsBytes(stream)!;
                     if (imageBytes != null)
                     {
-                        imageView.Source = ImageSource.FromStream(() => new MemoryStream(imageBytes));
+                        this.UpdateImageSoure(ImageSource.FromStream(() => new MemoryStream(imageBytes)));
                     }
                 }
                 else
