@@ -23,7 +23,8 @@ namespace RensaTix.Tests;
 /// stores it shows up in the feed's list once the tab's own load has run (the agent writes the user's feed
 /// row for it and reports new content, the feed reads its rows), and again after the menu's reset; a story linked in a post opens through the
 /// feed when tapped; the feed's "+" posts a text through its editor popup; a post of an objet's social book
-/// takes a reaction and a comment through its band's buttons and is reported from its menu.
+/// takes a reaction and a comment through its band's buttons and is reported from its menu; a post's video plays in the
+/// media viewer, and leaving the viewer by the back key stops it.
 /// </summary>
 public class AppFeedTests
 {
@@ -311,5 +312,26 @@ public class AppFeedTests
             await foreach (var remark in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey))
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(remark);
         }
+    }
+
+    [Fact]
+    public async Task AVideoOfAPost_PlaysInTheMediaViewer_AndLeavingItByTheBackKeyStopsIt()
+    {
+        var data = NewPost("watch this");
+        var video = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
+        DataItemHelper.SetString(video, "SocialFeedData.Kind", "Video");
+        DataItemHelper.SetString(video, "SocialFeedData.Source", "https://example.org/clip.mp4");
+        data.Items = [video];
+        await WithPostInFeed(data, async (shell, vm, shown, post) =>
+        {
+            await Tap(await Card(shell, shown), Assert.Single(shown.PELTAVIASocialFeedDataItemList!).CommandParam);
+            var player = (await Until(() => shell.CurrentPage as MediaViewerManager)).FindByName<CommunityToolkit.Maui.Views.MediaElement>("mediaElement");
+            await Until(() => player.CurrentState == CommunityToolkit.Maui.Core.MediaElementState.Playing ? "" : null);
+
+            shell.SendBackButtonPressed();
+            await Until(() => shell.CurrentPage is MediaViewerManager ? null : "");
+            await Task.Delay(200);
+            Assert.Equal(CommunityToolkit.Maui.Core.MediaElementState.Stopped, player.CurrentState);
+        });
     }
 }
