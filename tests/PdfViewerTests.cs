@@ -230,6 +230,16 @@ public class PdfViewerTests
                 Assert.Equal(2, (await viewer.SearchTextAsync("story"))?.TotalMatchesCount);
                 using var file = UglyToad.PdfPig.PdfDocument.Open(saved.ToArray());
                 Assert.Equal("Find the story here", string.Join(" ", file.GetPage(1).GetWords().Select(w => w.Text)));
+
+                // Nor anywhere in the file's bytes: no stream of it (inflated where compressed) holds the word.
+                var latin = System.Text.Encoding.Latin1;
+                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(latin.GetString(saved.ToArray()), @"(?<!end)stream\r?\n(.*?)endstream", System.Text.RegularExpressions.RegexOptions.Singleline))
+                {
+                    string data = m.Groups[1].Value;
+                    try { data += new StreamReader(new System.IO.Compression.ZLibStream(new MemoryStream(latin.GetBytes(data)), System.IO.Compression.CompressionMode.Decompress), latin).ReadToEnd(); }
+                    catch (InvalidDataException) { }
+                    Assert.DoesNotContain("word", data);
+                }
             }
         });
     }

@@ -1,6 +1,6 @@
 // Stand-in for the vendor's PDF saving: a loaded document is saved as an incremental update (changed pages,
-// their annotations and changed form fields appended after the original bytes); a new document is built
-// with PdfPig's PdfDocumentBuilder.
+// their annotations and changed form fields appended after the original bytes), written afresh once redacted
+// (no earlier revision keeps the text taken out); a new document is built with PdfPig's PdfDocumentBuilder.
 using System.Globalization;
 using System.Text;
 using Syncfusion.Drawing;
@@ -81,6 +81,48 @@ namespace Syncfusion.Pdf
             var output = new MemoryStream();
             output.Write(original);
             output.WriteByte((byte)'\n');
+            var entries = new StringBuilder(" /Root ").Append(trailer.Root.ObjectNumber).Append(' ').Append(trailer.Root.Generation).Append(" R")
+              .Append(" /Prev ").Append(LastXref(doc));
+            if (trailer.Info is IndirectReferenceToken info) entries.Append(" /Info ").Append(info.Data.ObjectNumber).Append(' ').Append(info.Data.Generation).Append(" R");
+            var bytes = Finish(output, update, entries.ToString());
+            return doc.Pages.Loaded.Any(page => page.RedactedAreas.Count > 0) ? Rewrite(bytes, doc.Password) : bytes;
+        }
+
+        /// <summary>
+        /// The file written afresh, as a redaction leaves it: only the objects its root and info reach, each as it
+        /// last stands, so neither an earlier revision nor the page content the redaction replaced stays in it.
+        /// </summary>
+        private static byte[] Rewrite(byte[] file, string password)
+        {
+            using var pig = UglyToad.PdfPig.PdfDocument.Open(file, new UglyToad.PdfPig.ParsingOptions { UseLenientParsing = true, SkipMissingFonts = true, Password = password });
+            var output = new MemoryStream();
+            output.Write("%PDF-1.7\n"u8);
+            var update = new Update { Base = output.Length };
+            update.Offsets[0] = (0, 65535);
+            void Walk(IToken token)
+            {
+                switch (token)
+                {
+                    case IndirectReferenceToken r when !update.Offsets.ContainsKey(r.Data.ObjectNumber) && pig.Structure.GetObject(r.Data)?.Data is IToken data:
+                        using (var ms = new MemoryStream()) { TokenWriter.Instance.WriteToken(data, ms); update.Write(r.Data.ObjectNumber, r.Data.Generation, ms.ToArray()); }
+                        Walk(data);
+                        break;
+                    case ArrayToken a: foreach (var t in a.Data) Walk(t); break;
+                    case DictionaryToken d: foreach (var t in d.Data.Values) Walk(t); break;
+                    case StreamToken s: Walk(s.StreamDictionary); break;
+                }
+            }
+            var trailer = pig.Structure.Trailer;
+            var entries = " /Root " + trailer.Root.ObjectNumber + " " + trailer.Root.Generation + " R";
+            Walk(new IndirectReferenceToken(trailer.Root));
+            if (trailer.Info is IndirectReferenceToken info) { Walk(info); entries += " /Info " + info.Data.ObjectNumber + " " + info.Data.Generation + " R"; }
+            update.NextNumber = (int)update.Offsets.Keys.Max() + 1;
+            return Finish(output, update, entries);
+        }
+
+        /// <summary>Writes the update's objects after the output's bytes, their cross-reference section and a trailer with the entries.</summary>
+        private static byte[] Finish(MemoryStream output, Update update, string entries)
+        {
             update.Body.Position = 0;
             update.Body.CopyTo(output);
             long xref = output.Length;
@@ -94,15 +136,11 @@ namespace Syncfusion.Pdf
                 for (int k = i; k <= j; k++)
                 {
                     var (offset, gen) = update.Offsets[numbers[k]];
-                    sb.Append(offset.ToString("D10")).Append(' ').Append(gen.ToString("D5")).Append(" n\r\n");
+                    sb.Append(offset.ToString("D10")).Append(' ').Append(gen.ToString("D5")).Append(gen == 65535 ? " f\r\n" : " n\r\n");
                 }
                 i = j + 1;
             }
-            sb.Append("trailer\n<< /Size ").Append(update.NextNumber)
-              .Append(" /Root ").Append(trailer.Root.ObjectNumber).Append(' ').Append(trailer.Root.Generation).Append(" R")
-              .Append(" /Prev ").Append(LastXref(doc));
-            if (trailer.Info is IndirectReferenceToken info) sb.Append(" /Info ").Append(info.Data.ObjectNumber).Append(' ').Append(info.Data.Generation).Append(" R");
-            sb.Append(" >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            sb.Append("trailer\n<< /Size ").Append(update.NextNumber).Append(entries).Append(" >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
             output.Write(Encoding.ASCII.GetBytes(sb.ToString()));
             return output.ToArray();
         }
