@@ -347,4 +347,35 @@ public class AppContentTests
         Assert.NotNull(added);
         Assert.NotNull(left);
     }
+
+    /// <summary>
+    /// A timeline book opened by its author (it is not switched to editor mode): the editing bar adds a post; the post's ⋯
+    /// opens the page's menu sheet, whose delete removes the post once confirmed and closes the sheet.
+    /// </summary>
+    [Fact]
+    public async Task ATimelineBook_ItsAuthorsBarAddsAPost_WhoseMenuDeletesIt()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        HostDialog asked = null;
+        bool deleted = false, open = true;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: false);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddImageMDXItem");
+            var post = await Block(page, "ImageList");
+            // Out of preview, as the post's editor leaves it when saved (a post in preview shows only its preview band).
+            post.Data.Properties.Remove("Document.Preview");
+            await TapBlock(page, post, "TimeLineMenu");
+            var sheet = page.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Toolkit.BottomSheet.SfBottomSheet>().Single();
+            await Tap(sheet, "DeleteSelectedMDXItem");
+            asked = await host.Dialogs.Answer("예");
+            deleted = await Until(() => vm.SelviMexContentItems.Contains(post) ? null : "") != null;
+            open = sheet.IsOpen;
+        }, "EditAsPELTAVIATimeLineBook");
+
+        Assert.Equal(("alert", "확인"), (asked.Kind, asked.Title));
+        Assert.True(deleted);
+        Assert.False(open);
+    }
 }

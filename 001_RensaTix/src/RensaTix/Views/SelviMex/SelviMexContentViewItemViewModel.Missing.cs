@@ -31,8 +31,9 @@ namespace RensaTix.Views.SelviMex
             Guid = data?.Guid;
             MDXItemCommand = command;
             MenuCommand = command;
-            ContentKind = contentKind;
             EditingMode = data?.Properties.Get("Document.EditingMode") as string;
+            // The loaders read it as the story's editing mode (their timeline/social branches).
+            ContentKind = EditingMode ?? contentKind;
             BookKind = data?.Properties.Get("Document.BookKind") as string;
             Blobcontainer = blobcontainer;
             _option = option ?? string.Empty;
@@ -52,7 +53,7 @@ namespace RensaTix.Views.SelviMex
         /// <summary>The block kind inside a BlockSection (Text, Image, Video …).</summary>
         public string Kind { get; set; }
 
-        /// <summary>"Editor" or "View".</summary>
+        /// <summary>The story's editing mode the block loads by ("Editor" or "View" when the block has none).</summary>
         public string ContentKind { get; set; }
 
         /// <summary>The story's editing mode (Story, TimeLine, Social, ShortStory).</summary>
