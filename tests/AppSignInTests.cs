@@ -277,4 +277,68 @@ public class AppSignInTests
         Assert.Equal(shown[0].Select(e => e.RowKey), shown[1].Select(e => e.RowKey));
         Assert.Equal(shown[0][0].RowKey, Assert.Single(posted).SelviMexGuid);
     }
+
+    /// <summary>
+    /// A user signs out and another signs in on the sign-in page in the same run: the sign-in's setup is the
+    /// second user's (that user's RensaTix objet and its fuel), not the first user's kept on.
+    /// </summary>
+    [Fact]
+    public async Task AfterASignOut_AnotherUsersSignInSetsUpThatUsersObjetAndFuel()
+    {
+        PELTAVIAPlatformUserSignInItemEntity NewUser(string name) => new(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAPlatformUser")
+        {
+            ObroLixCode = "SWITCH-" + Guid.NewGuid().ToString("N"), UserID = Guid.NewGuid().ToString("N") + "@example.com",
+            UserName = name, UserStatus = "Active", Password = Hash("secret1"),
+        };
+        var users = new[] { NewUser("first"), NewUser("second") };
+        foreach (var u in users)
+            Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var set = new int[2];
+        var recipient = new object();
+        WeakReferenceMessenger.Default.Register<MessageData, string>(recipient, "GlobalMessage", (r, m) =>
+        {
+            // The robot tab sends InitPlatform once the sign-in's setup is done.
+            if (m.Command == "InitPlatform" && Array.FindIndex(users, u => u.RowKey == GlobalParameters.Instance.UserEntity?.RowKey) is var i and >= 0)
+                Interlocked.Increment(ref set[i]);
+        });
+        var host = AppChattingTests.SignedIn("switch", users[0]);
+        try
+        {
+            Run(host, async shell =>
+            {
+                await Until(() => set[0] > 0 ? "" : null);
+                await shell.GoToAsync("//MyData");
+                await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
+                await host.Dialogs.Answer("예");
+                var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager"
+                    ? AppChattingTests.Shown(shell) as RensaTixSignInManager : null);
+                var form = (RensaTixSignInManagerViewModel)signIn.BindingContext;
+                (form.UserID, form.Password) = (users[1].UserID, "secret1");
+                await Tap(signIn, "SignIn");
+                await Until(() => set[1] > 0 ? "" : null);
+            });
+            Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
+            Assert.Equal(GlobalParameters.Instance.ObroLixEntity.RowKey, GlobalParameters.Instance.ObroLixFuelDataEntity?.PartitionKey);
+        }
+        finally
+        {
+            WeakReferenceMessenger.Default.UnregisterAll(recipient);
+            foreach (var u in users)
+            {
+                await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == u.RowKey))
+                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+                await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == u.RowKey))
+                {
+                    await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
+                        await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
+                    await foreach (var fuel in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixFuelDataEntity>(e => e.PartitionKey == objet.RowKey))
+                        await ObroLixServiceManager.Instance.DeleteTableDataAsync(fuel);
+                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
+                }
+                await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(u);
+            }
+            GlobalParameters.Instance.UserEntity = signedIn;
+        }
+    }
 }

@@ -97,7 +97,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
             var myssusernentity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
             if (myssusernentity != null)
             {
-                if (_obrolixentity == null)
+                if (_obrolixentity == null || _obrolixentity.PartitionKey != myssusernentity.RowKey)
                 {
                     var result = await PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.GetInitLoginResult(myssusernentity.RowKey, "PELTAVIAPlatformUser", "ko-KR");
 
