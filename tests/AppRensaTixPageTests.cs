@@ -211,6 +211,31 @@ public class AppRensaTixPageTests
         Assert.Equal(["쓰기", "복사"], entries);
     }
 
+    /// <summary>The assistant's objet panel on the RensaTix page: its name button edits the objet's name, which is saved.</summary>
+    [Fact]
+    public async Task TheAssistantsPanelsNameButton_SavesTheNameTyped()
+    {
+        var user = await NewUser();
+        var name = "name " + NewGuid();
+        ObroLixDataEntity saved = null;
+        Signed("page-name", user, async shell =>
+        {
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            var own = GlobalParameters.Instance.ObroLixEntity;
+            var panel = await Panel(await RensaTixPage(shell), own.RowKey);
+            await Tap(panel, "EditObjetName");
+            var popup = await Popup<CommonTextContentEditorPopup>(shell);
+            ((Editor)popup.FindByName("titleTextEditor")).Text = name;
+            await Tap(popup, "Save");
+            for (var i = 0; i < 100 && saved?.ObjetName != name; i++, await Task.Delay(100))
+                saved = await Store.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == own.RowKey);
+        });
+
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal(name, saved?.ObjetName);
+    }
+
     /// <summary>The assistant's send menu sends a picked picture and a picked file into its chat.</summary>
     [Fact]
     public async Task TheAssistantsSendMenu_SendsAPickedPictureAndFile()

@@ -23,6 +23,39 @@ namespace RensaTix.ViewModel
 {
     public partial class RensaTixChatViewModel : ObservableObject, IDisposable
     {
+        private ObroLixManagerViewPanelViewModel _obroLixPanelViewModel;
+
+        /// <summary>
+        /// The objet's panel view model, whose cases the objet panel's buttons run: one for this view model, so what
+        /// its cases keep lives across taps (the marker and code sheets' flags, shown through this view model). What
+        /// they change in the header, the fuel gauge and the story card's sheet comes back here.
+        /// </summary>
+        private ObroLixManagerViewPanelViewModel ObroLixPanelViewModel
+        {
+            get
+            {
+                if (_obroLixPanelViewModel == null)
+                {
+                    _obroLixPanelViewModel = new ObroLixManagerViewPanelViewModel(_currentObroLixDataEntity);
+                    _obroLixPanelViewModel.PropertyChanged += (s, e) =>
+                    {
+                        switch (e.PropertyName)
+                        {
+                            case nameof(CurrentObroLixViewModel): CurrentObroLixViewModel = _obroLixPanelViewModel.CurrentObroLixViewModel; break;
+                            case nameof(PELTAVIAFuelGauge): PELTAVIAFuelGauge = _obroLixPanelViewModel.PELTAVIAFuelGauge; break;
+                            case nameof(IsSelviMexItemMenuVisible): IsSelviMexItemMenuVisible = _obroLixPanelViewModel.IsSelviMexItemMenuVisible; break;
+                            case nameof(IsObroLixMarkerMenuVisible): case nameof(IsObroLixCodeMenuVisible): OnPropertyChanged(e.PropertyName); break;
+                        }
+                    };
+                }
+                return _obroLixPanelViewModel;
+            }
+        }
+
+        public bool IsObroLixMarkerMenuVisible { get => ObroLixPanelViewModel.IsObroLixMarkerMenuVisible; set => ObroLixPanelViewModel.IsObroLixMarkerMenuVisible = value; }
+
+        public bool IsObroLixCodeMenuVisible { get => ObroLixPanelViewModel.IsObroLixCodeMenuVisible; set => ObroLixPanelViewModel.IsObroLixCodeMenuVisible = value; }
+
         private void InitPage()
         {
             LoadItemsCommand = new Command(async () =>
@@ -38,10 +71,24 @@ namespace RensaTix.ViewModel
             // never disable themselves.
             NavigateCommand = new Command<string>(async (param) =>
             {
-                // The objet panel's chat and social-book buttons run the panel view model's cases.
-                if (param is "OpenChatContainer" or "OpenSocialStoryContainer")
+                // The objet panel's buttons run the panel view model's cases, given the header, the gauge, the story
+                // card sheet's flag and the card selected in the story list the panel shows (ObroLixItems); the list
+                // reloads once a story was registered or unregistered.
+                if (param is "OpenChatContainer" or "OpenSocialStoryContainer" or "LikeCommand" or "ShowObroLixCodeBadge" or "GoObjetMarkerMenu"
+                    or "EditObjetName" or "EditObjetTitleProperty" or "EditFriends" or "RegisterSelviMex" or "EditObroLixManager" or "GoPELTAVIAFuelManager"
+                    or "GoObroLixSetting" or "MakeAIRLink" or "OrderObroLixMarker" or "SaveObroLixPhoto" or "EditCoverImage" or "EditAirPosting"
+                    or "EditSelviMex" or "EditSelviMexPostingInfo" or "UnRegisterSelviMex")
                 {
-                    await new ObroLixManagerViewPanelViewModel(_currentObroLixDataEntity).ExecuteCommand(param);
+                    var panel = ObroLixPanelViewModel;
+                    panel.CurrentObroLixViewModel = CurrentObroLixViewModel;
+                    panel.PELTAVIAFuelGauge = PELTAVIAFuelGauge;
+                    panel.IsSelviMexItemMenuVisible = IsSelviMexItemMenuVisible;
+                    panel.ObroLixItems = new(ObroLixItems.Where(s => s.IsSelected).Select(s => new ObroLixCoverViewModel(s.Entity) { CurrentObroLixItemDataEntity = s.CurrentObroLixEntity, IsSelected = true }));
+                    await panel.ExecuteCommand(param);
+                    if (param is "RegisterSelviMex" or "UnRegisterSelviMex")
+                    {
+                        await LoadObroLixItems();
+                    }
                 }
                 else if (param != null)
                 {
