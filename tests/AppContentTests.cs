@@ -330,7 +330,7 @@ public class AppContentTests
     public async Task AShortStory_OpensInTheShortViewer_WhoseEditingBarAddsABlockForItsAuthor_AndWhoseBarLeavesIt()
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
-        SelviMexContentViewItemViewModel added = null;
+        SelviMexContentViewItemViewModel added = null, files = null;
         Page left = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
@@ -340,11 +340,15 @@ public class AppContentTests
             // The author's editing bar (a short story is not switched to editor mode).
             await Tap(page, "AddTextMDXItem");
             added = await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Kind == "Text"));
+            // The file box button adds a files block.
+            await Tap(page, "AddFileBoxContent");
+            files = await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i?.Kind == "FileContainer"));
             await Tap(page, "ExitPage");
             left = await Until(() => shell.CurrentPage as SelviMexManagerPage);
         }, "EditAsPELTAVIAShortStoryBook");
 
         Assert.NotNull(added);
+        Assert.NotNull(files);
         Assert.NotNull(left);
     }
 

@@ -100,6 +100,8 @@ namespace RensaTix.ViewModel
                     dataitem.Properties.Set("Block.BlockKind", "HeaderText");
 					dataitem.Properties.Set("Block.Text", "새로운 제목을 입력하세요");
 					break;
+                // The file box's content is files: a files block.
+                case "FileBoxContent":
                 case "FileContainer":
                     dataitem.Properties.Set("Block.BlockKind", "FileContainer");
                     break;
