@@ -302,6 +302,75 @@ public class AppObjetTests
         Assert.Equal(["Pending", "Pending"], rows.Select(r => r?.Status));
     }
 
+    /// <summary>A friend request the user received: its objet is listed, and the ⋯ menu's 친구 허가 sets both friend rows accepted.</summary>
+    [Fact]
+    public async Task AReceivedFriendRequestsObjet_IsListed_AndAcceptedFromItsMoreMenu()
+    {
+        var user = await NewUser("objet owner");
+        var requester = await NewUser("requester");
+        var theirs = await NewObjet(requester.RowKey, "requester's objet", "RensaTix");
+        // The request as 친구 추가 stores it: a row each way, both pending.
+        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, requester.RowKey) { Ack = "Allow", Status = "Pending" }));
+        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(requester.RowKey, user.RowKey) { Ack = "Request", Status = "Pending" }));
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
+            var card = (View)page.FindByName<CollectionView>("objectCollectionView").ItemTemplate.CreateContent();
+            card.BindingContext = item;
+            await Tap(card, item.MoreMneuCommandParam);
+            await Tap(page, "AllowFriend");
+            await Until(() => item.StatusText == "친구" ? "" : null);
+        });
+
+        var rows = new[] { await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == requester.RowKey),
+            await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == requester.RowKey && e.RowKey == user.RowKey) };
+        await Unfriend(user.RowKey, requester.RowKey);
+        await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(requester);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.Equal(["Accepted", "Accepted"], rows.Select(r => r?.Status));
+    }
+
+    /// <summary>
+    /// The search popup: 선택 with nothing picked ends the tab's command cleanly; its keypad finds an objet by its code,
+    /// and 선택 on the tapped result lists it as linked.
+    /// </summary>
+    [Fact]
+    public async Task TheSearchPopupsKeypad_FindsAnObjetWhichSelectLists_AndSelectWithNothingPickedDoesNotFail()
+    {
+        var user = await NewUser("objet owner");
+        var theirs = await NewObjet(NewGuid(), "searched objet");
+        ObroLixViewModel listed = null;
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            await Tap(page, "Search");
+            var search = vm.NavigateCommand.ExecutionTask;
+            await Tap(await Popup<ObroLixSearchManagerPopup>(shell), "Save");
+            await search;
+
+            await Tap(page, "Search");
+            var popup = await Popup<ObroLixSearchManagerPopup>(shell);
+            await Tap(popup, "QueryObjetIndex");
+            var keypad = await Popup<NumberInputModeManager>(shell);
+            foreach (var digit in theirs.ObroLixCode)
+                await Tap(keypad, "KeyPad" + digit);
+            await Tap(keypad, "SaveKeyPadResult");
+            var result = await Until(() => ((ObroLixSearchManagerViewModel)popup.BindingContext).ObroLixSearchResultItems.FirstOrDefault());
+            var card = (View)popup.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
+            card.BindingContext = result;
+            await Tap(card, result.CommandParam);
+            await Tap(popup, "Save");
+            listed = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
+        });
+
+        await DeleteLinks(user.RowKey);
+        await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.Equal("LinkedObjet", listed.Kind);
+    }
+
     /// <summary>The QR reader closed without a code: the tab's command ends, so its buttons work again (the keypad opens).</summary>
     [Fact]
     public async Task AfterTheQRReaderIsClosed_TheTabsButtonsWork()

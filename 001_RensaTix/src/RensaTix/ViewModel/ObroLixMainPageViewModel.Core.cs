@@ -89,7 +89,7 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// Loads the signed-in user's objets, accepted friends' objets and linked objets into the
+        /// Loads the signed-in user's objets, every friend's objet (any status) and linked objets into the
         /// list: rows already listed are refreshed when their entity changed, new ones added, ones no
         /// longer there removed; a given entity is kept in even if none of the lookups return it.
         /// A linked objet keeps its link row's key (TagData), which its removal deletes. Then the
@@ -110,7 +110,7 @@ namespace RensaTix.ViewModel
                     await AddOrUpdateObjet(item, "MyObjet", null, found);
 
                 var friends = await ObroLixServiceManager.Instance.GetPELTAVIARensaTixObjetFriendDataEntityAsync(userentity.RowKey);
-                foreach (var friend in friends?.Where(s => s.Status == "Accepted") ?? [])
+                foreach (var friend in friends ?? [])
                 {
                     var friendobjet = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.PartitionKey == friend.RowKey && e.Kind == "RensaTix");
                     if (friendobjet != null)
@@ -152,6 +152,7 @@ namespace RensaTix.ViewModel
             {
                 listed.Option = "Found";
                 listed.TagData ??= link;
+                listed.ObroLixFriendEntity = friend ?? listed.ObroLixFriendEntity;
                 if (listed.Entity?.Timestamp != entity.Timestamp)
                 {
                     listed.Entity = entity;

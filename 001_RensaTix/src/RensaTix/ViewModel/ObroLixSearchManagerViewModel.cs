@@ -1,14 +1,18 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using System.Collections.ObjectModel;
+using System.Web;
 using System.Windows.Input;
+using CommunityToolkit.Maui.Extensions;
+using RensaTix.Views.Common;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 namespace RensaTix.ViewModel;
 
 /// <summary>
 /// View model of ObroLixSearchManagerPopup. "DoSearch" looks the search text up as an objet code or
-/// objet name and lists what it finds; a tap on a result makes it CurrentObroLixSearchResultItemViewModel.
+/// objet name and lists what it finds ("QueryObjetIndex" and "ScanObroLix" search the code typed on the
+/// keypad or read from a QR code); a tap on a result makes it CurrentObroLixSearchResultItemViewModel.
 /// "Save" and "ExitPage" go to the popup as ViewActionMessage, with this instance's hash code as the
 /// token.
 /// </summary>
@@ -34,8 +38,8 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
 
     public ObservableCollection<ObroLixViewModel> ObroLixSearchResultItems { get; } = new();
 
-    /// <summary>The result last tapped; read by the caller after "Save".</summary>
-    public ObroLixViewModel CurrentObroLixSearchResultItemViewModel { get; private set; }
+    /// <summary>The result last tapped (an empty item while none is); read by the caller after "Save".</summary>
+    public ObroLixViewModel CurrentObroLixSearchResultItemViewModel { get; private set; } = new();
 
     ICommand SelectResultCommand { get; }
 
@@ -48,7 +52,7 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
         {
             foreach (var item in ObroLixSearchResultItems)
                 item.IsSelected = item.Guid == param?.Guid;
-            CurrentObroLixSearchResultItemViewModel = ObroLixSearchResultItems.FirstOrDefault(e => e.IsSelected);
+            CurrentObroLixSearchResultItemViewModel = ObroLixSearchResultItems.FirstOrDefault(e => e.IsSelected) ?? new();
         });
         NavigateCommand = new Command<string>(async (string param) =>
         {
@@ -56,6 +60,24 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
             {
                 case "DoSearch":
                     await DoSearchAsync();
+                    break;
+                case "QueryObjetIndex":
+                    var keypadViewModel = new NumberInputModeManagerViewModel();
+                    var result = await Shell.Current.ShowPopupAsync<bool>(new NumberInputModeManager(keypadViewModel));
+                    if (!result.WasDismissedByTappingOutsideOfPopup && result.Result)
+                    {
+                        SearchText = keypadViewModel.ObroLixCode;
+                        await DoSearchAsync();
+                    }
+                    break;
+                case "ScanObroLix":
+                    var reader = new QRCodeReader();
+                    await Shell.Current.Navigation.PushModalAsync(reader, false);
+                    if (Uri.TryCreate(await reader.ResultTask, UriKind.Absolute, out var uri))
+                    {
+                        SearchText = HttpUtility.ParseQueryString(uri.Query).Get("code");
+                        await DoSearchAsync();
+                    }
                     break;
                 case "Save":
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
@@ -78,7 +100,7 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
         try
         {
             ObroLixSearchResultItems.Clear();
-            CurrentObroLixSearchResultItemViewModel = null;
+            CurrentObroLixSearchResultItemViewModel = new();
             if (SearchKind == "SelviMex")
             {
                 var story = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.ObroLixCode == text)
