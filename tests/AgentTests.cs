@@ -150,7 +150,8 @@ public class AgentTests
             RunApp(async (host, shell) =>
             {
                 var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, user, "//MainTab/SelviMex");
-                GlobalParameters.Instance.ObroLixFuelDataEntity = new ObroLixFuelDataEntity(user.RowKey, NewGuid()) { Capacity = 5000, CurrentLevel = 5000 };
+                // A new user's fuel, as the sign-in setup makes it, pays for one code (1000).
+                GlobalParameters.Instance.ObroLixFuelDataEntity = new ObroLixFuelDataEntity(user.RowKey, NewGuid()) { Capacity = 1000, CurrentLevel = 1000 };
                 var page = (SelviMexManagerPage)shell.CurrentPage;
                 foreach (var book in books)
                 {
@@ -159,9 +160,21 @@ public class AgentTests
                     var view = (View)page.GetVisualTreeDescendants().OfType<ItemsView>().First().ItemTemplate.CreateContent();
                     view.BindingContext = card;
                     var touch = view.Behaviors.OfType<TouchBehavior>().Single();
-                    touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
-                    await Tap(page, "SaveObroLixPhoto");
-                    await host.Dialogs.Answer("예");
+                    async Task MakeCode()
+                    {
+                        touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+                        await Tap(page, "SaveObroLixPhoto");
+                        await host.Dialogs.Answer("예");
+                    }
+                    await MakeCode();
+                    if (book == books[1])
+                    {
+                        // The second code finds the fuel spent: its popup fills it, and the code is asked for again.
+                        var popup = await Popup<RensaTixFuelManagerPopup>(shell);
+                        await Tap(popup, "FillObroLixFuel");
+                        await Tap(popup, "ExitPage");
+                        await MakeCode();
+                    }
                     await Until(() => string.IsNullOrEmpty(card.ObroLixCode) ? null : card.ObroLixCode);
                 }
             });
