@@ -94,7 +94,10 @@ public class AppRensaTixPageTests
         talk.Properties.Set("ChatMessageText", b.Title);
         talk.Properties.Set("TimeStamp", DateTimeOffset.UtcNow.ToString("O"));
         var item = new ObroLixChatItemDataEntity(talk.Guid, chat.RowKey) { From = user.RowKey, JsonData = JsonDataController.GetJSONStringFromData(talk) };
-        var rows = new Azure.Data.Tables.ITableEntity[] { a, b, chat, member, item };
+        // A story registered on A, which A's panel lists once loaded.
+        var story = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "A's story", BookKind = "Story" };
+        var registered = new ObroLixItemDataEntity(NewGuid(), a.RowKey) { SelviMexGuid = story.RowKey, Kind = "SelviMex" };
+        var rows = new Azure.Data.Tables.ITableEntity[] { a, b, chat, member, item, story, registered };
         foreach (var row in rows)
             Assert.True(await Store.SaveTableDataAsync((dynamic)row));
         List<string> listed = null;
@@ -106,7 +109,8 @@ public class AppRensaTixPageTests
             await OpenMenu(objets, a.RowKey);
             await Tap(tab, "GotoRensaTix");
             var page = await RensaTixPage(shell);
-            await Panel(page, a.RowKey);
+            var panelA = await Panel(page, a.RowKey);
+            await Until(() => ((RensaTixChatViewModel)panelA.BindingContext).ObroLixItems.FirstOrDefault(e => e.Entity?.RowKey == story.RowKey));
 
             var chatVm = (RensaTixChatViewModel)page.BindingContext;
             var bubble = await Until(() => chatVm.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ObroLixGuid") == b.RowKey));

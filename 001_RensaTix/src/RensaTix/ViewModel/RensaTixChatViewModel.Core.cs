@@ -424,6 +424,9 @@ namespace RensaTix.ViewModel
                 case "OnAppearing":
                     IsPageVisible = true;
                     UpdateVisible();
+                    // An objet panel lists its stories once it is loaded.
+                    if (param == "Loaded")
+                        await LoadObroLixItems();
                     break;
                 case "Unloaded":
                 case "Closed":
