@@ -140,7 +140,7 @@ public class AppContentTests
         => Until(() => ((SelviMexContentViewModel)page.BindingContext).SelviMexContentItems.FirstOrDefault(i => i.Kind == kind));
 
     /// <summary>Taps the block's control that sends the command (the block's tap: "MDXContentTapped", its comment: "Comment").</summary>
-    static async Task TapBlock(SelviMexContentManager page, SelviMexContentViewItemViewModel block, string command)
+    internal static async Task TapBlock(SelviMexContentManager page, SelviMexContentViewItemViewModel block, string command)
     {
         var view = ItemView(page.FindByName<CollectionView>("collectionView"), block);
         var parameter = await Until(() => view.GetVisualTreeDescendants().SelectMany(e => new object[] { e }.Concat(e is View v ? v.Behaviors : []))
@@ -161,10 +161,17 @@ public class AppContentTests
         HostDialog asked = null;
         List<string> kinds = null;
         int images = -1;
+        ImageCollectionEditorPopup cover = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
             var page = await Open(shell, card, editing: true);
             var vm = (SelviMexContentViewModel)page.BindingContext;
+            // The title, selected as the story opens: its editor's 표지 편집 opens the image collection editor.
+            await Tap(page, "EditTitleContent");
+            await Tap(await Popup<SELVIMEXGenericTitleBlockEditorView>(shell), "EditCoverImage");
+            cover = await Popup<ImageCollectionEditorPopup>(shell);
+            await Tap(cover, "ExitPage");
+            await Tap(await Popup<SelviMexQuickContentEditorPopup>(shell), "ExitPage");
             foreach (var (add, kind) in new[] { ("AddTextMDXItem", "Text"), ("AddImageMDXItem", "ImageList"), ("AddPDFMDXItem", "PDFDocument") })
             {
                 await Tap(page, add);
@@ -200,6 +207,7 @@ public class AppContentTests
         Assert.Contains("Text", kinds);
         Assert.DoesNotContain("PDFDocument", kinds);
         Assert.Equal(1, images);
+        Assert.NotNull(cover);
     }
 
     [Fact]

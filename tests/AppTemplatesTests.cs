@@ -72,6 +72,7 @@ public class AppTemplatesTests
     {
         var shown = new Dictionary<string, (DataTemplate Template, View View)>();
         SelviMexItemDataTemplateSelector selector = null;
+        Page filesPage = null;
         var file = Path.Combine(Path.GetTempPath(), "story-file-" + NewGuid() + ".txt");
         File.WriteAllText(file, "a story's file");
         var pdf = Path.ChangeExtension(file, ".pdf");
@@ -118,6 +119,9 @@ public class AppTemplatesTests
                 }
                 await Until(() => Texts(shown["Text"].View).Contains("새로운 문장을 입력하세요") ? "" : null);
                 await Until(() => Texts(shown["FileContainer"].View).Contains(Path.GetFileName(file)) ? "" : null);
+                // The reader's tap on the file block opens its files page.
+                await AppContentTests.TapBlock(page, (SelviMexContentViewItemViewModel)shown["FileContainer"].View.BindingContext, "MDXContentTapped");
+                filesPage = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTix.Views.SelviMex.Viewer.FileContainerViewPage);
             });
         }
         finally
@@ -136,5 +140,6 @@ public class AppTemplatesTests
         Assert.Same(selector.FileContainerDataTemplate, shown["FileContainer"].Template);
         Assert.IsType<VerticalStackLayout>(shown["FileContainer"].View);
         Assert.Contains(Path.GetFileName(file), Texts(shown["FileContainer"].View));
+        Assert.NotNull(filesPage);
     }
 }

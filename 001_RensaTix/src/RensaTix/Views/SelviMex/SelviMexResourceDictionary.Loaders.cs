@@ -15,7 +15,7 @@ public partial class SelviMexResourceDictionary
 
     /// <summary>
     /// The file block: its files (FileInfoItems), one row each through the file row loader; Loaded runs the
-    /// block's LoadedCommand, which reads the files from the block's data.
+    /// block's LoadedCommand, which reads the files from the block's data; a tap sends the block's MDXContentParam.
     /// </summary>
     private sealed partial class ask
     {
@@ -30,6 +30,11 @@ public partial class SelviMexResourceDictionary
             loadedBehavior.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: files));
             loadedBehavior.SetBinding(EventToCommandBehavior.CommandProperty, new Binding("LoadedCommand", BindingMode.OneTime));
             files.Behaviors.Add(loadedBehavior);
+            var touchBehavior = new TouchBehavior();
+            touchBehavior.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: files));
+            touchBehavior.SetBinding(TouchBehavior.CommandProperty, new Binding("MDXItemCommand", BindingMode.OneTime));
+            touchBehavior.SetBinding(TouchBehavior.CommandParameterProperty, new Binding("MDXContentParam", BindingMode.OneTime));
+            files.Behaviors.Add(touchBehavior);
             return files;
         }
     }
