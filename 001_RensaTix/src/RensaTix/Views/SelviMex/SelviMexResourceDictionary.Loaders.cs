@@ -15,7 +15,8 @@ public partial class SelviMexResourceDictionary
 
     /// <summary>
     /// The file block: its files (FileInfoItems), one row each through the file row loader; Loaded runs the
-    /// block's LoadedCommand, which reads the files from the block's data; a tap sends the block's MDXContentParam.
+    /// block's LoadedCommand, which reads the files from the block's data; a tap sends the block's MDXContentParam,
+    /// a long press its menu's LongPressedMenuCommandParamData, as the other blocks do.
     /// </summary>
     private sealed partial class ask
     {
@@ -34,6 +35,9 @@ public partial class SelviMexResourceDictionary
             touchBehavior.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: files));
             touchBehavior.SetBinding(TouchBehavior.CommandProperty, new Binding("MDXItemCommand", BindingMode.OneTime));
             touchBehavior.SetBinding(TouchBehavior.CommandParameterProperty, new Binding("MDXContentParam", BindingMode.OneTime));
+            touchBehavior.SetBinding(TouchBehavior.LongPressCommandProperty, new Binding("MDXItemCommand", BindingMode.OneTime));
+            touchBehavior.SetBinding(TouchBehavior.LongPressCommandParameterProperty, new Binding("LongPressedMenuCommandParamData", BindingMode.OneTime));
+            touchBehavior.LongPressDuration = 1000;
             files.Behaviors.Add(touchBehavior);
             return files;
         }
