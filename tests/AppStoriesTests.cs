@@ -16,8 +16,8 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The story tab (SelviMexManagerPage over SelviMexManagerViewModel) in the running app (the host stand-in,
 /// the storage emulator): the signed-in user's stories, stored as the app stores them (partition = the
-/// user's row key) and those linked into the user's collection, fill the tab's list when it shows; a card
-/// opens its story on the story page; a story added through the tab's kind picker is created by the agent
+/// user's row key), those linked into the user's collection and those shared with the user as a collaborator,
+/// fill the tab's list when it shows; a card opens its story on the story page; a story added through the tab's kind picker is created by the agent
 /// API (its stand-in) and shows as a card; the card menu's entries (long press) edit, set the sharing level,
 /// delete and add collaborators. Each step goes through the control the tab or its popup binds.
 /// </summary>
@@ -266,7 +266,7 @@ public class AppStoriesTests
     }
 
     [Fact]
-    public async Task AFriendAddedAsCollaboratorFromTheCardMenu_IsStoredAsTheStorysMember()
+    public async Task AFriendAddedAsCollaboratorFromTheCardMenu_IsStoredAsTheStorysEditor_AndOnSigningInSeesTheStoryOnTheirTabAndEditsIt()
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "a friend" };
@@ -274,8 +274,14 @@ public class AppStoriesTests
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friend));
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendship));
         SelviMexUserDataEntity member = null;
+        SelviMexDataEntity shared = null;
+        string sharedClass = null;
         await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
+            // Private, as a new story is: only its owner and its members may edit it.
+            book.AccessLevel = "PrivateAuth";
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+            shared = book;
             OpenCardMenu(page, card);
             await Tap(page, "EditSelviMexCollabUser");
             var collaborators = await Popup<SelviMexCollabUsersManager>(shell);
@@ -287,14 +293,38 @@ public class AppStoriesTests
             await Tap(picker, "Save");
             await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
             member = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == book.RowKey && e.RowKey == friend.RowKey);
+        });
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            // The story stays stored for the friend (the tab's script removes it at its end).
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(shared));
+            // The friend signs in on their phone: the story shows on their tab; opened from its card, it switches to editing.
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, friend, "//MainTab/SelviMex");
+                var card = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid == shared.RowKey));
+                sharedClass = card.SelviMexClass;
+                card.Command.Execute(card.CommandParam);
+                var page = await Until(() => shell.CurrentPage as SelviMexContentManager);
+                var story = (SelviMexContentViewModel)page.BindingContext;
+                await Until(() => story.CurrentSelviMexDataEntity);
+                await Tap(page, "ChangeEditorMode");
+                await Until(() => story.IsEditorMode ? "" : null);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(shared);
             if (member != null)
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(member);
-        });
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendship);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
+        }
 
-        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendship);
-        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
-
-        Assert.Equal(("PELTAVIAPlatformUser", "SelviMexEdit"), (member?.UserKind, member?.RootAuthroity));
+        Assert.Equal(("PELTAVIAPlatformUser", "Editor"), (member?.UserKind, member?.Role));
+        Assert.Equal("PeerSelviMex", sharedClass);
     }
 
     [Fact]

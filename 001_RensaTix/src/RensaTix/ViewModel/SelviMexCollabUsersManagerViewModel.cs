@@ -132,6 +132,7 @@ public class SelviMexCollabUsersManagerViewModel : ObservableObject
                                 {
                                     UserKind = "PELTAVIAPlatformUser",
                                     Status = "Active",
+                                    Role = "Editor",
                                     RootAuthroity = "SelviMexEdit"
                                 };
                                 // If the save fails, the user is skipped silently and no message

@@ -156,8 +156,8 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// Loads the signed-in user's stories (partition = the user's id or row key) and the stories linked
-        /// into the user's collection, newest first:
+        /// Loads the signed-in user's stories (partition = the user's id or row key), the stories linked
+        /// into the user's collection and those shared with the user as a collaborator, newest first:
         /// known cards are refreshed when their entity changed, new ones added, vanished ones removed.
         /// </summary>
         async Task LoadSelviMexList()
@@ -185,6 +185,16 @@ namespace RensaTix.ViewModel
                         var linked = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == link.ItemGuid);
                         if (linked != null && links.TryAdd(linked.RowKey, link))
                             entities.Add(linked);
+                    }
+                    // Stories shared with the user (a collaborator): the user's member rows (row key = the
+                    // user's key, partition = the story's key); their card is a "PeerSelviMex".
+                    var peers = new HashSet<string>();
+                    await foreach (var member in ObroLixServiceManager.Instance
+                        .GetTableDataAsync<SelviMexUserDataEntity>(e => e.RowKey == userentity.RowKey))
+                    {
+                        var shared = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == member.PartitionKey);
+                        if (shared != null && entities.All(s => s.RowKey != shared.RowKey) && peers.Add(shared.RowKey))
+                            entities.Add(shared);
                     }
 
                     foreach (var item in Contentltems)
@@ -219,7 +229,7 @@ namespace RensaTix.ViewModel
                         {
                             ViewWidth = GetSelviMexItemWidth(),
                             ViewHeight = GetSelviMexItemHeight(),
-                            SelviMexClass = collectionRow is null ? "SelviMex" : "LinkedSelviMex",
+                            SelviMexClass = collectionRow is not null ? "LinkedSelviMex" : peers.Contains(entity.RowKey) ? "PeerSelviMex" : "SelviMex",
                             Guid = entity.RowKey,
                             Command = SelviMexItemCommand,
                             MenuCommand = SelviMexItemCommand,

@@ -1579,6 +1579,7 @@ namespace RensaTix.ViewModel
                                         UserKind = "PELTAVIAPlatformUser",
 
                                         Status = "Active",
+                                        Role = "Editor",
                                         RootAuthroity = "SelviMexEdit",
                                     };
 
