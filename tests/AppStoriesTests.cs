@@ -275,7 +275,8 @@ public class AppStoriesTests
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendship));
         SelviMexUserDataEntity member = null;
         SelviMexDataEntity shared = null;
-        string sharedClass = null;
+        string sharedClass = null, opened = null;
+        bool editing = false;
         await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
             // Private, as a new story is: only its owner and its members may edit it.
@@ -299,18 +300,18 @@ public class AppStoriesTests
         {
             // The story stays stored for the friend (the tab's script removes it at its end).
             Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(shared));
-            // The friend signs in on their phone: the story shows on their tab; opened from its card, it switches to editing.
+            // The friend signs in on their phone: the story shows on their tab, and its card menu's 편집하기 opens it for editing.
             Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N"))), async shell =>
             {
                 var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, friend, "//MainTab/SelviMex");
                 var card = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid == shared.RowKey));
                 sharedClass = card.SelviMexClass;
-                card.Command.Execute(card.CommandParam);
-                var page = await Until(() => shell.CurrentPage as SelviMexContentManager);
-                var story = (SelviMexContentViewModel)page.BindingContext;
-                await Until(() => story.CurrentSelviMexDataEntity);
-                await Tap(page, "ChangeEditorMode");
-                await Until(() => story.IsEditorMode ? "" : null);
+                var tabPage = (SelviMexManagerPage)shell.CurrentPage;
+                OpenCardMenu(tabPage, card);
+                await Tap(tabPage, "EditSelviMex");
+                var story = (SelviMexContentViewModel)(await Until(() => shell.CurrentPage as SelviMexContentManager)).BindingContext;
+                opened = (await Until(() => story.CurrentSelviMexDataEntity)).RowKey;
+                editing = story.IsEditorMode;
             });
         }
         finally
@@ -325,6 +326,8 @@ public class AppStoriesTests
 
         Assert.Equal(("PELTAVIAPlatformUser", "Editor"), (member?.UserKind, member?.Role));
         Assert.Equal("PeerSelviMex", sharedClass);
+        Assert.Equal(shared.RowKey, opened);
+        Assert.True(editing);
     }
 
     [Fact]

@@ -606,9 +606,9 @@ namespace RensaTix.ViewModel
 
 
                                                     var shellShareData = new ShellShareData();
-                                                    shellShareData.Guid = bookMemberEntity.RowKey;
+                                                    shellShareData.Guid = selected.Entity.RowKey;
                                                     shellShareData.Kind = "EditSelviMex";
-                                                    shellShareData.Data = bookMemberEntity;
+                                                    shellShareData.Data = selected.Entity;
 
 
                                                     var narameter = new ShellNavigationQueryParameters();
