@@ -24,6 +24,7 @@ static class AppHost
         PELTAVIAAgentManager.AgentEndpoint = new AgentServer().Start();
         SMSToolKit.SmsEndpoint = PELTAVIAAgentManager.AgentEndpoint + "sms/send";
         SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgentManager.AgentEndpoint + "mail";
+        RensaTix.Helpers.PELTAVIAPlatformWebApiHelper.PlatformApiEndpoint = PELTAVIAAgentManager.AgentEndpoint + "api/Book";
     }
 
     /// <summary>

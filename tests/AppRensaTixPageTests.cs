@@ -240,6 +240,30 @@ public class AppRensaTixPageTests
         Assert.Equal(name, saved?.ObjetName);
     }
 
+    /// <summary>The assistant's objet panel on the RensaTix page: its like button stores the user's like, which the panel counts.</summary>
+    [Fact]
+    public async Task TheAssistantsPanelsLikeButton_StoresTheUsersLike_AndCountsIt()
+    {
+        var user = await NewUser();
+        ObroLixDataEntity own = null;
+        string count = null;
+        Signed("page-like", user, async shell =>
+        {
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            own = GlobalParameters.Instance.ObroLixEntity;
+            var panel = await Panel(await RensaTixPage(shell), own.RowKey);
+            var chat = (RensaTixChatViewModel)panel.BindingContext;
+            await Tap(panel, "LikeCommand");
+            count = await Until(() => chat.CurrentObroLixViewModel.LikeCountText == "1" ? "1" : null);
+        });
+
+        var likes = await Store.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == own.RowKey && e.Kind == "Reaction").ToListAsync();
+        await Store.DeleteTableDataBatchAsync(likes);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal(("1", "LikeIt", user.RowKey), (count, likes.Single().Data, likes.Single().OwnerGuid));
+    }
+
     /// <summary>The assistant's send menu sends a picked picture and a picked file into its chat.</summary>
     [Fact]
     public async Task TheAssistantsSendMenu_SendsAPickedPictureAndFile()

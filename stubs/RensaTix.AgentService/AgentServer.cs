@@ -61,6 +61,7 @@ public sealed partial class AgentServer : IDisposable
                 "api/obrolix/sendmessageto" => await SendMessageTo(query, await ReadDataItem(context.Request)),
                 "api/obrolixindexing/createobrolixindex" => await CreateObroLixIndex(await ReadDataItem(context.Request)),
                 "api/axiplatform/deleteaccount" => await DeleteAccount(query),
+                "api/book" => await PlatformCommand(query),
                 "sms/send" => SendSms(await ReadBody(context.Request)),
                 "mail" => SendMail(await ReadBody(context.Request)),
                 _ => null,

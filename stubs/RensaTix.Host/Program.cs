@@ -19,6 +19,7 @@ if (Environment.GetEnvironmentVariable("RENSATIX_AGENT_ENDPOINT") == null)
 {
     DravaRen.Helpers.SMSToolKit.SmsEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "sms/send";
     DravaRen.Helpers.SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "mail";
+    RensaTix.Helpers.PELTAVIAPlatformWebApiHelper.PlatformApiEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "api/Book";
 }
 Console.WriteLine($"[host] agent API at {PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint}");
 host.Dispatcher.Dispatch(() =>

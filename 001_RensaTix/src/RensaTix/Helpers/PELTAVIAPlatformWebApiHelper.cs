@@ -16,6 +16,8 @@ namespace RensaTix.Helpers
 
     public class PELTAVIAPlatformWebApiHelper
     {
+        /// <summary>The platform API's address (a setting).</summary>
+        public static string PlatformApiEndpoint { get; set; } = "http://www.platform.example/api/Book";
 
         /// <summary>
         /// Returns null for a non-success status or any exception, so a caller cannot tell a
@@ -25,7 +27,7 @@ namespace RensaTix.Helpers
         {
             try
             {
-                var options = new RestClientOptions("http://www.platform.example/api/Book");
+                var options = new RestClientOptions(PlatformApiEndpoint);
                 var client = new RestClient(options);
                 var request = new RestRequest()
                 {
@@ -70,7 +72,7 @@ namespace RensaTix.Helpers
             {
                 try
                 {
-                    var options = new RestClientOptions("http://www.platform.example/api/Book");
+                    var options = new RestClientOptions(PlatformApiEndpoint);
                     var client = new RestClient(options);
                     var request = new RestRequest()
                     {
