@@ -90,6 +90,7 @@ public class AppStoriesTests
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
         ObroLixCoverViewModel shown = null, linked = null;
         Page opened = null;
+        ObroLixObservationDataEntity read = null;
         await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
             shown = card;
@@ -98,6 +99,9 @@ public class AppStoriesTests
             tap.Command.Execute(tap.CommandParameter);
             opened = await Until(() => shell.CurrentPage as SelviMexContentManager);
             await Until(() => ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity);
+            // The opened story's read is counted, as its card's view count reads it.
+            for (var i = 0; i < 100 && read == null; i++, await Task.Delay(100))
+                read = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixObservationDataEntity>(e => e.PartitionKey == card.Guid && e.Kind == "SelviMexRead");
         });
 
         await ObroLixServiceManager.Instance.DeleteTableDataAsync(link);
@@ -106,6 +110,7 @@ public class AppStoriesTests
         Assert.Equal(("my story", "SelviMex"), (shown.TitleText, shown.SelviMexClass));
         Assert.Equal(("their story", "LinkedSelviMex", link.RowKey), (linked.TitleText, linked.SelviMexClass, linked.SelviMexGuid));
         Assert.Equal(shown.Guid, ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity.RowKey);
+        Assert.Equal(1, read.IndexData);
     }
 
     [Fact]
