@@ -91,6 +91,15 @@ static class AppHost
     public static Task<T> Popup<T>(Shell shell) where T : Element
         => Until(() => shell.Navigation.ModalStack.LastOrDefault()?.GetVisualTreeDescendants().OfType<T>().FirstOrDefault());
 
+    /// <summary>Types the code on the number keypad once the app shows it, key by key, and confirms it.</summary>
+    public static async Task TypeOnKeypad(Shell shell, string code)
+    {
+        var keypad = await Popup<RensaTix.Views.Common.NumberInputModeManager>(shell);
+        foreach (var digit in code)
+            await Tap(keypad, "KeyPad" + digit);
+        await Tap(keypad, "SaveKeyPadResult");
+    }
+
     /// <summary>Waits (up to 15 s) until the value is there.</summary>
     public static async Task<T> Until<T>(Func<T> get) where T : class
     {

@@ -53,6 +53,22 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(b, a));
     }
 
+    /// <summary>The status of the friend row each way (a's row of b, then b's row of a).</summary>
+    static async Task<string[]> FriendStatuses(string a, string b) =>
+    [
+        (await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == a && e.RowKey == b))?.Status,
+        (await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == b && e.RowKey == a))?.Status,
+    ];
+
+    /// <summary>The objet's item once the tab lists it, and its card as the list builds it.</summary>
+    static async Task<(ObroLixViewModel Item, View Card)> ObjetCard(Page page, ObroLixMainPageViewModel vm, string objet)
+    {
+        var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet));
+        var card = (View)page.FindByName<CollectionView>("objectCollectionView").ItemTemplate.CreateContent();
+        card.BindingContext = item;
+        return (item, card);
+    }
+
     /// <summary>Deletes the user's link rows; those there were.</summary>
     static async Task<List<ObroLixMyCollectionDataEntity?>> DeleteLinks(string user)
     {
@@ -164,10 +180,7 @@ public class AppObjetTests
             await RensaTixWebPubSubManager.Instance.Connect(friend.RowKey);
             WeakReferenceMessenger.Default.Register<RensaTixMessage>(friendsApp, (r, m) => received ??= m.Value.GetString("To") == friend.RowKey ? m.Value : null);
             await Tap(page, "QueryObjetIndex");
-            var keypad = await Popup<NumberInputModeManager>(shell);
-            foreach (var digit in theirs.ObroLixCode)
-                await Tap(keypad, "KeyPad" + digit);
-            await Tap(keypad, "SaveKeyPadResult");
+            await TypeOnKeypad(shell, theirs.ObroLixCode);
             found = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
             await Until(() => received);
         });
@@ -278,9 +291,7 @@ public class AppObjetTests
         bool objetMenu = false;
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
-            var card = (View)page.FindByName<CollectionView>("objectCollectionView").ItemTemplate.CreateContent();
-            card.BindingContext = item;
+            var (item, card) = await ObjetCard(page, vm, theirs.RowKey);
             var press = card.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
             press.LongPressCommand.Execute(press.LongPressCommandParameter);
             await Until(() => vm.IsObroLixMenuVisible ? "" : null);
@@ -291,15 +302,14 @@ public class AppObjetTests
             await Until(() => item.StatusText == "친구요청" ? "" : null);
         });
 
-        var rows = new[] { await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == friend.RowKey),
-            await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == friend.RowKey && e.RowKey == user.RowKey) };
+        var statuses = await FriendStatuses(user.RowKey, friend.RowKey);
         await Unfriend(user.RowKey, friend.RowKey);
         await Store.DeleteTableDataAsync(theirs);
         await Store.DeleteTableDataAsync(friend);
         await Store.DeleteTableDataAsync(user);
 
         Assert.True(objetMenu);
-        Assert.Equal(["Pending", "Pending"], rows.Select(r => r?.Status));
+        Assert.Equal(["Pending", "Pending"], statuses);
     }
 
     /// <summary>A friend request the user received: its objet is listed, and the ⋯ menu's 친구 허가 sets both friend rows accepted.</summary>
@@ -314,22 +324,19 @@ public class AppObjetTests
         Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(requester.RowKey, user.RowKey) { Ack = "Request", Status = "Pending" }));
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
-            var card = (View)page.FindByName<CollectionView>("objectCollectionView").ItemTemplate.CreateContent();
-            card.BindingContext = item;
+            var (item, card) = await ObjetCard(page, vm, theirs.RowKey);
             await Tap(card, item.MoreMneuCommandParam);
             await Tap(page, "AllowFriend");
             await Until(() => item.StatusText == "친구" ? "" : null);
         });
 
-        var rows = new[] { await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == requester.RowKey),
-            await Store.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == requester.RowKey && e.RowKey == user.RowKey) };
+        var statuses = await FriendStatuses(user.RowKey, requester.RowKey);
         await Unfriend(user.RowKey, requester.RowKey);
         await Store.DeleteTableDataAsync(theirs);
         await Store.DeleteTableDataAsync(requester);
         await Store.DeleteTableDataAsync(user);
 
-        Assert.Equal(["Accepted", "Accepted"], rows.Select(r => r?.Status));
+        Assert.Equal(["Accepted", "Accepted"], statuses);
     }
 
     /// <summary>
@@ -352,10 +359,7 @@ public class AppObjetTests
             await Tap(page, "Search");
             var popup = await Popup<ObroLixSearchManagerPopup>(shell);
             await Tap(popup, "QueryObjetIndex");
-            var keypad = await Popup<NumberInputModeManager>(shell);
-            foreach (var digit in theirs.ObroLixCode)
-                await Tap(keypad, "KeyPad" + digit);
-            await Tap(keypad, "SaveKeyPadResult");
+            await TypeOnKeypad(shell, theirs.ObroLixCode);
             var result = await Until(() => ((ObroLixSearchManagerViewModel)popup.BindingContext).ObroLixSearchResultItems.FirstOrDefault());
             var card = (View)popup.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
             card.BindingContext = result;
@@ -399,10 +403,7 @@ public class AppObjetTests
         bool codeMenuOpen = true;
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            // The objet's card as the list builds it.
-            var item = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
-            var card = (View)page.FindByName<CollectionView>("objectCollectionView").ItemTemplate.CreateContent();
-            card.BindingContext = item;
+            var (item, card) = await ObjetCard(page, vm, objet.RowKey);
             await Tap(card, item.ObroLixCodeMneuCommandParam);
             await Tap(page, "ShowObroLixCode");
             await Tap(await Popup<RensaTix.ObroLixSharingPopup>(shell), "ExitPage");

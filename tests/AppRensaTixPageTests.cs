@@ -163,10 +163,7 @@ public class AppRensaTixPageTests
         {
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "QueryObjetIndex");
-            var keypad = await Popup<NumberInputModeManager>(shell);
-            foreach (var digit in robot.ObroLixCode)
-                await Tap(keypad, "KeyPad" + digit);
-            await Tap(keypad, "SaveKeyPadResult");
+            await TypeOnKeypad(shell, robot.ObroLixCode);
             // The registration popup offers the unowned robot to the user as its owner.
             var registration = await Popup<PELTAVIARobotManager>(shell);
             await Until(() => registration.IsOwner ? "" : null);

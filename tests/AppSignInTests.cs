@@ -201,10 +201,7 @@ public class AppSignInTests
                 await Tap(editor, "AddUser");
                 var selector = await Popup<PELTAVIAPlatformUserSelector>(shell);
                 await Tap(selector, "EditObroLixNumber");
-                var keypad = await Popup<NumberInputModeManager>(shell);
-                foreach (var digit in other.ObroLixCode)
-                    await Tap(keypad, "KeyPad" + digit);
-                await Tap(keypad, "SaveKeyPadResult");
+                await TypeOnKeypad(shell, other.ObroLixCode);
                 listed = await Until(() => ((PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault());
                 await Tap(selector, "Save");
                 receiver = await Until(() => ((PELTAVIAMessageEditorViewModel)editor.BindingContext).SelectedUsers.FirstOrDefault());
