@@ -29,6 +29,26 @@ public sealed class HostShare : IShare
     }
 }
 
+/// <summary>The clipboard: keeps the text set on it for the app to read back, and prints it.</summary>
+public sealed class HostClipboard : IClipboard
+{
+    string text;
+
+    public bool HasText => text != null;
+
+    public event EventHandler<EventArgs> ClipboardContentChanged;
+
+    public Task SetTextAsync(string value)
+    {
+        text = value;
+        Console.WriteLine($"[host] clipboard: {value}");
+        ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
+        return Task.CompletedTask;
+    }
+
+    public Task<string> GetTextAsync() => Task.FromResult(text);
+}
+
 public sealed class HostFilePicker(HostDialogs dialogs) : IFilePicker
 {
     public async Task<FileResult> PickAsync(PickOptions options = null) =>

@@ -46,6 +46,7 @@ public sealed class HostPlatform : IPlatformApplication
         SetHook(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
         SetHook(typeof(AppInfo), "SetCurrent", new HostAppInfo(typeof(global::RensaTix.MauiProgram).Assembly));
         SetHook(typeof(Share), "SetDefault", new HostShare());
+        SetHook(typeof(Clipboard), "SetDefault", new HostClipboard());
         SetHook(typeof(Launcher), "SetDefault", new HostLauncher());
         SetHook(typeof(FilePicker), "SetDefault", new HostFilePicker(Dialogs));
         SetHook(typeof(MediaPicker), "SetDefault", new HostMediaPicker(Dialogs));
