@@ -25,6 +25,7 @@ static class AppHost
         SMSToolKit.SmsEndpoint = PELTAVIAAgentManager.AgentEndpoint + "sms/send";
         SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgentManager.AgentEndpoint + "mail";
         RensaTix.Helpers.PELTAVIAPlatformWebApiHelper.PlatformApiEndpoint = PELTAVIAAgentManager.AgentEndpoint + "api/Book";
+        RensaTix.Helpers.LocationService.GeocodeEndpoint = PELTAVIAAgentManager.AgentEndpoint + "geocode";
     }
 
     /// <summary>

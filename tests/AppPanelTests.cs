@@ -8,6 +8,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
 using RensaTix.Views.ObroLix;
 using RensaTix.Views.PELTAVIATalk;
 using RensaTix.Views.SelviMex;
@@ -141,5 +142,42 @@ public class AppPanelTests
 
             await Until(() => shell.Navigation.ModalStack.LastOrDefault() == itemPage ? "" : null);
         });
+    }
+
+    /// <summary>
+    /// The objet panel's 에어링크 (marker menu) shows the address of the host's position, from the geocoder; 설정 stores the
+    /// objet's air link there (GCStatus Active and its centre). A user starting the app elsewhere gets the other place.
+    /// </summary>
+    [Fact]
+    public async Task TheAirLink_ShowsTheAddressOfThePosition_AndIsStoredThere()
+    {
+        try
+        {
+            foreach (var (lat, lng) in new[] { (37.5665, 126.978), (35.1796, 129.0756) })
+            {
+                Environment.SetEnvironmentVariable(HostGeolocation.Setting, FormattableString.Invariant($"{lat},{lng}"));
+                ObroLixDataEntity saved = null;
+                await WithObjet(async (shell, user, objet) =>
+                {
+                    var vm = new ObroLixManagerViewPanelViewModel(objet);
+                    var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
+                    await shell.Navigation.PushModalAsync(page);
+                    await Until(() => vm.CurrentObroLixViewModel);
+                    await Tap(page, "GoObjetMarkerMenu");
+                    await Tap(page, "MakeAIRLink");
+                    var popup = await Popup<AIRLinkManagerPopup>(shell);
+                    var address = FormattableString.Invariant($"위도 {lat}, 경도 {lng}");
+                    await Until(() => popup.GetVisualTreeDescendants().OfType<Label>().SelectMany(l => l.FormattedText?.Spans ?? []).FirstOrDefault(s => s.Text == address));
+                    await Tap(popup, "MakeAIRLink");
+                    for (var i = 0; i < 100 && saved?.GCStatus != "Active"; i++, await Task.Delay(100))
+                        saved = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == objet.RowKey);
+                });
+                Assert.Equal(("Active", (double?)lat, (double?)lng), (saved?.GCStatus, saved?.CenterLat, saved?.CenterLng));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable(HostGeolocation.Setting, null);
+        }
     }
 }

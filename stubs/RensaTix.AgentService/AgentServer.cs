@@ -64,6 +64,7 @@ public sealed partial class AgentServer : IDisposable
                 "api/book" => await PlatformCommand(query),
                 "sms/send" => SendSms(await ReadBody(context.Request)),
                 "mail" => SendMail(await ReadBody(context.Request)),
+                "geocode" => Geocode(query),
                 _ => null,
             };
             if (result == null)

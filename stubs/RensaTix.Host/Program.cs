@@ -2,6 +2,7 @@
 // and each navigation after, shows the app's dialogs and takes their answers from standard input, and keeps
 // running until stopped (Ctrl+C or SIGTERM).
 // Local folder: RENSATIX_HOST_DATA, else .rensatix-host under the current folder.
+// The device's position: RENSATIX_HOST_POSITION ("latitude,longitude"), else 37.5665,126.978 (HostGeolocation).
 // The app's agent web API: RENSATIX_AGENT_ENDPOINT, else the in-process stand-in (stubs/RensaTix.AgentService).
 using System.Runtime.InteropServices;
 using RensaTix.Host.Platform;
@@ -20,6 +21,7 @@ if (Environment.GetEnvironmentVariable("RENSATIX_AGENT_ENDPOINT") == null)
     DravaRen.Helpers.SMSToolKit.SmsEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "sms/send";
     DravaRen.Helpers.SendEmailUsingNaverCloudService.MailEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "mail";
     RensaTix.Helpers.PELTAVIAPlatformWebApiHelper.PlatformApiEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "api/Book";
+    RensaTix.Helpers.LocationService.GeocodeEndpoint = PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint + "geocode";
 }
 Console.WriteLine($"[host] agent API at {PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.AgentEndpoint}");
 host.Dispatcher.Dispatch(() =>

@@ -48,6 +48,7 @@ public sealed class HostPlatform : IPlatformApplication
         SetHook(typeof(Share), "SetDefault", new HostShare());
         SetHook(typeof(Clipboard), "SetDefault", new HostClipboard());
         SetHook(typeof(Launcher), "SetDefault", new HostLauncher());
+        SetHook(typeof(Geolocation), "SetDefault", new HostGeolocation());
         SetHook(typeof(FilePicker), "SetDefault", new HostFilePicker(Dialogs));
         SetHook(typeof(MediaPicker), "SetDefault", new HostMediaPicker(Dialogs));
         HostFilePicker.InstallFiles();
