@@ -88,10 +88,10 @@ public class AppFeedTests
         return rows;
     }
 
-    static Task Closed(Shell shell) => Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+    internal static Task Closed(Shell shell) => Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
 
-    /// <summary>The post's card as the feed list builds it, after the post's own load (its view's Loaded) has set its buttons.</summary>
-    static async Task<View> Card(Shell shell, SelviMexContentViewItemViewModel shown)
+    /// <summary>The post's card as the feed list (or a social book's) builds it, after the post's own load (its view's Loaded) has set its buttons.</summary>
+    internal static async Task<View> Card(Shell shell, SelviMexContentViewItemViewModel shown)
     {
         await shown.LoadedCommand.ExecuteAsync(null);
         // Its buttons' parameters are set once the post's author has loaded.
@@ -103,7 +103,7 @@ public class AppFeedTests
 
     static string Text(View card) => card.GetVisualTreeDescendants().OfType<Label>().First().FormattedText?.ToString();
 
-    static DataItem NewPost(string text)
+    internal static DataItem NewPost(string text)
     {
         DataItem data = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
         DataItemHelper.SetString(data, "Document.EditingMode", "Social");
@@ -271,22 +271,7 @@ public class AppFeedTests
                 var card = await Card(shell, shown);
                 Assert.Equal("objet news", Text(card));
 
-                await Tap(card, shown.InterestCommandParamData);
-                await Tap(await Popup<SelviMexReactionsManagerPopup>(shell), "LikeIt");
-                var reaction = Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey && e.ItemGuid == shown.Guid && e.Kind == "Reaction"));
-                Assert.Equal(("LikeIt", user.RowKey), (reaction.Data, reaction.OwnerGuid));
-                await Closed(shell);
-                await Until(() => shown.InterestUsersCount == "1" ? "" : null);
-
-                await Tap(card, shown.CommentCommandParamData);
-                var comments = await Popup<SelviMexCommentManagerPopup>(shell);
-                comments.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "nice one";
-                await Tap(comments, "WriteComment");
-                var comment = Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey && e.ItemGuid == shown.Guid && e.Kind == "Comment"));
-                Assert.Equal("nice one", comment.Data);
-                await Tap(comments, "ExitPage");
-                await Closed(shell);
-                await Until(() => shown.CommentCount == "1" ? "" : null);
+                await ReactAndComment(shell, card, shown, book.RowKey);
 
                 // Shared from the post's menu, then from its band: the host's share sheet gets the post's link twice.
                 await Tap(card, shown.TimeLineMenuCommandParamData);
@@ -313,6 +298,72 @@ public class AppFeedTests
             foreach (var entity in new Azure.Data.Tables.ITableEntity[] { book, post, row })
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)entity);
             await foreach (var remark in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(remark);
+        }
+    }
+
+    /// <summary>
+    /// Reacts to and comments on the post from its card's band, as the signed-in user: each is stored under the
+    /// partition given and the band counts both.
+    /// </summary>
+    internal static async Task ReactAndComment(Shell shell, View card, SelviMexContentViewItemViewModel shown, string partition)
+    {
+        await Tap(card, shown.InterestCommandParamData);
+        await Tap(await Popup<SelviMexReactionsManagerPopup>(shell), "LikeIt");
+        var user = GlobalParameters.Instance.UserEntity.RowKey;
+        Assert.Equal("LikeIt", Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == partition && e.ItemGuid == shown.Guid && e.Kind == "Reaction" && e.OwnerGuid == user)).Data);
+        await Closed(shell);
+        await Tap(card, shown.CommentCommandParamData);
+        var comments = await Popup<SelviMexCommentManagerPopup>(shell);
+        comments.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "nice one";
+        await Tap(comments, "WriteComment");
+        Assert.Single(await Rows<ObroLixCommentDataEntity>(e => e.PartitionKey == partition && e.ItemGuid == shown.Guid && e.Kind == "Comment" && e.OwnerGuid == user));
+        await Tap(comments, "ExitPage");
+        await Closed(shell);
+        await Until(() => (shown.InterestUsersCount, shown.CommentCount) == ("1", "1") ? "" : null);
+    }
+
+    /// <summary>
+    /// A signs out and B signs in: B's feed holds none of the posts only A's feed held (a post of A's objet's
+    /// social book), and B reacts to and comments on A's public post (stored under the post's own row).
+    /// </summary>
+    [Fact]
+    public async Task AfterASignOut_TheNextUsersFeedHoldsNoneOfThePreviousUsersPosts_AndTheyReactToAndCommentOnAPublicPost()
+    {
+        var (a, b, host) = (NewUser(), NewUser(), NewHost());
+        var own = NewPost("only in a's feed");
+        var post = new SelviMexDataItemEntity(NewGuid(), NewGuid())
+        {
+            RecordTimestamp = DateTimeOffset.UtcNow, Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(own), Author = a.RowKey,
+        };
+        var row = new AXIOSMFeedItemDataEntity(post.RowKey, a.RowKey) { Kind = "MyObjet", Status = "Active", RecordTimestamp = post.RecordTimestamp, ItemLinkGuid = post.PartitionKey };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(row));
+        var data = NewPost("public news");
+        DataItemHelper.SetString(data, "Comment.HasComment", "True");
+        string partition = null;
+        try
+        {
+            await WithPostInFeed(data, async (shell, vm, toA, publicPost) =>
+            {
+                partition = publicPost.RowKey;
+                await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == own.Guid));
+                await shell.GoToAsync("//MyData");
+                await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
+                await host.Dialogs.Answer("예");
+                await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, b, "//MainTab/ObroLixFeed");
+                var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid && e != toA));
+                Assert.DoesNotContain(vm.SelviMexContentItems, e => e.Data?.Guid == own.Guid);
+
+                await ReactAndComment(shell, await Card(shell, shown), shown, publicPost.RowKey);
+            }, a, host);
+        }
+        finally
+        {
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(row);
+            await DeleteFeedRows(b);
+            await foreach (var remark in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == partition))
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(remark);
         }
     }

@@ -62,6 +62,8 @@ namespace RensaTix.ViewModel
 
         bool _isLoaded = false;
 
+        string _loadedUser;
+
         bool _iscollectionviewupdating = false;
 
         ILocalizationResourceManager _resourceManager;
@@ -177,6 +179,8 @@ namespace RensaTix.ViewModel
         {
             // _isLoaded makes the first load happen only once per view model. NavigatedTo and
             // OnAppearing share this flag, so whichever of them runs first triggers the load.
+            // The page lives with the shell: after a sign-out, another user's feed is loaded afresh.
+            var user = GlobalParameters.Instance.UserEntity?.RowKey;
             if (_isLoaded == false)
             {
                 _isLoaded = true;
@@ -185,6 +189,11 @@ namespace RensaTix.ViewModel
                     await LoadSocialFeedData();
                 });
             }
+            else if (_loadedUser != user)
+            {
+                NavigateCommand.Execute("Refresh");
+            }
+            _loadedUser = user;
         }
 
         [RelayCommand]
@@ -917,12 +926,13 @@ namespace RensaTix.ViewModel
                                         var result = await Application.Current.MainPage.ShowPopupAsync<bool>(reactionpopup);
                                         // A reaction is saved only when the popup returned true
                                         // and was not dismissed by tapping outside. The reaction
-                                        // is stored under the post owner's key, with the current
+                                        // is stored under the post owner's key (a public post, which
+                                        // has no owner book, under its own row), with the current
                                         // user as OwnerGuid.
                                         if (result.WasDismissedByTappingOutsideOfPopup == false && result.Result == true)
                                         {
                                             var userentity = GlobalParameters.Instance.UserEntity;
-                                            var reactionentity = new ObroLixCommentDataEntity(Guid.NewGuid().ToString().ToUpper(), selecteditem.OwnerEntity.RowKey)
+                                            var reactionentity = new ObroLixCommentDataEntity(Guid.NewGuid().ToString().ToUpper(), OwnerOf(selecteditem).RowKey)
                                             {
                                                 ObjetKind = "SelviMex",
                                                 Kind = "Reaction",
@@ -938,7 +948,7 @@ namespace RensaTix.ViewModel
                                     break;
                                 case "Comment":
                                     {
-                                        var commentpopup = new RensaTix.Views.SelviMex.SelviMexCommentManagerPopup(new SelviMexCommentViewModel(selecteditem.OwnerEntity, selecteditem));
+                                        var commentpopup = new RensaTix.Views.SelviMex.SelviMexCommentManagerPopup(new SelviMexCommentViewModel(OwnerOf(selecteditem), selecteditem));
                                         await Shell.Current.ShowPopupAsync<bool>(commentpopup);
                                         selecteditem.UpdateBottomBandStatus();
                                     }
@@ -1002,6 +1012,10 @@ namespace RensaTix.ViewModel
                 });
             });
         }
+
+        // A post's owner book; a public post has none, so its reactions and comments stand under its own row.
+        static SelviMexDataEntity OwnerOf(SelviMexContentViewItemViewModel item) =>
+            item.OwnerEntity ?? new SelviMexDataEntity { RowKey = item.CurrentSelviMexDataItemEntity.RowKey };
 
         private SelviMexContentViewItemViewModel GetSelectedSelviMexItemItem(string guid)
         {
