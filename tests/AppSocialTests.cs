@@ -18,7 +18,7 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The chat list: each message bubble (over its DataItem) picks its template by kind, peers on the left; an
-/// objet's social book opens from its panel and lists its stories.
+/// objet's social book opens from its panel and lists its stories, which take a reaction and a comment and are shared from their band.
 /// </summary>
 public class AppSocialTests
 {
@@ -63,14 +63,15 @@ public class AppSocialTests
     }
 
     [Fact]
-    public async Task TheObjetPanelsSocialBookButton_OpensTheObjetsSocialBook_WithItsStories()
+    public async Task TheObjetPanelsSocialBookButton_OpensTheObjetsSocialBook_WithItsStories_CountingAReactionAndACommentAtOnce_AndSharedFromTheBand()
     {
         static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
         var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "my objet" };
         var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
         var link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey };
-        var data = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
+        var data = AppFeedTests.NewPost("book news");
+        DataItemHelper.SetString(data, "Comment.HasComment", "True");
         var story = new SelviMexDataItemEntity(NewGuid(), book.RowKey)
         {
             RecordTimestamp = DateTimeOffset.UtcNow, Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(data),
@@ -79,6 +80,8 @@ public class AppSocialTests
         foreach (var row in rows)
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync((dynamic)row));
         var signedIn = GlobalParameters.Instance.UserEntity;
+        var (stdout, shared) = (Console.Out, new StringWriter());
+        Console.SetOut(TextWriter.Synchronized(shared));
         try
         {
             Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-socialbook-" + Guid.NewGuid().ToString("N"))), async shell =>
@@ -90,13 +93,21 @@ public class AppSocialTests
                 var vm = Assert.IsType<PELTAVIASocialBookManagerViewModel>(AppChattingTests.Shown(shell).BindingContext);
                 var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Guid == data.Guid));
                 Assert.Equal((book.RowKey, "my objet"), (shown.OwnerEntity.RowKey, vm.TitleText));
+
+                var card = await AppFeedTests.Card(shell, shown);
+                await AppFeedTests.ReactAndComment(shell, card, shown, book.RowKey);
+                await Tap(card, shown.ShareCommandParamData);
+                await Until(() => shared.ToString().Contains("itemguid=" + story.RowKey) ? "" : null);
             });
         }
         finally
         {
             GlobalParameters.Instance.UserEntity = signedIn;
+            Console.SetOut(stdout);
             foreach (var row in rows)
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
+            await foreach (var remark in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(remark);
         }
     }
 }

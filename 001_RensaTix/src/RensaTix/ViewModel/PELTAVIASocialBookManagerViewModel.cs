@@ -7,7 +7,10 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
 using DravaRen.Helpers;
+using LocalizationResourceManager.Maui;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using VelleRio.CloudService.Azure.TableDataEntity;
@@ -859,9 +862,9 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                                 Data = reactionviewmodel.ReactionKind,
                                                 ParentCommentGuid = "Root"
                                             };
-                                            // The save is awaited, but the displayed item is not
-                                            // refreshed from it.
+                                            // The save is awaited, then the post's band counts are read again.
                                             await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync<ObroLixCommentDataEntity>(itemEntity);
+                                            seletedItem.UpdateBottomBandStatus();
                                         }
                                         break;
 
@@ -876,11 +879,11 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                         {
 
                                         }
+                                        seletedItem.UpdateBottomBandStatus();
                                         break;
 
                                     }
-                                // Every listed kind falls through to the same break, so Share on a
-                                // post currently has no effect for any kind.
+                                // The band's share of a post: the feed's post menu share, its link.
                                 case "Share":
                                     switch (seletedItem.Kind)
                                     {
@@ -902,6 +905,11 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                         case "HeaderText":
                                         case "MDXLinkDoc":
                                         case "SocialFeedData":
+                                            await Share.RequestAsync(new ShareTextRequest
+                                            {
+                                                Uri = $"http://www.sharedfeed.example/feeditem?itemguid={seletedItem.CurrentSelviMexDataItemEntity?.RowKey}&locale={IPlatformApplication.Current.Services.GetService<ILocalizationResourceManager>().CurrentCulture.Name}",
+                                                Title = "오브제 피드 공유하기"
+                                            });
                                             break;
                                         default:
                                             break;
@@ -1196,6 +1204,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                                 var view1 = new SelviMexContentViewItemViewModel(CurrentLocale, entity.Section, entity.Kind, loaddata, SelviMexItemCommand, "View", CloudServices.ObroLixServiceManager.SelviMexDataContainer, null, CollectionViewWidth, CollectionViewHeight)
                                                 {
                                                     OwnerEntity = selvimexentity,
+                                                    CurrentSelviMexDataItemEntity = entity,
                                                     IsVideoPlay = false,
                                                     IsVisibleOn = false,
                                                     AuthMode = accessLeveText,
@@ -1281,6 +1290,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                                         var view1 = new SelviMexContentViewItemViewModel(CurrentLocale, entity.Section, entity.Kind, loaddata, SelviMexItemCommand, "View", CloudServices.ObroLixServiceManager.SelviMexDataContainer, null, CollectionViewWidth, CollectionViewHeight)
                                                         {
                                                             OwnerEntity = selvimexentity,
+                                                            CurrentSelviMexDataItemEntity = entity,
                                                             IsVideoPlay = false,
                                                             IsVisibleOn = false,
                                                             AuthMode = accessLeveText,
