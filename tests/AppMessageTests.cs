@@ -22,8 +22,8 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The messages tab: a message written in the editor (PELTAVIAMessageEditorViewModel) is stored in the
 /// message table (local storage emulator) and shows up in the receiver's message list
-/// (PELTAVIAMessageManagerViewModel) when the list loads; pulling the list down loads it again, and
-/// a message deleted from the table leaves it.
+/// (PELTAVIAMessageManagerViewModel) when the list loads; pulling the list down loads it again, a message
+/// long-pressed is shared from the menu's 공유하기, and a message deleted from the table leaves it.
 /// </summary>
 public class AppMessageTests
 {
@@ -88,7 +88,7 @@ public class AppMessageTests
     }
 
     [Fact]
-    public async Task PullingTheMessageListDown_LoadsItAgain_AndDeletedMessagesLeaveIt()
+    public async Task PullingTheMessageListDown_LoadsItAgain_AMessageIsSharedFromItsMenu_AndDeletedMessagesLeaveIt()
     {
         // The list loads on the UI thread (MainThread): the host stand-in's dispatcher runs it.
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-message-" + Guid.NewGuid().ToString("N")));
@@ -103,6 +103,8 @@ public class AppMessageTests
         {
             SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = userKey, Status = "Received", Title = "notice", Content = "<p>hi</p>"
         };
+        var (stdout, shared) = (Console.Out, new StringWriter());
+        Console.SetOut(TextWriter.Synchronized(shared));
         try
         {
             // The page reads its bar height from the app's resources.
@@ -123,6 +125,16 @@ public class AppMessageTests
             Assert.Equal("관리자", row.SenderName);
             Assert.False(list.IsRefreshing);
 
+            // Long-pressed, the message's menu shares its title and text.
+            var card = (View)page.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
+            card.BindingContext = row;
+            // Its bindings are applied on the UI thread.
+            var touch = await AppHost.Until(() => card.GetVisualTreeDescendants().OfType<VisualElement>().SelectMany(e => e.Behaviors)
+                .OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().FirstOrDefault(b => b.LongPressCommand != null && b.LongPressCommandParameter != null));
+            touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+            await AppHost.Tap(page, "Share");
+            await AppHost.Until(() => shared.ToString().Contains("[host] share \"notice\": text \"hi\"") ? "" : null);
+
             // A message deleted from the table leaves the list on the next pull.
             Assert.True(await ObroLixServiceManager.Instance.DeleteTableDataAsync(message));
             pull.RefreshCommand.Execute(null);
@@ -133,6 +145,7 @@ public class AppMessageTests
         finally
         {
             GlobalParameters.Instance.UserEntity = signedIn;
+            Console.SetOut(stdout);
             Application.Current = app;
             stop.Cancel();
             ui.Join();

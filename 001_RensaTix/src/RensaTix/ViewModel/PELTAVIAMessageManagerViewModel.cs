@@ -152,6 +152,17 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
                             }
                         }
                         break;
+                    case "Share":
+                        {
+                            IsMainMenuVisible = false;
+                            // The selected message's title and text, through the share sheet.
+                            var selected = PELTAVIAMessageList.Where(s => s.IsSelected).FirstOrDefault();
+                            if (selected is not null)
+                            {
+                                await Share.Default.RequestAsync(new ShareTextRequest { Title = selected.TitleText, Text = selected.ContentToDisplayText });
+                            }
+                        }
+                        break;
                     case "RemoveItem":
                         {
                             IsMainMenuVisible = false;
