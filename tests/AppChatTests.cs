@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;
 using Syncfusion.Maui.Toolkit.BottomSheet;
@@ -11,7 +13,8 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The chat view model: its item menu's "go to chat item" asks the view showing the chat (on the view model's own channel) to
-/// scroll to each selected message, and closing the send sheet resets the send menu.
+/// scroll to each selected message, and closing the send sheet resets the send menu; a bubble's menu 복사 puts its text on
+/// the clipboard.
 /// </summary>
 public class AppChatTests
 {
@@ -51,5 +54,25 @@ public class AppChatTests
 
         Assert.False(viewmodel.IsTalkSendMenuVisible);
         Assert.Equal("plus_48.png", viewmodel.TalkSendIcon);
+    }
+
+    [Fact]
+    public async Task ABubblesMenuCopy_PutsItsTextOnTheClipboard()
+    {
+        await using var room = await AppChattingTests.NewRoom();
+        AppHost.Run(AppChattingTests.SignedIn("chat-copy", room.Member), async shell =>
+        {
+            var page = await AppChattingTests.EnterFromChatTab(shell, room);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            await Task.Delay(2000);
+            chat.ChatMessageText = "copy me";
+            await AppHost.Tap(page, "SendMessage");
+            var bubble = await AppHost.Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.ChatMessageText == "copy me"));
+            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+            bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
+            await AppHost.Tap(page, "CopyToClipboard");
+            await AppHost.Until(() => Clipboard.Default.HasText ? "" : null);
+            Assert.Equal("copy me", await Clipboard.Default.GetTextAsync());
+        });
     }
 }

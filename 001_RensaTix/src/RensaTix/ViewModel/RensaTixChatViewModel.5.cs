@@ -516,6 +516,7 @@ namespace RensaTix.ViewModel
               PELTAVIATalkViewItemViewModel selected = TalkDataItemViewList.Where(s => s.IsSelected).FirstOrDefault();
               if (selected != null)
               {
+                  await Microsoft.Maui.ApplicationModel.DataTransfer.Clipboard.Default.SetTextAsync(selected.ChatMessageText);
               }
           }
           else if(param == "ExitFromChatItem")
