@@ -241,6 +241,62 @@ public class RobotTests
         Assert.Equal(("//RensaTix", "\"how are you\": 3 words, 11 characters."), (location, answer));
     }
 
+    /// <summary>
+    /// The robot tab's [오브제 찾기] with the code of another user's objet, then of a signage robot: the objet tab lists it
+    /// (kept through the tab's own reload), and its 열기 shows its panel on the RensaTix page, whose 채팅 enters the
+    /// objet's room and whose 로봇 opens the robot's signage page.
+    /// </summary>
+    [Fact]
+    public async Task AnObjetFoundByTheRobotTabsSearch_OpensFromTheObjetTab_ItsChatAndTheRobotsSignagePage()
+    {
+        var store = ObroLixServiceManager.Instance;
+        var user = NewUser();
+        user.ObroLixCode = "ROBOT-" + user.RowKey;
+        Assert.True(await store.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        string Code() => Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString();
+        var theirs = new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "TObjet", Title = "their objet", ObroLixCode = Code() };
+        var robot = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "signage", ObroLixCode = Code() };
+        Assert.True(await store.SaveObroLixDataEntityAsync(theirs) && await store.SaveObroLixDataEntityAsync(robot));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(AppChattingTests.SignedIn("robot-found", user), async shell =>
+            {
+                await Until(() => GlobalParameters.Instance.ObroLixEntity?.PartitionKey == user.RowKey ? "" : null);
+                foreach (var (objet, button) in new[] { (theirs, "OpenChatContainer"), (robot, "EditObroLixManager") })
+                {
+                    await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+                    await Tap(shell.CurrentPage, "QueryObjetIndex");
+                    await TypeOnKeypad(shell, objet.ObroLixCode);
+                    var tab = await Until(() => shell.CurrentPage as ObroLixMainPage);
+                    var objets = (ObroLixMainPageViewModel)tab.BindingContext;
+                    await Until(() => objets.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
+                    await Task.Delay(1500); // the tab's reload on appearing
+                    var item = await Until(() => objets.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
+                    item.Command.Execute(item.LongPressCommandParam);
+                    await Tap(tab, "GotoRensaTix");
+                    var page = await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
+                    await Tap(await Until(() => page.GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>()
+                        .FirstOrDefault(p => p.IsVisible && p.GetObroLixDataEntity()?.RowKey == objet.RowKey)), button);
+                    if (objet == theirs)
+                        await AppChattingTests.Location(shell, "//Chat." + theirs.RowKey);
+                }
+                await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIASignageRobotManager);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+        }
+        var room = await store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == theirs.RowKey);
+        var membership = room == null ? null : await store.GetObroLixChatUserDataEntityAsync(room.RowKey, user.RowKey, "PELTAVIAUser");
+        foreach (var row in new Azure.Data.Tables.ITableEntity[] { theirs, robot, room, membership })
+            if (row != null)
+                await store.DeleteTableDataAsync((dynamic)row);
+        await store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.NotNull(membership);
+    }
+
     /// <summary>A member long-presses a room's row in the robot tab and leaves it from the room menu, confirming.</summary>
     [Fact]
     public async Task ARoomsLongPressInTheRobotTab_OpensItsMenu_WhoseLeaveRemovesTheMembership()

@@ -19,6 +19,7 @@ namespace RensaTix.ViewModel
     {
         private readonly ILocalizationResourceManager _resourceManager;
         private bool _isLoading;
+        private ObroLixDataEntity _queryEntity;
 
         public ObservableCollection<ObroLixViewModel> MyObjetItems { get; } = new();
         public ObservableCollection<ObroLixViewModel> FilteredMyObjetItems { get; } = new();
@@ -51,7 +52,7 @@ namespace RensaTix.ViewModel
 
         /// <summary>
         /// The page was opened with "CurrentShellShareData": an objet (Kind "ObroLix") is loaded into
-        /// the list if missing, selected and scrolled to.
+        /// the list if missing (and kept in on the tab's reloads), selected and scrolled to.
         /// </summary>
         public async void ApplyQueryAttributes(IDictionary<string, object> query)
         {
@@ -59,6 +60,7 @@ namespace RensaTix.ViewModel
                 return;
             if (data.Kind != "ObroLix" || data.Data is not ObroLixDataEntity entity)
                 return;
+            _queryEntity = entity;
             await LoadObroLixContent(entity);
             var found = MyObjetItems.FirstOrDefault(s => s.Guid == entity.RowKey);
             foreach (var item in MyObjetItems)

@@ -451,7 +451,7 @@ namespace RensaTix.ViewModel
 				case "OnAppearing":
 				{
 					await Task.Delay(100);
-					await LoadObroLixContent(null);
+					await LoadObroLixContent(_queryEntity);
 
 					try
 					{
