@@ -312,31 +312,45 @@ public class AppObjetTests
         Assert.Equal(["Pending", "Pending"], statuses);
     }
 
-    /// <summary>A friend request the user received: its objet is listed, and the ⋯ menu's 친구 허가 sets both friend rows accepted.</summary>
+    /// <summary>
+    /// Friend requests the user received: their objets are listed, and 친구 허가 in the friend menu a tap on the card (or
+    /// its ⋯) opens sets both friend rows accepted.
+    /// </summary>
     [Fact]
-    public async Task AReceivedFriendRequestsObjet_IsListed_AndAcceptedFromItsMoreMenu()
+    public async Task ReceivedFriendRequestsObjets_AreListed_AndAcceptedFromTheCardOrItsMoreMenu()
     {
         var user = await NewUser("objet owner");
-        var requester = await NewUser("requester");
-        var theirs = await NewObjet(requester.RowKey, "requester's objet", "RensaTix");
-        // The request as 친구 추가 stores it: a row each way, both pending.
-        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, requester.RowKey) { Ack = "Allow", Status = "Pending" }));
-        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(requester.RowKey, user.RowKey) { Ack = "Request", Status = "Pending" }));
+        var requesters = new[] { await NewUser("tapped"), await NewUser("more menu") };
+        var objets = new List<ObroLixDataEntity>();
+        foreach (var requester in requesters)
+        {
+            objets.Add(await NewObjet(requester.RowKey, "requester's objet", "RensaTix"));
+            // The request as 친구 추가 stores it: a row each way, both pending.
+            Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, requester.RowKey) { Ack = "Allow", Status = "Pending" }));
+            Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(requester.RowKey, user.RowKey) { Ack = "Request", Status = "Pending" }));
+        }
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            var (item, card) = await ObjetCard(page, vm, theirs.RowKey);
-            await Tap(card, item.MoreMneuCommandParam);
-            await Tap(page, "AllowFriend");
-            await Until(() => item.StatusText == "친구" ? "" : null);
+            for (var i = 0; i < 2; i++)
+            {
+                var (item, card) = await ObjetCard(page, vm, objets[i].RowKey);
+                await Tap(card, i == 0 ? item.CommandParam : item.MoreMneuCommandParam);
+                await Tap(page, "AllowFriend");
+                await Until(() => item.StatusText == "친구" ? "" : null);
+            }
         });
 
-        var statuses = await FriendStatuses(user.RowKey, requester.RowKey);
-        await Unfriend(user.RowKey, requester.RowKey);
-        await Store.DeleteTableDataAsync(theirs);
-        await Store.DeleteTableDataAsync(requester);
+        var statuses = new List<string>();
+        for (var i = 0; i < 2; i++)
+        {
+            statuses.AddRange(await FriendStatuses(user.RowKey, requesters[i].RowKey));
+            await Unfriend(user.RowKey, requesters[i].RowKey);
+            await Store.DeleteTableDataAsync(objets[i]);
+            await Store.DeleteTableDataAsync(requesters[i]);
+        }
         await Store.DeleteTableDataAsync(user);
 
-        Assert.Equal(["Accepted", "Accepted"], statuses);
+        Assert.Equal(["Accepted", "Accepted", "Accepted", "Accepted"], statuses);
     }
 
     /// <summary>
@@ -373,6 +387,38 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal("LinkedObjet", listed.Kind);
+    }
+
+    /// <summary>The QR an objet's code badge shows, read by the search popup's QR entry, finds the objet.</summary>
+    [Fact]
+    public async Task AnObjetsBadgeQR_ScannedInTheSearchPopup_FindsIt()
+    {
+        var user = await NewUser("objet owner");
+        var objet = await NewObjet(user.RowKey, "badge objet");
+        ObroLixViewModel found = null;
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            var (item, card) = await ObjetCard(page, vm, objet.RowKey);
+            await Tap(card, item.ObroLixCodeMneuCommandParam);
+            await Tap(page, "ShowObroLixCode");
+            var badge = await Popup<RensaTix.ObroLixSharingPopup>(shell);
+            var qr = await Until(() => badge.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Barcode.SfBarcodeGenerator>().Single().Value is string v && v.Contains(objet.ObroLixCode) ? v : null);
+            await Tap(badge, "ExitPage");
+            await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+
+            await Tap(page, "Search");
+            var popup = await Popup<ObroLixSearchManagerPopup>(shell);
+            await Tap(popup, "ScanObroLix");
+            var reader = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as QRCodeReader);
+            reader.QRCode = qr; // what its camera reads
+            await Tap(reader, "Save");
+            found = await Until(() => ((ObroLixSearchManagerViewModel)popup.BindingContext).ObroLixSearchResultItems.FirstOrDefault());
+        });
+
+        await Store.DeleteTableDataAsync(objet);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.Equal(objet.RowKey, found.Guid);
     }
 
     /// <summary>The QR reader closed without a code: the tab's command ends, so its buttons work again (the keypad opens).</summary>

@@ -63,7 +63,8 @@ namespace RensaTix.ViewModel
 
                         case "Select":
                             {
-                                // This case leaves IsSelected unchanged on every item.
+                                // A pending friend's item is selected here for the friend menu; an
+                                // opened item is selected by ApplyQueryAttributes.
                                 ObroLixViewModel selected = MyObjetItems.Where(s => s.Guid == data.Guid).FirstOrDefault();
                                 if (selected == null)
                                     break;
@@ -76,6 +77,10 @@ namespace RensaTix.ViewModel
                                     string status = selected.ObroLixFriendEntity?.Status;
                                     if (status != "Accepted")
                                     {
+                                        foreach (ObroLixViewModel item in MyObjetItems)
+                                        {
+                                            item.IsSelected = item.Guid == data.Guid;
+                                        }
                                         IsObroLixMenuVisible = true;
                                         IsObroLixUserItemMenuVisible = true;
                                         // Status is known not to be "Accepted" here, so
