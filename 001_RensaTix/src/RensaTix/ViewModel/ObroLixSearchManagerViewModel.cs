@@ -75,7 +75,10 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
                     await Shell.Current.Navigation.PushModalAsync(reader, false);
                     if (Uri.TryCreate(await reader.ResultTask, UriKind.Absolute, out var uri))
                     {
-                        SearchText = HttpUtility.ParseQueryString(uri.Query).Get("code");
+                        var query = HttpUtility.ParseQueryString(uri.Query);
+                        SearchText = query.Get("code");
+                        if (string.IsNullOrEmpty(SearchText))
+                            SearchText = query.Get("obrolixcode");
                         await DoSearchAsync();
                     }
                     break;
