@@ -897,9 +897,10 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
       case "ExitPage":
         {
           // Disposes this view model before leaving, so it should not be reused after "ExitPage".
+          // Goes back to the route the page was opened from (its share data's Option), or else one page back.
           Dispose();
           Trace.WriteLine("ExitPage...");
-          await Shell.Current.GoToAsync("..");
+          await Shell.Current.GoToAsync(string.IsNullOrEmpty(_shellsharedata?.Option) ? ".." : _shellsharedata.Option);
         }
         break;
       default:
