@@ -290,6 +290,98 @@ public class AppContentTests
     }
 
     /// <summary>
+    /// A comment's like (its row's like button) is stored as a reaction row on the comment and its count shows; deleting
+    /// a comment with a reply removes both rows.
+    /// </summary>
+    [Fact]
+    public async Task ForReading_ACommentsLikeIsStoredAndShows_AndDeletingTheCommentRemovesItsReply()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        ObroLixCommentDataEntity like = null;
+        string shown = null;
+        int left = -1;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            await Tap(page, "AddPDFMDXItem");
+            (await Block(page, "PDFDocument")).Data.SetString("Comment.HasComment", "True");
+            await Tap(page, "AddWebsiteMDXItem");
+            await Block(page, "Webpage");
+
+            page = await Open(shell, card, editing: false);
+            var block = await Block(page, "PDFDocument");
+            await TapBlock(page, block, "Comment");
+            var popup = await Popup<SelviMexCommentManagerPopup>(shell);
+            var vm = (SelviMexCommentViewModel)popup.BindingContext;
+            var editor = popup.GetVisualTreeDescendants().OfType<Editor>().First();
+            View Row(SelviMexCommentViewItemViewModel c) { var v = (View)SelviMexCommentManagerPopup.CommentItemTemplate.CreateContent(); v.BindingContext = c; return v; }
+            editor.Text = "a comment";
+            await Tap(popup, "WriteComment");
+            var comment = await Until(() => vm.Comments.FirstOrDefault());
+            await Tap(Row(comment), comment.CommentWriteParam);
+            editor.Text = "a reply";
+            await Tap(popup, "WriteComment");
+            await Until(() => vm.Comments.FirstOrDefault(c => c.Depth == 1));
+
+            await Tap(Row(comment), comment.ReactionCommandParam);
+            var liked = await Until(() => vm.Comments.FirstOrDefault(c => c.Guid == comment.Guid && c.LikeCount == "1"));
+            shown = Row(liked).GetVisualTreeDescendants().OfType<Syncfusion.Maui.Buttons.SfButton>().Single(b => b.CommandParameter == liked.ReactionCommandParam).Text;
+            like = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixCommentDataEntity>(e => e.ItemGuid == comment.Guid && e.Kind == "Reaction");
+
+            await Tap(Row(liked), liked.CommentDeleteParam);
+            await Until(() => vm.Comments.Count == 0 && !vm.IsLoading ? "" : null);
+            left = 0;
+            await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.ItemGuid == block.Guid && e.Kind == "Comment"))
+                left++;
+            await Tap(popup, "ExitPage");
+        });
+        if (like != null)
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(like);
+
+        Assert.Equal(("LikeIt", "SelviMex"), (like?.Data, like?.ObjetKind));
+        Assert.Equal("1", shown);
+        Assert.Equal(0, left);
+    }
+
+    /// <summary>A link block's story (B), picked in its editor's story selector and saved, opens from the reader's tap on the block.</summary>
+    [Fact]
+    public async Task ALinkBlocksStoryPickedInItsEditor_OpensFromTheReader()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        SelviMexDataEntity other = null;
+        string opened = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            other = new SelviMexDataEntity(NewGuid(), GlobalParameters.Instance.UserEntity.RowKey) { TitleText = "story B", BookKind = "Story", MDXKind = "Story", MicroDocumentGuid = NewGuid() };
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(other));
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddDocLinkMDXItem");
+            var link = await Block(page, "SelviMexLink");
+            await TapBlock(page, link, "MDXContentTapped");
+            await Until(() => link.IsItemSelected ? "" : null);
+            await Tap(page, "EditTitleContent");
+            var editor = await Popup<SELVIMEXLinkBlockEditorView>(shell);
+            await Tap(editor, "AddSelviMex");
+            var selector = await Popup<SelviMexItemSelector>(shell);
+            var pick = await Until(() => ((SelviMexSelectorViewModel)selector.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
+            pick.Command.Execute(pick.CommandParam);
+            await Tap(selector, "SelectionComplete");
+            await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentSelviMexCoverViewModel);
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => link.Data.Guid == other.RowKey && !link.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+
+            var reader = await Open(shell, card, editing: false);
+            await TapBlock(reader, await Block(reader, "SelviMexLink"), "MDXContentTapped");
+            opened = (await Until(() => shell.CurrentPage != reader ? ((shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel)?.CurrentSelviMexDataEntity : null)).RowKey;
+        });
+        if (other != null)
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(other);
+
+        Assert.Equal(other.RowKey, opened);
+    }
+
+    /// <summary>
     /// A story opened for reading: its bar switches it to editor mode and opens its edit room; a text written into the
     /// story from the room's bubble menu is added to the story; back on the story, the bar opens the same room again.
     /// </summary>

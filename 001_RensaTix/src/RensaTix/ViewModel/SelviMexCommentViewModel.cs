@@ -12,7 +12,8 @@ namespace RensaTix.ViewModel
     /// <summary>
     /// The comment popup of one story item: the item's comments (rows of the comment table with
     /// ObjetKind "SelviMex" and Kind "Comment", partitioned by the book), threaded by
-    /// ParentCommentGuid ("Root" for top level), and writing a new comment or a reply.
+    /// ParentCommentGuid ("Root" for top level), with their likes (Kind "Reaction" rows on the comment);
+    /// writing a new comment or a reply, liking one, deleting one with its replies.
     /// </summary>
     public partial class SelviMexCommentViewModel : ObservableObject
     {
@@ -75,12 +76,36 @@ namespace RensaTix.ViewModel
                         var found = Find(Comments, param.Guid);
                         if (found?.Entity != null && found.Entity.OwnerGuid == GlobalParameters.Instance.UserEntity?.RowKey)
                         {
-                            await ObroLixServiceManager.Instance.DeleteTableDataAsync(found.Entity);
+                            await Delete(found);
                             await LoadComments();
                         }
                     }
                     break;
+                case "CommentReaction":
+                    {
+                        // A like is a reaction row on the comment, as a block's "Interest" stores one on the block.
+                        var reaction = new ObroLixCommentDataEntity(Guid.NewGuid().ToString().ToUpper(), _ownerEntity.RowKey)
+                        {
+                            ObjetKind = "SelviMex",
+                            Kind = "Reaction",
+                            ItemGuid = param.Guid,
+                            OwnerGuid = GlobalParameters.Instance.UserEntity?.RowKey,
+                            Data = "LikeIt",
+                            ParentCommentGuid = "Root",
+                        };
+                        if (await ObroLixServiceManager.Instance.SaveTableDataAsync(reaction))
+                            await LoadComments();
+                    }
+                    break;
             }
+        }
+
+        /// <summary>Deletes the comment's row with its replies' rows.</summary>
+        static async Task Delete(SelviMexCommentViewItemViewModel comment)
+        {
+            foreach (var reply in comment.Comments)
+                await Delete(reply);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(comment.Entity);
         }
 
         static SelviMexCommentViewItemViewModel Find(IEnumerable<SelviMexCommentViewItemViewModel> list, string guid)
@@ -109,6 +134,10 @@ namespace RensaTix.ViewModel
                 var rows = new List<ObroLixCommentDataEntity>();
                 await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == partition && e.ItemGuid == itemGuid && e.ObjetKind == "SelviMex" && e.Kind == "Comment"))
                     rows.Add(row);
+                // The likes under the owner (reaction rows), each on the comment its ItemGuid names.
+                var likes = new List<string>();
+                await foreach (var row in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == partition && e.ObjetKind == "SelviMex" && e.Kind == "Reaction" && e.Data == "LikeIt"))
+                    likes.Add(row.ItemGuid);
                 // A load started later (after a write or delete) holds the newer rows: this one's are dropped.
                 if (load != _loads)
                     return;
@@ -125,6 +154,7 @@ namespace RensaTix.ViewModel
                         CommentText = row.Data,
                         Date = row.WriteTimestamp.ToLocalTime().ToString("yyyy-MM-dd HH:mm"),
                         CanDelete = row.OwnerGuid == userRowKey,
+                        LikeCount = likes.Count(g => g == row.RowKey).ToString(),
                         CommentCommand = CommentCommand,
                     };
                     byGuid[row.RowKey] = vm;

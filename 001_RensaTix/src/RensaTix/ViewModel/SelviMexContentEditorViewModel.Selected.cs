@@ -144,6 +144,8 @@ namespace RensaTix.ViewModel
                         break;
                     case MediaEditingKind.SelviMexLink:
                         SetBlock(data, "SelviMexLink");
+                        // The reader opens a link block's Guid as the linked story's RowKey.
+                        data.Guid = CurrentSelviMexCoverViewModel?.Entity?.RowKey ?? data.Guid;
                         data.SetString("Block.LinkDocContentGuid", CurrentSelviMexCoverViewModel?.Entity?.MicroDocumentGuid);
                         break;
                     case MediaEditingKind.FileContainer:
