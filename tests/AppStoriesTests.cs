@@ -271,7 +271,7 @@ public class AppStoriesTests
     }
 
     [Fact]
-    public async Task AFriendAddedAsCollaboratorFromTheCardMenu_IsStoredAsTheStorysEditor_AndOnSigningInSeesTheStoryOnTheirTabAndEditsIt()
+    public async Task AFriendAddedAsCollaboratorFromTheCardMenu_IsStoredAsTheStorysEditor_AndSigningInAfterTheOwnersSignOutSeesTheStoryOnTheirTabAndEditsIt()
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "a friend" };
@@ -282,37 +282,37 @@ public class AppStoriesTests
         SelviMexDataEntity shared = null;
         string sharedClass = null, opened = null;
         bool editing = false;
-        await WithStoryTab(user, async (host, shell, page, card, book) =>
-        {
-            // Private, as a new story is: only its owner and its members may edit it.
-            book.AccessLevel = "PrivateAuth";
-            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
-            shared = book;
-            OpenCardMenu(page, card);
-            await Tap(page, "EditSelviMexCollabUser");
-            var collaborators = await Popup<SelviMexCollabUsersManager>(shell);
-            await Tap(collaborators, "AddMyFriends");
-            var picker = await Popup<RensaTixObjetFriendsManager>(shell);
-            var item = await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
-            var touch = ItemView(picker, item).Behaviors.OfType<TouchBehavior>().Single();
-            touch.Command.Execute(touch.CommandParameter);
-            await Tap(picker, "Save");
-            await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
-            member = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == book.RowKey && e.RowKey == friend.RowKey);
-        });
-        var signedIn = GlobalParameters.Instance.UserEntity;
         try
         {
-            // The story stays stored for the friend (the tab's script removes it at its end).
-            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(shared));
-            // The friend signs in on their phone: the story shows on their tab, and its card menu's 편집하기 opens it for editing.
-            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-stories-" + Guid.NewGuid().ToString("N"))), async shell =>
+            await WithStoryTab(user, async (host, shell, page, card, book) =>
             {
+                // Private, as a new story is: only its owner and its members may edit it.
+                book.AccessLevel = "PrivateAuth";
+                Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+                shared = book;
+                OpenCardMenu(page, card);
+                await Tap(page, "EditSelviMexCollabUser");
+                var collaborators = await Popup<SelviMexCollabUsersManager>(shell);
+                await Tap(collaborators, "AddMyFriends");
+                var picker = await Popup<RensaTixObjetFriendsManager>(shell);
+                var item = await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+                var touch = ItemView(picker, item).Behaviors.OfType<TouchBehavior>().Single();
+                touch.Command.Execute(touch.CommandParameter);
+                await Tap(picker, "Save");
+                await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+                member = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == book.RowKey && e.RowKey == friend.RowKey);
+                await collaborators.CloseAsync();
+
+                // The owner signs out and the friend signs in on the same phone: the story shows on their tab as a shared
+                // card (not the owner's card kept from before), and its card menu's 편집하기 opens it for editing.
+                await shell.GoToAsync("//MyData");
+                await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
+                await host.Dialogs.Answer("예");
                 var tab = await OpenTabSignedIn<SelviMexManagerViewModel>(shell, friend, "//MainTab/SelviMex");
-                var card = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid == shared.RowKey));
-                sharedClass = card.SelviMexClass;
+                var peer = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey && c.SelviMexClass == "PeerSelviMex"));
+                sharedClass = peer.SelviMexClass;
                 var tabPage = (SelviMexManagerPage)shell.CurrentPage;
-                OpenCardMenu(tabPage, card);
+                OpenCardMenu(tabPage, peer);
                 await Tap(tabPage, "EditSelviMex");
                 var story = (SelviMexContentViewModel)(await Until(() => shell.CurrentPage as SelviMexContentManager)).BindingContext;
                 opened = (await Until(() => story.CurrentSelviMexDataEntity)).RowKey;
@@ -321,8 +321,6 @@ public class AppStoriesTests
         }
         finally
         {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            await ObroLixServiceManager.Instance.DeleteTableDataAsync(shared);
             if (member != null)
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(member);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendship);

@@ -209,6 +209,8 @@ namespace RensaTix.ViewModel
                             foreach (var item in found)
                             {
                                 item.Option = "Found";
+                                // The card may be another user's, kept from before a sign-out: its class is this user's.
+                                item.SelviMexClass = links.ContainsKey(entity.RowKey) ? "LinkedSelviMex" : peers.Contains(entity.RowKey) ? "PeerSelviMex" : "SelviMex";
                                 if (item.Entity?.Timestamp != entity.Timestamp)
                                 {
                                     item.Entity = entity;
