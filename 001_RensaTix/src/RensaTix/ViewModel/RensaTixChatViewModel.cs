@@ -83,7 +83,7 @@ namespace RensaTix.ViewModel
                     panel.CurrentObroLixViewModel = CurrentObroLixViewModel;
                     panel.PELTAVIAFuelGauge = PELTAVIAFuelGauge;
                     panel.IsSelviMexItemMenuVisible = IsSelviMexItemMenuVisible;
-                    panel.ObroLixItems = new(ObroLixItems.Where(s => s.IsSelected).Select(s => new ObroLixCoverViewModel(s.Entity) { CurrentObroLixItemDataEntity = s.CurrentObroLixEntity, IsSelected = true }));
+                    panel.ObroLixItems = new(ObroLixItems.Where(s => s.IsSelected).Select(s => new ObroLixCoverViewModel(s.Entity) { Entity = s.Entity, CurrentObroLixItemDataEntity = s.CurrentObroLixEntity, IsSelected = true }));
                     await panel.ExecuteCommand(param);
                     if (param is "RegisterSelviMex" or "UnRegisterSelviMex")
                     {
