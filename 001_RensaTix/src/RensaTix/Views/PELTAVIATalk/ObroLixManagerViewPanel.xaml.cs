@@ -160,6 +160,8 @@ public partial class ObroLixManagerViewPanel : ContentView
 				break;
 
 			case "ExitPage":
+				// The page showing the panel hides its panel list (RensaTixChatViewModel's "RensaTixItemCommand").
+				WeakReferenceMessenger.Default.Send(new MessageData { Command = "ExitPELTAVIAChatPanel" }, "RensaTixItemCommand");
 				break;
 		}
 	}
