@@ -128,6 +128,9 @@ namespace RensaTix.ViewModel
             return item;
         }
 
+        /// <summary>Held while an objet's room is looked up and, when missing, created.</summary>
+        private static readonly SemaphoreSlim _objetRoomLock = new(1, 1);
+
         private async Task LoadRensaTixConfig()
         {
             // Nothing is loaded unless a signed-in user entity is present.
@@ -236,6 +239,13 @@ namespace RensaTix.ViewModel
 
                             if (_axiobjchatentity == null)
                             {
+                                // One lookup (and creation) at a time, off the UI thread: the page and the objet's panel
+                                // load the same objet.
+                                await Task.Run(async () =>
+                                {
+                                await _objetRoomLock.WaitAsync();
+                                try
+                                {
                                 _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == _currentObroLixDataEntity.RowKey);
 
                                 if (_axiobjchatentity == null)
@@ -256,6 +266,12 @@ namespace RensaTix.ViewModel
                                     };
                                     await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
                                 }
+                                }
+                                finally
+                                {
+                                    _objetRoomLock.Release();
+                                }
+                                });
 
                                 if (_axiobjchatentity != null)
                                 {
