@@ -5,6 +5,7 @@ using RensaTix.Views.Common;
 using RensaTix.Views.ObroLix;
 using RensaTix.Views.PELTAVIARobot;
 using RensaTix.Views.PELTAVIATalk;
+using RensaTix.Views.SelviMex;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -75,7 +76,7 @@ public class AppRensaTixPageTests
     /// <summary>
     /// Objet A's chat holds an objet item of B. A opened from the objet tab ("열기") shows A's panel on the RensaTix page;
     /// a tap on B's item there goes to the objet tab, and B opened from it shows B's panel alone. B's panel opens its
-    /// followers, its social book and its chat (the room and the user's membership stored); the objet tab's "오브제 채팅"
+    /// followers, its social book and its chat (one room and the user's membership stored); the objet tab's "오브제 채팅"
     /// popup then lists B.
     /// </summary>
     [Fact]
@@ -136,12 +137,14 @@ public class AppRensaTixPageTests
             listed = (await Until(() => popup.ObroLixChatItems.Count > 0 ? popup.ObroLixChatItems : null)).Select(e => e.Guid).ToList();
         });
 
-        var room = await Store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == b.RowKey);
-        var membership = room == null ? null : await Store.GetObroLixChatUserDataEntityAsync(room.RowKey, user.RowKey, "PELTAVIAUser");
+        // One room for B, however many of the page's view models opened it.
+        var rooms = await Store.GetTableDataAsync<ObroLixChatDataEntity>(e => e.PartitionKey == b.RowKey).ToListAsync();
+        var membership = rooms.Count == 0 ? null : await Store.GetObroLixChatUserDataEntityAsync(rooms[0].RowKey, user.RowKey, "PELTAVIAUser");
         foreach (var row in rows)
             await Store.DeleteTableDataAsync((dynamic)row);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
 
+        Assert.Single(rooms);
         Assert.NotNull(membership);
         Assert.Contains(b.RowKey, listed);
     }
@@ -179,7 +182,7 @@ public class AppRensaTixPageTests
 
     /// <summary>
     /// The robot tab's chat button shows the user's assistant on the RensaTix page: its title in the header and its
-    /// objet's panel. A question's answer tapped and long-pressed shows the answer's menu entries.
+    /// objet's panel. A question's answer tapped and long-pressed shows the answer's menu entries; the panel's 닫기 closes it.
     /// </summary>
     [Fact]
     public async Task TheAssistantsPage_ShowsItsTitleAndPanel_AndAnAnswersMenuItsEntries()
@@ -193,7 +196,7 @@ public class AppRensaTixPageTests
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             var page = await RensaTixPage(shell);
             var own = GlobalParameters.Instance.ObroLixEntity;
-            await Panel(page, own.RowKey);
+            var panel = await Panel(page, own.RowKey);
             var header = (Layout)page.FindByName("menuContainer");
             title = await Until(() => header.GetVisualTreeDescendants().OfType<Label>().FirstOrDefault(l => l.Text == own.Title)?.Text);
 
@@ -205,6 +208,10 @@ public class AppRensaTixPageTests
             answer.ChatItemCommand.Execute(answer.LongPressMenuCommandParamData);
             entries = await Until(() => page.GetVisualTreeDescendants().OfType<Button>().Where(b => Shown(b) && b.Command == chat.RensaTixItemMenuCommand)
                 .Select(b => b.Text).ToList() is { Count: > 0 } shown ? shown : null);
+
+            // The panel's close button uncovers the chat.
+            await Tap(panel, "ExitPELTAVIAChatPanel");
+            await Until(() => Shown(panel) ? null : "");
         });
 
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
@@ -235,6 +242,45 @@ public class AppRensaTixPageTests
 
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(name, saved?.ObjetName);
+    }
+
+    /// <summary>
+    /// A story registered on the assistant's objet, in its panel on the RensaTix page: the card's menu opens the posting
+    /// info (applied) and then the story for editing.
+    /// </summary>
+    [Fact]
+    public async Task TheAssistantsPanelsStoryCard_OpensItsPostingInfoAndTheStoryForEditing()
+    {
+        var user = await NewUser();
+        SelviMexDataEntity story = null;
+        ObroLixItemDataEntity link = null;
+        string opened = null;
+        Signed("page-story", user, async shell =>
+        {
+            var own = GlobalParameters.Instance.ObroLixEntity;
+            story = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "card story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
+            link = new ObroLixItemDataEntity(NewGuid(), own.RowKey) { Kind = "SelviMex", SelviMexGuid = story.RowKey, PostingMethod = "Always", ActiveStatus = "Active" };
+            Assert.True(await Store.SaveSelviMexDataEntityAsync(story));
+            Assert.True(await Store.SaveTableDataAsync(link));
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            var panel = await Panel(await RensaTixPage(shell), own.RowKey);
+            var card = await Until(() => ((RensaTixChatViewModel)panel.BindingContext).ObroLixItems.FirstOrDefault(e => e.Guid == story.RowKey));
+
+            card.MenuCommand.Execute(card.MoreMneuCommandParam);
+            await Tap(panel, "EditSelviMexPostingInfo");
+            await Tap(await Popup<ObroLixItemPostingPopup>(shell), "Apply");
+            await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+            card.MenuCommand.Execute(card.MoreMneuCommandParam);
+            await Tap(panel, "EditSelviMex");
+            var editor = await Until(() => (shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel);
+            opened = (await Until(() => editor.CurrentSelviMexDataEntity)).RowKey;
+        });
+
+        await Store.DeleteTableDataAsync(link);
+        await Store.DeleteTableDataAsync(story);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal(story.RowKey, opened);
     }
 
     /// <summary>The assistant's objet panel on the RensaTix page: its like button stores the user's like, which the panel counts.</summary>
