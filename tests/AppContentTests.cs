@@ -210,6 +210,28 @@ public class AppContentTests
         Assert.NotNull(cover);
     }
 
+    /// <summary>In editor mode a tap on the story's title selects the title, not the story's end (both show the story's root).</summary>
+    [Fact]
+    public async Task InEditorMode_ATapOnTheTitleSelectsTheTitle_NotTheStorysEnd()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        string[] selected = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddTextMDXItem");
+            var text = await Block(page, "Text");
+            await TapBlock(page, text, "MDXContentTapped");
+            await Until(() => text.IsItemSelected ? "" : null);
+            await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "TitleSection"), "MDXContentTapped");
+            await Until(() => text.IsItemSelected ? null : "");
+            selected = vm.SelviMexContentItems.Where(i => i.IsItemSelected).Select(i => i.Name).ToArray();
+        });
+
+        Assert.Equal(new[] { "TitleSection" }, selected);
+    }
+
     [Fact]
     public async Task InEditorMode_AYoutubeBlockDeletedThroughThePagesBar_TakesItsCoverImageFromStorage()
     {

@@ -371,7 +371,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                     {
                         SelviMexContentItems.Add(new SelviMexContentViewItemViewModel(CurrentLocale, "EndofDoc", null, peltaviaDataItem, SelviMexItemCommand, IsEditorMode == true ? "Editor" : "View", ObroLixServiceManager.SelviMexDataContainer, null, CollectionViewWidth, CollectionViewHeight)
                         {
-                            GestureCommand = this.GestureCommand
+                            GestureCommand = this.GestureCommand,
+                            // The Guid its own tap sends ("EndOfDoc"), not the title's: a tap on the title selects the title.
+                            Guid = "EndOfDoc"
                         });
                     }
 
