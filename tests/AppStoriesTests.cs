@@ -368,4 +368,43 @@ public class AppStoriesTests
         Assert.Equal(title + " - 복사본", copy.TitleText);
         Assert.Equal(user.RowKey, stored.Single(e => e.RowKey == copy.Guid).PartitionKey);
     }
+
+    /// <summary>
+    /// A new user's first sign-in: the story tab, opened as the robot tab shows (the sign-in's setup still making the
+    /// user's default books), lists the home story, story book and memo book once the setup is done, without being left.
+    /// </summary>
+    [Fact]
+    public async Task ANewUsersStoryTab_OpenedAsTheSignInSetupRuns_ListsTheDefaultBooksWithoutBeingLeft()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "new user", ObroLixCode = "TAB-" + NewGuid() };
+        Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        string[] books = null;
+        try
+        {
+            Run(AppChattingTests.SignedIn("storytab", user), async shell =>
+            {
+                await AppChattingTests.Location(shell, "//MainTab/RensaTixRobotManager");
+                await shell.GoToAsync("//MainTab/SelviMex");
+                var tab = (SelviMexManagerViewModel)shell.CurrentPage.BindingContext;
+                books = await Until(() => tab.FilteredContentltems.Count >= 3 ? tab.FilteredContentltems.Select(c => c.Entity.BookMode).Order().ToArray() : null);
+                await AppChattingTests.Location(shell, "//MainTab/SelviMex");
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+            await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == user.RowKey))
+            {
+                await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
+                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
+            }
+            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        }
+
+        Assert.Equal(new[] { "MyHomePageBook", "MyMemoBook", "MyStoryBook" }, books);
+    }
 }

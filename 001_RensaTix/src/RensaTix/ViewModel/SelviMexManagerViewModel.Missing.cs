@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using RensaTix.Helpers;
 using VelleRio.CloudService.Azure.CloudServices;
@@ -52,6 +53,12 @@ namespace RensaTix.ViewModel
         public SelviMexManagerViewModel()
         {
             Instance = this;
+            // The sign-in's setup (the robot tab) ends with InitPlatform; a new user's default books are stored by then.
+            WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
+            {
+                if (m.Command == "InitPlatform")
+                    MainThread.BeginInvokeOnMainThread(async () => await LoadSelviMexList());
+            });
         }
 
         public void ApplyQueryAttributes(IDictionary<string, object> query)
