@@ -68,7 +68,6 @@ public class AppChatTests
             chat.ChatMessageText = "copy me";
             await AppHost.Tap(page, "SendMessage");
             var bubble = await AppHost.Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.ChatMessageText == "copy me"));
-            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
             bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
             await AppHost.Tap(page, "CopyToClipboard");
             await AppHost.Until(() => Clipboard.Default.HasText ? "" : null);

@@ -72,6 +72,9 @@ namespace RensaTix.ViewModel
 									case "TalkDataAddMemberEvent":
 										break;
 									default:
+										HasRensaTixSelectedItem = true;
+										CurrentRensaTixGenerativeMenuViewModel?.Dispose();
+										CurrentRensaTixGenerativeMenuViewModel = new RensaTixGenerativeMenuViewModel(selected, RensaTixItemMenuCommand);
 										IsRensaTixItemMenuVisible = true;
 										break;
 								}
