@@ -182,16 +182,23 @@ public class AppRensaTixPageTests
 
     /// <summary>
     /// The robot tab's chat button shows the user's assistant on the RensaTix page: its title in the header and its
-    /// objet's panel. A question's answer tapped and long-pressed shows the answer's menu entries; the panel's 닫기 closes it.
+    /// objet's panel. A question's answer long-pressed (no tap before) shows the answer's menu entries; the panel's 닫기
+    /// closes it. The menu's 쓰기 opens the writer for the user's own objet, listing its story.
     /// </summary>
     [Fact]
-    public async Task TheAssistantsPage_ShowsItsTitleAndPanel_AndAnAnswersMenuItsEntries()
+    public async Task TheAssistantsPage_ShowsItsTitleAndPanel_AndALongPressedAnswersMenuWritesToTheOwnObjet()
     {
         var user = await NewUser();
         string title = null;
         List<string> entries = null;
+        SelviMexDataEntity story = null;
+        ObroLixItemDataEntity link = null;
         Signed("page-assistant", user, async shell =>
         {
+            story = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "own story" };
+            link = new ObroLixItemDataEntity(NewGuid(), GlobalParameters.Instance.ObroLixEntity.RowKey) { Kind = "SelviMex", SelviMexGuid = story.RowKey, ActiveStatus = "Active" };
+            Assert.True(await Store.SaveSelviMexDataEntityAsync(story));
+            Assert.True(await Store.SaveTableDataAsync(link));
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             var page = await RensaTixPage(shell);
@@ -204,7 +211,6 @@ public class AppRensaTixPageTests
             chat.ChatMessageText = "how are you";
             await Tap(page, "SendMessage");
             var answer = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.Data?.GetString("DIR") == "OToU"));
-            answer.ChatItemCommand.Execute(answer.MenuCommandParamData);
             answer.ChatItemCommand.Execute(answer.LongPressMenuCommandParamData);
             entries = await Until(() => page.GetVisualTreeDescendants().OfType<Button>().Where(b => Shown(b) && b.Command == chat.RensaTixItemMenuCommand)
                 .Select(b => b.Text).ToList() is { Count: > 0 } shown ? shown : null);
@@ -212,8 +218,14 @@ public class AppRensaTixPageTests
             // The panel's close button uncovers the chat.
             await Tap(panel, "ExitPELTAVIAChatPanel");
             await Until(() => Shown(panel) ? null : "");
+
+            await Tap(page, "WriteToSelviMex");
+            var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
+            await Until(() => ((WriteToSelviMexManagerViewModel)writer.BindingContext).Contentltems.FirstOrDefault(e => e.Guid == story.RowKey));
         });
 
+        await Store.DeleteTableDataAsync(link);
+        await Store.DeleteTableDataAsync(story);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(user.UserName + "님의 RensaTix", title);
         Assert.Equal(["쓰기", "복사"], entries);

@@ -340,14 +340,10 @@ namespace RensaTix.ViewModel
           }
           else if (param == "WriteToSelviMex")
           {
-              // In the user's own chat mode, writing to a book does nothing. In a book chat the
-              // item goes by message. In an object chat a modal editor opens for the current
-              // object.
+              // In a book chat the item goes by message. In an object chat (the user's own
+              // included) a modal editor opens for the current object.
               switch (_currentRensaTixChatViewMode)
               {
-                  case RensaTixChatViewMode.MyRensaTixChatViewMode:
-                      break;
-
                   case RensaTixChatViewMode.SelviMexChatViewMode:
                       Trace.WriteLine("WriteToSelviMex " + param);
                       PELTAVIATalkViewItemViewModel selected = TalkDataItemViewList.Where(s => s.IsSelected).FirstOrDefault();
@@ -361,6 +357,7 @@ namespace RensaTix.ViewModel
                       }
                       break;
 
+                  case RensaTixChatViewMode.MyRensaTixChatViewMode:
                   case RensaTixChatViewMode.ObroLixChatViewMode:
                       try
                       {
