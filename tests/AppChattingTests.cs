@@ -303,10 +303,9 @@ public class AppChattingTests
             await WriteIntoTheStory(await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images")));
             await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.BlockKind") as string == "ImageList"));
 
-            // The bubble's tap and long press (its touch behaviour's commands), then the menu's "write" into the book.
+            // The bubble's long press (its touch behaviour's command), then the menu's "write" into the book.
             async Task WriteIntoTheStory(PELTAVIATalkViewItemViewModel bubble)
             {
-                bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
                 bubble.ChatItemCommand.Execute(bubble.LongPressMenuCommandParamData);
                 await Tap(page, "WriteToSelviMex");
                 var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
