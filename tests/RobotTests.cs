@@ -320,4 +320,50 @@ public class RobotTests
         var left = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
         Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
     }
+
+    /// <summary>
+    /// The robot manager of the user's robot: 추가 opens the friends picker, and a friend picked there and confirmed is
+    /// stored as the robot's user and listed; 삭제 on the selected row removes it.
+    /// </summary>
+    [Fact]
+    public async Task TheRobotManagersAddUser_StoresAndListsAPickedFriend_WhomDeleteRemoves()
+    {
+        var store = ObroLixServiceManager.Instance;
+        var user = NewUser();
+        var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "robot friend" };
+        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice") { ObjetKind = "PELTAVIARobot", AccessControl = "Private", AccessControlOwner = user.RowKey, Title = "robot" };
+        var friendship = new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, friend.RowKey) { Ack = "Request", Status = "Accepted" };
+        Assert.True(await store.SaveTableDataAsync(friend) && await store.SaveTableDataAsync(friendship) && await store.SaveObroLixDataEntityAsync(robot));
+        ObroLixUserDataEntity stored = null;
+        // A tap on the item's row, as the list's row template binds it.
+        static void TapRow(Element root, object item)
+        {
+            var view = (View)root.GetVisualTreeDescendants().OfType<ItemsView>().First().ItemTemplate.CreateContent();
+            view.BindingContext = item;
+            var touch = view.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
+            touch.Command.Execute(touch.CommandParameter);
+        }
+        RunSignedIn(user, async shell =>
+        {
+            var manager = new PELTAVIARobotManager(robot);
+            _ = shell.ShowPopupAsync<bool>(manager);
+            await Until(() => manager.IsOwner ? manager : null);
+            await Tap(manager, "AddUser");
+            var picker = await Popup<RensaTixObjetFriendsManager>(shell);
+            var item = await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+            TapRow(picker, item);
+            await Tap(picker, "Save");
+            var row = await Until(() => manager.ObroLixUserList.FirstOrDefault(u => u.Guid == friend.RowKey && u.UserName == "robot friend"));
+            stored = await store.GetTableDataItemAsync<ObroLixUserDataEntity>(e => e.PartitionKey == robot.RowKey && e.RowKey == friend.RowKey);
+            TapRow(manager, row);
+            await Until(() => row.IsSelected ? row : null);
+            await Tap(manager, "DeleteUser");
+            await Until(() => manager.ObroLixUserList.Contains(row) ? null : "");
+        });
+        await store.DeleteTableDataAsync(friendship);
+        await store.DeleteTableDataAsync(robot);
+        await store.DeleteTableDataAsync(friend);
+
+        Assert.Equal("PELTAVIAUser", stored?.UserKind);
+    }
 }

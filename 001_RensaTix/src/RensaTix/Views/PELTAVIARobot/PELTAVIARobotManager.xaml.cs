@@ -233,6 +233,16 @@ public partial class PELTAVIARobotManager : Popup<bool>
                         OnPropertyChanged(nameof(CurrentObroLixViewModel));
                     }
                     break;
+                case "AddUser":
+                    // As the objet editor adds friends to an objet's user rows: those picked and not yet listed.
+                    var picker = new ViewModel.RensaTixObjetFriendsManagerViewModel();
+                    var pickResult = await CommunityToolkit.Maui.Extensions.PopupExtensions.ShowPopupAsync<bool>(Application.Current.MainPage, new Views.Common.RensaTixObjetFriendsManager(picker));
+                    if (pickResult.WasDismissedByTappingOutsideOfPopup || pickResult.Result == false)
+                        break;
+                    foreach (var friend in picker.SelectedCollabPELTAVIAUserltemsList.Where(f => this.ObroLixUserList.All(x => x.Guid != f.Guid)))
+                        await ObroLixServiceManager.Instance.SaveObroLixUserDataEntityAsync(new ObroLixUserDataEntity(friend.Guid, _entity.RowKey) { UserKind = "PELTAVIAUser" });
+                    await this.LoadAXObjetUserList();
+                    break;
                 case "DeleteUser":
                     // Only the first selected user is removed. The Select branch keeps at most one
                     // selected.
