@@ -320,4 +320,37 @@ public class RobotTests
         var left = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
         Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
     }
+
+    /// <summary>The robot tab's code popup's 뱃지 인쇄 (PrintBadge) saves the badge's picture to the album, telling the user.</summary>
+    [Fact]
+    public async Task TheRobotTabsCodePopup_PrintBadge_SavesToTheAlbum()
+    {
+        var user = NewUser();
+        user.ObroLixCode = "ROBOT-" + user.RowKey;
+        Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        var host = AppChattingTests.SignedIn("robot-badge", user);
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        string saved = null, album = null;
+        try
+        {
+            Run(host, async shell =>
+            {
+                var tab = await Until(() => shell.CurrentPage as RensaTixRobotManager);
+                await Until(() => GlobalParameters.Instance.ObroLixEntity?.PartitionKey == user.RowKey ? "" : null);
+                await Tap(tab, "ShowObroLixCode");
+                var popup = await Popup<RensaTix.RensaTixRobotPopup>(shell);
+                await Tap(popup, "PrintBadge");
+                saved = (await host.Dialogs.Answer("OK")).Message;
+                album = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) is { Length: > 0 } pictures
+                    ? pictures : Path.Combine(FileSystem.AppDataDirectory, "Album"), Path.GetFileName(((RensaTixRobotViewModel)popup.BindingContext).PhotoFilePath));
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        }
+        Assert.StartsWith("앨범 폴더에 저장되었습니다", saved);
+        Assert.True(File.Exists(album));
+    }
 }

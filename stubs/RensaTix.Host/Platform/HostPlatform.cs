@@ -53,6 +53,7 @@ public sealed class HostPlatform : IPlatformApplication
         SetHook(typeof(MediaPicker), "SetDefault", new HostMediaPicker(Dialogs));
         HostFilePicker.InstallFiles();
         HostPermissions.Install();
+        HostViewCapture.Install();
         DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new HostFontNamedSize());
     }
 
