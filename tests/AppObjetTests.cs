@@ -500,4 +500,32 @@ public class AppObjetTests
 
         Assert.Equal(("친구", "친구"), (accepted, shown));
     }
+
+    /// <summary>차단 in a friend's objet menu, confirmed and its alert closed: the tab's reload no longer lists the friend's objet.</summary>
+    [Fact]
+    public async Task BlockingAFriendFromTheirObjetsMenu_TakesTheirObjetOffTheList()
+    {
+        var user = await NewUser("blocker");
+        var friend = await NewUser("blocked friend");
+        var theirs = await NewObjet(friend.RowKey, "blocked friend's objet", "RensaTix");
+        await MakeFriends(user.RowKey, friend.RowKey);
+        bool listed = true;
+        var host = NewHost();
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            var press = (await ObjetCard(page, vm, theirs.RowKey)).Card.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
+            press.LongPressCommand.Execute(press.LongPressCommandParameter);
+            await Tap(page, "ProfileClose");
+            await host.Dialogs.Answer("차단하기");
+            await host.Dialogs.Answer("확인");
+            listed = vm.FilteredMyObjetItems.Any(i => i.Guid == theirs.RowKey);
+        }, host);
+
+        await Unfriend(user.RowKey, friend.RowKey);
+        await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(friend);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.False(listed);
+    }
 }

@@ -91,7 +91,8 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// Loads the signed-in user's objets, every friend's objet (any status) and linked objets into the
+        /// Loads the signed-in user's objets, every friend's objet (any status but Blocked: a
+        /// blocked friend's is left out, as the social feed skips blocked rows) and linked objets into the
         /// list: rows already listed are refreshed when their entity changed, new ones added, ones no
         /// longer there removed; a given entity is kept in even if none of the lookups return it.
         /// A linked objet keeps its link row's key (TagData), which its removal deletes. Then the
@@ -114,6 +115,8 @@ namespace RensaTix.ViewModel
                 var friends = await ObroLixServiceManager.Instance.GetPELTAVIARensaTixObjetFriendDataEntityAsync(userentity.RowKey);
                 foreach (var friend in friends ?? [])
                 {
+                    if (friend.Status == "Blocked")
+                        continue;
                     var friendobjet = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.PartitionKey == friend.RowKey && e.Kind == "RensaTix");
                     if (friendobjet != null)
                         await AddOrUpdateObjet(friendobjet, "FriendsObjet", friend, found);
