@@ -280,7 +280,7 @@ public class AppStoriesTests
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendship));
         SelviMexUserDataEntity member = null;
         SelviMexDataEntity shared = null;
-        string sharedClass = null, opened = null;
+        string sharedClass = null, opened = null, inviteKind = null;
         bool editing = false;
         try
         {
@@ -317,6 +317,15 @@ public class AppStoriesTests
                 var story = (SelviMexContentViewModel)(await Until(() => shell.CurrentPage as SelviMexContentManager)).BindingContext;
                 opened = (await Until(() => story.CurrentSelviMexDataEntity)).RowKey;
                 editing = story.IsEditorMode;
+
+                // The invite 추가 sent is in the friend's messages tab as a received message, and a tap on it opens it.
+                await shell.GoToAsync("//PELTAVIAMessage");
+                var inbox = shell.CurrentPage;
+                await Tap(inbox, "OnAppearing");
+                var invite = await Until(() => ((PELTAVIAMessageManagerViewModel)inbox.BindingContext).PELTAVIAMessageList.FirstOrDefault(r => r.Entity.Sender == user.RowKey));
+                inviteKind = invite.MsgKind;
+                await Tap(ItemView(inbox, invite), invite.CommandParam);
+                await Until(() => shell.CurrentPage as RensaTix.Views.PELTAVIAMessage.PELTAVIAMessageViewer);
             });
         }
         finally
@@ -325,12 +334,15 @@ public class AppStoriesTests
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(member);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendship);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
+            await foreach (var message in ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == friend.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
         }
 
         Assert.Equal(("PELTAVIAPlatformUser", "Editor"), (member?.UserKind, member?.Role));
         Assert.Equal("PeerSelviMex", sharedClass);
         Assert.Equal(shared.RowKey, opened);
         Assert.True(editing);
+        Assert.Equal("받은메세지", inviteKind);
     }
 
     [Fact]

@@ -162,7 +162,7 @@ public class SelviMexCollabUsersManagerViewModel : ObservableObject
                                         //메시지보내기
                                         _ = Task.Run(async () =>
                                         {
-                                            await PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync("SelviMexCollaborationInvite", "New",
+                                            await PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync("UserMessage", "Received",
                                                 "PELTAVIAPlatformUser", collabusernentity.RowKey,
                                                 collabusernentity.UserName + "님을 엑시북 협업자로 추가하였습니다.",
                                                 "엑시북 '" + _bookentity.TitleText + "'에 협업자로 추가되었습니다. 엑시북 편집 권한이 부여되었습니다.", "Text",
