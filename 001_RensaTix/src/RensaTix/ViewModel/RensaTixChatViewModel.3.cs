@@ -261,7 +261,7 @@ namespace RensaTix.ViewModel
                                     _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), _currentObroLixDataEntity.RowKey)
                                     {
                                         ObjetKind = "ObroLix",
-                                        ObjetCreatorGuid = myssusernentity.RowKey,
+                                        ObjetCreatorGuid = _currentObroLixDataEntity.PartitionKey,
                                         GroupName = "ObroLix",
                                     };
                                     await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
