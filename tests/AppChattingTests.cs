@@ -232,38 +232,84 @@ public class AppChattingTests
         });
     }
 
-    /// <summary>
-    /// In the chat tab, the user long-presses the room's row and leaves it from the room menu, confirming; the room's
-    /// route then opens no page.
-    /// </summary>
-    static void LeaveRoom(HostPlatform host, Room room) => Run(host, async shell =>
+    /// <summary>In the tab (chat or robot), the user long-presses the room's row and leaves it from the room menu, confirming.</summary>
+    static async Task ExitRoom(HostPlatform host, Page tab, Room room)
     {
-        var tab = await ChatTab(shell, room);
-        await Until(() => shell.Items.FirstOrDefault(e => e.Route == "Chat." + room.Objet.RowKey));
-        var rows = tab.FindByName<CollectionView>("chattingItemList");
-        var row = (View)rows.ItemTemplate.CreateContent();
-        row.BindingContext = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.First(e => e.CommandParam == room.Chat.RowKey);
+        var list = (IList<ChattingItemViewModel>)((dynamic)tab.BindingContext).ChattingItemViewModelList;
+        var row = (View)tab.GetVisualTreeDescendants().OfType<CollectionView>().Single(c => c.ItemsSource == list).ItemTemplate.CreateContent();
+        row.BindingContext = await Until(() => list.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
         var press = row.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
         press.LongPressCommand.Execute(press.LongPressCommandParameter);
 
         await Tap(tab, "ExitChattingRoom");
         Assert.Equal("채팅방 나가기", (await host.Dialogs.Answer("예")).Title);
-        await Until(() => ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
+        await Until(() => list.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
+    }
+
+    /// <summary>Leaves the room from the chat tab; the room's route then opens no page.</summary>
+    static void LeaveRoom(HostPlatform host, Room room) => Run(host, async shell =>
+    {
+        var tab = await ChatTab(shell, room);
+        await Until(() => shell.Items.FirstOrDefault(e => e.Route == "Chat." + room.Objet.RowKey));
+        await ExitRoom(host, tab, room);
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
     });
 
+    /// <summary>The creator removes one room from the chat tab and another from the robot tab: each with its memberships.</summary>
     [Fact]
     public async Task AMemberLeavesARoom_AndItsCreatorRemovesIt()
     {
         await using var room = await NewRoom();
+        await using var robotRoom = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
         LeaveRoom(SignedIn("leave-member", room.Member), room);
         var left = await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
         Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
 
         LeaveRoom(SignedIn("leave-creator", room.Creator), room);
-        Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync());
-        Assert.Null(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == room.Chat.RowKey));
+        var host = SignedIn("remove-robot", robotRoom.Creator);
+        Run(host, async shell => await ExitRoom(host, await Until(() => shell.CurrentPage as RensaTixRobotManager), robotRoom));
+        foreach (var removed in new[] { room, robotRoom })
+        {
+            Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == removed.Chat.RowKey).ToListAsync());
+            Assert.Null(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == removed.Chat.RowKey));
+        }
+    }
+
+    /// <summary>
+    /// A visitor opens the chat of an objet that has no room yet and writes; the owner is in the room too. The visitor
+    /// leaving it from the chat tab removes only the visitor's membership.
+    /// </summary>
+    [Fact]
+    public async Task AVisitorWhoOpenedAnObjetsChatFirst_LeavesIt_AndTheOwnersRoomStays()
+    {
+        await using var room = await NewRoom();
+        var storage = ObroLixServiceManager.Instance;
+        var objet = new ObroLixDataEntity(NewGuid(), room.Creator.RowKey) { Kind = "TObjet", Title = "no room yet" };
+        Assert.True(await storage.SaveTableDataAsync(objet));
+        Run(SignedIn("visitor-first", room.Member), async shell =>
+        {
+            await ChatTab(shell, room);
+            await Tap(new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(objet)), "OpenChatContainer");
+            await Location(shell, "//Chat." + objet.RowKey);
+            var page = Shown(shell);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            await Until(() => chat.IsBusy || !RensaTixWebPubSubManager.Instance.IsGroupConnected(objet.RowKey) ? null : "");
+            await Task.Delay(2000);
+            chat.ChatMessageText = "visitor's text";
+            await Tap(page, "SendMessage");
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "visitor's text"));
+        });
+        var visited = room with { Objet = objet, Chat = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == objet.RowKey) };
+        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Creator.RowKey, visited.Chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatItemDataEntity(NewGuid(), visited.Chat.RowKey) { From = room.Creator.RowKey }));
+
+        LeaveRoom(SignedIn("visitor-leaves", room.Member), visited);
+
+        Assert.NotNull(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == visited.Chat.RowKey));
+        var members = await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == visited.Chat.RowKey).ToListAsync();
+        Assert.Equal(room.Creator.RowKey, Assert.Single(members).PartitionKey);
+        Assert.Contains(await storage.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == visited.Chat.RowKey).ToListAsync(), e => e.From == room.Creator.RowKey);
     }
 
     /// <summary>A text and then an image, each written from its bubble's menu into the open story, show there as blocks.</summary>

@@ -144,16 +144,17 @@ namespace RensaTix.ViewModel
                                 case "ObroLix":
                                     {
                                         // Deletion order is messages, then members, then the room
-                                        // entity last. The room's partition key is the room
-                                        // RowKey, so these queries find every row of this room. If
-                                        // the loop stops partway, the room entity still exists and
-                                        // the delete can be run again.
+                                        // entity last. Messages hold the room RowKey as their
+                                        // partition key, memberships as their row key, so these
+                                        // queries find every row of this room. If the loop stops
+                                        // partway, the room entity still exists and the delete can
+                                        // be run again.
                                         var users = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == matchItemDataEntity.RowKey).ToListAsync();
                                         // Rows are deleted one at a time and awaited in sequence.
                                         // A large room means one round trip per row.
                                         foreach (var user in users) await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
 
-                                        var users2 = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
+                                        var users2 = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
                                         foreach (var user in users2) await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
                                         var result = await ObroLixServiceManager.Instance.DeleteTableDataAsync(matchItemViewModel.CurrentObroLixChatDataEntity);
                                         // The message group is left and the local group dropped
@@ -176,7 +177,7 @@ namespace RensaTix.ViewModel
                                     {
                                         var users = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == matchItemDataEntity.RowKey).ToListAsync();
                                         foreach (var user in users) await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
-                                        var users2 = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
+                                        var users2 = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
                                         foreach (var user in users2) await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
                                         var result = await ObroLixServiceManager.Instance.DeleteTableDataAsync(matchItemViewModel.CurrentObroLixChatDataEntity);
                                         if (result)
@@ -197,7 +198,7 @@ namespace RensaTix.ViewModel
                                     {
                                         var users = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == matchItemDataEntity.RowKey).ToListAsync();
                                         foreach (var user in users) await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
-                                        var users2 = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
+                                        var users2 = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == matchItemViewModel.CurrentObroLixChatDataEntity.RowKey).ToListAsync();
                                         foreach (var user in users2) await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
                                         var result = await ObroLixServiceManager.Instance.DeleteTableDataAsync(matchItemViewModel.CurrentObroLixChatDataEntity);
                                         if (result)
