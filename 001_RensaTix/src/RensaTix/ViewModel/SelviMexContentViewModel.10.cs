@@ -183,11 +183,6 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     {
       await SelectSelviMexItem(found);
       UpdateNavigatorButtons();
-      MainThread.BeginInvokeOnMainThread(() =>
-      {
-        SelviMexContentItems.Clear();
-        SelviMexContentItems = null;
-      });
     }
   }
   private async Task GoHome()
