@@ -161,6 +161,8 @@ public class AppContentTests
         HostDialog asked = null;
         List<string> kinds = null;
         int images = -1;
+        string blob = null;
+        List<string> viewed = null;
         ImageCollectionEditorPopup cover = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
@@ -199,7 +201,12 @@ public class AppContentTests
             var reopened = await Open(shell, card, editing: false);
             await Block(reopened, "ImageList");
             kinds = ((SelviMexContentViewModel)reopened.BindingContext).SelviMexContentItems.Select(i => i.Kind).ToList();
-            images = (await Block(reopened, "ImageList")).Data.Items.Count;
+            var shown = await Block(reopened, "ImageList");
+            images = shown.Data.Items.Count;
+            blob = shown.Data.Items[0].Properties.Get("Block.Source") as string;
+            // Its tap in the reader shows its image in the media viewer.
+            await TapBlock(reopened, shown, "MDXContentTapped");
+            viewed = ((MediaViewerManagerViewModel)(await Until(() => shell.CurrentPage as MediaViewerManager)).BindingContext).ImageList.ToList();
         });
         File.Delete(image);
 
@@ -207,6 +214,7 @@ public class AppContentTests
         Assert.Contains("Text", kinds);
         Assert.DoesNotContain("PDFDocument", kinds);
         Assert.Equal(1, images);
+        Assert.Contains(blob, Assert.Single(viewed));
         Assert.NotNull(cover);
     }
 
@@ -265,12 +273,13 @@ public class AppContentTests
     }
 
     [Fact]
-    public async Task ForReading_APdfAndAWebBlockOpenOnTheirTap_AndACommentOnABlockIsStoredAndCounted()
+    public async Task ForReading_APdfAWebAndACollectionBlockOpenOnTheirTap_AndACommentOnABlockIsStoredAndCounted()
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         Page pdf = null, web = null;
         ObroLixCommentDataEntity stored = null;
-        string count = null;
+        string count = null, url = null;
+        string[] back = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
             var page = await Open(shell, card, editing: true);
@@ -278,7 +287,17 @@ public class AppContentTests
             // The PDF block takes comments (a new block's are off), stored with the story when the next block is added.
             (await Block(page, "PDFDocument")).Data.SetString("Comment.HasComment", "True");
             await Tap(page, "AddWebsiteMDXItem");
-            await Block(page, "Webpage");
+            // The web block's address, typed in its editor.
+            var webBlock = await Block(page, "Webpage");
+            await TapBlock(page, webBlock, "MDXContentTapped");
+            await Until(() => webBlock.IsItemSelected ? "" : null);
+            await Tap(page, "EditTitleContent");
+            (await Popup<SELVIMEXWebpageBlockEditorView>(shell)).GetVisualTreeDescendants().OfType<Entry>().First().Text = "https://example.com/page";
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => webBlock.Data.Properties.Get("Block.Source") != null && !webBlock.IsUpdating ? "" : null);
+            await Tap(page, "AddInnerDocMDXItem");
+            await Until(() => ((SelviMexContentViewModel)page.BindingContext).SelviMexContentItems.FirstOrDefault(i => i.Name == "CollectionSection"));
+            await Tap(page, "SaveOnDBSelectedMDXItem");
 
             page = await Open(shell, card, editing: false);
             await TapBlock(page, await Block(page, "PDFDocument"), "MDXContentTapped");
@@ -286,6 +305,7 @@ public class AppContentTests
             await shell.Navigation.PopModalAsync();
             await TapBlock(page, await Block(page, "Webpage"), "MDXContentTapped");
             web = await Until(() => shell.CurrentPage as WebViewViewerManager);
+            url = ((MediaViewerManagerViewModel)web.BindingContext).UrlText;
             await shell.Navigation.PopAsync();
 
             var block = await Block(page, "PDFDocument");
@@ -301,12 +321,22 @@ public class AppContentTests
             var counted = await Block(reopened, "PDFDocument");
             var view = ItemView(reopened.FindByName<CollectionView>("collectionView"), counted);
             count = await Until(() => view.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Buttons.SfButton>().FirstOrDefault(b => b.CommandParameter == counted.CommentCommandParamData && b.Text == "1")?.Text);
+
+            // The collection opened by its tap; 이전 shows the story's blocks again.
+            var rvm = (SelviMexContentViewModel)reopened.BindingContext;
+            await TapBlock(reopened, rvm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
+            await Until(() => rvm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+            await Tap(reopened, "GoBackward");
+            await Until(() => rvm.SelviMexContentItems?.Any(i => i.Kind == "PDFDocument") == true ? "" : null);
+            await Task.Delay(500);
+            back = rvm.SelviMexContentItems?.Select(i => i.Name).ToArray();
         });
         if (stored != null)
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(stored);
 
         Assert.NotNull(pdf);
-        Assert.NotNull(web);
+        Assert.Equal("https://example.com/page", url);
+        Assert.Contains("CollectionSection", back);
         Assert.Equal(("a comment", "SelviMex"), (stored?.Data, stored?.ObjetKind));
         Assert.Equal("1", count);
     }

@@ -111,13 +111,13 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                     ImageList.Clear();
                     var items = (data.Data as DataItem)?.Items ?? new List<DataItem>();
                     int position = 0;
-                    foreach (var item in items.Where(i => DataItemHelper.GetString(i, "SocialFeedData.Kind") == "Image"))
+                    foreach (var item in items.Where(i => DataItemHelper.GetString(i, "SocialFeedData.Kind") == "Image" || DataItemHelper.GetString(i, "Block.Source") != null))
                     {
                         if (item.Guid == selected?.Guid)
                         {
                             position = ImageList.Count;
                         }
-                        ImageList.Add(DataItemHelper.GetString(item, "SocialFeedData.Source"));
+                        ImageList.Add(DataItemHelper.GetString(item, "SocialFeedData.Source") ?? SelviMexViewerViewModel.SourceUri(item));
                     }
                     if (ImageList.Count == 0 && selected is not null)
                     {
@@ -138,9 +138,9 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                 break;
             case "OpenWebSite":
                 {
-                    _webUrl = selected is null ? null : DataItemHelper.GetString(selected, "SocialFeedData.Url");
+                    _webUrl = selected is null ? null : DataItemHelper.GetString(selected, "SocialFeedData.Url") ?? DataItemHelper.GetString(selected, "Block.Source");
                     UrlText = _webUrl ?? string.Empty;
-                    TitleText = (selected is null ? null : DataItemHelper.GetString(selected, "SocialFeedData.UrlTitle")) ?? string.Empty;
+                    TitleText = (selected is null ? null : DataItemHelper.GetString(selected, "SocialFeedData.UrlTitle") ?? DataItemHelper.GetString(selected, "Block.CaptionText")) ?? string.Empty;
                     if (!string.IsNullOrEmpty(_webUrl))
                     {
                         Send("LoadUrl", _webUrl);

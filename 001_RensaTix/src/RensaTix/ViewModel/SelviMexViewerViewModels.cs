@@ -61,9 +61,12 @@ namespace RensaTix.ViewModel
         /// <summary>The blob name of the block's media (its "Block.Source").</summary>
         protected string SourceBlob => _data == null ? null : DataItemHelper.GetString(_data, "Block.Source");
 
-        protected string SourceUri()
+        protected string SourceUri() => SourceUri(_data);
+
+        /// <summary>The address of an item's "Block.Source": itself when absolute, else a read address of the blob in the story container.</summary>
+        public static string SourceUri(DataItem data)
         {
-            var blob = SourceBlob;
+            var blob = data == null ? null : DataItemHelper.GetString(data, "Block.Source");
             if (string.IsNullOrEmpty(blob))
                 return null;
             if (Uri.TryCreate(blob, UriKind.Absolute, out var absolute) && !absolute.IsFile)
