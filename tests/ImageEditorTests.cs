@@ -171,4 +171,36 @@ public class ImageEditorTests
 
         File.Delete(source);
     }
+
+    // On a page of the app, the editor's save shows the "saved" popup, due to hide 3 s later; the page is closed at once.
+    // The popup, its page's handlers gone, ends hidden, and the app (its process) lives on.
+    [Fact]
+    public void SaveThenPageClosed_TheSavePopupEndsHidden()
+    {
+        string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
+        using (var bitmap = new SKBitmap(120, 80))
+        {
+            bitmap.Erase(SKColors.SteelBlue);
+            using var file = File.Create(source);
+            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+        }
+
+        AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-imageedit-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
+            var loaded = new TaskCompletionSource();
+            var saved = new TaskCompletionSource();
+            editor.ImageLoaded += (s, e) => loaded.TrySetResult();
+            editor.ImageSaved += (s, e) => saved.TrySetResult();
+            await shell.Navigation.PushModalAsync(new ContentPage { Content = editor });
+            await loaded.Task;
+            editor.Rotate();
+            editor.Save(ImageFileType.Png, FileSystem.CacheDirectory, "edited");
+            await saved.Task;
+            await shell.Navigation.PopModalAsync();
+            await Task.Delay(3500);
+            Assert.False(editor.GetVisualTreeDescendants().OfType<SavePopup>().Single().IsVisible);
+        });
+        File.Delete(source);
+    }
 }

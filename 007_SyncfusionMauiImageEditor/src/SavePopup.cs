@@ -235,6 +235,14 @@ namespace Syncfusion.Maui.ImageEditor
         /// </summary>
         private void HidePopup()
         {
+            // Once the popup's page is closed (its handlers disconnected, no window left), there is
+            // no animation manager to fade with, so the popup is hidden at once.
+            if (this.Window == null)
+            {
+                this.IsVisible = false;
+                return;
+            }
+
             // Fades from 1 to 0 over 250 ms. The popup is hidden only in the finished callback, so
             // it stays in the layout while fading.
             this.Animate("CancelPopup", UpdateOpacity, 1, 0, 16, 250, Microsoft.Maui.Easing.Linear, (value, isCompleted) =>
