@@ -277,8 +277,8 @@ public class AppChattingTests
     }
 
     /// <summary>
-    /// A visitor opens the chat of an objet that has no room yet and writes; the owner is in the room too. The visitor
-    /// leaving it from the chat tab removes only the visitor's membership.
+    /// A visitor opens the chat of an objet that has no room yet and writes; the owner's chat tab then lists the room
+    /// and the owner reads the text in it. The visitor leaving it from the chat tab removes only the visitor's membership.
     /// </summary>
     [Fact]
     public async Task AVisitorWhoOpenedAnObjetsChatFirst_LeavesIt_AndTheOwnersRoomStays()
@@ -301,7 +301,12 @@ public class AppChattingTests
             await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "visitor's text"));
         });
         var visited = room with { Objet = objet, Chat = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == objet.RowKey) };
-        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Creator.RowKey, visited.Chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        // The owner, at their own start, finds the room in the chat tab and reads the visitor's text in it.
+        Run(SignedIn("owner-reads", room.Creator), async shell =>
+        {
+            var chat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, visited)).BindingContext;
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "visitor's text"));
+        });
         Assert.True(await storage.SaveTableDataAsync(new ObroLixChatItemDataEntity(NewGuid(), visited.Chat.RowKey) { From = room.Creator.RowKey }));
 
         LeaveRoom(SignedIn("visitor-leaves", room.Member), visited);

@@ -265,6 +265,13 @@ namespace RensaTix.ViewModel
                                         GroupName = "ObroLix",
                                     };
                                     await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
+                                    // A visitor opened the room first: the objet's owner is a member too, so their rooms list it.
+                                    if (_currentObroLixDataEntity.PartitionKey != myssusernentity.RowKey)
+                                        await ObroLixServiceManager.Instance.SaveObroLixChatUserDataEntityAsync(new ObroLixChatUserDataEntity(_currentObroLixDataEntity.PartitionKey, _axiobjchatentity.RowKey)
+                                        {
+                                            UserKind = "PELTAVIAUser",
+                                            Status = "Online",
+                                        });
                                 }
                                 }
                                 finally
