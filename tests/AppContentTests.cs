@@ -433,6 +433,29 @@ public class AppContentTests
         Assert.Equal(other.RowKey, opened);
     }
 
+    /// <summary>A map block's 주소검색 with an address typed in its editor ends not busy, the editor at the geocoded place.</summary>
+    [Fact]
+    public async Task AMapBlocksAddressSearch_EndsNotBusy_AtTheGeocodedPlace()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        SelviMexContentEditorViewModel evm = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            await Tap(page, "AddMapDataMDXItem");
+            var map = await Block(page, "MapContainer");
+            await TapBlock(page, map, "MDXContentTapped");
+            await Until(() => map.IsItemSelected ? "" : null);
+            await Tap(page, "EditTitleContent");
+            var editor = await Popup<SELVIMEXMapBlockEditorView>(shell);
+            evm = (SelviMexContentEditorViewModel)editor.BindingContext;
+            editor.FindByName<Entry>("addressExtText").Text = "37.1, 127.2";
+            await Tap(editor, "SetAddress");
+            await Until(() => evm.IsLastLocationUpdated && !evm.IsBusy ? "" : null);
+        });
+        Assert.Equal((37.1, 127.2), (evm.LastLocation.Latitude, evm.LastLocation.Longitude));
+    }
+
     /// <summary>
     /// A story opened for reading: its bar switches it to editor mode and opens its edit room; a text written into the
     /// story from the room's bubble menu is added to the story; back on the story, the bar opens the same room again.

@@ -54,6 +54,7 @@ public sealed class HostPlatform : IPlatformApplication
         HostFilePicker.InstallFiles();
         HostPermissions.Install();
         HostViewCapture.Install();
+        HostWebView.Install();
         DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new HostFontNamedSize());
     }
 
