@@ -258,15 +258,7 @@ public class AppSignInTests
         finally
         {
             WeakReferenceMessenger.Default.UnregisterAll(recipient);
-            await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey))
-                await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
-            await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == user.RowKey))
-            {
-                await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
-                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
-                await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
-            }
-            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+            await DeleteWithBooksAndObjets(user);
             GlobalParameters.Instance.UserEntity = signedIn;
         }
 
@@ -337,5 +329,19 @@ public class AppSignInTests
             }
             GlobalParameters.Instance.UserEntity = signedIn;
         }
+    }
+
+    /// <summary>Deletes a user who signed in as new, with the books and objets (and their items) the sign-in made.</summary>
+    internal static async Task DeleteWithBooksAndObjets(PELTAVIAPlatformUserSignInItemEntity user)
+    {
+        await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey))
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+        await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == user.RowKey))
+        {
+            await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
+        }
+        await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
     }
 }

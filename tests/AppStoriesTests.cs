@@ -406,15 +406,7 @@ public class AppStoriesTests
         finally
         {
             GlobalParameters.Instance.UserEntity = signedIn;
-            await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == user.RowKey))
-                await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
-            await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == user.RowKey))
-            {
-                await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
-                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
-                await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
-            }
-            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+            await AppSignInTests.DeleteWithBooksAndObjets(user);
         }
 
         Assert.Equal(new[] { "MyHomePageBook", "MyMemoBook", "MyStoryBook" }, books);

@@ -20,6 +20,17 @@ public class ImageEditorTests
     // The editor's host stays alive after the test: the save popup hides itself on a timer later.
     static ContentView? host;
 
+    // A steel-blue PNG of the size in the temp folder.
+    static string NewPng(int width, int height)
+    {
+        string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
+        using var bitmap = new SKBitmap(width, height);
+        bitmap.Erase(SKColors.SteelBlue);
+        using var file = File.Create(source);
+        bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+        return source;
+    }
+
     static (int Width, int Height) SizeOf(Stream stream)
     {
         using var bitmap = SKBitmap.Decode(stream);
@@ -84,13 +95,7 @@ public class ImageEditorTests
     [Fact]
     public void ImageLoaded_ReachesAHandlerAttachedAfterTheSource_OnceALoad()
     {
-        string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
-        using (var bitmap = new SKBitmap(120, 80))
-        {
-            bitmap.Erase(SKColors.SteelBlue);
-            using var file = File.Create(source);
-            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
-        }
+        string source = NewPng(120, 80);
 
         var ui = new HostDispatcher();
         DispatcherProvider.SetCurrent(ui);
@@ -134,13 +139,7 @@ public class ImageEditorTests
     public void RotatedImage_CropsToTheAskedSize_WithAShapeOrAfterAnUndoneEffect()
     {
         DispatcherProvider.SetCurrent(new InlineDispatcher());
-        string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
-        using (var bitmap = new SKBitmap(240, 160))
-        {
-            bitmap.Erase(SKColors.SteelBlue);
-            using var file = File.Create(source);
-            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
-        }
+        string source = NewPng(240, 160);
 
         foreach (var undoneEffect in new[] { false, true })
         {
@@ -177,13 +176,7 @@ public class ImageEditorTests
     [Fact]
     public void SaveThenPageClosed_TheSavePopupEndsHidden()
     {
-        string source = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N") + ".png");
-        using (var bitmap = new SKBitmap(120, 80))
-        {
-            bitmap.Erase(SKColors.SteelBlue);
-            using var file = File.Create(source);
-            bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
-        }
+        string source = NewPng(120, 80);
 
         AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-imageedit-" + Guid.NewGuid().ToString("N"))), async shell =>
         {
