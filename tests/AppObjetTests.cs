@@ -338,9 +338,18 @@ public class AppObjetTests
                 await Tap(page, "AllowFriend");
                 await Until(() => item.StatusText == "친구" ? "" : null);
             }
+            for (var n = 0; n < 100 && await Store.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Sender == user.RowKey).CountAsync() < 4; n++)
+                await Task.Delay(100);
         });
 
         var statuses = new List<string>();
+        // Each acceptance's notice: the requester receives it once; the accepter keeps the sent copy.
+        var notices = new List<string>();
+        await foreach (var message in Store.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Sender == user.RowKey))
+        {
+            notices.Add($"{(message.Receiver == user.RowKey ? "accepter" : requesters.Any(r => r.RowKey == message.Receiver) ? "requester" : "other")} {message.Status}");
+            await Store.DeleteTableDataAsync(message);
+        }
         for (var i = 0; i < 2; i++)
         {
             statuses.AddRange(await FriendStatuses(user.RowKey, requesters[i].RowKey));
@@ -351,6 +360,7 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal(["Accepted", "Accepted", "Accepted", "Accepted"], statuses);
+        Assert.Equal(["accepter Sent", "accepter Sent", "requester Received", "requester Received"], notices.Order());
     }
 
     /// <summary>
