@@ -992,7 +992,7 @@ namespace RensaTix.ViewModel
 									if (userentity != null)
 									{
 										await PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync("UserMessage", "Sent", "PELTAVIAUser", userentity.RowKey, "오브제 친구허가 메세지", userentity.UserName + "님이 " + found.ObjetOwner + "님을 오브제 친구로 허가했습니다.", "Text", "ObroLix", found.Entity.RowKey, DateTimeOffset.UtcNow.DateTime.AddHours(1), null, null);
-										await PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync("UserMessage", "Received", "PELTAVIAUser", found.ObroLixFriendEntity.RowKey, "오브제 친구허가 메세지", found.ObjetOwner + "님을 오브제 친구로 허가했습니다.", "Text", "ObroLix", found.Entity.RowKey, DateTimeOffset.UtcNow.DateTime.AddHours(1), null, null);
+										await PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync("UserMessage", "Received", "PELTAVIAUser", targetUserGuid, "오브제 친구허가 메세지", found.ObjetOwner + "님을 오브제 친구로 허가했습니다.", "Text", "ObroLix", found.Entity.RowKey, DateTimeOffset.UtcNow.DateTime.AddHours(1), null, null);
 									}
 								}
 							}

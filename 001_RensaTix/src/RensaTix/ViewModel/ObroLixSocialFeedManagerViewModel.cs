@@ -626,12 +626,7 @@ namespace RensaTix.ViewModel
                             var founditem = SelviMexContentItems.FirstOrDefault(s => s.IsItemSelected == true);
                             if (founditem != null)
                             {
-                                ShareTextRequest request = new ShareTextRequest
-                                {
-                                    Uri = $"http://www.sharedfeed.example/feeditem?itemguid={founditem.CurrentSelviMexDataItemEntity?.RowKey}&locale={_resourceManager.CurrentCulture.Name}",
-                                    Title = "오브제 피드 공유하기"
-                                };
-                                await Share.RequestAsync(request);
+                                await ShareFeedItem(founditem, _resourceManager.CurrentCulture.Name);
                             }
                         }
                         break;
@@ -1012,6 +1007,14 @@ namespace RensaTix.ViewModel
                 });
             });
         }
+
+        /// <summary>A feed item's link through the share sheet: the post menu's share, and the social book band's.</summary>
+        internal static Task ShareFeedItem(SelviMexContentViewItemViewModel item, string locale) =>
+            Share.RequestAsync(new ShareTextRequest
+            {
+                Uri = $"http://www.sharedfeed.example/feeditem?itemguid={item.CurrentSelviMexDataItemEntity?.RowKey}&locale={locale}",
+                Title = "오브제 피드 공유하기"
+            });
 
         // A post's owner book; a public post has none, so its reactions and comments stand under its own row.
         static SelviMexDataEntity OwnerOf(SelviMexContentViewItemViewModel item) =>

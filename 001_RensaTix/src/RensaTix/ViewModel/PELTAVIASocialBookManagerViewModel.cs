@@ -10,7 +10,6 @@ using DravaRen.Helpers;
 using LocalizationResourceManager.Maui;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using VelleRio.CloudService.Azure.TableDataEntity;
@@ -905,11 +904,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                         case "HeaderText":
                                         case "MDXLinkDoc":
                                         case "SocialFeedData":
-                                            await Share.RequestAsync(new ShareTextRequest
-                                            {
-                                                Uri = $"http://www.sharedfeed.example/feeditem?itemguid={seletedItem.CurrentSelviMexDataItemEntity?.RowKey}&locale={IPlatformApplication.Current.Services.GetService<ILocalizationResourceManager>().CurrentCulture.Name}",
-                                                Title = "오브제 피드 공유하기"
-                                            });
+                                            await ObroLixSocialFeedManagerViewModel.ShareFeedItem(seletedItem, IPlatformApplication.Current.Services.GetService<ILocalizationResourceManager>().CurrentCulture.Name);
                                             break;
                                         default:
                                             break;

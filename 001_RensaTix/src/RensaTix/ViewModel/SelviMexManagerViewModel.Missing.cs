@@ -210,6 +210,8 @@ namespace RensaTix.ViewModel
                     }
                     foreach (var entity in entities.OrderByDescending(s => s.Timestamp))
                     {
+                        links.TryGetValue(entity.RowKey, out var collectionRow);
+                        var selviMexClass = collectionRow is not null ? "LinkedSelviMex" : peers.Contains(entity.RowKey) ? "PeerSelviMex" : "SelviMex";
                         var found = Contentltems.Where(s => s.Guid == entity.RowKey).ToList();
                         if (found.Any())
                         {
@@ -217,7 +219,7 @@ namespace RensaTix.ViewModel
                             {
                                 item.Option = "Found";
                                 // The card may be another user's, kept from before a sign-out: its class is this user's.
-                                item.SelviMexClass = links.ContainsKey(entity.RowKey) ? "LinkedSelviMex" : peers.Contains(entity.RowKey) ? "PeerSelviMex" : "SelviMex";
+                                item.SelviMexClass = selviMexClass;
                                 if (item.Entity?.Timestamp != entity.Timestamp)
                                 {
                                     item.Entity = entity;
@@ -233,12 +235,11 @@ namespace RensaTix.ViewModel
                             continue;
                         }
 
-                        links.TryGetValue(entity.RowKey, out var collectionRow);
                         var view = new SelviMexCoverViewModel(entity)
                         {
                             ViewWidth = GetSelviMexItemWidth(),
                             ViewHeight = GetSelviMexItemHeight(),
-                            SelviMexClass = collectionRow is not null ? "LinkedSelviMex" : peers.Contains(entity.RowKey) ? "PeerSelviMex" : "SelviMex",
+                            SelviMexClass = selviMexClass,
                             Guid = entity.RowKey,
                             Command = SelviMexItemCommand,
                             MenuCommand = SelviMexItemCommand,
