@@ -17,11 +17,16 @@ public class BarcodeTests
         Assert.Equal("QR_CODE:http://www.qrsample.example", DrawAndDecode(generator, 300, 300));
     }
 
+    // A refused value leaves the generator as it was; it takes and draws the next good value.
     [Fact]
-    public void Value_RejectsEmptyTextAndCharactersCode128CanNotEncode()
+    public void Value_RejectsEmptyTextAndCharactersCode128CanNotEncode_ThenTakesAGoodValue()
     {
-        Assert.Throws<ArgumentException>(() => new SfBarcodeGenerator().Value = "");
-        Assert.Throws<ArgumentException>(() => new SfBarcodeGenerator().Value = "Zürich");
+        var generator = new SfBarcodeGenerator { Value = "RensaTix-0042" };
+        Assert.Throws<ArgumentException>(() => generator.Value = "");
+        Assert.Throws<ArgumentException>(() => generator.Value = "Zürich");
+        Assert.Equal("RensaTix-0042", generator.Value);
+        generator.Value = "RensaTix-0043";
+        Assert.Equal("CODE_128:RensaTix-0043", DrawAndDecode(generator, 600, 100));
     }
 
     static string DrawAndDecode(SfBarcodeGenerator generator, int width, int height)

@@ -196,4 +196,27 @@ public class ImageEditorTests
         });
         File.Delete(source);
     }
+
+    // The app's photo edit page: an edit, 저장, and 뒤로 at once, before the save ends. The save still ends (its "saved"
+    // popup, its page gone, not shown): the page hears it, the file written.
+    [Fact]
+    public void SaveThenBackBeforeTheSaveEnds_TheFileIsSaved()
+    {
+        string source = NewPng(120, 80);
+
+        AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-imageedit-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            var page = new RensaTix.Views.Common.ImageEditPage(source);
+            var editor = page.FindByName<SfImageEditor>("imageEditor");
+            var loaded = new TaskCompletionSource();
+            editor.ImageLoaded += (s, e) => loaded.TrySetResult();
+            await shell.Navigation.PushModalAsync(page, false);
+            await loaded.Task;
+            editor.Rotate();
+            await AppHost.Tap(page, "SaveImage");
+            await AppHost.Tap(page, "GoBackward");
+            Assert.True(File.Exists(await AppHost.Until(() => page.FilePath != source ? page.FilePath : null)));
+        });
+        File.Delete(source);
+    }
 }

@@ -71,7 +71,7 @@ namespace Syncfusion.Maui.Barcode
         /// Identifies the <see cref="Value"/> bindable property.
         /// </summary>
         public static readonly BindableProperty ValueProperty =
-            BindableProperty.Create(nameof(Value), typeof(string), typeof(SfBarcodeGenerator), default(string), BindingMode.OneWay, null, OnValuePropertyChanged);
+            BindableProperty.Create(nameof(Value), typeof(string), typeof(SfBarcodeGenerator), default(string), BindingMode.OneWay, OnValuePropertyValidate, OnValuePropertyChanged);
 
         /// <summary>
         /// Identifies <see cref="Symbology"/> bindable property.
@@ -284,7 +284,7 @@ namespace Syncfusion.Maui.Barcode
                     generator.BarcodeView.Symbology = newSymbology;
 
                     // An empty Value is skipped here, while setting Value to empty throws in
-                    // OnValuePropertyChanged. Changing the symbology never throws for an unset
+                    // OnValuePropertyValidate. Changing the symbology never throws for an unset
                     // value.
                     if (!string.IsNullOrEmpty(generator.Value))
                     {
@@ -301,7 +301,7 @@ namespace Syncfusion.Maui.Barcode
             }
         }
 
-        private static void OnValuePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        private static bool OnValuePropertyValidate(BindableObject bindable, object newValue)
         {
             if (bindable is SfBarcodeGenerator generator)
             {
@@ -314,11 +314,19 @@ namespace Syncfusion.Maui.Barcode
                         throw new ArgumentException("Value can not be null or empty.");
                     }
 
-                    // Any exception from ValidateInput propagates out of the Value setter. The new
-                    // value has already been stored when the callback runs.
+                    // Any exception from ValidateInput propagates out of the Value setter before the
+                    // value is stored, so a refused value leaves the generator as it was.
                     generator.Symbology.ValidateInput(value);
                 }
+            }
 
+            return true;
+        }
+
+        private static void OnValuePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (bindable is SfBarcodeGenerator generator)
+            {
                 if (generator.AvailableSize != Size.Zero)
                 {
                     generator.BarcodeView.InvalidateDrawable();    

@@ -89,6 +89,13 @@ namespace Syncfusion.Maui.ImageEditor
         /// </summary>
         internal void ShowPopup()
         {
+            // Once the popup's page is closed (its handlers disconnected, no window left), there is
+            // nothing to show it on and no animation manager to fade with, so it stays hidden.
+            if (this.Window == null)
+            {
+                return;
+            }
+
             // Opacity is set to 0 before the popup is made visible, so it does not appear at full
             // opacity before the fade starts.
             this.Opacity = 0;
