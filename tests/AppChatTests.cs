@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
@@ -14,7 +15,8 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The chat view model: its item menu's "go to chat item" asks the view showing the chat (on the view model's own channel) to
 /// scroll to each selected message, and closing the send sheet resets the send menu; a bubble's menu 복사 puts its text on
-/// the clipboard.
+/// the clipboard; on a receiving phone an image's bubble shows the image before any tap and a day header's long press
+/// opens no sheet.
 /// </summary>
 public class AppChatTests
 {
@@ -72,6 +74,51 @@ public class AppChatTests
             await AppHost.Tap(page, "CopyToClipboard");
             await AppHost.Until(() => Clipboard.Default.HasText ? "" : null);
             Assert.Equal("copy me", await Clipboard.Default.GetTextAsync());
+        });
+    }
+
+    /// <summary>
+    /// One member sends an image; the other member's phone (its own app folder) enters the room: the image's bubble, once
+    /// loaded, shows the image before any tap, and a long press on the day header above it opens no item sheet.
+    /// </summary>
+    [Fact]
+    public async Task AReceivedImagesBubble_ShowsTheImageBeforeAnyTap_AndTheDayHeadersLongPressOpensNoSheet()
+    {
+        await using var room = await AppChattingTests.NewRoom();
+        var image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+        File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+        var sender = AppChattingTests.SignedIn("image-sender", room.Creator);
+        AppHost.Run(sender, async shell =>
+        {
+            var page = await AppChattingTests.EnterFromChatTab(shell, room);
+            await Task.Delay(2000);
+            await AppHost.Tap(page, "SendMoreMenu");
+            await AppHost.Tap(page, "SendImages");
+            await sender.Dialogs.Answer(image);
+            await AppHost.Until(() => ((RensaTixChatViewModel)page.BindingContext).TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images"));
+        });
+        AppHost.Run(AppChattingTests.SignedIn("image-reader", room.Member), async shell =>
+        {
+            var page = await AppChattingTests.EnterFromChatTab(shell, room);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            var list = page.FindByName<CollectionView>("obrolixChatPanel");
+            View Bubble(string kind)
+            {
+                var item = chat.TalkDataItemViewList.First(e => e.DataKind == kind);
+                var view = (View)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
+                view.BindingContext = item;
+                return view;
+            }
+            static IEnumerable<Microsoft.Maui.Controls.Behavior> Behaviors(View view) => view.GetVisualTreeDescendants().OfType<VisualElement>().SelectMany(e => e.Behaviors);
+            await AppHost.Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images"));
+
+            var bubble = Bubble("FileData");
+            Behaviors(bubble).OfType<EventToCommandBehavior>().Single(b => b.EventName == "Loaded").Command.Execute(null);
+            await AppHost.Until(() => bubble.GetVisualTreeDescendants().OfType<Image>().FirstOrDefault(e => e.Source is FileImageSource f && File.Exists(f.File)));
+
+            var press = Behaviors(Bubble("TimeStamp")).OfType<TouchBehavior>().Single();
+            press.LongPressCommand.Execute(press.LongPressCommandParameter);
+            Assert.False(chat.IsRensaTixItemMenuVisible);
         });
     }
 }

@@ -50,11 +50,12 @@ namespace RensaTix.Views.PELTAVIATalk
         #endregion
 
         /// <summary>
-        /// A day header ("TimeStamp") placed before the first message of a day.
+        /// A day header ("TimeStamp", named "TalkDataTimestamp" so a long press on it opens no item menu)
+        /// placed before the first message of a day.
         /// </summary>
         public PELTAVIATalkViewItemViewModel(string dataKind, DateTimeOffset timeStamp, ICommand chatItemCommand)
         {
-            Data = new DataItem();
+            Data = new DataItem() { Name = "TalkDataTimestamp" };
             Data.Properties.Set("DataKind", dataKind);
             Data.Properties.Set("TimeStamp", timeStamp.ToString("o"));
             ChatItemCommand = chatItemCommand;
@@ -180,10 +181,23 @@ namespace RensaTix.Views.PELTAVIATalk
         [RelayCommand]
         private async Task Loaded()
         {
-            if (CurrentImageSource is null && LocalFiles().FirstOrDefault(File.Exists) is string local
-                && DataExtKind is "Images")
+            if (CurrentImageSource is null && DataExtKind is "Images"
+                && (LocalFiles().FirstOrDefault(File.Exists) ?? await LocalCover()) is string local)
                 CurrentImageSource = ImageSource.FromFile(local);
-            await Task.CompletedTask;
+        }
+
+        /// <summary>The local copy of the first image's small copy ("CoverImageData"), fetched if missing, so a received image shows before any tap; null when there is none.</summary>
+        async Task<string?> LocalCover()
+        {
+            if (FileItems().Select(i => i.Properties.Get("CoverImageData") as string).FirstOrDefault(c => !string.IsNullOrEmpty(c)) is not string cover)
+                return null;
+            var local = LocalPath(cover);
+            if (!File.Exists(local))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(local)!);
+                await ObroLixServiceManager.Instance.DownloadFileFromContainerAsync(local, cover, ObroLixServiceManager.RensatixDataContainer, null);
+            }
+            return File.Exists(local) ? local : null;
         }
 
         IEnumerable<DataItem> FileItems() =>
