@@ -5,6 +5,7 @@ using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.Common;
 using RensaTix.Views.ObroLix;
+using RensaTix.Views.SelviMex;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -278,8 +279,8 @@ public class AppObjetTests
     }
 
     /// <summary>
-    /// A friend's objet card: its long press opens the objet menu; its ⋯ the friend menu, whose 친구 끊기 sets both friend
-    /// rows pending.
+    /// A friend's objet card: it shows its owner and 친구; its long press opens the objet menu; its ⋯ the friend menu, whose
+    /// 친구 끊기 sets both friend rows pending.
     /// </summary>
     [Fact]
     public async Task AFriendsObjetCardsMoreButton_OpensTheFriendMenu_WhoseUnfriendSetsBothRowsPending()
@@ -289,9 +290,11 @@ public class AppObjetTests
         var theirs = await NewObjet(friend.RowKey, "friend's objet", "RensaTix");
         await MakeFriends(user.RowKey, friend.RowKey);
         bool objetMenu = false;
+        (string, string) shown = default;
         WithObjetTab(user, async (shell, page, vm) =>
         {
             var (item, card) = await ObjetCard(page, vm, theirs.RowKey);
+            shown = (item.ObjetOwner, item.StatusText);
             var press = card.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
             press.LongPressCommand.Execute(press.LongPressCommandParameter);
             await Until(() => vm.IsObroLixMenuVisible ? "" : null);
@@ -308,13 +311,14 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(friend);
         await Store.DeleteTableDataAsync(user);
 
+        Assert.Equal(("friend", "친구"), shown);
         Assert.True(objetMenu);
         Assert.Equal(["Pending", "Pending"], statuses);
     }
 
     /// <summary>
     /// Friend requests the user received: their objets are listed, and 친구 허가 in the friend menu a tap on the card (or
-    /// its ⋯) opens sets both friend rows accepted.
+    /// its ⋯) opens sets both friend rows accepted; the notices it sends name the users.
     /// </summary>
     [Fact]
     public async Task ReceivedFriendRequestsObjets_AreListed_AndAcceptedFromTheCardOrItsMoreMenu()
@@ -343,11 +347,11 @@ public class AppObjetTests
         });
 
         var statuses = new List<string>();
-        // Each acceptance's notice: the requester receives it once; the accepter keeps the sent copy.
+        // Each acceptance's notice, naming the users: the requester receives it once; the accepter keeps the sent copy.
         var notices = new List<string>();
         await foreach (var message in Store.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Sender == user.RowKey))
         {
-            notices.Add($"{(message.Receiver == user.RowKey ? "accepter" : requesters.Any(r => r.RowKey == message.Receiver) ? "requester" : "other")} {message.Status}");
+            notices.Add($"{(message.Receiver == user.RowKey ? "accepter" : requesters.Any(r => r.RowKey == message.Receiver) ? "requester" : "other")} {message.Status}: {message.Content}");
             await Store.DeleteTableDataAsync(message);
         }
         for (var i = 0; i < 2; i++)
@@ -360,7 +364,106 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal(["Accepted", "Accepted", "Accepted", "Accepted"], statuses);
-        Assert.Equal(["accepter Sent", "accepter Sent", "requester Received", "requester Received"], notices.Order());
+        Assert.Equal(
+        [
+            "accepter Sent: objet owner님이 more menu님을 오브제 친구로 허가했습니다.", "accepter Sent: objet owner님이 tapped님을 오브제 친구로 허가했습니다.",
+            "requester Received: more menu님을 오브제 친구로 허가했습니다.", "requester Received: tapped님을 오브제 친구로 허가했습니다.",
+        ], notices.Order());
+    }
+
+    /// <summary>
+    /// A signs out and B signs in on the same phone: B's objet tab shows B's objet as B's and A's as a friend's, whose tap
+    /// offers 친구 허가 for A's pending request; B's messages tab holds none of A's messages, and the posting popup's story
+    /// picker lists none of A's stories, not even before its load.
+    /// </summary>
+    [Fact]
+    public async Task AfterASignOut_TheNextUsersObjetTabMessagesAndStoryPickerAreTheirOwn()
+    {
+        var users = new[] { await NewUser("user a"), await NewUser("user b") };
+        var (a, b) = (users[0], users[1]);
+        var objets = new[] { await NewObjet(a.RowKey, "a's objet", "RensaTix"), await NewObjet(b.RowKey, "b's objet", "RensaTix") };
+        // A's request to B, as 친구 추가 stores it.
+        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(b.RowKey, a.RowKey) { Ack = "Allow", Status = "Pending" }));
+        Assert.True(await Store.SaveTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(a.RowKey, b.RowKey) { Ack = "Request", Status = "Pending" }));
+        var messages = users.Select(u => new PELTAVIAMessageDataItemEntity(NewGuid(), "UserMessage")
+            { SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = u.RowKey, Status = "Received", Title = "to " + u.UserName, Content = "<p>hi</p>" }).ToArray();
+        var stories = users.Select(u => new SelviMexDataEntity(NewGuid(), u.RowKey) { TitleText = u.UserName + "'s story", BookKind = "Story", MDXKind = "Story" }).ToArray();
+        for (var i = 0; i < 2; i++)
+        {
+            Assert.True(await Store.SaveTableDataAsync(messages[i]));
+            Assert.True(await Store.SaveSelviMexDataEntityAsync(stories[i]));
+        }
+        var host = NewHost();
+        PELTAVIAMessageManagerViewModel inbox = null;
+        (string, string, string)[] cards = null;
+        bool otherMessage = true, otherStory = false;
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(host, async shell =>
+            {
+                foreach (var (user, other) in new[] { (a, 1), (b, 0) })
+                {
+                    var vm = await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                    var own = objets[1 - other].RowKey;
+                    var listed = await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == own && i.Kind == "MyObjet") is { } mine
+                        && vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objets[other].RowKey && i.Kind == "FriendsObjet") is { } friends ? new[] { mine, friends } : null);
+                    await shell.GoToAsync("//PELTAVIAMessage");
+                    inbox = (PELTAVIAMessageManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
+                    await Until(() => inbox.PELTAVIAMessageList.FirstOrDefault(m => m.Guid == messages[1 - other].RowKey));
+                    otherMessage = inbox.PELTAVIAMessageList.Any(m => m.Guid == messages[other].RowKey);
+                    // The story picker of the feed's posting popup: the other user's story is never listed.
+                    await shell.GoToAsync("//MainTab/ObroLixFeed");
+                    await Tap(AppChattingTests.Shown(shell), "PostPublicSocialFeed");
+                    var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
+                    await Tap(editor, "AddSocialSelviMexData");
+                    var selector = await Popup<SelviMexItemSelector>(shell);
+                    var picker = (SelviMexSelectorViewModel)selector.BindingContext;
+                    await Until(() =>
+                    {
+                        otherStory |= picker.FilteredContentltems.Any(c => c.Guid == stories[other].RowKey);
+                        return picker.FilteredContentltems.Any(c => c.Guid == stories[1 - other].RowKey) && !picker.IsBusy ? "" : null;
+                    });
+                    await Tap(selector, "ExitPage");
+                    await Tap(editor, "ExitPage");
+                    await AppFeedTests.Closed(shell);
+                    if (user == a)
+                    {
+                        await shell.GoToAsync("//MyData");
+                        await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
+                        await host.Dialogs.Answer("예");
+                        continue;
+                    }
+                    cards = listed.Select(i => (i.Guid, i.ObjetOwner, i.StatusText)).ToArray();
+                    await shell.GoToAsync("//MainTab/ObroLixCollection");
+                    var (item, card) = await ObjetCard(AppChattingTests.Shown(shell), vm, objets[0].RowKey);
+                    // Tapped, A's card opens the friend menu offering 친구 허가.
+                    await Tap(card, item.CommandParam);
+                    await Until(() => vm.IsObroLixUserItemMenuVisible && vm.CanMakeFriend ? "" : null);
+                }
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            if (inbox != null)
+                typeof(PELTAVIAMessageManagerViewModel).GetMethod("StopPeriodicWork", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(inbox, null);
+            for (var i = 0; i < 2; i++)
+            {
+                await Store.DeleteTableDataAsync(messages[i]);
+                await Store.DeleteTableDataAsync(stories[i]);
+                await Store.DeleteTableDataAsync(objets[i]);
+                await foreach (var row in Store.GetTableDataAsync<AXIOSMFeedItemDataEntity>(e => e.PartitionKey == users[i].RowKey))
+                    await Store.DeleteTableDataAsync(row);
+            }
+            await Unfriend(a.RowKey, b.RowKey);
+            await Store.DeleteTableDataAsync(a);
+            await Store.DeleteTableDataAsync(b);
+        }
+
+        Assert.Equal([(objets[1].RowKey, "user b", null), (objets[0].RowKey, "user a", "친구요청")], cards);
+        Assert.False(otherMessage);
+        Assert.False(otherStory);
     }
 
     /// <summary>

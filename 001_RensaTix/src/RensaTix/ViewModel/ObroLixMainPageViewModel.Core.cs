@@ -156,11 +156,16 @@ namespace RensaTix.ViewModel
             if (listed != null)
             {
                 listed.Option = "Found";
-                listed.TagData ??= link;
-                listed.ObroLixFriendEntity = friend ?? listed.ObroLixFriendEntity;
+                // The card may be another user's, kept from before a sign-out: its kind and friend row are this user's.
+                listed.Kind = kind;
+                listed.ObroLixBadgeIcon = entity.CertificationKey == "Certificated" ? "obrolixbadge.png" : kind == "FriendsObjet" ? "friendsobjet.png" : "licensed.png";
+                listed.TagData = link;
+                listed.ObroLixFriendEntity = friend;
+                listed.StatusText = FriendStatusText(friend);
                 if (listed.Entity?.Timestamp != entity.Timestamp)
                 {
                     listed.Entity = entity;
+                    listed.ObjetOwner = await OwnerName(entity);
                     listed.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
                         string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
                     listed.TitleText = entity.Title;
@@ -189,9 +194,19 @@ namespace RensaTix.ViewModel
                 Option = "Found",
                 AccessControlText = AppUtilityHelper.GetObroLixAccessControl(entity),
                 ObroLixFriendEntity = friend,
+                StatusText = FriendStatusText(friend),
+                ObjetOwner = await OwnerName(entity),
                 TagData = link,
             });
             Trace.WriteLine($"ObroLixMainPageViewModel: {kind} {entity.RowKey}");
         }
+
+        // A friend's card tells the friend row's status, as the objet selector's friend list does.
+        static string FriendStatusText(PELTAVIARensaTixObjetFriendDataEntity friend) =>
+            friend == null ? null : friend.Status switch { "Blocked" => "친구차단", "Accepted" => "친구", _ => "친구요청" };
+
+        // The objet's owner (the user its partition stands for), whom the card, its toasts and the friend notices name.
+        static async Task<string> OwnerName(ObroLixDataEntity entity) =>
+            (await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey, ["RowKey", "PartitionKey", "UserName"]))?.UserName;
     }
 }

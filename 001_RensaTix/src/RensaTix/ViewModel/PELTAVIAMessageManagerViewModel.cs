@@ -37,6 +37,8 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
 
     bool _IsLoaded = false;
 
+    string _loadedUser;
+
     CancellationTokenSource _periodicCts;
     Task _periodicTask;
 
@@ -114,12 +116,21 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
 
                             // OnAppearing fires on each return to the page; the flag makes the
                             // first load and the 30 second timer start only once per view model.
+                            // The page lives with the shell: after a sign-out, another user's
+                            // messages are loaded afresh.
+                            var user = GlobalParameters.Instance.UserEntity?.RowKey;
                             if (_IsLoaded)
                             {
+                                if (_loadedUser != user)
+                                {
+                                    _loadedUser = user;
+                                    await LoadPELTAVIAMessageList();
+                                }
                                 break;
                             }
 
                             _IsLoaded = true;
+                            _loadedUser = user;
 
                             await LoadPELTAVIAMessageList();
 

@@ -33,6 +33,8 @@ namespace RensaTix.ViewModel
         [ObservableProperty]
         private bool _isMultipleSelectMode;
 
+        string _loadedUser;
+
         readonly string _kind = "All";
         readonly string _message = "SelectDocument";
 
@@ -101,6 +103,15 @@ namespace RensaTix.ViewModel
                             foreach (var item in Contentltems)
                             {
                                 item.IsSelected = false;
+                            }
+                            // One picker serves the app: after a sign-out, the earlier user's
+                            // stories go before the delayed load lists this user's.
+                            var user = GlobalParameters.Instance.UserEntity?.RowKey;
+                            if (_loadedUser != user)
+                            {
+                                _loadedUser = user;
+                                Contentltems.Clear();
+                                FilteredContentltems.Clear();
                             }
                         }
                         // Wait briefly after appearing before loading starts.
