@@ -116,14 +116,15 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
 
                             // OnAppearing fires on each return to the page; the flag makes the
                             // first load and the 30 second timer start only once per view model.
-                            // The page lives with the shell: after a sign-out, another user's
-                            // messages are loaded afresh.
+                            // The page lives with the shell: after a sign-out, the earlier user's
+                            // messages go and the signed-in user's are loaded afresh.
                             var user = GlobalParameters.Instance.UserEntity?.RowKey;
                             if (_IsLoaded)
                             {
                                 if (_loadedUser != user)
                                 {
                                     _loadedUser = user;
+                                    PELTAVIAMessageList.Clear();
                                     await LoadPELTAVIAMessageList();
                                 }
                                 break;
