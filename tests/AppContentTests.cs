@@ -395,42 +395,71 @@ public class AppContentTests
         Assert.Equal(0, left);
     }
 
-    /// <summary>A link block's story (B), picked in its editor's story selector and saved, opens from the reader's tap on the block.</summary>
+    /// <summary>
+    /// Two link blocks, each given its story (B, C) in its editor's story selector and saved: the story holds two link rows,
+    /// each block opens its story from the reader, and the story's copy has two link blocks.
+    /// </summary>
     [Fact]
-    public async Task ALinkBlocksStoryPickedInItsEditor_OpensFromTheReader()
+    public async Task TwoLinkBlocksStoriesPickedInTheirEditors_StoreTwoLinkRows_OpenFromTheReader_AndCopyAsTwo()
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
-        SelviMexDataEntity other = null;
-        string opened = null;
+        var others = new List<SelviMexDataEntity>();
+        var opened = new List<string>();
+        int rows = -1, copied = -1;
+        SelviMexDataEntity story = null, copy = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
-            other = new SelviMexDataEntity(NewGuid(), GlobalParameters.Instance.UserEntity.RowKey) { TitleText = "story B", BookKind = "Story", MDXKind = "Story", MicroDocumentGuid = NewGuid() };
-            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(other));
             var page = await Open(shell, card, editing: true);
             var vm = (SelviMexContentViewModel)page.BindingContext;
-            await Tap(page, "AddDocLinkMDXItem");
-            var link = await Block(page, "SelviMexLink");
-            await TapBlock(page, link, "MDXContentTapped");
-            await Until(() => link.IsItemSelected ? "" : null);
-            await Tap(page, "EditTitleContent");
-            var editor = await Popup<SELVIMEXLinkBlockEditorView>(shell);
-            await Tap(editor, "AddSelviMex");
-            var selector = await Popup<SelviMexItemSelector>(shell);
-            var pick = await Until(() => ((SelviMexSelectorViewModel)selector.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
-            pick.Command.Execute(pick.CommandParam);
-            await Tap(selector, "SelectionComplete");
-            await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentSelviMexCoverViewModel);
-            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
-            await Until(() => link.Data.Guid == other.RowKey && !link.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+            story = vm.CurrentSelviMexDataEntity;
+            foreach (var title in new[] { "story B", "story C" })
+            {
+                var other = new SelviMexDataEntity(NewGuid(), GlobalParameters.Instance.UserEntity.RowKey) { TitleText = title, BookKind = "Story", MDXKind = "Story", MicroDocumentGuid = NewGuid() };
+                Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(other));
+                others.Add(other);
+                await Tap(page, "AddDocLinkMDXItem");
+                var link = await Until(() => vm.SelviMexContentItems.LastOrDefault(i => i.Kind == "SelviMexLink" && others.All(o => o.RowKey != i.Data.Guid)));
+                var editor = await EditBlock<SELVIMEXLinkBlockEditorView>(shell, page, link);
+                await Tap(editor, "AddSelviMex");
+                var selector = await Popup<SelviMexItemSelector>(shell);
+                var pick = await Until(() => ((SelviMexSelectorViewModel)selector.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
+                pick.Command.Execute(pick.CommandParam);
+                await Tap(selector, "SelectionComplete");
+                await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentSelviMexCoverViewModel);
+                await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+                await Until(() => link.Data.Guid == other.RowKey && !link.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+            }
+            rows = (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => e.PartitionKey == story.RowKey && e.Kind == "SelviMexLink").ToListAsync()).Count;
 
-            var reader = await Open(shell, card, editing: false);
-            await TapBlock(reader, await Block(reader, "SelviMexLink"), "MDXContentTapped");
-            opened = (await Until(() => shell.CurrentPage != reader ? ((shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel)?.CurrentSelviMexDataEntity : null)).RowKey;
+            for (int i = 0; i < 2; i++)
+            {
+                var reader = await Open(shell, card, editing: false);
+                await TapBlock(reader, ((SelviMexContentViewModel)reader.BindingContext).SelviMexContentItems.Where(b => b.Kind == "SelviMexLink").ElementAt(i), "MDXContentTapped");
+                opened.Add((await Until(() => shell.CurrentPage != reader ? ((shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel)?.CurrentSelviMexDataEntity : null)).RowKey);
+            }
+
+            // The story's copy, made from its card menu, opened.
+            await shell.GoToAsync("//MainTab/SelviMex");
+            var list = (SelviMexManagerPage)shell.CurrentPage;
+            var touch = ItemView(list.FindByName<CollectionView>("selviMexList"), card).Behaviors.OfType<TouchBehavior>().Single();
+            touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+            await Tap(list, "CopySelviMex");
+            var popup = await Popup<SelviMexCopyManagerPopup>(shell);
+            await Until(() => ((SelviMexCopyManagerViewModel)popup.BindingContext).SelectedCollabPELTAVIAUserltemsList.FirstOrDefault(u => u.Guid == story.PartitionKey));
+            await Tap(popup, "Save");
+            var copyCard = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.TitleText == card.TitleText + " - 복사본"));
+            copy = copyCard.Entity;
+            var copyPage = await Open(shell, copyCard, editing: false);
+            copied = ((SelviMexContentViewModel)copyPage.BindingContext).SelviMexContentItems.Count(b => b.Kind == "SelviMexLink");
         });
-        if (other != null)
+        foreach (var other in others)
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(other);
+        if (copy != null)
+            await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(copy);
 
-        Assert.Equal(other.RowKey, opened);
+        Assert.Equal(2, rows);
+        Assert.Equal(others.Select(o => o.RowKey), opened);
+        Assert.Equal(2, copied);
     }
 
     /// <summary>A map block's 주소검색 with an address typed in its editor ends not busy, the editor at the geocoded place.</summary>
@@ -455,6 +484,95 @@ public class AppContentTests
         });
         Assert.Equal((37.1, 127.2), (evm.LastLocation.Latitude, evm.LastLocation.Longitude));
     }
+
+    /// <summary>Selects the block by its tap and opens its editor from the page's bar; the editor's view of the type.</summary>
+    static async Task<T> EditBlock<T>(Shell shell, SelviMexContentManager page, SelviMexContentViewItemViewModel block) where T : Element
+    {
+        await TapBlock(page, block, "MDXContentTapped");
+        await Until(() => block.IsItemSelected ? "" : null);
+        await Tap(page, "EditTitleContent");
+        return await Popup<T>(shell);
+    }
+
+    /// <summary>
+    /// A text, an image and a PDF block filled in their editors show their text and image in the reader, not their
+    /// placeholder; the PDF block's page is drawn in the reader's PDF page with nothing thrown on the UI thread.
+    /// </summary>
+    [Fact]
+    public async Task BlocksFilledInTheirEditors_ShowTheirContentInTheReader_AndThePdfsPageIsDrawn()
+    {
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        using (var bitmap = new SKBitmap(8, 8))
+        {
+            bitmap.Erase(SKColors.Red);
+            File.WriteAllBytes(image, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
+        }
+        var pdf = Path.Combine(Path.GetTempPath(), NewGuid() + ".pdf");
+        var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
+        builder.AddPage(300, 400).AddText("a page", 12, new UglyToad.PdfPig.Core.PdfPoint(20, 300), builder.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica));
+        File.WriteAllBytes(pdf, builder.Build());
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        List<string> texts = null;
+        string shownImage = null, blob = null;
+        var thrown = new StringWriter();
+        var stderr = Console.Error;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddTextMDXItem");
+            var text = await Block(page, "Text");
+            (await EditBlock<SELVIMEXTextBlockEditorView>(shell, page, text)).GetVisualTreeDescendants().OfType<Editor>().First().Text = "filled text";
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => text.Data.GetString("Block.Text") == "filled text" && !text.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+            await Tap(page, "AddImageMDXItem");
+            var imageBlock = await Block(page, "ImageList");
+            var editor = await EditBlock<SELVIMEXImageBlockEditorView>(shell, page, imageBlock);
+            await Tap(editor, "AddImage");
+            await host.Dialogs.Answer(image);
+            await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentImageCollectionEditor.ImageItems.FirstOrDefault());
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => imageBlock.Data.Items.Count > 0 && !imageBlock.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+            await Tap(page, "AddPDFMDXItem");
+            var pdfBlock = await Block(page, "PDFDocument");
+            await Tap(await EditBlock<SELVIMEXPDFBlockEditorView>(shell, page, pdfBlock), "AddPdfFile");
+            await host.Dialogs.Answer(pdf);
+            await Until(() => ((SelviMexContentEditorViewModel)shell.Navigation.ModalStack.Last().GetVisualTreeDescendants().OfType<SELVIMEXPDFBlockEditorView>().Single().BindingContext).PdfDocumentStream);
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => pdfBlock.Data.GetString("Block.Source") != null && !pdfBlock.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+            await Tap(page, "SaveOnDBSelectedMDXItem");
+            await Until(() => vm.IsBusy ? null : "");
+
+            var reader = await Open(shell, card, editing: false);
+            var list = reader.FindByName<CollectionView>("collectionView");
+            var shown = new List<View>();
+            foreach (var kind in new[] { "Text", "ImageList" })
+                shown.Add(ItemView(list, await Block(reader, kind)));
+            var labels = shown.SelectMany(v => v.GetVisualTreeDescendants().OfType<Label>()).Where(l => Visible(l)).ToList();
+            texts = labels.Select(l => l.Text).ToList();
+            // The image block's first image, shown once loaded.
+            shownImage = await Until(() => shown[1].GetVisualTreeDescendants().OfType<Image>().Where(Visible).Select(i => i.Source).OfType<FileImageSource>().Select(s => Path.GetFileName(s.File)).FirstOrDefault());
+            blob = ((SelviMexContentViewItemViewModel)shown[1].BindingContext).Data.Items[0].GetString("Block.Source");
+
+            // The PDF block's tap opens the reader's PDF page, which draws the page.
+            Console.SetError(thrown);
+            await TapBlock(reader, await Block(reader, "PDFDocument"), "MDXContentTapped");
+            var pdfPage = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTix.Views.SelviMex.Viewer.PDFViewPage);
+            await Until(() => pdfPage.GetVisualTreeDescendants().OfType<Syncfusion.Maui.PdfViewer.PdfPageView>().FirstOrDefault(p => p.IsContentRendered));
+            Console.SetError(stderr);
+            await shell.Navigation.PopModalAsync();
+        });
+        Console.SetError(stderr);
+        File.Delete(image);
+        File.Delete(pdf);
+
+        Assert.Contains("filled text", texts);
+        Assert.DoesNotContain(texts, t => t?.StartsWith("여기를 클릭해서") == true);
+        Assert.Equal(blob, shownImage);
+        Assert.Equal("", thrown.ToString());
+    }
+
+    static bool Visible(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Visible(e.Parent);
 
     /// <summary>
     /// A story opened for reading: its bar switches it to editor mode and opens its edit room; a text written into the

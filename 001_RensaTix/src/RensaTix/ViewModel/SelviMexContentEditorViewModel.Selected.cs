@@ -2,6 +2,7 @@ using DravaRen.Data;
 using DravaRen.Helpers;
 using RensaTix.Views.SelviMex;
 using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
 
 namespace RensaTix.ViewModel
 {
@@ -144,8 +145,12 @@ namespace RensaTix.ViewModel
                         break;
                     case MediaEditingKind.SelviMexLink:
                         SetBlock(data, "SelviMexLink");
-                        // The reader opens a link block's Guid as the linked story's RowKey.
+                        // The reader opens a link block's Guid as the linked story's RowKey; rows are
+                        // saved by Guid, so the block's row under its earlier Guid goes.
+                        var earlier = data.Guid;
                         data.Guid = CurrentSelviMexCoverViewModel?.Entity?.RowKey ?? data.Guid;
+                        var row = earlier == data.Guid || CurrentSelviMexDataEntity == null ? null : await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.RowKey == earlier && e.PartitionKey == CurrentSelviMexDataEntity.RowKey);
+                        if (row != null) await ObroLixServiceManager.Instance.DeleteSelviMexDataItemEntityAsync(row);
                         data.SetString("Block.LinkDocContentGuid", CurrentSelviMexCoverViewModel?.Entity?.MicroDocumentGuid);
                         break;
                     case MediaEditingKind.FileContainer:
@@ -193,6 +198,8 @@ namespace RensaTix.ViewModel
                             break;
                         }
                 }
+                // Filled in the editor: the block shows its content, no longer its placeholder.
+                if (data.Name == "BlockSection") data.Properties.Remove("Document.Preview");
                 _updates.Clear();
                 return new ContentUpdateResult() { result = true, status = status, newdataitem = data };
             }

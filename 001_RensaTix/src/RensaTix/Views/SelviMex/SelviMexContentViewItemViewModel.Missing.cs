@@ -248,7 +248,9 @@ namespace RensaTix.Views.SelviMex
                     CaptionText = DataItemHelper.GetString(subitem, "Block.CaptionText"),
                     AbstractText = DataItemHelper.GetString(subitem, "Abstract.Text"),
                     RowIndex = count,
-                    ColumnIndex = 0
+                    ColumnIndex = 0,
+                    // The images share one cell: the first shows (its cell is hidden otherwise).
+                    MakeVisible = count == 0
                 });
                 count++;
             }
