@@ -397,7 +397,7 @@ public class AppContentTests
 
     /// <summary>
     /// Two link blocks, each given its story (B, C) in its editor's story selector and saved: the story holds two link rows,
-    /// each block opens its story from the reader, and the story's copy has two link blocks.
+    /// each block opens its story from the reader, the story's copy has two link blocks, and deleting one leaves its story's own blocks.
     /// </summary>
     [Fact]
     public async Task TwoLinkBlocksStoriesPickedInTheirEditors_StoreTwoLinkRows_OpenFromTheReader_AndCopyAsTwo()
@@ -405,7 +405,7 @@ public class AppContentTests
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         var others = new List<SelviMexDataEntity>();
         var opened = new List<string>();
-        int rows = -1, copied = -1;
+        int rows = -1, copied = -1, kept = -1;
         SelviMexDataEntity story = null, copy = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
@@ -416,6 +416,7 @@ public class AppContentTests
             {
                 var other = new SelviMexDataEntity(NewGuid(), GlobalParameters.Instance.UserEntity.RowKey) { TitleText = title, BookKind = "Story", MDXKind = "Story", MicroDocumentGuid = NewGuid() };
                 Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(other));
+                Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(new SelviMexDataItemEntity(NewGuid(), other.RowKey) { Section = "BlockSection", Kind = "Text" }));
                 others.Add(other);
                 await Tap(page, "AddDocLinkMDXItem");
                 var link = await Until(() => vm.SelviMexContentItems.LastOrDefault(i => i.Kind == "SelviMexLink" && others.All(o => o.RowKey != i.Data.Guid)));
@@ -451,6 +452,17 @@ public class AppContentTests
             copy = copyCard.Entity;
             var copyPage = await Open(shell, copyCard, editing: false);
             copied = ((SelviMexContentViewModel)copyPage.BindingContext).SelviMexContentItems.Count(b => b.Kind == "SelviMexLink");
+
+            // Deleting the link block to story B leaves story B's own block.
+            page = await Open(shell, card, editing: true);
+            vm = (SelviMexContentViewModel)page.BindingContext;
+            var toB = await Until(() => vm.SelviMexContentItems.FirstOrDefault(b => b.Data.Guid == others[0].RowKey));
+            await TapBlock(page, toB, "MDXContentTapped");
+            await Until(() => toB.IsItemSelected ? "" : null);
+            await Tap(page, "DeleteSelectedMDXItem");
+            await host.Dialogs.Answer("예");
+            await Until(() => vm.SelviMexContentItems.Contains(toB) ? null : "");
+            kept = (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => e.PartitionKey == others[0].RowKey).ToListAsync()).Count;
         });
         foreach (var other in others)
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(other);
@@ -460,6 +472,7 @@ public class AppContentTests
         Assert.Equal(2, rows);
         Assert.Equal(others.Select(o => o.RowKey), opened);
         Assert.Equal(2, copied);
+        Assert.Equal(1, kept);
     }
 
     /// <summary>A map block's 주소검색 with an address typed in its editor ends not busy, the editor at the geocoded place.</summary>

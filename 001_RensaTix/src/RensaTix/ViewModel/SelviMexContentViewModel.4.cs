@@ -275,7 +275,15 @@ namespace RensaTix.ViewModel
                     // The table row is deleted only after the media files are removed. A failed
                     // delete is only traced, and the item is still removed from the view and the
                     // list.
-                    if (!await ObroLixServiceManager.Instance.DeleteSelviMexDataItemEntityAsync(selected.Guid))
+                    // A link block's Guid is the linked story's RowKey: only its own row in this story goes,
+                    // not the items stored under that story's key.
+                    if (selected.Properties.Get("Block.BlockKind") is "SelviMexLink" or "MDXLinkDoc")
+                    {
+                        var book = _currentSelviMexDataEntity?.RowKey;
+                        var linkRow = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.RowKey == selected.Guid && e.PartitionKey == book);
+                        if (linkRow != null) await ObroLixServiceManager.Instance.DeleteSelviMexDataItemEntityAsync(linkRow);
+                    }
+                    else if (!await ObroLixServiceManager.Instance.DeleteSelviMexDataItemEntityAsync(selected.Guid))
                     {
                         Trace.WriteLine("RemoveSelecteMDXItem faile");
                     }
