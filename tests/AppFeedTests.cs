@@ -194,6 +194,7 @@ public class AppFeedTests
                 await Tap(editor, "AddSocialImageData");
                 await Tap(await Popup<ImageKindSelectorPopup>(shell), "SelectAlbumn");
                 Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
+                await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).PELTAVIASocialFeedDataItemVisibleItemList.SingleOrDefault());
                 await Tap(editor, "AddSocialWebpageData");
                 var entries = editor.GetVisualTreeDescendants().OfType<Entry>().ToList();
                 entries.Single(e => e.Placeholder == "URL").Text = "https://example.org/news";

@@ -1603,8 +1603,7 @@ namespace RensaTix.ViewModel
                                                             }
                                                         });
 
-                                                        // The visible list is not refreshed after an album
-                                                        // pick, unlike camera and ink images.
+                                                        this.UpdatePELTAVIASocialFeedDataItemVisibleItemList();
                                                         IsLoading = false;
                                                     }
                                                 }
