@@ -92,25 +92,34 @@ public class AppMyPageTests
 
     /// <summary>
     /// A new password the editor refuses: the editor shows its reason under the new password (the page read it
-    /// under a name the view model does not set) and the stored password stays.
+    /// under a name the view model does not set) and the stored password stays; one of only spaces too (it threw
+    /// on the UI thread).
     /// </summary>
-    [Fact]
-    public Task AWeakNewPassword_ShowsTheEditorsReasonAndKeepsThePassword() => WithSavedSignIn(async (folder, user) =>
+    [Theory, InlineData("ab1"), InlineData("      ")]
+    public Task AWeakNewPassword_ShowsTheEditorsReasonAndKeepsThePassword(string weak) => WithSavedSignIn(async (folder, user) =>
     {
         string reason = null, expected = null;
-        Run(new HostPlatform(folder), async shell =>
+        var (stderr, errors) = (Console.Error, new StringWriter());
+        Console.SetError(TextWriter.Synchronized(errors));
+        try
         {
-            await OpenMyPage(shell, user.RowKey);
-            await Tap(shell.CurrentPage, "EditUserInfo");
-            var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
-            var form = (UserInfoEditorPageViewModel)editor.BindingContext;
-            form.CurrentPwdText = "current1";
-            form.NewPwdText = form.RetryNewPwdText = "ab1";
-            await Tap(editor, "ChangePWD");
-            expected = form.PwdErrorMsg;
-            reason = ((Label)editor.FindByName("pwdErrorMsg")).Text;
-        });
+            Run(new HostPlatform(folder), async shell =>
+            {
+                await OpenMyPage(shell, user.RowKey);
+                await Tap(shell.CurrentPage, "EditUserInfo");
+                var editor = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as UserInfoEditorPage);
+                var form = (UserInfoEditorPageViewModel)editor.BindingContext;
+                form.CurrentPwdText = "current1";
+                form.NewPwdText = form.RetryNewPwdText = weak;
+                await Tap(editor, "ChangePWD");
+                await Task.Yield(); // after what the command's throw posted
+                expected = form.PwdErrorMsg;
+                reason = ((Label)editor.FindByName("pwdErrorMsg")).Text;
+            });
+        }
+        finally { Console.SetError(stderr); }
 
+        Assert.DoesNotContain("unhandled on the UI thread", errors.ToString());
         Assert.False(string.IsNullOrEmpty(expected));
         Assert.Equal(expected, reason);
         Assert.Equal(user.Password, (await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(user.RowKey))?.Password);

@@ -3,12 +3,15 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using CommunityToolkit.Maui.Behaviors;
 using DravaRen.Data;
 using DravaRen.Helpers;
 using Microsoft.Maui.Controls;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
+using RensaTix.Views.Common;
 using RensaTix.Views.PELTAVIATalk;
+using RensaTix.Views.SelviMex;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -108,6 +111,47 @@ public class AppSocialTests
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
             await foreach (var remark in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixCommentDataEntity>(e => e.PartitionKey == book.RowKey))
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(remark);
+        }
+    }
+
+    /// <summary>
+    /// The feed's posting popup, a picture picked from the album: a tap on its tile selects it and the tile's ✕ takes it
+    /// out of the post (both sent no parameter, the names the tile binds standing nowhere on its view model).
+    /// </summary>
+    [Fact]
+    public async Task ThePostingPopupsTile_IsSelectedByATap_AndRemovedByItsCross()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+        using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
+            File.WriteAllBytes(image, bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100).ToArray());
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-posttile-" + Guid.NewGuid().ToString("N")));
+        try
+        {
+            Run(host, async shell =>
+            {
+                await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
+                await Tap(AppChattingTests.Shown(shell), "PostPublicSocialFeed");
+                var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
+                var post = (SelviMexContentEditorViewModel)editor.BindingContext;
+                await Tap(editor, "AddSocialImageData");
+                await Tap(await Popup<ImageKindSelectorPopup>(shell), "SelectAlbumn");
+                await host.Dialogs.Answer(image);
+                var item = await Until(() => post.PELTAVIASocialFeedDataItemList.FirstOrDefault());
+                var tile = (View)editor.GetVisualTreeDescendants().OfType<CollectionView>().First().ItemTemplate.CreateContent();
+                tile.BindingContext = item;
+                var (tap, cross) = (tile.Behaviors.OfType<TouchBehavior>().Single(), tile.GetVisualTreeDescendants().OfType<Border>().SelectMany(b => b.Behaviors.OfType<TouchBehavior>()).Single());
+                tap.Command.Execute(tap.CommandParameter);
+                Assert.True(item.IsSelected);
+                cross.Command.Execute(cross.CommandParameter);
+                Assert.Empty(post.PELTAVIASocialFeedDataItemList);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            File.Delete(image);
         }
     }
 }

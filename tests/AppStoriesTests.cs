@@ -411,4 +411,42 @@ public class AppStoriesTests
 
         Assert.Equal(new[] { "MyHomePageBook", "MyMemoBook", "MyStoryBook" }, books);
     }
+
+    /// <summary>
+    /// A linked story reported from its card menu (신고 → 부적절한 컨텐츠 → 스토리 컨텐츠 삭제하기): the user's own link
+    /// goes, another user's link to the same story stays (it took the first link of any user).
+    /// </summary>
+    [Fact]
+    public async Task ReportingALinkedStory_RemovesTheUsersLinkOnly()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "reader" };
+        var other = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "their story", BookKind = "Story" };
+        var mine = new ObroLixMyCollectionDataEntity(NewGuid(), user.RowKey) { Kind = "SelviMex", ItemGuid = other.RowKey };
+        var theirs = new ObroLixMyCollectionDataEntity(NewGuid(), "00000000-" + NewGuid()) { Kind = "SelviMex", ItemGuid = other.RowKey };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(other));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(mine));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(theirs));
+        try
+        {
+            await WithStoryTab(user, async (host, shell, page, card, book) =>
+            {
+                var vm = (SelviMexManagerViewModel)page.BindingContext;
+                OpenCardMenu(page, await Until(() => vm.FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey)));
+                await Tap(page, "ReportSelviMex");
+                var popup = await Popup<SelviMexReportPopup>(shell);
+                await Tap(popup, "InappropriateContent");
+                await Tap(popup, "RemoveSelviMex");
+                await host.Dialogs.Answer("삭제하기");
+                await Until(() => vm.FilteredContentltems.Any(c => c.Guid == other.RowKey) ? null : "");
+            });
+
+            Assert.Null(await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixMyCollectionDataEntity>(e => e.PartitionKey == user.RowKey && e.RowKey == mine.RowKey));
+            Assert.NotNull(await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixMyCollectionDataEntity>(e => e.PartitionKey == theirs.PartitionKey && e.RowKey == theirs.RowKey));
+        }
+        finally
+        {
+            foreach (var row in new Azure.Data.Tables.ITableEntity[] { other, mine, theirs })
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
+        }
+    }
 }

@@ -15,6 +15,7 @@ namespace RensaTix.ViewModel
         public PELTAVIASocialFeedDataItemViewModel(DataItem data)
         {
             Data = data;
+            CommandParam = new CommandParamData() { CommandParam = "Select", Guid = data?.Guid };
         }
 
         public DataItem Data { get; set; }
@@ -55,9 +56,8 @@ namespace RensaTix.ViewModel
         public ICommand LoadedCommand { get; set; }
         public ICommand SwipeCommand { get; set; }
 
-        /// <summary>The parameter the item's views run Command with: this item's Guid.</summary>
-        public CommandParamData SelectCommandParam => new CommandParamData() { CommandParam = "Select", Guid = Data?.Guid };
-        public CommandParamData RemoveCommandParam => new CommandParamData() { CommandParam = "Remove", Guid = Data?.Guid };
+        /// <summary>The parameter the item's ✕ runs Command with (its tap sends CommandParam, "Select" unless set): this item's Guid.</summary>
+        public CommandParamData MenuCommandParam => new CommandParamData() { CommandParam = "Remove", Guid = Data?.Guid };
 
         /// <summary>Set once Dispose ran: the feed's video player then lets its media go.</summary>
         public bool IsDisposed { get; private set; }

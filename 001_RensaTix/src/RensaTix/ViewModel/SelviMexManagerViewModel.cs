@@ -117,7 +117,7 @@ namespace RensaTix.ViewModel
                                             {
                                                 // 컬렉션 항목 가져오기
                                                 var collectionItems = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixMyCollectionDataEntity>(
-                                                    e => e.ItemGuid == selected.Entity.RowKey).ToListAsync();
+                                                    e => e.PartitionKey == userentity.RowKey && e.ItemGuid == selected.Entity.RowKey).ToListAsync();
 
                                                 if (collectionItems is not null)
                                                 {
@@ -232,7 +232,7 @@ namespace RensaTix.ViewModel
                                                                 {
                                                                     // 컬렉션 항목 가져오기
                                                                     var collectionItems = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixMyCollectionDataEntity>(
-                                                                        e => e.ItemGuid == selected.Entity.RowKey).ToListAsync();
+                                                                        e => e.PartitionKey == userentity.RowKey && e.ItemGuid == selected.Entity.RowKey).ToListAsync();
 
                                                                     if (collectionItems is not null)
                                                                     {
@@ -260,7 +260,7 @@ namespace RensaTix.ViewModel
                                                     case "RemoveSelviMex":
                                                         {
                                                             var item = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixMyCollectionDataEntity>(
-                                                                e => e.ItemGuid == selected.Entity.RowKey);
+                                                                e => e.PartitionKey == GlobalParameters.Instance.UserEntity.RowKey && e.ItemGuid == selected.Entity.RowKey);
                                                             if (item is not null)
                                                             {
                                                                 await ObroLixServiceManager.Instance.DeleteObroLixMyCollectionDataEntityAsync(item);

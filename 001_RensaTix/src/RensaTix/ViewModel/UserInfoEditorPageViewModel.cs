@@ -324,7 +324,8 @@ public partial class UserInfoEditorPageViewModel : ObservableObject
 
         if (string.IsNullOrWhiteSpace(input))
         {
-            throw new Exception("Password should not be empty");
+            ErrorMessage = "암호는 적어도 영문자 하나를 포함해야 합니다.";
+            return false;
         }
 
         var hasNumber = new Regex(@"[0-9]+");
