@@ -16,4 +16,22 @@ public class MarkdownViewerTests
         Assert.Contains("<div class=\"mermaid\">A--&gt;B</div>", html);
         Assert.Equal("Objet\n\nA rare link.\n\nA-->B", viewer.GetText().ReplaceLineEndings("\n"));
     }
+
+    [Fact]
+    public void Source_TakesTheNextValueAfterAnUnreachableUrl_AndNullEmptiesTheView()
+    {
+        var viewer = new SfMarkdownViewer { Source = "# Tickets" };
+
+        // Nothing listens on this address: the fetch fails, the view empties and the next Source is taken.
+        viewer.Source = "http://127.0.0.1:1/notes.md";
+        Assert.DoesNotContain("Tickets", Html(viewer));
+        viewer.Source = "# Doors";
+        Assert.Equal("# Doors", viewer.Source);
+        Assert.Contains("<h1>Doors</h1>", Html(viewer));
+
+        viewer.Source = null;
+        Assert.DoesNotContain("Doors", Html(viewer));
+    }
+
+    private static string Html(SfMarkdownViewer viewer) => (viewer.Children.OfType<WebView>().Single().Source as HtmlWebViewSource)?.Html ?? "";
 }

@@ -58,4 +58,17 @@ public class NotificationJsonTests
         Assert.Throws<JsonException>(() =>
             JsonSerializer.Deserialize("{\"notificationId\":\"7\"}", NotificationJsonContext.Default.NotificationRequest));
     }
+
+    [Fact]
+    public void NamedFloatingPointValues_RoundTripInTheIosOptions()
+    {
+        var request = new NotificationRequest { iOS = { RelevanceScore = double.NaN, CriticalSoundVolume = float.NegativeInfinity } };
+
+        string json = JsonSerializer.Serialize(request, NotificationJsonContext.Default.NotificationRequest);
+        var back = JsonSerializer.Deserialize(json, NotificationJsonContext.Default.NotificationRequest);
+
+        Assert.Contains("\"relevanceScore\":\"NaN\"", json);
+        Assert.True(double.IsNaN(back.iOS.RelevanceScore));
+        Assert.Equal(float.NegativeInfinity, back.iOS.CriticalSoundVolume);
+    }
 }

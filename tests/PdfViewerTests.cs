@@ -259,6 +259,36 @@ public class PdfViewerTests
         });
     }
 
+    [Fact]
+    public void TappingInNoteOrFreeTextModeRaisesTheModalViewEvents_AndAMaxZoomFactorBoundToNullIsRefused()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf());
+            var events = new List<string>();
+            viewer.StickyNoteModalViewAppearing += (s, e) => events.Add("note+");
+            viewer.StickyNoteModalViewDisappearing += (s, e) => events.Add("note-");
+            viewer.FreeTextModalViewAppearing += (s, e) => events.Add("text+");
+            var scroll = viewer.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Core.Internals.SfInteractiveScrollView>().First();
+            void Tap(double x, double y) => scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(x, y), 1));
+
+            // The new note's text dialog opens, and closes with the mode.
+            viewer.AnnotationMode = AnnotationMode.StickyNote;
+            Tap(120, 150);
+            Assert.Contains(viewer.GetVisualTreeDescendants(), v => v is StickyNoteDialog);
+            viewer.AnnotationMode = AnnotationMode.None;
+            await Task.Delay(100);
+            viewer.AnnotationMode = AnnotationMode.FreeText;
+            Tap(150, 300);
+            Assert.Equal(new[] { "note+", "note-", "text+" }, events);
+
+            viewer.BindingContext = new { Max = (double?)null };
+            viewer.SetBinding(CalvaRo.MaxZoomFactorProperty, "Max");
+            viewer.MaxZoomFactor = 6;
+            Assert.Equal(6, viewer.MaxZoomFactor);
+        });
+    }
+
     /// <summary>Puts a viewer on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
     private static async Task<CalvaRo> Show(byte[] pdf)
     {

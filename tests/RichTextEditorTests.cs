@@ -40,4 +40,19 @@ public class RichTextEditorTests
         Assert.False(HyperlinkManager.ValidateUrl("   "));
         Assert.False(HyperlinkManager.ValidateUrl("http://"));
     }
+
+    [Fact]
+    public void FontFamilies_TakesAnyListOfFonts()
+    {
+        // The editor is made on a UI thread, as on the phone (its toolbar's bindings need a dispatcher).
+        Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(new RensaTix.Host.Platform.HostDispatcher());
+        var editor = new SfRichTextEditor();
+        var bound = new System.Collections.ObjectModel.ObservableCollection<RichTextEditorFontStyle> { new("Georgia", "") };
+        editor.FontFamilies = bound;
+        Assert.Same(bound, editor.FontFamilies);
+
+        var list = new List<RichTextEditorFontStyle> { new("Verdana", ""), new("Tahoma", "") };
+        editor.FontFamilies = list;
+        Assert.Same(list, editor.FontFamilies);
+    }
 }

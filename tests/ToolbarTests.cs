@@ -153,4 +153,19 @@ public class ToolbarTests
         Assert.False(tapped);
         Assert.Null(toolbar.SelectedItem);
     }
+
+    [Fact]
+    public void MoreItemsChangedAndMoreButtonTapped_GiveTheHandlerTheItemsBehindTheMoreButton()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B", "C", "D");
+        List<string>? changed = null, tapped = null;
+        toolbar.MoreItemsChanged += (s, e) => changed = e.ToolbarItems!.OfType<SfToolbarItem>().Select(i => i.Name).ToList();
+        toolbar.MoreButtonTapped += (s, e) => tapped = e.ToolbarItems!.OfType<SfToolbarItem>().Select(i => i.Name).ToList();
+
+        Layout(toolbar, 240, 56);
+        ((ITapGestureListener)toolbar.ToolbarLayout!).OnTap(new TapEventArgs(Point.Zero, 1));
+
+        Assert.Equal(new[] { "D" }, changed);
+        Assert.Equal(new[] { "D" }, tapped);
+    }
 }

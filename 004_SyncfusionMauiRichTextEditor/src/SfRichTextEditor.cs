@@ -2872,7 +2872,7 @@ namespace Syncfusion.Maui.RichTextEditor
         {
             if (bindable is SfRichTextEditor editor)
             {
-                List<RichTextEditorFontStyle> fontList = (List<RichTextEditorFontStyle>)newValue;
+                IList<RichTextEditorFontStyle> fontList = (IList<RichTextEditorFontStyle>)newValue;
 
                 editor._toolbar?.UpdateFontFamilySource(fontList);
 

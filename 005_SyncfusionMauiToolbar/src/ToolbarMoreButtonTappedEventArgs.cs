@@ -13,8 +13,8 @@ namespace Syncfusion.Maui.Toolbar
         /// </summary>
         List<BaseToolbarItem>? toolbarItems;
         /// <summary>
-        /// Sets the value for Toolbar items collection.
+        /// Gets the items behind the more button.
         /// </summary>
-        internal List<BaseToolbarItem>? ToolbarItems { set => toolbarItems = value; }
+        public List<BaseToolbarItem>? ToolbarItems { get => toolbarItems; internal set => toolbarItems = value; }
     }
 }

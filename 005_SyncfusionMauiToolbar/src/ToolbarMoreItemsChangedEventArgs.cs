@@ -14,8 +14,8 @@ namespace Syncfusion.Maui.Toolbar
         List<BaseToolbarItem>? toolbarItems;
 
         /// <summary>
-        /// Sets Tool bar items.
+        /// Gets the items behind the more button.
         /// </summary>
-        internal List<BaseToolbarItem>? ToolbarItems { set => toolbarItems = value; }
+        public List<BaseToolbarItem>? ToolbarItems { get => toolbarItems; internal set => toolbarItems = value; }
     }
 }

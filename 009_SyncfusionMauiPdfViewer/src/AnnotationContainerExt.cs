@@ -2852,6 +2852,10 @@ namespace Syncfusion.Maui.PdfViewer
                             parent.Content = readonlyEditor;
                             if (freeTextAnnotationView.Annotation is FreeTextAnnotation freeTextAnnotation)
                             {
+                                if (freeTextAnnotation.IsNewlyAdded)
+                                {
+                                    (this.Parent as PdfPageView)?.OnFreeTextEditorClosed();
+                                }
                                 // IsNewlyAdded is cleared here, which stops ResetScaling and
                                 // UpdateAnnotationBounds from treating the annotation as new
                                 // afterwards.

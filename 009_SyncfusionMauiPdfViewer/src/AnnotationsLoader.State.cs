@@ -42,6 +42,8 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal event EventHandler? AnnotationContainerTapped;
 
+        internal event EventHandler? FreeTextEditorClosed;
+
         internal event EventHandler<LinkTappedEventArgs>? LinkTapped;
 
         internal event EventHandler<Syncfusion.Maui.Core.Annotations.InkErasedEventArgs>? InkErased;

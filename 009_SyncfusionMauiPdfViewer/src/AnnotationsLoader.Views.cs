@@ -335,6 +335,11 @@ namespace Syncfusion.Maui.PdfViewer
             AnnotationContainerTapped?.Invoke(this, EventArgs.Empty);
         }
 
+        internal void OnFreeTextEditorClosed()
+        {
+            FreeTextEditorClosed?.Invoke(this, EventArgs.Empty);
+        }
+
         internal void OnTextFormFieldTapped(PdfPageView pageView, TapEventArgs e)
         {
             TextFormFieldTapped?.Invoke(pageView, e);

@@ -184,7 +184,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Identifies the <see cref="MaxZoomFactor"/> bindable property.
         /// </summary>
-        public static readonly BindableProperty MaxZoomFactorProperty = BindableProperty.Create(nameof(MaxZoomFactor), typeof(double?), typeof(CalvaRo), 4.0, BindingMode.OneWay, coerceValue: CoerceMaxZoom, propertyChanged: OnMaxZoomChanged);
+        public static readonly BindableProperty MaxZoomFactorProperty = BindableProperty.Create(nameof(MaxZoomFactor), typeof(double), typeof(CalvaRo), 4.0, BindingMode.OneWay, coerceValue: CoerceMaxZoom, propertyChanged: OnMaxZoomChanged);
 
         /// <summary>
         /// Identifies the <see cref="ZoomMode"/> property for Desktop.

@@ -795,6 +795,7 @@ namespace Syncfusion.Maui.PdfViewer
                     {
                         this.OnDialogVisibilityChange(false);
                         this.ScrollViewGridDesktop?.Children.Remove(e);
+                        this.StickyNoteModalViewDisappearing?.Invoke(this, EventArgs.Empty);
                     }
                 });
         }

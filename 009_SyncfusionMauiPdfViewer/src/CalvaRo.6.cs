@@ -304,6 +304,12 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (annotation is StickyNoteAnnotation stickyNoteAnnotation)
             {
+                AnnotationModalViewAppearingEventArgs args = new AnnotationModalViewAppearingEventArgs(stickyNoteAnnotation);
+                StickyNoteModalViewAppearing?.Invoke(this, args);
+                if (args.Cancel)
+                {
+                    return;
+                }
                 if (StickyNoteDialog == null)
                 {
                     CreateStickyNoteDialog();
@@ -637,13 +643,16 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 var annotation = new FreeTextAnnotation("", eventArgs.PageNumber, new RectF(pagePositionX, (float)eventArgs.PagePosition.Y, 100, 28));
                 annotation.IsConfirmed = false;
-                annotation.IsNewlyAdded = true;
+                AnnotationModalViewAppearingEventArgs args = new AnnotationModalViewAppearingEventArgs(annotation);
+                FreeTextModalViewAppearing?.Invoke(this, args);
+                annotation.IsNewlyAdded = !args.Cancel;
                 AddAnnotation(annotation);
             }
             if (AnnotationMode == AnnotationMode.StickyNote)
             {
                 var annotation = new StickyNoteAnnotation(this.AnnotationSettings.StickyNote!.Icon, "", eventArgs.PageNumber, new Point(pagePositionX, eventArgs.PagePosition.Y));
                 annotation.IsConfirmed = false;
+                annotation.IsNewlyAdded = true;
                 annotation.Author = this.AnnotationSettings.Author;
                 AddAnnotation(annotation);
                 // Collapse color and opacity mobile toolbar.

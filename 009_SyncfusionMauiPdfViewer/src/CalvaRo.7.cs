@@ -373,6 +373,7 @@ namespace Syncfusion.Maui.PdfViewer
                 annotationsLoader.StickyNotePointerEntered += AnnotationsLoader_StickyNotePointerEntered;
                 annotationsLoader.StickyNotePointerExited += AnnotationsLoader_StickyNotePointerExited;
                 annotationsLoader.AnnotationContainerTapped += AnnotationsLoader_AnnotationContainerTapped;
+                annotationsLoader.FreeTextEditorClosed += AnnotationsLoader_FreeTextEditorClosed;
                 annotationsLoader.BackupAnnotation = this.BackupAnnotations;
                 isAnnotationLoaderInitialized = true;
             }
@@ -433,6 +434,11 @@ namespace Syncfusion.Maui.PdfViewer
                 gestureEventArgs.PageNumber = pageIndex + 1;
             }
             Tapped?.Invoke(this, gestureEventArgs);
+        }
+
+        private void AnnotationsLoader_FreeTextEditorClosed(object? sender, EventArgs e)
+        {
+            FreeTextModalViewDisappearing?.Invoke(this, EventArgs.Empty);
         }
 
         private void AnnotationsLoader_AnnotationContainerTapped(object sender, EventArgs e)

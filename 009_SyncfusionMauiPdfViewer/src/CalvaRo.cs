@@ -720,6 +720,7 @@ namespace Syncfusion.Maui.PdfViewer
                     annotationsLoader.StickyNotePointerEntered -= AnnotationsLoader_StickyNotePointerEntered;
                     annotationsLoader.StickyNotePointerExited -= AnnotationsLoader_StickyNotePointerExited;
                     annotationsLoader.AnnotationContainerTapped -= AnnotationsLoader_AnnotationContainerTapped;
+                    annotationsLoader.FreeTextEditorClosed -= AnnotationsLoader_FreeTextEditorClosed;
                 }
             }
         }

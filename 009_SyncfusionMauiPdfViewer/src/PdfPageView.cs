@@ -2549,6 +2549,11 @@ namespace Syncfusion.Maui.PdfViewer
             this.annotationsLoader?.OnAnnotationContainerTapped();
         }
 
+        internal void OnFreeTextEditorClosed()
+        {
+            this.annotationsLoader?.OnFreeTextEditorClosed();
+        }
+
         internal void OnStickyNoteDoubleTapped(Annotation annotation)
         {
             if (annotation is StickyNoteAnnotation stickyNoteAnnotation)

@@ -179,9 +179,16 @@ namespace Syncfusion.Maui.MarkdownViewer
         private static void OnMarkdownSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
             SfMarkdownViewer viewer = bindable as SfMarkdownViewer;
-            if (viewer != null && newValue is string)
+            if (viewer != null)
             {
-                viewer._plainHTML = viewer.ApplyScripts(viewer.GetHtmlText());
+                try
+                {
+                    viewer._plainHTML = viewer.ApplyScripts(viewer.GetHtmlText());
+                }
+                catch (Exception)
+                {
+                    viewer._plainHTML = viewer.ApplyScripts(string.Empty);
+                }
                 viewer.ApplyCurrentStyles();
             }
         }
