@@ -167,7 +167,7 @@ public class AppFeedTests
     }
 
     [Fact]
-    public async Task ThePlusButton_PostsTheTypedTextAPictureAndALink_ThePostShowsThemAndItsBand_AndItsAuthorIsBlockedFromItsMenu()
+    public async Task ThePlusButton_PostsTheTypedTextAPictureAndALink_ThePostShowsThemAndItsBand_ItsPictureShowsAndIsSharedInTheMediaViewer_AndItsAuthorIsBlockedFromItsMenu()
     {
         var user = NewUser();
         var host = NewHost();
@@ -177,6 +177,8 @@ public class AppFeedTests
         using (var bitmap = new SkiaSharp.SKBitmap(8, 8))
             File.WriteAllBytes(image, bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100).ToArray());
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(user));
+        var (stdout, shared) = (Console.Out, new StringWriter());
+        Console.SetOut(TextWriter.Synchronized(shared));
         try
         {
             Run(host, async shell =>
@@ -216,6 +218,19 @@ public class AppFeedTests
                 Assert.Equal(("https://example.org/news", "the news"), (items[1].UrlText, items[1].TitleText));
                 await Until(() => card.GetVisualTreeDescendants().OfType<SelviMexBottomBandView>().Single().IsVisible && shown.UserGuid == user.RowKey ? "" : null);
 
+                // Its picture in the media viewer: the stored picture is read from its address, which 공유하기 shares.
+                await Tap(card, items[0].CommandParam);
+                var viewer = await Until(() => shell.CurrentPage as MediaViewerManager);
+                var address = Assert.Single(((MediaViewerManagerViewModel)viewer.BindingContext).ImageList);
+                using (var client = new HttpClient())
+                    Assert.Equal(File.ReadAllBytes(image), await client.GetByteArrayAsync(address));
+                await Tap(viewer, "GoMenu");
+                await Tap(viewer, "Share");
+                await Until(() => shared.ToString().Contains("link " + address) ? "" : null);
+                shell.SendBackButtonPressed();
+                await Until(() => shell.CurrentPage is MediaViewerManager ? null : "");
+                await shell.GoToAsync("//MainTab/ObroLixFeed");
+
                 // Its menu blocks its author: the post leaves the feed and its feed row is blocked.
                 await Tap(card, shown.TimeLineMenuCommandParamData);
                 await Tap(page, "ProfileClose");
@@ -227,6 +242,7 @@ public class AppFeedTests
         }
         finally
         {
+            Console.SetOut(stdout);
             GlobalParameters.Instance.UserEntity = signedIn;
             await foreach (var post in ObroLixServiceManager.Instance.GetTableDataAsync(mine))
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);

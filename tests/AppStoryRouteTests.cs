@@ -3,6 +3,7 @@ using DravaRen.Helpers;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.SelviMex;
+using RensaTix.Views.SelviMex.Viewer;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -13,7 +14,7 @@ namespace RensaTix.Tests;
 /// <summary>
 /// The story list opens a story by the route "SelviMexViewrManager" with its ShellShareData: over the running app,
 /// the story page comes up with its view model (which the query is handed to); a story opened from a post's story tile
-/// (at its own root route) is left by its 나가기 back to the feed.
+/// (at its own root route) is left by its 나가기 back to the feed; the story reader's viewers save and share their item.
 /// </summary>
 public class AppStoryRouteTests
 {
@@ -86,5 +87,76 @@ public class AppStoryRouteTests
 
         Assert.Equal(book.RowKey, ((SelviMexContentViewModel)story.BindingContext).CurrentSelviMexDataEntity.RowKey);
         Assert.IsType<ObroLixSocialFeedManager>(back);
+    }
+
+    /// <summary>
+    /// The reader's viewers, opened as the story opens them (modal, over the shell) for blocks as the editor stores
+    /// them: ⋯ → 저장하기 saves the video, and the file a tap on its row selected, to the album and leaves the viewer
+    /// open; 공유하기 shares the selected file's address, and the map's place (its address and coordinates).
+    /// </summary>
+    [Fact]
+    public async Task TheReadersViewers_SaveTheVideoAndTheTappedFile_ShareThatFile_AndShareTheMapsPlace()
+    {
+        static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+        var (video, doc, local) = (NewGuid() + ".mp4", NewGuid() + ".txt", Path.GetTempFileName());
+        foreach (var blob in new[] { video, doc })
+        {
+            File.WriteAllText(local, blob);
+            Assert.True(await ObroLixServiceManager.Instance.UploadFileToContainerAsync(local, blob, ObroLixServiceManager.SelviMexDataContainer, null));
+        }
+        var videoBlock = DataItemHelper.BuildDefaultDataItem(NewGuid(), "Video");
+        videoBlock.SetString("Block.Source", video);
+        var fileBlock = DataItemHelper.BuildDefaultDataItem(NewGuid(), "FileContainer");
+        var fileRow = new DataItem { Guid = NewGuid(), Name = "FileListItem" };
+        fileRow.SetString("File.FileName", "notes.txt");
+        fileRow.SetString("File.FileSource", doc);
+        fileBlock.Items = [fileRow];
+        var mapBlock = DataItemHelper.BuildDefaultDataItem(NewGuid(), "MapContainer");
+        mapBlock.SetString("Block.MapAddress", "서울 중구 세종대로 110");
+        mapBlock.SetString("Block.MapGPSX", "37.5663");
+        mapBlock.SetString("Block.MapGPSY", "126.9779");
+        var (stdout, shared) = (Console.Out, new StringWriter());
+        Console.SetOut(TextWriter.Synchronized(shared));
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-route-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                var album = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) is { Length: > 0 } pictures ? pictures : Path.Combine(FileSystem.AppDataDirectory, "Album");
+                async Task Menu(Page viewer, string item)
+                {
+                    await Tap(viewer, "GoMenu");
+                    await Tap(viewer, item);
+                }
+
+                var player = new VideoViewPage(new SelviMexVideoViewerViewModel(videoBlock));
+                await shell.Navigation.PushModalAsync(player);
+                await Menu(player, "SaveOn");
+                await Until(() => File.Exists(Path.Combine(album, video)) ? "" : null);
+                Assert.Same(player, shell.Navigation.ModalStack.Last());
+
+                var files = new FileContainerViewPage(new SelviMexFileViewerViewModel(fileBlock));
+                await shell.Navigation.PushModalAsync(files);
+                var row = Assert.Single(((SelviMexFileViewerViewModel)files.BindingContext).FileInfoList);
+                var rowView = (View)files.GetVisualTreeDescendants().OfType<Syncfusion.Maui.ListView.SfListView>().Single().ItemTemplate.CreateContent();
+                rowView.BindingContext = row;
+                await Tap(rowView, row);
+                Assert.True(row.IsSelected);
+                await Menu(files, "Share");
+                await Until(() => shared.ToString().Contains("/" + doc + "?") ? "" : null);
+                await Menu(files, "SaveOn");
+                await Until(() => File.Exists(Path.Combine(album, doc)) ? "" : null);
+                Assert.Same(files, shell.Navigation.ModalStack.Last());
+
+                var map = new MapPageView(new SelviMexMapViewerViewModel(mapBlock));
+                await shell.Navigation.PushModalAsync(map);
+                await Menu(map, "Share");
+                await Until(() => shared.ToString().Contains("text \"서울 중구 세종대로 110\"") && shared.ToString().Contains("37.5663,126.9779") ? "" : null);
+            });
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+            File.Delete(local);
+        }
     }
 }

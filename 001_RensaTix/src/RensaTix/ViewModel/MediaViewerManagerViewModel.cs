@@ -117,11 +117,11 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                         {
                             position = ImageList.Count;
                         }
-                        ImageList.Add(DataItemHelper.GetString(item, "SocialFeedData.Source") ?? SelviMexViewerViewModel.SourceUri(item));
+                        ImageList.Add(Address(DataItemHelper.GetString(item, "SocialFeedData.Source")) ?? SelviMexViewerViewModel.SourceUri(item));
                     }
                     if (ImageList.Count == 0 && selected is not null)
                     {
-                        ImageList.Add(DataItemHelper.GetString(selected, "SocialFeedData.Source"));
+                        ImageList.Add(Address(DataItemHelper.GetString(selected, "SocialFeedData.Source")));
                     }
                     ImagePosition = position;
                     TitleText = DataItemHelper.GetString(selected, "Media.Caption") ?? string.Empty;
@@ -130,7 +130,7 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                 break;
             case "OpenVideo":
                 {
-                    var source = selected is null ? null : DataItemHelper.GetString(selected, "SocialFeedData.Source");
+                    var source = selected is null ? null : Address(DataItemHelper.GetString(selected, "SocialFeedData.Source"));
                     VideoSource = string.IsNullOrEmpty(source) ? null : File.Exists(source) ? MediaSource.FromFile(source) : MediaSource.FromUri(source);
                     TitleText = DataItemHelper.GetString(selected, "Media.Caption") ?? string.Empty;
                     IsVideo = true;
@@ -170,6 +170,9 @@ public partial class MediaViewerManagerViewModel : ObservableObject
         });
     }
 
+    /// <summary>A feed item's stored source (a posted one is a blob name): a local file as it is, else its address (SelviMexViewerViewModel.Address).</summary>
+    static string Address(string source) => File.Exists(source) ? source : SelviMexViewerViewModel.Address(source);
+
     string CurrentSource()
     {
         if (!string.IsNullOrEmpty(_webUrl))
@@ -177,7 +180,7 @@ public partial class MediaViewerManagerViewModel : ObservableObject
         if (IsImageList && ImagePosition >= 0 && ImagePosition < ImageList.Count)
             return ImageList[ImagePosition];
         if (IsVideo)
-            return DataItemHelper.GetString(_shellShareData?.SelectedData as DataItem, "SocialFeedData.Source");
+            return Address(DataItemHelper.GetString(_shellShareData?.SelectedData as DataItem, "SocialFeedData.Source"));
         return null;
     }
 

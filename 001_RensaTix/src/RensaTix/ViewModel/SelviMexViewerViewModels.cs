@@ -61,12 +61,14 @@ namespace RensaTix.ViewModel
         /// <summary>The blob name of the block's media (its "Block.Source").</summary>
         protected string SourceBlob => _data == null ? null : DataItemHelper.GetString(_data, "Block.Source");
 
-        protected string SourceUri() => SourceUri(_data);
+        protected virtual string SourceUri() => SourceUri(_data);
 
-        /// <summary>The address of an item's "Block.Source": itself when absolute, else a read address of the blob in the story container.</summary>
-        public static string SourceUri(DataItem data)
+        /// <summary>The address of an item's "Block.Source" (Address).</summary>
+        public static string SourceUri(DataItem data) => Address(data == null ? null : DataItemHelper.GetString(data, "Block.Source"));
+
+        /// <summary>The address of a stored media source: itself when absolute, else a read address of the blob in the story container.</summary>
+        public static string Address(string blob)
         {
-            var blob = data == null ? null : DataItemHelper.GetString(data, "Block.Source");
             if (string.IsNullOrEmpty(blob))
                 return null;
             if (Uri.TryCreate(blob, UriKind.Absolute, out var absolute) && !absolute.IsFile)
@@ -91,7 +93,7 @@ namespace RensaTix.ViewModel
                     break;
                 case "SaveOn":
                     IsMainMenuVisible = false;
-                    SendViewAction("Save");
+                    await SaveAsync();
                     break;
                 case "Share":
                     IsMainMenuVisible = false;
@@ -106,6 +108,33 @@ namespace RensaTix.ViewModel
         }
 
         protected virtual Task LoadAsync() => Task.CompletedTask;
+
+        /// <summary>
+        /// 저장하기: the item (SourceUri) is fetched into the cache folder and copied to the album, as the
+        /// media viewer saves; the viewer stays open.
+        /// </summary>
+        async Task SaveAsync()
+        {
+            var uri = SourceUri();
+            if (string.IsNullOrEmpty(uri))
+                return;
+            IsBusy = true;
+            try
+            {
+                var file = Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(new Uri(uri).LocalPath));
+                using var client = new HttpClient();
+                await File.WriteAllBytesAsync(file, await client.GetByteArrayAsync(uri));
+                await Utility.SaveImageToAlbumAsync(file);
+            }
+            catch (Exception ex)
+            {
+                RensaTix.Helpers.LogHelper.CreateLogWithException("Error", "SelviMexViewerViewModel.SaveAsync", ex);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
     }
 
     public partial class SelviMexVideoViewerViewModel : SelviMexViewerViewModel
@@ -213,6 +242,9 @@ namespace RensaTix.ViewModel
                 });
             }
         }
+
+        /// <summary>The selected file row's address: what 공유하기 shares and 저장하기 saves.</summary>
+        protected override string SourceUri() => Address(FileInfoList.FirstOrDefault(f => f.IsSelected)?.FileSource);
     }
 
     public partial class SelviMexMapViewerViewModel : SelviMexViewerViewModel
@@ -232,6 +264,18 @@ namespace RensaTix.ViewModel
                 && double.TryParse(DataItemHelper.GetString(data, "Block.MapGPSY"), NumberStyles.Float, CultureInfo.InvariantCulture, out var y))
                 LastLocation = new Location(x, y);
         }
+
+        /// <summary>공유하기 shares the place: its address, and its coordinates as a map link.</summary>
+        protected override Task OnNavigate(string param)
+        {
+            if (param != "Share")
+                return base.OnNavigate(param);
+            IsMainMenuVisible = false;
+            var link = LastLocation == null ? null : string.Format(CultureInfo.InvariantCulture, "https://maps.google.com/?q={0},{1}", LastLocation.Latitude, LastLocation.Longitude);
+            if (string.IsNullOrEmpty(AddressText) && link == null)
+                return Task.CompletedTask;
+            return Share.Default.RequestAsync(new ShareTextRequest { Text = AddressText, Uri = link, Title = TitleText });
+        }
     }
 }
 
@@ -239,10 +283,14 @@ namespace RensaTix.Views.SelviMex.Viewer
 {
     /// <summary>
     /// One file row of the file viewer: its icon, name, size and blob, whether it is selected and
-    /// whether its row is expanded (a tap toggles it).
+    /// whether its row is expanded; a tap (Command, with the row as CommandParam) toggles its selection.
     /// </summary>
     public partial class MicroVIewerSourceItem : ObservableObject
     {
+        public MicroVIewerSourceItem() => Command = new Command(() => IsSelected = !IsSelected);
+
+        public ICommand Command { get; }
+        public MicroVIewerSourceItem CommandParam => this;
         public DataItem Data { get; set; }
         public string FileIcon { get; set; }
         public string FileName { get; set; }
