@@ -167,7 +167,7 @@ public class AppFeedTests
     }
 
     [Fact]
-    public async Task ThePlusButton_PostsTheTypedTextAPictureAndALink_ThePostShowsThemAndItsBand_ItsPictureShowsAndIsSharedInTheMediaViewer_AndItsAuthorIsBlockedFromItsMenu()
+    public async Task ThePlusButton_PostsTheTypedTextAPictureAndALink_ThePostShowsThemAndItsBand_ItsPictureShowsIsSharedAndSavedInTheMediaViewer_AndItsAuthorIsBlockedFromItsMenu()
     {
         var user = NewUser();
         var host = NewHost();
@@ -228,6 +228,10 @@ public class AppFeedTests
                 await Tap(viewer, "GoMenu");
                 await Tap(viewer, "Share");
                 await Until(() => shared.ToString().Contains("link " + address) ? "" : null);
+                // 저장하기 saves it to the album.
+                await Tap(viewer, "GoMenu");
+                await Tap(viewer, "SaveOn");
+                await Until(() => File.Exists(Path.Combine(Album, Path.GetFileName(new Uri(address).LocalPath))) ? "" : null);
                 shell.SendBackButtonPressed();
                 await Until(() => shell.CurrentPage is MediaViewerManager ? null : "");
                 await shell.GoToAsync("//MainTab/ObroLixFeed");

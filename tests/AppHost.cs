@@ -101,6 +101,10 @@ static class AppHost
         await Tap(keypad, "SaveKeyPadResult");
     }
 
+    /// <summary>The folder the app's album saves go to (Utility.SaveImageToAlbumAsync).</summary>
+    public static string Album => Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) is { Length: > 0 } pictures
+        ? pictures : Path.Combine(FileSystem.AppDataDirectory, "Album");
+
     /// <summary>Waits (up to 15 s) until the value is there.</summary>
     public static async Task<T> Until<T>(Func<T> get) where T : class
     {

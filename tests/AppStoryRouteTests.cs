@@ -121,7 +121,6 @@ public class AppStoryRouteTests
         {
             Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-route-" + Guid.NewGuid().ToString("N"))), async shell =>
             {
-                var album = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) is { Length: > 0 } pictures ? pictures : Path.Combine(FileSystem.AppDataDirectory, "Album");
                 async Task Menu(Page viewer, string item)
                 {
                     await Tap(viewer, "GoMenu");
@@ -131,7 +130,7 @@ public class AppStoryRouteTests
                 var player = new VideoViewPage(new SelviMexVideoViewerViewModel(videoBlock));
                 await shell.Navigation.PushModalAsync(player);
                 await Menu(player, "SaveOn");
-                await Until(() => File.Exists(Path.Combine(album, video)) ? "" : null);
+                await Until(() => File.Exists(Path.Combine(Album, video)) ? "" : null);
                 Assert.Same(player, shell.Navigation.ModalStack.Last());
 
                 var files = new FileContainerViewPage(new SelviMexFileViewerViewModel(fileBlock));
@@ -144,7 +143,7 @@ public class AppStoryRouteTests
                 await Menu(files, "Share");
                 await Until(() => shared.ToString().Contains("/" + doc + "?") ? "" : null);
                 await Menu(files, "SaveOn");
-                await Until(() => File.Exists(Path.Combine(album, doc)) ? "" : null);
+                await Until(() => File.Exists(Path.Combine(Album, doc)) ? "" : null);
                 Assert.Same(files, shell.Navigation.ModalStack.Last());
 
                 var map = new MapPageView(new SelviMexMapViewerViewModel(mapBlock));

@@ -387,8 +387,7 @@ public class RobotTests
                 var popup = await Popup<RensaTix.RensaTixRobotPopup>(shell);
                 await Tap(popup, "PrintBadge");
                 saved = (await host.Dialogs.Answer("OK")).Message;
-                album = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) is { Length: > 0 } pictures
-                    ? pictures : Path.Combine(FileSystem.AppDataDirectory, "Album"), Path.GetFileName(((RensaTixRobotViewModel)popup.BindingContext).PhotoFilePath));
+                album = Path.Combine(Album, Path.GetFileName(((RensaTixRobotViewModel)popup.BindingContext).PhotoFilePath));
             });
         }
         finally

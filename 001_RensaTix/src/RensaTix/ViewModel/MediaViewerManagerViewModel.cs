@@ -205,12 +205,17 @@ public partial class MediaViewerManagerViewModel : ObservableObject
     async Task SaveAsync()
     {
         var source = CurrentSource();
-        if (string.IsNullOrEmpty(source) || !File.Exists(source))
+        if (string.IsNullOrEmpty(source))
             return;
         IsBusy = true;
         try
         {
-            await Utility.SaveImageToAlbumAsync(source);
+            // A posted item is saved from its address, fetched first.
+            await Utility.SaveImageToAlbumAsync(File.Exists(source) ? source : await SelviMexViewerViewModel.Fetch(source));
+        }
+        catch (Exception ex)
+        {
+            Trace.WriteLine($"{GetType().Name} Save = {ex.Message}");
         }
         finally
         {

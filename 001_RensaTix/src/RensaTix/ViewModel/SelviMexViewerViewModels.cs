@@ -109,6 +109,15 @@ namespace RensaTix.ViewModel
 
         protected virtual Task LoadAsync() => Task.CompletedTask;
 
+        /// <summary>A media address fetched into the cache folder; the local file's path.</summary>
+        public static async Task<string> Fetch(string uri)
+        {
+            var file = Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(new Uri(uri).LocalPath));
+            using var client = new HttpClient();
+            await File.WriteAllBytesAsync(file, await client.GetByteArrayAsync(uri));
+            return file;
+        }
+
         /// <summary>
         /// 저장하기: the item (SourceUri) is fetched into the cache folder and copied to the album, as the
         /// media viewer saves; the viewer stays open.
@@ -121,10 +130,7 @@ namespace RensaTix.ViewModel
             IsBusy = true;
             try
             {
-                var file = Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(new Uri(uri).LocalPath));
-                using var client = new HttpClient();
-                await File.WriteAllBytesAsync(file, await client.GetByteArrayAsync(uri));
-                await Utility.SaveImageToAlbumAsync(file);
+                await Utility.SaveImageToAlbumAsync(await Fetch(uri));
             }
             catch (Exception ex)
             {
