@@ -255,20 +255,37 @@ public class AppChattingTests
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
     });
 
-    /// <summary>The creator removes one room from the chat tab and another from the robot tab: each with its memberships.</summary>
+    /// <summary>
+    /// The creator removes one room from the chat tab; the owner of a registered robot removes from the robot tab the
+    /// room its chat made: each with its memberships.
+    /// </summary>
     [Fact]
     public async Task AMemberLeavesARoom_AndItsCreatorRemovesIt()
     {
         await using var room = await NewRoom();
-        await using var robotRoom = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
         LeaveRoom(SignedIn("leave-member", room.Member), room);
         var left = await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
         Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
 
+        // The creator, owning a registered robot, opens its chat: its first load makes the room and the owner's membership.
+        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice") { ObjetKind = "PELTAVIARobot", AccessControl = "Private", AccessControlOwner = room.Creator.RowKey, Title = "robot" };
+        Assert.True(await storage.SaveTableDataAsync(robot));
+        ObroLixChatDataEntity made = null;
+        Run(SignedIn("open-robot", room.Creator), async shell =>
+        {
+            await ChatTab(shell, room);
+            await Tap(new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(robot)), "OpenChatContainer");
+            while ((made = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == robot.RowKey)) == null
+                || await storage.GetObroLixChatUserDataEntityAsync(made.RowKey, room.Creator.RowKey, "PELTAVIAUser") == null)
+                await Task.Delay(50);
+        });
+        var robotRoom = room with { Objet = robot, Chat = made };
+
         LeaveRoom(SignedIn("leave-creator", room.Creator), room);
-        var host = SignedIn("remove-robot", robotRoom.Creator);
+        var host = SignedIn("remove-robot", room.Creator);
         Run(host, async shell => await ExitRoom(host, await Until(() => shell.CurrentPage as RensaTixRobotManager), robotRoom));
+        await storage.DeleteTableDataAsync(robot);
         foreach (var removed in new[] { room, robotRoom })
         {
             Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == removed.Chat.RowKey).ToListAsync());
@@ -277,15 +294,16 @@ public class AppChattingTests
     }
 
     /// <summary>
-    /// A visitor opens the chat of an objet that has no room yet and writes; the owner's chat tab then lists the room
-    /// and the owner reads the text in it. The visitor leaving it from the chat tab removes only the visitor's membership.
+    /// A visitor opens the chat of the owner's own (RensaTix) objet, which has no room yet, and writes; the owner's robot
+    /// tab then lists the room, whose row enters it, and the owner reads the text in it. The visitor leaving it from the
+    /// chat tab removes only the visitor's membership.
     /// </summary>
     [Fact]
     public async Task AVisitorWhoOpenedAnObjetsChatFirst_LeavesIt_AndTheOwnersRoomStays()
     {
         await using var room = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
-        var objet = new ObroLixDataEntity(NewGuid(), room.Creator.RowKey) { Kind = "TObjet", Title = "no room yet" };
+        var objet = new ObroLixDataEntity(NewGuid(), room.Creator.RowKey) { Kind = "RensaTix", Title = "no room yet" };
         Assert.True(await storage.SaveTableDataAsync(objet));
         Run(SignedIn("visitor-first", room.Member), async shell =>
         {
@@ -301,10 +319,16 @@ public class AppChattingTests
             await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "visitor's text"));
         });
         var visited = room with { Objet = objet, Chat = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == objet.RowKey) };
-        // The owner, at their own start, finds the room in the chat tab and reads the visitor's text in it.
+        // The owner, at their own start, enters the room by its row in the robot tab and reads the visitor's text in it.
         Run(SignedIn("owner-reads", room.Creator), async shell =>
         {
-            var chat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, visited)).BindingContext;
+            var tab = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
+            await Until(() => GlobalParameters.Instance.ObroLixEntity?.RowKey == objet.RowKey ? "" : null);
+            var row = await Until(() => tab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == visited.Chat.RowKey));
+            await Until(() => shell.Items.FirstOrDefault(e => e.Route == "Chat." + objet.RowKey));
+            row.Command.Execute(row.CommandParam);
+            await Location(shell, "//Chat." + objet.RowKey);
+            var chat = (RensaTixChatViewModel)Shown(shell).BindingContext;
             await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "visitor's text"));
         });
         Assert.True(await storage.SaveTableDataAsync(new ObroLixChatItemDataEntity(NewGuid(), visited.Chat.RowKey) { From = room.Creator.RowKey }));
@@ -317,7 +341,10 @@ public class AppChattingTests
         Assert.Contains(await storage.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == visited.Chat.RowKey).ToListAsync(), e => e.From == room.Creator.RowKey);
     }
 
-    /// <summary>A text and then an image, each written from its bubble's menu into the open story, show there as blocks.</summary>
+    /// <summary>
+    /// Written from its bubble's menu, a text goes into the objet's story, never opened, stored there; an image then
+    /// goes into the story, now open, and shows there as a block.
+    /// </summary>
     [Fact]
     public async Task ABubblesWriteMenu_WritesTheTextAndTheImageIntoTheObjetsStory()
     {
@@ -332,22 +359,24 @@ public class AppChattingTests
         var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
         File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
         var host = SignedIn("chat-story", room.Member);
+        var stored = false;
         Run(host, async shell =>
         {
-            // The story is open (its page, by the story list's route).
-            await ChatTab(shell, room);
-            await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book } } });
-            var story = (SelviMexContentViewModel)shell.CurrentPage.BindingContext;
-            await Task.Delay(2000);
-
             var page = await EnterFromChatTab(shell, room);
             var chat = (RensaTixChatViewModel)page.BindingContext;
             await Task.Delay(2000);
             chat.ChatMessageText = "into the story";
             await Tap(page, "SendMessage");
             await WriteIntoTheStory(await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "into the story")));
-            await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.Text") as string == "into the story"));
+            for (var i = 0; i < 100 && !stored; i++, await Task.Delay(100))
+                stored = (await storage.GetSelviMexDataItemEntityAsync(book.RowKey)).Any(e => e.Kind == "Text" && (e.Data + e.DataMore).Contains("into the story"));
 
+            // The story opened (its page, by the story list's route), then the room again.
+            await shell.GoToAsync("//MainTab/ChattingManager");
+            await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book } } });
+            var story = (SelviMexContentViewModel)shell.CurrentPage.BindingContext;
+            await Task.Delay(2000);
+            await shell.GoToAsync("//Chat." + room.Objet.RowKey);
             await Tap(page, "SendMoreMenu");
             await Tap(page, "SendImages");
             await host.Dialogs.Answer(image);
@@ -368,6 +397,7 @@ public class AppChattingTests
             }
         });
         await storage.DeleteTableDataAsync(link);
-        await storage.DeleteTableDataAsync(book);
+        await storage.DeleteSelviMexAllDataItemEntityAsync(book);
+        Assert.True(stored);
     }
 }

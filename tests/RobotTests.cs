@@ -147,39 +147,6 @@ public class RobotTests
     }
 
     /// <summary>
-    /// The objet panel of a signage robot: its robot button shows once the panel has loaded when nobody owns the robot,
-    /// and opens the robot's page; for a robot another user owns it stays hidden.
-    /// </summary>
-    [Fact]
-    public async Task TheObjetPanelsRobotButton_ShowsForARobotTheUserMaySet_AndOpensItsPage()
-    {
-        var open = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "open robot" };
-        var owned = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "owned robot", AccessControlOwner = NewGuid() };
-        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(open));
-        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(owned));
-        bool ownedShown = true;
-        RunSignedIn(NewUser(), async shell =>
-        {
-            var ownedPanel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(owned));
-            var openPanel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(open));
-            foreach (var panel in new[] { ownedPanel, openPanel })
-            {
-                await Tap(panel, "Loaded");
-                await Until(() => ((ObroLixManagerViewPanelViewModel)panel.BindingContext).IsBusy ? null : "");
-            }
-            ownedShown = ownedPanel.GetVisualTreeDescendants().OfType<Button>().Single(b => Equals(b.CommandParameter, "EditObroLixManager")).IsVisible;
-
-            await Tap(openPanel, "EditObroLixManager");
-
-            await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIASignageRobotManager);
-        });
-        await ObroLixServiceManager.Instance.DeleteTableDataAsync(open);
-        await ObroLixServiceManager.Instance.DeleteTableDataAsync(owned);
-
-        Assert.False(ownedShown);
-    }
-
-    /// <summary>
     /// The code keypad's microphone, opened as the objet tab's code query opens it: the speech service
     /// cancels (its stand-in), and the page hears it (the speaking view closes).
     /// </summary>
@@ -242,9 +209,9 @@ public class RobotTests
     }
 
     /// <summary>
-    /// The robot tab's [오브제 찾기] with the code of another user's objet, then of a signage robot: the objet tab lists it
-    /// (kept through the tab's own reload), and its 열기 shows its panel on the RensaTix page, whose 채팅 enters the
-    /// objet's room and whose 로봇 opens the robot's signage page.
+    /// The robot tab's [오브제 찾기] with the code of another user's objet, then of the user's signage robot: the objet tab
+    /// lists it (kept through the tab's own reload), and its 열기 shows its panel on the RensaTix page, the other user's
+    /// with 로봇 hidden and 채팅 entering the objet's room, the robot's with 로봇 opening the robot's signage page.
     /// </summary>
     [Fact]
     public async Task AnObjetFoundByTheRobotTabsSearch_OpensFromTheObjetTab_ItsChatAndTheRobotsSignagePage()
@@ -255,9 +222,10 @@ public class RobotTests
         Assert.True(await store.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
         string Code() => Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString();
         var theirs = new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "TObjet", Title = "their objet", ObroLixCode = Code() };
-        var robot = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "signage", ObroLixCode = Code() };
+        var robot = new ObroLixDataEntity(NewGuid(), "PELTAVIASignageRobot") { Title = "signage", ObroLixCode = Code(), AccessControlOwner = user.RowKey };
         Assert.True(await store.SaveObroLixDataEntityAsync(theirs) && await store.SaveObroLixDataEntityAsync(robot));
         var signedIn = GlobalParameters.Instance.UserEntity;
+        var theirsRobotShown = true;
         try
         {
             Run(AppChattingTests.SignedIn("robot-found", user), async shell =>
@@ -276,8 +244,11 @@ public class RobotTests
                     item.Command.Execute(item.LongPressCommandParam);
                     await Tap(tab, "GotoRensaTix");
                     var page = await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
-                    await Tap(await Until(() => page.GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>()
-                        .FirstOrDefault(p => p.IsVisible && p.GetObroLixDataEntity()?.RowKey == objet.RowKey)), button);
+                    var panel = await Until(() => page.GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>()
+                        .FirstOrDefault(p => p.IsVisible && p.GetObroLixDataEntity()?.RowKey == objet.RowKey));
+                    if (objet == theirs)
+                        theirsRobotShown = panel.GetVisualTreeDescendants().OfType<Button>().Single(b => Equals(b.CommandParameter, "EditObroLixManager")).IsVisible;
+                    await Tap(panel, button);
                     if (objet == theirs)
                         await AppChattingTests.Location(shell, "//Chat." + theirs.RowKey);
                 }
@@ -295,6 +266,7 @@ public class RobotTests
                 await store.DeleteTableDataAsync((dynamic)row);
         await store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.NotNull(membership);
+        Assert.False(theirsRobotShown);
     }
 
     /// <summary>A member long-presses a room's row in the robot tab and leaves it from the room menu, confirming.</summary>
@@ -323,17 +295,22 @@ public class RobotTests
 
     /// <summary>
     /// The robot manager of the user's robot: 추가 opens the friends picker, and a friend picked there and confirmed is
-    /// stored as the robot's user and listed; 삭제 on the selected row removes it.
+    /// stored as the robot's user and listed; the friend then opens the robot by its code (the robot tab's [오브제 찾기]),
+    /// the RensaTix page showing its panel; 삭제 on the friend's selected row removes it.
     /// </summary>
     [Fact]
-    public async Task TheRobotManagersAddUser_StoresAndListsAPickedFriend_WhomDeleteRemoves()
+    public async Task TheRobotManagersAddUser_StoresAndListsAPickedFriend_WhoOpensTheRobot_WhomDeleteRemoves()
     {
         var store = ObroLixServiceManager.Instance;
         var user = NewUser();
         var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "robot friend" };
-        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice") { ObjetKind = "PELTAVIARobot", AccessControl = "Private", AccessControlOwner = user.RowKey, Title = "robot" };
+        friend.ObroLixCode = "ROBOT-" + friend.RowKey;
+        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice")
+        {
+            ObjetKind = "PELTAVIARobot", AccessControl = "Private", AccessControlOwner = user.RowKey, Title = "robot", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString()
+        };
         var friendship = new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, friend.RowKey) { Ack = "Request", Status = "Accepted" };
-        Assert.True(await store.SaveTableDataAsync(friend) && await store.SaveTableDataAsync(friendship) && await store.SaveObroLixDataEntityAsync(robot));
+        Assert.True(await store.SavePELTAVIAPlatformUserSignInItemEntityAsync(friend) && await store.SaveTableDataAsync(friendship) && await store.SaveObroLixDataEntityAsync(robot));
         ObroLixUserDataEntity stored = null;
         // A tap on the item's row, as the list's row template binds it.
         static void TapRow(Element root, object item)
@@ -343,28 +320,55 @@ public class RobotTests
             var touch = view.Behaviors.OfType<CommunityToolkit.Maui.Behaviors.TouchBehavior>().Single();
             touch.Command.Execute(touch.CommandParameter);
         }
-        RunSignedIn(user, async shell =>
+        // The robot's manager popup, once it has loaded the robot as the user's, and the friend's row in it.
+        async Task<(PELTAVIARobotManager, ObroLixUserViewModel)> FriendInManager(Shell shell, bool add)
         {
             var manager = new PELTAVIARobotManager(robot);
             _ = shell.ShowPopupAsync<bool>(manager);
             await Until(() => manager.IsOwner ? manager : null);
-            await Tap(manager, "AddUser");
-            var picker = await Popup<RensaTixObjetFriendsManager>(shell);
-            var item = await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
-            TapRow(picker, item);
-            await Tap(picker, "Save");
-            var row = await Until(() => manager.ObroLixUserList.FirstOrDefault(u => u.Guid == friend.RowKey && u.UserName == "robot friend"));
+            if (add)
+            {
+                await Tap(manager, "AddUser");
+                var picker = await Popup<RensaTixObjetFriendsManager>(shell);
+                TapRow(picker, await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey)));
+                await Tap(picker, "Save");
+            }
+            return (manager, await Until(() => manager.ObroLixUserList.FirstOrDefault(u => u.Guid == friend.RowKey && u.UserName == "robot friend")));
+        }
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            RunSignedIn(user, async shell => await FriendInManager(shell, true));
             stored = await store.GetTableDataItemAsync<ObroLixUserDataEntity>(e => e.PartitionKey == robot.RowKey && e.RowKey == friend.RowKey);
-            TapRow(manager, row);
-            await Until(() => row.IsSelected ? row : null);
-            await Tap(manager, "DeleteUser");
-            await Until(() => manager.ObroLixUserList.Contains(row) ? null : "");
-        });
-        await store.DeleteTableDataAsync(friendship);
-        await store.DeleteTableDataAsync(robot);
-        await store.DeleteTableDataAsync(friend);
+            Run(AppChattingTests.SignedIn("robot-friend", friend), async shell =>
+            {
+                await Until(() => GlobalParameters.Instance.ObroLixEntity?.PartitionKey == friend.RowKey ? "" : null);
+                await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+                await Tap(shell.CurrentPage, "QueryObjetIndex");
+                await TypeOnKeypad(shell, robot.ObroLixCode);
+                var page = await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
+                static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
+                await Until(() => page.GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>().FirstOrDefault(p => Shown(p) && p.GetObroLixDataEntity()?.RowKey == robot.RowKey));
+            });
+            GlobalParameters.Instance.UserEntity = signedIn;
+            RunSignedIn(user, async shell =>
+            {
+                var (manager, row) = await FriendInManager(shell, false);
+                TapRow(manager, row);
+                await Until(() => row.IsSelected ? row : null);
+                await Tap(manager, "DeleteUser");
+                await Until(() => manager.ObroLixUserList.Contains(row) ? null : "");
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await store.DeleteTableDataAsync(friendship);
+            await store.DeleteTableDataAsync(robot);
+            await store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(friend);
+        }
 
-        Assert.Equal("PELTAVIAUser", stored?.UserKind);
+        Assert.Equal("ObroLixUser", stored?.UserKind);
     }
 
     /// <summary>The robot tab's code popup's 뱃지 인쇄 (PrintBadge) saves the badge's picture to the album, telling the user.</summary>

@@ -243,41 +243,46 @@ namespace RensaTix.ViewModel
                                 // load the same objet.
                                 await Task.Run(async () =>
                                 {
-                                await _objetRoomLock.WaitAsync();
-                                try
-                                {
-                                _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == _currentObroLixDataEntity.RowKey);
-
-                                if (_axiobjchatentity == null)
-                                {
-                                    await Task.Delay(100);
-                                    _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == _currentObroLixDataEntity.RowKey);
-                                }
-
-                                if (_axiobjchatentity == null)
-                                {
-                                    Trace.WriteLine(" " + this.GetType().FullName);
-
-                                    _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), _currentObroLixDataEntity.RowKey)
+                                    await _objetRoomLock.WaitAsync();
+                                    try
                                     {
-                                        ObjetKind = "ObroLix",
-                                        ObjetCreatorGuid = _currentObroLixDataEntity.PartitionKey,
-                                        GroupName = "ObroLix",
-                                    };
-                                    await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
-                                    // A visitor opened the room first: the objet's owner is a member too, so their rooms list it.
-                                    if (_currentObroLixDataEntity.PartitionKey != myssusernentity.RowKey)
-                                        await ObroLixServiceManager.Instance.SaveObroLixChatUserDataEntityAsync(new ObroLixChatUserDataEntity(_currentObroLixDataEntity.PartitionKey, _axiobjchatentity.RowKey)
+                                        _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == _currentObroLixDataEntity.RowKey);
+
+                                        if (_axiobjchatentity == null)
                                         {
-                                            UserKind = "PELTAVIAUser",
-                                            Status = "Online",
-                                        });
-                                }
-                                }
-                                finally
-                                {
-                                    _objetRoomLock.Release();
-                                }
+                                            await Task.Delay(100);
+                                            _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == _currentObroLixDataEntity.RowKey);
+                                        }
+
+                                        if (_axiobjchatentity == null)
+                                        {
+                                            Trace.WriteLine(" " + this.GetType().FullName);
+
+                                            // The room's owner: a robot's (device partition) is its AccessControlOwner, or with none
+                                            // the opener; any other objet's is the user its PartitionKey names.
+                                            var owner = _currentObroLixDataEntity.PartitionKey is "CObjectDevice" or "PELTAVIASignageRobot"
+                                                ? (string.IsNullOrEmpty(_currentObroLixDataEntity.AccessControlOwner) ? myssusernentity.RowKey : _currentObroLixDataEntity.AccessControlOwner)
+                                                : _currentObroLixDataEntity.PartitionKey;
+                                            _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), _currentObroLixDataEntity.RowKey)
+                                            {
+                                                ObjetKind = "ObroLix",
+                                                ObjetCreatorGuid = owner,
+                                                GroupName = "ObroLix",
+                                            };
+                                            await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
+                                            // A visitor opened the room first: the objet's owner is a member too, so their rooms list it.
+                                            if (owner != myssusernentity.RowKey)
+                                                await ObroLixServiceManager.Instance.SaveObroLixChatUserDataEntityAsync(new ObroLixChatUserDataEntity(owner, _axiobjchatentity.RowKey)
+                                                {
+                                                    UserKind = "PELTAVIAUser",
+                                                    Status = "Online",
+                                                });
+                                        }
+                                    }
+                                    finally
+                                    {
+                                        _objetRoomLock.Release();
+                                    }
                                 });
 
                                 if (_axiobjchatentity != null)

@@ -285,12 +285,11 @@ namespace RensaTix.ViewModel
                         {
                             // current obrolix에 있는 권한이 있는지 체크
                             var obroLixUserEntity = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(rowkey, userEntity.RowKey, "ObroLixUser");
-                            // Unlike the owner branches, this one does not set
-                            // IsRensaTixObjetViewListViewVisible. The panel is
-                            // added or shown inside the list, but the list itself
-                            // is not made visible here.
+                            // As in the owner branches, the list is shown with the
+                            // robot's panel in it.
                             if (obroLixUserEntity != null)
                             {
+                                IsRensaTixObjetViewListViewVisible = true;
                                 var currentview = GlobalParameters.Instance.GetObroLixManagerView(obrolix);
                                 if (RensaTixObjetViewList.Contains(currentview))
                                 {

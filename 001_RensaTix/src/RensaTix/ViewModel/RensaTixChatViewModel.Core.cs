@@ -424,9 +424,14 @@ namespace RensaTix.ViewModel
                 case "OnAppearing":
                     IsPageVisible = true;
                     UpdateVisible();
-                    // An objet panel lists its stories once it is loaded.
+                    // An objet panel lists its stories once it is loaded; a signage robot's has its panel view model's load
+                    // work out its robot button (IsRobotSettingMenuVisible, hidden on any other objet's panel).
                     if (param == "Loaded")
+                    {
                         await LoadObroLixItems();
+                        if (_currentObroLixDataEntity?.PartitionKey == "PELTAVIASignageRobot")
+                            await ObroLixPanelViewModel.ExecuteCommand(param);
+                    }
                     break;
                 case "Unloaded":
                 case "Closed":

@@ -44,7 +44,7 @@ namespace RensaTix.ViewModel
                             case nameof(CurrentObroLixViewModel): CurrentObroLixViewModel = _obroLixPanelViewModel.CurrentObroLixViewModel; break;
                             case nameof(PELTAVIAFuelGauge): PELTAVIAFuelGauge = _obroLixPanelViewModel.PELTAVIAFuelGauge; break;
                             case nameof(IsSelviMexItemMenuVisible): IsSelviMexItemMenuVisible = _obroLixPanelViewModel.IsSelviMexItemMenuVisible; break;
-                            case nameof(IsObroLixMarkerMenuVisible): case nameof(IsObroLixCodeMenuVisible): OnPropertyChanged(e.PropertyName); break;
+                            case nameof(IsObroLixMarkerMenuVisible): case nameof(IsObroLixCodeMenuVisible): case nameof(IsRobotSettingMenuVisible): OnPropertyChanged(e.PropertyName); break;
                         }
                     };
                 }
@@ -55,6 +55,9 @@ namespace RensaTix.ViewModel
         public bool IsObroLixMarkerMenuVisible { get => ObroLixPanelViewModel.IsObroLixMarkerMenuVisible; set => ObroLixPanelViewModel.IsObroLixMarkerMenuVisible = value; }
 
         public bool IsObroLixCodeMenuVisible { get => ObroLixPanelViewModel.IsObroLixCodeMenuVisible; set => ObroLixPanelViewModel.IsObroLixCodeMenuVisible = value; }
+
+        /// <summary>The panel's 로봇, as the panel view model's load works it out (a signage robot's owner's, or anyone's when it has none).</summary>
+        public bool IsRobotSettingMenuVisible => ObroLixPanelViewModel.IsRobotSettingMenuVisible;
 
         private void InitPage()
         {

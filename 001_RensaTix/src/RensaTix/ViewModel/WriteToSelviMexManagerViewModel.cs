@@ -15,7 +15,8 @@ namespace RensaTix.ViewModel;
 /// WriteToSelviMexManager's data: the story books registered on the objet (to pick one), the chat
 /// item to write and an optional title and description. "WriteToSelviMex" hands the item to the
 /// chosen book the way a book chat does (MessageData "AddRensaTixItemData" to "RensaTix" + the
-/// book's RowKey) and closes the page.
+/// book's RowKey; the book's story view model, made for it when no story page shows it) and closes
+/// the page.
 /// </summary>
 public partial class WriteToSelviMexManagerViewModel : ObservableObject
 {
@@ -87,7 +88,18 @@ public partial class WriteToSelviMexManagerViewModel : ObservableObject
                             SystemMessageHelper.ToastMessage("스토리북을 선택하세요.", CommunityToolkit.Maui.Core.ToastDuration.Short);
                             break;
                         }
-                        WeakReferenceMessenger.Default.Send(new MessageData() { Command = "AddRensaTixItemData", Data = _item }, "RensaTix" + selected.Entity.RowKey);
+                        // A story page the shell holds for the book takes the item; with none, a story view model of the book,
+                        // loaded as its page loads it, takes and stores it, and listens no longer.
+                        var token = "RensaTix" + selected.Entity.RowKey;
+                        SelviMexContentViewModel story = null;
+                        if (!StoryPageListens(token))
+                        {
+                            story = new SelviMexContentViewModel(selected.Entity);
+                            await story.ExecuteCommandB("NavigatedTo");
+                        }
+                        WeakReferenceMessenger.Default.Send(new MessageData() { Command = "AddRensaTixItemData", Data = _item }, token);
+                        if (story != null)
+                            WeakReferenceMessenger.Default.UnregisterAll(story);
                         WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
                     }
                     break;
@@ -98,6 +110,14 @@ public partial class WriteToSelviMexManagerViewModel : ObservableObject
             Trace.WriteLine($"NavigateCommand = {param}");
         });
     }
+
+    /// <summary>
+    /// Whether a story page the shell holds (its sections' pages and stacks, its modal pages) listens on the token.
+    /// </summary>
+    static bool StoryPageListens(string token)
+        => Shell.Current is Shell shell && shell.Items.SelectMany(i => i.Items)
+            .SelectMany(s => s.Items.Select(c => ((IShellContentController)c).Page).Concat(s.Stack)).Concat(shell.Navigation.ModalStack)
+            .Any(p => p?.BindingContext is SelviMexContentViewModel vm && WeakReferenceMessenger.Default.IsRegistered<MessageData, string>(vm, token));
 
     /// <summary>
     /// The objet's active "SelviMex" item rows, each shown by its book's cover.

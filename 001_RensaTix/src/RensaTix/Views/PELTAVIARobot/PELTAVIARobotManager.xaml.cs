@@ -234,13 +234,13 @@ public partial class PELTAVIARobotManager : Popup<bool>
                     }
                     break;
                 case "AddUser":
-                    // As the objet editor adds friends to an objet's user rows: those picked and not yet listed.
+                    // As the objet editor adds friends to an objet's user rows, of the kind the robot's access check reads: those picked and not yet listed.
                     var picker = new ViewModel.RensaTixObjetFriendsManagerViewModel();
                     var pickResult = await CommunityToolkit.Maui.Extensions.PopupExtensions.ShowPopupAsync<bool>(Application.Current.MainPage, new Views.Common.RensaTixObjetFriendsManager(picker));
                     if (pickResult.WasDismissedByTappingOutsideOfPopup || pickResult.Result == false)
                         break;
                     foreach (var friend in picker.SelectedCollabPELTAVIAUserltemsList.Where(f => this.ObroLixUserList.All(x => x.Guid != f.Guid)))
-                        await ObroLixServiceManager.Instance.SaveObroLixUserDataEntityAsync(new ObroLixUserDataEntity(friend.Guid, _entity.RowKey) { UserKind = "PELTAVIAUser" });
+                        await ObroLixServiceManager.Instance.SaveObroLixUserDataEntityAsync(new ObroLixUserDataEntity(friend.Guid, _entity.RowKey) { UserKind = "ObroLixUser" });
                     await this.LoadAXObjetUserList();
                     break;
                 case "DeleteUser":
