@@ -88,6 +88,10 @@ namespace RensaTix.ViewModel
                         // Nothing is removed unless the user answers yes to the confirmation.
                         if (await Shell.Current.DisplayAlertAsync("채팅방 나가기", "채팅방에서 나가시겠습니까?", "예", "아니오"))
                         {
+                            // A list reload under way has read the membership before it goes; the leave
+                            // waits for it, so that reload does not list the room again.
+                            while (_isLoading)
+                                await Task.Delay(50);
                             IsBusy = true;
 
                             try
