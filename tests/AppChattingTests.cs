@@ -343,7 +343,7 @@ public class AppChattingTests
 
     /// <summary>
     /// Written from its bubble's menu, a text goes into the objet's story, never opened, stored there; an image then
-    /// goes into the story, now open, and shows there as a block.
+    /// goes into the story, now open, and shows there as a block; a text written after the story's page closed is stored once.
     /// </summary>
     [Fact]
     public async Task ABubblesWriteMenu_WritesTheTextAndTheImageIntoTheObjetsStory()
@@ -360,6 +360,7 @@ public class AppChattingTests
         File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
         var host = SignedIn("chat-story", room.Member);
         var stored = false;
+        var once = 0;
         Run(host, async shell =>
         {
             var page = await EnterFromChatTab(shell, room);
@@ -383,6 +384,16 @@ public class AppChattingTests
             await WriteIntoTheStory(await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images")));
             await Until(() => story.SelviMexContentItems.FirstOrDefault(e => e.Data?.Properties.Get("Block.BlockKind") as string == "ImageList"));
 
+            // The story closed (its page popped, its view model still listening), a text written again is stored once.
+            await shell.GoToAsync("//MainTab/ChattingManager");
+            await shell.GoToAsync("..");
+            await shell.GoToAsync("//Chat." + room.Objet.RowKey);
+            chat.ChatMessageText = "once";
+            await Tap(page, "SendMessage");
+            await WriteIntoTheStory(await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "once")));
+            await Task.Delay(3000);
+            once = (await storage.GetSelviMexDataItemEntityAsync(book.RowKey)).Count(e => e.Kind == "Text" && (e.Data + e.DataMore).Contains("once"));
+
             // The bubble's long press (its touch behaviour's command), then the menu's "write" into the book.
             async Task WriteIntoTheStory(PELTAVIATalkViewItemViewModel bubble)
             {
@@ -399,5 +410,6 @@ public class AppChattingTests
         await storage.DeleteTableDataAsync(link);
         await storage.DeleteSelviMexAllDataItemEntityAsync(book);
         Assert.True(stored);
+        Assert.Equal(1, once);
     }
 }

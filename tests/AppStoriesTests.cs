@@ -208,7 +208,7 @@ public class AppStoriesTests
     public async Task DeletingAStoryFromItsCardMenu_AfterTheConfirmation_RemovesItsRowAndItsCard()
     {
         HostDialog asked = null;
-        string book = null;
+        string book = null, linked = NewGuid();
         ObroLixMyCollectionDataEntity link = null;
         bool busyAfter = true;
         await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" }, async (host, shell, page, card, stored) =>
@@ -219,6 +219,9 @@ public class AppStoriesTests
             Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(new SelviMexDataItemEntity(NewGuid(), book)));
             link = new ObroLixMyCollectionDataEntity(NewGuid(), NewGuid()) { Kind = "SelviMex", ItemGuid = book };
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
+            // A link block to another story (its row keyed by that story's key): that story keeps its own block.
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(new SelviMexDataItemEntity(linked, book) { Kind = "SelviMexLink" }));
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(new SelviMexDataItemEntity(NewGuid(), linked)));
             OpenCardMenu(page, card);
             await Tap(page, "RemoveSelviMex");
             asked = await host.Dialogs.Answer("예, 삭제합니다.");
@@ -230,6 +233,7 @@ public class AppStoriesTests
         Assert.Contains("my story", asked.Message);
         Assert.Null(await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == book));
         Assert.Empty(await ObroLixServiceManager.Instance.GetSelviMexDataItemEntityAsync(book));
+        Assert.Single(await ObroLixServiceManager.Instance.GetSelviMexDataItemEntityAsync(linked));
         Assert.Null(await ObroLixServiceManager.Instance.GetObroLixMyCollectionDataEntityAsync(link.RowKey));
         Assert.False(busyAfter);
     }

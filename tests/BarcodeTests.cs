@@ -17,9 +17,9 @@ public class BarcodeTests
         Assert.Equal("QR_CODE:http://www.qrsample.example", DrawAndDecode(generator, 300, 300));
     }
 
-    // A refused value leaves the generator as it was; it takes and draws the next good value.
+    // A refused value or symbology leaves the generator as it was; it takes and draws the next good one.
     [Fact]
-    public void Value_RejectsEmptyTextAndCharactersCode128CanNotEncode_ThenTakesAGoodValue()
+    public void Value_RejectsEmptyTextAndCharactersCode128CanNotEncode_ThenTakesAGoodValue_AsSymbologyDoes()
     {
         var generator = new SfBarcodeGenerator { Value = "RensaTix-0042" };
         Assert.Throws<ArgumentException>(() => generator.Value = "");
@@ -27,6 +27,14 @@ public class BarcodeTests
         Assert.Equal("RensaTix-0042", generator.Value);
         generator.Value = "RensaTix-0043";
         Assert.Equal("CODE_128:RensaTix-0043", DrawAndDecode(generator, 600, 100));
+
+        // A symbology that can't encode the value is refused the same way.
+        var qr = new SfBarcodeGenerator { Symbology = new QRCode(), Value = "Zürich" };
+        Assert.Throws<ArgumentException>(() => qr.Symbology = new Code128());
+        Assert.IsType<QRCode>(qr.Symbology);
+        qr.Value = "RensaTix-0044";
+        qr.Symbology = new Code128();
+        Assert.Equal("CODE_128:RensaTix-0044", DrawAndDecode(qr, 600, 100));
     }
 
     static string DrawAndDecode(SfBarcodeGenerator generator, int width, int height)

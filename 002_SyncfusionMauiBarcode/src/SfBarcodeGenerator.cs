@@ -77,7 +77,7 @@ namespace Syncfusion.Maui.Barcode
         /// Identifies <see cref="Symbology"/> bindable property.
         /// </summary>
         public static readonly BindableProperty SymbologyProperty =
-            BindableProperty.Create(nameof(Symbology), typeof(SymbologyBase), typeof(SfBarcodeGenerator), defaultBindingMode: BindingMode.TwoWay, validateValue: null, propertyChanged: OnSymbologyTypePropertyChanged, defaultValueCreator: (bindable) => { return GetSymbologyDefaultValue((SfBarcodeGenerator)bindable); });
+            BindableProperty.Create(nameof(Symbology), typeof(SymbologyBase), typeof(SfBarcodeGenerator), defaultBindingMode: BindingMode.TwoWay, validateValue: OnSymbologyPropertyValidate, propertyChanged: OnSymbologyTypePropertyChanged, defaultValueCreator: (bindable) => { return GetSymbologyDefaultValue((SfBarcodeGenerator)bindable); });
 
         /// <summary>
         /// Identifies the <see cref="ForegroundColor"/> bindable property.
@@ -264,9 +264,9 @@ namespace Syncfusion.Maui.Barcode
 
         #region Property changed
         /// <summary>
-        /// Order matters. The old symbology is unlinked first, then the new one is linked,
-        /// validated against the current Value and redrawn, so only one symbology refers to this
-        /// generator at a time.
+        /// Order matters. The old symbology is unlinked first, then the new one (validated against
+        /// the current Value before it was stored) is linked and redrawn, so only one symbology
+        /// refers to this generator at a time.
         /// </summary>
         private static void OnSymbologyTypePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -283,14 +283,6 @@ namespace Syncfusion.Maui.Barcode
                     newSymbology.BarcodeGenerator = generator;
                     generator.BarcodeView.Symbology = newSymbology;
 
-                    // An empty Value is skipped here, while setting Value to empty throws in
-                    // OnValuePropertyValidate. Changing the symbology never throws for an unset
-                    // value.
-                    if (!string.IsNullOrEmpty(generator.Value))
-                    {
-                        newSymbology.ValidateInput(generator.Value);
-                    }
-
                     // AvailableSize stays zero until the first measure. Before that there is
                     // nothing laid out to redraw.
                     if (generator.AvailableSize != Size.Zero)
@@ -299,6 +291,21 @@ namespace Syncfusion.Maui.Barcode
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// A symbology that can't encode the current Value is refused before it is stored, so the generator keeps
+        /// its symbology and takes the next. An empty Value is skipped here, while setting Value to empty throws in
+        /// OnValuePropertyValidate; changing the symbology never throws for an unset value.
+        /// </summary>
+        private static bool OnSymbologyPropertyValidate(BindableObject bindable, object newValue)
+        {
+            if (bindable is SfBarcodeGenerator generator && newValue is SymbologyBase symbology && !string.IsNullOrEmpty(generator.Value))
+            {
+                symbology.ValidateInput(generator.Value);
+            }
+
+            return true;
         }
 
         private static bool OnValuePropertyValidate(BindableObject bindable, object newValue)

@@ -1161,7 +1161,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     /// image, the videos or images of a file message with their files (copied from the chat's data
     /// container into the book's).
     /// </summary>
-    async Task AddRensaTixItemData(PELTAVIATalkViewItemViewModel chatData)
+    internal async Task AddRensaTixItemData(PELTAVIATalkViewItemViewModel chatData)
     {
         Trace.WriteLine($"MessageData = {GetType().Name} = AddRensaTixItemData -{chatData.DataExtKind}");
         switch (chatData.DataKind)

@@ -14,9 +14,8 @@ namespace RensaTix.ViewModel;
 /// <summary>
 /// WriteToSelviMexManager's data: the story books registered on the objet (to pick one), the chat
 /// item to write and an optional title and description. "WriteToSelviMex" hands the item to the
-/// chosen book the way a book chat does (MessageData "AddRensaTixItemData" to "RensaTix" + the
-/// book's RowKey; the book's story view model, made for it when no story page shows it) and closes
-/// the page.
+/// chosen book's story view model (its shown page's, or one made for it), as a book chat's
+/// "AddRensaTixItemData" does, and closes the page.
 /// </summary>
 public partial class WriteToSelviMexManagerViewModel : ObservableObject
 {
@@ -88,17 +87,19 @@ public partial class WriteToSelviMexManagerViewModel : ObservableObject
                             SystemMessageHelper.ToastMessage("스토리북을 선택하세요.", CommunityToolkit.Maui.Core.ToastDuration.Short);
                             break;
                         }
-                        // A story page the shell holds for the book takes the item; with none, a story view model of the book,
-                        // loaded as its page loads it, takes and stores it, and listens no longer.
+                        // The story page the shell holds for the book takes the item; with none, a story view model of the book,
+                        // loaded as its page loads it, takes and stores it, and listens no longer. Only that one takes it: a
+                        // closed page's view model may still listen on the book's token.
                         var token = "RensaTix" + selected.Entity.RowKey;
-                        SelviMexContentViewModel story = null;
-                        if (!StoryPageListens(token))
+                        var story = ShownStory(token);
+                        var shown = story != null;
+                        if (!shown)
                         {
                             story = new SelviMexContentViewModel(selected.Entity);
                             await story.ExecuteCommandB("NavigatedTo");
                         }
-                        WeakReferenceMessenger.Default.Send(new MessageData() { Command = "AddRensaTixItemData", Data = _item }, token);
-                        if (story != null)
+                        await story.AddRensaTixItemData(_item);
+                        if (!shown)
                             WeakReferenceMessenger.Default.UnregisterAll(story);
                         WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData() { CommandParam = "Save" }), this.GetHashCode().ToString());
                     }
@@ -112,12 +113,13 @@ public partial class WriteToSelviMexManagerViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Whether a story page the shell holds (its sections' pages and stacks, its modal pages) listens on the token.
+    /// The view model of a story page the shell holds (its sections' pages and stacks, its modal pages) that listens on the token.
     /// </summary>
-    static bool StoryPageListens(string token)
-        => Shell.Current is Shell shell && shell.Items.SelectMany(i => i.Items)
+    static SelviMexContentViewModel ShownStory(string token)
+        => Shell.Current is Shell shell ? shell.Items.SelectMany(i => i.Items)
             .SelectMany(s => s.Items.Select(c => ((IShellContentController)c).Page).Concat(s.Stack)).Concat(shell.Navigation.ModalStack)
-            .Any(p => p?.BindingContext is SelviMexContentViewModel vm && WeakReferenceMessenger.Default.IsRegistered<MessageData, string>(vm, token));
+            .Select(p => p?.BindingContext as SelviMexContentViewModel)
+            .FirstOrDefault(vm => vm != null && WeakReferenceMessenger.Default.IsRegistered<MessageData, string>(vm, token)) : null;
 
     /// <summary>
     /// The objet's active "SelviMex" item rows, each shown by its book's cover.

@@ -78,7 +78,8 @@ namespace VelleRio.CloudService.Azure.CloudServices
                         }
                         else
                         {
-                            if (entity.RowKey != item.RowKey)
+                            // A link row's RowKey is the linked story's key: the items under it are that story's.
+                            if (entity.RowKey != item.RowKey && item.Kind is not ("SelviMexLink" or "MDXLinkDoc"))
                             {
                                 await DeleteSelviMexDataItemEntityNextAsync(item.RowKey);
                             }
