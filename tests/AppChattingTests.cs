@@ -4,6 +4,7 @@ using Microsoft.Maui.Storage;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;
+using RensaTix.Views.UserManagement;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -399,5 +400,74 @@ public class AppChattingTests
         await storage.DeleteTableDataAsync(link);
         await storage.DeleteSelviMexAllDataItemEntityAsync(book);
         Assert.True(stored);
+    }
+
+    /// <summary>
+    /// On one phone the room's creator, who is also in another room, enters the room and signs out; the member signs
+    /// in: the robot tab lists only the member's room, the robot and chat tabs name its creator, and the room, entered
+    /// again, shows the text sent after the member joined, not the one sent before.
+    /// </summary>
+    [Fact]
+    public async Task AfterTheCreatorSignsOut_TheMembersTabsAndRoomShowOnlyTheMembersRoomsAndTexts()
+    {
+        await using var room = await NewRoom();
+        await using var other = await NewRoom();
+        var storage = ObroLixServiceManager.Instance;
+        var users = new[] { room.Creator, room.Member };
+        foreach (var user in users)
+        {
+            (user.UserID, user.Password, user.UserStatus) = (NewGuid() + "@example.com", AppMyPageTests.Hash("secret1"), "Active");
+            Assert.True(await storage.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        }
+        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Creator.RowKey, other.Chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) }));
+        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Member.RowKey, room.Chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-1) }));
+        foreach (var (text, minutes) in new[] { ("before b joined", -2), ("after b joined", 0) })
+        {
+            var talk = new DravaRen.Data.DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new DravaRen.Data.Properties(), Items = [] };
+            var time = DateTimeOffset.UtcNow.AddMinutes(minutes);
+            talk.Properties.Set("From", room.Creator.RowKey);
+            talk.Properties.Set("ChatMessageText", text);
+            talk.Properties.Set("TimeStamp", time.ToString("O"));
+            Assert.True(await storage.SaveTableDataAsync(new ObroLixChatItemDataEntity(talk.Guid, room.Chat.RowKey) { From = room.Creator.RowKey, RegitserationTimeStamp = time, JsonData = JsonDataController.GetJSONStringFromData(talk) }));
+        }
+        var set = new int[2];
+        var recipient = new object();
+        WeakReferenceMessenger.Default.Register<MessageData, string>(recipient, "GlobalMessage", (r, m) =>
+        {
+            if (m.Command == "InitPlatform" && Array.FindIndex(users, u => u.RowKey == GlobalParameters.Instance.UserEntity?.RowKey) is var i and >= 0)
+                Interlocked.Increment(ref set[i]);
+        });
+        var host = SignedIn("sign-out-rooms", room.Creator);
+        try
+        {
+            Run(host, async shell =>
+            {
+                var robot = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
+                await Until(() => set[0] > 0 ? robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == other.Chat.RowKey) : null);
+                var chat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
+                var seen = await Until(() => chat.TalkDataItemViewList.Count(e => e.Data?.GetString("ChatMessageText") is "before b joined" or "after b joined") == 2 ? chat.TalkDataItemViewList.ToList() : null);
+
+                await shell.GoToAsync("//MyData");
+                await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
+                await host.Dialogs.Answer("예");
+                var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? Shown(shell) as RensaTixSignInManager : null);
+                var form = (RensaTixSignInManagerViewModel)signIn.BindingContext;
+                (form.UserID, form.Password) = (room.Member.UserID, "secret1");
+                await Tap(signIn, "SignIn");
+                await Until(() => set[1] > 0 ? "" : null);
+
+                await Until(() => robot.ChattingItemViewModelList.Any(e => e.CommandParam == other.Chat.RowKey) ? null
+                    : robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e.UserName == "creator"));
+                var tab = (ChattingManagerViewModel)(await ChatTab(shell, room)).BindingContext;
+                await Until(() => tab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e.UserName == "creator"));
+                chat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
+                await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "after b joined" && !seen.Contains(e)));
+                Assert.DoesNotContain(chat.TalkDataItemViewList, e => e.Data?.GetString("ChatMessageText") == "before b joined");
+            });
+        }
+        finally
+        {
+            WeakReferenceMessenger.Default.UnregisterAll(recipient);
+        }
     }
 }

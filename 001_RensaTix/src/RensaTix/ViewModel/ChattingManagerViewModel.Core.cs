@@ -107,6 +107,8 @@ namespace RensaTix.ViewModel
                     if (!ChattingItemViewModelList.Contains(row))
                         ChattingItemViewModelList.Add(row);
                     row.Date = DateTimeFormat.SimpleEasyFormat(membership.RegisterationDate, DateTimeKind.Local);
+                    // A kept row may have been made for a user signed in before: the owner is named for this one.
+                    row.UserName = row.UserEntity?.RowKey == user.RowKey ? "나" : row.UserEntity?.UserName;
                     row.Update(GetChatGroup(row), membership.LastAccessTimestamp);
                     RensaTixRobotManagerViewModel.AddChattingRoomShellItem(row);
                 }

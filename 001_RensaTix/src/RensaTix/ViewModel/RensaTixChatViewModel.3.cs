@@ -429,6 +429,11 @@ namespace RensaTix.ViewModel
                 {
                     var timestamp = DateTimeOffset.Parse(item.Properties.Get("TimeStamp") as string).ToUniversalTime();
 
+                    // A message from before the user joined the room is not shown, as the fetch
+                    // reads none: the phone's group of the room may hold it from another user.
+                    if (_axiuserentity != null && timestamp < _axiuserentity.RegisterationDate)
+                        continue;
+
                     // Items up to and including the last one already yielded are skipped, so
                     // calling this again yields only messages added since. Their timestamp is
                     // still tracked so that no day header is repeated.

@@ -58,6 +58,8 @@ namespace RensaTix.ViewModel
         private bool _isChattingDataLoad;
         private bool _isFirstLoading = true;
         private bool _isLoaded;
+        /// <summary>The signed-in user the chat was loaded for.</summary>
+        private string _loadedUser;
         private int _savedIndex = -1;
         private CancellationTokenSource _axiroboteventtokenSource;
         #endregion
@@ -262,8 +264,9 @@ namespace RensaTix.ViewModel
 
         /// <summary>
         /// Called when the page or panel showing this chat becomes visible: joins the
-        /// conversation's messaging group if not joined, and the first time loads the chat
-        /// (config and messages). A signage robot objet is asked for a connection acknowledgement.
+        /// conversation's messaging group if not joined, and the first time (again for another
+        /// signed-in user) loads the chat (config and messages). A signage robot objet is asked
+        /// for a connection acknowledgement.
         /// </summary>
         public async void UpdateVisible()
         {
@@ -291,9 +294,22 @@ namespace RensaTix.ViewModel
                     item.Properties.Set("From", user.RowKey);
                     RensaTixWebPubSubManager.Instance.SendTo(_currentObroLixDataEntity.RowKey ?? "", JsonDataController.GetJSONStringFromData(item));
                 }
+                // The page lives with the shell: for another signed-in user the chat is loaded
+                // afresh (that user's room membership and messages), not shown as loaded before.
+                var signedIn = GlobalParameters.Instance.UserEntity?.RowKey;
+                if (_loadedUser != signedIn)
+                {
+                    _isLoaded = false;
+                    _axiobjchatentity = null;
+                    _axiuserentity = null;
+                    _lastupdateddata = null;
+                    _talkDataItemViewLazyList.Clear();
+                    TalkDataItemViewList.Clear();
+                }
                 if (!_isLoaded)
                 {
                     _isLoaded = true;
+                    _loadedUser = signedIn;
                     IsBusy = true;
                     await LoadRensaTixConfig();
                     await LoadPELTAVIATalkData();

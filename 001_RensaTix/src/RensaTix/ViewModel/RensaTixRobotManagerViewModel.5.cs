@@ -93,10 +93,12 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                     var found = ChattingItemViewModelList.FirstOrDefault(e => e.CurrentObroLixChatDataEntity.RowKey == obrolixchatentity.RowKey);
                     if (found != null)
                     {
-                        // The existing item is only updated with the latest chat group and
-                        // last-access time. Its title, cover and owner fields from the earlier
-                        // load are left unchanged.
+                        // The existing item is updated with the latest chat group and
+                        // last-access time, and its owner's name is worked out for the signed-in
+                        // user (the list may have been filled for a user signed in before). Its
+                        // title and cover from the earlier load are left unchanged.
                         found.Update(GetObroLixChatDataItemGroup(GetKindRowKey(found)), item.LastAccessTimestamp);
+                        found.UserName = myssusernentity.RowKey == found.UserEntity?.RowKey ? "나" : found.UserEntity?.UserName;
 
                         // Thumbnails are downloaded fire-and-forget on the thread pool, so the
                         // loop never waits on them. Failures are only traced, because nothing
@@ -381,8 +383,9 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                     }
                 }
 
-                // 이전 오브제를 다시 리스트 화면에서 갱신
-                var llitemList = ChattingItemViewModelList.Where((e) => e.Kind == "RensaTix").ToList();
+                // 이전 오브제를 다시 리스트 화면에서 갱신 (rooms the signed-in user is not a member of go too)
+                var llitemList = ChattingItemViewModelList.Where((e) => e.Kind == "RensaTix"
+                    || !aviablelist.Any(c => c.RowKey == e.CurrentObroLixChatDataEntity?.RowKey)).ToList();
                 foreach (var item in llitemList)
                 {
                     item.Dispose();
