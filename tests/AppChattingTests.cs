@@ -180,7 +180,7 @@ public class AppChattingTests
         Run(SignedIn("panel-chat", room.Member), async shell =>
         {
             await ChatTab(shell, room);
-            var panel = new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(room.Objet));
+            var panel = GlobalParameters.Instance.GetObroLixManagerView(room.Objet);
 
             await Tap(panel, "OpenChatContainer");
 
@@ -276,7 +276,7 @@ public class AppChattingTests
         Run(SignedIn("open-robot", room.Creator), async shell =>
         {
             await ChatTab(shell, room);
-            await Tap(new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(robot)), "OpenChatContainer");
+            await Tap(GlobalParameters.Instance.GetObroLixManagerView(robot), "OpenChatContainer");
             while ((made = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == robot.RowKey)) == null
                 || await storage.GetObroLixChatUserDataEntityAsync(made.RowKey, room.Creator.RowKey, "PELTAVIAUser") == null)
                 await Task.Delay(50);
@@ -309,7 +309,7 @@ public class AppChattingTests
         Run(SignedIn("visitor-first", room.Member), async shell =>
         {
             await ChatTab(shell, room);
-            await Tap(new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(objet)), "OpenChatContainer");
+            await Tap(GlobalParameters.Instance.GetObroLixManagerView(objet), "OpenChatContainer");
             await Location(shell, "//Chat." + objet.RowKey);
             var page = Shown(shell);
             var chat = (RensaTixChatViewModel)page.BindingContext;

@@ -90,7 +90,7 @@ public class AppSocialTests
             Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-socialbook-" + Guid.NewGuid().ToString("N"))), async shell =>
             {
                 await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
-                await Tap(new ObroLixManagerViewPanel(new ObroLixManagerViewPanelViewModel(objet)), "OpenSocialStoryContainer");
+                await Tap(GlobalParameters.Instance.GetObroLixManagerView(objet), "OpenSocialStoryContainer");
 
                 await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
                 var vm = Assert.IsType<PELTAVIASocialBookManagerViewModel>(AppChattingTests.Shown(shell).BindingContext);
