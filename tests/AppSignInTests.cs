@@ -4,6 +4,7 @@ using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.Common;
 using RensaTix.Views.PELTAVIAMessage;
+using RensaTix.Views.SelviMex;
 using RensaTix.Views.UserManagement;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
@@ -274,12 +275,109 @@ public class AppSignInTests
     [Fact]
     public async Task AfterASignOut_AnotherUsersSignInSetsUpThatUsersObjetAndFuel()
     {
-        PELTAVIAPlatformUserSignInItemEntity NewUser(string name) => new(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAPlatformUser")
+        var users = new[] { SwitchUser("first"), SwitchUser("second") };
+        try
         {
-            ObroLixCode = "SWITCH-" + Guid.NewGuid().ToString("N"), UserID = Guid.NewGuid().ToString("N") + "@example.com",
-            UserName = name, UserStatus = "Active", Password = Hash("secret1"),
-        };
-        var users = new[] { NewUser("first"), NewUser("second") };
+            await SignOutAndIn(users, shell => Task.CompletedTask, shell => Task.CompletedTask);
+            Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
+            Assert.Equal(GlobalParameters.Instance.ObroLixEntity.RowKey, GlobalParameters.Instance.ObroLixFuelDataEntity?.PartitionKey);
+        }
+        finally
+        {
+            await DeleteSwitchUsers(users);
+        }
+    }
+
+    /// <summary>
+    /// A, whose last tab is the objet tab opened on A's own objet (내 오브제), who searched the story picker and opened
+    /// the assistant, signs out; a new B signs in and lands there. The objet tab lists B's own objet without being left,
+    /// and not A's; the assistant (엑시 채팅) is B's; the objet tab's 오브제 채팅 lists only B's open objet chat; the story
+    /// picker opens with an empty search box, listing B's stories.
+    /// </summary>
+    [Fact]
+    public async Task AfterASignOut_TheNextUsersObjetTabAssistantObjetChatsAndStoryPickerAreTheirOwn()
+    {
+        var users = new[] { SwitchUser("user a"), SwitchUser("user b") };
+        string aObjet = null, bObjet = null, assistant = null, search = null;
+        string[] listed = null, chats = null;
+        async Task<SelviMexItemSelector> OpenStoryPicker(Shell shell)
+        {
+            await shell.GoToAsync("//MainTab/ObroLixFeed");
+            await Tap(AppChattingTests.Shown(shell), "PostPublicSocialFeed");
+            await Tap(await Popup<SelviMexObjetSocialContentEditorPopup>(shell), "AddSocialSelviMexData");
+            var selector = await Popup<SelviMexItemSelector>(shell);
+            var picker = (SelviMexSelectorViewModel)selector.BindingContext;
+            await Until(() => picker.FilteredContentltems.Count == 3 && !picker.IsBusy ? "" : null);
+            return selector;
+        }
+        async Task<RensaTixObjetMainPage> OpenAssistant(Shell shell)
+        {
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Tap(AppChattingTests.Shown(shell), "SelectObroLixChatPanel");
+            return await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
+        }
+        try
+        {
+            await SignOutAndIn(users, async shell =>
+            {
+                aObjet = GlobalParameters.Instance.ObroLixEntity.RowKey;
+                var selector = await OpenStoryPicker(shell);
+                var box = selector.GetVisualTreeDescendants().OfType<SearchBar>().Single();
+                box.Text = "a's search";
+                box.OnSearchButtonPressed();
+                await Tap(selector, "ExitPage");
+                await Tap(await Popup<SelviMexObjetSocialContentEditorPopup>(shell), "ExitPage");
+                await AppFeedTests.Closed(shell);
+                await OpenAssistant(shell);
+                await Until(() => GlobalParameters.Instance.GetActiveObroLixManagerViewlList().ContainsKey(aObjet) ? "" : null);
+                await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+                await Tap(AppChattingTests.Shown(shell), "OpenRensaTixObjet");
+                var tab = await Until(() => shell.CurrentPage?.BindingContext as ObroLixMainPageViewModel);
+                await Until(() => tab.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == aObjet && i.IsSelected));
+            }, async shell =>
+            {
+                bObjet = GlobalParameters.Instance.ObroLixEntity.RowKey;
+                var page = (ObroLixMainPage)AppChattingTests.Shown(shell);
+                var tab = (ObroLixMainPageViewModel)page.BindingContext;
+                await Until(() => tab.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == bObjet));
+                listed = tab.FilteredMyObjetItems.Select(i => i.Guid).ToArray();
+                var assistantPage = await OpenAssistant(shell);
+                assistant = (await Until(() => ((RensaTixChatViewModel)assistantPage.BindingContext).CurrentObroLixDataEntity is { } e
+                    && e.PartitionKey == users[1].RowKey ? e : null)).RowKey;
+                await shell.GoToAsync("//MainTab/ObroLixCollection");
+                await Tap(page, "GoMenu");
+                await Tap(page, "SelectObroLixChatPanel");
+                var popup = await Popup<ObroLixChatManager>(shell);
+                chats = (await Until(() => popup.ObroLixChatItems.Count > 0 ? popup.ObroLixChatItems.Select(i => i.Guid).ToArray() : null));
+                await Tap(popup, "Exit");
+                var selector = await OpenStoryPicker(shell);
+                search = selector.GetVisualTreeDescendants().OfType<SearchBar>().Single().Text;
+            });
+        }
+        finally
+        {
+            await DeleteSwitchUsers(users);
+        }
+
+        Assert.Equal([bObjet], listed);
+        Assert.Equal(bObjet, assistant);
+        Assert.Equal([bObjet], chats);
+        Assert.Equal("", search);
+    }
+
+    static PELTAVIAPlatformUserSignInItemEntity SwitchUser(string name) => new(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAPlatformUser")
+    {
+        ObroLixCode = "SWITCH-" + Guid.NewGuid().ToString("N"), UserID = Guid.NewGuid().ToString("N") + "@example.com",
+        UserName = name, UserStatus = "Active", Password = Hash("secret1"),
+    };
+
+    /// <summary>
+    /// Saves the two users; starts with the first's saved sign-in and, once its setup is done, runs the first's steps;
+    /// signs out (My → LogOut → 예); the second signs in on the sign-in page and, once its setup is done, the second's
+    /// steps run.
+    /// </summary>
+    static async Task SignOutAndIn(PELTAVIAPlatformUserSignInItemEntity[] users, Func<Shell, Task> first, Func<Shell, Task> second)
+    {
         foreach (var u in users)
             Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
         var signedIn = GlobalParameters.Instance.UserEntity;
@@ -297,6 +395,7 @@ public class AppSignInTests
             Run(host, async shell =>
             {
                 await Until(() => set[0] > 0 ? "" : null);
+                await first(shell);
                 await shell.GoToAsync("//MyData");
                 await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
                 await host.Dialogs.Answer("예");
@@ -306,28 +405,36 @@ public class AppSignInTests
                 (form.UserID, form.Password) = (users[1].UserID, "secret1");
                 await Tap(signIn, "SignIn");
                 await Until(() => set[1] > 0 ? "" : null);
+                await second(shell);
             });
-            Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
-            Assert.Equal(GlobalParameters.Instance.ObroLixEntity.RowKey, GlobalParameters.Instance.ObroLixFuelDataEntity?.PartitionKey);
         }
         finally
         {
             WeakReferenceMessenger.Default.UnregisterAll(recipient);
-            foreach (var u in users)
-            {
-                await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == u.RowKey))
-                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
-                await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == u.RowKey))
-                {
-                    await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
-                        await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
-                    await foreach (var fuel in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixFuelDataEntity>(e => e.PartitionKey == objet.RowKey))
-                        await ObroLixServiceManager.Instance.DeleteTableDataAsync(fuel);
-                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
-                }
-                await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(u);
-            }
             GlobalParameters.Instance.UserEntity = signedIn;
+        }
+    }
+
+    static async Task DeleteSwitchUsers(PELTAVIAPlatformUserSignInItemEntity[] users)
+    {
+        foreach (var u in users)
+        {
+            await foreach (var book in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.PartitionKey == u.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+            await foreach (var objet in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixDataEntity>(e => e.PartitionKey == u.RowKey))
+            {
+                await foreach (var item in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixItemDataEntity>(e => e.PartitionKey == objet.RowKey))
+                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(item);
+                await foreach (var fuel in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixFuelDataEntity>(e => e.PartitionKey == objet.RowKey))
+                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(fuel);
+                // The assistant's room, made when it was opened.
+                await foreach (var room in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatDataEntity>(e => e.PartitionKey == objet.RowKey))
+                    await ObroLixServiceManager.Instance.DeleteTableDataAsync(room);
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(objet);
+            }
+            await foreach (var member in ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == u.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(member);
+            await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(u);
         }
     }
 

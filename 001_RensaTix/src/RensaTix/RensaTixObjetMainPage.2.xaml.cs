@@ -27,9 +27,11 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                     // Waits before initialising. Init in the view model can show a dialog that
                     // re-triggers rendering and disturbs the layout.
                     await Task.Delay(500); //Viewmodel上のInitでDisplayOrneasに表示はいによりレンダリングが再度走って挙動おかしくなる
-                    // Initialisation runs only while the view mode is still None. A repeated
-                    // InitPlatform message after setup does not reload data.
-                    if (BindingContext is RensaTixChatViewModel && ((RensaTixChatViewModel)BindingContext).CurrentRensaTixChatViewMode == RensaTixChatViewMode.None)
+                    // Initialisation runs while the view mode is still None, or when another user has
+                    // signed in than it ran for (the page lives with the shell). A repeated InitPlatform
+                    // message after setup for the same user does not reload data.
+                    if (BindingContext is RensaTixChatViewModel && (((RensaTixChatViewModel)BindingContext).CurrentRensaTixChatViewMode == RensaTixChatViewMode.None
+                        || _loadedUser != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey))
                         await InitViewModel();
 
                     break;

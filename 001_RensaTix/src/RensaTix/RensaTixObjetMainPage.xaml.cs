@@ -18,6 +18,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
     CancellationTokenSource? _scrollCts;
     bool _isLoadingContent = false;
     bool _isProgramticScrolll = false;
+    string _loadedUser;
 
     public void ApplyQueryAttributes(IDictionary<string, object> query)
     {
@@ -198,6 +199,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
     {
         if (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity != null)
         {
+            _loadedUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey;
             BindingContext = new RensaTixChatViewModel(DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity, true);
 
             WeakReferenceMessenger.Default.Unregister<ViewActionMessage, string>(this, (this.BindingContext.GetHashCode()).ToString() ?? "");

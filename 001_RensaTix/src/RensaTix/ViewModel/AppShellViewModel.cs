@@ -566,13 +566,14 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// This only sets the silent sign-in flag to "False", notifies listeners and returns to the
-        /// sign-in route. It leaves UserEntity, LastSignInObroLixCode and the Web PubSub
-        /// connection as they are.
+        /// This sets the silent sign-in flag to "False", lets go of the open objet panels (the objet
+        /// chats the next user would be offered), notifies listeners and returns to the sign-in route.
+        /// It leaves UserEntity, LastSignInObroLixCode and the Web PubSub connection as they are.
         /// </summary>
         public async void LogOut()
         {
             Preferences.Default.Set("IsSilentSignIn", "False");
+            GlobalParameters.Instance.GetActiveObroLixManagerViewlList().Clear();
             // LogoutComplete is sent before navigation, so listeners run while the previous page
             // is still current.
             WeakReferenceMessenger.Default.Send(new MessageData() { Command = "LogoutComplete" }, "ShellEvent");

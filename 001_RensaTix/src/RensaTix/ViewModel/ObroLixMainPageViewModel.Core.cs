@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
 using LocalizationResourceManager.Maui;
 using RensaTix.Helpers;
@@ -20,6 +21,7 @@ namespace RensaTix.ViewModel
         private readonly ILocalizationResourceManager _resourceManager;
         private bool _isLoading;
         private ObroLixDataEntity _queryEntity;
+        private string _queryUser;
 
         public ObservableCollection<ObroLixViewModel> MyObjetItems { get; } = new();
         public ObservableCollection<ObroLixViewModel> FilteredMyObjetItems { get; } = new();
@@ -48,11 +50,18 @@ namespace RensaTix.ViewModel
         {
             _resourceManager = IPlatformApplication.Current?.Services.GetService<ILocalizationResourceManager>();
             MyObjetCommand = new Command<object>(HandleObjetItemCommand);
+            // The sign-in's setup (the robot tab) ends with InitPlatform; a new user's own objet is stored by then,
+            // so the tab reloads as when it is shown.
+            WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
+            {
+                if (m.Command == "InitPlatform")
+                    MainThread.BeginInvokeOnMainThread(async () => await Navigate("OnAppearing"));
+            });
         }
 
         /// <summary>
         /// The page was opened with "CurrentShellShareData": an objet (Kind "ObroLix") is loaded into
-        /// the list if missing (and kept in on the tab's reloads), selected and scrolled to.
+        /// the list if missing (and kept in on the tab's reloads for the user it was opened for), selected and scrolled to.
         /// </summary>
         public async void ApplyQueryAttributes(IDictionary<string, object> query)
         {
@@ -61,6 +70,7 @@ namespace RensaTix.ViewModel
             if (data.Kind != "ObroLix" || data.Data is not ObroLixDataEntity entity)
                 return;
             _queryEntity = entity;
+            _queryUser = GlobalParameters.Instance.UserEntity?.RowKey;
             await LoadObroLixContent(entity);
             var found = MyObjetItems.FirstOrDefault(s => s.Guid == entity.RowKey);
             foreach (var item in MyObjetItems)

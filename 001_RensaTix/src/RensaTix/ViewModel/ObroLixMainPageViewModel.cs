@@ -451,6 +451,9 @@ namespace RensaTix.ViewModel
 				case "OnAppearing":
 				{
 					await Task.Delay(100);
+					// The page lives with the shell: after a sign-out, the objet opened for the earlier user is forgotten.
+					if (_queryUser != GlobalParameters.Instance.UserEntity?.RowKey)
+						_queryEntity = null;
 					await LoadObroLixContent(_queryEntity);
 
 					try

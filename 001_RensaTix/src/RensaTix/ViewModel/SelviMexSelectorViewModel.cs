@@ -105,11 +105,12 @@ namespace RensaTix.ViewModel
                                 item.IsSelected = false;
                             }
                             // One picker serves the app: after a sign-out, the earlier user's
-                            // stories go before the delayed load lists this user's.
+                            // stories and search text go before the delayed load lists this user's.
                             var user = GlobalParameters.Instance.UserEntity?.RowKey;
                             if (_loadedUser != user)
                             {
                                 _loadedUser = user;
+                                SerachText = string.Empty;
                                 Contentltems.Clear();
                                 FilteredContentltems.Clear();
                             }
