@@ -210,7 +210,7 @@ public class RobotTests
 
     /// <summary>
     /// The robot tab's [오브제 찾기] with the code of another user's objet, then of the user's signage robot: the objet tab
-    /// lists it (kept through the tab's own reload), and its 열기 shows its panel on the RensaTix page, the other user's
+    /// lists it (kept through the tab's own reload; the robot's card names its owner), and its 열기 shows its panel on the RensaTix page, the other user's
     /// with 로봇 hidden and 채팅 entering the objet's room, the robot's with 로봇 opening the robot's signage page.
     /// </summary>
     [Fact]
@@ -226,6 +226,7 @@ public class RobotTests
         Assert.True(await store.SaveObroLixDataEntityAsync(theirs) && await store.SaveObroLixDataEntityAsync(robot));
         var signedIn = GlobalParameters.Instance.UserEntity;
         var theirsRobotShown = true;
+        string robotOwner = null;
         try
         {
             Run(AppChattingTests.SignedIn("robot-found", user), async shell =>
@@ -241,6 +242,8 @@ public class RobotTests
                     await Until(() => objets.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
                     await Task.Delay(1500); // the tab's reload on appearing
                     var item = await Until(() => objets.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
+                    if (objet == robot)
+                        robotOwner = item.ObjetOwner;
                     item.Command.Execute(item.LongPressCommandParam);
                     await Tap(tab, "GotoRensaTix");
                     var page = await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
@@ -267,6 +270,7 @@ public class RobotTests
         await store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.NotNull(membership);
         Assert.False(theirsRobotShown);
+        Assert.Equal(user.UserName, robotOwner);
     }
 
     /// <summary>A member long-presses a room's row in the robot tab and leaves it from the room menu, confirming.</summary>

@@ -215,8 +215,12 @@ namespace RensaTix.ViewModel
         static string FriendStatusText(PELTAVIARensaTixObjetFriendDataEntity friend) =>
             friend == null ? null : friend.Status switch { "Blocked" => "친구차단", "Accepted" => "친구", _ => "친구요청" };
 
-        // The objet's owner (the user its partition stands for), whom the card, its toasts and the friend notices name.
-        static async Task<string> OwnerName(ObroLixDataEntity entity) =>
-            (await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey, ["RowKey", "PartitionKey", "UserName"]))?.UserName;
+        // The objet's owner (the user its partition stands for; a robot's, its AccessControlOwner), whom the card, its toasts
+        // and the friend notices name.
+        static async Task<string> OwnerName(ObroLixDataEntity entity)
+        {
+            var owner = entity.PartitionKey is "CObjectDevice" or "PELTAVIASignageRobot" ? entity.AccessControlOwner : entity.PartitionKey;
+            return (await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == owner, ["RowKey", "PartitionKey", "UserName"]))?.UserName;
+        }
     }
 }
