@@ -10,6 +10,10 @@ namespace DravaRen.Helpers
             return $"{v.Major}.{v.Minor}.{v.Build}";
         }
 
+        /// <summary>The user an objet belongs to: a robot's (a device partition's) AccessControlOwner, which may be unset; any other objet's PartitionKey.</summary>
+        public static string GetObroLixOwner(ObroLixDataEntity entity) =>
+            entity.PartitionKey is "CObjectDevice" or "PELTAVIASignageRobot" ? entity.AccessControlOwner : entity.PartitionKey;
+
 
         public static string GetObroLixAccessControl(ObroLixDataEntity entity)
         {

@@ -210,8 +210,8 @@ public partial class MediaViewerManagerViewModel : ObservableObject
         IsBusy = true;
         try
         {
-            // A posted item is saved from its address, fetched first.
-            await Utility.SaveImageToAlbumAsync(File.Exists(source) ? source : await SelviMexViewerViewModel.Fetch(source));
+            // A posted item is saved from its address (SelviMexViewerViewModel.SaveToAlbum).
+            await SelviMexViewerViewModel.SaveToAlbum(source);
         }
         catch (Exception ex)
         {

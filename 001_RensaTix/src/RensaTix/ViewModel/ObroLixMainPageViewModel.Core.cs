@@ -215,11 +215,10 @@ namespace RensaTix.ViewModel
         static string FriendStatusText(PELTAVIARensaTixObjetFriendDataEntity friend) =>
             friend == null ? null : friend.Status switch { "Blocked" => "친구차단", "Accepted" => "친구", _ => "친구요청" };
 
-        // The objet's owner (the user its partition stands for; a robot's, its AccessControlOwner), whom the card, its toasts
-        // and the friend notices name.
+        // The objet's owner (AppUtilityHelper.GetObroLixOwner), whom the card, its toasts and the friend notices name.
         static async Task<string> OwnerName(ObroLixDataEntity entity)
         {
-            var owner = entity.PartitionKey is "CObjectDevice" or "PELTAVIASignageRobot" ? entity.AccessControlOwner : entity.PartitionKey;
+            var owner = AppUtilityHelper.GetObroLixOwner(entity);
             return (await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == owner, ["RowKey", "PartitionKey", "UserName"]))?.UserName;
         }
     }

@@ -258,11 +258,10 @@ namespace RensaTix.ViewModel
                                         {
                                             Trace.WriteLine(" " + this.GetType().FullName);
 
-                                            // The room's owner: a robot's (device partition) is its AccessControlOwner, or with none
-                                            // the opener; any other objet's is the user its PartitionKey names.
-                                            var owner = _currentObroLixDataEntity.PartitionKey is "CObjectDevice" or "PELTAVIASignageRobot"
-                                                ? (string.IsNullOrEmpty(_currentObroLixDataEntity.AccessControlOwner) ? myssusernentity.RowKey : _currentObroLixDataEntity.AccessControlOwner)
-                                                : _currentObroLixDataEntity.PartitionKey;
+                                            // The room's owner: the objet's (a robot's AccessControlOwner), or, a robot having none, the opener.
+                                            var owner = AppUtilityHelper.GetObroLixOwner(_currentObroLixDataEntity);
+                                            if (string.IsNullOrEmpty(owner))
+                                                owner = myssusernentity.RowKey;
                                             _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), _currentObroLixDataEntity.RowKey)
                                             {
                                                 ObjetKind = "ObroLix",

@@ -109,13 +109,17 @@ namespace RensaTix.ViewModel
 
         protected virtual Task LoadAsync() => Task.CompletedTask;
 
-        /// <summary>A media address fetched into the cache folder; the local file's path.</summary>
-        public static async Task<string> Fetch(string uri)
+        /// <summary>Saves media to the album: a local file as it is, an address fetched into the cache folder first.</summary>
+        public static async Task SaveToAlbum(string source)
         {
-            var file = Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(new Uri(uri).LocalPath));
-            using var client = new HttpClient();
-            await File.WriteAllBytesAsync(file, await client.GetByteArrayAsync(uri));
-            return file;
+            if (!File.Exists(source))
+            {
+                var file = Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(new Uri(source).LocalPath));
+                using var client = new HttpClient();
+                await File.WriteAllBytesAsync(file, await client.GetByteArrayAsync(source));
+                source = file;
+            }
+            await Utility.SaveImageToAlbumAsync(source);
         }
 
         /// <summary>
@@ -130,7 +134,7 @@ namespace RensaTix.ViewModel
             IsBusy = true;
             try
             {
-                await Utility.SaveImageToAlbumAsync(await Fetch(uri));
+                await SaveToAlbum(uri);
             }
             catch (Exception ex)
             {
