@@ -125,6 +125,7 @@ public class AppSignInTests
     /// <summary>
     /// Sign-in with the ID and password: a wrong password is refused on the page, a blocked user (with the
     /// right one) gets the shell's blocked-account alert, and the right password signs in to the main tabs.
+    /// After a log out the kept sign-in page holds no password: 로그인 with nothing typed gets the form's reason.
     /// </summary>
     [Fact]
     public async Task SignIn_RefusesAWrongPasswordAndABlockedUser_AndTakesTheRightOne()
@@ -138,7 +139,7 @@ public class AppSignInTests
         var user = NewUser("Active");
         var blocked = NewUser("Blocked");
         var signedIn = GlobalParameters.Instance.UserEntity;
-        string wrong = null, alert = null, location = null;
+        string wrong = null, alert = null, location = null, password = null, reason = null;
         foreach (var u in new[] { user, blocked })
             Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
         try
@@ -160,6 +161,15 @@ public class AppSignInTests
                 form.UserID = user.UserID;
                 await Tap(signIn, "SignIn");
                 location = await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey && shell.CurrentState.Location.OriginalString.StartsWith("//MainTab") ? shell.CurrentState.Location.OriginalString : null);
+
+                await shell.GoToAsync("//MyData");
+                await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
+                await host.Dialogs.Answer("예");
+                signIn = await Until(() => shell.CurrentState.Location.OriginalString == "//RensaTixSignInManager" ? AppChattingTests.Shown(shell) as RensaTixSignInManager : null);
+                form = (RensaTixSignInManagerViewModel)signIn.BindingContext;
+                password = form.Password;
+                await Tap(signIn, "SignIn");
+                reason = await Until(() => form.HasError ? form.ErrorText : null);
             });
         }
         finally
@@ -171,6 +181,7 @@ public class AppSignInTests
         }
 
         Assert.Equal(("Wrong ID or password.", "계정 차단", "//MainTab/RensaTixRobotManager"), (wrong, alert, location));
+        Assert.Equal(("", "ID and password?"), (password, reason));
     }
 
     /// <summary>

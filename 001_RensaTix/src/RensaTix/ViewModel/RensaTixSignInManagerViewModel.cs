@@ -63,7 +63,11 @@ public partial class RensaTixSignInManagerViewModel : ObservableObject
             else if (entity.UserStatus == "Blocked")
                 await Shell.Current.DisplayAlertAsync("계정 차단", $"(주)예시컴퍼니의 사용자 약관에 의거하여, 귀하의 사용자 계정이 차단되었습니다. 관리자에게 문의하세요.", "확인");
             else
+            {
+                // The shell keeps this page: after a log out it holds the ID, not the password.
+                Password = string.Empty;
                 Send("SignInSuccess", entity);
+            }
         }
         catch (Exception ex)
         {
