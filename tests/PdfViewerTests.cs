@@ -97,6 +97,28 @@ public class PdfViewerTests
         OnUiThread(async () => Assert.Equal(2, (await Show(TwoPagePdf())).PageCount));
     }
 
+    [Fact]
+    public void EveryPageOfADocumentLaidOutTogetherIsDrawn()
+    {
+        var builder = new PdfDocumentBuilder();
+        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+        for (int i = 0; i < 6; i++)
+            builder.AddPage(300, 200).AddText($"Page {i + 1}", 12, new PdfPoint(20, 100), font);
+        byte[] pdf = builder.Build();
+        OnUiThread(async () =>
+        {
+            // Several runs, the six pages standing in view together and drawn at once each time.
+            for (int run = 0; run < 5; run++)
+            {
+                var viewer = await Show(pdf, 1400);
+                int Drawn() => viewer.GetVisualTreeDescendants().OfType<PdfPageView>().Count(p => p.Children.OfType<PdfPageContentView>().Any());
+                for (int wait = 0; wait < 100 && Drawn() < 6; wait++)
+                    await Task.Delay(50);
+                Assert.Equal(6, Drawn());
+            }
+        });
+    }
+
     /// <summary>One page with a form: a text field "name" (Ann) and an unchecked check box "agree".</summary>
     private static byte[] FormPdf() => Pdf(
         "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",
@@ -290,15 +312,33 @@ public class PdfViewerTests
     }
 
     /// <summary>Puts a viewer on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
-    private static async Task<CalvaRo> Show(byte[] pdf)
+    private static async Task<CalvaRo> Show(byte[] pdf, double height = 0)
     {
         var viewer = new CalvaRo();
         _ = new Window(new ContentPage { Content = viewer });
+        // Given a height, laid out first as a platform lays out the page, once the viewer's scroll view is in it.
+        while (height > 0 && !viewer.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Core.Internals.SfInteractiveScrollView>().Any())
+            await Task.Delay(10);
+        if (height > 0)
+            LayOut(viewer, new Rect(0, 0, 360, height));
         var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
         viewer.LoadDocument(new MemoryStream(pdf));
         await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
         return viewer;
+    }
+
+    /// <summary>Puts the view at the bounds and arranges what each layout within it holds, as a platform's layout pass does.</summary>
+    private static void LayOut(IView view, Rect bounds)
+    {
+        view.Arrange(bounds);
+        if (view is ICrossPlatformLayout layout)
+        {
+            layout.CrossPlatformMeasure(bounds.Width, bounds.Height);
+            layout.CrossPlatformArrange(new Rect(Point.Zero, bounds.Size));
+        }
+        foreach (var child in ((IVisualTreeElement)view).GetVisualChildren().OfType<IView>())
+            LayOut(child, child.Frame);
     }
 
     /// <summary>Runs the viewer's work on the host's UI thread (one thread and its queue, as the phone's main loop).</summary>

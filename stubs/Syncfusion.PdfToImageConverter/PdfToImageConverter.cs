@@ -50,8 +50,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
             if (document == null || pageIndex < 0 || pageIndex >= PageCount) return null;
             if (size.Width > 0)
             {
-                var page = document.GetPage(pageIndex + 1);
-                scale = (float)(size.Width / page.Width);
+                lock (gate) scale = (float)(size.Width / document.GetPage(pageIndex + 1).Width);
             }
             return Render(pageIndex, scale, null);
         }
