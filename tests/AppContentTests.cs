@@ -396,16 +396,18 @@ public class AppContentTests
     }
 
     /// <summary>
-    /// Two link blocks, each given its story (B, C) in its editor's story selector and saved: the story holds two link rows,
-    /// each block opens its story from the reader, the story's copy has two link blocks, and deleting one leaves its story's own blocks.
+    /// Two link blocks, each given its story (B at the top, C in a collection) in its editor's story selector and saved: the story holds
+    /// its link row, each block opens its story from the reader and from the story's copy, and deleting the copy and one link block leaves
+    /// the stories' own blocks.
     /// </summary>
     [Fact]
-    public async Task TwoLinkBlocksStoriesPickedInTheirEditors_StoreTwoLinkRows_OpenFromTheReader_AndCopyAsTwo()
+    public async Task TwoLinkBlocksStoriesPickedInTheirEditors_StoreTheirLinkRows_OpenFromTheReaderAndTheCopy_AndKeepTheirStoriesOnDeletes()
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         var others = new List<SelviMexDataEntity>();
         var opened = new List<string>();
-        int rows = -1, copied = -1, kept = -1;
+        int rows = -1;
+        int[] kept = null;
         SelviMexDataEntity story = null, copy = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
@@ -418,6 +420,17 @@ public class AppContentTests
                 Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(other));
                 Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(new SelviMexDataItemEntity(NewGuid(), other.RowKey) { Section = "BlockSection", Kind = "Text" }));
                 others.Add(other);
+                if (others.Count == 2)
+                {
+                    // Story C's link block goes into a collection: opened for reading, then the bar's 편집.
+                    await Tap(page, "AddInnerDocMDXItem");
+                    page = await Open(shell, card, editing: false);
+                    vm = (SelviMexContentViewModel)page.BindingContext;
+                    await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
+                    await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+                    await Tap(page, "ChangeEditorMode");
+                    await Until(() => vm.IsEditorMode && !vm.IsBusy && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+                }
                 await Tap(page, "AddDocLinkMDXItem");
                 var link = await Until(() => vm.SelviMexContentItems.LastOrDefault(i => i.Kind == "SelviMexLink" && others.All(o => o.RowKey != i.Data.Guid)));
                 var editor = await EditBlock<SELVIMEXLinkBlockEditorView>(shell, page, link);
@@ -432,12 +445,21 @@ public class AppContentTests
             }
             rows = (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => e.PartitionKey == story.RowKey && e.Kind == "SelviMexLink").ToListAsync()).Count;
 
-            for (int i = 0; i < 2; i++)
+            // Each link block tapped in the reader (C's in its opened collection): the story it opened.
+            async Task OpenLinks(ObroLixCoverViewModel of)
             {
-                var reader = await Open(shell, card, editing: false);
-                await TapBlock(reader, ((SelviMexContentViewModel)reader.BindingContext).SelviMexContentItems.Where(b => b.Kind == "SelviMexLink").ElementAt(i), "MDXContentTapped");
-                opened.Add((await Until(() => shell.CurrentPage != reader ? ((shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel)?.CurrentSelviMexDataEntity : null)).RowKey);
+                foreach (var inCollection in new[] { false, true })
+                {
+                    var reader = await Open(shell, of, editing: false);
+                    var rvm = (SelviMexContentViewModel)reader.BindingContext;
+                    if (inCollection)
+                        await TapBlock(reader, rvm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
+                    // The block keyed by a linked story: the copy's collection also has a row of C's block under its earlier Guid, left by its editor.
+                    await TapBlock(reader, await Until(() => rvm.SelviMexContentItems.FirstOrDefault(b => b.Kind == "SelviMexLink" && others.Any(o => o.RowKey == b.Data.Guid))), "MDXContentTapped");
+                    opened.Add((await Until(() => shell.CurrentPage != reader ? ((shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel)?.CurrentSelviMexDataEntity : null)).RowKey);
+                }
             }
+            await OpenLinks(card);
 
             // The story's copy, made from its card menu, opened.
             await shell.GoToAsync("//MainTab/SelviMex");
@@ -450,8 +472,16 @@ public class AppContentTests
             await Tap(popup, "Save");
             var copyCard = await Until(() => tab.FilteredContentltems.FirstOrDefault(c => c.TitleText == card.TitleText + " - 복사본"));
             copy = copyCard.Entity;
-            var copyPage = await Open(shell, copyCard, editing: false);
-            copied = ((SelviMexContentViewModel)copyPage.BindingContext).SelviMexContentItems.Count(b => b.Kind == "SelviMexLink");
+            await OpenLinks(copyCard);
+
+            // The copy deleted from its card menu.
+            await shell.GoToAsync("//MainTab/SelviMex");
+            list = (SelviMexManagerPage)shell.CurrentPage;
+            touch = ItemView(list.FindByName<CollectionView>("selviMexList"), copyCard).Behaviors.OfType<TouchBehavior>().Single();
+            touch.LongPressCommand.Execute(touch.LongPressCommandParameter);
+            await Tap(list, "RemoveSelviMex");
+            await host.Dialogs.Answer("예, 삭제합니다.");
+            await Until(() => tab.FilteredContentltems.Any(c => c.Guid == copy.RowKey) ? null : "");
 
             // Deleting the link block to story B leaves story B's own block.
             page = await Open(shell, card, editing: true);
@@ -462,17 +492,16 @@ public class AppContentTests
             await Tap(page, "DeleteSelectedMDXItem");
             await host.Dialogs.Answer("예");
             await Until(() => vm.SelviMexContentItems.Contains(toB) ? null : "");
-            kept = (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => e.PartitionKey == others[0].RowKey).ToListAsync()).Count;
+            kept = [.. await Task.WhenAll(others.Select(async o => (await ObroLixServiceManager.Instance.GetSelviMexDataItemEntityAsync(o.RowKey)).Count()))];
         });
         foreach (var other in others)
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(other);
         if (copy != null)
             await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(copy);
 
-        Assert.Equal(2, rows);
-        Assert.Equal(others.Select(o => o.RowKey), opened);
-        Assert.Equal(2, copied);
-        Assert.Equal(1, kept);
+        Assert.Equal(1, rows);
+        Assert.Equal(Enumerable.Repeat(others.Select(o => o.RowKey), 2).SelectMany(k => k), opened);
+        Assert.Equal([1, 1], kept);
     }
 
     /// <summary>A map block's 주소검색 with an address typed in its editor ends not busy, the editor at the geocoded place.</summary>

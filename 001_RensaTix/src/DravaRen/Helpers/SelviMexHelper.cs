@@ -1635,7 +1635,8 @@ namespace DravaRen.Helpers
         }
 
         /// <summary>
-        /// Copies one node and its descendants with new Guids. Every property whose value is a
+        /// Copies one node and its descendants with new Guids, but for a link block, whose Guid is the linked
+        /// story's RowKey and is kept. Every property whose value is a
         /// valid file name that exists in the book data container is copied to a new blob, and the
         /// new name is stored; other values are copied as they are.
         /// </summary>
@@ -1644,7 +1645,7 @@ namespace DravaRen.Helpers
         {
             var newdata = new DataItem()
             {
-                Guid = Guid.NewGuid().ToString().ToUpper(),
+                Guid = datasrc.Properties.Get("Block.BlockKind") is "SelviMexLink" or "MDXLinkDoc" ? datasrc.Guid : Guid.NewGuid().ToString().ToUpper(),
                 Name = datasrc.Name,
                 Properties = new Properties(),
                 Items = new List<DataItem>(),
@@ -1769,8 +1770,8 @@ namespace DravaRen.Helpers
         private int _copyablecountprog = 0;
 
         /// <summary>
-        /// Copies a whole book: loads its rows, copies its files to new blobs, gives every node a
-        /// new Guid, sets the new owner, saves a new book entity and its rows. Returns null if the
+        /// Copies a whole book: loads its rows, copies its files to new blobs, gives every node but a
+        /// link block a new Guid, sets the new owner, saves a new book entity and its rows. Returns null if the
         /// source has no title row, if usernetity is null, or if the book entity cannot be saved;
         /// files copied before that point stay in storage.
         /// </summary>

@@ -166,7 +166,8 @@ namespace VelleRio.CloudService.Azure.CloudServices
                         }
                         else
                         {
-                            if (item.RowKey != pkey)
+                            // A link row's RowKey is the linked story's key: the items under it are that story's.
+                            if (item.RowKey != pkey && item.Kind is not ("SelviMexLink" or "MDXLinkDoc"))
                             {
                                 await DeleteSelviMexDataItemEntityNextAsync(item.RowKey);
                             }
