@@ -84,6 +84,16 @@ public class AppChattingTests
         return page;
     }
 
+    /// <summary>The user's text in the room, as their phone stores it.</summary>
+    internal static async Task Write(Room room, PELTAVIAPlatformUserSignInItemEntity from, string text, DateTimeOffset time)
+    {
+        var talk = new DravaRen.Data.DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new DravaRen.Data.Properties(), Items = [] };
+        talk.Properties.Set("From", from.RowKey);
+        talk.Properties.Set("ChatMessageText", text);
+        talk.Properties.Set("TimeStamp", time.ToString("O"));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixChatItemDataEntity(talk.Guid, room.Chat.RowKey) { From = from.RowKey, RegitserationTimeStamp = time, JsonData = JsonDataController.GetJSONStringFromData(talk) }));
+    }
+
     [Fact]
     public async Task ATextSentInARoom_ShowsInTheRoomAnotherMemberEnteredFromTheChatTab()
     {
@@ -170,6 +180,67 @@ public class AppChattingTests
             await Tap(await ChatTab(shell, room), "OnAppearing");
 
             await EnterFromChatTab(shell, joined);
+        });
+    }
+
+    /// <summary>
+    /// The owner of the user's own objet enters its room by the chat tab's row and, again, by the robot tab's row, the
+    /// chat tab's row and the objet panel's 채팅: each time the room shows the text the member wrote while it was away, once.
+    /// </summary>
+    [Fact]
+    public async Task ARoomEnteredAgain_ShowsTheTextWrittenWhileItWasAway()
+    {
+        await using var room = await NewRoom();
+        room.Objet.Kind = "RensaTix";
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(room.Objet));
+        Run(SignedIn("enter-again", room.Creator), async shell =>
+        {
+            var robot = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
+            await Until(() => GlobalParameters.Instance.ObroLixEntity?.RowKey == room.Objet.RowKey ? "" : null);
+            var page = await EnterFromChatTab(shell, room);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            foreach (var text in new[] { "robot tab", "chat tab", "panel" })
+            {
+                await Tap(page, "ExitPage");
+                await Location(shell, "//MainTab/ChattingManager");
+                await Write(room, room.Member, text, DateTimeOffset.UtcNow);
+                if (text == "robot tab")
+                {
+                    var row = await Until(() => robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
+                    row.Command.Execute(row.CommandParam);
+                }
+                else if (text == "panel")
+                    await Tap(GlobalParameters.Instance.GetObroLixManagerView(room.Objet), "OpenChatContainer");
+                else
+                    await EnterFromChatTab(shell, room);
+                await Location(shell, "//Chat." + room.Objet.RowKey);
+                Assert.Same(page, Shown(shell));
+                await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == text));
+            }
+            await Task.Delay(2000);
+            Assert.Single(chat.TalkDataItemViewList, e => e.Data?.GetString("ChatMessageText") == "robot tab");
+        });
+    }
+
+    /// <summary>A member writes in the room and leaves it: the room's row in the chat tab counts no unread text.</summary>
+    [Fact]
+    public async Task AMembersOwnText_IsNotCountedUnreadOnTheRoomsRow()
+    {
+        await using var room = await NewRoom();
+        Run(SignedIn("own-unread", room.Member), async shell =>
+        {
+            var page = await EnterFromChatTab(shell, room);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            await Task.Delay(2000);
+            chat.ChatMessageText = "my own text";
+            await Tap(page, "SendMessage");
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "my own text"));
+
+            await Tap(page, "ExitPage");
+
+            var tab = (ChattingManagerViewModel)(await ChatTab(shell, room)).BindingContext;
+            var row = await Until(() => tab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e.LastMessageText == "my own text"));
+            Assert.False(row.HasUnreadMessages);
         });
     }
 
@@ -434,14 +505,7 @@ public class AppChattingTests
         Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Creator.RowKey, other.Chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) }));
         Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Member.RowKey, room.Chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-1) }));
         foreach (var (text, minutes) in new[] { ("before b joined", -2), ("after b joined", 0) })
-        {
-            var talk = new DravaRen.Data.DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new DravaRen.Data.Properties(), Items = [] };
-            var time = DateTimeOffset.UtcNow.AddMinutes(minutes);
-            talk.Properties.Set("From", room.Creator.RowKey);
-            talk.Properties.Set("ChatMessageText", text);
-            talk.Properties.Set("TimeStamp", time.ToString("O"));
-            Assert.True(await storage.SaveTableDataAsync(new ObroLixChatItemDataEntity(talk.Guid, room.Chat.RowKey) { From = room.Creator.RowKey, RegitserationTimeStamp = time, JsonData = JsonDataController.GetJSONStringFromData(talk) }));
-        }
+            await Write(room, room.Creator, text, DateTimeOffset.UtcNow.AddMinutes(minutes));
         var set = new int[2];
         var recipient = new object();
         WeakReferenceMessenger.Default.Register<MessageData, string>(recipient, "GlobalMessage", (r, m) =>

@@ -437,12 +437,15 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
     ShellShareData? _shellsharedata;
 
     /// <summary>
-    /// The page stays the chat it was built as (its objet's room, even for the user's own objet): the query only gives
-    /// the route "ExitPage" goes back to.
+    /// The page stays the chat it was built as (its objet's room, even for the user's own objet): the query gives the
+    /// route "ExitPage" goes back to, and the chat is loaded again as the page shows.
     /// </summary>
     public void ApplyQueryAttributes(IDictionary<string, object> query)
     {
         if (query.TryGetValue("CurrentShellShareData", out var value))
+        {
             _shellsharedata = value as ShellShareData;
+            (BindingContext as RensaTixChatViewModel)?.Reload();
+        }
     }
 }

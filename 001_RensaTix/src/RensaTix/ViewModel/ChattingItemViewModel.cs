@@ -9,7 +9,7 @@ namespace RensaTix.ViewModel;
 /// <summary>
 /// One chat room of the chat list (an objet's, a story's or a story editor's room). Tapping calls
 /// Command with the room's RowKey; Update takes the room's local message group and the user's last
-/// visit, giving the last message and the count of messages since.
+/// visit, giving the last message and the count of others' messages since.
 /// </summary>
 public partial class ChattingItemViewModel : ObservableObject
 {
@@ -81,8 +81,8 @@ public partial class ChattingItemViewModel : ObservableObject
     public bool HasUnreadMessages => UnreadCount > 0;
 
     /// <summary>
-    /// Reads the room's local messages (TimeStamp, ChatMessageText): the last one's text, and how many
-    /// came after the user's last visit.
+    /// Reads the room's local messages (TimeStamp, ChatMessageText, From): the last one's text, and how many
+    /// of others came after the user's last visit.
     /// </summary>
     public void Update(DataItem chatGroup, DateTimeOffset lastAccess)
     {
@@ -91,6 +91,6 @@ public partial class ChattingItemViewModel : ObservableObject
         LastMessageText = last?.GetString("ChatMessageText");
         UnreadCount = items.Count(e =>
             DateTimeOffset.TryParse(e.GetString("TimeStamp"), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var time)
-            && time > lastAccess);
+            && time > lastAccess && e.GetString("From") != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey);
     }
 }

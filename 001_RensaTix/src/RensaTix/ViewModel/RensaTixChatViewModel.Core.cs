@@ -265,7 +265,7 @@ namespace RensaTix.ViewModel
         /// <summary>
         /// Called when the page or panel showing this chat becomes visible: joins the
         /// conversation's messaging group if not joined, and the first time (again for another
-        /// signed-in user) loads the chat (config and messages). A signage robot objet is asked
+        /// signed-in user, or after Reload) loads the chat (config and messages). A signage robot objet is asked
         /// for a connection acknowledgement.
         /// </summary>
         public async void UpdateVisible()
@@ -320,6 +320,16 @@ namespace RensaTix.ViewModel
             {
                 LogHelper.CreateLogWithException("Error", GetType().Name + " UpdateVisible", ex);
             }
+        }
+
+        /// <summary>
+        /// The page navigated to again (by a room's row or the objet panel's 채팅): as it comes into view its chat is
+        /// loaded again, with the texts written while it was away; a load under way (its first) is left to end.
+        /// </summary>
+        public void Reload()
+        {
+            if (!IsBusy)
+                _isLoaded = false;
         }
 
         /// <summary>
