@@ -323,6 +323,42 @@ public class AppFeedTests
         }
     }
 
+    /// <summary>The author's post of their objet's social book: its menu's 삭제하기 takes it off the feed and out of storage.</summary>
+    [Fact]
+    public async Task TheAuthorsPostOfTheirObjetsSocialBook_IsDeletedFromItsMenu()
+    {
+        var user = NewUser();
+        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
+        var data = NewPost("objet news");
+        var post = new SelviMexDataItemEntity(NewGuid(), book.RowKey)
+        {
+            RecordTimestamp = DateTimeOffset.UtcNow, Section = "BlockSection", Kind = "SocialFeedData",
+            Data = JsonDataController.GetJSONStringFromData(data), DataMode = "Social", Author = user.RowKey,
+        };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(book));
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(new AXIOSMFeedItemDataEntity(post.RowKey, user.RowKey)
+        {
+            Kind = "MyObjet", Status = "Active", RecordTimestamp = post.RecordTimestamp, ObjetGuid = NewGuid(), ItemLinkGuid = book.RowKey,
+        }));
+        try
+        {
+            await WithPostInFeed(NewPost("public news"), async (shell, vm, _, _) =>
+            {
+                var shown = await Until(() => vm.SelviMexContentItems.FirstOrDefault(e => e.Data?.Guid == data.Guid));
+                await Tap(await Card(shell, shown), shown.TimeLineMenuCommandParamData);
+                await Tap(AppChattingTests.Shown(shell), "RemoveFeed");
+                await Until(() => vm.SelviMexContentItems.Contains(shown) ? null : "");
+            }, user);
+            Assert.Null(await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.RowKey == post.RowKey));
+        }
+        finally
+        {
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+        }
+    }
+
     /// <summary>
     /// Reacts to and comments on the post from its card's band, as the signed-in user: each is stored under the
     /// partition given and the band counts both.

@@ -568,10 +568,10 @@ namespace RensaTix.ViewModel
                             if (contentitem != null)
                             {
                                 // Deletion is allowed in two cases. One is when the entity's
-                                // RowKey equals the user's key. The other is a public feed post
+                                // Author equals the user's key. The other is a public feed post
                                 // whose Author is the user. Everything else only shows the
                                 // no-permission toast.
-                                if (contentitem.CurrentSelviMexDataItemEntity != null && contentitem.CurrentSelviMexDataItemEntity.RowKey == GlobalParameters.Instance.UserEntity?.RowKey)
+                                if (contentitem.CurrentSelviMexDataItemEntity != null && contentitem.CurrentSelviMexDataItemEntity.Author == GlobalParameters.Instance.UserEntity?.RowKey)
                                 {
                                     // Blobs referenced by the stored DataItem are removed before
                                     // the table row. Data and DataMore are joined because the JSON
