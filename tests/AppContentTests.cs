@@ -396,8 +396,8 @@ public class AppContentTests
     }
 
     /// <summary>
-    /// Two link blocks, each given its story (B at the top, C in a collection) in its editor's story selector and saved: the story holds
-    /// its link row, each block opens its story from the reader and from the story's copy, and deleting the copy and one link block leaves
+    /// Two link blocks, each given its story (B at the top, C in a collection) in its editor's story selector and saved: the story and its collection hold
+    /// one link row each, each block opens its story from the reader and from the story's copy, and deleting the copy and one link block leaves
     /// the stories' own blocks.
     /// </summary>
     [Fact]
@@ -443,7 +443,8 @@ public class AppContentTests
                 await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
                 await Until(() => link.Data.Guid == other.RowKey && !link.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
             }
-            rows = (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => e.PartitionKey == story.RowKey && e.Kind == "SelviMexLink").ToListAsync()).Count;
+            var inner = (await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.PartitionKey == story.RowKey && e.Section == "CollectionSection")).RowKey;
+            rows = (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => (e.PartitionKey == story.RowKey || e.PartitionKey == inner) && e.Kind == "SelviMexLink").ToListAsync()).Count;
 
             // Each link block tapped in the reader (C's in its opened collection): the story it opened.
             async Task OpenLinks(ObroLixCoverViewModel of)
@@ -454,8 +455,7 @@ public class AppContentTests
                     var rvm = (SelviMexContentViewModel)reader.BindingContext;
                     if (inCollection)
                         await TapBlock(reader, rvm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
-                    // The block keyed by a linked story: the copy's collection also has a row of C's block under its earlier Guid, left by its editor.
-                    await TapBlock(reader, await Until(() => rvm.SelviMexContentItems.FirstOrDefault(b => b.Kind == "SelviMexLink" && others.Any(o => o.RowKey == b.Data.Guid))), "MDXContentTapped");
+                    await TapBlock(reader, await Until(() => rvm.SelviMexContentItems.FirstOrDefault(b => b.Kind == "SelviMexLink")), "MDXContentTapped");
                     opened.Add((await Until(() => shell.CurrentPage != reader ? ((shell.CurrentPage as SelviMexContentManager)?.BindingContext as SelviMexContentViewModel)?.CurrentSelviMexDataEntity : null)).RowKey);
                 }
             }
@@ -499,7 +499,7 @@ public class AppContentTests
         if (copy != null)
             await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(copy);
 
-        Assert.Equal(1, rows);
+        Assert.Equal(2, rows);
         Assert.Equal(Enumerable.Repeat(others.Select(o => o.RowKey), 2).SelectMany(k => k), opened);
         Assert.Equal([1, 1], kept);
     }

@@ -101,6 +101,9 @@ namespace RensaTix.ViewModel
 
         public SelviMexDataEntity CurrentSelviMexDataEntity { get; set; }
 
+        /// <summary>The partition of the edited block's row: its collection's Guid, or the story's RowKey at the top level.</summary>
+        public string CurrentPartitionKey { get; set; }
+
         /// <summary>The player of the video editor view, set by that view when it loads.</summary>
         public MediaElement CurrentMediaElement { get; set; }
 

@@ -146,10 +146,10 @@ namespace RensaTix.ViewModel
                     case MediaEditingKind.SelviMexLink:
                         SetBlock(data, "SelviMexLink");
                         // The reader opens a link block's Guid as the linked story's RowKey; rows are
-                        // saved by Guid, so the block's row under its earlier Guid goes.
+                        // saved by Guid, so the block's row under its earlier Guid, in its partition, goes.
                         var earlier = data.Guid;
                         data.Guid = CurrentSelviMexCoverViewModel?.Entity?.RowKey ?? data.Guid;
-                        var row = earlier == data.Guid || CurrentSelviMexDataEntity == null ? null : await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.RowKey == earlier && e.PartitionKey == CurrentSelviMexDataEntity.RowKey);
+                        var row = earlier == data.Guid || CurrentPartitionKey == null ? null : await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.RowKey == earlier && e.PartitionKey == CurrentPartitionKey);
                         if (row != null) await ObroLixServiceManager.Instance.DeleteSelviMexDataItemEntityAsync(row);
                         data.SetString("Block.LinkDocContentGuid", CurrentSelviMexCoverViewModel?.Entity?.MicroDocumentGuid);
                         break;

@@ -370,6 +370,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
       newa.IsAdvancedEditComponetVisible = true;
       newa.IsAdvancedEditComponetEnable = true;
       newa.CurrentSelviMexDataEntity = viewmodel._currentSelviMexDataEntity;
+      // Rows inside an opened collection are saved under the collection's Guid (SaveOnDBNextAsync).
+      newa.CurrentPartitionKey = viewmodel.CurrentSelviMexContent?.Name is "CollectionSection" or "InnerDocSection" ? viewmodel.CurrentSelviMexContent.Guid : viewmodel._currentSelviMexDataEntity?.RowKey;
       var popup = new SelviMexQuickContentEditorPopup(newa);
       var result = await Microsoft.Maui.Controls.Shell.Current.ShowPopupAsync<bool>(popup);
 
