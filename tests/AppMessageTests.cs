@@ -152,4 +152,60 @@ public class AppMessageTests
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
         }
     }
+    /// <summary>
+    /// A received message tapped in the list (its card's command) opens in the viewer as read and, back in the list,
+    /// its row reads as the list builds a read message (읽은메세지, the read icon); a message read on another phone
+    /// reads so after the list is pulled down.
+    /// </summary>
+    [Fact]
+    public async Task AReceivedMessageTappedOrReadElsewhere_ShowsAsReadInTheList()
+    {
+        static (string, string) Kind(PELTAVIAMessageItemViewModel r) => (r.MsgKind, (r.IconFuncInfo as FileImageSource)?.File);
+        var userKey = NewKey();
+        var messages = new[] { "tapped", "elsewhere" }.Select(title => new PELTAVIAMessageDataItemEntity(NewKey(), "UserMessage")
+        {
+            SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = userKey, Status = "Received", Title = title, Content = "<p>hi</p>"
+        }).ToArray();
+        foreach (var m in messages)
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(m));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        PELTAVIAMessageManagerViewModel list = null;
+        (string, string) viewer = default, tapped = default, elsewhere = default;
+        try
+        {
+            AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-message-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                await AppHost.OpenTabSignedIn<object>(shell, new PELTAVIAPlatformUserSignInItemEntity { RowKey = userKey, PartitionKey = userKey }, "//MainTab/RensaTixRobotManager");
+                await AppHost.Tap(shell.CurrentPage, "GoPELTAVIAMessageBox");
+                var page = await AppHost.Until(() => shell.CurrentPage as PELTAVIAMessageManager);
+                list = (PELTAVIAMessageManagerViewModel)page.BindingContext;
+                var rows = await AppHost.Until(() => list.PELTAVIAMessageList.Count == 2 ? messages.Select(m => list.PELTAVIAMessageList.Single(r => r.Guid == m.RowKey)).ToArray() : null);
+                var card = (View)page.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
+                card.BindingContext = rows[0];
+                await AppHost.Tap(card, rows[0].CommandParam);
+                var open = await AppHost.Until(() => shell.CurrentPage as PELTAVIAMessageViewer);
+                viewer = Kind(await AppHost.Until(() => ((PELTAVIAMessageViewerViewModel)open.BindingContext).CurrentPELTAVIAMessageItemViewModel));
+                await AppHost.Tap(open, "ExitPage");
+                await AppHost.Until(() => shell.CurrentPage as PELTAVIAMessageManager);
+                tapped = Kind(rows[0]);
+
+                var other = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAMessageDataItemEntity>(e => e.RowKey == messages[1].RowKey);
+                other.Status = "Read";
+                Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(other));
+                page.GetVisualTreeDescendants().OfType<SfPullToRefresh>().Single().RefreshCommand.Execute(null);
+                await AppHost.Until(() => rows[1].IsRead ? "" : null);
+                elsewhere = Kind(rows[1]);
+            });
+        }
+        finally
+        {
+            if (list != null)
+                StopListTimer(list);
+            GlobalParameters.Instance.UserEntity = signedIn;
+            foreach (var m in messages)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(m);
+        }
+        var read = ("읽은메세지", "content_b_64.png");
+        Assert.Equal((read, read, read), (viewer, tapped, elsewhere));
+    }
 }

@@ -283,12 +283,18 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
                                         {
                                             // The status is changed on the entity before saving;
                                             // if the save fails the entity still says "Read" while
-                                            // IsRead stays false and the viewer does not open.
+                                            // IsRead stays false and the viewer does not open. A user
+                                            // message takes the read kind and icon the list builds.
                                             selectedItem.Entity.Status = "Read";
                                             var isSuccess = await ObroLixServiceManager.Instance.SaveTableDataAsync(selectedItem.Entity);
                                             if (isSuccess)
                                             {
                                                 selectedItem.IsRead = true;
+                                                if (selectedItem.Entity.PartitionKey == "UserMessage")
+                                                {
+                                                    selectedItem.IconFuncInfo = ImageSource.FromFile($"content_b_64.png");
+                                                    selectedItem.MsgKind = "읽은메세지";
+                                                }
                                                 ShellShareData shellShareData = new ShellShareData { Kind = "OpenPELTAVIAMessage", Data = selectedItem };
                                                 ShellNavigationQueryParameters navigationQueryParameters = new ShellNavigationQueryParameters
                                                     {
@@ -391,7 +397,8 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
                             {
                                 item.Entity = entity;
                                 // Only "Sent" and "Read" change IsRead here; a row that went back
-                                // to "Received" keeps its previous IsRead value.
+                                // to "Received" keeps its previous IsRead value. A user message
+                                // read elsewhere takes the read kind and icon the list builds.
                                 switch (item.Entity.Status)
                                 {
                                     case "Sent":
@@ -399,6 +406,11 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
                                         break;
                                     case "Read":
                                         item.IsRead = true;
+                                        if (item.Entity.PartitionKey == "UserMessage")
+                                        {
+                                            item.IconFuncInfo = ImageSource.FromFile($"content_b_64.png");
+                                            item.MsgKind = "읽은메세지";
+                                        }
                                         break;
                                 }
                                 item.Update();
