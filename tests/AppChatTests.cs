@@ -78,7 +78,7 @@ public class AppChatTests
     }
 
     /// <summary>
-    /// One member sends an image; the other member's phone (its own app folder) enters the room: the image's bubble, once
+    /// One member sends an image and saves it from the viewer its bubble opens (저장하기); the other member's phone (its own app folder) enters the room: the image's bubble, once
     /// loaded, shows the image before any tap, and a long press on the day header above it opens no item sheet.
     /// </summary>
     [Fact]
@@ -95,7 +95,19 @@ public class AppChatTests
             await AppHost.Tap(page, "SendMoreMenu");
             await AppHost.Tap(page, "SendImages");
             await sender.Dialogs.Answer(image);
-            await AppHost.Until(() => ((RensaTixChatViewModel)page.BindingContext).TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images"));
+            var sent = await AppHost.Until(() => ((RensaTixChatViewModel)page.BindingContext).TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images"));
+
+            // Its long press's 열기, then the viewer's menu 저장하기: the picture is in the album.
+            var before = Directory.Exists(AppHost.Album) ? Directory.GetFiles(AppHost.Album) : [];
+            await Task.Delay(1000);
+            sent.ChatItemCommand.Execute(sent.LongPressMenuCommandParamData);
+            await AppHost.Tap(page, "OpenContent");
+            var viewer = await AppHost.Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIATalkImageContentManager);
+            await AppHost.Tap(viewer, "Loaded");
+            await AppHost.Until(() => ((PELTAVIATalkImageContentManagerViewModel)viewer.BindingContext).ImageItems.FirstOrDefault());
+            await AppHost.Tap(viewer, "GoMenu");
+            await AppHost.Tap(viewer, "CopyTo");
+            await AppHost.Until(() => Directory.Exists(AppHost.Album) ? Directory.GetFiles(AppHost.Album).Except(before).FirstOrDefault() : null);
         });
         AppHost.Run(AppChattingTests.SignedIn("image-reader", room.Member), async shell =>
         {

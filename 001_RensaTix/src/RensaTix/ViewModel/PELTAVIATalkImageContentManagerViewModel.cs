@@ -80,6 +80,11 @@ namespace RensaTix.ViewModel
                     if (Current is ImageItem item && File.Exists(item.FilePath))
                         await Share.Default.RequestAsync(new ShareFileRequest { Title = TitlText ?? item.Header, File = new ShareFile(item.FilePath) });
                     break;
+                case "CopyTo":
+                    IsMainMenuVisible = false;
+                    if (Current is ImageItem saved && File.Exists(saved.FilePath))
+                        await SelviMexViewerViewModel.SaveToAlbum(saved.FilePath);
+                    break;
                 case "ExitPage":
                 case "Save":
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData { CommandParam = param }), GetHashCode().ToString());
