@@ -397,8 +397,8 @@ public class AppContentTests
 
     /// <summary>
     /// Two link blocks, each given its story (B at the top, C in a collection) in its editor's story selector and saved: the story and its collection hold
-    /// one link row each, each block opens its story from the reader and from the story's copy, and deleting the copy and one link block leaves
-    /// the stories' own blocks.
+    /// one link row each, each block opens its story from the reader and from the story's copy, and deleting the copy and both link blocks
+    /// removes their link rows and leaves the stories' own blocks.
     /// </summary>
     [Fact]
     public async Task TwoLinkBlocksStoriesPickedInTheirEditors_StoreTheirLinkRows_OpenFromTheReaderAndTheCopy_AndKeepTheirStoriesOnDeletes()
@@ -406,7 +406,7 @@ public class AppContentTests
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         var others = new List<SelviMexDataEntity>();
         var opened = new List<string>();
-        int rows = -1;
+        int rows = -1, left = -1;
         int[] kept = null;
         SelviMexDataEntity story = null, copy = null;
         await WithNewStory(host, async (shell, tab, card) =>
@@ -414,6 +414,16 @@ public class AppContentTests
             var page = await Open(shell, card, editing: true);
             var vm = (SelviMexContentViewModel)page.BindingContext;
             story = vm.CurrentSelviMexDataEntity;
+            // The collection opened for reading, then the bar's 편집.
+            async Task EditCollection()
+            {
+                page = await Open(shell, card, editing: false);
+                vm = (SelviMexContentViewModel)page.BindingContext;
+                await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
+                await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+                await Tap(page, "ChangeEditorMode");
+                await Until(() => vm.IsEditorMode && !vm.IsBusy && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+            }
             foreach (var title in new[] { "story B", "story C" })
             {
                 var other = new SelviMexDataEntity(NewGuid(), GlobalParameters.Instance.UserEntity.RowKey) { TitleText = title, BookKind = "Story", MDXKind = "Story", MicroDocumentGuid = NewGuid() };
@@ -422,14 +432,9 @@ public class AppContentTests
                 others.Add(other);
                 if (others.Count == 2)
                 {
-                    // Story C's link block goes into a collection: opened for reading, then the bar's 편집.
+                    // Story C's link block goes into a collection.
                     await Tap(page, "AddInnerDocMDXItem");
-                    page = await Open(shell, card, editing: false);
-                    vm = (SelviMexContentViewModel)page.BindingContext;
-                    await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
-                    await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
-                    await Tap(page, "ChangeEditorMode");
-                    await Until(() => vm.IsEditorMode && !vm.IsBusy && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+                    await EditCollection();
                 }
                 await Tap(page, "AddDocLinkMDXItem");
                 var link = await Until(() => vm.SelviMexContentItems.LastOrDefault(i => i.Kind == "SelviMexLink" && others.All(o => o.RowKey != i.Data.Guid)));
@@ -444,7 +449,8 @@ public class AppContentTests
                 await Until(() => link.Data.Guid == other.RowKey && !link.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
             }
             var inner = (await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.PartitionKey == story.RowKey && e.Section == "CollectionSection")).RowKey;
-            rows = (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => (e.PartitionKey == story.RowKey || e.PartitionKey == inner) && e.Kind == "SelviMexLink").ToListAsync()).Count;
+            async Task<int> LinkRows() => (await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => (e.PartitionKey == story.RowKey || e.PartitionKey == inner) && e.Kind == "SelviMexLink").ToListAsync()).Count;
+            rows = await LinkRows();
 
             // Each link block tapped in the reader (C's in its opened collection): the story it opened.
             async Task OpenLinks(ObroLixCoverViewModel of)
@@ -483,15 +489,22 @@ public class AppContentTests
             await host.Dialogs.Answer("예, 삭제합니다.");
             await Until(() => tab.FilteredContentltems.Any(c => c.Guid == copy.RowKey) ? null : "");
 
-            // Deleting the link block to story B leaves story B's own block.
+            // Deleting the link blocks to story B (at the top) and to story C (in the collection) removes their link rows, not the stories' own blocks.
+            async Task Delete(SelviMexDataEntity to)
+            {
+                var block = await Until(() => vm.SelviMexContentItems.FirstOrDefault(b => b.Data.Guid == to.RowKey));
+                await TapBlock(page, block, "MDXContentTapped");
+                await Until(() => block.IsItemSelected ? "" : null);
+                await Tap(page, "DeleteSelectedMDXItem");
+                await host.Dialogs.Answer("예");
+                await Until(() => vm.SelviMexContentItems.Contains(block) ? null : "");
+            }
             page = await Open(shell, card, editing: true);
             vm = (SelviMexContentViewModel)page.BindingContext;
-            var toB = await Until(() => vm.SelviMexContentItems.FirstOrDefault(b => b.Data.Guid == others[0].RowKey));
-            await TapBlock(page, toB, "MDXContentTapped");
-            await Until(() => toB.IsItemSelected ? "" : null);
-            await Tap(page, "DeleteSelectedMDXItem");
-            await host.Dialogs.Answer("예");
-            await Until(() => vm.SelviMexContentItems.Contains(toB) ? null : "");
+            await Delete(others[0]);
+            await EditCollection();
+            await Delete(others[1]);
+            left = await LinkRows();
             kept = [.. await Task.WhenAll(others.Select(async o => (await ObroLixServiceManager.Instance.GetSelviMexDataItemEntityAsync(o.RowKey)).Count()))];
         });
         foreach (var other in others)
@@ -499,7 +512,7 @@ public class AppContentTests
         if (copy != null)
             await ObroLixServiceManager.Instance.DeleteSelviMexAllDataItemEntityAsync(copy);
 
-        Assert.Equal(2, rows);
+        Assert.Equal((2, 0), (rows, left));
         Assert.Equal(Enumerable.Repeat(others.Select(o => o.RowKey), 2).SelectMany(k => k), opened);
         Assert.Equal([1, 1], kept);
     }

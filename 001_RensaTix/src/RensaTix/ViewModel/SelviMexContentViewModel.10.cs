@@ -357,6 +357,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
       }
     }
   }
+  // Rows inside an opened collection are saved under the collection's Guid (SaveOnDBNextAsync).
+  private string RowPartitionKey => CurrentSelviMexContent?.Name is "CollectionSection" or "InnerDocSection" ? CurrentSelviMexContent.Guid : _currentSelviMexDataEntity?.RowKey;
   /// <summary>
   /// Edits the selected item in a popup. The update applies only when the popup returns true and
   /// was not dismissed by tapping outside.
@@ -370,8 +372,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
       newa.IsAdvancedEditComponetVisible = true;
       newa.IsAdvancedEditComponetEnable = true;
       newa.CurrentSelviMexDataEntity = viewmodel._currentSelviMexDataEntity;
-      // Rows inside an opened collection are saved under the collection's Guid (SaveOnDBNextAsync).
-      newa.CurrentPartitionKey = viewmodel.CurrentSelviMexContent?.Name is "CollectionSection" or "InnerDocSection" ? viewmodel.CurrentSelviMexContent.Guid : viewmodel._currentSelviMexDataEntity?.RowKey;
+      newa.CurrentPartitionKey = viewmodel.RowPartitionKey;
       var popup = new SelviMexQuickContentEditorPopup(newa);
       var result = await Microsoft.Maui.Controls.Shell.Current.ShowPopupAsync<bool>(popup);
 

@@ -279,7 +279,7 @@ namespace RensaTix.ViewModel
                     // not the items stored under that story's key.
                     if (selected.Properties.Get("Block.BlockKind") is "SelviMexLink" or "MDXLinkDoc")
                     {
-                        var book = _currentSelviMexDataEntity?.RowKey;
+                        var book = RowPartitionKey;
                         var linkRow = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e => e.RowKey == selected.Guid && e.PartitionKey == book);
                         if (linkRow != null) await ObroLixServiceManager.Instance.DeleteSelviMexDataItemEntityAsync(linkRow);
                     }
