@@ -486,9 +486,10 @@ public class AppChattingTests
     }
 
     /// <summary>
-    /// On one phone the room's creator, who is also in another room, enters the room and signs out; the member signs
-    /// in: the robot tab lists only the member's room, the robot and chat tabs name its creator, and the room, entered
-    /// again, shows the text sent after the member joined, not the one sent before.
+    /// On one phone the room's creator, who is also in another room, enters the room, signs out and writes two more
+    /// texts; the member signs in: the robot tab lists only the member's room, the robot and chat tabs name its creator,
+    /// the chat tab's row counts the three texts unread, and the room, entered again, shows the texts sent after the
+    /// member joined in written order, not the one sent before.
     /// </summary>
     [Fact]
     public async Task AfterTheCreatorSignsOut_TheMembersTabsAndRoomShowOnlyTheMembersRoomsAndTexts()
@@ -526,6 +527,8 @@ public class AppChattingTests
                 await shell.GoToAsync("//MyData");
                 await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
                 await host.Dialogs.Answer("예");
+                foreach (var text in new[] { "away one", "away two" })
+                    await Write(room, room.Creator, text, DateTimeOffset.UtcNow);
                 var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? Shown(shell) as RensaTixSignInManager : null);
                 var form = (RensaTixSignInManagerViewModel)signIn.BindingContext;
                 (form.UserID, form.Password) = (room.Member.UserID, "secret1");
@@ -535,10 +538,10 @@ public class AppChattingTests
                 await Until(() => robot.ChattingItemViewModelList.Any(e => e.CommandParam == other.Chat.RowKey) ? null
                     : robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e.UserName == "creator"));
                 var tab = (ChattingManagerViewModel)(await ChatTab(shell, room)).BindingContext;
-                await Until(() => tab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e.UserName == "creator"));
+                await Until(() => tab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e.UserName == "creator" && e.UnreadCount == 3));
                 chat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
                 await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "after b joined" && !seen.Contains(e)));
-                Assert.DoesNotContain(chat.TalkDataItemViewList, e => e.Data?.GetString("ChatMessageText") == "before b joined");
+                Assert.Equal(["after b joined", "away one", "away two"], chat.TalkDataItemViewList.Select(e => e.Data?.GetString("ChatMessageText")).OfType<string>());
             });
         }
         finally

@@ -200,8 +200,8 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// Brings each listed room's local group up to date with the room's newest message in the
-        /// store (one newer than the last one kept), then saves the local chat store.
+        /// Brings each listed room's local group up to date with the room's messages in the store
+        /// newer than the last one kept (oldest first), then saves the local chat store.
         /// </summary>
         public async Task PreLoadingData()
         {
@@ -221,8 +221,9 @@ namespace RensaTix.ViewModel
                     if (group?.Items?.LastOrDefault()?.GetString("TimeStamp") is string last
                         && DateTimeOffset.TryParse(last, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var time))
                         since = time;
-                    var newest = await GetDravaRenDataItemAsync(chat.RowKey, since);
-                    if (newest == null)
+                    var newer = (await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == chat.RowKey && e.RegitserationTimeStamp > since).ToListAsync())
+                        .OrderBy(e => e.RegitserationTimeStamp).Select(e => JsonDataController.LoadDataFromJSON<DataItem>(e.JsonData + e.JsonExtData)).Where(e => e != null).ToList();
+                    if (newer.Count == 0)
                         continue;
                     if (group == null)
                     {
@@ -230,8 +231,7 @@ namespace RensaTix.ViewModel
                         root.Items.Add(group);
                     }
                     group.Items ??= new List<DataItem>();
-                    if (group.Items.All(e => e.Guid != newest.Guid))
-                        group.Items.Add(newest);
+                    group.Items.AddRange(newer.Where(n => group.Items.All(e => e.Guid != n.Guid)).ToList());
                 }
                 await SavePreLoadingData();
             }
