@@ -107,16 +107,17 @@ public class PdfViewerTests
         byte[] pdf = builder.Build();
         OnUiThread(async () =>
         {
-            // Several runs, the six pages standing in view together and drawn at once each time.
+            // Several runs, the six pages standing in view together and drawn at once each time, loaded again into the
+            // same viewer while the first load's pages still draw.
             for (int run = 0; run < 5; run++)
             {
-                var viewer = await Show(pdf, 1400);
+                var viewer = await Show(pdf, 1400, await Show(pdf, 1400));
                 int Drawn() => viewer.GetVisualTreeDescendants().OfType<PdfPageView>().Count(p => p.Children.OfType<PdfPageContentView>().Any());
                 for (int wait = 0; wait < 100 && Drawn() < 6; wait++)
                     await Task.Delay(50);
                 Assert.Equal(6, Drawn());
             }
-        });
+        }, strict: true);
     }
 
     /// <summary>One page with a form: a text field "name" (Ann) and an unchecked check box "agree".</summary>
@@ -311,11 +312,11 @@ public class PdfViewerTests
         });
     }
 
-    /// <summary>Puts a viewer on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
-    private static async Task<CalvaRo> Show(byte[] pdf, double height = 0)
+    /// <summary>Puts a viewer (or the one given) on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
+    private static async Task<CalvaRo> Show(byte[] pdf, double height = 0, CalvaRo viewer = null)
     {
-        var viewer = new CalvaRo();
-        _ = new Window(new ContentPage { Content = viewer });
+        if (viewer == null)
+            _ = new Window(new ContentPage { Content = viewer = new CalvaRo() });
         // Given a height, laid out first as a platform lays out the page, once the viewer's scroll view is in it.
         while (height > 0 && !viewer.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Core.Internals.SfInteractiveScrollView>().Any())
             await Task.Delay(10);
@@ -341,12 +342,17 @@ public class PdfViewerTests
             LayOut(child, child.Frame);
     }
 
-    /// <summary>Runs the viewer's work on the host's UI thread (one thread and its queue, as the phone's main loop).</summary>
-    private static void OnUiThread(Func<Task> work)
+    /// <summary>
+    /// Runs the viewer's work on the host's UI thread (one thread and its queue, as the phone's main loop); strict, an error
+    /// that escapes onto that thread (as from an async void) fails the work, as it ends the app on a phone.
+    /// </summary>
+    private static void OnUiThread(Func<Task> work, bool strict = false)
     {
         var ui = new HostDispatcher();
         Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(ui);
         Exception failure = null;
+        if (strict)
+            ui.Dispatch(() => SynchronizationContext.SetSynchronizationContext(new Failing(SynchronizationContext.Current, ex => failure ??= ex)));
         ui.Dispatch(async () =>
         {
             try { await work(); }
@@ -358,6 +364,12 @@ public class PdfViewerTests
         Assert.True(thread.Join(TimeSpan.FromSeconds(60)));
         if (failure != null)
             throw failure;
+    }
+
+    /// <summary>The host's UI-thread context, keeping what its posted work throws (the host would only log it).</summary>
+    private sealed class Failing(SynchronizationContext host, Action<Exception> fail) : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state) => host.Post(s => { try { d(s); } catch (Exception ex) { fail(ex); } }, state);
     }
 
     [Fact]

@@ -28,9 +28,9 @@ namespace Syncfusion.Maui.PdfToImageConverter
             stream.CopyTo(ms);
             var options = new ParsingOptions { UseLenientParsing = true, SkipMissingFonts = true };
             if (!string.IsNullOrEmpty(password)) options.Password = password;
-            document?.Dispose();
-            document = PdfDocument.Open(ms.ToArray(), options);
-            document.AddSkiaPageFactory();
+            var opened = PdfDocument.Open(ms.ToArray(), options);
+            opened.AddSkiaPageFactory();
+            lock (gate) { document?.Dispose(); document = opened; }
         }
 
         /// <summary>Every page as a PNG at the given scale (1 = one pixel per point).</summary>
@@ -47,10 +47,9 @@ namespace Syncfusion.Maui.PdfToImageConverter
         /// <summary>One page as a PNG; a non-empty size sets the image's pixel size, else the scale does.</summary>
         public Stream Convert(int pageIndex, MauiSize size, float scale)
         {
-            if (document == null || pageIndex < 0 || pageIndex >= PageCount) return null;
             if (size.Width > 0)
             {
-                lock (gate) scale = (float)(size.Width / document.GetPage(pageIndex + 1).Width);
+                lock (gate) if (pageIndex >= 0 && pageIndex < PageCount) scale = (float)(size.Width / document.GetPage(pageIndex + 1).Width);
             }
             return Render(pageIndex, scale, null);
         }
@@ -58,7 +57,6 @@ namespace Syncfusion.Maui.PdfToImageConverter
         /// <summary>A region of a page (in points from the top-left corner) as a PNG at the given scale.</summary>
         public Stream Convert(int pageIndex, MauiRect region, float scale)
         {
-            if (document == null || pageIndex < 0 || pageIndex >= PageCount) return null;
             return Render(pageIndex, scale, region);
         }
 
@@ -73,6 +71,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
             if (scale <= 0) scale = 1;
             lock (gate)
             {
+                if (pageIndex < 0 || pageIndex >= PageCount) return null;
                 using SKBitmap bitmap = document.GetPageAsSKBitmap(pageIndex + 1, scale, SKColors.White);
                 SKBitmap output = bitmap;
                 if (region is MauiRect r)
@@ -97,8 +96,7 @@ namespace Syncfusion.Maui.PdfToImageConverter
 
         public void Dispose()
         {
-            document?.Dispose();
-            document = null;
+            lock (gate) { document?.Dispose(); document = null; }
         }
     }
 }
