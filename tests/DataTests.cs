@@ -7,11 +7,16 @@ namespace RensaTix.Tests;
 public class DataTests
 {
     [Fact]
-    public void PagedXmlRecords_ReadAndWriteAttributesThroughTheProvider()
+    public void PagedXmlRecords_FilledAfterAnEmptyStart_SortAndReadWriteAttributes()
     {
         var document = new XmlDocument();
-        document.LoadXml("<objets><objet id='1' shelf='N-3'/><objet id='2'/><objet id='3' shelf='S-1'/></objets>");
-        var view = new PagedCollectionView(document.DocumentElement.ChildNodes.Cast<XmlElement>().ToList()) { PageSize = 2 };
+        document.LoadXml("<objets><objet id='3' shelf='S-1'/><objet id='1' shelf='N-3'/><objet id='2'/></objets>");
+        var items = new List<XmlElement>();
+        var view = new PagedCollectionView(items) { PageSize = 2 };
+        view.GetPropertyAccessProvider(); // a grid asks at once, before the records arrive
+        items.AddRange(document.DocumentElement.ChildNodes.Cast<XmlElement>());
+        view.Refresh();
+        view.SortDescriptions.Add(new SortDescription("id", System.ComponentModel.ListSortDirection.Ascending));
         var provider = view.GetPropertyAccessProvider();
         Assert.IsType<XMLAttributesProvider>(provider);
 

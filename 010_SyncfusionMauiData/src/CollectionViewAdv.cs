@@ -33,6 +33,12 @@ namespace Syncfusion.Maui.Data
 
         public ItemPropertiesProvider GetPropertyAccessProvider()
         {
+            // Kept only once the source has a first item to decide by; items added later may be XmlElements.
+            if (propertiesProvider == null && SourceCollection?.Cast<object>().Any() != true)
+            {
+                return this.CreateItemPropertiesProvider();
+            }
+
             return propertiesProvider ??= this.CreateItemPropertiesProvider();
         }
 
