@@ -37,6 +37,18 @@ public class BarcodeTests
         Assert.Equal("CODE_128:RensaTix-0044", DrawAndDecode(qr, 600, 100));
     }
 
+    // A Style's Setter gives every generator it styles the same QRCode object; each draws its own value.
+    [Fact]
+    public void GeneratorsSharingOneStylesSymbology_EachDrawsItsOwnValue()
+    {
+        var style = new Style(typeof(SfBarcodeGenerator)) { Setters = { new Setter { Property = SfBarcodeGenerator.SymbologyProperty, Value = new QRCode() } } };
+        var a = new SfBarcodeGenerator { Style = style, Value = "TICKET-A" };
+        var b = new SfBarcodeGenerator { Style = style, Value = "TICKET-B" };
+        Assert.Same(a.Symbology, b.Symbology);
+        Assert.Equal("QR_CODE:TICKET-A", DrawAndDecode(a, 300, 300));
+        Assert.Equal("QR_CODE:TICKET-B", DrawAndDecode(b, 300, 300));
+    }
+
     static string DrawAndDecode(SfBarcodeGenerator generator, int width, int height)
     {
         var canvas = DispatchProxy.Create<ICanvas, RectangleRecorder>();

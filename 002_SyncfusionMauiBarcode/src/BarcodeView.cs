@@ -16,6 +16,9 @@ namespace Syncfusion.Maui.Barcode
         /// </summary>
         internal SymbologyBase? Symbology;        
 
+        /// <summary>The generator this view draws for; a symbology may be shared by several generators.</summary>
+        internal SfBarcodeGenerator? Generator;
+
         #endregion
 
         #region Overrides
@@ -25,7 +28,7 @@ namespace Syncfusion.Maui.Barcode
         {
             // Drawing is left entirely to the current symbology, using the rectangle handed in by
             // the drawable view.
-            Symbology?.DrawBarcode(canvas, dirtyRect);
+            Symbology?.DrawBarcode(canvas, dirtyRect, Generator);
         }
 
         #endregion

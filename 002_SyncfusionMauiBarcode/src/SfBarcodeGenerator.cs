@@ -54,7 +54,7 @@ namespace Syncfusion.Maui.Barcode
             parentGrid.SafeAreaEdges = SafeAreaEdges.None; //To Avoid control is subject to keyboard avoidance
 
             // Add barcode view as child to generator grid.
-            BarcodeView = new BarcodeView();
+            BarcodeView = new BarcodeView { Generator = this };
             // Reading Symbology here runs its default value creator, so a new generator always
             // starts with a Code128 instance linked back to this control.
             BarcodeView.Symbology = Symbology;

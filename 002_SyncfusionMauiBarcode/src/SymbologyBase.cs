@@ -9,8 +9,8 @@ namespace Syncfusion.Maui.Barcode
     public abstract class SymbologyBase : Element
     {
         /// <summary>
-        /// The generator this symbology draws for; set by the generator when the symbology is
-        /// assigned and cleared when it is replaced.
+        /// The generator this symbology was last assigned to; set by the generator when the symbology is
+        /// assigned and cleared when it is replaced. Drawing does not read it: each view passes its own generator.
         /// </summary>
         internal SfBarcodeGenerator? BarcodeGenerator { get; set; }
 
@@ -20,12 +20,12 @@ namespace Syncfusion.Maui.Barcode
         internal abstract void ValidateInput(string value);
 
         /// <summary>
-        /// Draws the generator's value in the given rectangle: the symbol and, when ShowText is set,
-        /// the human readable text below it.
+        /// Draws the given generator's value in the given rectangle: the symbol and, when ShowText is set,
+        /// the human readable text below it. The generator is the drawing view's own, as one symbology
+        /// (a Style's Setter value) may serve several generators.
         /// </summary>
-        internal virtual void DrawBarcode(ICanvas canvas, RectF rect)
+        internal virtual void DrawBarcode(ICanvas canvas, RectF rect, SfBarcodeGenerator? generator)
         {
-            var generator = BarcodeGenerator;
             if (generator == null || string.IsNullOrEmpty(generator.Value) || rect.Width <= 0 || rect.Height <= 0)
             {
                 return;
