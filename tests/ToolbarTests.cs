@@ -108,9 +108,9 @@ public class ToolbarTests
         var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
         Layout(toolbar, 300, 56);
         var taps = new List<ToolbarTappedEventArgs>();
-        var selections = 0;
+        var selections = new List<ToolbarSelectionChangedEventArgs>();
         toolbar.Tapped += (s, e) => taps.Add(e);
-        toolbar.SelectionChanged += (s, e) => selections++;
+        toolbar.SelectionChanged += (s, e) => selections.Add(e);
 
         Tap(toolbar, "A");
         Tap(toolbar, "B");
@@ -119,9 +119,14 @@ public class ToolbarTests
         Assert.Same(toolbar.Items[1], taps[1].NewToolbarItem);
         Assert.Same(toolbar.Items[0], taps[1].PreviousToolbarItem);
         Assert.Same(toolbar.Items[1], toolbar.SelectedItem);
-        Assert.Equal(2, selections);
+        Assert.Equal(2, selections.Count);
+        Assert.Same(toolbar.Items[0], Assert.Single(selections[1].OldToolbarItems!));
+        Assert.Same(toolbar.Items[1], Assert.Single(selections[1].NewToolbarItems));
         Assert.False(((DefaultToolbarItemView)toolbar.Items[0].DefaultView!).IsSelected);
         Assert.True(((DefaultToolbarItemView)toolbar.Items[1].DefaultView!).IsSelected);
+
+        toolbar.Items.RemoveAt(1);
+        Assert.Null(toolbar.SelectedItem);
     }
 
     [Fact]
@@ -137,6 +142,9 @@ public class ToolbarTests
 
         Assert.Same(toolbar.Items[1], Assert.Single(toolbar.SelectedItems!));
         Assert.Same(toolbar.Items[1], Assert.Single(toolbar.InternalSelectedItems));
+
+        toolbar.Items.RemoveAt(1);
+        Assert.Empty(toolbar.SelectedItems!);
     }
 
     [Fact]

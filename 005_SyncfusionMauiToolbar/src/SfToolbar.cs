@@ -585,6 +585,16 @@ namespace Syncfusion.Maui.Toolbar
                     {
                         item.Parent = null;
                     }
+
+                    if (item is SfToolbarItem toolbarItem)
+                    {
+                        if (this.SelectedItem == toolbarItem)
+                        {
+                            this.SelectedItem = null;
+                        }
+
+                        this.SelectedItems?.Remove(toolbarItem);
+                    }
                 }
             }
 

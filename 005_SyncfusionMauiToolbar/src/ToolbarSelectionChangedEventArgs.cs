@@ -15,9 +15,9 @@ namespace Syncfusion.Maui.Toolbar
         List<SfToolbarItem>? selectedToolbarItems;
 
         /// <summary>
-        /// Sets the old toolbar item collection.
+        /// Gets the old toolbar item collection.
         /// </summary>
-        internal List<SfToolbarItem>? OldToolbarItems { set => selectedToolbarItems = value; }
+        public List<SfToolbarItem>? OldToolbarItems { get => selectedToolbarItems; internal set => selectedToolbarItems = value; }
 
         /// <summary>
         /// Gets the new toolbar item collection.
