@@ -231,6 +231,55 @@ public class AppRensaTixPageTests
         Assert.Equal(["쓰기", "복사"], entries);
     }
 
+    /// <summary>
+    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's 엑시 채팅 shows the
+    /// assistant again. A question asked there and left before its answer came: 엑시 채팅 again shows the answer, under the
+    /// assistant's title and with only its talk.
+    /// </summary>
+    [Fact]
+    public async Task TheAssistantChatButton_AfterAnotherObjet_AndLeftBeforeTheAnswer_ShowsTheAssistantsAnswer()
+    {
+        var user = await NewUser();
+        var b = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet B", ObroLixCode = NewGuid() };
+        Assert.True(await Store.SaveTableDataAsync(b));
+        string title = null;
+        List<string> texts = null;
+        Signed("page-back", user, async shell =>
+        {
+            await shell.GoToAsync("//MainTab/ObroLixCollection");
+            var tab = (ObroLixMainPage)AppChattingTests.Shown(shell);
+            await OpenMenu((ObroLixMainPageViewModel)tab.BindingContext, b.RowKey);
+            await Tap(tab, "GotoRensaTix");
+            var page = await RensaTixPage(shell);
+            await Panel(page, b.RowKey);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            // A question is asked once the chat shown has loaded.
+            async Task Ask(string text)
+            {
+                await Until(() => chat.IsBusy ? null : "");
+                await Task.Delay(2000);
+                chat.ChatMessageText = text;
+                await Tap(page, "SendMessage");
+                await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.ChatMessageText == text));
+            }
+            await Ask("hello B");
+            await Task.Delay(2000);
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            await Ask("how are you");
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await Task.Delay(4000);
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.Data?.GetString("DIR") == "OToU"));
+            (title, texts) = (chat.TitleText, chat.TalkDataItemViewList.Select(i => i.ChatMessageText).Where(t => t != null).ToList());
+        });
+
+        await Store.DeleteTableDataAsync(b);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal(user.UserName + "님의 RensaTix", title);
+        Assert.Equal(["how are you", "\"how are you\": 3 words, 11 characters."], texts);
+    }
+
     /// <summary>The assistant's objet panel on the RensaTix page: its name button edits the objet's name, which is saved.</summary>
     [Fact]
     public async Task TheAssistantsPanelsNameButton_SavesTheNameTyped()

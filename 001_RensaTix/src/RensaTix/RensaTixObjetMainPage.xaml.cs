@@ -545,6 +545,8 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
         if (this.BindingContext is RensaTixChatViewModel viewModel)
         {
+            // Events are dropped while the page is away, so its talk is loaded again as it comes back into view.
+            viewModel.Reload();
             viewModel.IsPageVisible = true;
         }
     }

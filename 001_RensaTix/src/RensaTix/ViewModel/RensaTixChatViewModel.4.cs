@@ -46,11 +46,14 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                 if (_shellsharedata.Data is ObroLixDataEntity entity)
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
+                        ShowObroLixManagerView(entity);
+                        // The objet whose chat the page shows already (the assistant's, again by 엑시 채팅) keeps it as loaded.
+                        if (entity.RowKey == _currentObroLixDataEntity?.RowKey)
+                            return;
                         _currentObroLixDataEntity = entity;
                         _currentRensaTixChatViewMode = entity.RowKey == DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity?.RowKey ? RensaTixChatViewMode.MyRensaTixChatViewMode : RensaTixChatViewMode.ObroLixChatViewMode;
-                        _axiobjchatentity = null;
-                        _isLoaded = false;
-                        ShowObroLixManagerView(entity);
+                        // UpdateVisible loads it afresh as for another user: its room, membership and talk, none of the last objet's.
+                        _loadedUser = null;
                         await LoadObroLixData(entity);
                         UpdateVisible();
                     });

@@ -294,8 +294,8 @@ namespace RensaTix.ViewModel
                     item.Properties.Set("From", user.RowKey);
                     RensaTixWebPubSubManager.Instance.SendTo(_currentObroLixDataEntity.RowKey ?? "", JsonDataController.GetJSONStringFromData(item));
                 }
-                // The page lives with the shell: for another signed-in user the chat is loaded
-                // afresh (that user's room membership and messages), not shown as loaded before.
+                // The page lives with the shell: for another signed-in user (or another objet, see ApplyQueryAttributes) the
+                // chat is loaded afresh (that user's room membership and messages), not shown as loaded before.
                 var signedIn = GlobalParameters.Instance.UserEntity?.RowKey;
                 if (_loadedUser != signedIn)
                 {
@@ -323,7 +323,7 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
-        /// The page navigated to again (by a room's row or the objet panel's 채팅): as it comes into view its chat is
+        /// The page navigated to again (by a room's row or the objet panel's 채팅) or the RensaTix page shown again: as it comes into view its chat is
         /// loaded again, with the texts written while it was away; a load under way (its first) is left to end.
         /// </summary>
         public void Reload()

@@ -412,12 +412,13 @@ namespace RensaTix.ViewModel
                     break;
                 case "SelectObroLixChatPanel":
                     {
-                        // Same route as QueryObjetIndex. Only Param differs, and here it selects
-                        // the objet chat panel.
+                        // Same route as QueryObjetIndex. The user's own objet goes as Data, so the page's chat
+                        // becomes the user's assistant again (after another objet was opened there) and shows its panel.
                         ShellShareData currentshareData = new ShellShareData()
                         {
                             Kind = "Command",
                             Param = "RensaTixObjet",
+                            Data = DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity,
                         };
 
                         ShellNavigationQueryParameters shellNavigationQueryParameters = new ShellNavigationQueryParameters
