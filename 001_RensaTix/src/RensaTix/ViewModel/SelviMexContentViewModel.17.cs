@@ -358,10 +358,10 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                 {
                     await UpdateSelviMexNext(SelviMexContentItems, peltaviaDataItem);
                     
-                    if(updatetoctree == true) 
+                    if(updatetoctree == true && ToCList.Count > 0) 
                     { 
-                        // ToCList[0] exists here only when the TitleSection branch above added the
-                        // "Home" entry. The sub-entries are built under that entry's SubToCList.
+                        // ToCList[0] exists only when the TitleSection branch above added the "Home"
+                        // entry (not in an opened collection). The sub-entries go under its SubToCList.
                         await UpdateSelviMexTableOfContentsNext(SelviMexContentItems, peltaviaDataItem, ToCList[0].SubToCList);
                     }
                     
