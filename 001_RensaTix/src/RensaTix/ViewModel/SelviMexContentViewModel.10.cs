@@ -148,9 +148,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     {
       if (_navigationContentsList == null)
       {
-        _navigationContentsList = new Queue<SelviMexNavigationData>();
+        _navigationContentsList = new Stack<SelviMexNavigationData>();
       }
-      _navigationContentsList.Enqueue(new SelviMexNavigationData { Parent = CurrentSelviMexContent, Selected = found.Data });
+      _navigationContentsList.Push(new SelviMexNavigationData { Parent = CurrentSelviMexContent, Selected = found.Data });
       CurrentSelviMexContent = found.Data;
       SelviMexContentItems.Clear();
       await LoadCurrentSelviMex(false);
@@ -166,9 +166,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     {
       return;
     }
-    // _navigationContentsList is a Queue, so Dequeue returns the oldest entry, not the newest.
-    // Dequeue throws on an empty queue rather than returning null.
-    var last = _navigationContentsList.Dequeue();
+    // Pop returns the newest entry; it throws on an empty stack rather than returning null.
+    var last = _navigationContentsList.Pop();
     if (last == null)
     {
       return;

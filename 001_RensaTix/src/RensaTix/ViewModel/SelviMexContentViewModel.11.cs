@@ -389,14 +389,14 @@ namespace RensaTix.ViewModel
                                             {
                                                 case "InnerDocSection":
                                                     // Entering a sub-section pushes the current content
-                                                    // and the selection onto a lazily created queue
+                                                    // and the selection onto a lazily created stack
                                                     // before the content is replaced. The navigator
-                                                    // buttons read this queue.
+                                                    // buttons read this stack.
                                                     if (this._navigationContentsList == null)
                                                     {
-                                                        this._navigationContentsList = new Queue<SelviMexNavigationData>();
+                                                        this._navigationContentsList = new Stack<SelviMexNavigationData>();
                                                     }
-                                                    this._navigationContentsList.Enqueue(new SelviMexNavigationData
+                                                    this._navigationContentsList.Push(new SelviMexNavigationData
                                                     {
                                                         Parent = this.CurrentSelviMexContent,
                                                         Selected = selected.Data
@@ -417,9 +417,9 @@ namespace RensaTix.ViewModel
                                                 case "CollectionSection":
                                                     if (this._navigationContentsList == null)
                                                     {
-                                                        this._navigationContentsList = new Queue<SelviMexNavigationData>();
+                                                        this._navigationContentsList = new Stack<SelviMexNavigationData>();
                                                     }
-                                                    this._navigationContentsList.Enqueue(new SelviMexNavigationData
+                                                    this._navigationContentsList.Push(new SelviMexNavigationData
                                                     {
                                                         Parent = this.CurrentSelviMexContent,
                                                         Selected = selected.Data

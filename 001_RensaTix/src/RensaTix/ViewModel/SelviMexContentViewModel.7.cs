@@ -617,8 +617,9 @@ namespace RensaTix.ViewModel
 		}
         /// <summary>
         /// Depth-first search below data. Each level that is on the way to the match adds a
-        /// navigation entry as the recursion unwinds, so the queue fills from the deepest level
-        /// outward. A direct match adds an entry only for inner documents and collections.
+        /// navigation entry as the recursion unwinds, so the stack fills from the deepest level
+        /// outward (FindTargetDataItem turns it over). A direct match adds an entry only for inner
+        /// documents and collections.
         /// </summary>
         private DataItem FindTargetDataItemNext(DataItem data, string guid)
         {
@@ -630,7 +631,7 @@ namespace RensaTix.ViewModel
                     {
                         case "InnerDocSection":
                         {
-                            _navigationContentsList.Enqueue(new SelviMexNavigationData()
+                            _navigationContentsList.Push(new SelviMexNavigationData()
                             {
                                 Parent = data,
                                 Selected = item
@@ -639,7 +640,7 @@ namespace RensaTix.ViewModel
                         break;
                         case "CollectionSection":
                         {
-                            _navigationContentsList.Enqueue(new SelviMexNavigationData()
+                            _navigationContentsList.Push(new SelviMexNavigationData()
                             {
                                 Parent = data,
                                 Selected = item
@@ -660,7 +661,7 @@ namespace RensaTix.ViewModel
                     // view wrapper itself is not a navigable level.
                     if(data.Name == "ViewSection")
                     {
-                        _navigationContentsList.Enqueue(new SelviMexNavigationData()
+                        _navigationContentsList.Push(new SelviMexNavigationData()
                         {
                             Parent = SavedSelviMexContent,
                             Selected = item
@@ -668,7 +669,7 @@ namespace RensaTix.ViewModel
                     }
                     else
                     {
-                        _navigationContentsList.Enqueue(new SelviMexNavigationData()
+                        _navigationContentsList.Push(new SelviMexNavigationData()
                         {
                             Parent = data,
                             Selected = found
@@ -689,7 +690,7 @@ namespace RensaTix.ViewModel
             {
                 if (_navigationContentsList == null)
                 {
-                    _navigationContentsList = new Queue<SelviMexNavigationData>();
+                    _navigationContentsList = new Stack<SelviMexNavigationData>();
                 }
                 _navigationContentsList.Clear();
 
@@ -706,6 +707,8 @@ namespace RensaTix.ViewModel
                     var found = FindTargetDataItemNext(item, guid);
                     if (found != null)
                     {
+                        // Turned over, so the nearest level is on top for GoBackward.
+                        _navigationContentsList = new Stack<SelviMexNavigationData>(_navigationContentsList);
                         return found;
                     }
                 }

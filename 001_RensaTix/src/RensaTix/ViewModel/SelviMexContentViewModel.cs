@@ -113,9 +113,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     private SelviMexCarouselView? _carouselView;
     
     /// <summary>
-    /// History of visited item Guids for back/forward; see NavigateCommand for how it rotates.
+    /// History for back/forward, the latest entry on top; see NavigateCommand for its use there.
     /// </summary>
-    Queue<SelviMexNavigationData> _navigationContentsList;
+    Stack<SelviMexNavigationData> _navigationContentsList;
     
     Dictionary<string,double> _scrollTopByGuid;
     bool _restoreScrollPending;
@@ -765,7 +765,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
     void InitPage()
     {
         // Back/forward moves between positions. Link mode has no navigation, and a carousel simply
-        // steps its Position and returns without touching the history queue.
+        // steps its Position and returns without touching the history stack.
         NavigateCommand = new Command<string>(async (param) =>
         {
             try
@@ -797,16 +797,16 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                     }
                 }
 
-                // For the collection view, the queue is used as a ring of visited item Guids
-                // rather than as a plain FIFO.
+                // For the collection view, the stack holds visited item Guids, the latest on
+                // top.
                 if (_collectionView != null)
                 {
-                    // The first call seeds the ring with the currently selected item. If no item
+                    // The first call seeds the stack with the currently selected item. If no item
                     // is selected, FirstOrDefault yields null, the dereference throws, and the
                     // error is logged.
                     if (_navigationContentsList.Count == 0)
                     {
-                        _navigationContentsList.Enqueue(new SelviMexNavigationData()
+                        _navigationContentsList.Push(new SelviMexNavigationData()
                         {
                             DateTimeData = DateTimeOffset.UtcNow,
                             Data = _collectionView.ItemsSource.OfType<SelviMexContentViewItemViewModel>()
@@ -820,25 +820,24 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                             .FirstOrDefault((item) => item.IsItemSelected).
                             RefDataItem.Guid).FirstOrDefault();
                     
-                    // When the selected item is not yet in the ring, its content Guid is appended
+                    // When the selected item is not yet in the stack, its content Guid is pushed
                     // instead of moving.
                     if (foundedCurrentNavigationData != null)
                     {
-                        // Going back: if the current entry is at the head, it is rotated to the
-                        // tail. The head is then dropped when more than one entry remains, and the
-                        // new head is selected. Example: [A,B,C] with A current becomes [B,C,A],
-                        // then [C,A], and C is selected.
+                        // Going back: the top entry is dropped when more than one entry remains,
+                        // and the new top is selected. Example: [A,B,C] with C on top and current
+                        // becomes [A,B], and B is selected.
                         if (param.Equals("GoBack"))
                         {
                             if (_navigationContentsList.Peek().Data == foundedCurrentNavigationData.Data)
                             {
-                                var gotg = _navigationContentsList.Dequeue();
-                                _navigationContentsList.Enqueue(gotg);
+                                var gotg = _navigationContentsList.Pop();
+                                _navigationContentsList.Push(gotg);
                             }
                             
                             if (_navigationContentsList.Count > 1)
                             {
-                                _navigationContentsList.Dequeue();
+                                _navigationContentsList.Pop();
                             }
 
                             var item = SelviMexContentItems.FirstOrDefault((viewItemVM) =>
@@ -851,9 +850,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                         }
                         else if (param.Equals("GoForward"))
                         {
-                            // move tail to head
-                            var gof = _navigationContentsList.Dequeue();
-                            _navigationContentsList.Enqueue(gof);
+                            // the top stays on top and is selected again
+                            var gof = _navigationContentsList.Pop();
+                            _navigationContentsList.Push(gof);
                             var item = _navigationContentsList.Peek();
                             
                             var viewItem = SelviMexContentItems.FirstOrDefault((viewItemVM) => 
@@ -867,7 +866,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                     }
                     else
                     {
-                        _navigationContentsList.Enqueue(new SelviMexNavigationData()
+                        _navigationContentsList.Push(new SelviMexNavigationData()
                         {
                             DateTimeData = DateTimeOffset.UtcNow,
                             Data = CurrentSelviMexContent.Guid
@@ -941,7 +940,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
         SelviMexContentItems = new ObservableCollection<SelviMexContentViewItemViewModel>();
         ObroLixItems = new ObservableCollection<SelviMexContentViewItemViewModel>();
         ToCList = new ObservableCollection<TableofContentItem>();
-        _navigationContentsList = new Queue<SelviMexNavigationData>();
+        _navigationContentsList = new Stack<SelviMexNavigationData>();
 
         // Pressing back or going to an interaction pauses autoplay; the other system events are
         // accepted but ignored.
