@@ -163,16 +163,24 @@ public class AppContentTests
         int images = -1;
         string blob = null;
         List<string> viewed = null;
-        ImageCollectionEditorPopup cover = null;
+        ImageEditPage cover = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
             var page = await Open(shell, card, editing: true);
             var vm = (SelviMexContentViewModel)page.BindingContext;
-            // The title, selected as the story opens: its editor's 표지 편집 opens the image collection editor.
+            // The title, selected as the story opens: its editor's 표지 편집 opens the image collection editor with the story's stored cover,
+            // which its 편집 opens in the image editor.
+            var title = vm.SelviMexContentItems.First(i => i.Name == "TitleSection");
+            await ObroLixServiceManager.Instance.UploadFileToContainerAsync(image, title.Data.GetString("Title.CoverImage"), ObroLixServiceManager.SelviMexDataContainer, null);
             await Tap(page, "EditTitleContent");
             await Tap(await Popup<SELVIMEXGenericTitleBlockEditorView>(shell), "EditCoverImage");
-            cover = await Popup<ImageCollectionEditorPopup>(shell);
-            await Tap(cover, "ExitPage");
+            var popup = await Popup<ImageCollectionEditorPopup>(shell);
+            var item = await Until(() => ((ImageCollectionEditingViewModel)popup.BindingContext).ImageItems.FirstOrDefault());
+            item.Command.Execute(item.CommandParam);
+            await Tap(popup, "EditImage");
+            cover = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ImageEditPage);
+            await shell.Navigation.PopModalAsync();
+            await Tap(popup, "ExitPage");
             await Tap(await Popup<SelviMexQuickContentEditorPopup>(shell), "ExitPage");
             foreach (var (add, kind) in new[] { ("AddTextMDXItem", "Text"), ("AddImageMDXItem", "ImageList"), ("AddPDFMDXItem", "PDFDocument") })
             {
@@ -339,6 +347,56 @@ public class AppContentTests
         Assert.Contains("CollectionSection", back);
         Assert.Equal(("a comment", "SelviMex"), (stored?.Data, stored?.ObjetKind));
         Assert.Equal("1", count);
+    }
+
+    /// <summary>
+    /// A collection with a collection inside, both added in editor mode: in the outer's 편집, 맨 뒤로 on its first block puts it last on
+    /// the page; in the reader, 이전 from the inner shows the outer again.
+    /// </summary>
+    [Fact]
+    public async Task ACollectionInACollection_MoveLastInTheOutersEditorPutsTheBlockLast_AndBackFromTheInnerShowsTheOuter()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        string[] moved = null, back = null;
+        static string[] Rows(SelviMexContentViewModel vm) => vm.SelviMexContentItems.Select(i => i.Name == "BlockSection" ? i.Kind : i.Name).ToArray();
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddInnerDocMDXItem");
+            await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Name == "CollectionSection"));
+            page = await Open(shell, card, editing: false);
+            vm = (SelviMexContentViewModel)page.BindingContext;
+            await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
+            await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+            await Tap(page, "ChangeEditorMode");
+            await Until(() => vm.IsEditorMode && !vm.IsBusy && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+            await Tap(page, "AddTextMDXItem");
+            var text = await Block(page, "Text");
+            await Tap(page, "AddInnerDocMDXItem");
+            await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Name == "CollectionSection"));
+            var first = vm.SelviMexContentItems[1];
+            await TapBlock(page, first, "MDXContentTapped");
+            await Until(() => first.IsItemSelected ? "" : null);
+            await Tap(page, "MoveLast");
+            await Task.Delay(500);
+            await Until(() => vm.IsBusy ? null : "");
+            moved = Rows(vm);
+
+            page = await Open(shell, card, editing: false);
+            vm = (SelviMexContentViewModel)page.BindingContext;
+            await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
+            var inner = await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Name == "CollectionSection"));
+            await TapBlock(page, inner, "MDXContentTapped");
+            await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle" && i.Data == inner.Data) ? "" : null);
+            await Tap(page, "GoBackward");
+            await Until(() => vm.SelviMexContentItems.Any(i => i.Kind == "Text" || i.Name == "TitleSection") ? "" : null);
+            await Task.Delay(500);
+            back = Rows(vm);
+        });
+
+        Assert.Equal(new[] { "CollectionSectionTitle", "CollectionSection", "Text", "EndofDoc" }, moved);
+        Assert.Equal(moved, back);
     }
 
     /// <summary>

@@ -1723,7 +1723,7 @@ namespace RensaTix.ViewModel
                     {
                         List<ImageEditCollectionData> editImageList = new List<ImageEditCollectionData>();
                         // The existing cover is handed to the editor as a remote file in the
-                        // object container. Without a cover, the editor starts empty.
+                        // story container. Without a cover, the editor starts empty.
                         if (!string.IsNullOrEmpty(this._coverImageFile))
                         {
                             editImageList.Add(new ImageEditCollectionData()
@@ -1733,11 +1733,11 @@ namespace RensaTix.ViewModel
                                 Localtion = "Remote",
                                 Action = "View",
                                 ContentType = "Image",
-                                BlobContainer = ObroLixServiceManager.ObroLixDataContainer
+                                BlobContainer = ObroLixServiceManager.SelviMexDataContainer
                             });
                         }
 
-                        var viewmodel = new ImageCollectionEditManagerViewModel(editImageList, ObroLixServiceManager.ObroLixDataContainer);
+                        var viewmodel = new ImageCollectionEditManagerViewModel(editImageList, ObroLixServiceManager.SelviMexDataContainer);
                         var popup = new RensaTix.Views.Common.ImageCollectionEditorPopup(viewmodel);
                         var popupresult = await Shell.Current.ShowPopupAsync<bool>(popup);
                         if (!popupresult.WasDismissedByTappingOutsideOfPopup && popupresult.Result)
@@ -1789,7 +1789,7 @@ namespace RensaTix.ViewModel
 
                             // The cover preview is reloaded whenever the popup is confirmed, even
                             // if nothing changed.
-                            CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, _coverImageFile);
+                            CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer, _coverImageFile);
                         }
                         break;
                     }
