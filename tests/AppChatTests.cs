@@ -8,6 +8,8 @@ using Microsoft.Maui.ApplicationModel.DataTransfer;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;
 using Syncfusion.Maui.Toolkit.BottomSheet;
+using VelleRio.CloudService.Azure.CloudServices;
+using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
 
 namespace RensaTix.Tests;
@@ -78,7 +80,8 @@ public class AppChatTests
     }
 
     /// <summary>
-    /// One member sends an image and saves it from the viewer its bubble opens (저장하기); the other member's phone (its own app folder) enters the room: the image's bubble, once
+    /// One member sends an image and saves it from the viewer its bubble opens (저장하기), then writes it from there into the objet's book
+    /// (나의 엑시북에 쓰기, the book picked, 쓰기: stored in the book); the other member's phone (its own app folder) enters the room: the image's bubble, once
     /// loaded, shows the image before any tap, and a long press on the day header above it opens no item sheet.
     /// </summary>
     [Fact]
@@ -87,6 +90,11 @@ public class AppChatTests
         await using var room = await AppChattingTests.NewRoom();
         var image = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
         File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+        var storage = ObroLixServiceManager.Instance;
+        var book = new SelviMexDataEntity(Guid.NewGuid().ToString(), room.Creator.RowKey) { TitleText = "the objet's story", Data = DravaRen.Data.JSONDataController.GetJSONStringFromData(new DataItem { Guid = Guid.NewGuid().ToString(), Name = "TitleSection" }) };
+        var link = new ObroLixItemDataEntity(Guid.NewGuid().ToString(), room.Objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
+        Assert.True(await storage.SaveTableDataAsync(book) && await storage.SaveTableDataAsync(link));
+        var stored = false;
         var sender = AppChattingTests.SignedIn("image-sender", room.Creator);
         AppHost.Run(sender, async shell =>
         {
@@ -108,7 +116,20 @@ public class AppChatTests
             await AppHost.Tap(viewer, "GoMenu");
             await AppHost.Tap(viewer, "CopyTo");
             await AppHost.Until(() => Directory.Exists(AppHost.Album) ? Directory.GetFiles(AppHost.Album).Except(before).FirstOrDefault() : null);
+
+            // The menu's 나의 엑시북에 쓰기: the writer, the objet's book picked, 쓰기: the picture is stored in the book.
+            await AppHost.Tap(viewer, "GoMenu");
+            await AppHost.Tap(viewer, "WriteToSelviMex");
+            var writer = await AppHost.Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
+            var cover = await AppHost.Until(() => ((WriteToSelviMexManagerViewModel)writer.BindingContext).Contentltems.FirstOrDefault(e => e.Guid == book.RowKey));
+            cover.Command.Execute(cover.CommandParam);
+            await AppHost.Tap(writer, "WriteToSelviMex");
+            for (var i = 0; i < 100 && !stored; i++, await Task.Delay(100))
+                stored = (await storage.GetSelviMexDataItemEntityAsync(book.RowKey)).Any(e => e.Kind == "ImageList");
         });
+        await storage.DeleteTableDataAsync(link);
+        await storage.DeleteSelviMexAllDataItemEntityAsync(book);
+        Assert.True(stored);
         AppHost.Run(AppChattingTests.SignedIn("image-reader", room.Member), async shell =>
         {
             var page = await AppChattingTests.EnterFromChatTab(shell, room);

@@ -85,6 +85,11 @@ namespace RensaTix.ViewModel
                     if (Current is ImageItem saved && File.Exists(saved.FilePath))
                         await SelviMexViewerViewModel.SaveToAlbum(saved.FilePath);
                     break;
+                case "WriteToSelviMex":
+                    // The bubble's chat (its items' MessageID channel) writes the item as its own 쓰기 menu does.
+                    IsMainMenuVisible = false;
+                    WeakReferenceMessenger.Default.Send(new MessageData { Command = param, CommandParam = _talkItem.Guid }, _talkItem.MessageID);
+                    break;
                 case "ExitPage":
                 case "Save":
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData { CommandParam = param }), GetHashCode().ToString());
