@@ -201,8 +201,9 @@ namespace RensaTix.ViewModel
             {
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
-                    // Logs only; no other handling is attached to this hash-keyed channel.
+                    // A viewer of one of this chat's items (its MessageID) asks for the item menu's 쓰기 on that item.
                     System.Diagnostics.Trace.WriteLine("MessageData = " + GetType().Name + " GetHashCode = " + GetHashCode());
+                    if (m.Command == "WriteToSelviMex" && GetSelectedTalkViewItem(m.CommandParam) != null) await ProcessRensaTixItemMenuCommand(m.Command);
                 });
             }
 
