@@ -244,6 +244,22 @@ public class AppChattingTests
         });
     }
 
+    /// <summary>On a fresh phone the room's rows, robot tab and chat tab, show at once the text written since the member joined, unread.</summary>
+    [Fact]
+    public async Task OnAFreshPhone_TheRoomsRowsShowTheTextWrittenSinceJoiningAsUnread()
+    {
+        await using var room = await NewRoom();
+        await Write(room, room.Creator, "since you joined", DateTimeOffset.UtcNow);
+        Run(SignedIn("fresh-phone", room.Member), async shell =>
+        {
+            var robot = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
+            await Until(() => robot.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e is { UnreadCount: 1, LastMessageText: "since you joined" }));
+            var page = await ChatTab(shell, room);
+            await Tap(page, "OnAppearing");
+            await Until(() => ((ChattingManagerViewModel)page.BindingContext).ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e is { UnreadCount: 1, LastMessageText: "since you joined" }));
+        });
+    }
+
     [Fact]
     public async Task TheObjetPanelsChatButton_OpensTheObjetsRoom()
     {
