@@ -106,6 +106,18 @@ public class AppContentTests
     }
 
     /// <summary>Opens the story from its card (for reading) or its card menu's edit entry; the story page once it has loaded.</summary>
+    /// <summary>The story's collection opened for reading, then the bar's 편집.</summary>
+    static async Task<SelviMexContentManager> EditCollection(Shell shell, ObroLixCoverViewModel card)
+    {
+        var page = await Open(shell, card, editing: false);
+        var vm = (SelviMexContentViewModel)page.BindingContext;
+        await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
+        await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+        await Tap(page, "ChangeEditorMode");
+        await Until(() => vm.IsEditorMode && !vm.IsBusy && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+        return page;
+    }
+
     static async Task<SelviMexContentManager> Open(Shell shell, ObroLixCoverViewModel card, bool editing)
     {
         await shell.GoToAsync("//MainTab/SelviMex");
@@ -365,12 +377,8 @@ public class AppContentTests
             var vm = (SelviMexContentViewModel)page.BindingContext;
             await Tap(page, "AddInnerDocMDXItem");
             await Until(() => vm.SelviMexContentItems.FirstOrDefault(i => i.Name == "CollectionSection"));
-            page = await Open(shell, card, editing: false);
+            page = await EditCollection(shell, card);
             vm = (SelviMexContentViewModel)page.BindingContext;
-            await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
-            await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
-            await Tap(page, "ChangeEditorMode");
-            await Until(() => vm.IsEditorMode && !vm.IsBusy && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
             await Tap(page, "AddTextMDXItem");
             var text = await Block(page, "Text");
             await Tap(page, "AddInnerDocMDXItem");
@@ -472,15 +480,10 @@ public class AppContentTests
             var page = await Open(shell, card, editing: true);
             var vm = (SelviMexContentViewModel)page.BindingContext;
             story = vm.CurrentSelviMexDataEntity;
-            // The collection opened for reading, then the bar's 편집.
-            async Task EditCollection()
+            async Task EditTheCollection()
             {
-                page = await Open(shell, card, editing: false);
+                page = await EditCollection(shell, card);
                 vm = (SelviMexContentViewModel)page.BindingContext;
-                await TapBlock(page, vm.SelviMexContentItems.First(i => i.Name == "CollectionSection"), "MDXContentTapped");
-                await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
-                await Tap(page, "ChangeEditorMode");
-                await Until(() => vm.IsEditorMode && !vm.IsBusy && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
             }
             foreach (var title in new[] { "story B", "story C" })
             {
@@ -492,7 +495,7 @@ public class AppContentTests
                 {
                     // Story C's link block goes into a collection.
                     await Tap(page, "AddInnerDocMDXItem");
-                    await EditCollection();
+                    await EditTheCollection();
                 }
                 await Tap(page, "AddDocLinkMDXItem");
                 var link = await Until(() => vm.SelviMexContentItems.LastOrDefault(i => i.Kind == "SelviMexLink" && others.All(o => o.RowKey != i.Data.Guid)));
@@ -560,7 +563,7 @@ public class AppContentTests
             page = await Open(shell, card, editing: true);
             vm = (SelviMexContentViewModel)page.BindingContext;
             await Delete(others[0]);
-            await EditCollection();
+            await EditTheCollection();
             await Delete(others[1]);
             left = await LinkRows();
             kept = [.. await Task.WhenAll(others.Select(async o => (await ObroLixServiceManager.Instance.GetSelviMexDataItemEntityAsync(o.RowKey)).Count()))];
