@@ -829,12 +829,6 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                         // becomes [A,B], and B is selected.
                         if (param.Equals("GoBack"))
                         {
-                            if (_navigationContentsList.Peek().Data == foundedCurrentNavigationData.Data)
-                            {
-                                var gotg = _navigationContentsList.Pop();
-                                _navigationContentsList.Push(gotg);
-                            }
-                            
                             if (_navigationContentsList.Count > 1)
                             {
                                 _navigationContentsList.Pop();
@@ -850,9 +844,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                         }
                         else if (param.Equals("GoForward"))
                         {
-                            // the top stays on top and is selected again
-                            var gof = _navigationContentsList.Pop();
-                            _navigationContentsList.Push(gof);
+                            // the top is selected again
                             var item = _navigationContentsList.Peek();
                             
                             var viewItem = SelviMexContentItems.FirstOrDefault((viewItemVM) => 
