@@ -260,6 +260,45 @@ public class AppChattingTests
         });
     }
 
+    /// <summary>
+    /// A second user opens a robot's panel, then enters her own room (so the robot's room is listed last); at her next
+    /// start, the robot's room row, tapped the moment her robot tab lists it, opens the robot's room, with no route alert.
+    /// </summary>
+    [Fact]
+    public async Task ARobotsRoomRow_TappedTheMomentTheRobotTabListsIt_OpensTheRoom()
+    {
+        await using var room = await NewRoom();
+        var storage = ObroLixServiceManager.Instance;
+        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice") { ObjetKind = "PELTAVIARobot", AccessControl = "Private", AccessControlOwner = room.Creator.RowKey, Title = "robot" };
+        Assert.True(await storage.SaveTableDataAsync(robot));
+        ObroLixChatDataEntity made = null;
+        Run(SignedIn("robot-panel", room.Member), async shell =>
+        {
+            await ChatTab(shell, room);
+            GlobalParameters.Instance.GetObroLixManagerView(robot);
+            while ((made = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == robot.RowKey)) == null
+                || await storage.GetObroLixChatUserDataEntityAsync(made.RowKey, room.Member.RowKey, "PELTAVIAUser") == null)
+                await Task.Delay(50);
+            await EnterFromChatTab(shell, room);
+        });
+        var host = SignedIn("robot-row", room.Member);
+        Run(host, async shell =>
+        {
+            var tab = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
+            // Her tap, as a UI event, runs at the UI thread's first turn after the row is shown.
+            tab.ChattingItemViewModelList.CollectionChanged += (s, e) =>
+            {
+                if (e.NewItems?.OfType<ChattingItemViewModel>().FirstOrDefault(r => r.CommandParam == made.RowKey) is { } row)
+                    host.Dispatcher.Dispatch(() => row.Command.Execute(row.CommandParam));
+            };
+            var opened = Location(shell, "//Chat." + robot.RowKey);
+            var alert = host.Dialogs.Answer("OK");
+            if (await Task.WhenAny(opened, alert) == alert)
+                Assert.Fail((await alert).ToString());
+        });
+        await storage.DeleteTableDataAsync(robot);
+    }
+
     [Fact]
     public async Task TheObjetPanelsChatButton_OpensTheObjetsRoom()
     {

@@ -392,14 +392,14 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                     ChattingItemViewModelList.Remove(item);
                 }
 
+                // ChattingManagerViewModel 의 마지막 쳇팅 정보를 반영 (the listed rows' routes, before the preload's queries)
+                await UpdateChattingRoomShellItem();
+
                 // The preload above ran before the rows were built (on a fresh phone the list was
                 // empty): the listed rooms' groups are filled now and each row shows its group.
                 await PreLoadingData();
                 foreach (var row in ChattingItemViewModelList)
                     row.Update(GetObroLixChatDataItemGroup(GetKindRowKey(row)), llusernentitylist.First(e => e.RowKey == row.CurrentObroLixChatDataEntity.RowKey).LastAccessTimestamp);
-
-                // ChattingManagerViewModel 의 마지막 쳇팅 정보를 반영
-                await UpdateChattingRoomShellItem();
 
                 // ChattingManagerViewModel 의 마지막 쳇팅 정보를 다시 저장한다.
                 await SavePreLoadingData();
