@@ -273,6 +273,39 @@ public class RobotTests
         Assert.Equal(user.UserName, robotOwner);
     }
 
+    /// <summary>
+    /// The user shows the objet tab, whose load of the user's many objets is still under way when the robot tab's
+    /// [오브제 찾기] finds another user's objet by its code: the objet tab lists and selects it once that load ends.
+    /// </summary>
+    [Fact]
+    public async Task AnObjetFoundByTheRobotTabsSearchWhileTheObjetTabLoads_IsListedAndSelected()
+    {
+        var store = ObroLixServiceManager.Instance;
+        var user = NewUser();
+        var mine = Enumerable.Range(0, 300).Select(i => new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "mine " + i }).ToList();
+        var theirs = new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "TObjet", Title = "their objet", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString() };
+        Assert.All(await Task.WhenAll(mine.Append(theirs).Select(store.SaveObroLixDataEntityAsync)), Assert.True);
+        try
+        {
+            RunSignedIn(user, async shell =>
+            {
+                await shell.GoToAsync("//MainTab/ObroLixCollection");
+                var objets = (ObroLixMainPageViewModel)shell.CurrentPage.BindingContext;
+                await Until(() => objets.MyObjetItems.FirstOrDefault()); // the tab's load is under way
+                await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+                await Tap(shell.CurrentPage, "QueryObjetIndex");
+                await TypeOnKeypad(shell, theirs.ObroLixCode);
+                await Until(() => shell.CurrentPage as ObroLixMainPage);
+                Assert.True(objets.MyObjetItems.Count(i => mine.Any(m => m.RowKey == i.Guid)) < mine.Count, "the load is still under way");
+                await Until(() => objets.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey && i.IsSelected));
+            });
+        }
+        finally
+        {
+            await Task.WhenAll(mine.Append(theirs).Select(store.DeleteTableDataAsync));
+        }
+    }
+
     /// <summary>A member long-presses a room's row in the robot tab and leaves it from the room menu, confirming.</summary>
     [Fact]
     public async Task ARoomsLongPressInTheRobotTab_OpensItsMenu_WhoseLeaveRemovesTheMembership()

@@ -71,6 +71,9 @@ namespace RensaTix.ViewModel
                 return;
             _queryEntity = entity;
             _queryUser = GlobalParameters.Instance.UserEntity?.RowKey;
+            // A load under way was started without the entity; it is loaded once that one ends.
+            while (_isLoading)
+                await Task.Delay(50);
             await LoadObroLixContent(entity);
             var found = MyObjetItems.FirstOrDefault(s => s.Guid == entity.RowKey);
             foreach (var item in MyObjetItems)
