@@ -31,5 +31,14 @@ public class DataTests
         Assert.True(provider.SetValue(last, "shelf", 3.5));
         Assert.Equal("3.5", provider.GetFormattedValue(last, "shelf"));
         Assert.False(provider.SetValue("not xml", "shelf", 1));
+
+        var pager = -1; // a pager following PageChanged, as the example's
+        view.PageChanged += (s, e) => pager = e.NewPageIndex;
+        view.PageSize = 1; // from page 1 back to page 0
+        Assert.Equal(0, pager);
+        Assert.True(view.MoveToLastPage());
+        items.RemoveAt(0);
+        view.Refresh(); // page 2 of 3 is gone: the view is on page 1
+        Assert.Equal(view.PageIndex, pager);
     }
 }

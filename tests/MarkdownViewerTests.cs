@@ -20,11 +20,12 @@ public class MarkdownViewerTests
     [Fact]
     public void Source_TakesTheNextValueAfterAnUnreachableUrl_AndNullEmptiesTheView()
     {
-        var viewer = new SfMarkdownViewer { Source = "# Tickets" };
+        var viewer = new SfMarkdownViewer { Source = "# Tickets\n\n```mermaid\nA-->B\n```\n" };
 
-        // Nothing listens on this address: the fetch fails, the view empties and the next Source is taken.
+        // Nothing listens on this address: the fetch fails, the view empties (no diagram script left) and the next Source is taken.
         viewer.Source = "http://127.0.0.1:1/notes.md";
         Assert.DoesNotContain("Tickets", Html(viewer));
+        Assert.DoesNotContain("mermaid.min.js", Html(viewer));
         viewer.Source = "# Doors";
         Assert.Equal("# Doors", viewer.Source);
         Assert.Contains("<h1>Doors</h1>", Html(viewer));

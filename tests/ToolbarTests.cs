@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using Syncfusion.Maui.Core.Internals;
 using Syncfusion.Maui.Toolbar;
 using Xunit;
@@ -127,6 +128,12 @@ public class ToolbarTests
 
         toolbar.Items.RemoveAt(1);
         Assert.Null(toolbar.SelectedItem);
+
+        Tap(toolbar, "A");
+        var a = toolbar.Items[0];
+        toolbar.Items.Clear();
+        Assert.Null(toolbar.SelectedItem);
+        Assert.Same(a, Assert.Single(selections[^1].OldToolbarItems!));
     }
 
     [Fact]
@@ -144,6 +151,10 @@ public class ToolbarTests
         Assert.Same(toolbar.Items[1], Assert.Single(toolbar.InternalSelectedItems));
 
         toolbar.Items.RemoveAt(1);
+        Assert.Empty(toolbar.SelectedItems!);
+
+        Tap(toolbar, "A");
+        toolbar.Items = new ObservableCollection<BaseToolbarItem> { new SfToolbarItem { Name = "X", Text = "X", Size = new Size(50, 40) } };
         Assert.Empty(toolbar.SelectedItems!);
     }
 

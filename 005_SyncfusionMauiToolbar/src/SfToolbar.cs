@@ -598,6 +598,11 @@ namespace Syncfusion.Maui.Toolbar
                 }
             }
 
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                this.DeselectItemsNotInItems();
+            }
+
             if (this.ToolbarLayout is not null)
             {
                 this.SetToolbarItemParent();
@@ -605,6 +610,22 @@ namespace Syncfusion.Maui.Toolbar
             }
 
             this.InvalidateMeasure();
+        }
+
+        /// <summary>
+        /// Deselects, through SelectedItem and SelectedItems, the items a reset or a new Items list left out.
+        /// </summary>
+        private void DeselectItemsNotInItems()
+        {
+            if (this.SelectedItem is not null && !this.Items.Contains(this.SelectedItem))
+            {
+                this.SelectedItem = null;
+            }
+
+            foreach (var item in this.SelectedItems?.Where(i => !this.Items.Contains(i)).ToList() ?? new List<SfToolbarItem>())
+            {
+                this.SelectedItems?.Remove(item);
+            }
         }
 
         private void OnToolbarPropertyChanged(object? sender, ToolbarPropertyChangedEventArgs e)
@@ -621,6 +642,7 @@ namespace Syncfusion.Maui.Toolbar
                     }
 
                     this.ObserveItems();
+                    this.DeselectItemsNotInItems();
                     if (this.ToolbarLayout is not null)
                     {
                         this.SetToolbarItemParent();

@@ -56,17 +56,27 @@ namespace Syncfusion.Maui.Data
                     throw new ArgumentOutOfRangeException(nameof(PageSize));
                 }
 
+                var oldPageIndex = pageIndex;
                 pageSize = value;
                 pageIndex = 0;
                 this.Refresh();
+                if (pageIndex != oldPageIndex)
+                {
+                    PageChanged?.Invoke(this, new PageChangedEventArgs { NewPageIndex = pageIndex });
+                }
             }
         }
 
         public override void Refresh()
         {
+            var oldPageIndex = pageIndex;
             internalList = this.GetSortedItems();
             pageIndex = Math.Min(pageIndex, PageCount - 1);
             this.PopulatePage();
+            if (pageIndex != oldPageIndex)
+            {
+                PageChanged?.Invoke(this, new PageChangedEventArgs { NewPageIndex = pageIndex });
+            }
         }
 
         public bool MoveToFirstPage()

@@ -187,6 +187,7 @@ namespace Syncfusion.Maui.MarkdownViewer
                 }
                 catch (Exception)
                 {
+                    viewer.hasMermaid = false;
                     viewer._plainHTML = viewer.ApplyScripts(string.Empty);
                 }
                 viewer.ApplyCurrentStyles();
