@@ -120,6 +120,38 @@ public class PdfViewerTests
         }, strict: true);
     }
 
+    [Fact]
+    public void UnloadingOrReloadingTheDocumentWhileItsPagesDrawKeepsTheAppRunning()
+    {
+        var builder = new PdfDocumentBuilder();
+        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+        for (int i = 0; i < 9; i++)
+            builder.AddPage(300, 200).AddText($"Page {i + 1}", 12, new PdfPoint(20, 100), font);
+        byte[] pdf = builder.Build();
+        OnUiThread(async () =>
+        {
+            // Several runs, as it is a race: once the first page is drawn, quick zooms draw the pages again, and while
+            // they still draw the document is unloaded, or (every other run) loaded again.
+            CalvaRo viewer = null;
+            for (int run = 0; run < 10; run++)
+            {
+                viewer = await Show(pdf, 1400, viewer);
+                for (int wait = 0; wait < 200 && !viewer.GetVisualTreeDescendants().OfType<PdfPageContentView>().Any(); wait++)
+                    await Task.Delay(5);
+                for (int zoom = 0; zoom < 6; zoom++)
+                {
+                    viewer.ZoomFactor = 1.5 + zoom % 2;
+                    await Task.Delay(50);
+                }
+                if (run % 2 == 0)
+                    viewer.UnloadDocument();
+                else
+                    await Show(pdf, 1400, viewer);
+                await Task.Delay(300);
+            }
+        }, strict: true);
+    }
+
     /// <summary>One page with a form: a text field "name" (Ann) and an unchecked check box "agree".</summary>
     private static byte[] FormPdf() => Pdf(
         "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",

@@ -61,10 +61,10 @@ namespace Syncfusion.Maui.PdfToImageConverter
         }
 
         public Task<Stream> ConvertAsync(int pageIndex, MauiSize size, float scale, CancellationToken cancellationToken = default)
-            => Task.Run(() => cancellationToken.IsCancellationRequested ? null : Convert(pageIndex, size, scale), cancellationToken);
+            => Task.Run(() => cancellationToken.IsCancellationRequested ? null : Convert(pageIndex, size, scale));
 
         public Task<Stream> ConvertAsync(int pageIndex, MauiRect region, float scale, CancellationToken cancellationToken = default)
-            => Task.Run(() => cancellationToken.IsCancellationRequested ? null : Convert(pageIndex, region, scale), cancellationToken);
+            => Task.Run(() => cancellationToken.IsCancellationRequested ? null : Convert(pageIndex, region, scale));
 
         private Stream Render(int pageIndex, float scale, MauiRect? region)
         {
