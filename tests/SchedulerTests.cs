@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using Microsoft.Maui.Dispatching;
+using RensaTix.Host.Platform;
 using Syncfusion.Maui.Core.Internals;
 using PointerEventArgs = Syncfusion.Maui.Core.Internals.PointerEventArgs;
 using Syncfusion.Maui.Scheduler;
@@ -167,6 +168,62 @@ public class SchedulerTests
         ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, new Point(450, 580)));
 
         Assert.Equal((new DateTime(2025, 3, 6, 11, 15, 0), new DateTime(2025, 3, 6, 12, 30, 0)), (review.StartTime, review.EndTime));
+    }
+
+    // The review dragged to the right edge and held there pages the week forward each AutoNavigationDelay; the page
+    // then closed mid-gesture (no release comes; its handler goes, as on a platform): the drag ends with it, and no
+    // later tick pages the scheduler it left (one did, threw on the timer's thread and ended the process).
+    [Fact]
+    public void DragHeldAtTheEdge_EndsWhenThePageCloses()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-scheduler-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        var weeks = new List<DateTime>();
+        int whenClosed = 0;
+        Exception? failure = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try
+            {
+                var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
+                var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
+                Element view = dayView;
+                while (view is not SfScheduler)
+                {
+                    view = view.Parent;
+                }
+
+                var scheduler = (SfScheduler)view;
+                scheduler.DragDropSettings.AutoNavigationDelay = TimeSpan.FromMilliseconds(200);
+                scheduler.ViewChanged += (s, e) => weeks.Add(e.NewVisibleDates![0]);
+                var page = new ContentPage { Content = scheduler, Handler = new HostHandler() };
+                var window = new Window(page);
+
+                ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, new Point(250, 480)));
+                ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(new Point(250, 480), GestureStatus.Started));
+                ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, new Point(690, 480)));
+                await Task.Delay(500);
+                whenClosed = weeks.Count;
+                window.Page = new ContentPage();
+                page.Handler = null;
+                await Task.Delay(1000);
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
+            finally
+            {
+                host.Dispatcher.Stop();
+            }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(CancellationToken.None));
+        ui.Start();
+        ui.Join();
+
+        Assert.Null(failure);
+        Assert.True(whenClosed > 0);
+        Assert.Equal(whenClosed, weeks.Count);
     }
 
     // The month and timeline pages get the visible appointments at the first layout, as the days views do: the month

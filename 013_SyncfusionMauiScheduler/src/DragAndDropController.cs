@@ -349,6 +349,15 @@ namespace Syncfusion.Maui.Scheduler
             ResetAppointmentDragging();
         }
 
+        /// <summary>
+        /// Ends the drag without a drop: the scroll timer is stopped and the drag state reset.
+        /// </summary>
+        internal void CancelDragging()
+        {
+            StopTimer();
+            ResetAppointmentDragging();
+        }
+
         #endregion
 
         #region Protected Methods
@@ -806,9 +815,13 @@ namespace Syncfusion.Maui.Scheduler
 
             // System.Timers.Timer raises Elapsed on a thread-pool thread, so the scroll update is
             // marshalled to the UI thread.
+            // A drag ended while the tick was on its way (dropped, or cancelled) scrolls nothing.
             await Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(() =>
             {
-                viewInfo?.UpdateScrollOnDrag(autoScrollPosition);
+                if (IsAppointmentDragging)
+                {
+                    viewInfo?.UpdateScrollOnDrag(autoScrollPosition);
+                }
             });
         }
 

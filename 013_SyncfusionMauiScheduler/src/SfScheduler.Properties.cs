@@ -112,6 +112,10 @@ namespace Syncfusion.Maui.Scheduler
             {
                 this.dragAndDropController = new DragAndDropController(this);
             }
+
+            // A drag still held when the scheduler leaves its window (its page closed mid-gesture) gets no
+            // release; it ends here, so that its auto-scroll timer stops paging the scheduler left behind.
+            this.Unloaded += (sender, e) => this.dragAndDropController?.CancelDragging();
         }
 
         #endregion
