@@ -8,11 +8,5 @@ namespace RensaTix.Views.ObroLix
 {
     public partial class ObroLixResourceDictionary : ResourceDictionary
     {
-        /// <summary>
-        /// Constructor does no work; the styles and templates are declared in the paired XAML file.
-        /// </summary>
-        public ObroLixResourceDictionary()
-        {
-        }
     }
 }

@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace RensaTix.Views.ObroLix;
 
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePath("Views/ObroLix/ObroLixResourceDictionary.xaml")]
 public partial class ObroLixResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
 {
 }

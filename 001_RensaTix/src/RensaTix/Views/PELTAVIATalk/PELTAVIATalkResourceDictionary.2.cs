@@ -7,7 +7,6 @@ namespace RensaTix.Views.PELTAVIATalk;
 
 // class
 
-[XamlFilePath("Views/PELTAVIATalk/PELTAVIATalkResourceDictionary.xaml")]
 public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
 {
 }

@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace RensaTix.Views.PELTAVIATalk
 {
-    [XamlFilePath("Views/PELTAVIATalk/PELTAVIATalkResourceDictionary.xaml")]
     public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
     {
     }

@@ -1,4 +1,3 @@
-using RensaTix.ViewModels;
 using CommunityToolkit.Maui.Core;
 using Microsoft.Maui.Controls;
 using Syncfusion.Maui.Buttons;
@@ -9,7 +8,6 @@ using FFImageLoading.Maui;
 
 namespace RensaTix.Views.SelviMex;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
 

@@ -18,17 +18,6 @@ using Syncfusion.Maui.Toolkit.Graphics.Internals;
 using Syncfusion.Maui.Toolkit.Primitives;
 namespace RensaTix.Views.SelviMex;
 
-[XamlFilePath("Views/SelviMex/SelviMexResourceDictionary.xaml")]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-	/// <summary>
-	/// Code-behind for the XAML resource dictionary; it holds no state of its own, so all styles
-	/// and templates come from the markup named in the XamlFilePath attribute.
-	/// </summary>
-	public SelviMexResourceDictionary()
-	{
-		// Builds the entries from the XAML; skipping this call leaves the dictionary empty, so
-		// every resource lookup against it fails.
-		InitializeComponent();
-	}
 }

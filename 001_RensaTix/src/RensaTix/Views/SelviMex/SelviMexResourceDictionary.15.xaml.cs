@@ -2,12 +2,6 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-    public SelviMexResourceDictionary()
-    {
-        // Loads the styles and templates declared in the paired XAML into this dictionary.
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Event handlers must return void, so async void lets it await the action sheet.
     /// </summary>

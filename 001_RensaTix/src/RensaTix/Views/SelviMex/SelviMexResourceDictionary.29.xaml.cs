@@ -1,5 +1,3 @@
-using LLMAXI.Models;
-using RensaTix.ViewModels;
 using Microsoft.Maui.Graphics;
 using Newtonsoft.Json;
 

@@ -5,15 +5,7 @@ using Microsoft.Maui.Graphics;
 
 namespace RensaTix.Views.SelviMex
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SelviMexResourceDictionary : ResourceDictionary
     {
-        /// <summary>
-        /// XAML creates this dictionary through its public parameterless constructor, for example
-        /// when merging it into another dictionary.
-        /// </summary>
-        public SelviMexResourceDictionary()
-        {
-        }
     }
 }

@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 
 namespace RensaTix.Views.SelviMex;
 
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Views/SelviMex/SelviMexResourceDictionary.xaml")]
 public partial class SelviMexResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
 {
     /// <summary>

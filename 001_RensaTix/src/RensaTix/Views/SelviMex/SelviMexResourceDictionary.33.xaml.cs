@@ -6,13 +6,6 @@ using Syncfusion.Maui.PullToRefresh;
 
 namespace RensaTix.Views.SelviMex;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-
-	public SelviMexResourceDictionary()
-	{
-		// Without this call the dictionary stays empty; every entry comes from the paired XAML.
-		InitializeComponent();
-	}
 }

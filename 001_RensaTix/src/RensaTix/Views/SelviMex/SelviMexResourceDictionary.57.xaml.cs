@@ -1,7 +1,5 @@
-using RensaTix.ViewModels;
 using CommunityToolkit.Maui;
 using Syncfusion.Maui.Inputs;
-using static RensaTix.Views.PELTAVIA.PELTAVIAResourceDictionary;
 #if ANDROID
 using Android.Content;
 #endif

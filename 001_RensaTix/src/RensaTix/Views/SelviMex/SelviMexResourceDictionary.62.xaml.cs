@@ -9,11 +9,6 @@ using RensaTix.Models;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-    public SelviMexResourceDictionary()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds one feed card: the cover image and the video player are stacked in one grid, with
     /// visibility switching between them.

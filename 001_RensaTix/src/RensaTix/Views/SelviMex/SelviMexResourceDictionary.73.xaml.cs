@@ -5,12 +5,4 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-    /// <summary>
-    /// InitializeComponent loads the XAML-declared resources; skipping it leaves the dictionary
-    /// empty.
-    /// </summary>
-    public SelviMexResourceDictionary()
-    {
-        InitializeComponent();
-    }
 }

@@ -3,11 +3,7 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace RensaTix.Views.SelviMex
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SelviMexResourceDictionary : ResourceDictionary
 	{
-		public SelviMexResourceDictionary()
-		{
-		}
 	}
 }
