@@ -1,6 +1,8 @@
 using System;
 using Microsoft.Maui.Controls;
+#if IOS || MACCATALYST
 using UIKit;
+#endif
 
 namespace RensaTix.Behavior;
 
@@ -188,6 +190,7 @@ public sealed class KeepLastVisibleItemOnResizeBehavior : Behavior<CollectionVie
     {
         // Returns -1 while no native view is attached; visible paths are unordered, so the highest
         // item is taken.
+#if IOS || MACCATALYST
         if (view.Handler?.PlatformView is UICollectionView collectionView)
         {
             var lastIndex = -1;
@@ -202,6 +205,7 @@ public sealed class KeepLastVisibleItemOnResizeBehavior : Behavior<CollectionVie
 
             return lastIndex;
         }
+#endif
 
         return -1;
     }

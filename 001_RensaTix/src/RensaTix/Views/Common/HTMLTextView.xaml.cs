@@ -1,5 +1,7 @@
 using Microsoft.Maui.Controls;
+#if IOS || MACCATALYST
 using WebKit;
+#endif
 
 namespace RensaTix.Views.Common;
 
@@ -49,6 +51,7 @@ public partial class HTMLTextView : ContentView
     {
         if (sender is HybridWebView wv && wv.Handler?.PlatformView != null)
         {
+#if IOS || MACCATALYST
             if (wv.Handler.PlatformView is WKWebView webView)
             {
                 webView.Configuration.MediaTypesRequiringUserActionForPlayback = WKAudiovisualMediaTypes.None;
@@ -56,6 +59,7 @@ public partial class HTMLTextView : ContentView
                 webView.Configuration.IgnoresViewportScaleLimits = false; // IgnoresViewportScaleLimits
                 webView.AllowsBackForwardNavigationGestures = false;
             }
+#endif
         }
     }
 
@@ -163,8 +167,10 @@ public partial class HTMLTextView : ContentView
         {
             System.Diagnostics.Trace.WriteLine("HybridWebView_WebViewInitialized");
 
+#if IOS || MACCATALYST
             e.PlatformArgs.Configuration.AllowsInlineMediaPlayback = true;
             e.PlatformArgs.Configuration.IgnoresViewportScaleLimits = false;
+#endif
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 if (this._isLoaded == false)

@@ -1,7 +1,8 @@
-using CaltaFen.MauiLib.Localization.Manager;
+#if IOS || MACCATALYST
 using Foundation;
 using System.Runtime.Versioning;
 using WebKit;
+#endif
 
 namespace RensaTix.Views.Common
 {
@@ -18,12 +19,14 @@ namespace RensaTix.Views.Common
                 // window.stop is guarded and wrapped in try so a page without it, or a throwing
                 // script, can't fail the evaluation.
                 await HybridWebView.EvaluateJavaScriptAsync("try{window.stop&&window.stop();}catch(e){}");
+#if IOS || MACCATALYST
                 var webView = HybridWebView.Handler?.PlatformView as WKWebView;
                 webView?.StopLoading();
                 // Without a native WKWebView there is nothing to blank.
                 if (webView == null) return;
                 var nsHtmlString = new NSString("<html><head></head><body></body></html>");
                 webView.LoadHtmlString(nsHtmlString, null);
+#endif
             }
             catch (Exception) { }
         }
