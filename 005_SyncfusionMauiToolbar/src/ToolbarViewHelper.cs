@@ -2,7 +2,10 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Syncfusion.Maui.Graphics.Internals;
 using System.Linq;
+using ITextElement = Syncfusion.Maui.Graphics.Internals.ITextElement;
+#if IOS || MACCATALYST
 using UIKit;
+#endif
 
 namespace Syncfusion.Maui.Toolbar
 {
@@ -16,7 +19,9 @@ namespace Syncfusion.Maui.Toolbar
         /// Cached across calls and across views; it is looked up once and cleared only when a press
         /// reaches Ended, Cancelled or Failed.
         /// </summary>
+#if IOS || MACCATALYST
         private static UILongPressGestureRecognizer? uILongPressGestureRecognizer = null;
+#endif
 
         /// <summary>
         /// Returns the label unchanged when it already fits, otherwise cuts characters from the end
@@ -63,7 +68,7 @@ namespace Syncfusion.Maui.Toolbar
             return size;
         }
 
-        internal static void DrawText(ICanvas canvas, string? text, ITextElement? textStyle, Rect itemRect, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Start, VerticalAlignment verticalAlignment = VerticalAlignment.Start)
+        internal static void DrawText(ICanvas canvas, string? text, ITextElement? textStyle, Rect itemRect, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Left, VerticalAlignment verticalAlignment = VerticalAlignment.Top)
         {
             // A negative width or height skips drawing; a zero-sized rectangle is still passed to
             // the canvas.
@@ -126,6 +131,7 @@ namespace Syncfusion.Maui.Toolbar
         /// Reports true while the long press on this view is in Began. Ended, Cancelled or Failed
         /// clears the cache so the next press looks up the recognizer again.
         /// </summary>
+#if IOS || MACCATALYST
         internal static bool IsLongPressInBeganState(this IView view)
         {
             if (uILongPressGestureRecognizer is null)
@@ -154,5 +160,6 @@ namespace Syncfusion.Maui.Toolbar
 
             return false;
         }
+#endif
     }
 }

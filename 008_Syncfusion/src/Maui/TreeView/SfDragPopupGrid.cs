@@ -36,7 +36,11 @@ namespace Syncfusion.Maui.TreeView
             this.Padding = new Thickness(16, 12);
             // The glass background and the shadow are exclusive: glass needs the owner flag and an
             // OS version of 26 or later, otherwise the default background keeps a drop shadow.
+#if IOS || MACCATALYST
             if (owner.EnableLiquidGlassEffect && UIKit.UIDevice.CurrentDevice.CheckSystemVersion(26, 0))
+#else
+            if (false)
+#endif
             {
                 // Rebinding after the normal resource replaces it, so the glass brush wins when
                 // both resources exist.
