@@ -152,6 +152,47 @@ public class PdfViewerTests
         }, strict: true);
     }
 
+    [Fact]
+    public void ReplacingOrUnloadingTheDocumentWhileASearchRunsKeepsTheAppRunning()
+    {
+        var builder = new PdfDocumentBuilder();
+        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+        for (int i = 0; i < 600; i++)
+            builder.AddPage(300, 200).AddText($"Page {i + 1} tells a story", 12, new PdfPoint(20, 100), font);
+        byte[] pdf = builder.Build();
+        OnUiThread(async () =>
+        {
+            // Several runs, as it is a race: the search box's command searches a word found on every page, and while it
+            // searches (part of the pages done) the bound source is replaced by another document, or (every other run) the
+            // document is unloaded. Each time the document is unloaded, and says so, and the next one loads.
+            var viewer = await Show(pdf);
+            int unloads = 0, searched = 0;
+            viewer.DocumentUnloaded += (s, e) => unloads++;
+            viewer.TextSearchProgress += (s, e) => searched = e.TotalPagesSearched;
+            for (int run = 0; run < 8; run++)
+            {
+                searched = 0;
+                viewer.SearchTextCommand!.Execute("story");
+                for (int wait = 0; wait < 500 && searched < 100 + run * 40; wait++)
+                    await Task.Delay(1);
+                if (run % 2 == 0)
+                {
+                    var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+                    viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
+                    viewer.DocumentSource = new MemoryStream(pdf);
+                    await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
+                }
+                else
+                {
+                    viewer.UnloadDocument();
+                    await Show(pdf, 0, viewer);
+                }
+            }
+            await Task.Delay(100);
+            Assert.Equal(8, unloads);
+        }, strict: true);
+    }
+
     /// <summary>One page with a form: a text field "name" (Ann) and an unchecked check box "agree".</summary>
     private static byte[] FormPdf() => Pdf(
         "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",

@@ -249,7 +249,11 @@ namespace Syncfusion.Maui.PdfViewer
 
                 // Throws if the page already has an entry, so the two page ranges must not
                 // overlap.
-                MatchCollection.Add(i, GetMatchBounds(bounds, i));
+                var matchBounds = GetMatchBounds(bounds, i);
+                lock (m_matchCollection)
+                {
+                    MatchCollection.Add(i, matchBounds);
+                }
 
                 bounds?.Clear();
 
@@ -272,9 +276,8 @@ namespace Syncfusion.Maui.PdfViewer
 
                 SearchResults.CurrentParsedPageIndex = i;
 
-                if (MatchCollection[i] != null)
+                if (matchBounds != null)
                 {
-                    var matchBounds = MatchCollection[i];
                     if (matchBounds != null && matchBounds.Count > 0)
                     {
                         SearchResults.TotalMatchesCount += matchBounds.Count;
@@ -327,14 +330,17 @@ namespace Syncfusion.Maui.PdfViewer
 
         private void ClearMatchCollection()
         {
-            foreach (KeyValuePair<int, List<Rect>> item in m_matchCollection)
+            lock (m_matchCollection)
             {
-                // Each list is emptied before the dictionary is cleared, so a list still held
-                // elsewhere becomes empty too.
-                item.Value?.Clear();
+                foreach (KeyValuePair<int, List<Rect>> item in m_matchCollection)
+                {
+                    // Each list is emptied before the dictionary is cleared, so a list still held
+                    // elsewhere becomes empty too.
+                    item.Value?.Clear();
+                }
+
+                MatchCollection?.Clear();
             }
-            
-            MatchCollection?.Clear();
 
             IsSearchProgressing = false;
         }
