@@ -2,7 +2,7 @@
 // in the shape LocationService reads ({ status, results: [ { formatted_address, geometry.location, types } ] }).
 // There is no map data, so the answer is computed from the request: by coordinates (latlng=lat,lng), one
 // "street_address" result whose address names the coordinates ("위도 37.5665, 경도 126.978"); by address (address=),
-// the coordinates such an address names, else a point in Korea derived from the text's hash. An empty address
+// the coordinates an address written "lat,lng" names, else a point in Korea derived from the text's hash. An empty address
 // answers "ZERO_RESULTS".
 using System.Collections.Specialized;
 using System.Globalization;
@@ -22,8 +22,8 @@ public sealed partial class AgentServer
             (lat, lng) = (Number(latlng.Split(',')[0]), Number(latlng.Split(',')[1]));
         else if (string.IsNullOrWhiteSpace(query["address"]))
             return new Geocode { status = "ZERO_RESULTS" };
-        else if (Regex.Matches(query["address"], @"-?\d+(\.\d+)?") is { Count: 2 } named)
-            (lat, lng) = (Number(named[0].Value), Number(named[1].Value));
+        else if (Regex.Match(query["address"], @"^\s*(-?\d+(?:\.\d+)?)\s*,\s*(-?\d+(?:\.\d+)?)\s*$") is { Success: true } named)
+            (lat, lng) = (Number(named.Groups[1].Value), Number(named.Groups[2].Value));
         else
         {
             var hash = SHA256.HashData(Encoding.UTF8.GetBytes(query["address"]));
