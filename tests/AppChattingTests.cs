@@ -261,8 +261,8 @@ public class AppChattingTests
     }
 
     /// <summary>
-    /// A second user opens a robot's panel, then enters her own room (so the robot's room is listed last); at her next
-    /// start, the robot's room row, tapped the moment her robot tab lists it, opens the robot's room, with no route alert.
+    /// A second user opens a robot's panel; at her next start, the robot's room row, tapped the moment her robot tab lists
+    /// it (while the load still looks up her other room), opens the robot's room, with no route alert.
     /// </summary>
     [Fact]
     public async Task ARobotsRoomRow_TappedTheMomentTheRobotTabListsIt_OpensTheRoom()
@@ -279,7 +279,6 @@ public class AppChattingTests
             while ((made = await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == robot.RowKey)) == null
                 || await storage.GetObroLixChatUserDataEntityAsync(made.RowKey, room.Member.RowKey, "PELTAVIAUser") == null)
                 await Task.Delay(50);
-            await EnterFromChatTab(shell, room);
         });
         var host = SignedIn("robot-row", room.Member);
         Run(host, async shell =>

@@ -617,12 +617,12 @@ namespace Syncfusion.Maui.Toolbar
         /// </summary>
         private void DeselectItemsNotInItems()
         {
-            if (this.SelectedItem is not null && !this.Items.Contains(this.SelectedItem))
+            if (this.SelectedItem is not null && this.Items?.Contains(this.SelectedItem) != true)
             {
                 this.SelectedItem = null;
             }
 
-            foreach (var item in this.SelectedItems?.Where(i => !this.Items.Contains(i)).ToList() ?? new List<SfToolbarItem>())
+            foreach (var item in this.SelectedItems?.Where(i => this.Items?.Contains(i) != true).ToList() ?? new List<SfToolbarItem>())
             {
                 this.SelectedItems?.Remove(item);
             }

@@ -74,6 +74,8 @@ namespace RensaTix.ViewModel
             // A load under way was started without the entity; it is loaded once that one ends.
             while (_isLoading)
                 await Task.Delay(50);
+            if (_queryEntity != entity)
+                return; // a later query waited too; it loads and selects its own objet
             await LoadObroLixContent(entity);
             var found = MyObjetItems.FirstOrDefault(s => s.Guid == entity.RowKey);
             foreach (var item in MyObjetItems)

@@ -43,6 +43,8 @@ namespace RensaTix.ViewModel
             var selectChattingItem = ChattingItemViewModelList.FirstOrDefault(e => e.CurrentObroLixChatDataEntity?.RowKey == data);
 
             if (selectChattingItem != null) {
+                // A row listed while the load still looks up later rooms has no route yet: it is made here.
+                AddChattingRoomShellItem(selectChattingItem);
                 try
                 {
                     // An EntityKind not listed here falls through silently with no navigation and
