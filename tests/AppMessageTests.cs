@@ -39,7 +39,7 @@ public class AppMessageTests
         typeof(PELTAVIAMessageManagerViewModel).GetMethod("StopPeriodicWork", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(list, null);
 
     [Fact]
-    public async Task MessageSentThroughTheEditor_ShowsInTheReceiversListAfterItLoads()
+    public async Task MessageSentThroughTheEditorWithADoubleTap_ShowsOnceInTheReceiversListAfterItLoads()
     {
         IPlatformApplication.Current ??= new NoPlatform();
         var signedIn = GlobalParameters.Instance.UserEntity;
@@ -60,6 +60,8 @@ public class AppMessageTests
             var closed = new TaskCompletionSource<string>();
             var page = new object();
             WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(page, editor.GetHashCode().ToString(), (r, m) => closed.TrySetResult(m.Value.CommandParam));
+            // 메시지 보내기 tapped twice at once (a double tap).
+            editor.NavigateCommand.Execute("Send");
             editor.NavigateCommand.Execute("Send");
             Assert.Equal("Save", await closed.Task.WaitAsync(TimeSpan.FromSeconds(30)));
             WeakReferenceMessenger.Default.UnregisterAll(page);

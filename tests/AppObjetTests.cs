@@ -112,7 +112,7 @@ public class AppObjetTests
         WithTab(user, "//MainTab/ObroLixCollection", (shell, page) => script(shell, page, (ObroLixMainPageViewModel)page.BindingContext), host);
 
     [Fact]
-    public async Task AnObjetRegisteredAndOneRegisteredByAnotherUsersCode_BothListAfterReload()
+    public async Task AnObjetRegisteredAndOneRegisteredByAnotherUsersCode_SavedWithADoubleTap_AreStoredOnceAndBothListAfterReload()
     {
         var user = await NewUser("objet owner");
         var theirs = await NewObjet(NewGuid(), "their objet");
@@ -127,6 +127,8 @@ public class AppObjetTests
                 var entries = register.GetVisualTreeDescendants().OfType<Entry>().ToList();
                 entries[0].Text = code;
                 entries[1].Text = name;
+                // 저장 tapped twice at once (a double tap).
+                await Tap(register, "Save");
                 await Tap(register, "Save");
                 await Until(() => shell.Navigation.ModalStack.Contains(register) ? null : "");
             }
@@ -136,12 +138,14 @@ public class AppObjetTests
             listed = await Until(() => vm.FilteredMyObjetItems.Count >= 2 ? vm.FilteredMyObjetItems.ToList() : null));
 
         var links = await DeleteLinks(user.RowKey);
-        foreach (var objet in await Store.GetObroLixDataEntityByOwnerGuidAsync(user.RowKey))
+        var objets = await Store.GetObroLixDataEntityByOwnerGuidAsync(user.RowKey);
+        foreach (var objet in objets)
             await Store.DeleteTableDataAsync(objet);
         await Store.DeleteTableDataAsync(theirs);
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal([("their objet", "LinkedObjet"), (title, "MyObjet")], listed.Select(i => (i.TitleText, i.Kind)).OrderBy(i => i.Kind));
+        Assert.Equal((1, 1), (objets.Count, links.Count));
     }
 
     [Fact]

@@ -36,10 +36,10 @@ public class AppRensaTixPageTests
     });
 
     /// <summary>
-    /// Starts the app with the user's saved sign-in and runs the script once the start is done; then lets go of the objets'
-    /// panels.
+    /// Starts the app with the user's saved sign-in and runs the script once the start is done (atOnce: as the app
+    /// starts); then lets go of the objets' panels.
     /// </summary>
-    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Task> script, RensaTix.Host.Platform.HostPlatform host = null)
+    static void Signed(string name, PELTAVIAPlatformUserSignInItemEntity user, Func<Shell, Task> script, RensaTix.Host.Platform.HostPlatform host = null, bool atOnce = false)
     {
         var signedIn = GlobalParameters.Instance.UserEntity;
         var panels = GlobalParameters.Instance.GetActiveObroLixManagerViewlList();
@@ -49,11 +49,14 @@ public class AppRensaTixPageTests
         {
             Run(host, async shell =>
             {
-                // The start has signed in and the RensaTix page has loaded the user's assistant.
-                var page = (Page)((IShellContentController)shell.Items.SelectMany(i => i.Items).Single(s => s.CurrentItem.Route == "RensaTix").CurrentItem).GetOrCreateContent();
-                await Until(() => page.BindingContext is RensaTixChatViewModel { CurrentRensaTixChatViewMode: RensaTixChatViewMode.MyRensaTixChatViewMode, IsBusy: false } ? "" : null);
-                // The first load of a chat keeps its reload guard through a 1.5 s scroll pause.
-                await Task.Delay(2000);
+                if (!atOnce)
+                {
+                    // The start has signed in and the RensaTix page has loaded the user's assistant.
+                    var page = (Page)((IShellContentController)shell.Items.SelectMany(i => i.Items).Single(s => s.CurrentItem.Route == "RensaTix").CurrentItem).GetOrCreateContent();
+                    await Until(() => page.BindingContext is RensaTixChatViewModel { CurrentRensaTixChatViewMode: RensaTixChatViewMode.MyRensaTixChatViewMode, IsBusy: false } ? "" : null);
+                    // The first load of a chat keeps its reload guard through a 1.5 s scroll pause.
+                    await Task.Delay(2000);
+                }
                 await script(shell);
             });
         }
@@ -277,6 +280,36 @@ public class AppRensaTixPageTests
         await Store.DeleteTableDataAsync(b);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(user.UserName + "님의 RensaTix", title);
+        Assert.Equal(["how are you", "\"how are you\": 3 words, 11 characters."], texts);
+    }
+
+    /// <summary>
+    /// 엑시 채팅 tapped as soon as the start shows the robot tab, while its sign-in still sets up the user's assistant: a
+    /// question asked on the page shows with its answer.
+    /// </summary>
+    [Fact]
+    public async Task TheAssistantChatButton_TappedAsSoonAsTheRobotTabShowsAfterASavedSignIn_AnswersAQuestion()
+    {
+        var user = await NewUser();
+        // As the app starts afresh: no objet of a user set up yet.
+        GlobalParameters.Instance.ObroLixEntity = null;
+        List<string> texts = null;
+        Signed("page-early", user, async shell =>
+        {
+            await AppChattingTests.Location(shell, "//MainTab/RensaTixRobotManager");
+            await Tap(AppChattingTests.Shown(shell), "SelectObroLixChatPanel");
+            var page = await RensaTixPage(shell);
+            // The question is typed 0.7 s after the page shows, once it is not loading.
+            await Task.Delay(700);
+            var chat = await Until(() => page.BindingContext is RensaTixChatViewModel { IsBusy: false } shown ? shown : null);
+            chat.ChatMessageText = "how are you";
+            await Tap(page, "SendMessage");
+            // The talk the page shows, once the answer is there.
+            texts = await Until(() => page.BindingContext is RensaTixChatViewModel shown && shown.TalkDataItemViewList.Any(i => i.Data?.GetString("DIR") == "OToU")
+                ? shown.TalkDataItemViewList.Select(i => i.ChatMessageText).Where(t => t != null).ToList() : null);
+        }, atOnce: true);
+
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(["how are you", "\"how are you\": 3 words, 11 characters."], texts);
     }
 

@@ -67,6 +67,8 @@ public partial class ObroLixRegisterManagerViewModel : ObservableObject
         if (string.IsNullOrEmpty(code))
             return false;
 
+        if (IsBusy)
+            return false;
         IsBusy = true;
         try
         {

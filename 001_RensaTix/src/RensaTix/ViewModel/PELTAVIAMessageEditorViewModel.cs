@@ -86,6 +86,8 @@ public partial class PELTAVIAMessageEditorViewModel : ObservableObject
             return false;
         }
 
+        if (IsBusy)
+            return false;
         IsBusy = true;
         try
         {

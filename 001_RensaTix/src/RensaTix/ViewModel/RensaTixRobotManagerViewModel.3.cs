@@ -414,6 +414,9 @@ namespace RensaTix.ViewModel
                     {
                         // Same route as QueryObjetIndex. The user's own objet goes as Data, so the page's chat
                         // becomes the user's assistant again (after another objet was opened there) and shows its panel.
+                        // Tapped while the start's sign-in still sets up the user's objet, the tap waits for it.
+                        while (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null)
+                            await Task.Delay(100);
                         ShellShareData currentshareData = new ShellShareData()
                         {
                             Kind = "Command",
