@@ -14,6 +14,16 @@ namespace RensaTix.Tests;
 
 public class PdfViewerTests
 {
+    // A PDF of small pages, each reading "Page n" and the given text.
+    private static byte[] PagesPdf(int count, string text = "")
+    {
+        var builder = new PdfDocumentBuilder();
+        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+        for (int i = 0; i < count; i++)
+            builder.AddPage(300, 200).AddText($"Page {i + 1}{text}", 12, new PdfPoint(20, 100), font);
+        return builder.Build();
+    }
+
     private static byte[] TwoPagePdf()
     {
         var builder = new PdfDocumentBuilder();
@@ -100,11 +110,7 @@ public class PdfViewerTests
     [Fact]
     public void EveryPageOfADocumentLaidOutTogetherIsDrawn()
     {
-        var builder = new PdfDocumentBuilder();
-        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
-        for (int i = 0; i < 6; i++)
-            builder.AddPage(300, 200).AddText($"Page {i + 1}", 12, new PdfPoint(20, 100), font);
-        byte[] pdf = builder.Build();
+        byte[] pdf = PagesPdf(6);
         OnUiThread(async () =>
         {
             // Several runs, the six pages standing in view together and drawn at once each time, loaded again into the
@@ -123,11 +129,7 @@ public class PdfViewerTests
     [Fact]
     public void UnloadingOrReloadingTheDocumentWhileItsPagesDrawKeepsTheAppRunning()
     {
-        var builder = new PdfDocumentBuilder();
-        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
-        for (int i = 0; i < 9; i++)
-            builder.AddPage(300, 200).AddText($"Page {i + 1}", 12, new PdfPoint(20, 100), font);
-        byte[] pdf = builder.Build();
+        byte[] pdf = PagesPdf(9);
         OnUiThread(async () =>
         {
             // Several runs, as it is a race: once the first page is drawn, quick zooms draw the pages again, and while
@@ -155,11 +157,7 @@ public class PdfViewerTests
     [Fact]
     public void ReplacingOrUnloadingTheDocumentWhileASearchRunsKeepsTheAppRunning()
     {
-        var builder = new PdfDocumentBuilder();
-        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
-        for (int i = 0; i < 600; i++)
-            builder.AddPage(300, 200).AddText($"Page {i + 1} tells a story", 12, new PdfPoint(20, 100), font);
-        byte[] pdf = builder.Build();
+        byte[] pdf = PagesPdf(600, " tells a story");
         OnUiThread(async () =>
         {
             // Several runs, as it is a race: the search box's command searches a word found on every page, and while it

@@ -101,13 +101,7 @@ public class SchedulerTests
     {
         var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
         var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
-        Element view = dayView;
-        while (view is not SfScheduler)
-        {
-            view = view.Parent;
-        }
-
-        var scheduler = (SfScheduler)view;
+        var scheduler = SchedulerOf(dayView);
         var opened = new List<AppointmentEditorOpeningEventArgs>();
         scheduler.AppointmentEditorOpening += (s, e) => opened.Add(e);
 
@@ -187,13 +181,7 @@ public class SchedulerTests
             {
                 var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
                 var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
-                Element view = dayView;
-                while (view is not SfScheduler)
-                {
-                    view = view.Parent;
-                }
-
-                var scheduler = (SfScheduler)view;
+                var scheduler = SchedulerOf(dayView);
                 scheduler.DragDropSettings.AutoNavigationDelay = TimeSpan.FromMilliseconds(200);
                 scheduler.ViewChanged += (s, e) => weeks.Add(e.NewVisibleDates![0]);
                 var page = new ContentPage { Content = scheduler, Handler = new HostHandler() };
@@ -243,6 +231,17 @@ public class SchedulerTests
 
     // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
     // headless, and returns the day view's appointment layer of the visible week.
+    // The scheduler a laid-out view stands in.
+    static SfScheduler SchedulerOf(Element view)
+    {
+        while (view is not SfScheduler)
+        {
+            view = view.Parent;
+        }
+
+        return (SfScheduler)view;
+    }
+
     static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView = SchedulerView.Week)
     {
         var dayView = Find<DayViewLayout>(LayOutPage(appointments, schedulerView))!;
