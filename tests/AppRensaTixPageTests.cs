@@ -284,16 +284,18 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// 엑시 채팅 tapped as soon as the start shows the robot tab, while its sign-in still sets up the user's assistant: a
-    /// question asked on the page shows with its answer.
+    /// 엑시 채팅 tapped as soon as the start shows the robot tab, while its sign-in still sets up the user's assistant
+    /// (the phone still holding the assistant of the user signed in before): a question asked on the page shows with its
+    /// answer, in the user's own assistant's talk.
     /// </summary>
     [Fact]
     public async Task TheAssistantChatButton_TappedAsSoonAsTheRobotTabShowsAfterASavedSignIn_AnswersAQuestion()
     {
         var user = await NewUser();
-        // As the app starts afresh: no objet of a user set up yet.
-        GlobalParameters.Instance.ObroLixEntity = null;
+        // The assistant objet of the user who signed out on this phone.
+        GlobalParameters.Instance.ObroLixEntity = new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "RensaTix", Title = "earlier user's RensaTix" };
         List<string> texts = null;
+        ObroLixDataEntity asked = null;
         Signed("page-early", user, async shell =>
         {
             await AppChattingTests.Location(shell, "//MainTab/RensaTixRobotManager");
@@ -304,6 +306,7 @@ public class AppRensaTixPageTests
             var chat = await Until(() => page.BindingContext is RensaTixChatViewModel { IsBusy: false } shown ? shown : null);
             chat.ChatMessageText = "how are you";
             await Tap(page, "SendMessage");
+            asked = chat.CurrentObroLixDataEntity;
             // The talk the page shows, once the answer is there.
             texts = await Until(() => page.BindingContext is RensaTixChatViewModel shown && shown.TalkDataItemViewList.Any(i => i.Data?.GetString("DIR") == "OToU")
                 ? shown.TalkDataItemViewList.Select(i => i.ChatMessageText).Where(t => t != null).ToList() : null);
@@ -311,6 +314,7 @@ public class AppRensaTixPageTests
 
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(["how are you", "\"how are you\": 3 words, 11 characters."], texts);
+        Assert.Equal(user.RowKey, asked?.PartitionKey);
     }
 
     /// <summary>The assistant's objet panel on the RensaTix page: its name button edits the objet's name, which is saved.</summary>

@@ -414,8 +414,9 @@ namespace RensaTix.ViewModel
                     {
                         // Same route as QueryObjetIndex. The user's own objet goes as Data, so the page's chat
                         // becomes the user's assistant again (after another objet was opened there) and shows its panel.
-                        // Tapped while the start's sign-in still sets up the user's objet, the tap waits for it.
-                        while (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null)
+                        // Tapped while the sign-in still sets up the user's objet, the tap waits for it (not the
+                        // objet of a user signed out before, which the sign-in replaces).
+                        while (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity?.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey)
                             await Task.Delay(100);
                         ShellShareData currentshareData = new ShellShareData()
                         {
