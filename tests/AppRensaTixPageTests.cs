@@ -301,8 +301,7 @@ public class AppRensaTixPageTests
             await AppChattingTests.Location(shell, "//MainTab/RensaTixRobotManager");
             await Tap(AppChattingTests.Shown(shell), "SelectObroLixChatPanel");
             var page = await RensaTixPage(shell);
-            // The question is typed 0.7 s after the page shows, once it is not loading.
-            await Task.Delay(700);
+            // The question is typed once the page is not loading.
             var chat = await Until(() => page.BindingContext is RensaTixChatViewModel { IsBusy: false } shown ? shown : null);
             chat.ChatMessageText = "how are you";
             await Tap(page, "SendMessage");

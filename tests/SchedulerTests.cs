@@ -229,8 +229,6 @@ public class SchedulerTests
         Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
     }
 
-    // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
-    // headless, and returns the day view's appointment layer of the visible week.
     // The scheduler a laid-out view stands in.
     static SfScheduler SchedulerOf(Element view)
     {
@@ -242,6 +240,8 @@ public class SchedulerTests
         return (SfScheduler)view;
     }
 
+    // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
+    // headless, and returns the day view's appointment layer of the visible week.
     static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView = SchedulerView.Week)
     {
         var dayView = Find<DayViewLayout>(LayOutPage(appointments, schedulerView))!;

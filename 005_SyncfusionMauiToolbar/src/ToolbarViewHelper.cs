@@ -15,11 +15,11 @@ namespace Syncfusion.Maui.Toolbar
     /// </summary>
     internal static class ToolbarViewHelper
     {
+#if IOS || MACCATALYST
         /// <summary>
         /// Cached across calls and across views; it is looked up once and cleared only when a press
         /// reaches Ended, Cancelled or Failed.
         /// </summary>
-#if IOS || MACCATALYST
         private static UILongPressGestureRecognizer? uILongPressGestureRecognizer = null;
 #endif
 
@@ -127,11 +127,11 @@ namespace Syncfusion.Maui.Toolbar
             return height < 0 ? 4 : height;
         }
 
+#if IOS || MACCATALYST
         /// <summary>
         /// Reports true while the long press on this view is in Began. Ended, Cancelled or Failed
         /// clears the cache so the next press looks up the recognizer again.
         /// </summary>
-#if IOS || MACCATALYST
         internal static bool IsLongPressInBeganState(this IView view)
         {
             if (uILongPressGestureRecognizer is null)

@@ -2,9 +2,6 @@ using Microsoft.Maui.Controls;
 
 namespace RensaTix.Views.SelviMex;
 
-/// <summary>
-/// PELTAVIA Book Resource Dictionary - Contains all PELTAVIA Book specific styles and resources
-/// </summary>
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
     /// <summary>
@@ -13,19 +10,7 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
     public SelviMexResourceDictionary()
     {
         // Loads the XAML-declared resources; without it the dictionary stays empty.
-        // Any exception from loading is caught and only logged, so construction never throws; on
-        // failure the dictionary may hold no styles and lookups from pages that merge it can fail.
-        try
-        {
-            InitializeComponent();
-            System.Diagnostics.Debug.WriteLine("[SelviMex] ✅ Resource Dictionary Initialized");
-        }
-        catch (Exception ex)
-        {
-            System.Diagnostics.Debug.WriteLine($"[SelviMex] ❌ Error initializing Resource Dictionary: {ex.Message}");
-            // Debug output only appears in debug builds.
-            System.Diagnostics.Debug.WriteLine($"[SelviMex] StackTrace: {ex.StackTrace}");
-        }
+        InitializeComponent();
 
         // The story blocks' templates are generated loaders: each goes in the selector slots of the
         // block kinds its bindings read.
