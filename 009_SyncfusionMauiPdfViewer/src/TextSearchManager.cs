@@ -278,7 +278,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                 if (matchBounds != null)
                 {
-                    if (matchBounds != null && matchBounds.Count > 0)
+                    if (matchBounds.Count > 0)
                     {
                         SearchResults.TotalMatchesCount += matchBounds.Count;
                         // The first page with a match fixes the current match and raises

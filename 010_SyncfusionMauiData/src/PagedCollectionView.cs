@@ -59,17 +59,19 @@ namespace Syncfusion.Maui.Data
                 var oldPageIndex = pageIndex;
                 pageSize = value;
                 pageIndex = 0;
-                this.Refresh();
-                if (pageIndex != oldPageIndex)
-                {
-                    PageChanged?.Invoke(this, new PageChangedEventArgs { NewPageIndex = pageIndex });
-                }
+                this.RefreshPage(oldPageIndex);
             }
         }
 
         public override void Refresh()
         {
-            var oldPageIndex = pageIndex;
+            this.RefreshPage(pageIndex);
+        }
+
+        // Sorts the items again and fills the page, kept within the page count; a page other than oldPageIndex
+        // raises PageChanged.
+        private void RefreshPage(int oldPageIndex)
+        {
             internalList = this.GetSortedItems();
             pageIndex = Math.Min(pageIndex, PageCount - 1);
             this.PopulatePage();
