@@ -158,6 +158,26 @@ public class ToolbarTests
         Assert.Empty(toolbar.SelectedItems!);
     }
 
+    [Theory]
+    [InlineData(ToolbarSelectionMode.Single)]
+    [InlineData(ToolbarSelectionMode.Multiple)]
+    public void ItemsSetToNullWithASelection_TakesALaterList(ToolbarSelectionMode mode)
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
+        toolbar.SelectionMode = mode;
+        Layout(toolbar, 300, 56);
+        Tap(toolbar, "A");
+
+        toolbar.Items = null!;
+        var x = new SfToolbarItem { Name = "X", Text = "X", Size = new Size(50, 40), Alignment = ToolbarItemAlignment.Start };
+        toolbar.Items = new ObservableCollection<BaseToolbarItem> { x };
+        Layout(toolbar, 300, 56);
+
+        Assert.Null(toolbar.SelectedItem);
+        Assert.Empty(toolbar.SelectedItems!);
+        Assert.Equal(new Rect(8, 8, 50, 40), toolbar.ToolbarLayout!.GetItemBounds(x));
+    }
+
     [Fact]
     public void DisabledItem_IgnoresTaps()
     {

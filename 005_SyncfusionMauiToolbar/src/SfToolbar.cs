@@ -613,16 +613,16 @@ namespace Syncfusion.Maui.Toolbar
         }
 
         /// <summary>
-        /// Deselects, through SelectedItem and SelectedItems, the items a reset or a new Items list left out.
+        /// Deselects, through SelectedItem and SelectedItems, the items a reset or a new Items list left out; a null Items list deselects nothing until the next list.
         /// </summary>
         private void DeselectItemsNotInItems()
         {
-            if (this.SelectedItem is not null && this.Items?.Contains(this.SelectedItem) != true)
+            if (this.SelectedItem is not null && this.Items?.Contains(this.SelectedItem) == false)
             {
                 this.SelectedItem = null;
             }
 
-            foreach (var item in this.SelectedItems?.Where(i => this.Items?.Contains(i) != true).ToList() ?? new List<SfToolbarItem>())
+            foreach (var item in this.SelectedItems?.Where(i => this.Items?.Contains(i) == false).ToList() ?? new List<SfToolbarItem>())
             {
                 this.SelectedItems?.Remove(item);
             }
@@ -645,7 +645,11 @@ namespace Syncfusion.Maui.Toolbar
                     this.DeselectItemsNotInItems();
                     if (this.ToolbarLayout is not null)
                     {
-                        this.SetToolbarItemParent();
+                        if (this.Items is not null)
+                        {
+                            this.SetToolbarItemParent();
+                        }
+
                         this.ToolbarLayout.RefreshItems();
                     }
 
