@@ -54,6 +54,13 @@ public class TreeViewTests
         taps.First(g => g.NumberOfTapsRequired == 1 && g.Command != null).Command.Execute(null);
     }
 
+    // What the rows' panel shows besides its rows (the drag view): each such view's frame and the texts in it.
+    static List<(Rect Frame, string[] Texts)> Overlay(TreeViewItem row) =>
+        ((Layout)row.Parent).Children.OfType<View>().Where(v => v is not TreeViewItem).Select(v => (v.Frame, Texts(v).ToArray())).ToList();
+
+    static IEnumerable<string> Texts(IVisualTreeElement element) =>
+        (element is Label { Text.Length: > 0 } label ? new[] { label.Text } : []).Concat(element.GetVisualChildren().SelectMany(Texts));
+
     [Fact]
     public void BoundItems_BecomeNodesWithLevelsAndRowsInTreeOrder()
     {
@@ -127,5 +134,33 @@ public class TreeViewTests
         a.ChildNodes[0].IsChecked = false;
         Assert.Null(a.IsChecked);
         Assert.DoesNotContain(book[0], tree.CheckedItems);
+    }
+
+    // A1 dragged down by its row's pan into B and released: from the start to the drop event a drag view over the
+    // rows shows A1 and follows the pan; after the drop it is gone and A1 is B's last child.
+    [Fact]
+    public void DraggingANode_ShowsItsDragViewFromStartToDrop()
+    {
+        var book = Book();
+        var tree = Tree(book);
+        tree.AllowDragging = true;
+        Layout(tree);
+        var row = Rows(tree)[1];
+        var pan = (IPanGestureController)row.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
+        var atEvent = new List<List<(Rect Frame, string[] Texts)>>();
+        tree.ItemDragging += (s, e) => atEvent.Add(Overlay(row));
+
+        pan.SendPanStarted(row, 1);
+        var atStart = Overlay(row);
+        pan.SendPan(row, 0, 115, 1);
+        var atDragging = Overlay(row);
+        pan.SendPanCompleted(row, 1);
+
+        Assert.Equal(new[] { "A1" }, atStart.Single().Texts);
+        Assert.Equal(new[] { "A1" }, atDragging.Single().Texts);
+        Assert.Equal(atStart.Single().Frame.Y + 115, atDragging.Single().Frame.Y);
+        Assert.Equal(new[] { "A1" }, atEvent.Last().Single().Texts); // the drop event
+        Assert.Empty(Overlay(row));
+        Assert.Equal("A1", book[1].Children.Last().Name);
     }
 }

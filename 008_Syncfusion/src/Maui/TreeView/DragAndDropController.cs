@@ -12,6 +12,7 @@ namespace Syncfusion.Maui.TreeView
     {
         private readonly SfTreeView treeView;
         private Point lastPoint;
+        private DragView dragView;
 
         internal DragAndDropController(SfTreeView treeView)
         {
@@ -47,6 +48,11 @@ namespace Syncfusion.Maui.TreeView
                 }
 
                 this.IsInDragging = true;
+                this.dragView = new DragView(this.treeView);
+                this.dragView.Children.Add(this.dragView.DragPopupGrid);
+                this.dragView.DragPopupGrid.Children.Add(new TreeNodeView(itemInfo));
+                this.treeView.TreeNodeContainer.Children.Add(this.dragView);
+                this.MoveDragView(localPoint);
             }
             else if (status == GestureStatus.Running)
             {
@@ -54,6 +60,7 @@ namespace Syncfusion.Maui.TreeView
                     return;
                 this.lastPoint = localPoint;
                 this.UpdateTarget(localPoint);
+                this.MoveDragView(localPoint);
                 this.treeView.RaiseItemDragging(DragAction.Dragging, localPoint, this.ItemDropPosition, this.DraggedNode.Node, this.TargetNode?.Node);
             }
             else if (status == GestureStatus.Completed || status == GestureStatus.Canceled)
@@ -66,6 +73,8 @@ namespace Syncfusion.Maui.TreeView
                 bool cancelled = this.treeView.RaiseItemDragging(DragAction.Drop, this.lastPoint, position, dragged, target);
                 if (!cancelled && status == GestureStatus.Completed)
                     this.Drop(dragged, target, position);
+                this.treeView.TreeNodeContainer.Children.Remove(this.dragView);
+                this.dragView = null;
                 this.Reset();
                 this.treeView.LayoutManager?.RefreshTreeViewItems();
             }
@@ -96,6 +105,15 @@ namespace Syncfusion.Maui.TreeView
                 this.ItemDropPosition = offset < line.Size / 4 ? DropPosition.DropAbove : (offset > line.Size * 3 / 4 ? DropPosition.DropBelow : DropPosition.DropAsChild);
                 return;
             }
+        }
+
+        /// <summary>
+        /// Lays the drag view out at its own size, centred on the pointer's row position.
+        /// </summary>
+        private void MoveDragView(Point point)
+        {
+            var size = ((IView)this.dragView).Measure(this.treeView.AvailableWidth, double.PositiveInfinity);
+            ((IView)this.dragView).Arrange(new Rect(point.X, point.Y - (size.Height / 2), size.Width, size.Height));
         }
 
         private bool IsInBranch(TreeViewNode node, TreeViewNode branch)
