@@ -285,15 +285,17 @@ public class AppRensaTixPageTests
 
     /// <summary>
     /// 엑시 채팅 tapped as soon as the start shows the robot tab, while its sign-in still sets up the user's assistant
-    /// (the phone still holding the assistant of the user signed in before): a question asked on the page shows with its
-    /// answer, in the user's own assistant's talk.
+    /// (a new start holding no assistant yet, or the phone still holding the assistant of the user signed in before): a
+    /// question asked on the page shows with its answer, in the user's own assistant's talk, and is stored in its room.
     /// </summary>
-    [Fact]
-    public async Task TheAssistantChatButton_TappedAsSoonAsTheRobotTabShowsAfterASavedSignIn_AnswersAQuestion()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task TheAssistantChatButton_TappedAsSoonAsTheRobotTabShowsAfterASavedSignIn_AnswersAQuestion(bool earlierUser)
     {
         var user = await NewUser();
-        // The assistant objet of the user who signed out on this phone.
-        GlobalParameters.Instance.ObroLixEntity = new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "RensaTix", Title = "earlier user's RensaTix" };
+        // None held at a new start, or the assistant objet of the user who signed out on this phone.
+        GlobalParameters.Instance.ObroLixEntity = earlierUser ? new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "RensaTix", Title = "earlier user's RensaTix" } : null;
         List<string> texts = null;
         ObroLixDataEntity asked = null;
         Signed("page-early", user, async shell =>
@@ -311,9 +313,12 @@ public class AppRensaTixPageTests
                 ? shown.TalkDataItemViewList.Select(i => i.ChatMessageText).Where(t => t != null).ToList() : null);
         }, atOnce: true);
 
+        var room = await Store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == user.RowKey);
+        List<ObroLixChatItemDataEntity> stored = room == null ? [] : await Store.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.RowKey).ToListAsync();
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(["how are you", "\"how are you\": 3 words, 11 characters."], texts);
         Assert.Equal(user.RowKey, asked?.PartitionKey);
+        Assert.Contains(stored, e => e.From == user.RowKey && e.JsonData.Contains("how are you"));
     }
 
     /// <summary>The assistant's objet panel on the RensaTix page: its name button edits the objet's name, which is saved.</summary>

@@ -416,7 +416,7 @@ namespace RensaTix.ViewModel
                         // becomes the user's assistant again (after another objet was opened there) and shows its panel.
                         // Tapped while the sign-in still sets up the user's objet, the tap waits for it (not the
                         // objet of a user signed out before, which the sign-in replaces).
-                        while (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity?.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey)
+                        while (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null || DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey)
                             await Task.Delay(100);
                         ShellShareData currentshareData = new ShellShareData()
                         {
