@@ -691,6 +691,53 @@ public class AppContentTests
     static bool Visible(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Visible(e.Parent);
 
     /// <summary>
+    /// A block added through the page's bar (editor mode), filled in its editor and saved with the editor's 저장, the story
+    /// saved with the bar's 저장 and opened for reading: the block's visible labels as the reader's list shows it.
+    /// </summary>
+    static async Task<List<Label>> ShownInTheReader<T>(string add, string kind, Action<T> fill) where T : Element
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        List<Label> labels = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, add);
+            var block = await Block(page, kind);
+            fill(await EditBlock<T>(shell, page, block));
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => vm.IsContentEditViewEnable ? "" : null);
+            await Until(() => vm.IsContentEditViewEnable || block.IsUpdating ? null : "");
+            await Tap(page, "SaveOnDBSelectedMDXItem");
+            await Until(() => vm.IsBusy ? null : "");
+
+            var reader = await Open(shell, card, editing: false);
+            var view = ItemView(reader.FindByName<CollectionView>("collectionView"), await Block(reader, kind));
+            labels = view.GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)).ToList();
+        });
+        return labels;
+    }
+
+    /// <summary>The HTML typed into an HTML block's editor shows, as HTML, in the reader.</summary>
+    [Fact]
+    public async Task AnHtmlBlockFilledInItsEditor_ShowsItsHtmlInTheReader()
+    {
+        const string html = "<p>an <b>html</b> block</p><ul><li>one</li></ul>";
+        var labels = await ShownInTheReader<SELVIMEXHTMLBlockEditorView>("AddHTMLContent", "HTMLText", editor => editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = html);
+
+        Assert.Contains(labels, l => l.Text == html && l.TextType == TextType.Html);
+    }
+
+    /// <summary>The sentence typed into a 꾸밈 block's 꾸미기 문장 shows in the reader.</summary>
+    [Fact]
+    public async Task ADecoratorBlocksSentenceTypedInItsEditor_ShowsInTheReader()
+    {
+        var labels = await ShownInTheReader<SELVIMEXDecoratorBlockEditorView>("AddDecordatorDataMDXItem", "Decorator", editor => editor.GetVisualTreeDescendants().OfType<Entry>().Single().Text = "a decorated sentence");
+
+        Assert.Contains("a decorated sentence", labels.Select(l => l.Text));
+    }
+
+    /// <summary>
     /// A story opened for reading: its bar switches it to editor mode and opens its edit room; a text written into the
     /// story from the room's bubble menu is added to the story; back on the story, the bar opens the same room again.
     /// </summary>

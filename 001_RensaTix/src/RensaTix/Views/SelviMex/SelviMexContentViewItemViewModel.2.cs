@@ -966,7 +966,7 @@ namespace RensaTix.Views.SelviMex
         public async void UpdateHTMLTextData(DataItem data, string blobcontainer)
         {
             var padding = data.Properties.Get("Block.Format.Padding") as string;
-            var text = data.Properties.Get("Block.Text") as string;
+            var text = data.Properties.Get("Block.Source") as string;
 
 
             var hmltextblockcolor = data.Properties.Get("Block.Text.Format.Color") as string;
@@ -979,10 +979,11 @@ namespace RensaTix.Views.SelviMex
 
 
 
-            // A null text is turned into an empty string, so HtmlText is never null. HasText is
-            // still set to true even when the text is empty.
+            // A null text is turned into an empty string, so HtmlText and Text are never null. HasText
+            // is still set to true even when the text is empty.
             text = text ?? "";
             HtmlText = text;
+            Text = text;
 
 
             ContentHeight = 400;

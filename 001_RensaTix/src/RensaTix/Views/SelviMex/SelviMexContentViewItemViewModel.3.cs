@@ -835,6 +835,7 @@ namespace RensaTix.Views.SelviMex
             // The colour string must be in the hex form that Color.FromArgb accepts.
             this.LineColor = Microsoft.Maui.Graphics.Color.FromArgb(decoratorcolor);
             this.LabelText = label_Text;
+            this.Text = label_Text;
 
         }
 
