@@ -229,6 +229,30 @@ public class SchedulerTests
         Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
     }
 
+    // A caller loading a week through QueryAppointmentsCommand sets ShowBusyIndicator while it loads and clears it
+    // once the appointments are in: a running activity indicator shows in the scheduler meanwhile, then stops and hides.
+    [Fact]
+    public void QueryAppointmentsCommand_ShowsARunningBusyIndicatorWhileItLoads()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5) };
+        bool Spinning() => Find<ActivityIndicator>(scheduler.SchedulerLayout) is { IsRunning: true, Parent.Parent: VisualElement { IsVisible: true } };
+        bool? spinningWhileLoading = null;
+        scheduler.QueryAppointmentsCommand = new Command(_ =>
+        {
+            scheduler.ShowBusyIndicator = true;
+            spinningWhileLoading = Spinning();
+            scheduler.AppointmentsSource = new ObservableCollection<SchedulerAppointment> { new() { StartTime = new DateTime(2025, 3, 4, 9, 0, 0), EndTime = new DateTime(2025, 3, 4, 10, 0, 0) } };
+            scheduler.ShowBusyIndicator = false;
+        });
+
+        ((IView)scheduler).Measure(700, 1400);
+        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+
+        Assert.True(spinningWhileLoading);
+        Assert.False(Spinning());
+    }
+
     // The scheduler a laid-out view stands in.
     static SfScheduler SchedulerOf(Element view)
     {
