@@ -693,27 +693,33 @@ public class AppContentTests
     /// <summary>
     /// A block added through the page's bar (editor mode), filled in its editor and saved with the editor's 저장, the story
     /// saved with the bar's 저장 and opened for reading: the block's visible labels as the reader's list shows it.
+    /// With <paramref name="again"/>, the block is then edited again through its editor, saved and read again, and the
+    /// second read's labels are added.
     /// </summary>
-    static async Task<List<Label>> ShownInTheReader<T>(string add, string kind, Action<T> fill) where T : Element
+    static async Task<List<Label>> ShownInTheReader<T>(string add, string kind, Action<T> fill, Action<T> again = null) where T : Element
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
-        List<Label> labels = null;
+        var labels = new List<Label>();
         await WithNewStory(host, async (shell, tab, card) =>
         {
-            var page = await Open(shell, card, editing: true);
-            var vm = (SelviMexContentViewModel)page.BindingContext;
-            await Tap(page, add);
-            var block = await Block(page, kind);
-            fill(await EditBlock<T>(shell, page, block));
-            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
-            await Until(() => vm.IsContentEditViewEnable ? "" : null);
-            await Until(() => vm.IsContentEditViewEnable || block.IsUpdating ? null : "");
-            await Tap(page, "SaveOnDBSelectedMDXItem");
-            await Until(() => vm.IsBusy ? null : "");
+            foreach (var edit in new[] { fill, again }.Where(e => e != null))
+            {
+                var page = await Open(shell, card, editing: true);
+                var vm = (SelviMexContentViewModel)page.BindingContext;
+                if (edit == fill)
+                    await Tap(page, add);
+                var block = await Block(page, kind);
+                edit(await EditBlock<T>(shell, page, block));
+                await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+                await Until(() => vm.IsContentEditViewEnable ? "" : null);
+                await Until(() => vm.IsContentEditViewEnable || block.IsUpdating ? null : "");
+                await Tap(page, "SaveOnDBSelectedMDXItem");
+                await Until(() => vm.IsBusy ? null : "");
 
-            var reader = await Open(shell, card, editing: false);
-            var view = ItemView(reader.FindByName<CollectionView>("collectionView"), await Block(reader, kind));
-            labels = view.GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)).ToList();
+                var reader = await Open(shell, card, editing: false);
+                var view = ItemView(reader.FindByName<CollectionView>("collectionView"), await Block(reader, kind));
+                labels.AddRange(view.GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)));
+            }
         });
         return labels;
     }
@@ -726,6 +732,30 @@ public class AppContentTests
         var labels = await ShownInTheReader<SELVIMEXHTMLBlockEditorView>("AddHTMLContent", "HTMLText", editor => editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = html);
 
         Assert.Contains(labels, l => l.Text == html && l.TextType == TextType.Html);
+    }
+
+    /// <summary>
+    /// A 텍스트 block with 굵게 and 밑줄 checked in its editor reads bold and underlined; edited again with only its text
+    /// changed, it still reads bold and underlined.
+    /// </summary>
+    [Fact]
+    public async Task ATextBlocksBoldAndUnderlineCheckedInItsEditor_ShowInTheReader_AndStayWhenOnlyItsTextIsEditedAgain()
+    {
+        static void Check(Element editor, string box)
+        {
+            var label = editor.GetVisualTreeDescendants().OfType<Label>().Single(l => l.Text == box);
+            var row = (Layout)label.Parent;
+            ((CheckBox)row[row.IndexOf(label) - 1]).IsChecked = true;
+        }
+        var labels = await ShownInTheReader<SELVIMEXTextBlockEditorView>("AddTextMDXItem", "Text", editor =>
+        {
+            Check(editor, "굵게");
+            Check(editor, "밑줄");
+            editor.GetVisualTreeDescendants().OfType<Editor>().First().Text = "a formatted text";
+        }, editor => editor.GetVisualTreeDescendants().OfType<Editor>().First().Text = "a formatted text, edited");
+
+        Assert.Equal(new[] { "a formatted text", "a formatted text, edited" }.Select(t => (t, FontAttributes.Bold, TextDecorations.Underline)),
+            labels.Where(l => l.Text?.StartsWith("a formatted text") == true).Select(l => (l.Text, l.FontAttributes, l.TextDecorations)));
     }
 
     /// <summary>The sentence typed into a 꾸밈 block's 꾸미기 문장 shows in the reader.</summary>

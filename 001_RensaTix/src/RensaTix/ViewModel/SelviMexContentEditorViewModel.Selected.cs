@@ -114,7 +114,8 @@ namespace RensaTix.ViewModel
                         data.SetString("Block.Text.Format.Color", CurrentFormattedText?.TextColor?.ToArgbHex());
                         data.SetString("Block.Text.Format.Size", CurrentFormattedText?.TextFontSize.ToString());
                         data.SetString("Block.Text.Format.Weight", (CurrentFormattedText?.EnableBoldText ?? false) ? "Bold" : null);
-                        data.SetString("Block.Text.Format.Style", (CurrentFormattedText?.EnableItalicText ?? false) ? "Italic" : (CurrentFormattedText?.EnableUnderlineText ?? false) ? "Underline" : null);
+                        data.SetString("Block.Text.Format.Style", (CurrentFormattedText?.EnableItalicText ?? false) ? "Italic" : null);
+                        data.SetString("Block.Text.Format.Decoration", (CurrentFormattedText?.EnableUnderlineText ?? false) ? "Underline" : null);
                         break;
                     case MediaEditingKind.HeaderText:
                     case MediaEditingKind.Decorator:

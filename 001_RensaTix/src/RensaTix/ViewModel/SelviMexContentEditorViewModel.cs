@@ -319,19 +319,17 @@ namespace RensaTix.ViewModel
                                                     CurrentFormattedText.EnableTagText = !string.IsNullOrEmpty(tag_text);
                                                     CurrentFormattedText.TagText = tag_text;
 
-                                                    // The italic line overwrites the bold result, so a
-                                                    // bold-only block loads as FontAttributes.None.
-                                                    // Underline is read from the Style key, not from
-                                                    // Decoration.
                                                     CurrentFormattedText.FontAttributes = (fontattributs == "Bold") ? FontAttributes.Bold : FontAttributes.None;
-                                                    CurrentFormattedText.FontAttributes = (fontstyle == "Italic") ? FontAttributes.Italic : FontAttributes.None;
-                                                    CurrentFormattedText.TextDecorations = (fontstyle == "Underline") ? TextDecorations.Underline : TextDecorations.None;
+                                                    CurrentFormattedText.FontAttributes |= (fontstyle == "Italic") ? FontAttributes.Italic : FontAttributes.None;
+                                                    CurrentFormattedText.TextDecorations = (decoration == "Underline") ? TextDecorations.Underline : TextDecorations.None;
 
                                                     // The toggle flags are derived from the final
                                                     // attribute values, so they show the outcome of the
-                                                    // assignments above.
-                                                    CurrentFormattedText.EnableBoldText = (CurrentFormattedText.FontAttributes == FontAttributes.Bold);
-                                                    CurrentFormattedText.EnableItalicText = (CurrentFormattedText.FontAttributes == FontAttributes.Italic);
+                                                    // assignments above. Setting the bold flag recomputes
+                                                    // FontAttributes, so the values are read first.
+                                                    var fontattributes = CurrentFormattedText.FontAttributes;
+                                                    CurrentFormattedText.EnableBoldText = fontattributes.HasFlag(FontAttributes.Bold);
+                                                    CurrentFormattedText.EnableItalicText = fontattributes.HasFlag(FontAttributes.Italic);
                                                     CurrentFormattedText.EnableUnderlineText = (CurrentFormattedText.TextDecorations == TextDecorations.Underline);
 
                                                     EditContent = new SELVIMEXTextBlockEditorView() { BindingContext = this };
