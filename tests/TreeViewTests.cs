@@ -163,4 +163,24 @@ public class TreeViewTests
         Assert.Empty(Overlay(row));
         Assert.Equal("A1", book[1].Children.Last().Name);
     }
+
+    // A1's pan started and moved down into B, then cancelled (the system took the touch): the drag view is gone
+    // and A1 stays A's first child.
+    [Fact]
+    public void ACancelledPan_LeavesTheNodeWhereItWas()
+    {
+        var book = Book();
+        var tree = Tree(book);
+        tree.AllowDragging = true;
+        Layout(tree);
+        var row = Rows(tree)[1];
+        var pan = (IPanGestureController)row.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
+
+        pan.SendPanStarted(row, 1);
+        pan.SendPan(row, 0, 115, 1);
+        pan.SendPanCanceled(row, 1);
+
+        Assert.Empty(Overlay(row));
+        Assert.Equal("A1", book[0].Children[0].Name);
+    }
 }

@@ -167,7 +167,7 @@ namespace Syncfusion.Maui.TreeView
             }
             else
             {
-                dragAndDrop.HandleTouchInteraction(info, GestureStatus.Completed, Point.Zero, Point.Zero);
+                dragAndDrop.HandleTouchInteraction(info, e.StatusType, Point.Zero, Point.Zero);
             }
         }
     }
