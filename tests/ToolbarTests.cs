@@ -166,16 +166,24 @@ public class ToolbarTests
         var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
         toolbar.SelectionMode = mode;
         Layout(toolbar, 300, 56);
+        var (a, b) = (toolbar.Items[0], toolbar.Items[1]);
+        Tap(toolbar, "B");
         Tap(toolbar, "A");
 
         toolbar.Items = null!;
         var x = new SfToolbarItem { Name = "X", Text = "X", Size = new Size(50, 40), Alignment = ToolbarItemAlignment.Start };
-        toolbar.Items = new ObservableCollection<BaseToolbarItem> { x };
+        toolbar.Items = new ObservableCollection<BaseToolbarItem> { a, x };
         Layout(toolbar, 300, 56);
 
-        Assert.Null(toolbar.SelectedItem);
-        Assert.Empty(toolbar.SelectedItems!);
-        Assert.Equal(new Rect(8, 8, 50, 40), toolbar.ToolbarLayout!.GetItemBounds(x));
+        Assert.Equal(mode == ToolbarSelectionMode.Single ? a : null, toolbar.SelectedItem);
+        Assert.Equal(mode == ToolbarSelectionMode.Multiple ? new[] { a } : [], toolbar.SelectedItems!);
+        Assert.True(((DefaultToolbarItemView)a.DefaultView!).IsSelected);
+        Assert.Equal(new Rect(68, 8, 50, 40), toolbar.ToolbarLayout!.GetItemBounds(x));
+
+        toolbar.Items.Add(b);
+        Layout(toolbar, 300, 56);
+        Tap(toolbar, "B");
+        Assert.True(((DefaultToolbarItemView)b.DefaultView!).IsSelected);
     }
 
     [Fact]

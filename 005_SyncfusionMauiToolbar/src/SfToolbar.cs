@@ -622,9 +622,17 @@ namespace Syncfusion.Maui.Toolbar
                 this.SelectedItem = null;
             }
 
+            // The internal selection is emptied here too, because the SelectedItems handler skips items no longer in Items.
+            var oldSelectedItems = new List<SfToolbarItem>(this.InternalSelectedItems);
             foreach (var item in this.SelectedItems?.Where(i => this.Items?.Contains(i) == false).ToList() ?? new List<SfToolbarItem>())
             {
+                this.InternalSelectedItems.Remove(item);
                 this.SelectedItems?.Remove(item);
+            }
+
+            if (oldSelectedItems.Count != this.InternalSelectedItems.Count)
+            {
+                this.InvokeSelectionChangedEvent(oldSelectedItems, new List<SfToolbarItem>(this.InternalSelectedItems));
             }
         }
 
@@ -651,6 +659,19 @@ namespace Syncfusion.Maui.Toolbar
                         }
 
                         this.ToolbarLayout.RefreshItems();
+
+                        // A kept selection whose view was dropped with a null list is marked on its new view.
+                        if (this.SelectionMode == ToolbarSelectionMode.Single)
+                        {
+                            ToolbarHelper.UpdateItemSelection(this.SelectedItem, this.PreviousSelectedItem, this);
+                        }
+                        else
+                        {
+                            foreach (var item in this.InternalSelectedItems)
+                            {
+                                (item.DefaultView as DefaultToolbarItemView)?.UpdateSelection();
+                            }
+                        }
                     }
 
                     this.InvalidateMeasure();
