@@ -696,7 +696,7 @@ public class AppContentTests
     /// With <paramref name="again"/>, the block is then edited again through its editor, saved and read again, and the
     /// second read's labels are added.
     /// </summary>
-    static async Task<List<Label>> ShownInTheReader<T>(string add, string kind, Action<T> fill, Action<T> again = null) where T : Element
+    static async Task<List<Label>> ShownInTheReader<T>(string add, string kind, Action<T> fill, Action<T> again = null, List<Label> editing = null) where T : Element
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         var labels = new List<Label>();
@@ -713,6 +713,7 @@ public class AppContentTests
                 await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
                 await Until(() => vm.IsContentEditViewEnable ? "" : null);
                 await Until(() => vm.IsContentEditViewEnable || block.IsUpdating ? null : "");
+                editing?.AddRange(ItemView(page.FindByName<CollectionView>("collectionView"), block).GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)));
                 await Tap(page, "SaveOnDBSelectedMDXItem");
                 await Until(() => vm.IsBusy ? null : "");
 
@@ -758,12 +759,14 @@ public class AppContentTests
             labels.Where(l => l.Text?.StartsWith("a formatted text") == true).Select(l => (l.Text, l.FontAttributes, l.TextDecorations)));
     }
 
-    /// <summary>The sentence typed into a 꾸밈 block's 꾸미기 문장 shows in the reader.</summary>
+    /// <summary>The sentence typed into a 꾸밈 block's 꾸미기 문장 shows on the editing page right after 저장, and in the reader.</summary>
     [Fact]
     public async Task ADecoratorBlocksSentenceTypedInItsEditor_ShowsInTheReader()
     {
-        var labels = await ShownInTheReader<SELVIMEXDecoratorBlockEditorView>("AddDecordatorDataMDXItem", "Decorator", editor => editor.GetVisualTreeDescendants().OfType<Entry>().Single().Text = "a decorated sentence");
+        var editing = new List<Label>();
+        var labels = await ShownInTheReader<SELVIMEXDecoratorBlockEditorView>("AddDecordatorDataMDXItem", "Decorator", editor => editor.GetVisualTreeDescendants().OfType<Entry>().Single().Text = "a decorated sentence", editing: editing);
 
+        Assert.Contains("a decorated sentence", editing.Select(l => l.Text));
         Assert.Contains("a decorated sentence", labels.Select(l => l.Text));
     }
 

@@ -321,6 +321,36 @@ public class AppRensaTixPageTests
         Assert.Contains(stored, e => e.From == user.RowKey && e.JsonData.Contains("how are you"));
     }
 
+    /// <summary>
+    /// [엑시 채팅] tapped as soon as the robot tab shows, at a start whose saved sign-in's user no longer exists: the app
+    /// goes to sign-in, and once another user signs in there it stays on the robot tab (the old tap does nothing).
+    /// </summary>
+    [Fact]
+    public async Task TheAssistantChatButton_TappedAtAStartWhoseSavedSignInIsGone_DoesNothingAfterALaterSignIn()
+    {
+        var gone = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { ObroLixCode = "GONE-" + NewGuid() };
+        var user = await NewUser();
+        (user.UserID, user.UserStatus, user.Password) = (NewGuid() + "@example.com", "Active", AppMyPageTests.Hash("secret1"));
+        Assert.True(await Store.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        GlobalParameters.Instance.ObroLixEntity = null;
+        string location = null;
+        Signed("page-gone", gone, async shell =>
+        {
+            await AppChattingTests.Location(shell, "//MainTab/RensaTixRobotManager");
+            await Tap(AppChattingTests.Shown(shell), "SelectObroLixChatPanel");
+            var signIn = await Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? AppChattingTests.Shown(shell) as RensaTix.Views.UserManagement.RensaTixSignInManager : null);
+            var form = (RensaTixSignInManagerViewModel)signIn.BindingContext;
+            (form.UserID, form.Password) = (user.UserID, "secret1");
+            await Tap(signIn, "SignIn");
+            await Until(() => GlobalParameters.Instance.ObroLixEntity?.PartitionKey == user.RowKey ? "" : null);
+            await Task.Delay(1000);
+            location = shell.CurrentState.Location.OriginalString;
+        }, atOnce: true);
+
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal("//MainTab/RensaTixRobotManager", location);
+    }
+
     /// <summary>The assistant's objet panel on the RensaTix page: its name button edits the objet's name, which is saved.</summary>
     [Fact]
     public async Task TheAssistantsPanelsNameButton_SavesTheNameTyped()

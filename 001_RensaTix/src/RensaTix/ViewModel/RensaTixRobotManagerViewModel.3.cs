@@ -415,9 +415,12 @@ namespace RensaTix.ViewModel
                         // Same route as QueryObjetIndex. The user's own objet goes as Data, so the page's chat
                         // becomes the user's assistant again (after another objet was opened there) and shows its panel.
                         // Tapped while the sign-in still sets up the user's objet, the tap waits for it (not the
-                        // objet of a user signed out before, which the sign-in replaces).
-                        while (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null || DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey)
+                        // objet of a user signed out before, which the sign-in replaces) while the robot tab shows;
+                        // if the app has left it (for the sign-in page) without the user's objet, the tap is dropped.
+                        while ((DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null || DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey) && Shell.Current.CurrentState?.Location.OriginalString == "//MainTab/RensaTixRobotManager")
                             await Task.Delay(100);
+                        if (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null || DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey)
+                            break;
                         ShellShareData currentshareData = new ShellShareData()
                         {
                             Kind = "Command",

@@ -696,6 +696,7 @@ namespace RensaTix.Views.SelviMex
             LineWidth = double.Parse(linewidth);
             LineColor = Microsoft.Maui.Graphics.Color.FromArgb(linecolor);
             LabelText = text;
+            Text = text;
 
 
         }
