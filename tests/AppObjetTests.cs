@@ -506,6 +506,34 @@ public class AppObjetTests
         Assert.Equal("LinkedObjet", listed.Kind);
     }
 
+    /// <summary>The search popup's result card, found by the keypad, shows the objet's description and date.</summary>
+    [Fact]
+    public async Task TheSearchPopupsResultCard_ShowsTheObjetsDescriptionAndDate()
+    {
+        var user = await NewUser("objet owner");
+        var theirs = new ObroLixDataEntity(NewGuid(), NewGuid()) { Title = "searched objet", Description = "its description", ObroLixCode = NewCode(), RegitserationTimeStamp = DateTimeOffset.UtcNow };
+        Assert.True(await Store.SaveObroLixDataEntityAsync(theirs));
+        ObroLixViewModel result = null;
+        string[] shown = null;
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            await Tap(page, "Search");
+            var popup = await Popup<ObroLixSearchManagerPopup>(shell);
+            await Tap(popup, "QueryObjetIndex");
+            await TypeOnKeypad(shell, theirs.ObroLixCode);
+            result = await Until(() => ((ObroLixSearchManagerViewModel)popup.BindingContext).ObroLixSearchResultItems.FirstOrDefault());
+            var card = (View)popup.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
+            card.BindingContext = result;
+            shown = card.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).ToArray();
+        });
+
+        await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.Contains("its description", shown);
+        Assert.Contains(result.Date, shown.Where(t => !string.IsNullOrEmpty(t)));
+    }
+
     /// <summary>The QR an objet's code badge shows, read by the search popup's QR entry, finds the objet.</summary>
     [Fact]
     public async Task AnObjetsBadgeQR_ScannedInTheSearchPopup_FindsIt()

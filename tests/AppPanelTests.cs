@@ -118,6 +118,40 @@ public class AppPanelTests
         Assert.Equal(book.RowKey, opened);
     }
 
+    /// <summary>A story registered on the objet shows, on its card in the objet's panel, its author's name and picture.</summary>
+    [Fact]
+    public async Task AStorysCardInThePanel_ShowsItsAuthor()
+    {
+        SelviMexDataEntity book = null;
+        ObroLixItemDataEntity link = null;
+        ObroLixCoverViewModel item = null;
+        View card = null;
+        await WithObjet(async (shell, user, objet) =>
+        {
+            user.UserPhotoThumbnail = NewGuid() + ".png";
+            Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", user.UserPhotoThumbnail, ObroLixServiceManager.RensatixDataContainer));
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(user));
+            book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "panel story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
+            link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
+            var vm = new ObroLixManagerViewPanelViewModel(objet);
+            var panel = new ObroLixManagerViewPanel(vm);
+            await vm.LoadObroLixItems();
+            item = Assert.Single(vm.ObroLixItems);
+            card = (View)panel.GetVisualTreeDescendants().OfType<CollectionView>().Single(c => c.ItemsSource == vm.ObroLixItems).ItemTemplate.CreateContent();
+            card.BindingContext = item;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
+        });
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(link);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+
+        static bool Shown(Element e) => e is not VisualElement v || v.IsVisible && (e.Parent == null || Shown(e.Parent));
+        Assert.Contains("me", card.GetVisualTreeDescendants().OfType<Label>().Where(Shown).SelectMany(l => l.FormattedText?.Spans ?? []).Select(s => s.Text));
+        Assert.NotNull(item.UserTImage);
+        Assert.Contains(card.GetVisualTreeDescendants().OfType<Image>(), i => i.Source == item.UserTImage);
+    }
+
     /// <summary>
     /// The objet's item page and manager page (modal, over the panel's view model): each one's followers button opens the
     /// objet's followers; the manager page's close button closes it.

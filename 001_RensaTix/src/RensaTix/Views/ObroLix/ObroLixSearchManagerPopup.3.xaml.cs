@@ -141,7 +141,7 @@ namespace RensaTix.Views.ObroLix
                 // Rows set the display order, not the order children are added. The time stamp is
                 // added first but shows under the title in row 0.
                 Grid.SetRow(timeStampLabel, 1);
-                timeStampLabel.SetBinding(Label.TextProperty, new Binding("TimeStamp"));
+                timeStampLabel.SetBinding(Label.TextProperty, new Binding("Date"));
                 textGrid.Children.Add(timeStampLabel);
 
                 var titleLabel = new Label
@@ -172,7 +172,7 @@ namespace RensaTix.Views.ObroLix
                 };
                 // The summary goes in the last row and is cut off after three lines.
                 Grid.SetRow(abstractLabel, 2);
-                abstractLabel.SetBinding(Label.TextProperty, new Binding("AbstractText"));
+                abstractLabel.SetBinding(Label.TextProperty, new Binding("DescriptionText"));
                 textGrid.Children.Add(abstractLabel);
                 detailGrid.Children.Add(textGrid);
 
