@@ -690,6 +690,41 @@ public class AppContentTests
 
     static bool Visible(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Visible(e.Parent);
 
+    /// <summary>A PDF block's caption and description typed in its editor show in the heading of the reader's PDF page.</summary>
+    [Fact]
+    public async Task APdfBlocksCaptionAndDescription_TypedInItsEditor_ShowInTheReadersPdfPage()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        string[] shown = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddPDFMDXItem");
+            var block = await Block(page, "PDFDocument");
+            var editor = await EditBlock<SELVIMEXPDFBlockEditorView>(shell, page, block);
+            var editorPage = shell.Navigation.ModalStack.Last();
+            await Tap(editor, "EditTitleProperty");
+            var popup = await Popup<CommonTextContentEditorPopup>(shell);
+            ((Editor)popup.FindByName("titleTextEditor")).Text = "a caption";
+            ((Editor)popup.FindByName("descriptionTextEditor")).Text = "a description";
+            await Tap(popup, "Save");
+            await Tap(editorPage, "GoNext");
+            await Until(() => block.Data.GetString("Abstract.Text") == "a description" && !block.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
+            await Tap(page, "SaveOnDBSelectedMDXItem");
+            await Until(() => vm.IsBusy ? null : "");
+
+            var reader = await Open(shell, card, editing: false);
+            await TapBlock(reader, await Block(reader, "PDFDocument"), "MDXContentTapped");
+            var pdf = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTix.Views.SelviMex.Viewer.PDFViewPage);
+            shown = pdf.GetVisualTreeDescendants().OfType<ContentHeadingView>().Single().GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)).Select(l => l.Text).ToArray();
+            await shell.Navigation.PopModalAsync();
+        });
+
+        Assert.Contains("a caption", shown);
+        Assert.Contains("a description", shown);
+    }
+
     /// <summary>
     /// A block added through the page's bar (editor mode), filled in its editor and saved with the editor's 저장, the story
     /// saved with the bar's 저장 and opened for reading: the block's visible labels as the reader's list shows it.

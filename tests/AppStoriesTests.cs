@@ -349,6 +349,40 @@ public class AppStoriesTests
         Assert.Equal("받은메세지", inviteKind);
     }
 
+    /// <summary>In the friend picker the story's 공동 작성자 → 추가 opens, a friend's row (no book role) shows no empty role pill.</summary>
+    [Fact]
+    public async Task AFriendsRowInTheCollaboratorsFriendPicker_ShowsNoEmptyRolePill()
+    {
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
+        var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "a friend" };
+        var friendship = new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, friend.RowKey) { Status = "Accepted" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friend));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendship));
+        View row = null;
+        try
+        {
+            await WithStoryTab(user, async (host, shell, page, card, book) =>
+            {
+                OpenCardMenu(page, card);
+                await Tap(page, "EditSelviMexCollabUser");
+                var collaborators = await Popup<SelviMexCollabUsersManager>(shell);
+                await Tap(collaborators, "AddMyFriends");
+                var picker = await Popup<RensaTixObjetFriendsManager>(shell);
+                row = ItemView(picker, await Until(() => ((RensaTixObjetFriendsManagerViewModel)picker.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey)));
+                await picker.CloseAsync();
+                await collaborators.CloseAsync();
+            });
+        }
+        finally
+        {
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendship);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
+        }
+
+        static bool Shown(Element e) => e is null || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
+        Assert.DoesNotContain(row.GetVisualTreeDescendants().OfType<Label>(), l => string.IsNullOrEmpty(l.Text) && l.Parent is Border && Shown(l));
+    }
+
     [Fact]
     public async Task AStoryCopiedFromItsCardMenu_ForAUserJustSignedUp_IsCopiedByTheAgentAndShowsAsACard_AndOpensWithItsBlocks()
     {

@@ -42,6 +42,9 @@ public partial class CollabAXIuserViewModel : ObservableObject
 
     public SelviMexUserDataEntity CurrentSelviMexUserDataEntity { get; set; }
 
+    /// <summary>The book member's role, shown by the row's role pill (null for a friend row, so the pill hides).</summary>
+    public string UserRole => CurrentSelviMexUserDataEntity?.Role;
+
     public PELTAVIAPlatformUserSignInItemEntity UserEntity { get; set; }
 
     [ObservableProperty]

@@ -25,6 +25,9 @@ namespace RensaTix.ViewModel
         [ObservableProperty]
         private string _abstractText = string.Empty;
 
+        /// <summary>The abstract under the name the page's heading (ContentHeadingView) reads.</summary>
+        public string DescriptionText => AbstractText;
+
         [ObservableProperty]
         private bool _isMainMenuVisible;
 
