@@ -303,7 +303,8 @@ public class AppStoriesTests
                 var touch = ItemView(picker, item).Behaviors.OfType<TouchBehavior>().Single();
                 touch.Command.Execute(touch.CommandParameter);
                 await Tap(picker, "Save");
-                await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+                var added = await Until(() => ((SelviMexCollabUsersManagerViewModel)collaborators.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+                Assert.Contains(ItemView(collaborators, added).GetVisualTreeDescendants().OfType<Label>(), l => l.Text == "Editor");
                 member = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == book.RowKey && e.RowKey == friend.RowKey);
                 await collaborators.CloseAsync();
 
