@@ -694,7 +694,8 @@ public class AppContentTests
     /// A block added through the page's bar (editor mode), filled in its editor and saved with the editor's 저장, the story
     /// saved with the bar's 저장 and opened for reading: the block's visible labels as the reader's list shows it.
     /// With <paramref name="again"/>, the block is then edited again through its editor, saved and read again, and the
-    /// second read's labels are added.
+    /// second read's labels are added. With <paramref name="editing"/>, the block's visible labels on the editing page
+    /// after each 저장 are added to it.
     /// </summary>
     static async Task<List<Label>> ShownInTheReader<T>(string add, string kind, Action<T> fill, Action<T> again = null, List<Label> editing = null) where T : Element
     {
@@ -761,7 +762,7 @@ public class AppContentTests
 
     /// <summary>The sentence typed into a 꾸밈 block's 꾸미기 문장 shows on the editing page right after 저장, and in the reader.</summary>
     [Fact]
-    public async Task ADecoratorBlocksSentenceTypedInItsEditor_ShowsInTheReader()
+    public async Task ADecoratorBlocksSentenceTypedInItsEditor_ShowsOnTheEditingPageAndInTheReader()
     {
         var editing = new List<Label>();
         var labels = await ShownInTheReader<SELVIMEXDecoratorBlockEditorView>("AddDecordatorDataMDXItem", "Decorator", editor => editor.GetVisualTreeDescendants().OfType<Entry>().Single().Text = "a decorated sentence", editing: editing);

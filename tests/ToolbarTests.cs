@@ -169,6 +169,8 @@ public class ToolbarTests
         var (a, b) = (toolbar.Items[0], toolbar.Items[1]);
         Tap(toolbar, "B");
         Tap(toolbar, "A");
+        var dropped = new List<SfToolbarItem>();
+        toolbar.SelectionChanged += (s, e) => dropped.AddRange(e.OldToolbarItems!.Except(e.NewToolbarItems));
 
         toolbar.Items = null!;
         var x = new SfToolbarItem { Name = "X", Text = "X", Size = new Size(50, 40), Alignment = ToolbarItemAlignment.Start };
@@ -179,6 +181,7 @@ public class ToolbarTests
         Assert.Equal(mode == ToolbarSelectionMode.Multiple ? new[] { a } : [], toolbar.SelectedItems!);
         Assert.True(((DefaultToolbarItemView)a.DefaultView!).IsSelected);
         Assert.Equal(new Rect(68, 8, 50, 40), toolbar.ToolbarLayout!.GetItemBounds(x));
+        Assert.Equal(mode == ToolbarSelectionMode.Multiple ? new[] { b } : [], dropped);
 
         toolbar.Items.Add(b);
         Layout(toolbar, 300, 56);
