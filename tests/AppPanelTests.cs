@@ -98,13 +98,7 @@ public class AppPanelTests
         string opened = null;
         await WithObjet(async (shell, user, objet) =>
         {
-            book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "panel story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
-            link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
-            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
-            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
-            var vm = new ObroLixManagerViewPanelViewModel(objet);
-            var panel = new ObroLixManagerViewPanel(vm);
-            await vm.LoadObroLixItems();
+            (book, link, var vm, var panel) = await PanelWithStory(user, objet);
             var card = Assert.Single(vm.ObroLixItems);
             card.Command.Execute(card.LongPressCommandParam);
 
@@ -116,6 +110,19 @@ public class AppPanelTests
         await ObroLixServiceManager.Instance.DeleteTableDataAsync(link);
         await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
         Assert.Equal(book.RowKey, opened);
+    }
+
+    /// <summary>The user's story registered on the objet (its row and link row stored), and the objet's panel loaded.</summary>
+    static async Task<(SelviMexDataEntity, ObroLixItemDataEntity, ObroLixManagerViewPanelViewModel, ObroLixManagerViewPanel)> PanelWithStory(PELTAVIAPlatformUserSignInItemEntity user, ObroLixDataEntity objet)
+    {
+        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "panel story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
+        var link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
+        var vm = new ObroLixManagerViewPanelViewModel(objet);
+        var panel = new ObroLixManagerViewPanel(vm);
+        await vm.LoadObroLixItems();
+        return (book, link, vm, panel);
     }
 
     /// <summary>A story registered on the objet shows, on its card in the objet's panel, its author's name and picture.</summary>
@@ -131,13 +138,7 @@ public class AppPanelTests
             user.UserPhotoThumbnail = NewGuid() + ".png";
             Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", user.UserPhotoThumbnail, ObroLixServiceManager.RensatixDataContainer));
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(user));
-            book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "panel story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
-            link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey, ActiveStatus = "Active" };
-            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
-            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(link));
-            var vm = new ObroLixManagerViewPanelViewModel(objet);
-            var panel = new ObroLixManagerViewPanel(vm);
-            await vm.LoadObroLixItems();
+            (book, link, var vm, var panel) = await PanelWithStory(user, objet);
             item = Assert.Single(vm.ObroLixItems);
             card = (View)panel.GetVisualTreeDescendants().OfType<CollectionView>().Single(c => c.ItemsSource == vm.ObroLixItems).ItemTemplate.CreateContent();
             card.BindingContext = item;

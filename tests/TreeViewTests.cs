@@ -136,17 +136,23 @@ public class TreeViewTests
         Assert.DoesNotContain(book[0], tree.CheckedItems);
     }
 
-    // A1 dragged down by its row's pan into B and released: from the start to the drop event a drag view over the
-    // rows shows A1 and follows the pan; after the drop it is gone and A1 is B's last child.
-    [Fact]
-    public void DraggingANode_ShowsItsDragViewFromStartToDrop()
+    /// <summary>The book's tree laid out with dragging allowed, A1's row and that row's pan.</summary>
+    static (ObservableCollection<Entry> Book, SfTreeView Tree, TreeViewItem Row, IPanGestureController Pan) DraggableA1()
     {
         var book = Book();
         var tree = Tree(book);
         tree.AllowDragging = true;
         Layout(tree);
         var row = Rows(tree)[1];
-        var pan = (IPanGestureController)row.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
+        return (book, tree, row, (IPanGestureController)row.GestureRecognizers.OfType<PanGestureRecognizer>().Single());
+    }
+
+    // A1 dragged down by its row's pan into B and released: from the start to the drop event a drag view over the
+    // rows shows A1 and follows the pan; after the drop it is gone and A1 is B's last child.
+    [Fact]
+    public void DraggingANode_ShowsItsDragViewFromStartToDrop()
+    {
+        var (book, tree, row, pan) = DraggableA1();
         var atEvent = new List<List<(Rect Frame, string[] Texts)>>();
         tree.ItemDragging += (s, e) => atEvent.Add(Overlay(row));
 
@@ -169,12 +175,7 @@ public class TreeViewTests
     [Fact]
     public void ACancelledPan_LeavesTheNodeWhereItWas()
     {
-        var book = Book();
-        var tree = Tree(book);
-        tree.AllowDragging = true;
-        Layout(tree);
-        var row = Rows(tree)[1];
-        var pan = (IPanGestureController)row.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
+        var (book, _, row, pan) = DraggableA1();
 
         pan.SendPanStarted(row, 1);
         pan.SendPan(row, 0, 115, 1);
