@@ -230,13 +230,15 @@ public class SchedulerTests
     }
 
     // A caller loading a week through QueryAppointmentsCommand sets ShowBusyIndicator while it loads and clears it
-    // once the appointments are in: a running activity indicator shows in the scheduler meanwhile, then stops and hides.
-    [Fact]
-    public void QueryAppointmentsCommand_ShowsARunningBusyIndicatorWhileItLoads()
+    // once the appointments are in: a running activity indicator (or the caller's BusyIndicatorTemplate) shows in the
+    // scheduler meanwhile, then stops and hides.
+    [Theory, InlineData(false), InlineData(true)]
+    public void QueryAppointmentsCommand_ShowsARunningBusyIndicatorWhileItLoads(bool templated)
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
-        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5) };
-        bool Spinning() => Find<ActivityIndicator>(scheduler.SchedulerLayout) is { IsRunning: true, Parent.Parent: VisualElement { IsVisible: true } };
+        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5), BusyIndicatorTemplate = templated ? new DataTemplate(() => new Label { Text = "loading" }) : null };
+        bool Spinning() => templated ? scheduler.SchedulerLayout.Children.OfType<Label>().SingleOrDefault() is { Text: "loading", IsVisible: true }
+            : Find<ActivityIndicator>(scheduler.SchedulerLayout) is { IsRunning: true, Parent.Parent: VisualElement { IsVisible: true } };
         bool? spinningWhileLoading = null;
         scheduler.QueryAppointmentsCommand = new Command(_ =>
         {

@@ -510,6 +510,8 @@ namespace Syncfusion.Maui.Scheduler
         {
             if (this.customScrollLayout == null && this.agendaScrollView == null)
             {
+                // The busy indicator is added before the content that may start it, with a template the caller set by then.
+                this.AddBusyIndicatorLayout();
                 this.OnSchedulerViewChanged(this.View, this.View);
             }
 

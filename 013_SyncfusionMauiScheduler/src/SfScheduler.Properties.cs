@@ -108,7 +108,6 @@ namespace Syncfusion.Maui.Scheduler
             this.visibleDates = SchedulerDateTimeHelper.GetVisibleDates(this.DisplayDate, nonWorkingDays, this.FirstDayOfWeek, visibleDatesCount, this, SchedulerViewHelper.IsNonWorkingDaysHidden(this));
             this.headerLayout = new HeaderLayout(this);
             this.SchedulerLayout.Insert(0, this.headerLayout);
-            this.AddBusyIndicatorLayout();
             if (this.AllowAppointmentDrag)
             {
                 this.dragAndDropController = new DragAndDropController(this);
