@@ -64,6 +64,8 @@ public class AppMessageTests
             editor.NavigateCommand.Execute("Send");
             editor.NavigateCommand.Execute("Send");
             Assert.Equal("Save", await closed.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+            // A late tap, landing after the send while the page closes, is not sent again.
+            editor.NavigateCommand.Execute("Send");
             WeakReferenceMessenger.Default.UnregisterAll(page);
 
             GlobalParameters.Instance.UserEntity = receiver;

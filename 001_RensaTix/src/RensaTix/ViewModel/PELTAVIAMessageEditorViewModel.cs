@@ -89,6 +89,7 @@ public partial class PELTAVIAMessageEditorViewModel : ObservableObject
         if (IsBusy)
             return false;
         IsBusy = true;
+        var sent = false;
         try
         {
             foreach (var receiver in SelectedUsers)
@@ -99,11 +100,12 @@ public partial class PELTAVIAMessageEditorViewModel : ObservableObject
                         "UserMessage", "Received", "PELTAVIAUser", receiver.Guid, TitleText, HtmlText ?? string.Empty, "Html"))
                     return false;
             }
-            return true;
+            // A sent message closes the page: the editor stays busy, so a late second tap is not sent again.
+            return sent = true;
         }
         finally
         {
-            IsBusy = false;
+            IsBusy = sent;
         }
     }
 }
