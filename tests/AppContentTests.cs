@@ -664,10 +664,10 @@ public class AppContentTests
             var shown = new List<View>();
             foreach (var kind in new[] { "Text", "ImageList" })
                 shown.Add(ItemView(list, await Block(reader, kind)));
-            var labels = shown.SelectMany(v => v.GetVisualTreeDescendants().OfType<Label>()).Where(l => Visible(l)).ToList();
+            var labels = shown.SelectMany(v => v.GetVisualTreeDescendants().OfType<Label>()).Where(l => Shown(l)).ToList();
             texts = labels.Select(l => l.Text).ToList();
             // The image block's first image, shown once loaded.
-            shownImage = await Until(() => shown[1].GetVisualTreeDescendants().OfType<Image>().Where(Visible).Select(i => i.Source).OfType<FileImageSource>().Select(s => Path.GetFileName(s.File)).FirstOrDefault());
+            shownImage = await Until(() => shown[1].GetVisualTreeDescendants().OfType<Image>().Where(Shown).Select(i => i.Source).OfType<FileImageSource>().Select(s => Path.GetFileName(s.File)).FirstOrDefault());
             blob = ((SelviMexContentViewItemViewModel)shown[1].BindingContext).Data.Items[0].GetString("Block.Source");
 
             // The PDF block's tap opens the reader's PDF page, which draws the page.
@@ -687,8 +687,6 @@ public class AppContentTests
         Assert.Equal(blob, shownImage);
         Assert.Equal("", thrown.ToString());
     }
-
-    static bool Visible(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Visible(e.Parent);
 
     /// <summary>A PDF block's caption and description typed in its editor show in the heading of the reader's PDF page.</summary>
     [Fact]
@@ -717,7 +715,7 @@ public class AppContentTests
             var reader = await Open(shell, card, editing: false);
             await TapBlock(reader, await Block(reader, "PDFDocument"), "MDXContentTapped");
             var pdf = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as RensaTix.Views.SelviMex.Viewer.PDFViewPage);
-            shown = pdf.GetVisualTreeDescendants().OfType<ContentHeadingView>().Single().GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)).Select(l => l.Text).ToArray();
+            shown = pdf.GetVisualTreeDescendants().OfType<ContentHeadingView>().Single().GetVisualTreeDescendants().OfType<Label>().Where(l => Shown(l)).Select(l => l.Text).ToArray();
             await shell.Navigation.PopModalAsync();
         });
 
@@ -749,13 +747,13 @@ public class AppContentTests
                 await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
                 await Until(() => vm.IsContentEditViewEnable ? "" : null);
                 await Until(() => vm.IsContentEditViewEnable || block.IsUpdating ? null : "");
-                editing?.AddRange(ItemView(page.FindByName<CollectionView>("collectionView"), block).GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)));
+                editing?.AddRange(ItemView(page.FindByName<CollectionView>("collectionView"), block).GetVisualTreeDescendants().OfType<Label>().Where(l => Shown(l)));
                 await Tap(page, "SaveOnDBSelectedMDXItem");
                 await Until(() => vm.IsBusy ? null : "");
 
                 var reader = await Open(shell, card, editing: false);
                 var view = ItemView(reader.FindByName<CollectionView>("collectionView"), await Block(reader, kind));
-                labels.AddRange(view.GetVisualTreeDescendants().OfType<Label>().Where(l => Visible(l)));
+                labels.AddRange(view.GetVisualTreeDescendants().OfType<Label>().Where(l => Shown(l)));
             }
         });
         return labels;

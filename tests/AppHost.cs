@@ -70,13 +70,15 @@ static class AppHost
         return (TViewModel)((IShellContentController)shell.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent().BindingContext;
     }
 
+    /// <summary>Whether the element and every element above it, up to its page, is visible.</summary>
+    public static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
+
     /// <summary>
     /// Taps, once it is shown and enabled, the control under the root that sends the parameter: a button (clicked, so
     /// its Clicked handlers run too), another view's command, or a gesture recognizer's or behaviour's command.
     /// </summary>
     public static async Task Tap(Element root, object parameter)
     {
-        static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
         // Found by name: some controls shadow Command with their own property.
         static object Get(object o, string name) => o.GetType().GetProperties().FirstOrDefault(p => p.Name == name)?.GetValue(o);
         var sender = await Until(() => root.GetVisualTreeDescendants().OfType<VisualElement>().Where(e => Shown(e) && e.IsEnabled)

@@ -147,7 +147,6 @@ public class AppPanelTests
         await ObroLixServiceManager.Instance.DeleteTableDataAsync(link);
         await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
 
-        static bool Shown(Element e) => e is not VisualElement v || v.IsVisible && (e.Parent == null || Shown(e.Parent));
         Assert.Contains("me", card.GetVisualTreeDescendants().OfType<Label>().Where(Shown).SelectMany(l => l.FormattedText?.Spans ?? []).Select(s => s.Text));
         Assert.NotNull(item.UserTImage);
         Assert.Contains(card.GetVisualTreeDescendants().OfType<Image>(), i => i.Source == item.UserTImage);

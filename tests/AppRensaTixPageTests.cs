@@ -23,8 +23,6 @@ public class AppRensaTixPageTests
     static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
     static ObroLixServiceManager Store => ObroLixServiceManager.Instance;
 
-    static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
-
     /// <summary>The RensaTix page once the shell shows it.</summary>
     static Task<RensaTixObjetMainPage> RensaTixPage(Shell shell) => Until(() => shell.CurrentPage as RensaTixObjetMainPage);
 

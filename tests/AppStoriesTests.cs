@@ -380,7 +380,6 @@ public class AppStoriesTests
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(friend);
         }
 
-        static bool Shown(Element e) => e is null || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
         Assert.DoesNotContain(row.GetVisualTreeDescendants().OfType<Label>(), l => string.IsNullOrEmpty(l.Text) && l.Parent is Border && Shown(l));
     }
 

@@ -384,7 +384,6 @@ public class RobotTests
                 await Tap(shell.CurrentPage, "QueryObjetIndex");
                 await TypeOnKeypad(shell, robot.ObroLixCode);
                 var page = await Until(() => shell.CurrentPage as RensaTixObjetMainPage);
-                static bool Shown(Element e) => e is null or Page || (e is not VisualElement v || v.IsVisible) && Shown(e.Parent);
                 await Until(() => page.GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>().FirstOrDefault(p => Shown(p) && p.GetObroLixDataEntity()?.RowKey == robot.RowKey));
             });
             GlobalParameters.Instance.UserEntity = signedIn;
