@@ -416,10 +416,15 @@ namespace RensaTix.ViewModel
                         // becomes the user's assistant again (after another objet was opened there) and shows its panel.
                         // Tapped while the sign-in still sets up the user's objet, the tap waits for it (not the
                         // objet of a user signed out before, which the sign-in replaces) while the robot tab shows;
-                        // if the app has left it (for the sign-in page) without the user's objet, the tap is dropped.
-                        while ((DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null || DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey) && Shell.Current.CurrentState?.Location.OriginalString == "//MainTab/RensaTixRobotManager")
+                        // if the app leaves it while the tap waits (for the sign-in page), the tap is dropped.
+                        static bool HoldsUsersObjet() => DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity != null && DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity.PartitionKey == DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey;
+                        var left = Shell.Current.CurrentState?.Location.OriginalString != "//MainTab/RensaTixRobotManager";
+                        EventHandler<ShellNavigatedEventArgs> leaving = (s, e) => left |= e.Current.Location.OriginalString != "//MainTab/RensaTixRobotManager";
+                        Shell.Current.Navigated += leaving;
+                        while (!HoldsUsersObjet() && !left)
                             await Task.Delay(100);
-                        if (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity == null || DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity.PartitionKey != DravaRen.Helpers.GlobalParameters.Instance.UserEntity?.RowKey)
+                        Shell.Current.Navigated -= leaving;
+                        if (!HoldsUsersObjet() || left)
                             break;
                         ShellShareData currentshareData = new ShellShareData()
                         {
