@@ -130,6 +130,9 @@ public class AppObjetTests
                 // 저장 tapped twice at once (a double tap).
                 await Tap(register, "Save");
                 await Tap(register, "Save");
+                // A late tap, landing after the save while the page closes, is not stored again.
+                await register.ResultTask;
+                await Tap(register, "Save");
                 await Until(() => shell.Navigation.ModalStack.Contains(register) ? null : "");
             }
         });

@@ -70,6 +70,7 @@ public partial class ObroLixRegisterManagerViewModel : ObservableObject
         if (IsBusy)
             return false;
         IsBusy = true;
+        var saved = false;
         try
         {
             switch (Mode)
@@ -81,7 +82,7 @@ public partial class ObroLixRegisterManagerViewModel : ObservableObject
                     if (Entity == null || GlobalParameters.Instance.UserEntity is not { } owner)
                         return false;
                     // The found objet is linked into the user's collection, as the tab's search links one.
-                    return await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixMyCollectionDataEntity(Guid.NewGuid().ToString(), owner.RowKey) { Kind = "ObroLix", ItemGuid = Entity.RowKey });
+                    return saved = await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixMyCollectionDataEntity(Guid.NewGuid().ToString(), owner.RowKey) { Kind = "ObroLix", ItemGuid = Entity.RowKey });
                 case "CreateObroLixCode":
                     var user = GlobalParameters.Instance.UserEntity;
                     if (user == null)
@@ -96,13 +97,14 @@ public partial class ObroLixRegisterManagerViewModel : ObservableObject
                     if (!await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(entity))
                         return false;
                     Entity = entity;
-                    return true;
+                    return saved = true;
             }
             return false;
         }
         finally
         {
-            IsBusy = false;
+            // A saved objet closes the page: the page stays busy, so a late second tap is not stored again.
+            IsBusy = saved;
         }
     }
 }
