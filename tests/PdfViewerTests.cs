@@ -383,6 +383,23 @@ public class PdfViewerTests
         });
     }
 
+    [Fact]
+    public void TappingThePagesOutsideAnOpenNoteDialogClosesIt()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf());
+            var scroll = viewer.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Core.Internals.SfInteractiveScrollView>().First();
+            void Tap(double x, double y) => scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(x, y), 1));
+
+            viewer.AnnotationMode = AnnotationMode.StickyNote;
+            Tap(120, 150);
+            Assert.Contains(viewer.GetVisualTreeDescendants(), v => v is StickyNoteDialog);
+            Tap(300, 600);
+            Assert.DoesNotContain(viewer.GetVisualTreeDescendants(), v => v is StickyNoteDialog);
+        });
+    }
+
     /// <summary>Puts a viewer (or the one given) on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
     private static async Task<CalvaRo> Show(byte[] pdf, double height = 0, CalvaRo viewer = null)
     {

@@ -607,6 +607,8 @@ namespace Syncfusion.Maui.PdfViewer
         private void OnScrollViewTapped(object? sender, TapEventArgs e)
         {
             this.CommentsPanel?.CloseActiveReplyInputs();
+            // A tap on the pages is outside the dialog shown over them, and closes it before this tap may open another.
+            HandleOverlayViewTapped(sender, this.StickyNoteDialog?.IsOpen == true || this.MessageDialog?.IsOpen == true || this.AccountDialog?.IsOpen == true);
             PointF point = (PointF)e.TapPoint;
             GestureEventArgs eventArgs = new GestureEventArgs();
             if (this.HorizontalOffset != null && this.VerticalOffset != null)
