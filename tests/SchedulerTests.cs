@@ -229,6 +229,24 @@ public class SchedulerTests
         Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
     }
 
+    // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March; the
+    // review then moved two weeks on is listed in the week of 16 March, and no longer in the first.
+    [Fact]
+    public void AgendaView_ListsAnEditedAppointmentInItsNewWeek()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 15, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0) };
+        var scheduler = new SfScheduler { View = SchedulerView.Agenda, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = new ObservableCollection<SchedulerAppointment> { review } };
+        ((IView)scheduler).Measure(400, 1400);
+        ((IView)scheduler).Arrange(new Rect(0, 0, 400, 1400));
+        var weeks = Find<CustomAgendaStackLayout>(Find<AgendaScrollView>(scheduler.SchedulerLayout)!)!.Children.Cast<AgendaWeekViewLayout>().ToList();
+        Assert.Contains(review, weeks.Single(w => w.StartDate == new DateTime(2025, 3, 2)).GetAppointments());
+
+        (review.StartTime, review.EndTime) = (new DateTime(2025, 3, 19, 9, 15, 0), new DateTime(2025, 3, 19, 10, 30, 0));
+
+        Assert.Equal(new[] { new DateTime(2025, 3, 16) }, weeks.Where(w => w.GetAppointments().Contains(review)).Select(w => w.StartDate));
+    }
+
     // A caller loading a week through QueryAppointmentsCommand sets ShowBusyIndicator while it loads and clears it
     // once the appointments are in: a running activity indicator (or the caller's BusyIndicatorTemplate) shows in the
     // scheduler meanwhile, then stops and hides.

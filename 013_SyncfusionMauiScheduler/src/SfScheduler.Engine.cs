@@ -366,6 +366,7 @@ namespace Syncfusion.Maui.Scheduler
             }
 
             ((IScheduler)this).UpdateVisibleAppointment();
+            this.OnAgendaAppointmentPropertyChanged(appointment, propertyName, oldValue);
         }
 
         /// <summary>
