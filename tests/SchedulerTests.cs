@@ -230,9 +230,10 @@ public class SchedulerTests
     }
 
     // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March; the
-    // review then moved two weeks on is listed in the week of 16 March, and no longer in the first.
+    // review then moved two weeks on is listed in the week of 16 March, and no longer in the first; an appointment added
+    // to the source is listed, and the review removed from it is not.
     [Fact]
-    public void AgendaView_ListsAnEditedAppointmentInItsNewWeek()
+    public void AgendaView_ListsAnEditedAddedOrRemovedAppointment()
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 15, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0) };
@@ -245,6 +246,12 @@ public class SchedulerTests
         (review.StartTime, review.EndTime) = (new DateTime(2025, 3, 19, 9, 15, 0), new DateTime(2025, 3, 19, 10, 30, 0));
 
         Assert.Equal(new[] { new DateTime(2025, 3, 16) }, weeks.Where(w => w.GetAppointments().Contains(review)).Select(w => w.StartDate));
+
+        var source = (ObservableCollection<SchedulerAppointment>)scheduler.AppointmentsSource;
+        source.Add(new SchedulerAppointment { Subject = "Launch", StartTime = new DateTime(2025, 3, 6, 9, 0, 0), EndTime = new DateTime(2025, 3, 6, 10, 0, 0) });
+        source.Remove(review);
+        weeks = Find<CustomAgendaStackLayout>(Find<AgendaScrollView>(scheduler.SchedulerLayout)!)!.Children.Cast<AgendaWeekViewLayout>().ToList();
+        Assert.Equal(["Launch"], weeks.SelectMany(w => w.GetAppointments()).Select(a => a.Subject));
     }
 
     // A caller loading a week through QueryAppointmentsCommand sets ShowBusyIndicator while it loads and clears it

@@ -177,6 +177,7 @@ namespace Syncfusion.Maui.Scheduler
             }
 
             this.RefreshAppointments();
+            this.AgendaAppointmentCollectionChanged(null, NotifyCollectionChangedAction.Reset);
         }
 
         /// <summary>
