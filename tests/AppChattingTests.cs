@@ -419,6 +419,26 @@ public class AppChattingTests
         }
     }
 
+    /// <summary>The creator removes a story's editor room from the chat tab: its route then opens no page.</summary>
+    [Fact]
+    public async Task ACreatorRemovesAStoryEditorsRoom_AndItsRouteIsGone()
+    {
+        await using var room = await NewRoom();
+        var storage = ObroLixServiceManager.Instance;
+        var story = new SelviMexDataEntity(NewGuid(), room.Creator.RowKey) { TitleText = "edited story" };
+        var chat = new ObroLixChatDataEntity(NewGuid(), story.RowKey + ".Edit") { ObjetKind = "SelviMexEdit", ObjetCreatorGuid = room.Creator.RowKey };
+        Assert.True(await storage.SaveTableDataAsync(story) && await storage.SaveTableDataAsync(chat));
+        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Creator.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        var host = SignedIn("remove-edit-room", room.Creator);
+        Run(host, async shell =>
+        {
+            var tab = await ChatTab(shell, room with { Chat = chat });
+            await Until(() => shell.Items.FirstOrDefault(e => e.Route == $"Chat.{story.RowKey}.Edit"));
+            await ExitRoom(host, tab, room with { Chat = chat });
+            await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync($"//Chat.{story.RowKey}.Edit"));
+        });
+    }
+
     /// <summary>
     /// A visitor opens the chat of the owner's own (RensaTix) objet, which has no room yet, and writes; the owner's robot
     /// tab then lists the room, whose row enters it, and the owner reads the text in it. The visitor leaving it from the

@@ -139,7 +139,7 @@ namespace RensaTix.ViewModel
                                                     // appended as the group name. This keeps them apart
                                                     // from the plain book room that shares the same book
                                                     // key.
-                                                    await SendChatUserGroupRemove(found.CurrentObroLixDataEntity.RowKey, found.CurrentSelviMexDataEntity.RowKey + ".Edit");
+                                                    await SendChatUserGroupRemove(found.CurrentSelviMexDataEntity.RowKey, found.CurrentSelviMexDataEntity.RowKey + ".Edit");
                                                     RemoveObroLixChatDataItemGroup(found.CurrentSelviMexDataEntity.RowKey + ".Edit");
 
                                                     SystemMessageHelper.ToastMessage("[" + found.CurrentSelviMexDataEntity.TitleText + "] 채팅방이 삭제되었습니다.", ToastDuration.Long, 14);
