@@ -121,6 +121,26 @@ public class AppChattingTests
         Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
     }
 
+    /// <summary>A text with a link, sent in a room, shows in the room another member has open.</summary>
+    [Fact]
+    public async Task ALinkSentInARoom_ShowsInTheRoomAnotherMemberHasOpen()
+    {
+        await using var room = await NewRoom();
+        Run(SignedIn("chat-link", room.Member), async shell =>
+        {
+            var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
+            await Task.Delay(2000);
+            GlobalParameters.Instance.UserEntity = room.Creator;
+            var senderChat = new RensaTixChatViewModel(room.Objet, false);
+            await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
+            await Task.Delay(2000);
+            senderChat.ChatMessageText = "see https://example.com/page";
+            senderChat.NavigateCommand.Execute("SendMessage");
+            await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "see https://example.com/page"));
+            senderChat.Dispose();
+        });
+    }
+
     /// <summary>Two files picked together: both show in the sender's and the reader's lists, each bubble with its name.</summary>
     [Fact]
     public async Task AnImageAndTwoFilesSentFromTheRoomPagesSendMenu_ShowInTheRoomAnotherMemberEntered()

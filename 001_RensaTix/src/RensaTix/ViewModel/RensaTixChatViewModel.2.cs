@@ -123,10 +123,10 @@ namespace RensaTix.ViewModel
                         talkentity.JsonData = JsonDataController.GetJSONStringFromData(talkitem);
                         var result = await ObroLixServiceManager.Instance.SaveObroLixChatItemDataEntityAsync(talkentity);
 
-                        // The URL branch reloads the list but does not notify the peer here.
                         if (result)
                         {
                             await LoadPELTAVIATalkData();
+                            SendChatItemEventToPeer(talkentity);
                         }
                     }
                     else
