@@ -121,6 +121,26 @@ public class AppChattingTests
         Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
     }
 
+    /// <summary>A text with a link, sent in a room, shows in the room another member has open.</summary>
+    [Fact]
+    public async Task ALinkSentInARoom_ShowsInTheRoomAnotherMemberHasOpen()
+    {
+        await using var room = await NewRoom();
+        Run(SignedIn("chat-link", room.Member), async shell =>
+        {
+            var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
+            await Task.Delay(2000);
+            GlobalParameters.Instance.UserEntity = room.Creator;
+            var senderChat = new RensaTixChatViewModel(room.Objet, false);
+            await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
+            await Task.Delay(2000);
+            senderChat.ChatMessageText = "see https://example.com/page";
+            senderChat.NavigateCommand.Execute("SendMessage");
+            await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "see https://example.com/page"));
+            senderChat.Dispose();
+        });
+    }
+
     /// <summary>Two files picked together: both show in the sender's and the reader's lists, each bubble with its name.</summary>
     [Fact]
     public async Task AnImageAndTwoFilesSentFromTheRoomPagesSendMenu_ShowInTheRoomAnotherMemberEntered()
@@ -417,6 +437,26 @@ public class AppChattingTests
             Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == removed.Chat.RowKey).ToListAsync());
             Assert.Null(await storage.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.RowKey == removed.Chat.RowKey));
         }
+    }
+
+    /// <summary>The creator removes a story's editor room from the chat tab: its route then opens no page.</summary>
+    [Fact]
+    public async Task ACreatorRemovesAStoryEditorsRoom_AndItsRouteIsGone()
+    {
+        await using var room = await NewRoom();
+        var storage = ObroLixServiceManager.Instance;
+        var story = new SelviMexDataEntity(NewGuid(), room.Creator.RowKey) { TitleText = "edited story" };
+        var chat = new ObroLixChatDataEntity(NewGuid(), story.RowKey + ".Edit") { ObjetKind = "SelviMexEdit", ObjetCreatorGuid = room.Creator.RowKey };
+        Assert.True(await storage.SaveTableDataAsync(story) && await storage.SaveTableDataAsync(chat));
+        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Creator.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        var host = SignedIn("remove-edit-room", room.Creator);
+        Run(host, async shell =>
+        {
+            var tab = await ChatTab(shell, room with { Chat = chat });
+            await Until(() => shell.Items.FirstOrDefault(e => e.Route == $"Chat.{story.RowKey}.Edit"));
+            await ExitRoom(host, tab, room with { Chat = chat });
+            await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync($"//Chat.{story.RowKey}.Edit"));
+        });
     }
 
     /// <summary>
