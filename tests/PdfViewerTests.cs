@@ -400,6 +400,31 @@ public class PdfViewerTests
         });
     }
 
+    [Fact]
+    public void TappingAnAnnotationOnThePageSelectsIt_AndTappingElsewhereDeselectsIt()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf(), 800);
+            var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1);
+            viewer.AddAnnotation(square);
+            // Laid out again once the pages and their annotation containers are there, as a platform does.
+            for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<AnnotationContainerExt>().Any(); wait++)
+                await Task.Delay(50);
+            LayOut(viewer, new Rect(0, 0, 360, 800));
+            var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
+            void Tap(double x, double y) => scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(x, y), 1));
+            Annotation? selected = null;
+            viewer.AnnotationSelected += (s, e) => selected = e.Annotation;
+
+            Tap(120, 110);
+            Assert.Same(square, selected);
+            Assert.Same(square, viewer.SelectedAnnotation);
+            Tap(300, 600);
+            Assert.Null(viewer.SelectedAnnotation);
+        });
+    }
+
     /// <summary>Puts a viewer (or the one given) on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
     private static async Task<CalvaRo> Show(byte[] pdf, double height = 0, CalvaRo viewer = null)
     {

@@ -732,6 +732,9 @@ namespace Syncfusion.Maui.PdfViewer
                 this.CustomStampListView.IsVisible = false;
             }
             CloseOverlayToolbar(false);
+            // The tapped page's annotation container takes the tap last, at its point on the page, to select (or deselect) what is there.
+            var tappedPage = this.PageLayoutMode == PageLayoutMode.Single ? GetCurrentSinglePageView(pageIndex + 1)?.Content as PdfPageView : DocumentView?.Children.OfType<PdfPageView>().FirstOrDefault(page => page.PageNumber == pageIndex + 1);
+            tappedPage?.Children.OfType<AnnotationContainerExt>().FirstOrDefault()?.OnTapToSelect(new TapEventArgs(tappedPoint, e.TapCount, e.PointerDeviceType));
         }
 
         internal SinglePageScrollView? GetCurrentSinglePageView(int pageNumber)
