@@ -425,6 +425,27 @@ public class PdfViewerTests
         });
     }
 
+    [Fact]
+    public void TheAnnotationsButtonOfTheViewersToolbarOpensTheAnnotationToolbar()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf(), 800);
+            for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
+                await Task.Delay(50);
+            LayOut(viewer, new Rect(0, 0, 900, 800));
+            var toolbar = viewer.TopToolbarDesktop!.ScrollableToolbar;
+            var view = toolbar.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>().First(i => i.Name == "Annotations").DefaultView!;
+            var group = (Syncfusion.Maui.Core.Internals.ITouchListener)view.Parent;
+            group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Pressed, view.Frame.Center));
+            group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Released, view.Frame.Center));
+
+            var annotations = viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
+            Assert.True(annotations.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
+            Assert.Contains(annotations.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>(), i => i.Name == "Ink");
+        });
+    }
+
     /// <summary>Puts a viewer (or the one given) on a page of a window, as the app's PDF page does, and loads the document into it.</summary>
     private static async Task<CalvaRo> Show(byte[] pdf, double height = 0, CalvaRo viewer = null)
     {

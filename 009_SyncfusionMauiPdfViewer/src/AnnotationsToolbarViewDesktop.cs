@@ -75,6 +75,7 @@ namespace Syncfusion.Maui.PdfViewer
             pdfViewer = e;
             Name = i;
             Items = new ToolbarItemCollection(this);
+            this.ScrollableToolbar = new SfToolbar();
             // Insertion order is the on-screen order of the items. The keys must be unique,
             // because Add throws on a duplicate key.
             Dictionary<string, string> AnnotationIconList = new ();

@@ -110,6 +110,7 @@ namespace Syncfusion.Maui.PdfViewer
             this.pdfViewer = pdfViewer;
             pdfViewer.PropertyChanged += this.Pdfviewer_PropertyChanged;
             this.Items = new ToolbarItemCollection(this);
+            this.ScrollableToolbar = new SfToolbar();
 
             // Dictionary keys double as item names, automation IDs and localization keys. They
             // must be unique and match the text fields used for lookups in the handlers.

@@ -21,7 +21,7 @@ namespace Syncfusion.Maui.PdfViewer
     public abstract class Toolbar : ToolbarCollection
     {
         #region Fields
-        private bool isVisible = false;
+        private bool isVisible = true;
         #endregion
         #region Public properties
 
