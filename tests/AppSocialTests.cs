@@ -115,6 +115,52 @@ public class AppSocialTests
     }
 
     /// <summary>
+    /// An objet's social book of seven posts shows five; pulled down before the rest are scrolled in, then scrolled to its
+    /// end, it shows each post once (the pull queued the two waiting posts a second time).
+    /// </summary>
+    [Fact]
+    public async Task TheSocialBookPulledDownThenScrolled_ShowsEachPostOnce()
+    {
+        static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "my objet" };
+        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
+        var rows = new List<Azure.Data.Tables.ITableEntity> { objet, book, new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey } };
+        rows.AddRange(Enumerable.Range(0, 7).Select(i => new SelviMexDataItemEntity(NewGuid(), book.RowKey)
+        {
+            RecordTimestamp = DateTimeOffset.UtcNow.AddMinutes(-i), Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(AppFeedTests.NewPost("post " + i)),
+        }));
+        foreach (var row in rows)
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync((dynamic)row));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-socialbook-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                await Tap(GlobalParameters.Instance.GetObroLixManagerView(objet), "OpenSocialStoryContainer");
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
+                var page = AppChattingTests.Shown(shell);
+                var vm = (PELTAVIASocialBookManagerViewModel)page.BindingContext;
+                await Until(() => vm.SelviMexContentItems.Count == 5 ? "" : null);
+
+                page.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true;
+                await Until(() => vm.IsRefreshing ? null : "");
+                var list = page.GetVisualTreeDescendants().OfType<CollectionView>().Single();
+                for (var i = 0; i < 3; i++, await Task.Delay(300))
+                    list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = vm.SelviMexContentItems.Count - 2, CenterItemIndex = -1 });
+                Assert.Equal(Enumerable.Range(0, 7).Select(i => "post " + i), vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")));
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            foreach (var row in rows)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
+        }
+    }
+
+    /// <summary>
     /// The feed's posting popup, a picture picked from the album: a tap on its tile selects it and the tile's ✕ takes it
     /// out of the post (both sent no parameter, the names the tile binds standing nowhere on its view model).
     /// </summary>

@@ -1188,10 +1188,8 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                             // because a table property has a size limit. They must
                                             // be concatenated in this order before parsing.
                                             var loaddata = JsonDataController.LoadDataFromJSON<DataItem>(entity.Data + entity.DataMore);
-                                            // Posts already on screen are skipped by Data.Guid.
-                                            // Entries still waiting in the pending queue are not
-                                            // checked here.
-                                            if (SelviMexContentItems.FirstOrDefault(e => e.Data.Guid == loaddata.Guid) == null)
+                                            // Posts already on screen or still waiting in the pending queue are skipped by Data.Guid.
+                                            if (SelviMexContentItems.FirstOrDefault(e => e.Data.Guid == loaddata.Guid) == null && !_collectionlist.Any(e => e.ViewModel.Value.Data.Guid == loaddata.Guid))
                                             {
                                                 // The current measured width and height are passed
                                                 // in. They are NaN if the view has not reported a
@@ -1276,11 +1274,8 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                                 if (entity.Kind == "SocialFeedData")
                                                 {
                                                     var loaddata = JsonDataController.LoadDataFromJSON<DataItem>(entity.Data + entity.DataMore);
-                                                    // The duplicate check again covers displayed items
-                                                    // only. A post reachable through both an owned book
-                                                    // and a followed book can therefore be queued twice
-                                                    // in one load.
-                                                    if (SelviMexContentItems.FirstOrDefault(e => e.Data.Guid == loaddata.Guid) == null)
+                                                    // The same duplicate check: shown or pending.
+                                                    if (SelviMexContentItems.FirstOrDefault(e => e.Data.Guid == loaddata.Guid) == null && !_collectionlist.Any(e => e.ViewModel.Value.Data.Guid == loaddata.Guid))
                                                     {
                                                         var view1 = new SelviMexContentViewItemViewModel(CurrentLocale, entity.Section, entity.Kind, loaddata, SelviMexItemCommand, "View", CloudServices.ObroLixServiceManager.SelviMexDataContainer, null, CollectionViewWidth, CollectionViewHeight)
                                                         {
