@@ -425,6 +425,46 @@ public class AppFeedTests
         }
     }
 
+    /// <summary>
+    /// Two public posts arrive while the feed shows an older one; the user's own post through the "+" loads them all: the
+    /// feed stays newest first, as after a refresh (each new post went before the newest shown, the oldest ending on top).
+    /// </summary>
+    [Fact]
+    public async Task PostsArrivingWithTheUsersOwnPost_ShowNewestFirst()
+    {
+        SelviMexDataItemEntity[] others = [];
+        var user = NewUser();
+        string[] shown = null;
+        try
+        {
+            await WithPostInFeed(NewPost("first"), async (shell, vm, _, _) =>
+            {
+                // Posted by others after the shown one, before the user's own.
+                others = new[] { "second", "third" }.Select((text, i) => new SelviMexDataItemEntity(NewGuid(), "PublicObroLixFeed")
+                {
+                    RecordTimestamp = DateTimeOffset.UtcNow.AddMilliseconds(i - 2), Section = "BlockSection", Kind = "SocialFeedData",
+                    Data = JsonDataController.GetJSONStringFromData(NewPost(text)), DataMode = "Social", Author = NewGuid(),
+                }).ToArray();
+                foreach (var post in others)
+                    Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+                await Tap(AppChattingTests.Shown(shell), "PostPublicSocialFeed");
+                var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
+                editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "mine";
+                await Tap(editor, "Save");
+                string[] Texts() => vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).Where(t => t is "first" or "second" or "third" or "mine").ToArray();
+                shown = await Until(() => Texts() is { Length: 4 } texts ? texts : null);
+            }, user);
+        }
+        finally
+        {
+            foreach (var post in others)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+            await foreach (var post in ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataItemEntity>(e => e.PartitionKey == "PublicObroLixFeed" && e.Author == user.RowKey))
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+        }
+        Assert.Equal(["mine", "third", "second", "first"], shown);
+    }
+
     [Fact]
     public async Task AVideoOfAPost_PlaysInTheMediaViewer_AndLeavingItByTheBackKeyStopsIt()
     {

@@ -1170,7 +1170,7 @@ namespace RensaTix.ViewModel
                                             // Pending items go to _collectionlist only while the
                                             // visible feed is empty, which is the first load. Once
                                             // the feed holds anything, each new item is inserted
-                                            // straight into it. It goes before the first existing
+                                            // straight into it (the feed is newest first). It goes after the last existing
                                             // item whose Timestamp is equal or later. If no such
                                             // item exists, it goes at index 0.
                                             if (SelviMexContentItems.Count > 0)
@@ -1178,10 +1178,10 @@ namespace RensaTix.ViewModel
                                                 // This search relies on the visible list's order. If
                                                 // the order of SelviMexContentItems changes,
                                                 // this insertion point changes with it.
-                                                var searchview = SelviMexContentItems.FirstOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
+                                                var searchview = SelviMexContentItems.LastOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
                                                 if (searchview != null)
                                                 {
-                                                    SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview), view);
+                                                    SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview) + 1, view);
                                                 }
                                                 else
                                                 {
@@ -1287,10 +1287,10 @@ namespace RensaTix.ViewModel
 
                                             if (SelviMexContentItems.Count > 0)
                                             {
-                                                var searchview = SelviMexContentItems.FirstOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
+                                                var searchview = SelviMexContentItems.LastOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
                                                 if (searchview != null)
                                                 {
-                                                    SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview), view);
+                                                    SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview) + 1, view);
                                                 }
                                                 else
                                                 {
@@ -1359,10 +1359,10 @@ namespace RensaTix.ViewModel
 
                                             if (SelviMexContentItems.Count > 0)
                                             {
-                                                var searchview = SelviMexContentItems.FirstOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
+                                                var searchview = SelviMexContentItems.LastOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
                                                 if (searchview != null)
                                                 {
-                                                    SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview), view);
+                                                    SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview) + 1, view);
                                                 }
                                                 else
                                                 {
