@@ -465,6 +465,45 @@ public class AppFeedTests
         Assert.Equal(["mine", "third", "second", "first"], shown);
     }
 
+    /// <summary>
+    /// A feed of seven posts shows five; the menu's 피드 새로 받기 shows the newest five again and a scroll the other two
+    /// (the two still waiting from the first load were shown first, the oldest on top).
+    /// </summary>
+    [Fact]
+    public async Task TheMenusReset_ShowsTheFeedNewestFirst_WithPostsStillWaiting()
+    {
+        var author = NewGuid();
+        var posts = Enumerable.Range(1, 6).Select(i => new SelviMexDataItemEntity(NewGuid(), "PublicObroLixFeed")
+        {
+            RecordTimestamp = DateTimeOffset.UtcNow.AddMinutes(-i), Section = "BlockSection", Kind = "SocialFeedData",
+            Data = JsonDataController.GetJSONStringFromData(NewPost("post " + i)), DataMode = "Social", Author = author,
+        }).ToArray();
+        foreach (var post in posts)
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+        string[] reset = null, scrolled = null;
+        try
+        {
+            await WithPostInFeed(NewPost("post 0"), async (shell, vm, _, _) =>
+            {
+                string[] Texts() => vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).Where(t => t?.StartsWith("post ") == true).ToArray();
+                await Until(() => vm.SelviMexContentItems.Count == 5 ? "" : null);
+                await Tap(shell.CurrentPage, "GoMenu");
+                await Tap(shell.CurrentPage, "ResetSocialFeed");
+                reset = await Until(() => vm.IsBusy || vm.SelviMexContentItems.Count < 5 ? null : Texts());
+                var list = AppChattingTests.Shown(shell).FindByName<CollectionView>("collectionMainView");
+                list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = 3, CenterItemIndex = -1 });
+                scrolled = await Until(() => vm.SelviMexContentItems.Count == 7 ? Texts() : null);
+            });
+        }
+        finally
+        {
+            foreach (var post in posts)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+        }
+        Assert.Equal(Enumerable.Range(0, 5).Select(i => "post " + i), reset);
+        Assert.Equal(Enumerable.Range(0, 7).Select(i => "post " + i), scrolled);
+    }
+
     [Fact]
     public async Task AVideoOfAPost_PlaysInTheMediaViewer_AndLeavingItByTheBackKeyStopsIt()
     {

@@ -556,6 +556,7 @@ namespace RensaTix.ViewModel
                                 // list.
                                 currentpreloadingdatalist.Clear();
                                 PreloadingFeedItemDataManager.Instance.Save();
+                                _collectionlist.Clear();
                                 SelviMexContentItems.Clear();
                                 await LoadSocialFeedData();
                             }
