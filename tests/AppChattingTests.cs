@@ -459,6 +459,31 @@ public class AppChattingTests
         });
     }
 
+    /// <summary>A member's robot tab lists a story editor's room, whose row opens it; leaving it there removes its route.</summary>
+    [Fact]
+    public async Task AMemberLeavesAStoryEditorsRoomFromTheRobotTab_AndItsRouteIsGone()
+    {
+        await using var room = await NewRoom();
+        var storage = ObroLixServiceManager.Instance;
+        var story = new SelviMexDataEntity(NewGuid(), room.Creator.RowKey) { TitleText = "edited story" };
+        var chat = new ObroLixChatDataEntity(NewGuid(), story.RowKey + ".Edit") { ObjetKind = "SelviMexEdit", ObjetCreatorGuid = room.Creator.RowKey };
+        Assert.True(await storage.SaveTableDataAsync(story) && await storage.SaveTableDataAsync(chat));
+        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Member.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        var host = SignedIn("robot-edit-room", room.Member);
+        Run(host, async shell =>
+        {
+            var tab = await Until(() => shell.CurrentPage as RensaTixRobotManager);
+            await ChatTab(shell, room with { Chat = chat });
+            var row = await Until(() => ((RensaTixRobotManagerViewModel)tab.BindingContext).ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == chat.RowKey));
+            row.Command.Execute(row.CommandParam);
+            await Location(shell, $"//Chat.{story.RowKey}.Edit");
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await ExitRoom(host, tab, room with { Chat = chat });
+            await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync($"//Chat.{story.RowKey}.Edit"));
+        });
+        Assert.Null(await storage.GetObroLixChatUserDataEntityAsync(chat.RowKey, room.Member.RowKey, "PELTAVIAUser"));
+    }
+
     /// <summary>
     /// A visitor opens the chat of the owner's own (RensaTix) objet, which has no room yet, and writes; the owner's robot
     /// tab then lists the room, whose row enters it, and the owner reads the text in it. The visitor leaving it from the

@@ -187,7 +187,7 @@ namespace RensaTix.ViewModel
                                             // room, which uses the bare book RowKey. The same
                                             // string must be used to leave the group and to remove
                                             // the local group, or the two get out of step.
-                                            await SendChatUserGroupRemove(matchItemViewModel.CurrentObroLixDataEntity.RowKey, $"{matchItemViewModel.CurrentSelviMexDataEntity.RowKey}.Edit");
+                                            await SendChatUserGroupRemove(matchItemViewModel.CurrentSelviMexDataEntity.RowKey, $"{matchItemViewModel.CurrentSelviMexDataEntity.RowKey}.Edit");
 
                                             this.RemoveObroLixChatDataItemGroup($"{matchItemViewModel.CurrentSelviMexDataEntity.RowKey}.Edit");
                                             DravaRen.Helpers.SystemMessageHelper.ToastMessage($"[{matchItemViewModel.CurrentSelviMexDataEntity.TitleText}] 채팅방이 삭제되었습니다.");
@@ -255,7 +255,7 @@ namespace RensaTix.ViewModel
                                         if (result1 != null)
                                         {
                                             await ObroLixServiceManager.Instance.DeleteTableDataAsync(result1);
-                                            await SendChatUserGroupRemove(matchItemViewModel.CurrentObroLixDataEntity.RowKey, $"{matchItemViewModel.CurrentSelviMexDataEntity.RowKey}.Edit");
+                                            await SendChatUserGroupRemove(matchItemViewModel.CurrentSelviMexDataEntity.RowKey, $"{matchItemViewModel.CurrentSelviMexDataEntity.RowKey}.Edit");
 
                                             this.RemoveObroLixChatDataItemGroup($"{matchItemViewModel.CurrentSelviMexDataEntity.RowKey}.Edit");
                                             DravaRen.Helpers.SystemMessageHelper.ToastMessage($"[{matchItemViewModel.CurrentSelviMexDataEntity.TitleText}] 채팅방에서 나왔습니다.");

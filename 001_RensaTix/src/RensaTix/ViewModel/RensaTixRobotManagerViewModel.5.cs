@@ -293,8 +293,9 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                             break;
                         case "SelviMexEdit":
                             // 사이렌북 Client Entity 설정하기.
+                            var storyKey = obrolixchatentity.PartitionKey.EndsWith(".Edit") ? obrolixchatentity.PartitionKey[..^5] : obrolixchatentity.PartitionKey;
                             var selvimexentity3 = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>((e) =>
-                                                   e.RowKey == obrolixchatentity.PartitionKey);
+                                                   e.RowKey == storyKey);
 
                             if (selvimexentity3 != null)
                             {
