@@ -425,8 +425,8 @@ public class PdfViewerTests
         });
     }
 
-    [Fact]
-    public void TheAnnotationsButtonOfTheViewersToolbarOpensTheAnnotationToolbar()
+    [Theory, InlineData("Annotations", "Ink"), InlineData("Redaction", "Redact text")]
+    public void TheAnnotationsOrRedactionButtonOfTheViewersToolbarOpensItsToolbar(string button, string item)
     {
         OnUiThread(async () =>
         {
@@ -435,14 +435,14 @@ public class PdfViewerTests
                 await Task.Delay(50);
             LayOut(viewer, new Rect(0, 0, 900, 800));
             var toolbar = viewer.TopToolbarDesktop!.ScrollableToolbar;
-            var view = toolbar.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>().First(i => i.Name == "Annotations").DefaultView!;
+            var view = toolbar.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>().First(i => i.Name == button).DefaultView!;
             var group = (Syncfusion.Maui.Core.Internals.ITouchListener)view.Parent;
             group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Pressed, view.Frame.Center));
             group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Released, view.Frame.Center));
 
-            var annotations = viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
-            Assert.True(annotations.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
-            Assert.Contains(annotations.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>(), i => i.Name == "Ink");
+            var opened = button == "Redaction" ? viewer.RedactionToolbarViewDesktop!.ScrollableToolbar : viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
+            Assert.True(opened.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
+            Assert.Contains(opened.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>(), i => i.Name == item);
         });
     }
 

@@ -35,17 +35,15 @@ namespace Syncfusion.Maui.PdfViewer
                 {applyText, (ToolbarMaterialFontName.CircleCheck, applyText)},
                 { deleteText, (ToolbarMaterialFontName.Delete, deleteText)}
             };
-            // AddItems runs before ScrollableToolbar is assigned below, so the null-conditional
-            // adds to its items only take effect when the base class already supplies a toolbar.
+            // The existing toolbar is kept when there is one; a new one is created only when it is
+            // null, before AddItems adds to its items.
+            ScrollableToolbar ??= new Syncfusion.Maui.Toolbar.SfToolbar();
             AddItems(rightItemsCol, false, false);
             var closeCol = new Dictionary<string, (string, string)>
             {
                 { closeText, (ToolbarMaterialFontName.Close, closeText) }
             };
             AddItems(closeCol, false, true);
-            // The existing toolbar is kept when there is one; a new one is created only when it is
-            // null.
-            ScrollableToolbar ??= new Syncfusion.Maui.Toolbar.SfToolbar();
             ScrollableToolbar.AutomationId = Name;
             ScrollableToolbar.Background = pdfViewer.ToolbarDesktopBackgroundColor;
             ScrollableToolbar.Tapped += RedactionToolbar_Tapped;
