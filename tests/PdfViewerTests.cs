@@ -434,16 +434,43 @@ public class PdfViewerTests
             for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
                 await Task.Delay(50);
             LayOut(viewer, new Rect(0, 0, 900, 800));
-            var toolbar = viewer.TopToolbarDesktop!.ScrollableToolbar;
-            var view = toolbar.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>().First(i => i.Name == button).DefaultView!;
-            var group = (Syncfusion.Maui.Core.Internals.ITouchListener)view.Parent;
-            group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Pressed, view.Frame.Center));
-            group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Released, view.Frame.Center));
+            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, button);
 
             var opened = button == "Redaction" ? viewer.RedactionToolbarViewDesktop!.ScrollableToolbar : viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
             Assert.True(opened.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
             Assert.Contains(opened.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>(), i => i.Name == item);
         });
+    }
+
+    [Fact]
+    public void TheShapesItemOfTheAnnotationToolbarOpensItsListAndAShapeTappedThereSetsItsMode()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf(), 800);
+            for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
+                await Task.Delay(50);
+            LayOut(viewer, new Rect(0, 0, 900, 800));
+            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Annotations");
+            var annotations = viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
+            LayOut(annotations, new Rect(0, 0, 900, 56));
+            TapItem(annotations, "Shapes");
+
+            var list = viewer.ShapeAnnotationListView?.ScrollableToolbar;
+            Assert.True(list != null && viewer.ShapeAnnotationListViewLayout!.IsVisible && viewer.ShapeAnnotationListViewLayout.Content == list);
+            LayOut(list, new Rect(0, 0, 200, 300));
+            TapItem(list, "Square");
+            Assert.Equal(AnnotationMode.Square, viewer.AnnotationMode);
+        });
+    }
+
+    /// <summary>Taps the toolbar's named item as a pointer does: pressed and released on it, through the group holding its view.</summary>
+    private static void TapItem(Syncfusion.Maui.Toolbar.SfToolbar toolbar, string name)
+    {
+        var view = toolbar.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>().First(i => i.Name == name).DefaultView!;
+        var group = (Syncfusion.Maui.Core.Internals.ITouchListener)view.Parent;
+        group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Pressed, view.Frame.Center));
+        group.OnTouch(new Syncfusion.Maui.Core.Internals.PointerEventArgs(1, Syncfusion.Maui.Core.Internals.PointerActions.Released, view.Frame.Center));
     }
 
     /// <summary>Puts a viewer (or the one given) on a page of a window, as the app's PDF page does, and loads the document into it.</summary>

@@ -33,6 +33,7 @@ namespace Syncfusion.Maui.PdfViewer
             pdfViewer = e;
             this.Name = "FontFamilyDropDown";
             this.Items = new ToolbarItemCollection(this);
+            ScrollableToolbar = new SfToolbar();
             if (ScrollableToolbar != null)
             {
                 ScrollableToolbar.Orientation = ToolbarOrientation.Vertical;

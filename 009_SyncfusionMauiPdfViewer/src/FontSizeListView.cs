@@ -45,6 +45,7 @@ namespace Syncfusion.Maui.PdfViewer
             this.pdfViewer = pdfViewer;
             this.Name = "FontSizeDropDown";
             this.Items = new ToolbarItemCollection(this);
+            this.ScrollableToolbar = new SfToolbar();
             if (ScrollableToolbar != null)
             {
                 this.ScrollableToolbar.Orientation = ToolbarOrientation.Vertical;

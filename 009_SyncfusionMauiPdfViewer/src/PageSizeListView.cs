@@ -36,6 +36,7 @@ namespace Syncfusion.Maui.PdfViewer
             pdfViewer = e;
             this.Name = "PageSizeDropDown";
             Items = new ToolbarItemCollection(this);
+            this.ScrollableToolbar = new SfToolbar();
 
             if (this.ScrollableToolbar != null)
             {

@@ -76,6 +76,7 @@ namespace Syncfusion.Maui.PdfViewer
             this.pdfViewer = pdfViewer;
             this.Name = "ShapeAnnotationDropDown";
             this.Items = new(this);
+            this.ScrollableToolbar = new SfToolbar();
             // The list is made vertical before items are added, so the shapes stack as a drop-down
             // rather than a row.
             if (this.ScrollableToolbar != null)

@@ -27,6 +27,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             this.Name = "StampDropDown";
             this.pdfViewer = e;
+            this.ScrollableToolbar = new SfToolbar();
 
             if (this.ScrollableToolbar != null)
             {

@@ -82,6 +82,7 @@ namespace Syncfusion.Maui.PdfViewer
             this.pdfViewer = pdfViewer;
             Name = "StickyNoteIconDropDown";
             Items = new ToolbarItemCollection(this);
+            ScrollableToolbar = new Syncfusion.Maui.Toolbar.SfToolbar();
 
             // Configure the hosted toolbar for vertical scrolling
             if (ScrollableToolbar != null)

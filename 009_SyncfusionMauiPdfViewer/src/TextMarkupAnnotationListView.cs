@@ -57,6 +57,7 @@ namespace Syncfusion.Maui.PdfViewer
             Name = "TextMarkupAnnotationDropDown";
 #pragma warning disable 67
             Items = new ToolbarItemCollection(this);
+            ScrollableToolbar = new SfToolbar();
             if (ScrollableToolbar != null)
             {
                 ScrollableToolbar.Orientation = Syncfusion.Maui.Toolbar.ToolbarOrientation.Vertical;

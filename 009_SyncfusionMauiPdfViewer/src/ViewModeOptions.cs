@@ -68,6 +68,7 @@ namespace Syncfusion.Maui.PdfViewer
             // The collection is created before AddItems, which appends a ToolbarItem for every
             // option to it.
             this.Items = new ToolbarItemCollection(this);
+            this.ScrollableToolbar = new SfToolbar();
             // The options are listed top to bottom in a vertical strip.
             if (this.ScrollableToolbar != null)
                 this.ScrollableToolbar.Orientation = ToolbarOrientation.Vertical;
