@@ -127,6 +127,8 @@ public class AppStoryRouteTests
                     await Tap(viewer, item);
                 }
 
+                // The start's own navigation to its first page clears the modals pushed before it.
+                await AppChattingTests.Location(shell, "//RensaTixSignInManager");
                 var player = new VideoViewPage(new SelviMexVideoViewerViewModel(videoBlock));
                 await shell.Navigation.PushModalAsync(player);
                 await Menu(player, "SaveOn");
