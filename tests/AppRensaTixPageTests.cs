@@ -233,7 +233,7 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's 엑시 채팅 shows the
+    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's 엑시 채팅 (tapped as soon as the text shows) shows the
     /// assistant again. A question asked there and left before its answer came: 엑시 채팅 again shows the answer, under the
     /// assistant's title and with only its talk.
     /// </summary>
@@ -264,7 +264,6 @@ public class AppRensaTixPageTests
                 await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.ChatMessageText == text));
             }
             await Ask("hello B");
-            await Task.Delay(2000);
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Ask("how are you");

@@ -206,7 +206,9 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                     // read.
                     await PreLoadPELTAVIATalkData();
 
-                    if (TalkDataItemViewList.Count == 0)
+                    // The chat switched to another conversation (another objet shown) during the fetch: its rows are not shown.
+                    var switched = model != GetTargetObroLixChatDataItemGroup();
+                    if (TalkDataItemViewList.Count == 0 && !switched)
                     {
                         // Empty view list means first display, so the page of items is taken as a
                         // whole with no Guid check.
@@ -234,7 +236,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                         else
                             CurrentChatCollectionView?.ScrollTo(TalkDataItemViewList.LastOrDefault(),null,ScrollToPosition.End,true);
                     }
-                    else
+                    else if (!switched)
                     {
                         // Later loads append only unseen Guids, and the flag drives the scroll and
                         // read-marker updates below.
