@@ -425,6 +425,30 @@ public class PdfViewerTests
         });
     }
 
+    [Fact]
+    public void DoubleTappingASelectedFreeTextOpensItsTextForEditing()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf(), 800);
+            viewer.AddAnnotation(new FreeTextAnnotation("Note", 1, new RectF(60, 80, 120, 60)));
+            for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<FreeTextAnnotationView>().Any(); wait++)
+                await Task.Delay(50);
+            LayOut(viewer, new Rect(0, 0, 360, 800));
+            var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
+            scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 110), 1));
+            var view = viewer.GetVisualTreeDescendants().OfType<FreeTextAnnotationView>().Single();
+            Assert.True(view.Annotation.IsSelected);
+
+            // The platform reports the double tap to the double-tap gesture of the view under it, at its point there.
+            var container = (AnnotationContainerExt)view.Parent;
+            var doubleTap = container.GestureRecognizers.OfType<TapGestureRecognizer>().Single(g => g.NumberOfTapsRequired == 2);
+            Func<IElement?, Point?> at = _ => view.Bounds.Center;
+            typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(doubleTap, [container, at]);
+            Assert.Equal("Note", view.GetVisualTreeDescendants().OfType<Editor>().Single().Text);
+        });
+    }
+
     [Theory, InlineData("Annotations", "Ink"), InlineData("Redaction", "Redact text")]
     public void TheAnnotationsOrRedactionButtonOfTheViewersToolbarOpensItsToolbar(string button, string item)
     {

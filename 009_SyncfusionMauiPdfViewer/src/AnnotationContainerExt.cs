@@ -91,6 +91,7 @@ namespace Syncfusion.Maui.PdfViewer
             // Used as the page number for annotations that finish drawing on this container.
             PageNumber = pageNumber;
             Settings = settings;
+            GestureListenerExtension.AddGestureListener(this, this);
         }
 
         #endregion
