@@ -85,6 +85,23 @@ public class SchedulerTests
         Assert.Equal(new[] { 3, 4, 6, 7, 8 }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).OrderBy(d => d));
     }
 
+    // In a Honolulu scheduler (10 hours behind this UTC machine) the 09:00 stand-up shows at 23:00 the day before, and
+    // the exception date 5 March hides the one shown on the 4th alike when given at load, removed and added again later.
+    [Fact]
+    public void ExceptionDate_AddedLaterHidesTheSameOccurrenceAsAtLoadInTheSchedulersTimeZone()
+    {
+        var standUp = new SchedulerAppointment { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY", RecurrenceExceptionDates = new ObservableCollection<DateTime> { new DateTime(2025, 3, 5) } };
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment> { standUp });
+        SchedulerOf(view).TimeZone = TimeZoneInfo.FindSystemTimeZoneById("Pacific/Honolulu");
+        int[] Days() => view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).OrderBy(d => d).ToArray();
+
+        Assert.Equal(new[] { 2, 3, 5, 6, 7, 8 }, Days());
+        standUp.RecurrenceExceptionDates.Remove(new DateTime(2025, 3, 5));
+        Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8 }, Days());
+        standUp.RecurrenceExceptionDates.Add(new DateTime(2025, 3, 5));
+        Assert.Equal(new[] { 2, 3, 5, 6, 7, 8 }, Days());
+    }
+
     // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday.
     [Fact]
     public void WorkWeek_StartsOnTheWeeksMonday()

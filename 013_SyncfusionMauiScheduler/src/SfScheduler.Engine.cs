@@ -386,8 +386,8 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            DateTime? added = e.NewItems != null && e.NewItems.Count > 0 ? (DateTime)e.NewItems[0]! : null;
-            DateTime? old = e.OldItems != null && e.OldItems.Count > 0 ? (DateTime)e.OldItems[0]! : null;
+            DateTime? added = e.NewItems != null && e.NewItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.NewItems[0]!, TimeZoneInfo.Local, this.TimeZone) : null;
+            DateTime? old = e.OldItems != null && e.OldItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.OldItems[0]!, TimeZoneInfo.Local, this.TimeZone) : null;
             this.UpdateRecurrenceExceptionDates(e.Action, owner, added, old);
         }
 
