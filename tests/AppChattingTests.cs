@@ -95,7 +95,7 @@ public class AppChattingTests
     }
 
     [Fact]
-    public async Task ATextSentInARoom_ShowsInTheRoomAnotherMemberEnteredFromTheChatTab()
+    public async Task ATextAndALinkSentInARoom_ShowInTheRoomAnotherMemberEnteredFromTheChatTab()
     {
         await using var room = await NewRoom();
         string shown = null;
@@ -109,6 +109,11 @@ public class AppChattingTests
             var senderChat = new RensaTixChatViewModel(room.Objet, false);
             await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
             await Task.Delay(2000);
+            // A text with a link, then a plain text, each shown before the next is sent.
+            senderChat.ChatMessageText = "see https://example.com/page";
+            senderChat.NavigateCommand.Execute("SendMessage");
+            await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "see https://example.com/page"));
+            await Until(() => senderChat.IsBusy ? null : "");
             senderChat.ChatMessageText = "hello, reader";
             senderChat.NavigateCommand.Execute("SendMessage");
 
@@ -119,26 +124,6 @@ public class AppChattingTests
         Assert.Equal(room.Creator.RowKey, shown);
         var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.Chat.RowKey).ToListAsync();
         Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
-    }
-
-    /// <summary>A text with a link, sent in a room, shows in the room another member has open.</summary>
-    [Fact]
-    public async Task ALinkSentInARoom_ShowsInTheRoomAnotherMemberHasOpen()
-    {
-        await using var room = await NewRoom();
-        Run(SignedIn("chat-link", room.Member), async shell =>
-        {
-            var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
-            await Task.Delay(2000);
-            GlobalParameters.Instance.UserEntity = room.Creator;
-            var senderChat = new RensaTixChatViewModel(room.Objet, false);
-            await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
-            await Task.Delay(2000);
-            senderChat.ChatMessageText = "see https://example.com/page";
-            senderChat.NavigateCommand.Execute("SendMessage");
-            await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "see https://example.com/page"));
-            senderChat.Dispose();
-        });
     }
 
     /// <summary>Two files picked together: both show in the sender's and the reader's lists, each bubble with its name.</summary>

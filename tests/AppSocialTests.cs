@@ -142,14 +142,14 @@ public class AppSocialTests
                 await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
                 var page = AppChattingTests.Shown(shell);
                 var vm = (PELTAVIASocialBookManagerViewModel)page.BindingContext;
-                await Until(() => vm.SelviMexContentItems.Count == 5 ? "" : null);
+                await Until(() => vm.SelviMexContentItems.Count == 5 && !vm.IsBusy ? "" : null);
 
                 page.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true;
                 await Until(() => vm.IsRefreshing ? null : "");
                 var list = page.GetVisualTreeDescendants().OfType<CollectionView>().Single();
-                for (var i = 0; i < 3; i++, await Task.Delay(300))
-                    list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = vm.SelviMexContentItems.Count - 2, CenterItemIndex = -1 });
-                Assert.Equal(Enumerable.Range(0, 7).Select(i => "post " + i), vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")));
+                list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = vm.SelviMexContentItems.Count - 2, CenterItemIndex = -1 });
+                var shown = await Until(() => vm.SelviMexContentItems.Count > 5 ? vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).ToList() : null);
+                Assert.Equal(Enumerable.Range(0, 7).Select(i => "post " + i), shown);
             });
         }
         finally

@@ -449,8 +449,8 @@ public class PdfViewerTests
         });
     }
 
-    [Theory, InlineData("Annotations", "Ink"), InlineData("Redaction", "Redact text")]
-    public void TheAnnotationsOrRedactionButtonOfTheViewersToolbarOpensItsToolbar(string button, string item)
+    [Fact]
+    public void TheRedactionButtonOfTheViewersToolbarOpensItsToolbar()
     {
         OnUiThread(async () =>
         {
@@ -458,11 +458,11 @@ public class PdfViewerTests
             for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
                 await Task.Delay(50);
             LayOut(viewer, new Rect(0, 0, 900, 800));
-            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, button);
+            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Redaction");
 
-            var opened = button == "Redaction" ? viewer.RedactionToolbarViewDesktop!.ScrollableToolbar : viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
+            var opened = viewer.RedactionToolbarViewDesktop!.ScrollableToolbar;
             Assert.True(opened.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
-            Assert.Contains(opened.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>(), i => i.Name == item);
+            Assert.Contains(opened.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>(), i => i.Name == "Redact text");
         });
     }
 
@@ -477,6 +477,7 @@ public class PdfViewerTests
             LayOut(viewer, new Rect(0, 0, 900, 800));
             TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Annotations");
             var annotations = viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
+            Assert.True(annotations.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
             LayOut(annotations, new Rect(0, 0, 900, 56));
             TapItem(annotations, "Shapes");
 

@@ -115,8 +115,6 @@ namespace Syncfusion.Maui.PdfViewer
             // The isFixedItems flag only sets its alignment to End.
             AddItems(DefaultToolbarList, false, true);
 
-            // ScrollableToolbar may be null. In that case no handlers are attached and taps do
-            // nothing.
             if (this.ScrollableToolbar != null)
             {
                 ((Microsoft.Maui.Controls.Element)this.ScrollableToolbar).AutomationId = this.Name;

@@ -607,7 +607,8 @@ namespace Syncfusion.Maui.PdfViewer
         private void OnScrollViewTapped(object? sender, TapEventArgs e)
         {
             this.CommentsPanel?.CloseActiveReplyInputs();
-            // A tap on the pages is outside the dialog shown over them, and closes it before this tap may open another.
+            // A tap on the pages is outside the dialog shown over them, and closes it before this
+            // tap may open another.
             HandleOverlayViewTapped(sender, this.StickyNoteDialog?.IsOpen == true || this.MessageDialog?.IsOpen == true || this.AccountDialog?.IsOpen == true);
             PointF point = (PointF)e.TapPoint;
             GestureEventArgs eventArgs = new GestureEventArgs();
@@ -732,7 +733,8 @@ namespace Syncfusion.Maui.PdfViewer
                 this.CustomStampListView.IsVisible = false;
             }
             CloseOverlayToolbar(false);
-            // The tapped page's annotation container takes the tap last, at its point on the page, to select (or deselect) what is there.
+            // The tapped page's annotation container takes the tap last, at its point on the page,
+            // to select (or deselect) what is there.
             var tappedPage = this.PageLayoutMode == PageLayoutMode.Single ? GetCurrentSinglePageView(pageIndex + 1)?.Content as PdfPageView : DocumentView?.Children.OfType<PdfPageView>().FirstOrDefault(page => page.PageNumber == pageIndex + 1);
             tappedPage?.Children.OfType<AnnotationContainerExt>().FirstOrDefault()?.OnTapToSelect(new TapEventArgs(tappedPoint, e.TapCount, e.PointerDeviceType));
         }

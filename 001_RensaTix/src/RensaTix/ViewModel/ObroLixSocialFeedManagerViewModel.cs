@@ -1171,9 +1171,9 @@ namespace RensaTix.ViewModel
                                             // Pending items go to _collectionlist only while the
                                             // visible feed is empty, which is the first load. Once
                                             // the feed holds anything, each new item is inserted
-                                            // straight into it (the feed is newest first). It goes after the last existing
-                                            // item whose Timestamp is equal or later. If no such
-                                            // item exists, it goes at index 0.
+                                            // straight into it (the feed is newest first). It goes
+                                            // after the last existing item whose Timestamp is equal
+                                            // or later. If no such item exists, it goes at index 0.
                                             if (SelviMexContentItems.Count > 0)
                                             {
                                                 // This search relies on the visible list's order. If

@@ -1188,7 +1188,8 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                             // because a table property has a size limit. They must
                                             // be concatenated in this order before parsing.
                                             var loaddata = JsonDataController.LoadDataFromJSON<DataItem>(entity.Data + entity.DataMore);
-                                            // Posts already on screen or still waiting in the pending queue are skipped by Data.Guid.
+                                            // Posts already on screen or still waiting in the
+                                            // pending queue are skipped by Data.Guid.
                                             if (SelviMexContentItems.FirstOrDefault(e => e.Data.Guid == loaddata.Guid) == null && !_collectionlist.Any(e => e.ViewModel.Value.Data.Guid == loaddata.Guid))
                                             {
                                                 // The current measured width and height are passed

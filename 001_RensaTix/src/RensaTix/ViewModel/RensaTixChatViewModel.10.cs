@@ -206,7 +206,8 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                     // read.
                     await PreLoadPELTAVIATalkData();
 
-                    // The chat switched to another conversation (another objet shown) during the fetch: its rows are not shown.
+                    // The chat switched to another conversation (another objet shown) during the
+                    // fetch: its rows are not shown.
                     var switched = model != GetTargetObroLixChatDataItemGroup();
                     if (TalkDataItemViewList.Count == 0 && !switched)
                     {
