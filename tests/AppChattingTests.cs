@@ -424,49 +424,43 @@ public class AppChattingTests
         }
     }
 
-    /// <summary>The creator removes a story's editor room from the chat tab: its route then opens no page.</summary>
+    /// <summary>
+    /// A story editor's room: the member's robot tab lists it, its row opens it, and leaving it there removes its route;
+    /// its creator then removes it from the chat tab, and its route opens no page.
+    /// </summary>
     [Fact]
-    public async Task ACreatorRemovesAStoryEditorsRoom_AndItsRouteIsGone()
+    public async Task AStoryEditorsRoom_LeftByAMemberFromTheRobotTab_AndRemovedByItsCreatorFromTheChatTab()
     {
         await using var room = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
         var story = new SelviMexDataEntity(NewGuid(), room.Creator.RowKey) { TitleText = "edited story" };
         var chat = new ObroLixChatDataEntity(NewGuid(), story.RowKey + ".Edit") { ObjetKind = "SelviMexEdit", ObjetCreatorGuid = room.Creator.RowKey };
         Assert.True(await storage.SaveTableDataAsync(story) && await storage.SaveTableDataAsync(chat));
-        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Creator.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
-        var host = SignedIn("remove-edit-room", room.Creator);
-        Run(host, async shell =>
-        {
-            var tab = await ChatTab(shell, room with { Chat = chat });
-            await Until(() => shell.Items.FirstOrDefault(e => e.Route == $"Chat.{story.RowKey}.Edit"));
-            await ExitRoom(host, tab, room with { Chat = chat });
-            await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync($"//Chat.{story.RowKey}.Edit"));
-        });
-    }
-
-    /// <summary>A member's robot tab lists a story editor's room, whose row opens it; leaving it there removes its route.</summary>
-    [Fact]
-    public async Task AMemberLeavesAStoryEditorsRoomFromTheRobotTab_AndItsRouteIsGone()
-    {
-        await using var room = await NewRoom();
-        var storage = ObroLixServiceManager.Instance;
-        var story = new SelviMexDataEntity(NewGuid(), room.Creator.RowKey) { TitleText = "edited story" };
-        var chat = new ObroLixChatDataEntity(NewGuid(), story.RowKey + ".Edit") { ObjetKind = "SelviMexEdit", ObjetCreatorGuid = room.Creator.RowKey };
-        Assert.True(await storage.SaveTableDataAsync(story) && await storage.SaveTableDataAsync(chat));
-        Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(room.Member.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        foreach (var user in new[] { room.Creator, room.Member })
+            Assert.True(await storage.SaveTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        var editRoom = room with { Chat = chat };
         var host = SignedIn("robot-edit-room", room.Member);
         Run(host, async shell =>
         {
             var tab = await Until(() => shell.CurrentPage as RensaTixRobotManager);
-            await ChatTab(shell, room with { Chat = chat });
+            await ChatTab(shell, editRoom);
             var row = await Until(() => ((RensaTixRobotManagerViewModel)tab.BindingContext).ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == chat.RowKey));
             row.Command.Execute(row.CommandParam);
             await Location(shell, $"//Chat.{story.RowKey}.Edit");
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
-            await ExitRoom(host, tab, room with { Chat = chat });
+            await ExitRoom(host, tab, editRoom);
             await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync($"//Chat.{story.RowKey}.Edit"));
         });
         Assert.Null(await storage.GetObroLixChatUserDataEntityAsync(chat.RowKey, room.Member.RowKey, "PELTAVIAUser"));
+
+        host = SignedIn("remove-edit-room", room.Creator);
+        Run(host, async shell =>
+        {
+            var tab = await ChatTab(shell, editRoom);
+            await Until(() => shell.Items.FirstOrDefault(e => e.Route == $"Chat.{story.RowKey}.Edit"));
+            await ExitRoom(host, tab, editRoom);
+            await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync($"//Chat.{story.RowKey}.Edit"));
+        });
     }
 
     /// <summary>
