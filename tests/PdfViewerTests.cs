@@ -454,10 +454,7 @@ public class PdfViewerTests
     {
         OnUiThread(async () =>
         {
-            var viewer = await Show(TwoPagePdf(), 800);
-            for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
-                await Task.Delay(50);
-            LayOut(viewer, new Rect(0, 0, 900, 800));
+            var viewer = await ShowWithToolbar();
             TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Redaction");
 
             var opened = viewer.RedactionToolbarViewDesktop!.ScrollableToolbar;
@@ -471,10 +468,7 @@ public class PdfViewerTests
     {
         OnUiThread(async () =>
         {
-            var viewer = await Show(TwoPagePdf(), 800);
-            for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
-                await Task.Delay(50);
-            LayOut(viewer, new Rect(0, 0, 900, 800));
+            var viewer = await ShowWithToolbar();
             TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Annotations");
             var annotations = viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
             Assert.True(annotations.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
@@ -487,6 +481,16 @@ public class PdfViewerTests
             TapItem(list, "Square");
             Assert.Equal(AnnotationMode.Square, viewer.AnnotationMode);
         });
+    }
+
+    /// <summary>A viewer shown with a document once its toolbar is placed, laid out 900 wide as a desktop window lays it out.</summary>
+    private static async Task<CalvaRo> ShowWithToolbar()
+    {
+        var viewer = await Show(TwoPagePdf(), 800);
+        for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
+            await Task.Delay(50);
+        LayOut(viewer, new Rect(0, 0, 900, 800));
+        return viewer;
     }
 
     /// <summary>Taps the toolbar's named item as a pointer does: pressed and released on it, through the group holding its view.</summary>
