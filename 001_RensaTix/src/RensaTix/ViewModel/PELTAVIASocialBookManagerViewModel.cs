@@ -1066,6 +1066,10 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
 
         _isCollectionLoading = false;
     }
+    /// <summary>Whether the post is already on screen or still waiting in the pending queue.</summary>
+    private bool IsShownOrPending(string guid) =>
+        SelviMexContentItems.Any(e => e.Data.Guid == guid) || _collectionlist.Any(e => e.ViewModel.Value.Data.Guid == guid);
+
     private async Task LoadSocialFeedData()
     {
         // Nothing can be loaded until an entity has come from the constructor or from query
@@ -1190,7 +1194,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                             var loaddata = JsonDataController.LoadDataFromJSON<DataItem>(entity.Data + entity.DataMore);
                                             // Posts already on screen or still waiting in the
                                             // pending queue are skipped by Data.Guid.
-                                            if (SelviMexContentItems.FirstOrDefault(e => e.Data.Guid == loaddata.Guid) == null && !_collectionlist.Any(e => e.ViewModel.Value.Data.Guid == loaddata.Guid))
+                                            if (!IsShownOrPending(loaddata.Guid))
                                             {
                                                 // The current measured width and height are passed
                                                 // in. They are NaN if the view has not reported a
@@ -1276,7 +1280,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                                 {
                                                     var loaddata = JsonDataController.LoadDataFromJSON<DataItem>(entity.Data + entity.DataMore);
                                                     // The same duplicate check: shown or pending.
-                                                    if (SelviMexContentItems.FirstOrDefault(e => e.Data.Guid == loaddata.Guid) == null && !_collectionlist.Any(e => e.ViewModel.Value.Data.Guid == loaddata.Guid))
+                                                    if (!IsShownOrPending(loaddata.Guid))
                                                     {
                                                         var view1 = new SelviMexContentViewItemViewModel(CurrentLocale, entity.Section, entity.Kind, loaddata, SelviMexItemCommand, "View", CloudServices.ObroLixServiceManager.SelviMexDataContainer, null, CollectionViewWidth, CollectionViewHeight)
                                                         {

@@ -424,7 +424,7 @@ namespace RensaTix.ViewModel
                         while (!HoldsUsersObjet() && !left)
                             await Task.Delay(100);
                         Shell.Current.Navigated -= leaving;
-                        if (!HoldsUsersObjet() || left)
+                        if (left)
                             break;
                         ShellShareData currentshareData = new ShellShareData()
                         {
