@@ -86,7 +86,8 @@ public class SchedulerTests
     }
 
     // In a Honolulu scheduler (10 hours behind this UTC machine) the 09:00 stand-up shows at 23:00 the day before, and
-    // the exception date 5 March hides the one shown on the 4th alike when given at load, removed and added again later.
+    // the exception date 5 March hides the one shown on the 4th alike when given at load, removed and added again later;
+    // 3 March, added later, hides the week's first one, shown on the 2nd.
     [Fact]
     public void ExceptionDate_AddedLaterHidesTheSameOccurrenceAsAtLoadInTheSchedulersTimeZone()
     {
@@ -100,6 +101,8 @@ public class SchedulerTests
         Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8 }, Days());
         standUp.RecurrenceExceptionDates.Add(new DateTime(2025, 3, 5));
         Assert.Equal(new[] { 2, 3, 5, 6, 7, 8 }, Days());
+        standUp.RecurrenceExceptionDates.Add(new DateTime(2025, 3, 3));
+        Assert.Equal(new[] { 3, 5, 6, 7, 8 }, Days());
     }
 
     // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday.
@@ -273,27 +276,31 @@ public class SchedulerTests
 
     // A caller loading a week through QueryAppointmentsCommand sets ShowBusyIndicator while it loads and clears it
     // once the appointments are in: a running activity indicator (or the caller's BusyIndicatorTemplate) shows in the
-    // scheduler meanwhile, then stops and hides.
+    // scheduler meanwhile, then stops and hides. A template set or cleared after the first layout is the indicator of
+    // the next load (here of the week from Monday).
     [Theory, InlineData(false), InlineData(true)]
     public void QueryAppointmentsCommand_ShowsARunningBusyIndicatorWhileItLoads(bool templated)
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
-        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5), BusyIndicatorTemplate = templated ? new DataTemplate(() => new Label { Text = "loading" }) : null };
-        bool Spinning() => templated ? scheduler.SchedulerLayout.Children.OfType<Label>().SingleOrDefault() is { Text: "loading", IsVisible: true }
+        var template = new DataTemplate(() => new Label { Text = "loading" });
+        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5), BusyIndicatorTemplate = templated ? template : null };
+        bool Spinning() => scheduler.BusyIndicatorTemplate != null ? scheduler.SchedulerLayout.Children.OfType<Label>().SingleOrDefault() is { Text: "loading", IsVisible: true }
             : Find<ActivityIndicator>(scheduler.SchedulerLayout) is { IsRunning: true, Parent.Parent: VisualElement { IsVisible: true } };
-        bool? spinningWhileLoading = null;
+        var spinningWhileLoading = new List<bool>();
         scheduler.QueryAppointmentsCommand = new Command(_ =>
         {
             scheduler.ShowBusyIndicator = true;
-            spinningWhileLoading = Spinning();
+            spinningWhileLoading.Add(Spinning());
             scheduler.AppointmentsSource = new ObservableCollection<SchedulerAppointment> { new() { StartTime = new DateTime(2025, 3, 4, 9, 0, 0), EndTime = new DateTime(2025, 3, 4, 10, 0, 0) } };
             scheduler.ShowBusyIndicator = false;
         });
 
         ((IView)scheduler).Measure(700, 1400);
         ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+        scheduler.BusyIndicatorTemplate = templated ? null : template;
+        scheduler.FirstDayOfWeek = DayOfWeek.Monday;
 
-        Assert.True(spinningWhileLoading);
+        Assert.Equal(new[] { true, true }, spinningWhileLoading);
         Assert.False(Spinning());
     }
 

@@ -676,6 +676,18 @@ namespace Syncfusion.Maui.Scheduler
 
         }
 
+        private static void OnBusyIndicatorTemplateChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var scheduler = bindable as SfScheduler;
+            if (scheduler == null || (scheduler.customScrollLayout == null && scheduler.agendaScrollView == null))
+            {
+                return;
+            }
+
+            scheduler.RemoveBusyIndicatorLayout();
+            scheduler.AddBusyIndicatorLayout();
+        }
+
         private static void OnCellBorderBrushChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var scheduler = bindable as SfScheduler;

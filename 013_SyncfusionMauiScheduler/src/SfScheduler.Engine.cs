@@ -402,7 +402,10 @@ namespace Syncfusion.Maui.Scheduler
             if (action == NotifyCollectionChangedAction.Add && addedExceptionDate != null)
             {
                 exceptionAppointment.ActualRecurrenceExceptionDates.Add(addedExceptionDate.Value.Date);
-                this.RemoveExceptionDateOccurrence(exceptionApp, addedExceptionDate.Value.Date);
+                if (!this.RemoveExceptionDateOccurrence(exceptionApp, addedExceptionDate.Value.Date))
+                {
+                    ((IScheduler)this).UpdateVisibleAppointment();
+                }
             }
             else if (action == NotifyCollectionChangedAction.Remove && oldExceptionDate != null)
             {

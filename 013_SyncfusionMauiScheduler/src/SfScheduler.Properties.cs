@@ -349,7 +349,7 @@ namespace Syncfusion.Maui.Scheduler
         /// Identifies the <see cref="BusyIndicatorTemplate"/> bindable property.
         /// </summary>
         public static readonly BindableProperty BusyIndicatorTemplateProperty =
-            BindableProperty.Create(nameof(BusyIndicatorTemplate), typeof(DataTemplate), typeof(SfScheduler), null);
+            BindableProperty.Create(nameof(BusyIndicatorTemplate), typeof(DataTemplate), typeof(SfScheduler), null, propertyChanged: OnBusyIndicatorTemplateChanged);
 
         /// <summary>
         /// Identifies the <see cref="ShowWeekNumber"/> bindable property.
