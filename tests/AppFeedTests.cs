@@ -426,8 +426,9 @@ public class AppFeedTests
     }
 
     /// <summary>
-    /// Two public posts arrive while the feed shows an older one; the user's own post through the "+" loads them all: the
-    /// feed stays newest first, as after a refresh (each new post went before the newest shown, the oldest ending on top).
+    /// Two public posts arrive while the feed shows an older one, whose card the user then views (its load); the user's own
+    /// post through the "+" loads them all: the feed stays newest first, as after a refresh (each new post went before the
+    /// newest shown, the oldest ending on top; then below the viewed card, as its load had reset its time).
     /// </summary>
     [Fact]
     public async Task PostsArrivingWithTheUsersOwnPost_ShowNewestFirst()
@@ -437,7 +438,7 @@ public class AppFeedTests
         string[] shown = null;
         try
         {
-            await WithPostInFeed(NewPost("first"), async (shell, vm, _, _) =>
+            await WithPostInFeed(NewPost("first"), async (shell, vm, first, _) =>
             {
                 // Posted by others after the shown one, before the user's own.
                 others = new[] { "second", "third" }.Select((text, i) => new SelviMexDataItemEntity(NewGuid(), "PublicObroLixFeed")
@@ -447,6 +448,7 @@ public class AppFeedTests
                 }).ToArray();
                 foreach (var post in others)
                     Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+                await Card(shell, first);
                 await Tap(AppChattingTests.Shown(shell), "PostPublicSocialFeed");
                 var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
                 editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "mine";

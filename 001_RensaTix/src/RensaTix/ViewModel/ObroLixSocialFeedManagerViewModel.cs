@@ -1172,14 +1172,14 @@ namespace RensaTix.ViewModel
                                             // visible feed is empty, which is the first load. Once
                                             // the feed holds anything, each new item is inserted
                                             // straight into it (the feed is newest first). It goes
-                                            // after the last existing item whose Timestamp is equal
+                                            // after the last existing item whose stored post time is equal
                                             // or later. If no such item exists, it goes at index 0.
                                             if (SelviMexContentItems.Count > 0)
                                             {
                                                 // This search relies on the visible list's order. If
                                                 // the order of SelviMexContentItems changes,
                                                 // this insertion point changes with it.
-                                                var searchview = SelviMexContentItems.LastOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
+                                                var searchview = SelviMexContentItems.LastOrDefault(e => (e.CurrentSelviMexDataItemEntity?.RecordTimestamp ?? e.Timestamp) >= contentitem.RecordTimestamp);
                                                 if (searchview != null)
                                                 {
                                                     SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview) + 1, view);
@@ -1288,7 +1288,7 @@ namespace RensaTix.ViewModel
 
                                             if (SelviMexContentItems.Count > 0)
                                             {
-                                                var searchview = SelviMexContentItems.LastOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
+                                                var searchview = SelviMexContentItems.LastOrDefault(e => (e.CurrentSelviMexDataItemEntity?.RecordTimestamp ?? e.Timestamp) >= contentitem.RecordTimestamp);
                                                 if (searchview != null)
                                                 {
                                                     SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview) + 1, view);
@@ -1360,7 +1360,7 @@ namespace RensaTix.ViewModel
 
                                             if (SelviMexContentItems.Count > 0)
                                             {
-                                                var searchview = SelviMexContentItems.LastOrDefault(e => e.Timestamp >= contentitem.RecordTimestamp);
+                                                var searchview = SelviMexContentItems.LastOrDefault(e => (e.CurrentSelviMexDataItemEntity?.RecordTimestamp ?? e.Timestamp) >= contentitem.RecordTimestamp);
                                                 if (searchview != null)
                                                 {
                                                     SelviMexContentItems.Insert(SelviMexContentItems.IndexOf(searchview) + 1, view);
