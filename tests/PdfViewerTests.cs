@@ -464,11 +464,16 @@ public class PdfViewerTests
     }
 
     [Fact]
-    public void TheShapesItemOfTheAnnotationToolbarOpensItsListAndAShapeTappedThereSetsItsMode()
+    public void TheAnnotationsItemOpensItsToolbarOnlyOnceADocumentIsLoaded_WhereTheShapesListSetsATappedShapesMode()
     {
         OnUiThread(async () =>
         {
-            var viewer = await ShowWithToolbar();
+            var viewer = await ShowWithToolbar(loaded: false);
+            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Annotations");
+            Assert.False(viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar.IsVisible || viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
+
+            await Show(TwoPagePdf(), 800, viewer);
+            LayOut(viewer, new Rect(0, 0, 900, 800));
             TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Annotations");
             var annotations = viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar;
             Assert.True(annotations.IsVisible && viewer.SecondaryToolbarGridViewDesktop!.IsVisible);
@@ -483,10 +488,12 @@ public class PdfViewerTests
         });
     }
 
-    /// <summary>A viewer shown with a document once its toolbar is placed, laid out 900 wide as a desktop window lays it out.</summary>
-    private static async Task<CalvaRo> ShowWithToolbar()
+    /// <summary>A viewer shown with a document (or, not loaded, without one) once its toolbar is placed, laid out 900 wide as a desktop window lays it out.</summary>
+    private static async Task<CalvaRo> ShowWithToolbar(bool loaded = true)
     {
-        var viewer = await Show(TwoPagePdf(), 800);
+        var viewer = loaded ? await Show(TwoPagePdf(), 800) : new CalvaRo();
+        if (!loaded)
+            _ = new Window(new ContentPage { Content = viewer });
         for (int wait = 0; wait < 100 && viewer.TopToolbarDesktop?.ScrollableToolbar?.Parent == null; wait++)
             await Task.Delay(50);
         LayOut(viewer, new Rect(0, 0, 900, 800));

@@ -137,7 +137,7 @@ public class ToolbarTests
     }
 
     [Fact]
-    public void MultipleSelection_TogglesTappedItemsInSelectedItems()
+    public void MultipleSelection_TogglesTappedItems_AndItemsClearedReportOnlyTheItemStillSelected()
     {
         var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
         toolbar.SelectionMode = ToolbarSelectionMode.Multiple;
@@ -154,8 +154,13 @@ public class ToolbarTests
         Assert.Empty(toolbar.SelectedItems!);
 
         Tap(toolbar, "A");
-        toolbar.Items = new ObservableCollection<BaseToolbarItem> { new SfToolbarItem { Name = "X", Text = "X", Size = new Size(50, 40) } };
+        var changes = new List<ToolbarSelectionChangedEventArgs>();
+        toolbar.SelectionChanged += (s, e) => changes.Add(e);
+        toolbar.Items.Clear();
         Assert.Empty(toolbar.SelectedItems!);
+        var change = Assert.Single(changes);
+        Assert.Equal("A", Assert.Single(change.OldToolbarItems!).Name);
+        Assert.Empty(change.NewToolbarItems);
     }
 
     [Theory]

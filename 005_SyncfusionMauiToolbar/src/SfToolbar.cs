@@ -594,6 +594,7 @@ namespace Syncfusion.Maui.Toolbar
                         }
 
                         this.SelectedItems?.Remove(toolbarItem);
+                        this.InternalSelectedItems.Remove(toolbarItem);
                     }
                 }
             }

@@ -125,7 +125,7 @@ namespace Syncfusion.Maui.Toolbar
             switch (e.Action)
             {
                 case PointerActions.Pressed:
-                    this.pressedItem = item is not null && item.IsEnabled ? item : null;
+                    this.pressedItem = item is not null && item.IsEnabled && item.View?.IsEnabled != false ? item : null;
                     break;
                 case PointerActions.Released:
                     if (item is not null && item == this.pressedItem)
