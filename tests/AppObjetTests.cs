@@ -509,32 +509,52 @@ public class AppObjetTests
         Assert.Equal("LinkedObjet", listed.Kind);
     }
 
-    /// <summary>The search popup's result card, found by the keypad, shows the objet's description and date.</summary>
+    /// <summary>
+    /// The search popup's result card, found by the keypad: a found objet's shows its description, date, owner (name and
+    /// picture) and kind; a found story's, from the story tab, its date.
+    /// </summary>
     [Fact]
-    public async Task TheSearchPopupsResultCard_ShowsTheObjetsDescriptionAndDate()
+    public async Task TheSearchPopupsResultCard_ShowsTheObjetsDescriptionDateOwnerAndKind_AndTheStorysDate()
     {
         var user = await NewUser("objet owner");
-        var theirs = new ObroLixDataEntity(NewGuid(), NewGuid()) { Title = "searched objet", Description = "its description", ObroLixCode = NewCode(), RegitserationTimeStamp = DateTimeOffset.UtcNow };
+        var owner = await NewUser("their owner");
+        owner.UserPhotoThumbnail = NewGuid() + ".png";
+        Assert.True(await Store.UploadStringToContainerAsync("x", owner.UserPhotoThumbnail, ObroLixServiceManager.RensatixDataContainer));
+        Assert.True(await Store.SaveTableDataAsync(owner));
+        var theirs = new ObroLixDataEntity(NewGuid(), owner.RowKey) { Title = "searched objet", Description = "its description", Kind = "MemberObjet", ObroLixCode = NewCode(), RegitserationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await Store.SaveObroLixDataEntityAsync(theirs));
-        ObroLixViewModel result = null;
-        string[] shown = null;
+        var story = new SelviMexDataEntity(NewGuid(), owner.RowKey) { TitleText = "searched story", ObroLixCode = NewCode(), DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
+        Assert.True(await Store.SaveSelviMexDataEntityAsync(story));
+        var found = new List<(ObroLixViewModel Item, View Card)>();
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            await Tap(page, "Search");
-            var popup = await Popup<ObroLixSearchManagerPopup>(shell);
-            await Tap(popup, "QueryObjetIndex");
-            await TypeOnKeypad(shell, theirs.ObroLixCode);
-            result = await Until(() => ((ObroLixSearchManagerViewModel)popup.BindingContext).ObroLixSearchResultItems.FirstOrDefault());
-            var card = (View)popup.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
-            card.BindingContext = result;
-            shown = card.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).ToArray();
+            foreach (var (route, code) in new[] { ("//MainTab/ObroLixCollection", theirs.ObroLixCode), ("//MainTab/SelviMex", story.ObroLixCode) })
+            {
+                await shell.GoToAsync(route);
+                await Tap(shell.CurrentPage, "Search");
+                var popup = await Popup<ObroLixSearchManagerPopup>(shell);
+                await Tap(popup, "QueryObjetIndex");
+                await TypeOnKeypad(shell, code);
+                var result = await Until(() => ((ObroLixSearchManagerViewModel)popup.BindingContext).ObroLixSearchResultItems.FirstOrDefault());
+                var card = (View)popup.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
+                card.BindingContext = result;
+                found.Add((result, card));
+                await Tap(popup, "ExitPage");
+                await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+            }
         });
 
+        await Store.DeleteTableDataAsync(story);
         await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(owner);
         await Store.DeleteTableDataAsync(user);
 
-        Assert.Contains("its description", shown);
-        Assert.Contains(result.Date, shown.Where(t => !string.IsNullOrEmpty(t)));
+        HashSet<string> Texts(View card) => card.GetVisualTreeDescendants().OfType<Label>().SelectMany(l => l.FormattedText?.Spans.Select(s => s.Text) ?? [l.Text]).ToHashSet();
+        var (objet, objetCard) = found[0];
+        Assert.Subset(Texts(objetCard), new HashSet<string> { "its description", objet.Date, "their owner", "멥버오브제" });
+        Assert.NotNull(objet.ObjetOwnerTImage);
+        Assert.Contains(objetCard.GetVisualTreeDescendants().OfType<Image>(), i => i.Source == objet.ObjetOwnerTImage);
+        Assert.Contains(DateTimeFormat.EasyFormat(story.DocumentCreationTimeStamp, DateTimeKind.Utc), Texts(found[1].Card));
     }
 
     /// <summary>The QR an objet's code badge shows, read by the search popup's QR entry, finds the objet.</summary>

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Web;
 using System.Windows.Input;
 using CommunityToolkit.Maui.Extensions;
+using DravaRen.Helpers;
 using RensaTix.Views.Common;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
@@ -116,6 +117,7 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
                         Guid = story.RowKey,
                         TitleText = story.TitleText,
                         DescriptionText = story.AbstractText,
+                        Date = DateTimeFormat.EasyFormat(story.DocumentCreationTimeStamp, DateTimeKind.Utc),
                         ObroLixCode = story.ObroLixCode,
                         ObroLixClassCode = story.ObroLixClassCode,
                         CommandParam = new CommandParamData() { Guid = story.RowKey, CommandParam = "Select" },
@@ -128,7 +130,15 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
                          ?? await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.ObjetName == text);
             if (entity != null)
             {
-                ObroLixSearchResultItems.Add(new ObroLixViewModel(entity, false) { Command = SelectResultCommand });
+                var owner = AppUtilityHelper.GetObroLixOwner(entity);
+                ObroLixSearchResultItems.Add(new ObroLixViewModel(entity, false)
+                {
+                    Command = SelectResultCommand,
+                    ObjetOwner = await SCUtility.Instance.GetUserNameByGuidAsync(owner),
+                    ObjetOwnerTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(owner),
+                    // The kind's name as the objet's panel gives it.
+                    ObjetKindText = entity.Kind switch { "RensaTix" => "챗엑시", "MemberObjet" => "멥버오브제", "ManagedObjet" => "관리형오브제", _ => "오브제" }
+                });
             }
         }
         catch (Exception ex)

@@ -227,7 +227,7 @@ namespace RensaTix.Views.ObroLix
                 };
                 // OneTime reads the avatar when the binding context is set. Later change
                 // notifications from the item are ignored.
-                userImage.SetBinding(Image.SourceProperty, new Binding("UserTImage", BindingMode.OneTime));
+                userImage.SetBinding(Image.SourceProperty, new Binding("ObjetOwnerTImage", BindingMode.OneTime));
                 userImage.VerticalOptions = LayoutOptions.Fill;
                 userImage.WidthRequest = 30;
                 userImageBorder.Content = userImage;
@@ -251,7 +251,7 @@ namespace RensaTix.Views.ObroLix
                 };
                 // Also OneTime, so a changed owner name on the same item is not shown until the
                 // cell is bound again.
-                userSpan.SetBinding(Span.TextProperty, new Binding("User", BindingMode.OneTime));
+                userSpan.SetBinding(Span.TextProperty, new Binding("ObjetOwner", BindingMode.OneTime));
                 userSpan.TextColor = Microsoft.Maui.Graphics.Colors.Black;
                 var userText = new FormattedString();
                 userText.Spans.Add(userSpan);
@@ -288,7 +288,7 @@ namespace RensaTix.Views.ObroLix
                     FontAttributes = Microsoft.Maui.Controls.FontAttributes.None,
                     FontSize = 11,
                 };
-                kindSpan.SetBinding(Span.TextProperty, new Binding("ObroLixKind"));
+                kindSpan.SetBinding(Span.TextProperty, new Binding("ObjetKindText"));
                 kindSpan.TextColor = Microsoft.Maui.Graphics.Colors.Black;
                 var kindText = new FormattedString();
                 kindText.Spans.Add(kindSpan);
