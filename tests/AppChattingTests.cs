@@ -249,6 +249,41 @@ public class AppChattingTests
         });
     }
 
+    /// <summary>
+    /// A member enters a room with no text yet and reads there the text another member sends, then leaves it: the room's
+    /// row in the chat tab counts it read.
+    /// </summary>
+    [Fact]
+    public async Task ATextReadInARoomEmptyOnEntry_IsNotCountedUnreadOnTheRoomsRow()
+    {
+        await using var room = await NewRoom();
+        Run(SignedIn("read-unread", room.Member), async shell =>
+        {
+            var page = await EnterFromChatTab(shell, room);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            await Task.Delay(2000);
+            // The creator's chat view model of the same room sends a text.
+            GlobalParameters.Instance.UserEntity = room.Creator;
+            var senderChat = new RensaTixChatViewModel(room.Objet, false);
+            await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
+            await Task.Delay(2000);
+            senderChat.ChatMessageText = "read in the room";
+            senderChat.NavigateCommand.Execute("SendMessage");
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "read in the room"));
+            await Until(() => senderChat.IsBusy ? null : "");
+            senderChat.Dispose();
+            GlobalParameters.Instance.UserEntity = room.Member;
+            // The member reads it a while, then leaves.
+            await Task.Delay(2000);
+
+            await Tap(page, "ExitPage");
+
+            var tab = (ChattingManagerViewModel)(await ChatTab(shell, room)).BindingContext;
+            var row = await Until(() => tab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey && e.LastMessageText == "read in the room"));
+            Assert.Equal(0, row.UnreadCount);
+        });
+    }
+
     /// <summary>On a fresh phone the room's rows, robot tab and chat tab, show at once the text written since the member joined, unread.</summary>
     [Fact]
     public async Task OnAFreshPhone_TheRoomsRowsShowTheTextWrittenSinceJoiningAsUnread()

@@ -203,7 +203,8 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                     }
 
                     // Runs before the view list is built, so the items it prepares are ready when
-                    // read.
+                    // read. On an empty list it shows the room's texts itself.
+                    var wasEmpty = TalkDataItemViewList.Count == 0;
                     await PreLoadPELTAVIATalkData();
 
                     // The chat switched to another conversation (another objet shown) during the
@@ -281,9 +282,10 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
 
 
                         // Read position is recorded only while a chat page is in front and
-                        // something new arrived. New messages on another page stay unread.
+                        // something new arrived (or the preload showed the first texts). New
+                        // messages on another page stay unread.
                         if ((Shell.Current.CurrentPage is RensaTixObjetMainPage
-                             || Shell.Current.CurrentPage is ObroLixChatManagerPage) && IsChatChanged)
+                             || Shell.Current.CurrentPage is ObroLixChatManagerPage) && (IsChatChanged || wasEmpty))
                         {
                             if (_axiuserentity != null)
                             {
