@@ -20,6 +20,9 @@ public class DataFormTests
 
         [Display(AutoGenerateField = false)]
         public int InternalId { get; set; }
+
+        [Display(GroupName = "Catalogue")]
+        public DateTimeOffset Added { get; set; } = new DateTimeOffset(2024, 5, 1, 0, 0, 0, TimeSpan.Zero);
     }
 
     class EditorRecorder : DataFormItemManager
@@ -39,8 +42,8 @@ public class DataFormTests
         var name = Assert.IsType<DataFormTextItem>(form.Items[0]);
         Assert.Equal("Objet name", name.LabelText);
         var group = Assert.IsType<DataFormGroupItem>(Assert.Single(form.Items, i => i.IsGroup));
-        Assert.Equal(new[] { "Copies", "Lendable" }, group.Items.Select(i => i.FieldName));
-        Assert.Equal(new[] { DataFormEditorType.Numeric, DataFormEditorType.CheckBox }, group.Items.Select(i => i.EditorType));
+        Assert.Equal(new[] { "Copies", "Lendable", "Added" }, group.Items.Select(i => i.FieldName));
+        Assert.Equal(new[] { DataFormEditorType.Numeric, DataFormEditorType.CheckBox, DataFormEditorType.Date }, group.Items.Select(i => i.EditorType));
         Assert.DoesNotContain("InternalId", editors.Editors.Keys);
         Assert.Equal(2, form.Items.Count);
 
@@ -51,9 +54,29 @@ public class DataFormTests
         Assert.Equal("A name is needed", name.ErrorMessage);
 
         entry.Text = "Storm lantern";
+        ((DatePicker)editors.Editors["Added"]).Date = new DateTime(2024, 6, 2);
         Assert.True(form.Validate());
         form.Commit();
         Assert.Equal("Storm lantern", objet.Name);
+        Assert.Equal(new DateTime(2024, 6, 2), objet.Added.Date);
+    }
+
+    // A group collapsed after the form is built hides its items and gives up their rows; expanded, it gets them back.
+    [Fact]
+    public void GroupCollapsedAndExpandedAfterBuild_HidesAndShowsItsItems()
+    {
+        var editors = new EditorRecorder();
+        var form = new SfDataForm { ItemManager = editors, DataObject = new Objet() };
+        var group = form.Items.OfType<DataFormGroupItem>().Single();
+        var copiesView = (View)editors.Editors["Copies"].Parent;
+
+        group.IsExpanded = false;
+        Assert.All(group.Items, i => Assert.Equal(-1, i.RowIndex));
+        Assert.False(copiesView.IsVisible);
+
+        group.IsExpanded = true;
+        Assert.Equal(new[] { 2, 3, 4 }, group.Items.Select(i => i.RowIndex));
+        Assert.True(copiesView.IsVisible);
     }
 
     public class Contact

@@ -1414,6 +1414,26 @@ namespace Syncfusion.Maui.DataForm
                 return;
             }
 
+            // A shown group's items take rows again when it is expanded and give them up when it
+            // is collapsed.
+            if (name == nameof(DataFormGroupItem.IsExpanded) && dataFormItem is DataFormGroupItem expandedGroupItem)
+            {
+                if (expandedGroupItem.IsVisible)
+                {
+                    UpdateVisibilityForGroupItems(expandedGroupItem.Name, expandedGroupItem.IsExpanded);
+                    if (expandedGroupItem.IsExpanded)
+                    {
+                        ExpandGroup(expandedGroupItem);
+                    }
+                    else
+                    {
+                        CollapseGroup(expandedGroupItem);
+                    }
+                }
+
+                return;
+            }
+
             // Only these properties change the on-screen editors. All others are ignored here and
             // do not trigger a layout pass.
             if (name != nameof(DataFormItem.IsReadOnly) && name != nameof(DataFormItem.IsVisible) && name != nameof(DataFormItem.ShowLabel) && name != nameof(DataFormItem.DefaultLayoutSettings) && name != nameof(DataFormItem.EditorHeight) && name != nameof(DataFormItem.ShowLeadingView) && name != nameof(DataFormItem.ShowTrailingView) && name != nameof(DataFormItem.ShowErrorLabel) && name != nameof(DataFormItem.ShowValidMessageLabel))

@@ -119,6 +119,11 @@ namespace Syncfusion.Maui.DataForm
                 return DateOnly.FromDateTime(date);
             }
 
+            if (target == typeof(DateTimeOffset) && value is DateTime dateTime)
+            {
+                return new DateTimeOffset(dateTime);
+            }
+
             if (target == typeof(TimeOnly) && value is TimeSpan time)
             {
                 return TimeOnly.FromTimeSpan(time);
