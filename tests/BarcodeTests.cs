@@ -49,6 +49,20 @@ public class BarcodeTests
         Assert.Equal("QR_CODE:TICKET-B", DrawAndDecode(b, 300, 300));
     }
 
+    // The QR code's module size changed once the generator is laid out has its view drawn again, as the generator's settings do.
+    [Fact]
+    public void QRCodeModuleChangedAfterLayout_RedrawsTheBarcode()
+    {
+        var qr = new QRCode();
+        var generator = new SfBarcodeGenerator { Symbology = qr, Value = "TICKET-A" };
+        ((IContentView)generator).CrossPlatformMeasure(300, 300);
+        var handler = DispatchProxy.Create<IViewHandler, HandlerRecorder>();
+        ((View)((Grid)((IContentView)generator).PresentedContent).Children[0]).Handler = handler;
+
+        qr.Module = 4;
+        Assert.Contains(nameof(IGraphicsView.Invalidate), ((HandlerRecorder)(object)handler).Commands);
+    }
+
     static string DrawAndDecode(SfBarcodeGenerator generator, int width, int height)
     {
         var canvas = DispatchProxy.Create<ICanvas, RectangleRecorder>();
@@ -66,6 +80,19 @@ public class BarcodeTests
                         pixels[(y + margin) * w + x + margin] = 0;
         var result = new ZXing.BarcodeReaderGeneric().Decode(new ZXing.RGBLuminanceSource(pixels, w, h, ZXing.RGBLuminanceSource.BitmapFormat.Gray8));
         return result?.BarcodeFormat + ":" + result?.Text;
+    }
+
+    /// <summary>A view handler that records the commands its view sends it (Invalidate asks for a redraw).</summary>
+    public class HandlerRecorder : DispatchProxy
+    {
+        public List<string> Commands { get; } = new();
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            if (method.Name == nameof(IViewHandler.Invoke))
+                Commands.Add((string)args[0]);
+            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
     }
 
     /// <summary>An ICanvas that records the filled rectangles and ignores every other call.</summary>

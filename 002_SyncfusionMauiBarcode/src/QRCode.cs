@@ -11,7 +11,7 @@ namespace Syncfusion.Maui.Barcode
     {
         /// <summary>The size of one module in device-independent units; 0 fits the matrix to the available rectangle.</summary>
         public static readonly BindableProperty ModuleProperty =
-            BindableProperty.Create(nameof(Module), typeof(int), typeof(QRCode), 0);
+            BindableProperty.Create(nameof(Module), typeof(int), typeof(QRCode), 0, propertyChanged: (bindable, oldValue, newValue) => ((QRCode)bindable).BarcodeGenerator?.BarcodeView?.InvalidateDrawable());
 
         /// <summary>Gets or sets the size of one module; 0 fits the matrix to the available rectangle.</summary>
         public int Module
