@@ -1,3 +1,4 @@
+using RensaTix.Host.Platform;
 using Syncfusion.Maui.RichTextEditor;
 using Xunit;
 
@@ -54,5 +55,46 @@ public class RichTextEditorTests
         var list = new List<RichTextEditorFontStyle> { new("Verdana", ""), new("Tahoma", "") };
         editor.FontFamilies = list;
         Assert.Same(list, editor.FontFamilies);
+    }
+
+    // On a page of the app, the editor's web view answers scripts as its page does; the caller edits a link by its text
+    // and old address: the page is asked to replace the old address with the new one.
+    [Fact]
+    public void EditHyperlink_AsksThePageToReplaceTheOldUrlWithTheNew()
+    {
+        AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-rte-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            var editor = new SfRichTextEditor();
+            var page = new EditorPage();
+            editor.GetVisualTreeDescendants().OfType<WebView>().Single().Handler = page;
+            await shell.Navigation.PushModalAsync(new ContentPage { Content = editor });
+            await AppHost.Until(() => page.Ran("changeQuotationAndCodeBlockStyleTheme"));
+            editor.EditHyperlink("Docs", "https://old.example", "https://new.example");
+            var script = await AppHost.Until(() => page.Ran("replaceHyperlinkByTextOrUrl"));
+            Assert.Contains(@"replaceHyperlinkByTextOrUrl(\'Docs\', \'https://old.example\',\'https://new.example\')", script);
+        });
+    }
+
+    /// <summary>The editor page's stand-in as the web view's platform side: keeps each script it is given and answers true.</summary>
+    sealed class EditorPage : IViewHandler
+    {
+        readonly List<string> scripts = new();
+        public string Ran(string name) { lock (scripts) return scripts.FirstOrDefault(s => s.Contains(name)); }
+        public void Invoke(string command, object args = null)
+        {
+            if (args is EvaluateJavaScriptAsyncRequest request) { lock (scripts) scripts.Add(request.Script); request.SetResult("true"); }
+        }
+        public bool HasContainer { get; set; }
+        public object ContainerView => null;
+        public object PlatformView => null;
+        public IView VirtualView { get; private set; }
+        IElement IElementHandler.VirtualView => VirtualView;
+        public IMauiContext MauiContext => null;
+        public Size GetDesiredSize(double widthConstraint, double heightConstraint) => Size.Zero;
+        public void PlatformArrange(Rect frame) { }
+        public void SetMauiContext(IMauiContext mauiContext) { }
+        public void SetVirtualView(IElement view) => VirtualView = (IView)view;
+        public void UpdateValue(string property) { }
+        public void DisconnectHandler() { }
     }
 }

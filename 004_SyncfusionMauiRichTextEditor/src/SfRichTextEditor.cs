@@ -3815,7 +3815,7 @@ namespace Syncfusion.Maui.RichTextEditor
                 return;
             }
 
-            await EditHyperlinkAsync(text, oldUrl, newUrl, null);
+            await EditHyperlinkAsync(text, newUrl, oldUrl, null);
         }
 
         /// <summary>
