@@ -161,6 +161,58 @@ public class AppSocialTests
     }
 
     /// <summary>
+    /// Objet A's social book of six posts (five shown, one waiting) is left for the objet tab; objet B's book then shows
+    /// B's one post alone (the page stays: A's shown and waiting posts were kept and shown with B's).
+    /// </summary>
+    [Fact]
+    public async Task AnotherObjetsSocialBook_ShowsOnlyItsOwnPosts()
+    {
+        static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var rows = new List<Azure.Data.Tables.ITableEntity>();
+        ObroLixDataEntity Objet(string name, int posts)
+        {
+            var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = name };
+            var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
+            rows.AddRange([objet, book, new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey }]);
+            rows.AddRange(Enumerable.Range(0, posts).Select(i => new SelviMexDataItemEntity(NewGuid(), book.RowKey)
+            {
+                RecordTimestamp = DateTimeOffset.UtcNow.AddMinutes(-i), Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(AppFeedTests.NewPost(name + " " + i)),
+            }));
+            return objet;
+        }
+        var (a, b) = (Objet("a", 6), Objet("b", 1));
+        foreach (var row in rows)
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync((dynamic)row));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        List<string> shown = null;
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-socialbook-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                await Tap(GlobalParameters.Instance.GetObroLixManagerView(a), "OpenSocialStoryContainer");
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
+                var vm = (PELTAVIASocialBookManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
+                await Until(() => vm.SelviMexContentItems.Count == 5 && !vm.IsBusy ? "" : null);
+
+                await shell.GoToAsync("//MainTab/ObroLixCollection");
+                await Tap(GlobalParameters.Instance.GetObroLixManagerView(b), "OpenSocialStoryContainer");
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
+                shown = await Until(() => vm.SelviMexContentItems.Any(e => DataItemHelper.GetString(e.Data, "Block.Text") == "b 0") && !vm.IsBusy
+                    ? vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).ToList() : null);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            foreach (var row in rows)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
+        }
+        Assert.Equal(["b 0"], shown);
+    }
+
+    /// <summary>
     /// The feed's posting popup, a picture picked from the album: a tap on its tile selects it and the tile's ✕ takes it
     /// out of the post (both sent no parameter, the names the tile binds standing nowhere on its view model).
     /// </summary>

@@ -271,6 +271,9 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                             if (entity is not null)
                             {
                                 _entity = entity;
+                                // The posts shown or still waiting are the last book's (the page stays).
+                                SelviMexContentItems.Clear();
+                                _collectionlist.Clear();
                                 // IsBusy is cleared after the load returns. If the load exits
                                 // early because another load is running, the flag is cleared
                                 // straight away.
