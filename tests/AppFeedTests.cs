@@ -24,7 +24,7 @@ namespace RensaTix.Tests;
 /// row for it and reports new content, the feed reads its rows), and again after the menu's reset and the bar's refresh; a story linked in a post opens through the
 /// feed when tapped; the feed's "+" posts a text through its editor popup; a post of an objet's social book
 /// takes a reaction and a comment through its band's buttons and is reported from its menu; a post's video plays in the
-/// media viewer, and leaving the viewer by the back key stops it.
+/// media viewer, leaving the viewer by the back key stops it and its 나가기 goes back to the feed.
 /// </summary>
 public class AppFeedTests
 {
@@ -506,8 +506,12 @@ public class AppFeedTests
         Assert.Equal(Enumerable.Range(0, 7).Select(i => "post " + i), scrolled);
     }
 
+    /// <summary>
+    /// A post's video plays in the media viewer and the back key stops it; opened again, the viewer's 나가기 goes back to
+    /// the feed (the feed handed the viewer the story tab's route).
+    /// </summary>
     [Fact]
-    public async Task AVideoOfAPost_PlaysInTheMediaViewer_AndLeavingItByTheBackKeyStopsIt()
+    public async Task AVideoOfAPost_PlaysInTheMediaViewer_LeavingItByTheBackKeyStopsIt_AndItsExitGoesBackToTheFeed()
     {
         var data = NewPost("watch this");
         var video = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
@@ -516,7 +520,8 @@ public class AppFeedTests
         data.Items = [video];
         await WithPostInFeed(data, async (shell, vm, shown, post) =>
         {
-            await Tap(await Card(shell, shown), Assert.Single(shown.PELTAVIASocialFeedDataItemList!).CommandParam);
+            var card = await Card(shell, shown);
+            await Tap(card, Assert.Single(shown.PELTAVIASocialFeedDataItemList!).CommandParam);
             var player = (await Until(() => shell.CurrentPage as MediaViewerManager)).FindByName<CommunityToolkit.Maui.Views.MediaElement>("mediaElement");
             await Until(() => player.CurrentState == CommunityToolkit.Maui.Core.MediaElementState.Playing ? "" : null);
 
@@ -524,6 +529,10 @@ public class AppFeedTests
             await Until(() => shell.CurrentPage is MediaViewerManager ? null : "");
             await Task.Delay(200);
             Assert.Equal(CommunityToolkit.Maui.Core.MediaElementState.Stopped, player.CurrentState);
+
+            await Tap(card, shown.PELTAVIASocialFeedDataItemList[0].CommandParam);
+            await Tap(await Until(() => shell.CurrentPage as MediaViewerManager), "ExitPage");
+            await AppChattingTests.Location(shell, "//MainTab/ObroLixFeed");
         });
     }
 }

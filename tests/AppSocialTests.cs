@@ -21,7 +21,7 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The chat list: each message bubble (over its DataItem) picks its template by kind, peers on the left; an
-/// objet's social book opens from its panel and lists its stories, which take a reaction and a comment and are shared from their band.
+/// objet's social book opens from its panel and lists its stories, which take a reaction and a comment and are shared from their band; a post's video opens in the media viewer, whose 나가기 goes back to the book.
 /// </summary>
 public class AppSocialTests
 {
@@ -66,7 +66,7 @@ public class AppSocialTests
     }
 
     [Fact]
-    public async Task TheObjetPanelsSocialBookButton_OpensTheObjetsSocialBook_WithItsStories_CountingAReactionAndACommentAtOnce_AndSharedFromTheBand()
+    public async Task TheObjetPanelsSocialBookButton_OpensTheObjetsSocialBook_WithItsStories_CountingAReactionAndACommentAtOnce_SharedFromTheBand_WhoseVideosViewerGoesBackToTheBook()
     {
         static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
@@ -75,6 +75,10 @@ public class AppSocialTests
         var link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey };
         var data = AppFeedTests.NewPost("book news");
         DataItemHelper.SetString(data, "Comment.HasComment", "True");
+        var video = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
+        DataItemHelper.SetString(video, "SocialFeedData.Kind", "Video");
+        DataItemHelper.SetString(video, "SocialFeedData.Source", "https://example.org/clip.mp4");
+        data.Items = [video];
         var story = new SelviMexDataItemEntity(NewGuid(), book.RowKey)
         {
             RecordTimestamp = DateTimeOffset.UtcNow, Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(data),
@@ -101,6 +105,11 @@ public class AppSocialTests
                 await AppFeedTests.ReactAndComment(shell, card, shown, book.RowKey);
                 await Tap(card, shown.ShareCommandParamData);
                 await Until(() => shared.ToString().Contains("itemguid=" + story.RowKey) ? "" : null);
+
+                // The post's video in the media viewer, whose 나가기 goes back to the book (it was handed the story tab's route).
+                await Tap(card, shown.PELTAVIASocialFeedDataItemList[0].CommandParam);
+                await Tap(await Until(() => shell.CurrentPage as MediaViewerManager), "ExitPage");
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
             });
         }
         finally

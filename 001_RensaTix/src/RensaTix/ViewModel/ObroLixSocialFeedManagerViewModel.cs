@@ -767,7 +767,7 @@ namespace RensaTix.ViewModel
                                                 Param = "FomSelviMex",
                                                 SelectedData = feeditem.Data,
                                                 Data = contentitem.Data,
-                                                Option = "//MainTab/SelviMex"
+                                                Option = "//ObroLixFeed"
                                             };
                                             var navigationparameter = new ShellNavigationQueryParameters
                                             {
@@ -785,7 +785,7 @@ namespace RensaTix.ViewModel
                                                 Param = "FomSelviMex",
                                                 SelectedData = feeditem.Data,
                                                 Data = contentitem.Data,
-                                                Option = "//MainTab/SelviMex"
+                                                Option = "//ObroLixFeed"
                                             };
                                             var navigationparameter = new ShellNavigationQueryParameters
                                             {

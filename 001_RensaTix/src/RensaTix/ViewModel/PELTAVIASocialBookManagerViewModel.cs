@@ -688,7 +688,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                                     Param = $"FomSelviMex",
                                                     SelectedData = data.Data,
                                                     Data = item.Data,
-                                                    Option = "//MainTab/SelviMex"
+                                                    Option = "//PELTAVIASocialBookManager"
                                                 };
                                                 ShellNavigationQueryParameters queryParams = new ShellNavigationQueryParameters();
                                                 queryParams.Add("CurrentShellShareData", shareddata);
@@ -707,7 +707,7 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                                                         Param = $"FomSelviMex",
                                                         SelectedData = data.Data,
                                                         Data = item.Data,
-                                                        Option = "//MainTab/SelviMex"
+                                                        Option = "//PELTAVIASocialBookManager"
                                                     };
                                                     ShellNavigationQueryParameters queryParams = new ShellNavigationQueryParameters();
                                                     queryParams.Add("CurrentShellShareData", shareddata);
