@@ -21,7 +21,7 @@ namespace RensaTix.Tests;
 
 /// <summary>
 /// The chat list: each message bubble (over its DataItem) picks its template by kind, peers on the left; an
-/// objet's social book opens from its panel and lists its stories, which take a reaction and a comment and are shared from their band.
+/// objet's social book opens from its panel and lists its stories, which take a reaction and a comment and are shared from their band; a post's video opens in the media viewer, whose 나가기 goes back to the book.
 /// </summary>
 public class AppSocialTests
 {
@@ -66,7 +66,7 @@ public class AppSocialTests
     }
 
     [Fact]
-    public async Task TheObjetPanelsSocialBookButton_OpensTheObjetsSocialBook_WithItsStories_CountingAReactionAndACommentAtOnce_AndSharedFromTheBand()
+    public async Task TheObjetPanelsSocialBookButton_OpensTheObjetsSocialBook_WithItsStories_CountingAReactionAndACommentAtOnce_SharedFromTheBand_WhoseVideosViewerGoesBackToTheBook()
     {
         static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
@@ -75,6 +75,10 @@ public class AppSocialTests
         var link = new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey };
         var data = AppFeedTests.NewPost("book news");
         DataItemHelper.SetString(data, "Comment.HasComment", "True");
+        var video = DataItemHelper.BuildDefaultDataItem(NewGuid(), "SocialFeedData");
+        DataItemHelper.SetString(video, "SocialFeedData.Kind", "Video");
+        DataItemHelper.SetString(video, "SocialFeedData.Source", "https://example.org/clip.mp4");
+        data.Items = [video];
         var story = new SelviMexDataItemEntity(NewGuid(), book.RowKey)
         {
             RecordTimestamp = DateTimeOffset.UtcNow, Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(data),
@@ -101,6 +105,11 @@ public class AppSocialTests
                 await AppFeedTests.ReactAndComment(shell, card, shown, book.RowKey);
                 await Tap(card, shown.ShareCommandParamData);
                 await Until(() => shared.ToString().Contains("itemguid=" + story.RowKey) ? "" : null);
+
+                // The post's video in the media viewer, whose 나가기 goes back to the book (it was handed the story tab's route).
+                await Tap(card, shown.PELTAVIASocialFeedDataItemList[0].CommandParam);
+                await Tap(await Until(() => shell.CurrentPage as MediaViewerManager), "ExitPage");
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
             });
         }
         finally
@@ -158,6 +167,58 @@ public class AppSocialTests
             foreach (var row in rows)
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
         }
+    }
+
+    /// <summary>
+    /// Objet A's social book of six posts (five shown, one waiting) is left for the objet tab; objet B's book then shows
+    /// B's one post alone (the page stays: A's shown and waiting posts were kept and shown with B's).
+    /// </summary>
+    [Fact]
+    public async Task AnotherObjetsSocialBook_ShowsOnlyItsOwnPosts()
+    {
+        static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
+        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
+        var rows = new List<Azure.Data.Tables.ITableEntity>();
+        ObroLixDataEntity Objet(string name, int posts)
+        {
+            var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = name };
+            var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
+            rows.AddRange([objet, book, new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey }]);
+            rows.AddRange(Enumerable.Range(0, posts).Select(i => new SelviMexDataItemEntity(NewGuid(), book.RowKey)
+            {
+                RecordTimestamp = DateTimeOffset.UtcNow.AddMinutes(-i), Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(AppFeedTests.NewPost(name + " " + i)),
+            }));
+            return objet;
+        }
+        var (a, b) = (Objet("a", 6), Objet("b", 1));
+        foreach (var row in rows)
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync((dynamic)row));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        List<string> shown = null;
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-socialbook-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
+                await Tap(GlobalParameters.Instance.GetObroLixManagerView(a), "OpenSocialStoryContainer");
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
+                var vm = (PELTAVIASocialBookManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
+                await Until(() => vm.SelviMexContentItems.Count == 5 && !vm.IsBusy ? "" : null);
+
+                await shell.GoToAsync("//MainTab/ObroLixCollection");
+                await Tap(GlobalParameters.Instance.GetObroLixManagerView(b), "OpenSocialStoryContainer");
+                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
+                shown = await Until(() => vm.SelviMexContentItems.Any(e => DataItemHelper.GetString(e.Data, "Block.Text") == "b 0") && !vm.IsBusy
+                    ? vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).ToList() : null);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            foreach (var row in rows)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
+        }
+        Assert.Equal(["b 0"], shown);
     }
 
     /// <summary>
