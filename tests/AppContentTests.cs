@@ -362,6 +362,44 @@ public class AppContentTests
     }
 
     /// <summary>
+    /// In the reader, a collection opened from the table of contents (목차, its row tapped) is left by 이전 back to the story's
+    /// top with its title, as after the collection's own tap.
+    /// </summary>
+    [Fact]
+    public async Task ForReading_ACollectionOpenedFromTheTableOfContents_IsLeftByBackToTheStorysTopWithItsTitle()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        string[] back = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            await Tap(page, "AddInnerDocMDXItem");
+            await Until(() => ((SelviMexContentViewModel)page.BindingContext).SelviMexContentItems.FirstOrDefault(i => i.Name == "CollectionSection"));
+            await Tap(page, "SaveOnDBSelectedMDXItem");
+            await Until(() => ((SelviMexContentViewModel)page.BindingContext).IsBusy ? null : "");
+
+            var reader = await Open(shell, card, editing: false);
+            var vm = (SelviMexContentViewModel)reader.BindingContext;
+            await Tap(reader, "GoToC");
+            // The tree laid out as the phone does, the story's entry expanded (its expander) and the collection's row tapped.
+            var tree = reader.FindByName<Syncfusion.Maui.TreeView.SfTreeView>("tocTreeView");
+            tree.ExpandNode(await Until(() => tree.Nodes.FirstOrDefault()));
+            ((IView)tree).Measure(360, 640);
+            ((IView)tree).Arrange(new Rect(0, 0, 360, 640));
+            static IEnumerable<Element> Rows(Element e) => ((IElementController)e).LogicalChildren.SelectMany(c => Rows(c).Prepend(c));
+            var row = await Until(() => Rows(tree).OfType<Syncfusion.Maui.TreeView.TreeViewItem>()
+                .FirstOrDefault(r => (r.TreeViewItemInfo.Node?.Content as SelviMexContentViewModel.TableofContentItem)?.ItemName.StartsWith("문서제목") == true));
+            ((IElementController)row.Content).LogicalChildren.OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>())
+                .First(g => g.NumberOfTapsRequired == 1 && g.Command != null).Command.Execute(null);
+            await Until(() => !vm.IsToCOpen && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
+            await Tap(reader, "GoBackward");
+            back = await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSection") ? vm.SelviMexContentItems.Select(i => i.Name).ToArray() : null);
+        });
+
+        Assert.Equal(new[] { "TitleSection", "CollectionSection", "EndofDoc" }, back);
+    }
+
+    /// <summary>
     /// A collection with a collection inside, both added in editor mode: in the outer's 편집, 맨 뒤로 on its first block puts it last on
     /// the page; in the reader, 이전 from the inner shows the outer again.
     /// </summary>
@@ -459,6 +497,37 @@ public class AppContentTests
         Assert.Equal(("LikeIt", "SelviMex"), (like?.Data, like?.ObjetKind));
         Assert.Equal("1", shown);
         Assert.Equal(0, left);
+    }
+
+    /// <summary>A reader's 좋아요 (reaction) and comment on a block are counted on the block's band at once, not only once the story is reopened.</summary>
+    [Fact]
+    public async Task ForReading_AReactionAndACommentOnABlock_AreCountedOnItsBandAtOnce()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        string[] counts = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            await Tap(page, "AddPDFMDXItem");
+            (await Block(page, "PDFDocument")).Data.SetString("Comment.HasComment", "True");
+            await Tap(page, "AddWebsiteMDXItem");
+            await Block(page, "Webpage");
+
+            page = await Open(shell, card, editing: false);
+            var block = await Block(page, "PDFDocument");
+            await TapBlock(page, block, "Interest");
+            await Tap(await Popup<SelviMexReactionsManagerPopup>(shell), "LikeIt");
+            await TapBlock(page, block, "Comment");
+            var popup = await Popup<SelviMexCommentManagerPopup>(shell);
+            popup.GetVisualTreeDescendants().OfType<Editor>().First().Text = "a comment";
+            await Tap(popup, "WriteComment");
+            await Until(() => ((SelviMexCommentViewModel)popup.BindingContext).Comments.FirstOrDefault());
+            await Tap(popup, "ExitPage");
+            var band = ItemView(page.FindByName<CollectionView>("collectionView"), block).GetVisualTreeDescendants().OfType<Syncfusion.Maui.Buttons.SfButton>().ToList();
+            counts = await Until(() => new[] { block.InterestCommandParamData, block.CommentCommandParamData }.Select(p => band.Single(b => b.CommandParameter == p).Text).ToArray() is var t && t.All(c => c == "1") ? t : null);
+        });
+
+        Assert.Equal(new[] { "1", "1" }, counts);
     }
 
     /// <summary>

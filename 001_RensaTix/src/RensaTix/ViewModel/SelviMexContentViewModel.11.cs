@@ -325,6 +325,7 @@ namespace RensaTix.ViewModel
                                             };
 
                                             await ObroLixServiceManager.Instance.SaveTableDataAsync<ObroLixCommentDataEntity>(da_);
+                                            selected.UpdateBottomBandStatus();
                                         }
                                         vm = null;
                                     }
@@ -336,6 +337,7 @@ namespace RensaTix.ViewModel
                                         SelviMexCommentManagerPopup popup = new SelviMexCommentManagerPopup(vm);
 
                                         await Application.Current.MainPage.ShowPopupAsync<bool>(popup);
+                                        selected.UpdateBottomBandStatus();
                                     }
                                     break;
 

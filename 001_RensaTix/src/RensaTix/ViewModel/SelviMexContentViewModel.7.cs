@@ -619,7 +619,7 @@ namespace RensaTix.ViewModel
         /// Depth-first search below data. Each level that is on the way to the match adds a
         /// navigation entry as the recursion unwinds, so the stack fills from the deepest level
         /// outward (FindTargetDataItem turns it over). A direct match adds an entry only for inner
-        /// documents and collections.
+        /// documents and collections (one under the ViewSection with the root content as parent).
         /// </summary>
         private DataItem FindTargetDataItemNext(DataItem data, string guid)
         {
@@ -633,7 +633,7 @@ namespace RensaTix.ViewModel
                         {
                             _navigationContentsList.Push(new SelviMexNavigationData()
                             {
-                                Parent = data,
+                                Parent = data.Name == "ViewSection" ? SavedSelviMexContent : data,
                                 Selected = item
                             });
                         }
@@ -642,7 +642,7 @@ namespace RensaTix.ViewModel
                         {
                             _navigationContentsList.Push(new SelviMexNavigationData()
                             {
-                                Parent = data,
+                                Parent = data.Name == "ViewSection" ? SavedSelviMexContent : data,
                                 Selected = item
                             });
                         }
