@@ -438,4 +438,88 @@ public class RobotTests
         Assert.StartsWith("앨범 폴더에 저장되었습니다", saved);
         Assert.True(File.Exists(album));
     }
+
+    // Friends, follow, fuel and history screens.
+
+    /// <summary>
+    /// 친구끊기 in the friends manager the robot tab opens sets both friend rows pending: the friend's own friends manager
+    /// then lists the user as a request (친구요청), not as a friend.
+    /// </summary>
+    [Fact]
+    public async Task UnfriendingInTheFriendsManager_ShowsTheUserAsARequestInTheFriendsList()
+    {
+        var store = ObroLixServiceManager.Instance;
+        var user = NewUser();
+        var friend = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "unfriended" };
+        var rows = new[] { new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, friend.RowKey) { Ack = "Request", Status = "Accepted" },
+            new PELTAVIARensaTixObjetFriendDataEntity(friend.RowKey, user.RowKey) { Ack = "Allow", Status = "Accepted" } };
+        Assert.True(await store.SaveTableDataAsync(user) && await store.SaveTableDataAsync(friend) && await store.SaveTableDataAsync(rows[0]) && await store.SaveTableDataAsync(rows[1]));
+        async Task<(MyRensaTixFriendsManagerPopup, RensaTixObjetFriendsManagerViewModel)> Friends(Shell shell)
+        {
+            await Tap(shell.CurrentPage, "GoMyFriends");
+            var popup = await Popup<MyRensaTixFriendsManagerPopup>(shell);
+            return (popup, (RensaTixObjetFriendsManagerViewModel)popup.BindingContext);
+        }
+        string shown = null;
+        try
+        {
+            RunSignedIn(user, async shell =>
+            {
+                var (popup, friends) = await Friends(shell);
+                var row = await Until(() => friends.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+                row.Command.Execute(row.LongPressCommandParam);
+                await Tap(popup, "PendingFriend");
+                await Until(() => row.StatusText == "친구요청" ? "" : null);
+            });
+            RunSignedIn(friend, async shell =>
+            {
+                var (_, friends) = await Friends(shell);
+                friends.SelectedFriendViewModel = friends.FriendsViewModeList.First(c => c.Key == "PendingFriend");
+                shown = (await Until(() => friends.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == user.RowKey))).StatusText;
+            });
+        }
+        finally
+        {
+            foreach (var row in rows)
+                await store.DeleteTableDataAsync(row);
+            await store.DeleteTableDataAsync(friend);
+            await store.DeleteTableDataAsync(user);
+        }
+        Assert.Equal("친구요청", shown);
+    }
+
+    /// <summary>
+    /// The objet tab's 읽은 오브제 (its menu) lists the objet whose panel the user has open (the assistant's, opened from the
+    /// robot tab) under the objet's title, as its other cards show it.
+    /// </summary>
+    [Fact]
+    public async Task TheObjetTabsReadObjets_ListTheOpenObjetUnderItsTitle()
+    {
+        var user = NewUser();
+        user.ObroLixCode = "ROBOT-" + user.RowKey;
+        Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        string shown = null;
+        try
+        {
+            Run(AppChattingTests.SignedIn("robot-read", user), async shell =>
+            {
+                var objet = await Until(() => GlobalParameters.Instance.ObroLixEntity is { } e && e.PartitionKey == user.RowKey ? e : null);
+                await Tap(await Until(() => shell.CurrentPage as RensaTixRobotManager), "SelectObroLixChatPanel");
+                await Until(() => GlobalParameters.Instance.GetActiveObroLixManagerViewlList().ContainsKey(objet.RowKey) ? "" : null);
+                await shell.GoToAsync("//MainTab/ObroLixCollection");
+                var tab = await Until(() => shell.CurrentPage as ObroLixMainPage);
+                await Tap(tab, "GoMenu");
+                await Tap(tab, "SelectReadingObroLixPanel");
+                var read = (ObroLixHistoryManagerViewModel)(await Popup<RensaTix.Views.ObroLix.ObroLixHistoryManagerPopup>(shell)).BindingContext;
+                shown = (await Until(() => read.ObroLixHistoryltems.FirstOrDefault(i => i.Guid == objet.RowKey))).TitleText;
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await AppSignInTests.DeleteWithBooksAndObjets(user);
+        }
+        Assert.Equal(user.UserName + "님의 RensaTix", shown);
+    }
 }

@@ -27,7 +27,7 @@ namespace RensaTix.ViewModel
                 {
                     Command = ItemCommand,
                     Guid = entity.RowKey,
-                    TitleText = entity.ObjetName ?? string.Empty,
+                    TitleText = entity.Title ?? string.Empty,
                     AbstractText = entity.Description ?? string.Empty,
                     TimeStamp = DateTimeFormat.SimpleEasyFormat(entity.RegitserationTimeStamp),
                     ObroLixCode = entity.ObroLixCode,

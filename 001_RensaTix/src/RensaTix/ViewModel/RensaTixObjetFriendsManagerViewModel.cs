@@ -194,6 +194,14 @@ namespace RensaTix.ViewModel
                             {
                                 item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Pending";
                                 var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
+                                // The friend's row (the pair's other half) is set pending too, as the objet tab's unfriend does.
+                                var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
+                                var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
+                                if (opposite != null)
+                                {
+                                    opposite.Status = "Pending";
+                                    result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(opposite);
+                                }
                                 if (result)
                                 {
                                     // The status was set to "Pending" just above, so only the
