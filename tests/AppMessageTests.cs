@@ -39,7 +39,7 @@ public class AppMessageTests
         typeof(PELTAVIAMessageManagerViewModel).GetMethod("StopPeriodicWork", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(list, null);
 
     [Fact]
-    public async Task MessageSentThroughTheEditorWithADoubleTap_ShowsOnceInTheReceiversListAfterItLoads()
+    public async Task MessageSentThroughTheEditorWithADoubleTap_ShowsOnceInTheSendersAndTheReceiversListAfterItLoads()
     {
         IPlatformApplication.Current ??= new NoPlatform();
         var signedIn = GlobalParameters.Instance.UserEntity;
@@ -68,6 +68,12 @@ public class AppMessageTests
             editor.NavigateCommand.Execute("Send");
             WeakReferenceMessenger.Default.UnregisterAll(page);
 
+            // The sender's list holds it once, as sent.
+            list = new PELTAVIAMessageManagerViewModel();
+            await ((IAsyncRelayCommand<string>)list.NavigateCommand).ExecuteAsync("OnAppearing");
+            StopListTimer(list);
+            Assert.Equal("보낸메세지", Assert.Single(list.PELTAVIAMessageList, r => r.TitleText == "hello").MsgKind);
+
             GlobalParameters.Instance.UserEntity = receiver;
             list = new PELTAVIAMessageManagerViewModel();
             await ((IAsyncRelayCommand<string>)list.NavigateCommand).ExecuteAsync("OnAppearing");
@@ -85,7 +91,7 @@ public class AppMessageTests
             if (list != null)
                 StopListTimer(list);
             GlobalParameters.Instance.UserEntity = signedIn;
-            await foreach (var message in ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == receiverKey))
+            await foreach (var message in ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == receiverKey || e.Receiver == senderKey))
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(sender);
         }
