@@ -178,6 +178,112 @@ public class AppPanelTests
         });
     }
 
+    /// <summary>The objet picker the panel's 스토리 등록 opens for 오브제: an objet tapped there shows its check mark.</summary>
+    [Fact]
+    public async Task AnObjetTappedInThePanelsObjetPicker_ShowsItsCheckMark()
+    {
+        ObroLixDataEntity other = null;
+        bool checkShown = false;
+        await WithObjet(async (shell, user, objet) =>
+        {
+            other = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "picked objet" };
+            Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(other));
+            var vm = new ObroLixManagerViewPanelViewModel(objet);
+            var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
+            await shell.Navigation.PushModalAsync(page);
+            await Until(() => vm.CurrentObroLixViewModel);
+            await Tap(page, "RegisterSelviMex");
+            await Tap(await Popup<ObroLixKindSelectorPopup>(shell), "SelectObroLix");
+            var picker = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ObroLixItemSelector);
+            var item = await Until(() => ((ObroLixItemSelectorViewModel)picker.BindingContext).FilteredContentltems.FirstOrDefault(i => i.Guid == other.RowKey));
+            var card = (View)picker.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
+            card.BindingContext = item;
+
+            await Tap(card, item.CommandParam);
+
+            await Until(() => item.IsSelected ? "" : null);
+            checkShown = card.GetVisualTreeDescendants().OfType<Border>().Last(b => b.InputTransparent).IsVisible;
+        });
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(other);
+        Assert.True(checkShown);
+    }
+
+    /// <summary>The panel's objet picker pulled down reloads: an objet registered since it opened is listed, and the spinner stops.</summary>
+    [Fact]
+    public async Task ThePanelsObjetPickerPulledDown_ListsANewObjetAndStopsRefreshing()
+    {
+        ObroLixDataEntity added = null;
+        (bool Listed, bool Refreshing) after = default;
+        await WithObjet(async (shell, user, objet) =>
+        {
+            var vm = new ObroLixManagerViewPanelViewModel(objet);
+            var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
+            await shell.Navigation.PushModalAsync(page);
+            await Until(() => vm.CurrentObroLixViewModel);
+            await Tap(page, "RegisterSelviMex");
+            await Tap(await Popup<ObroLixKindSelectorPopup>(shell), "SelectObroLix");
+            var picker = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ObroLixItemSelector);
+            var list = (ObroLixItemSelectorViewModel)picker.BindingContext;
+            await Until(() => list.FilteredContentltems.FirstOrDefault(i => i.Guid == objet.RowKey));
+            added = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "added objet" };
+            Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(added));
+
+            picker.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true;
+
+            for (var i = 0; i < 60 && (list.IsRefreshing || !list.FilteredContentltems.Any(c => c.Guid == added.RowKey)); i++)
+                await Task.Delay(100);
+            after = (list.FilteredContentltems.Any(c => c.Guid == added.RowKey), list.IsRefreshing);
+        });
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(added);
+        Assert.Equal((true, false), after);
+    }
+
+    /// <summary>The panel's objet picker pulled down keeps the pick: a friend's objet, and a linked objet, tapped stay picked.</summary>
+    [Fact]
+    public async Task ThePanelsObjetPickerPulledDown_KeepsAPickedFriendsOrLinkedObjet()
+    {
+        var friend = NewGuid();
+        var friendsObjet = new ObroLixDataEntity(NewGuid(), friend) { Kind = "RensaTix", Title = "friend's objet" };
+        var linked = new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "TObjet", Title = "linked objet" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(friendsObjet));
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(linked));
+        PELTAVIARensaTixObjetFriendDataEntity friendRow = null;
+        ObroLixMyCollectionDataEntity linkRow = null;
+        var kept = new List<bool>();
+        await WithObjet(async (shell, user, objet) =>
+        {
+            friendRow = new PELTAVIARensaTixObjetFriendDataEntity(user.RowKey, friend) { Ack = "Request", Status = "Accepted" };
+            linkRow = new ObroLixMyCollectionDataEntity(NewGuid(), user.RowKey) { Kind = "ObroLix", ItemGuid = linked.RowKey };
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendRow));
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(linkRow));
+            var vm = new ObroLixManagerViewPanelViewModel(objet);
+            var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
+            await shell.Navigation.PushModalAsync(page);
+            await Until(() => vm.CurrentObroLixViewModel);
+            await Tap(page, "RegisterSelviMex");
+            await Tap(await Popup<ObroLixKindSelectorPopup>(shell), "SelectObroLix");
+            var picker = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ObroLixItemSelector);
+            var list = (ObroLixItemSelectorViewModel)picker.BindingContext;
+            foreach (var guid in new[] { friendsObjet.RowKey, linked.RowKey })
+            {
+                var item = await Until(() => list.FilteredContentltems.FirstOrDefault(i => i.Guid == guid));
+                item.Command.Execute(item.CommandParam);
+                await Until(() => item.IsSelected ? "" : null);
+
+                picker.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true;
+
+                await Task.Delay(200);
+                await Until(() => list.IsRefreshing ? null : "");
+                kept.Add(list.FilteredContentltems.FirstOrDefault(i => i.Guid == guid)?.IsSelected == true);
+            }
+        });
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendRow);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(linkRow);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(friendsObjet);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(linked);
+        Assert.Equal([true, true], kept);
+    }
+
     /// <summary>
     /// The objet panel's 에어링크 (marker menu) shows the address of the host's position, from the geocoder; 설정 stores the
     /// objet's air link there (GCStatus Active and its centre). A user starting the app elsewhere gets the other place.

@@ -243,6 +243,9 @@ public partial class ObroLixItemSelectorViewModel : ObservableObject
                                       Trace.WriteLine("data =" + viewmodel?.Guid + " CommandParam = " + model.CommandParam);
                                       break;
                               }
+                              // IsSelected raises no change of its own: the cards' check marks are told here.
+                              foreach (var item in Contentltems)
+                                  item.Update();
                           }
                       });
 
@@ -260,12 +263,6 @@ public partial class ObroLixItemSelectorViewModel : ObservableObject
 
         LoadItemsCommand = new AsyncRelayCommand(async () =>
         {
-            // Ignores a new pull-to-refresh while one is still in progress, so at most one refresh
-            // animation cycle runs at a time.
-            if (IsRefreshing == true)
-            {
-                return;
-            }
             // Set IsRefreshing to true to start the pull-to-refresh animation
             IsRefreshing = true;
 
@@ -497,7 +494,7 @@ public partial class ObroLixItemSelectorViewModel : ObservableObject
                             {
 
 
-                                var founditems = Contentltems.Where(s => s.Guid == item.RowKey);
+                                var founditems = Contentltems.Where(s => s.Guid == entity.RowKey);
                                 if (founditems.Any())
                                 {
                                     founditems.ForEach(s => s.Option = "Found");
@@ -635,7 +632,7 @@ public partial class ObroLixItemSelectorViewModel : ObservableObject
                                 {
                                     
                                     
-                                    var founditems = Contentltems.Where(s => s.Guid == item.RowKey);
+                                    var founditems = Contentltems.Where(s => s.Guid == axobjetentity.RowKey);
 
                                     if (founditems.Any())
                                     {

@@ -164,7 +164,7 @@ public partial class ObroLixItemSelector : ContentPage
         ((global::System.Collections.Generic.ICollection<global::Microsoft.Maui.IView>)grid2.Children).Add(grid3);
         grid7.SetValue(global::Microsoft.Maui.Controls.Grid.RowProperty, 2);
         refreshView.SetBinding(global::Syncfusion.Maui.PullToRefresh.SfPullToRefresh.IsRefreshingProperty, new global::Microsoft.Maui.Controls.Binding("IsRefreshing"));
-        refreshView.SetBinding(global::Syncfusion.Maui.PullToRefresh.SfPullToRefresh.RefreshCommandProperty, new global::Microsoft.Maui.Controls.Binding("RefreshCommand"));
+        refreshView.SetBinding(global::Syncfusion.Maui.PullToRefresh.SfPullToRefresh.RefreshCommandProperty, new global::Microsoft.Maui.Controls.Binding("LoadItemsCommand"));
         refreshView.SetAppTheme<object>(global::Syncfusion.Maui.PullToRefresh.SfPullToRefresh.ProgressBackgroundProperty, FindResource("Black")!, FindResource("White")!);
         refreshView.SetAppTheme<object>(global::Syncfusion.Maui.PullToRefresh.SfPullToRefresh.ProgressColorProperty, FindResource("White")!, FindResource("Black")!);
         collectionView.SetValue(global::Microsoft.Maui.Controls.VisualElement.BackgroundColorProperty, global::Microsoft.Maui.Graphics.Colors.WhiteSmoke);
