@@ -269,12 +269,13 @@ public class AppChattingTests
             await Task.Delay(2000);
             senderChat.ChatMessageText = "read in the room";
             senderChat.NavigateCommand.Execute("SendMessage");
-            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "read in the room"));
+            var text = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "read in the room"));
             await Until(() => senderChat.IsBusy ? null : "");
             senderChat.Dispose();
             GlobalParameters.Instance.UserEntity = room.Member;
-            // The member reads it a while, then leaves.
-            await Task.Delay(2000);
+            // The member reads it until the room has had the time to record it read (15 s at most), then leaves.
+            for (var i = 0; i < 300 && (await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(room.Chat.RowKey, room.Member.RowKey, "PELTAVIAUser"))?.LastAccessGuid != text.Guid; i++)
+                await Task.Delay(50);
 
             await Tap(page, "ExitPage");
 
