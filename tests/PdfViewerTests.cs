@@ -354,6 +354,26 @@ public class PdfViewerTests
     }
 
     [Fact]
+    public void UndoingAnEditOfANotesOrAShapesText_RestoresTheText()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf());
+            var note = new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100));
+            var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { Text = "A comment" };
+            viewer.AddAnnotation(note);
+            viewer.AddAnnotation(square);
+            note.Text = "Changed";
+            square.Text = "Changed too";
+            viewer.UndoCommand!.Execute(null);
+            viewer.UndoCommand.Execute(null);
+            Assert.Equal(("A note", "A comment"), (note.Text, square.Text));
+            viewer.RedoCommand!.Execute(null);
+            Assert.Equal("Changed", note.Text);
+        });
+    }
+
+    [Fact]
     public void TappingInNoteOrFreeTextModeRaisesTheModalViewEvents_AndAMaxZoomFactorBoundToNullIsRefused()
     {
         OnUiThread(async () =>

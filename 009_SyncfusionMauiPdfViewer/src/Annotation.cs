@@ -211,10 +211,9 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (text != value && !OnPropertyChanging(nameof(Text)))
                 {
-                    // PropertyChanged is raised without old or new values, unlike the other
-                    // cancellable setters.
+                    var oldValue = text;
                     text = value;
-                    OnPropertyChanged(nameof(Text));
+                    OnPropertyChanged(nameof(Text), oldValue, text);
                 }
             }
         }

@@ -173,9 +173,9 @@ namespace Syncfusion.Maui.PdfViewer
                     {
                         (annotation as FreeTextAnnotation)!.Text = (string)value;
                     }
-                    else if (annotation is StickyNoteAnnotation)
+                    else
                     {
-                        (annotation as StickyNoteAnnotation)!.Text = (string)value;
+                        annotation.Text = (string)value;
                     }
                 }
                 else if (propertyName == "FontSize")
