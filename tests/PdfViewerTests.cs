@@ -301,6 +301,22 @@ public class PdfViewerTests
     }
 
     [Fact]
+    public void AHiddenAnnotationIsStillHiddenAfterSaveAndReload()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf());
+            viewer.AddAnnotation(new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { Hidden = true });
+            viewer.AddAnnotation(new CircleAnnotation(new RectF(60, 80, 120, 60), 2));
+            var data = new MemoryStream();
+            viewer.SaveDocument(data);
+            var other = await Show(data.ToArray());
+            Assert.True(Assert.Single(other.Annotations.OfType<SquareAnnotation>()).Hidden);
+            Assert.False(Assert.Single(other.Annotations.OfType<CircleAnnotation>()).Hidden);
+        });
+    }
+
+    [Fact]
     public void ARedactedWordIsFoundNeitherByTheSearchNorInTheSavedFile()
     {
         OnUiThread(async () =>

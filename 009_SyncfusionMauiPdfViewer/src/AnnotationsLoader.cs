@@ -175,6 +175,7 @@ namespace Syncfusion.Maui.PdfViewer
             annotation.Author = source.Author;
             annotation.SetModifiedDate(source.ModifiedDate);
             annotation.SetIsLocked(source.AnnotationFlags.HasFlag(PdfAnnotationFlags.Locked));
+            annotation.Hidden = source.AnnotationFlags.HasFlag(PdfAnnotationFlags.Hidden);
             foreach (var comment in source.Comments)
             {
                 annotation.Comments.Add(new Comment { Author = comment.Author, Text = comment.Text, ModifiedDate = comment.ModifiedDate });
