@@ -258,7 +258,7 @@ public class PdfViewerTests
 
     /// <summary>
     /// A sticky note, a stamp and a red free text, saved, and an ink added after, come back after a second save and
-    /// reload, or an export and import, each once on its page.
+    /// reload, or an export and import, each once on its page; an edit of one read back is raised and can be undone.
     /// </summary>
     [Theory]
     [InlineData(null)]
@@ -297,6 +297,14 @@ public class PdfViewerTests
             Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
             Assert.Equal(Colors.Red.ToArgbHex(), Assert.Single(other.Annotations.OfType<FreeTextAnnotation>()).Color.ToArgbHex());
             Assert.Equal(2, Assert.Single(other.Annotations.OfType<InkAnnotation>()).PageNumber);
+
+            // An edit of an annotation read back is raised and undone, as for one the caller adds.
+            Annotation? edited = null;
+            other.AnnotationEdited += (s, e) => edited = e.Annotation;
+            note.Icon = StickyNoteIcon.Key;
+            Assert.Same(note, edited);
+            other.UndoCommand!.Execute(null);
+            Assert.Equal(StickyNoteIcon.Help, note.Icon);
         });
     }
 

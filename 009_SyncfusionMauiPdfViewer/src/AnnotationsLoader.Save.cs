@@ -184,6 +184,8 @@ namespace Syncfusion.Maui.PdfViewer
                 if (annotation != null)
                 {
                     result.Add(annotation);
+                    annotation.PropertyChanging += (sender, e) => AnnotationPropertyChanging?.Invoke(sender, e);
+                    annotation.PropertyChanged += (sender, e) => AnnotationPropertyChanged?.Invoke(sender, e);
                 }
             }
 

@@ -88,6 +88,8 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     m_loadedAnnotations[annotation] = source;
                     Annotations.Add(annotation);
+                    annotation.PropertyChanging += (sender, e) => AnnotationPropertyChanging?.Invoke(sender, e);
+                    annotation.PropertyChanged += (sender, e) => AnnotationPropertyChanged?.Invoke(sender, e);
                 }
             }
         }
