@@ -452,8 +452,8 @@ public class PdfViewerTests
             var viewer = await Show(TwoPagePdf(), 800);
             var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1);
             viewer.AddAnnotation(square);
-            // Laid out again once the pages and their annotation containers are there, as a platform does.
-            for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<AnnotationContainerExt>().Any(); wait++)
+            // Laid out again once the square's view is on its page, as a platform does.
+            for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<IAnnotationView>().Any(v => v.Annotation == square); wait++)
                 await Task.Delay(50);
             LayOut(viewer, new Rect(0, 0, 360, 800));
             var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
