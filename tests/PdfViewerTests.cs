@@ -258,7 +258,7 @@ public class PdfViewerTests
 
     /// <summary>
     /// A sticky note, a stamp and a red free text, saved, and an ink added after, come back after a second save and
-    /// reload, or an export and import, each once on its page.
+    /// reload, or an export and import, each once on its page; an edit of one read back is raised and can be undone.
     /// </summary>
     [Theory]
     [InlineData(null)]
@@ -297,6 +297,30 @@ public class PdfViewerTests
             Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
             Assert.Equal(Colors.Red.ToArgbHex(), Assert.Single(other.Annotations.OfType<FreeTextAnnotation>()).Color.ToArgbHex());
             Assert.Equal(2, Assert.Single(other.Annotations.OfType<InkAnnotation>()).PageNumber);
+
+            // An edit of an annotation read back is raised and undone, as for one the caller adds.
+            Annotation? edited = null;
+            other.AnnotationEdited += (s, e) => edited = e.Annotation;
+            note.Icon = StickyNoteIcon.Key;
+            Assert.Same(note, edited);
+            other.UndoCommand!.Execute(null);
+            Assert.Equal(StickyNoteIcon.Help, note.Icon);
+        });
+    }
+
+    [Fact]
+    public void AHiddenAnnotationIsStillHiddenAfterSaveAndReload()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf());
+            viewer.AddAnnotation(new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { Hidden = true });
+            viewer.AddAnnotation(new CircleAnnotation(new RectF(60, 80, 120, 60), 2));
+            var data = new MemoryStream();
+            viewer.SaveDocument(data);
+            var other = await Show(data.ToArray());
+            Assert.True(Assert.Single(other.Annotations.OfType<SquareAnnotation>()).Hidden);
+            Assert.False(Assert.Single(other.Annotations.OfType<CircleAnnotation>()).Hidden);
         });
     }
 
@@ -350,6 +374,26 @@ public class PdfViewerTests
             viewer.AnnotationSelected += (s, e) => selected = e.Annotation;
             viewer.SelectAnnotation(square);
             Assert.Same(square, selected);
+        });
+    }
+
+    [Fact]
+    public void UndoingAnEditOfANotesOrAShapesText_RestoresTheText()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(TwoPagePdf());
+            var note = new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100));
+            var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { Text = "A comment" };
+            viewer.AddAnnotation(note);
+            viewer.AddAnnotation(square);
+            note.Text = "Changed";
+            square.Text = "Changed too";
+            viewer.UndoCommand!.Execute(null);
+            viewer.UndoCommand.Execute(null);
+            Assert.Equal(("A note", "A comment"), (note.Text, square.Text));
+            viewer.RedoCommand!.Execute(null);
+            Assert.Equal("Changed", note.Text);
         });
     }
 
@@ -408,8 +452,8 @@ public class PdfViewerTests
             var viewer = await Show(TwoPagePdf(), 800);
             var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1);
             viewer.AddAnnotation(square);
-            // Laid out again once the pages and their annotation containers are there, as a platform does.
-            for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<AnnotationContainerExt>().Any(); wait++)
+            // Laid out again once the square's view is on its page, as a platform does.
+            for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<IAnnotationView>().Any(v => v.Annotation == square); wait++)
                 await Task.Delay(50);
             LayOut(viewer, new Rect(0, 0, 360, 800));
             var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();

@@ -88,6 +88,8 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     m_loadedAnnotations[annotation] = source;
                     Annotations.Add(annotation);
+                    annotation.PropertyChanging += (sender, e) => AnnotationPropertyChanging?.Invoke(sender, e);
+                    annotation.PropertyChanged += (sender, e) => AnnotationPropertyChanged?.Invoke(sender, e);
                 }
             }
         }
@@ -175,6 +177,7 @@ namespace Syncfusion.Maui.PdfViewer
             annotation.Author = source.Author;
             annotation.SetModifiedDate(source.ModifiedDate);
             annotation.SetIsLocked(source.AnnotationFlags.HasFlag(PdfAnnotationFlags.Locked));
+            annotation.Hidden = source.AnnotationFlags.HasFlag(PdfAnnotationFlags.Hidden);
             foreach (var comment in source.Comments)
             {
                 annotation.Comments.Add(new Comment { Author = comment.Author, Text = comment.Text, ModifiedDate = comment.ModifiedDate });
