@@ -111,13 +111,13 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                     ImageList.Clear();
                     var items = (data.Data as DataItem)?.Items ?? new List<DataItem>();
                     int position = 0;
-                    foreach (var item in items.Where(i => DataItemHelper.GetString(i, "SocialFeedData.Kind") == "Image" || DataItemHelper.GetString(i, "Block.Source") != null))
+                    foreach (var item in items.Where(i => DataItemHelper.GetString(i, "SocialFeedData.Kind") == "Image" || DataItemHelper.GetString(i, "Block.Source") != null || ChatFile(i) != null))
                     {
                         if (item.Guid == selected?.Guid)
                         {
                             position = ImageList.Count;
                         }
-                        ImageList.Add(Address(DataItemHelper.GetString(item, "SocialFeedData.Source")) ?? SelviMexViewerViewModel.SourceUri(item));
+                        ImageList.Add(Address(DataItemHelper.GetString(item, "SocialFeedData.Source")) ?? ChatFile(item) ?? SelviMexViewerViewModel.SourceUri(item));
                     }
                     if (ImageList.Count == 0 && selected is not null)
                     {
@@ -130,7 +130,7 @@ public partial class MediaViewerManagerViewModel : ObservableObject
                 break;
             case "OpenVideo":
                 {
-                    var source = selected is null ? null : Address(DataItemHelper.GetString(selected, "SocialFeedData.Source"));
+                    var source = VideoFile(selected);
                     VideoSource = string.IsNullOrEmpty(source) ? null : File.Exists(source) ? MediaSource.FromFile(source) : MediaSource.FromUri(source);
                     TitleText = DataItemHelper.GetString(selected, "Media.Caption") ?? string.Empty;
                     IsVideo = true;
@@ -173,6 +173,12 @@ public partial class MediaViewerManagerViewModel : ObservableObject
     /// <summary>A feed item's stored source (a posted one is a blob name): a local file as it is, else its address (SelviMexViewerViewModel.Address).</summary>
     static string Address(string source) => File.Exists(source) ? source : SelviMexViewerViewModel.Address(source);
 
+    /// <summary>A chat message's attached file (an image's or file's blob) in the chat folder it is fetched to; null for other items.</summary>
+    static string ChatFile(DataItem item) => RensaTix.Views.PELTAVIATalk.PELTAVIATalkViewItemViewModel.Blob(item) is { Length: > 0 } blob ? Path.Combine(FileSystem.CacheDirectory, "chat", blob) : null;
+
+    /// <summary>The video's source: a feed item's stored source, else a chat message's first attached file.</summary>
+    static string VideoFile(DataItem selected) => selected is null ? null : Address(DataItemHelper.GetString(selected, "SocialFeedData.Source")) ?? selected.Items?.Select(ChatFile).FirstOrDefault(f => f != null);
+
     string CurrentSource()
     {
         if (!string.IsNullOrEmpty(_webUrl))
@@ -180,7 +186,7 @@ public partial class MediaViewerManagerViewModel : ObservableObject
         if (IsImageList && ImagePosition >= 0 && ImagePosition < ImageList.Count)
             return ImageList[ImagePosition];
         if (IsVideo)
-            return Address(DataItemHelper.GetString(_shellShareData?.SelectedData as DataItem, "SocialFeedData.Source"));
+            return VideoFile(_shellShareData?.SelectedData as DataItem);
         return null;
     }
 
