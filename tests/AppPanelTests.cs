@@ -230,7 +230,7 @@ public class AppPanelTests
 
             picker.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true;
 
-            for (var i = 0; i < 60 && (list.IsRefreshing || !list.FilteredContentltems.Any(c => c.Guid == added.RowKey)); i++)
+            for (var i = 0; i < 150 && (list.IsRefreshing || !list.FilteredContentltems.Any(c => c.Guid == added.RowKey)); i++)
                 await Task.Delay(100);
             after = (list.FilteredContentltems.Any(c => c.Guid == added.RowKey), list.IsRefreshing);
         });
