@@ -18,7 +18,7 @@ namespace RensaTix.Tests;
 /// The chat view model: its item menu's "go to chat item" asks the view showing the chat (on the view model's own channel) to
 /// scroll to each selected message, and closing the send sheet resets the send menu; a bubble's menu 복사 puts its text on
 /// the clipboard; on a receiving phone an image's bubble shows the image before any tap and a day header's long press
-/// opens no sheet.
+/// opens no sheet; of two pictures sent together, the one tapped in the viewer's strip is shown.
 /// </summary>
 public class AppChatTests
 {
@@ -152,6 +152,43 @@ public class AppChatTests
             var press = Behaviors(Bubble("TimeStamp")).OfType<TouchBehavior>().Single();
             press.LongPressCommand.Execute(press.LongPressCommandParameter);
             Assert.False(chat.IsRensaTixItemMenuVisible);
+        });
+    }
+
+    /// <summary>
+    /// Two pictures sent together, opened with the bubble's 열기: tapping the second in the viewer's strip shows the second picture.
+    /// </summary>
+    [Fact]
+    public async Task TwoPicturesSent_TheSecondTappedInTheViewersStrip_IsShown()
+    {
+        await using var room = await AppChattingTests.NewRoom();
+        var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
+        var images = new[] { 1, 2 }.Select(_ => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png")).ToArray();
+        foreach (var image in images)
+            File.WriteAllBytes(image, png);
+        var sender = AppChattingTests.SignedIn("images-strip", room.Creator);
+        AppHost.Run(sender, async shell =>
+        {
+            var page = await AppChattingTests.EnterFromChatTab(shell, room);
+            await Task.Delay(2000);
+            await AppHost.Tap(page, "SendMoreMenu");
+            await AppHost.Tap(page, "SendImages");
+            await sender.Dialogs.Answer(string.Join("|", images));
+            var sent = await AppHost.Until(() => ((RensaTixChatViewModel)page.BindingContext).TalkDataItemViewList.FirstOrDefault(e => e.DataExtKind == "Images"));
+            await Task.Delay(1000);
+            sent.ChatItemCommand.Execute(sent.LongPressMenuCommandParamData);
+            await AppHost.Tap(page, "OpenContent");
+            var viewer = await AppHost.Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIATalkImageContentManager);
+            var viewmodel = (PELTAVIATalkImageContentManagerViewModel)viewer.BindingContext;
+            await AppHost.Tap(viewer, "Loaded");
+            var second = await AppHost.Until(() => viewmodel.ImageItems.Skip(1).FirstOrDefault());
+
+            var strip = viewer.GetVisualTreeDescendants().OfType<CollectionView>().Single();
+            var thumb = (View)strip.ItemTemplate.CreateContent();
+            thumb.BindingContext = second;
+            var touch = thumb.Behaviors.OfType<TouchBehavior>().Single();
+            touch.Command.Execute(touch.CommandParameter);
+            Assert.Equal(second.FilePath, (viewmodel.CoverImage as FileImageSource)?.File);
         });
     }
 }

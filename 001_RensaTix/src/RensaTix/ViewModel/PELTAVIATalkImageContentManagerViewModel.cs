@@ -97,6 +97,14 @@ namespace RensaTix.ViewModel
             }
         }
 
+        [RelayCommand]
+        private void ItemSelected(ImageItem item)
+        {
+            foreach (var i in ImageItems)
+                i.IsSelected = i == item;
+            CoverImage = item.CoverImage;
+        }
+
         async Task LoadImagesAsync()
         {
             if (ImageItems.Count > 0)
