@@ -211,7 +211,8 @@ public class RobotTests
     /// <summary>
     /// The robot tab's [오브제 찾기] with the code of another user's objet, then of the user's signage robot: the objet tab
     /// lists it (kept through the tab's own reload; the robot's card names its owner), and its 열기 shows its panel on the RensaTix page, the other user's
-    /// with 로봇 hidden and 채팅 entering the objet's room, the robot's with 로봇 opening the robot's signage page.
+    /// with 로봇 hidden and 채팅 entering the objet's room, the robot's with 로봇 opening the robot's signage page, whose saved
+    /// title the panel then shows.
     /// </summary>
     [Fact]
     public async Task AnObjetFoundByTheRobotTabsSearch_OpensFromTheObjetTab_ItsChatAndTheRobotsSignagePage()
@@ -227,6 +228,7 @@ public class RobotTests
         var signedIn = GlobalParameters.Instance.UserEntity;
         var theirsRobotShown = true;
         string robotOwner = null;
+        RensaTixChatViewModel robotPanel = null;
         try
         {
             Run(AppChattingTests.SignedIn("robot-found", user), async shell =>
@@ -254,8 +256,15 @@ public class RobotTests
                     await Tap(panel, button);
                     if (objet == theirs)
                         await AppChattingTests.Location(shell, "//Chat." + theirs.RowKey);
+                    else
+                        robotPanel = (RensaTixChatViewModel)panel.BindingContext;
                 }
-                await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIASignageRobotManager);
+                // The robot's page saves a new title, which the panel then shows.
+                var signage = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIASignageRobotManager);
+                await Until(() => signage.IsLoaded ? signage : null);
+                ((Entry)signage.FindByName("titleEntry")).Text = "renamed";
+                await Tap(signage, "Save");
+                await Until(() => robotPanel.CurrentObroLixViewModel?.TitleText == "renamed" ? "" : null);
             });
         }
         finally

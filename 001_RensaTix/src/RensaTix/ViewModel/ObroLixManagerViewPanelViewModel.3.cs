@@ -271,6 +271,12 @@ namespace RensaTix.ViewModel
 
                                 PELTAVIASignageRobotManager robotManager = new PELTAVIASignageRobotManager(new PELTAVIASignageRobotManagerViewModel(this._currentObroLixDataEntity));
                                 await Shell.Current.Navigation.PushModalAsync(robotManager);
+                                // A save on the page is shown on the panel, as the owner's own edit does.
+                                if (await robotManager.ResultTask && this.CurrentObroLixViewModel is not null)
+                                {
+                                    this.CurrentObroLixViewModel.TitleText = this._currentObroLixDataEntity.Title;
+                                    this.CurrentObroLixViewModel.DescriptionText = this._currentObroLixDataEntity.Description;
+                                }
                             }
                             else
                             {
