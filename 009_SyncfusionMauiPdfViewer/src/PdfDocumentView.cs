@@ -1133,11 +1133,12 @@ namespace Syncfusion.Maui.PdfViewer
             var textSearchManager = m_textSearchManager;
             if (textSearchManager != null)
             {
-                if (textSearchManager.SearchResults == null || textSearchManager.SearchResults.TotalMatchesCount == 0)
+                var searchResults = textSearchManager.SearchResults;
+                if (searchResults == null || searchResults.TotalMatchesCount == 0)
                 {
                     return;
                 }
-                int pageIndex = textSearchManager.SearchResults.CurrentParsedPageIndex;
+                int pageIndex = searchResults.CurrentParsedPageIndex;
                 DispatcherUtils.Dispatch(this, () =>
                 {
                     // MatchCollection is indexed directly, so it must already hold the parsed
