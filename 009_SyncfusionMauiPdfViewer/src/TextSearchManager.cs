@@ -300,7 +300,11 @@ namespace Syncfusion.Maui.PdfViewer
                     IsSearchProgressing = false;
                 }
 
-                SearchProgress?.Invoke(this, m_searchProgressEventArgs);
+                // A document unloaded meanwhile has reset the search (its arguments are gone).
+                if (m_searchProgressEventArgs is { } progress)
+                {
+                    SearchProgress?.Invoke(this, progress);
+                }
             }
         }
 
