@@ -178,6 +178,18 @@ public class AppPanelTests
         });
     }
 
+    /// <summary>The objet's panel, its 스토리 등록 and then 오브제: the objet picker it opens.</summary>
+    static async Task<ObroLixItemSelector> ObjetPicker(Shell shell, ObroLixDataEntity objet)
+    {
+        var vm = new ObroLixManagerViewPanelViewModel(objet);
+        var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
+        await shell.Navigation.PushModalAsync(page);
+        await Until(() => vm.CurrentObroLixViewModel);
+        await Tap(page, "RegisterSelviMex");
+        await Tap(await Popup<ObroLixKindSelectorPopup>(shell), "SelectObroLix");
+        return await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ObroLixItemSelector);
+    }
+
     /// <summary>The objet picker the panel's 스토리 등록 opens for 오브제: an objet tapped there shows its check mark.</summary>
     [Fact]
     public async Task AnObjetTappedInThePanelsObjetPicker_ShowsItsCheckMark()
@@ -188,13 +200,7 @@ public class AppPanelTests
         {
             other = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "picked objet" };
             Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(other));
-            var vm = new ObroLixManagerViewPanelViewModel(objet);
-            var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
-            await shell.Navigation.PushModalAsync(page);
-            await Until(() => vm.CurrentObroLixViewModel);
-            await Tap(page, "RegisterSelviMex");
-            await Tap(await Popup<ObroLixKindSelectorPopup>(shell), "SelectObroLix");
-            var picker = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ObroLixItemSelector);
+            var picker = await ObjetPicker(shell, objet);
             var item = await Until(() => ((ObroLixItemSelectorViewModel)picker.BindingContext).FilteredContentltems.FirstOrDefault(i => i.Guid == other.RowKey));
             var card = (View)picker.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
             card.BindingContext = item;
@@ -216,13 +222,7 @@ public class AppPanelTests
         (bool Listed, bool Refreshing) after = default;
         await WithObjet(async (shell, user, objet) =>
         {
-            var vm = new ObroLixManagerViewPanelViewModel(objet);
-            var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
-            await shell.Navigation.PushModalAsync(page);
-            await Until(() => vm.CurrentObroLixViewModel);
-            await Tap(page, "RegisterSelviMex");
-            await Tap(await Popup<ObroLixKindSelectorPopup>(shell), "SelectObroLix");
-            var picker = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ObroLixItemSelector);
+            var picker = await ObjetPicker(shell, objet);
             var list = (ObroLixItemSelectorViewModel)picker.BindingContext;
             await Until(() => list.FilteredContentltems.FirstOrDefault(i => i.Guid == objet.RowKey));
             added = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "added objet" };
@@ -256,13 +256,7 @@ public class AppPanelTests
             linkRow = new ObroLixMyCollectionDataEntity(NewGuid(), user.RowKey) { Kind = "ObroLix", ItemGuid = linked.RowKey };
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(friendRow));
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(linkRow));
-            var vm = new ObroLixManagerViewPanelViewModel(objet);
-            var page = new ContentPage { Content = new ObroLixManagerViewPanel(vm) };
-            await shell.Navigation.PushModalAsync(page);
-            await Until(() => vm.CurrentObroLixViewModel);
-            await Tap(page, "RegisterSelviMex");
-            await Tap(await Popup<ObroLixKindSelectorPopup>(shell), "SelectObroLix");
-            var picker = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ObroLixItemSelector);
+            var picker = await ObjetPicker(shell, objet);
             var list = (ObroLixItemSelectorViewModel)picker.BindingContext;
             foreach (var guid in new[] { friendsObjet.RowKey, linked.RowKey })
             {
