@@ -22,7 +22,7 @@ public class DataFormTests
         public int InternalId { get; set; }
 
         [Display(GroupName = "Catalogue")]
-        public DateTimeOffset Added { get; set; } = new DateTimeOffset(2024, 5, 1, 0, 0, 0, TimeSpan.Zero);
+        public DateTimeOffset Added { get; set; } = new DateTimeOffset(2024, 5, 1, 18, 40, 0, TimeSpan.FromHours(9));
     }
 
     class EditorRecorder : DataFormItemManager
@@ -54,20 +54,30 @@ public class DataFormTests
         Assert.Equal("A name is needed", name.ErrorMessage);
 
         entry.Text = "Storm lantern";
-        ((DatePicker)editors.Editors["Added"]).Date = new DateTime(2024, 6, 2);
         Assert.True(form.Validate());
         form.Commit();
         Assert.Equal("Storm lantern", objet.Name);
-        Assert.Equal(new DateTime(2024, 6, 2), objet.Added.Date);
+        Assert.Equal(new DateTimeOffset(2024, 5, 1, 18, 40, 0, TimeSpan.FromHours(9)), objet.Added);
+
+        ((DatePicker)editors.Editors["Added"]).Date = new DateTime(2024, 6, 2);
+        form.Commit();
+        Assert.Equal(new DateTimeOffset(2024, 6, 2, 18, 40, 0, TimeSpan.FromHours(9)), objet.Added);
     }
 
-    // A group collapsed after the form is built hides its items and gives up their rows; expanded, it gets them back.
+    // A group collapsed after the form is built hides its items and gives up their rows; expanded, it gets them back,
+    // and the group above it keeps its rows.
     [Fact]
     public void GroupCollapsedAndExpandedAfterBuild_HidesAndShowsItsItems()
     {
         var editors = new EditorRecorder();
-        var form = new SfDataForm { ItemManager = editors, DataObject = new Objet() };
-        var group = form.Items.OfType<DataFormGroupItem>().Single();
+        var form = new SfDataForm { ItemManager = editors };
+        form.GenerateDataFormItem += (s, e) =>
+        {
+            if (e.DataFormItem?.FieldName == "Name")
+                e.DataFormItem.GroupName = "Title";
+        };
+        form.DataObject = new Objet();
+        var group = form.Items.OfType<DataFormGroupItem>().Single(g => g.Name == "Catalogue");
         var copiesView = (View)editors.Editors["Copies"].Parent;
 
         group.IsExpanded = false;
@@ -75,7 +85,7 @@ public class DataFormTests
         Assert.False(copiesView.IsVisible);
 
         group.IsExpanded = true;
-        Assert.Equal(new[] { 2, 3, 4 }, group.Items.Select(i => i.RowIndex));
+        Assert.Equal(new[] { 1, 3, 4, 5 }, form.Items.OfType<DataFormGroupItem>().SelectMany(g => g.Items).Select(i => i.RowIndex));
         Assert.True(copiesView.IsVisible);
     }
 

@@ -193,6 +193,17 @@ namespace Syncfusion.Maui.DataForm
             var dataObject = FieldName.Contains('.') ? PropertyInfoHelper.GetComplexDataObject(this, DataFormInfo, out _) : DataFormInfo.DataObject;
             if (dataObject != null)
             {
+                // The date editor holds only a date, so the field keeps its time of day and offset.
+                if (this is DataFormDateItem && value is DateTime date)
+                {
+                    value = PropertyInfo.GetValue(dataObject) switch
+                    {
+                        DateTime current => current.Add(date.Date - current.Date),
+                        DateTimeOffset current => current.Add(date.Date - current.Date),
+                        _ => value,
+                    };
+                }
+
                 PropertyInfo.SetValue(dataObject, PropertyInfoHelper.ChangeType(value, PropertyInfo.PropertyType));
             }
         }

@@ -198,10 +198,7 @@ namespace Syncfusion.Maui.DataForm
                 return;
             }
 
-            // Only the group's own items are given rows. The later group ordering then moves
-            // everything below the group down past them.
-            SetRowAndColumnIndex(dataFormGroupItem.Items.ToList<DataFormViewItem>(), dataFormGroupItem.ColumnCount);
-            DataFormItemHelper.OrderItemsBasedOnGroup(dataFormItemInfo.Items.ToList());
+            SetRowAndColumnIndex(dataFormItemInfo.Items.ToList(), dataFormItemInfo.ColumnCount);
             dataFormItemInfo.UpdateLayout();
         }
 
