@@ -499,16 +499,20 @@ public class RobotTests
 
     /// <summary>
     /// The objet tab's 읽은 오브제 (its menu) lists the objet whose panel the user has open (the assistant's, opened from the
-    /// robot tab) under the objet's title, as its other cards show it.
+    /// robot tab) under the objet's title, as its other cards show it, and its card shows the objet's owner (name and picture)
+    /// beside the kind chip.
     /// </summary>
     [Fact]
     public async Task TheObjetTabsReadObjets_ListTheOpenObjetUnderItsTitle()
     {
         var user = NewUser();
         user.ObroLixCode = "ROBOT-" + user.RowKey;
+        user.UserPhotoThumbnail = NewGuid() + ".png";
+        Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", user.UserPhotoThumbnail, ObroLixServiceManager.RensatixDataContainer));
         Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(user));
         var signedIn = GlobalParameters.Instance.UserEntity;
-        string shown = null;
+        ObroLixCoverViewModel shown = null;
+        View card = null;
         try
         {
             Run(AppChattingTests.SignedIn("robot-read", user), async shell =>
@@ -520,8 +524,11 @@ public class RobotTests
                 var tab = await Until(() => shell.CurrentPage as ObroLixMainPage);
                 await Tap(tab, "GoMenu");
                 await Tap(tab, "SelectReadingObroLixPanel");
-                var read = (ObroLixHistoryManagerViewModel)(await Popup<RensaTix.Views.ObroLix.ObroLixHistoryManagerPopup>(shell)).BindingContext;
-                shown = (await Until(() => read.ObroLixHistoryltems.FirstOrDefault(i => i.Guid == objet.RowKey))).TitleText;
+                var popup = await Popup<RensaTix.Views.ObroLix.ObroLixHistoryManagerPopup>(shell);
+                var read = (ObroLixHistoryManagerViewModel)popup.BindingContext;
+                shown = await Until(() => read.ObroLixHistoryltems.FirstOrDefault(i => i.Guid == objet.RowKey));
+                card = (View)popup.GetVisualTreeDescendants().OfType<CollectionView>().Single().ItemTemplate.CreateContent();
+                card.BindingContext = shown;
             });
         }
         finally
@@ -529,6 +536,9 @@ public class RobotTests
             GlobalParameters.Instance.UserEntity = signedIn;
             await AppSignInTests.DeleteWithBooksAndObjets(user);
         }
-        Assert.Equal(user.UserName + "님의 RensaTix", shown);
+        Assert.Equal(user.UserName + "님의 RensaTix", shown.TitleText);
+        Assert.Subset(card.GetVisualTreeDescendants().OfType<Label>().SelectMany(l => l.FormattedText?.Spans.Select(s => s.Text) ?? [l.Text]).ToHashSet(), new HashSet<string> { user.UserName, "ObroLix" });
+        Assert.NotNull(shown.UserTImage);
+        Assert.Contains(card.GetVisualTreeDescendants().OfType<Image>(), i => i.Source == shown.UserTImage);
     }
 }

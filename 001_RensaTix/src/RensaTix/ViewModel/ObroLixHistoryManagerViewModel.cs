@@ -23,8 +23,11 @@ namespace RensaTix.ViewModel
                 var entity = panel?.GetObroLixDataEntity();
                 if (entity == null)
                     continue;
+                var owner = AppUtilityHelper.GetObroLixOwner(entity);
                 var vm = new ObroLixHistoryItemViewModel(entity)
                 {
+                    User = await SCUtility.Instance.GetUserNameByGuidAsync(owner),
+                    UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(owner),
                     Command = ItemCommand,
                     Guid = entity.RowKey,
                     TitleText = entity.Title ?? string.Empty,
