@@ -39,14 +39,13 @@ public class AppMessageTests
         typeof(PELTAVIAMessageManagerViewModel).GetMethod("StopPeriodicWork", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(list, null);
 
     [Fact]
-    public async Task MessageSentThroughTheEditorWithADoubleTap_ShowsOnceInTheSendersAndTheReceiversListAfterItLoads()
+    public async Task MessageSentThroughTheEditorToTwoReceiversWithADoubleTap_ShowsOnceInTheSendersAndEachReceiversListAfterItLoads()
     {
         IPlatformApplication.Current ??= new NoPlatform();
         var signedIn = GlobalParameters.Instance.UserEntity;
         var senderKey = NewKey();
         var sender = new PELTAVIAPlatformUserSignInItemEntity { RowKey = senderKey, PartitionKey = senderKey, UserName = "sender", UserID = "id-" + senderKey };
-        var receiverKey = NewKey();
-        var receiver = new PELTAVIAPlatformUserSignInItemEntity { RowKey = receiverKey, PartitionKey = receiverKey, UserName = "receiver" };
+        var receiverKeys = new[] { NewKey(), NewKey() };
         Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(sender));
         // A long body (more than one table property holds).
         var body = "<p>" + new string('m', 40000) + " &amp; more</p>";
@@ -55,7 +54,8 @@ public class AppMessageTests
         {
             GlobalParameters.Instance.UserEntity = sender;
             var editor = new PELTAVIAMessageEditorViewModel { TitleText = "hello", HtmlText = body };
-            editor.SelectedUsers.Add(new PELTAVIAMessageEditorViewModel.MessageReceiver { Guid = receiverKey, Title = "receiver" });
+            foreach (var receiverKey in receiverKeys)
+                editor.SelectedUsers.Add(new PELTAVIAMessageEditorViewModel.MessageReceiver { Guid = receiverKey, Title = "receiver" });
             // The editor page closes on the view model's "Save" (its token is the view model's hash code).
             var closed = new TaskCompletionSource<string>();
             var page = new object();
@@ -68,30 +68,35 @@ public class AppMessageTests
             editor.NavigateCommand.Execute("Send");
             WeakReferenceMessenger.Default.UnregisterAll(page);
 
-            // The sender's list holds it once, as sent.
+            // The sender's list holds it once, as sent, though it went to two receivers.
             list = new PELTAVIAMessageManagerViewModel();
             await ((IAsyncRelayCommand<string>)list.NavigateCommand).ExecuteAsync("OnAppearing");
             StopListTimer(list);
             Assert.Equal("보낸메세지", Assert.Single(list.PELTAVIAMessageList, r => r.TitleText == "hello").MsgKind);
 
-            GlobalParameters.Instance.UserEntity = receiver;
-            list = new PELTAVIAMessageManagerViewModel();
-            await ((IAsyncRelayCommand<string>)list.NavigateCommand).ExecuteAsync("OnAppearing");
+            // Each receiver's list holds it once, as received.
+            foreach (var receiverKey in receiverKeys)
+            {
+                StopListTimer(list);
+                GlobalParameters.Instance.UserEntity = new PELTAVIAPlatformUserSignInItemEntity { RowKey = receiverKey, PartitionKey = receiverKey, UserName = "receiver" };
+                list = new PELTAVIAMessageManagerViewModel();
+                await ((IAsyncRelayCommand<string>)list.NavigateCommand).ExecuteAsync("OnAppearing");
 
-            var row = Assert.Single(list.PELTAVIAMessageList, r => r.Entity.Sender == senderKey);
-            Assert.Equal("hello", row.TitleText);
-            Assert.Equal("sender", row.SenderName);
-            Assert.Equal(body, row.ContentText);
-            Assert.EndsWith(" & more", row.ContentToDisplayText);
-            Assert.Equal("받은메세지", row.MsgKind);
-            Assert.False(row.IsRead);
+                var row = Assert.Single(list.PELTAVIAMessageList, r => r.Entity.Sender == senderKey);
+                Assert.Equal("hello", row.TitleText);
+                Assert.Equal("sender", row.SenderName);
+                Assert.Equal(body, row.ContentText);
+                Assert.EndsWith(" & more", row.ContentToDisplayText);
+                Assert.Equal("받은메세지", row.MsgKind);
+                Assert.False(row.IsRead);
+            }
         }
         finally
         {
             if (list != null)
                 StopListTimer(list);
             GlobalParameters.Instance.UserEntity = signedIn;
-            await foreach (var message in ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == receiverKey || e.Receiver == senderKey))
+            await foreach (var message in ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == receiverKeys[0] || e.Receiver == receiverKeys[1] || e.Receiver == senderKey))
                 await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(sender);
         }

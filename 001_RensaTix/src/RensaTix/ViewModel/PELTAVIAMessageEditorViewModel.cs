@@ -12,7 +12,7 @@ namespace RensaTix.ViewModel;
 /// <summary>
 /// View model of PELTAVIAMessageEditor: the title, the HTML body the editor writes into HtmlText
 /// and the receivers picked through PELTAVIAPlatformUserSelector. "Send" stores one message per
-/// receiver ("UserMessage", status "Received", through PELTAVIAMessagingHelper) with a "Sent" copy for the
+/// receiver ("UserMessage", status "Received", through PELTAVIAMessagingHelper) and one "Sent" copy for the
 /// sender, and then closes the page through a "Save"
 /// ViewActionMessage; "ExitPage" closes it without sending. The token is this instance's hash code.
 /// </summary>
@@ -96,14 +96,15 @@ public partial class PELTAVIAMessageEditorViewModel : ObservableObject
             foreach (var receiver in SelectedUsers)
             {
                 // The app's messaging helper stores the body in Content and ContentMore (a table
-                // property holds at most 32000 characters), which the message list reads back. The
-                // sender keeps a "Sent" copy, as the app's other senders do.
+                // property holds at most 32000 characters), which the message list reads back.
                 if (!await RensaTix.Helpers.PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync(
-                        "UserMessage", "Received", "PELTAVIAUser", receiver.Guid, TitleText, HtmlText ?? string.Empty, "Html")
-                    || !await RensaTix.Helpers.PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync(
-                        "UserMessage", "Sent", "PELTAVIAUser", sender.RowKey, TitleText, HtmlText ?? string.Empty, "Html"))
+                        "UserMessage", "Received", "PELTAVIAUser", receiver.Guid, TitleText, HtmlText ?? string.Empty, "Html"))
                     return false;
             }
+            // The sender keeps one "Sent" copy of the message, as the app's other senders do.
+            if (!await RensaTix.Helpers.PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync(
+                    "UserMessage", "Sent", "PELTAVIAUser", sender.RowKey, TitleText, HtmlText ?? string.Empty, "Html"))
+                return false;
             // A sent message closes the page: the editor stays busy, so a late second tap is not sent again.
             return sent = true;
         }
