@@ -197,8 +197,9 @@ public class ImageEditorTests
         File.Delete(source);
     }
 
-    // The app's photo edit page: an edit, 저장, and 뒤로 at once, before the save ends. The save still ends (its "saved"
-    // popup, its page gone, not shown): the page hears it, the file written.
+    // The app's photo edit page: an edit, 저장, and 뒤로 at once, before the save ends; then, saved again, 뒤로 as the "saved"
+    // popup is being shown. The UI thread closes the page as soon as it can: a show on another thread waits for the close.
+    // Each save still ends (its popup never shown on the closed page): the page hears it, the file written.
     [Fact]
     public void SaveThenBackBeforeTheSaveEnds_TheFileIsSaved()
     {
@@ -206,16 +207,35 @@ public class ImageEditorTests
 
         AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-imageedit-" + Guid.NewGuid().ToString("N"))), async shell =>
         {
-            var page = new RensaTix.Views.Common.ImageEditPage(source);
-            var editor = page.FindByName<SfImageEditor>("imageEditor");
-            var loaded = new TaskCompletionSource();
-            editor.ImageLoaded += (s, e) => loaded.TrySetResult();
-            await shell.Navigation.PushModalAsync(page, false);
-            await loaded.Task;
-            editor.Rotate();
-            await AppHost.Tap(page, "SaveImage");
-            await AppHost.Tap(page, "GoBackward");
-            Assert.True(File.Exists(await AppHost.Until(() => page.FilePath != source ? page.FilePath : null)));
+            foreach (var backAsThePopupShows in new[] { false, true })
+            {
+                bool shownClosed = false;
+                var page = new RensaTix.Views.Common.ImageEditPage(source);
+                var editor = page.FindByName<SfImageEditor>("imageEditor");
+                var loaded = new TaskCompletionSource();
+                editor.ImageLoaded += (s, e) => loaded.TrySetResult();
+                await shell.Navigation.PushModalAsync(page, false);
+                await loaded.Task;
+                var popup = editor.GetVisualTreeDescendants().OfType<SavePopup>().Single();
+                popup.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName != nameof(SavePopup.IsVisible) || !popup.IsVisible)
+                        return;
+                    if (backAsThePopupShows)
+                    {
+                        page.Dispatcher.Dispatch(() => _ = AppHost.Tap(page, "GoBackward"));
+                        if (page.Dispatcher.IsDispatchRequired)
+                            SpinWait.SpinUntil(() => popup.Window == null, 5000);
+                    }
+                    shownClosed |= popup.Window == null;
+                };
+                editor.Rotate();
+                await AppHost.Tap(page, "SaveImage");
+                if (!backAsThePopupShows)
+                    await AppHost.Tap(page, "GoBackward");
+                Assert.True(File.Exists(await AppHost.Until(() => page.FilePath != source ? page.FilePath : null)));
+                Assert.False(shownClosed);
+            }
         });
         File.Delete(source);
     }

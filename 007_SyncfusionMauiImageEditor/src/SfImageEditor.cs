@@ -101,8 +101,8 @@ namespace Syncfusion.Maui.ImageEditor
 
 		void IImageEditor.RaiseImageSaved(ImageSavedEventArgs args)
 		{
-			// The save popup is shown before subscribers are notified.
-			toolbarActions?.ShowSavePopup();
+			// The save popup is shown on the UI thread, queued before subscribers are notified.
+			Dispatcher.Dispatch(() => toolbarActions?.ShowSavePopup());
 			ImageSaved?.Invoke(this, args);
 		}
 
