@@ -5,6 +5,7 @@ using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Data;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
+using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.PELTAVIATalk;
 using Syncfusion.Maui.Toolkit.BottomSheet;
@@ -18,7 +19,8 @@ namespace RensaTix.Tests;
 /// The chat view model: its item menu's "go to chat item" asks the view showing the chat (on the view model's own channel) to
 /// scroll to each selected message, and closing the send sheet resets the send menu; a bubble's menu 복사 puts its text on
 /// the clipboard; on a receiving phone an image's bubble shows the image before any tap and a day header's long press
-/// opens no sheet; of two pictures sent together, the one tapped in the viewer's strip is shown.
+/// opens no sheet; a place's viewer's 공유하기 shares its title and address; of two pictures sent together, the one tapped in the
+/// viewer's strip is shown.
 /// </summary>
 public class AppChatTests
 {
@@ -153,6 +155,35 @@ public class AppChatTests
             press.LongPressCommand.Execute(press.LongPressCommandParameter);
             Assert.False(chat.IsRensaTixItemMenuVisible);
         });
+    }
+
+    /// <summary>
+    /// A place's bubble opened with 열기 shows the map viewer; its menu's 공유하기 shares the place's title and address and closes the menu.
+    /// </summary>
+    [Fact]
+    public void APlacesViewerMenuShare_SharesItsTitleAndAddress()
+    {
+        var (stdout, shared) = (Console.Out, new StringWriter());
+        Console.SetOut(TextWriter.Synchronized(shared));
+        try
+        {
+            AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-map-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                var chat = new RensaTixChatViewModel();
+                var place = Message("M-1", true);
+                place.Data.Properties.Set("DataKind", "MapData");
+                place.Data.Properties.Set("MapTitle", "city hall");
+                place.Data.Properties.Set("MapAddress", "1 Main St");
+                chat.TalkDataItemViewList.Add(place);
+                chat.RensaTixItemMenuCommand.Execute("OpenContent");
+                var viewer = await AppHost.Until(() => shell.Navigation.ModalStack.LastOrDefault() as PELTAVIATalkMapContentManager);
+                await AppHost.Tap(viewer, "GoMenu");
+                await AppHost.Tap(viewer, "Share");
+                await AppHost.Until(() => shared.ToString().Contains("[host] share \"city hall\": text \"1 Main St\"") ? "" : null);
+                Assert.False(((PELTAVIATalkMapContentManagerViewModel)viewer.BindingContext).IsMainMenuVisible);
+            });
+        }
+        finally { Console.SetOut(stdout); }
     }
 
     /// <summary>

@@ -146,6 +146,32 @@ public class AppMyPageTests
         });
     });
 
+    /// <summary>
+    /// An unread message for the user: once signed in, the messages button of the robot tab and of the chat tab shows its count.
+    /// </summary>
+    [Fact]
+    public Task AnUnreadMessage_IsCountedOnTheRobotAndChatTabsMessagesButton() => WithSavedSignIn(async (folder, user) =>
+    {
+        var message = new PELTAVIAMessageDataItemEntity(Guid.NewGuid().ToString(), "UserMessage")
+        {
+            SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = user.RowKey, Status = "Received", Title = "unread"
+        };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(message));
+        static Button Messages(Page page) => page.GetVisualTreeDescendants().OfType<Button>().Single(b => Equals(b.CommandParameter, "GoPELTAVIAMessageBox"));
+        try
+        {
+            Run(new HostPlatform(folder), async shell =>
+            {
+                var robot = await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey ? shell.CurrentPage as RensaTixRobotManager : null);
+                await Until(() => Messages(robot).Text == "1" ? "" : null);
+                await shell.GoToAsync("//MainTab/ChattingManager");
+                var chat = await Until(() => shell.CurrentPage as ChattingManagerPage);
+                await Until(() => Messages(chat).Text == "1" ? "" : null);
+            });
+        }
+        finally { await ObroLixServiceManager.Instance.DeleteTableDataAsync(message); }
+    });
+
     /// <summary>The My page opened from the robot tab's profile goes back to the main tabs by its back button.</summary>
     [Fact]
     public Task TheMyPageOpenedFromTheRobotTab_GoesBackToTheTabs() => WithSavedSignIn(async (folder, user) =>

@@ -92,6 +92,8 @@ namespace RensaTix.ViewModel
             IsBusy = ChattingItemViewModelList.Count == 0;
             try
             {
+                PELTAVIAMessageCount = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == user.RowKey && e.Status == "Received").CountAsync();
+                PELTAVIAMessageCountText = PELTAVIAMessageCount > 0 ? PELTAVIAMessageCount.ToString() : null;
                 var memberships = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == user.RowKey).ToListAsync();
                 var listed = new HashSet<string>();
                 foreach (var membership in memberships.OrderByDescending(e => e.LastAccessTimestamp))

@@ -26,6 +26,11 @@ namespace RensaTix.ViewModel
         {
             if (param == "GoMenu")
                 IsMainMenuVisible = !IsMainMenuVisible;
+            else if (param == "Share")
+            {
+                IsMainMenuVisible = false;
+                _ = Share.Default.RequestAsync(new ShareTextRequest { Title = TitleText, Text = CurrentAddress });
+            }
             else
                 base.Navigate(param);
         }
