@@ -12,6 +12,8 @@ public class DataFormTests
         [Required(ErrorMessage = "A name is needed")]
         public string Name { get; set; } = "Lantern";
 
+        public string Maker { get; set; } = "Hale";
+
         [Display(GroupName = "Catalogue")]
         public int Copies { get; set; } = 2;
 
@@ -45,7 +47,7 @@ public class DataFormTests
         Assert.Equal(new[] { "Copies", "Lendable", "Added" }, group.Items.Select(i => i.FieldName));
         Assert.Equal(new[] { DataFormEditorType.Numeric, DataFormEditorType.CheckBox, DataFormEditorType.Date }, group.Items.Select(i => i.EditorType));
         Assert.DoesNotContain("InternalId", editors.Editors.Keys);
-        Assert.Equal(2, form.Items.Count);
+        Assert.Equal(3, form.Items.Count);
 
         var entry = Assert.IsType<Entry>(editors.Editors["Name"]);
         Assert.Equal("Lantern", entry.Text);
@@ -62,6 +64,13 @@ public class DataFormTests
         ((DatePicker)editors.Editors["Added"]).Date = new DateTime(2024, 6, 2);
         form.Commit();
         Assert.Equal(new DateTimeOffset(2024, 6, 2, 18, 40, 0, TimeSpan.FromHours(9)), objet.Added);
+
+        form.IsReadOnly = true;
+        form.ColumnCount = 2;
+        form.EditorTextStyle = new DataFormTextStyle { TextColor = Colors.Teal };
+        Assert.False(entry.IsEnabled);
+        Assert.Equal(1, form.Items.Single(i => i is DataFormItem { FieldName: "Maker" }).ColumnIndex);
+        Assert.Equal(Colors.Teal, entry.TextColor);
     }
 
     // A group collapsed after the form is built hides its items and gives up their rows; expanded, it gets them back,
@@ -85,7 +94,7 @@ public class DataFormTests
         Assert.False(copiesView.IsVisible);
 
         group.IsExpanded = true;
-        Assert.Equal(new[] { 1, 3, 4, 5 }, form.Items.OfType<DataFormGroupItem>().SelectMany(g => g.Items).Select(i => i.RowIndex));
+        Assert.Equal(new[] { 1, 4, 5, 6 }, form.Items.OfType<DataFormGroupItem>().SelectMany(g => g.Items).Select(i => i.RowIndex));
         Assert.True(copiesView.IsVisible);
     }
 

@@ -66,6 +66,24 @@ namespace Syncfusion.Maui.DataForm
         public static readonly BindableProperty DataObjectProperty =
             BindableProperty.Create(nameof(DataObject), typeof(object), typeof(SfDataForm), null, propertyChanged: (b, o, n) => ((SfDataForm)b).GenerateItems());
 
+        public static readonly BindableProperty ColumnCountProperty =
+            BindableProperty.Create(nameof(ColumnCount), typeof(int), typeof(SfDataForm), 1, propertyChanged: (b, o, n) => ((SfDataForm)b).itemsManager.UpdateDataFormColumnCount());
+
+        public static readonly BindableProperty IsReadOnlyProperty =
+            BindableProperty.Create(nameof(IsReadOnly), typeof(bool), typeof(SfDataForm), false, propertyChanged: (b, o, n) => ((SfDataForm)b).itemsManager.UpdateDataFormReadOnly());
+
+        public static readonly BindableProperty LabelTextStyleProperty =
+            BindableProperty.Create(nameof(LabelTextStyle), typeof(DataFormTextStyle), typeof(SfDataForm), null, propertyChanged: (b, o, n) => ((SfDataForm)b).itemsManager.UpdateLabelTextStyle());
+
+        public static readonly BindableProperty EditorTextStyleProperty =
+            BindableProperty.Create(nameof(EditorTextStyle), typeof(DataFormTextStyle), typeof(SfDataForm), null, propertyChanged: (b, o, n) => ((SfDataForm)b).itemsManager.UpdateEditorTextStyle(string.Empty));
+
+        public static readonly BindableProperty ErrorLabelTextStyleProperty =
+            BindableProperty.Create(nameof(ErrorLabelTextStyle), typeof(DataFormTextStyle), typeof(SfDataForm), null, propertyChanged: (b, o, n) => ((SfDataForm)b).itemsManager.UpdateValidMessageAndErrorLabelStyle());
+
+        public static readonly BindableProperty ValidMessageLabelTextStyleProperty =
+            BindableProperty.Create(nameof(ValidMessageLabelTextStyle), typeof(DataFormTextStyle), typeof(SfDataForm), null, propertyChanged: (b, o, n) => ((SfDataForm)b).itemsManager.UpdateValidMessageAndErrorLabelStyle());
+
         private readonly DataFormItemsManager itemsManager;
 
         public SfDataForm()
@@ -91,9 +109,17 @@ namespace Syncfusion.Maui.DataForm
 
         public bool AutoGenerateItems { get; set; } = true;
 
-        public int ColumnCount { get; set; } = 1;
+        public int ColumnCount
+        {
+            get => (int)GetValue(ColumnCountProperty);
+            set => SetValue(ColumnCountProperty, value);
+        }
 
-        public bool IsReadOnly { get; set; }
+        public bool IsReadOnly
+        {
+            get => (bool)GetValue(IsReadOnlyProperty);
+            set => SetValue(IsReadOnlyProperty, value);
+        }
 
         public DataFormLayoutType LayoutType { get; set; } = DataFormLayoutType.Default;
 
@@ -101,13 +127,29 @@ namespace Syncfusion.Maui.DataForm
 
         public DataFormTextInputLayoutSettings TextInputLayoutSettings { get; set; } = new DataFormTextInputLayoutSettings();
 
-        public DataFormTextStyle LabelTextStyle { get; set; }
+        public DataFormTextStyle LabelTextStyle
+        {
+            get => (DataFormTextStyle)GetValue(LabelTextStyleProperty);
+            set => SetValue(LabelTextStyleProperty, value);
+        }
 
-        public DataFormTextStyle EditorTextStyle { get; set; }
+        public DataFormTextStyle EditorTextStyle
+        {
+            get => (DataFormTextStyle)GetValue(EditorTextStyleProperty);
+            set => SetValue(EditorTextStyleProperty, value);
+        }
 
-        public DataFormTextStyle ErrorLabelTextStyle { get; set; }
+        public DataFormTextStyle ErrorLabelTextStyle
+        {
+            get => (DataFormTextStyle)GetValue(ErrorLabelTextStyleProperty);
+            set => SetValue(ErrorLabelTextStyleProperty, value);
+        }
 
-        public DataFormTextStyle ValidMessageLabelTextStyle { get; set; }
+        public DataFormTextStyle ValidMessageLabelTextStyle
+        {
+            get => (DataFormTextStyle)GetValue(ValidMessageLabelTextStyleProperty);
+            set => SetValue(ValidMessageLabelTextStyleProperty, value);
+        }
 
         public IDataFormSourceProvider ItemsSourceProvider { get; set; }
 
