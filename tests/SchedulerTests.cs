@@ -105,13 +105,34 @@ public class SchedulerTests
         Assert.Equal(new[] { 3, 5, 6, 7, 8 }, Days());
     }
 
-    // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday.
+    // In the Honolulu scheduler, deleting the one occurrence shown on the 5th (the stand-up of the 6th), as the
+    // editor's delete does, takes only that one out.
+    [Fact]
+    public void DeleteOccurrence_InTheSchedulersTimeZoneHidesThatOccurrence()
+    {
+        var standUp = new SchedulerAppointment { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY" };
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment> { standUp });
+        var scheduler = SchedulerOf(view);
+        scheduler.TimeZone = TimeZoneInfo.FindSystemTimeZoneById("Pacific/Honolulu");
+
+        scheduler.DeleteRecurrenceAppointment(view.AppointmentViewsInfo.Single(i => i.Appointment!.ActualStartTime.Day == 5).Appointment!, RecurringAppointmentEditMode.Occurrence);
+
+        Assert.Equal(new[] { new DateTime(2025, 3, 6) }, standUp.RecurrenceExceptionDates);
+        Assert.Equal(new[] { 2, 3, 4, 6, 7, 8 }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).OrderBy(d => d));
+    }
+
+    // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday; with Friday and Saturday made the
+    // non-working days after layout, from its Sunday to its Thursday.
     [Fact]
     public void WorkWeek_StartsOnTheWeeksMonday()
     {
         var view = LayOutWeek(new ObservableCollection<SchedulerAppointment>(), SchedulerView.WorkWeek);
 
         Assert.Equal(Enumerable.Range(3, 5).Select(d => new DateTime(2025, 3, d)), view.VisibleDates);
+        var scheduler = SchedulerOf(view);
+        scheduler.DaysView.NonWorkingDays = SchedulerWeekDays.Friday | SchedulerWeekDays.Saturday;
+        var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
+        Assert.Equal(Enumerable.Range(2, 5).Select(d => new DateTime(2025, 3, d)), Find<DayAppointmentsView>(pages.Children[pages.CurrentChildIndex])!.VisibleDates);
     }
 
     // A double tap on Tuesday's review (x 200-299, y 462.5-525 in the week's day view) opens the editor on it; one on
@@ -169,19 +190,45 @@ public class SchedulerTests
     }
 
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
-    // keeping its length.
+    // keeping its length; a review kept in Honolulu time (shown at the same time here) moves there alike, stored in
+    // its zone. In a Honolulu scheduler of bound meetings, the stand-up shown on Wednesday 23:00 (Thursday's) moved
+    // 100 up becomes a meeting of its own at 21:00, and only Thursday's date becomes an exception of the series.
     [Fact]
     public void DragInTheWeekView_MovesTheAppointmentsTime()
     {
+        var honolulu = TimeZoneInfo.FindSystemTimeZoneById("Pacific/Honolulu");
         var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
-        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
-
-        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, new Point(250, 480)));
-        ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(new Point(250, 480), GestureStatus.Started));
-        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, new Point(450, 580)));
-        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, new Point(450, 580)));
+        var zonedReview = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 3, 23, 15, 0), EndTime = new DateTime(2025, 3, 4, 0, 30, 0), StartTimeZone = honolulu, EndTimeZone = honolulu };
+        foreach (var appointment in new[] { review, zonedReview })
+        {
+            Drag((DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { appointment }).Parent, new Point(250, 480), new Point(450, 580));
+        }
 
         Assert.Equal((new DateTime(2025, 3, 6, 11, 15, 0), new DateTime(2025, 3, 6, 12, 30, 0)), (review.StartTime, review.EndTime));
+        Assert.Equal((new DateTime(2025, 3, 6, 11, 15, 0), new DateTime(2025, 3, 6, 12, 30, 0)), (zonedReview.ActualStartTime, zonedReview.ActualEndTime));
+        Assert.Equal((new DateTime(2025, 3, 6, 1, 15, 0), new DateTime(2025, 3, 6, 2, 30, 0)), (zonedReview.StartTime, zonedReview.EndTime));
+
+        var standUp = new Meeting { Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY" };
+        var meetings = new ObservableCollection<Meeting> { standUp };
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment>());
+        var scheduler = SchedulerOf(view);
+        scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), RecurrenceRule = nameof(Meeting.Rule), RecurrenceId = nameof(Meeting.SeriesId), RecurrenceExceptionDates = nameof(Meeting.Skipped) };
+        scheduler.AppointmentsSource = meetings;
+        scheduler.TimeZone = honolulu;
+        Drag((DayViewLayout)view.Parent, new Point(350, 1160), new Point(350, 1060));
+
+        Assert.Equal(new[] { new DateTime(2025, 3, 6) }, standUp.Skipped);
+        Assert.Equal(("Stand-up", new DateTime(2025, 3, 6, 7, 0, 0), new DateTime(2025, 3, 6, 7, 30, 0), (Guid?)standUp.Id), (meetings[^1].Title, meetings[^1].From, meetings[^1].To, meetings[^1].SeriesId));
+        Assert.Equal(new[] { "02 23:00", "03 23:00", "04 23:00", "05 21:00", "06 23:00", "07 23:00", "08 23:00" }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm")).Order());
+    }
+
+    // Pressed, held, moved and released with the mouse, as a user drags an appointment.
+    static void Drag(DayViewLayout dayView, Point from, Point to)
+    {
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
+        ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, to));
+        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, to));
     }
 
     // The review dragged to the right edge and held there pages the week forward each AutoNavigationDelay; the page
@@ -356,6 +403,24 @@ public class SchedulerTests
         }
 
         return view is IContentView { PresentedContent: IView content } ? Find<T>(content) : null;
+    }
+
+    // A meeting of a bound source, shown through an AppointmentMapping.
+    sealed class Meeting
+    {
+        public Guid Id { get; set; } = Guid.NewGuid();
+
+        public string Title { get; set; } = string.Empty;
+
+        public DateTime From { get; set; }
+
+        public DateTime To { get; set; }
+
+        public string Rule { get; set; } = string.Empty;
+
+        public Guid? SeriesId { get; set; }
+
+        public ObservableCollection<DateTime> Skipped { get; set; } = new();
     }
 
     sealed class InlineDispatcherProvider : IDispatcherProvider

@@ -320,7 +320,7 @@ namespace Syncfusion.Maui.Scheduler
             if (editedAppointment != null
                 && (editedAppointment.Type == SchedulerAppointmentType.ChangedOccurrence || !string.IsNullOrEmpty(editedAppointment?.RecurrenceRule)))
             {
-                viewInfo?.AddChangedOcurrenceAppointment(editedAppointment!, dropTime, isDroppingToAllDay);
+                viewInfo?.AddChangedOcurrenceAppointment(appViewInfo!.Appointment!, dropTime, isDroppingToAllDay);
                 ResetAppointmentDragging();
                 return;
             }
@@ -626,12 +626,12 @@ namespace Syncfusion.Maui.Scheduler
             }
             else
             {
-                // For timed drops, the actual times are converted from the scheduler time zone
-                // into the appointment's own time zones.
-                editedAppointment!.ActualStartTime = !isAllDay ? AppointmentHelper.ConvertTimeToAppointmentTimeZone(startTime, editedAppointment.StartTimeZone, viewInfo!.SchedulerTimeZoneInfo) : editedAppointment.StartTime;
-                editedAppointment.StartTime = startTime;
-                editedAppointment.ActualEndTime = !isAllDay ? AppointmentHelper.ConvertTimeToAppointmentTimeZone(endTime, editedAppointment.EndTimeZone, viewInfo!.SchedulerTimeZoneInfo) : editedAppointment.EndTime;
-                editedAppointment.EndTime = endTime;
+                // For timed drops, the drop times are the actual times, in the scheduler time zone;
+                // the stored times are converted into the appointment's own time zones.
+                editedAppointment!.ActualStartTime = !isAllDay ? startTime : editedAppointment.StartTime;
+                editedAppointment.StartTime = !isAllDay ? AppointmentHelper.ConvertTimeToSchedulerTimeZone(startTime, editedAppointment.StartTimeZone!, viewInfo!.SchedulerTimeZoneInfo) : startTime;
+                editedAppointment.ActualEndTime = !isAllDay ? endTime : editedAppointment.EndTime;
+                editedAppointment.EndTime = !isAllDay ? AppointmentHelper.ConvertTimeToSchedulerTimeZone(endTime, editedAppointment.EndTimeZone!, viewInfo!.SchedulerTimeZoneInfo) : endTime;
                 editedAppointment.IsAllDay = isAllDay;
             }
         }

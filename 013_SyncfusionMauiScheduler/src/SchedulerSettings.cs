@@ -1699,7 +1699,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Keeps the element-valued settings parented to this object and reports the change.
         /// </summary>
-        private void OnSettingChanged(string propertyName, object oldValue, object newValue)
+        private protected void OnSettingChanged(string propertyName, object oldValue, object newValue)
         {
             if (oldValue is Element oldElement && oldElement.Parent == this)
             {
@@ -1809,29 +1809,6 @@ namespace Syncfusion.Maui.Scheduler
             get { return (bool)this.GetValue(AllowSpannedAppointmentsInTimeSlotsProperty); }
             set { this.SetValue(AllowSpannedAppointmentsInTimeSlotsProperty, value); }
         }
-
-        /// <summary>
-        /// Occurs when a setting changes; carries the old value.
-        /// </summary>
-        internal event EventHandler<SchedulerPropertyChangedEventArgs>? SchedulerPropertyChanged;
-
-        /// <summary>
-        /// Keeps the element-valued settings parented to this object and reports the change.
-        /// </summary>
-        private void OnSettingChanged(string propertyName, object oldValue, object newValue)
-        {
-            if (oldValue is Element oldElement && oldElement.Parent == this)
-            {
-                oldElement.Parent = null;
-            }
-
-            if (newValue is Element newElement)
-            {
-                newElement.Parent = this;
-            }
-
-            this.SchedulerPropertyChanged?.Invoke(this, new SchedulerPropertyChangedEventArgs(propertyName) { OldValue = oldValue });
-        }
     }
 
     /// <summary>
@@ -1897,29 +1874,6 @@ namespace Syncfusion.Maui.Scheduler
         {
             get { return (double)this.GetValue(AppointmentHeightProperty); }
             set { this.SetValue(AppointmentHeightProperty, value); }
-        }
-
-        /// <summary>
-        /// Occurs when a setting changes; carries the old value.
-        /// </summary>
-        internal event EventHandler<SchedulerPropertyChangedEventArgs>? SchedulerPropertyChanged;
-
-        /// <summary>
-        /// Keeps the element-valued settings parented to this object and reports the change.
-        /// </summary>
-        private void OnSettingChanged(string propertyName, object oldValue, object newValue)
-        {
-            if (oldValue is Element oldElement && oldElement.Parent == this)
-            {
-                oldElement.Parent = null;
-            }
-
-            if (newValue is Element newElement)
-            {
-                newElement.Parent = this;
-            }
-
-            this.SchedulerPropertyChanged?.Invoke(this, new SchedulerPropertyChangedEventArgs(propertyName) { OldValue = oldValue });
         }
     }
 

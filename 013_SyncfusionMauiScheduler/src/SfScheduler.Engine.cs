@@ -527,7 +527,7 @@ namespace Syncfusion.Maui.Scheduler
             }
 
             parent.RecurrenceExceptionDates ??= new ObservableCollection<DateTime>();
-            parent.RecurrenceExceptionDates.Add(appointment.ActualStartTime.Date);
+            parent.RecurrenceExceptionDates.Add(appointment.StartTime.Date);
         }
 
         private void AppointmentEngineDispose()

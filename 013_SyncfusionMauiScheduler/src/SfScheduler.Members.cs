@@ -390,10 +390,22 @@ namespace Syncfusion.Maui.Scheduler
             changedOccurrence.IsAllDay = isAllDay;
             var parent = ((IAppointmentViewInfo)this).GetParentAppointment(editedAppointment);
             changedOccurrence.RecurrenceId = parent?.Id;
-            parent?.RecurrenceExceptionDates?.Add(editedAppointment.ActualStartTime.Date);
+            parent?.RecurrenceExceptionDates?.Add(editedAppointment.StartTime.Date);
             if (this.AppointmentsSource is System.Collections.IList list)
             {
-                list.Add(changedOccurrence);
+                object item = changedOccurrence;
+                if (list.Count > 0 && list[0] is not SchedulerAppointment && parent?.DataItem != null)
+                {
+                    // A bound source gets an item of its own type: the series' mapped values with the changed occurrence's times and recurrence fields.
+                    item = SchedulerViewHelper.CreateObject(list);
+                    foreach (var field in this.PropertyInfoCache.Where(f => f.Key is not (nameof(SchedulerAppointment.Id) or nameof(SchedulerAppointment.RecurrenceExceptionDates) or nameof(SchedulerAppointment.Reminders))))
+                    {
+                        bool changed = field.Key is nameof(SchedulerAppointment.StartTime) or nameof(SchedulerAppointment.EndTime) or nameof(SchedulerAppointment.IsAllDay) or nameof(SchedulerAppointment.RecurrenceRule) or nameof(SchedulerAppointment.RecurrenceId);
+                        field.Value.ObjectInfo!.SetValue(item, changed ? field.Value.AppointmentInfo!.GetValue(changedOccurrence) : field.Value.ObjectInfo.GetValue(parent.DataItem));
+                    }
+                }
+
+                list.Add(item);
             }
         }
 
