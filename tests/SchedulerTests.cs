@@ -137,11 +137,15 @@ public class SchedulerTests
     }
 
     // Two new appointments saved in a row from the editor a double tap on an empty cell opens: each is stored, and the
-    // popup closes each time (the form's reset on close included), so a double tap then opens the editor again.
+    // popup closes each time (the form's reset on close included), so a double tap then opens the editor again. Before
+    // them, a Monday and Wednesday stand-up at 09:00 Honolulu time (19:00 on this UTC machine), red with white text, is
+    // opened from Wednesday's, as the entire series, and only its subject changed: its zones, colours and rule stay.
     [Fact]
     public void EditorSavesInARow_StoreEachAppointmentAndTheEditorOpensAgain()
     {
-        var appointments = new ObservableCollection<SchedulerAppointment>();
+        var honolulu = TimeZoneInfo.FindSystemTimeZoneById("Pacific/Honolulu");
+        var standUp = new SchedulerAppointment { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), StartTimeZone = honolulu, EndTimeZone = honolulu, Background = Brush.Red, TextColor = Colors.White, RecurrenceRule = "FREQ=WEEKLY;INTERVAL=1;BYDAY=MO,WE;COUNT=6" };
+        var appointments = new ObservableCollection<SchedulerAppointment> { standUp };
         var dayView = (DayViewLayout)LayOutWeek(appointments).Parent;
         Element scheduler = dayView;
         while (scheduler is not SfScheduler)
@@ -149,9 +153,17 @@ public class SchedulerTests
             scheduler = scheduler.Parent;
         }
 
-        // The editor's popup and the form it shows (headless, the popup only keeps its open state).
+        // The editor's popup and the form it shows (headless, the popup only keeps its open state), and the popup that
+        // asks whether to edit the occurrence or the series.
         var popup = (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField("popup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(((SfScheduler)scheduler).AppointmentEditorController)!;
+        var seriesPopup = (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField("recurrenceEditPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(((SfScheduler)scheduler).AppointmentEditorController)!;
         var form = (Element)popup.ContentTemplate.CreateContent();
+
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(350, 960), 2));
+        seriesPopup.DeclineCommand.Execute(null);
+        form.FindByName<Entry>("subjectEntry").Text = "Stand-up at the box office";
+        popup.AcceptCommand.Execute(null);
+        Assert.Equal(("Stand-up at the box office", honolulu, honolulu, Colors.Red, Colors.White, "FREQ=WEEKLY;INTERVAL=1;BYDAY=MO,WE;COUNT=6"), (standUp.Subject, standUp.StartTimeZone, standUp.EndTimeZone, ((SolidColorBrush)standUp.Background).Color, standUp.TextColor, standUp.RecurrenceRule));
 
         foreach (var (subject, x) in new[] { ("Ticket sale", 450), ("Box office", 550) })
         {
@@ -164,8 +176,43 @@ public class SchedulerTests
 
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
 
-        Assert.Equal(new[] { ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
+        Assert.Equal(new[] { ("Stand-up at the box office", 3), ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
         Assert.True(popup.IsOpen);
+    }
+
+    // A source of the caller's own meetings, their colour a Color: the review's subject changed in the editor is saved
+    // (its colour kept), and a meeting typed into an empty cell is added to the source as a meeting.
+    [Fact]
+    public void EditorOnMappedMeetings_SavesTheEditAndAddsAMeeting()
+    {
+        var meetings = new ObservableCollection<Meeting> { new() { Title = "Review", From = new DateTime(2025, 3, 4, 9, 15, 0), To = new DateTime(2025, 3, 4, 10, 30, 0), Colour = Colors.Red } };
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment>()).Parent;
+        var scheduler = SchedulerOf(dayView);
+        scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), Background = nameof(Meeting.Colour) };
+        scheduler.AppointmentsSource = meetings;
+        var popup = (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField("popup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(scheduler.AppointmentEditorController)!;
+        var form = (Element)popup.ContentTemplate.CreateContent();
+
+        foreach (var (subject, x, y) in new[] { ("Review at the box office", 250, 480), ("Ticket sale", 450, 610) })
+        {
+            ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(x, y), 2));
+            form.FindByName<Entry>("subjectEntry").Text = subject;
+            popup.AcceptCommand.Execute(null);
+        }
+
+        Assert.Equal(new[] { ("Review at the box office", 4), ("Ticket sale", 6) }, meetings.Select(m => (m.Title, m.From.Day)));
+        Assert.Equal(Colors.Red, meetings[0].Colour);
+    }
+
+    public class Meeting
+    {
+        public string Title { get; set; } = "";
+
+        public DateTime From { get; set; }
+
+        public DateTime To { get; set; }
+
+        public Color? Colour { get; set; }
     }
 
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,

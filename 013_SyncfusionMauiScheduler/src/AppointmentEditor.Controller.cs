@@ -272,6 +272,12 @@ namespace Syncfusion.Maui.Scheduler
                     }
                     else
                     {
+                        // A Background mapped to a Color takes the brush's colour.
+                        if (editedValue is Brush brush && (objInfo as Syncfusion.Maui.ScheduleAppointment.PropertyAccessor)?.PropertyInfo?.PropertyType == typeof(Color))
+                        {
+                            editedValue = SchedulerViewHelper.BrushToColorConverter(brush);
+                        }
+
                         var originalValue = objInfo.GetValue(originalData);
                         // Equals handles value types and strings, and a null original is replaced
                         // only by a non-null edit, so a null edited value never clears a value

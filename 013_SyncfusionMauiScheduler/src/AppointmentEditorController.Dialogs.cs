@@ -48,6 +48,45 @@ namespace Syncfusion.Maui.Scheduler
                 this.allDayCheckBox.IsChecked = appointment.IsAllDay;
             }
 
+            // The appointment's own colours, zones (none selected keeps them as they are) and repeat rule.
+            this.UpdateAppointmentColors(appointment);
+            if (this.startTimeZoneComboBox != null && this.endTimeZoneComboBox != null)
+            {
+                this.startTimeZoneComboBox.SelectedItem = appointment.StartTimeZone?.DisplayName;
+                this.endTimeZoneComboBox.SelectedItem = appointment.EndTimeZone?.DisplayName;
+            }
+
+            var recurrence = SchedulerRecurrenceManager.ParseRRule(appointment.RecurrenceRule, appointment.StartTime);
+            if (recurrence != null && this.recurrenceTypesComboBox != null)
+            {
+                // Combo indexes: repeat Never/Daily/Weekly/Monthly/Yearly, end Never/Until/Count; the rule's week of the
+                // month, 1 to 4 or -1 for the last, is index 0 to 3 or 4.
+                this.recurrenceTypesComboBox.SelectedIndex = (int)recurrence.RecurrenceType + 1;
+                if (this.everyIntervalGapNumericEntry != null) this.everyIntervalGapNumericEntry.Value = recurrence.Interval;
+                if (this.endRecurrenceRangeComboBox != null) this.endRecurrenceRangeComboBox.SelectedIndex = recurrence.RecurrenceRange == SchedulerRecurrenceRange.NoEndDate ? 0 : recurrence.RecurrenceRange == SchedulerRecurrenceRange.EndDate ? 1 : 2;
+                if (this.endRecurrenceDatePicker != null) this.endRecurrenceDatePicker.SelectedDate = recurrence.EndDate;
+                if (this.endRecurrenceNumericEntry != null) this.endRecurrenceNumericEntry.Value = recurrence.RecurrenceCount;
+                if (this.weekDaysComboBox != null && recurrence.RecurrenceType == SchedulerRecurrenceType.Weekly) this.weekDaysComboBox.SelectedItems = Enum.GetValues<DayOfWeek>().Where(d => recurrence.WeekDays.HasFlag((SchedulerWeekDays)(1 << (int)d))).Select(d => SfSchedulerResources.GetLocalizedString(d.ToString())).ToList();
+                if (this.yearSpecificMonthComboBox != null) this.yearSpecificMonthComboBox.SelectedIndex = recurrence.Month - 1;
+                if (this.isSpecificDayOfMonthRadioButton != null) this.isSpecificDayOfMonthRadioButton.IsChecked = recurrence.Week == 0;
+                if (this.isSpecificMonthWeekRadioButton != null) this.isSpecificMonthWeekRadioButton.IsChecked = recurrence.Week != 0;
+                if (this.isSpecificMonthDayOnYearRadioButton != null) this.isSpecificMonthDayOnYearRadioButton.IsChecked = recurrence.Week == 0;
+                if (this.isSpecificMonthWeekOnYearRadioButton != null) this.isSpecificMonthWeekOnYearRadioButton.IsChecked = recurrence.Week != 0;
+                if (recurrence.Week == 0)
+                {
+                    if (this.everyDayOfMonthNumericEntry != null) this.everyDayOfMonthNumericEntry.Value = recurrence.DayOfMonth;
+                    if (this.everyMonthDayOnYearNumericEntry != null) this.everyMonthDayOnYearNumericEntry.Value = recurrence.DayOfMonth;
+                }
+                else
+                {
+                    var week = recurrence.Week == -1 ? 4 : recurrence.Week - 1;
+                    if (this.weekNumberOfMonthComboBox != null) this.weekNumberOfMonthComboBox.SelectedIndex = week;
+                    if (this.monthWeekComboBox != null) this.monthWeekComboBox.SelectedIndex = (int)recurrence.DayOfWeek;
+                    if (this.weekNumberOfMonthYearComboBox != null) this.weekNumberOfMonthYearComboBox.SelectedIndex = week;
+                    if (this.monthWeekOnYearComboBox != null) this.monthWeekOnYearComboBox.SelectedIndex = (int)recurrence.DayOfWeek;
+                }
+            }
+
             this.popup?.Show();
         }
 
@@ -110,6 +149,13 @@ namespace Syncfusion.Maui.Scheduler
                     if (this.scheduler.AppointmentsSource is IList source && (source.Count == 0 || source[0] is SchedulerAppointment))
                     {
                         source.Add(appointment);
+                    }
+                    else if (this.scheduler.AppointmentsSource is IList items)
+                    {
+                        // A data source takes a new item of its own type, filled from the mapped fields.
+                        var data = SchedulerViewHelper.CreateObject(items);
+                        this.UpdateCustomAppointment(data, appointment);
+                        items.Add(data);
                     }
                 }
                 else if (this.editingAppointment.DataItem != null)
