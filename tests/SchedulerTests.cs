@@ -225,17 +225,6 @@ public class SchedulerTests
         Assert.Equal(Colors.Red, meetings[0].Colour);
     }
 
-    public class Meeting
-    {
-        public string Title { get; set; } = "";
-
-        public DateTime From { get; set; }
-
-        public DateTime To { get; set; }
-
-        public Color? Colour { get; set; }
-    }
-
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
     // keeping its length; a review kept in Honolulu time (shown at the same time here) moves there alike, stored in
     // its zone. In a Honolulu scheduler of bound meetings, the stand-up shown on Wednesday 23:00 (Thursday's) moved
@@ -468,6 +457,8 @@ public class SchedulerTests
         public Guid? SeriesId { get; set; }
 
         public ObservableCollection<DateTime> Skipped { get; set; } = new();
+
+        public Color? Colour { get; set; }
     }
 
     sealed class InlineDispatcherProvider : IDispatcherProvider
