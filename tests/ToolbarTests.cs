@@ -101,6 +101,13 @@ public class ToolbarTests
         var layout = toolbar.ToolbarLayout!;
         Assert.Equal(8, layout.GetItemBounds(toolbar.Items[0]).Y);
         Assert.Equal(58, layout.GetItemBounds(toolbar.Items[1]).Y);
+
+        var turned = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
+        Layout(turned, 300, 56);
+        turned.Orientation = ToolbarOrientation.Vertical;
+        Layout(turned, 60, 300);
+        Assert.Equal(new Rect(5, 8, 50, 40), turned.ToolbarLayout!.GetItemBounds(turned.Items[0]));
+        Assert.Equal(new Rect(5, 58, 50, 40), turned.ToolbarLayout.GetItemBounds(turned.Items[1]));
     }
 
     [Fact]

@@ -393,6 +393,13 @@ namespace Syncfusion.Maui.Toolbar
             if (bindable is SfToolbar toolbar && toolbar.ToolbarLayout is not null)
             {
                 toolbar.UpdateLayoutHost();
+                var horizontal = toolbar.Orientation == ToolbarOrientation.Horizontal;
+                foreach (var view in toolbar.Items.Select(i => i.DefaultView).OfType<DefaultToolbarItemView>())
+                {
+                    view.HorizontalOptions = horizontal ? LayoutOptions.Fill : LayoutOptions.Center;
+                    view.VerticalOptions = horizontal ? LayoutOptions.Center : LayoutOptions.Fill;
+                }
+
                 toolbar.ToolbarLayout.RefreshItems();
                 toolbar.InvalidateMeasure();
             }
