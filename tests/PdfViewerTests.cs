@@ -256,9 +256,19 @@ public class PdfViewerTests
         });
     }
 
+    /// <summary>The pages of <see cref="TwoPagePdf"/>, the first with a red open-ended line 4 wide.</summary>
+    private static byte[] LinePdf() => Pdf(
+        "<< /Type /Catalog /Pages 2 0 R >>",
+        "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Annots [5 0 R] >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 400] >>",
+        "<< /Type /Annot /Subtype /Line /Rect [60 282 200 342] /P 3 0 R /C [1 0 0] /BS << /W 4 >> /L [60 342 200 282] /LE [/None /OpenArrow] >>");
+
     /// <summary>
-    /// A sticky note, a stamp and a red free text, saved, and an ink added after, come back after a second save and
-    /// reload, or an export and import, each once on its page; an edit of one read back is raised and can be undone.
+    /// A sticky note, a stamp, a red free text of size 14 with a border 3 wide (green, kept by an export) and a square
+    /// 3 wide, added to a document with an open-ended line 4 wide, saved, and an ink added after, come back after a second
+    /// save and reload, or an export and import, each once on its page and with those values; an edit of one read back is
+    /// raised and can be undone.
     /// </summary>
     [Theory]
     [InlineData(null)]
@@ -269,10 +279,11 @@ public class PdfViewerTests
     {
         OnUiThread(async () =>
         {
-            var viewer = await Show(TwoPagePdf());
+            var viewer = await Show(LinePdf());
             viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100)));
             viewer.AddAnnotation(new StampAnnotation(StampType.Approved, 2, new PointF(20, 50)));
-            viewer.AddAnnotation(new FreeTextAnnotation("Free", 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red });
+            viewer.AddAnnotation(new FreeTextAnnotation("Free", 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red, FontSize = 14, BorderWidth = 3, BorderColor = Colors.Green });
+            viewer.AddAnnotation(new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { BorderWidth = 3 });
             // One more after a save.
             viewer.SaveDocument(new MemoryStream());
             viewer.AddAnnotation(new InkAnnotation(new List<List<float>> { new() { 30, 30, 80, 60, 120, 40 } }, 2));
@@ -295,7 +306,17 @@ public class PdfViewerTests
             Assert.Equal(("A note", StickyNoteIcon.Help, 1), (note.Text, note.Icon, note.PageNumber));
             var stamp = Assert.Single(other.Annotations.OfType<StampAnnotation>());
             Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
-            Assert.Equal(Colors.Red.ToArgbHex(), Assert.Single(other.Annotations.OfType<FreeTextAnnotation>()).Color.ToArgbHex());
+            var freeText = Assert.Single(other.Annotations.OfType<FreeTextAnnotation>());
+            Assert.Equal((Colors.Red.ToArgbHex(), 14d, 3f), (freeText.Color.ToArgbHex(), freeText.FontSize, freeText.BorderWidth));
+            if (format != null)
+            {
+                // The saved file holds no border colour for a free text; the exported data does.
+                Assert.Equal(Colors.Green.ToArgbHex(true), freeText.BorderColor.ToArgbHex(true));
+            }
+
+            Assert.Equal(3f, Assert.Single(other.Annotations.OfType<SquareAnnotation>()).BorderWidth);
+            var line = Assert.Single(other.Annotations.OfType<LineAnnotation>());
+            Assert.Equal((4f, LineEndingStyle.Open), (line.BorderWidth, line.LineEndingStyle));
             Assert.Equal(2, Assert.Single(other.Annotations.OfType<InkAnnotation>()).PageNumber);
 
             // An edit of an annotation read back is raised and undone, as for one the caller adds.

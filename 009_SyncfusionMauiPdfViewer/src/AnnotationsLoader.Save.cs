@@ -255,6 +255,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 case LineAnnotation line when line.Points != null:
                     record["points"] = Numbers(line.Points);
+                    record["ending"] = line.LineEndingStyle.ToString();
                     break;
                 case InkAnnotation ink:
                     record["inklist"] = string.Join(";", ink.PointsCollection.Select(stroke => Numbers(stroke)));
@@ -272,6 +273,16 @@ namespace Syncfusion.Maui.PdfViewer
                 case StampAnnotation stamp:
                     record["icon"] = stamp.StampType.ToString();
                     break;
+                case FreeTextAnnotation freeText:
+                    record["width"] = Number(freeText.BorderWidth);
+                    record["fontsize"] = Number(freeText.FontSize);
+                    record["border-color"] = freeText.BorderColor.ToArgbHex(true);
+                    break;
+            }
+
+            if (annotation is ShapeAnnotation shape)
+            {
+                record["width"] = Number(shape.BorderWidth);
             }
 
             return record;
@@ -293,7 +304,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 "square" => new SquareAnnotation(bounds, pageNumber),
                 "circle" => new CircleAnnotation(bounds, pageNumber),
-                "line" => new LineAnnotation(ParseNumbers(record.GetValueOrDefault("points")), pageNumber, bounds),
+                "line" => new LineAnnotation(ParseNumbers(record.GetValueOrDefault("points")), pageNumber, bounds, Enum.TryParse(record.GetValueOrDefault("ending"), out LineEndingStyle ending) ? ending : default),
                 "ink" => new InkAnnotation(record.GetValueOrDefault("inklist", string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries).Select(stroke => ParseNumbers(stroke).ToList()).ToList(), pageNumber),
                 "polygon" => new PolygonAnnotation(ToPointList(ParseNumbers(record.GetValueOrDefault("vertices"))), pageNumber, 1),
                 "polyline" => new PolylineAnnotation(ToPointList(ParseNumbers(record.GetValueOrDefault("vertices"))), pageNumber, 1),
@@ -332,9 +343,27 @@ namespace Syncfusion.Maui.PdfViewer
                 annotation.SetOpacity(float.Parse(opacity, CultureInfo.InvariantCulture));
             }
 
-            if (annotation is InkAnnotation ink && record.TryGetValue("width", out string? width))
+            if (record.TryGetValue("width", out string? width))
             {
-                ink.BorderWidth = float.Parse(width, CultureInfo.InvariantCulture);
+                float borderWidth = float.Parse(width, CultureInfo.InvariantCulture);
+                switch (annotation)
+                {
+                    case InkAnnotation ink:
+                        ink.BorderWidth = borderWidth;
+                        break;
+                    case ShapeAnnotation shape:
+                        shape.BorderWidth = borderWidth;
+                        break;
+                    case FreeTextAnnotation freeText:
+                        freeText.SetBorderThickness(borderWidth);
+                        break;
+                }
+            }
+
+            if (annotation is FreeTextAnnotation text)
+            {
+                text.SetTextSize(float.Parse(record.GetValueOrDefault("fontsize", "0"), CultureInfo.InvariantCulture));
+                text.SetBorderColor(Color.FromArgb(record.GetValueOrDefault("border-color", "#00000000")));
             }
 
             if (annotation is not FreeTextAnnotation and not StickyNoteAnnotation)

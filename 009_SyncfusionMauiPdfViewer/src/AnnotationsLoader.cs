@@ -114,7 +114,7 @@ namespace Syncfusion.Maui.PdfViewer
                     float pageHeight = source.Page.Size.Height;
                     float[] points = { line.LinePoints[0], pageHeight - line.LinePoints[1], line.LinePoints[2], pageHeight - line.LinePoints[3] };
                     var ending = line.EndLineStyle == PdfLineEndingStyle.OpenArrow ? LineEndingStyle.Open : LineEndingStyle.None;
-                    return new LineAnnotation(points, pageNumber, bounds, ending);
+                    return new LineAnnotation(points, pageNumber, bounds, ending) { BorderWidth = source.Border.Width };
                 case PdfLoadedInkAnnotation ink:
                     return new InkAnnotation((int)ink.Border.Width, ink.InkPointsCollection, pageNumber, source.Page.Size.Height);
                 case PdfLoadedPolygonAnnotation polygon:
@@ -134,7 +134,11 @@ namespace Syncfusion.Maui.PdfViewer
                 case PdfLoadedRubberStampAnnotation stamp:
                     return new StampAnnotation(bounds, pageNumber, stamp);
                 case PdfLoadedFreeTextAnnotation freeText:
-                    return new FreeTextAnnotation(freeText.Text, pageNumber, bounds);
+                    var text = new FreeTextAnnotation(freeText.Text, pageNumber, bounds);
+                    text.SetTextSize(freeText.Font.Size);
+                    text.SetBorderThickness(freeText.BorderWidth);
+                    text.SetBorderColor(ToColor(freeText.BorderColor));
+                    return text;
                 default:
                     return null;
             }
