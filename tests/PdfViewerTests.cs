@@ -265,7 +265,7 @@ public class PdfViewerTests
         "<< /Type /Annot /Subtype /Line /Rect [60 282 200 342] /P 3 0 R /C [1 0 0] /BS << /W 4 >> /L [60 342 200 282] /LE [/None /OpenArrow] >>");
 
     /// <summary>
-    /// A sticky note, a stamp, a red free text of size 14 with a border 3 wide (green, kept by an export) and a square
+    /// A sticky note, a stamp, a red free text of size 14 with a green border 3 wide and a square
     /// 3 wide, added to a document with an open-ended line 4 wide, saved, and an ink added after, come back after a second
     /// save and reload, or an export and import, each once on its page and with those values; an edit of one read back is
     /// raised and can be undone.
@@ -308,11 +308,7 @@ public class PdfViewerTests
             Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
             var freeText = Assert.Single(other.Annotations.OfType<FreeTextAnnotation>());
             Assert.Equal((Colors.Red.ToArgbHex(), 14d, 3f), (freeText.Color.ToArgbHex(), freeText.FontSize, freeText.BorderWidth));
-            if (format != null)
-            {
-                // The saved file holds no border colour for a free text; the exported data does.
-                Assert.Equal(Colors.Green.ToArgbHex(true), freeText.BorderColor.ToArgbHex(true));
-            }
+            Assert.Equal(Colors.Green.ToArgbHex(true), freeText.BorderColor.ToArgbHex(true));
 
             Assert.Equal(3f, Assert.Single(other.Annotations.OfType<SquareAnnotation>()).BorderWidth);
             var line = Assert.Single(other.Annotations.OfType<LineAnnotation>());

@@ -276,7 +276,7 @@ namespace Syncfusion.Pdf
             if (!a.Color.IsEmpty && a.Color.A > 0) sb.Append(" /C ").Append(Rgb(a.Color));
             if (!a.InnerColor.IsEmpty && a.InnerColor.A > 0) sb.Append(" /IC ").Append(Rgb(a.InnerColor));
             if (a.Opacity < 1f) sb.Append(" /CA ").Append(N(a.Opacity));
-            sb.Append(" /BS << /W ").Append(N(a.Border.Width)).Append(" >>");
+            sb.Append(" /BS << /W ").Append(N(a is PdfLineAnnotation line ? line.LineBorder.BorderWidth : a.Border.Width)).Append(" >>");
             if (a.BorderEffect.Style == 1) sb.Append(" /BE << /S /C /I ").Append(N(a.BorderEffect.Intensity)).Append(" >>");
             if (a.Rotate != PdfAnnotationRotateAngle.RotateAngle0) sb.Append(" /Rotate ").Append((int)a.Rotate * 90);
             if (inReplyTo is IndirectReference irt) sb.Append(" /IRT ").Append(irt.ObjectNumber).Append(' ').Append(irt.Generation).Append(" R");
@@ -300,8 +300,8 @@ namespace Syncfusion.Pdf
                 case PdfLoadedTextMarkupAnnotation ltm: sb.Append(" /QuadPoints ").Append(Quads(page, ltm.BoundsCollection.Count > 0 ? ltm.BoundsCollection : new List<RectangleF> { ltm.Bounds })); break;
                 case PdfPopupAnnotation p: sb.Append(" /Name /").Append(p.Icon); break;
                 case PdfLoadedPopupAnnotation lp: sb.Append(" /Name /").Append(lp.Icon); break;
-                case PdfFreeTextAnnotation ft: sb.Append(" /DA ").Append(TextAppearance(ft.Font, ft.TextMarkupColor)); break;
-                case PdfLoadedFreeTextAnnotation lft: sb.Append(" /DA ").Append(TextAppearance(lft.Font, lft.TextMarkupColor)); break;
+                case PdfFreeTextAnnotation ft: sb.Append(" /DA ").Append(TextAppearance(ft.Font, ft.TextMarkupColor, ft.BorderColor)); break;
+                case PdfLoadedFreeTextAnnotation lft: sb.Append(" /DA ").Append(TextAppearance(lft.Font, lft.TextMarkupColor, lft.BorderColor)); break;
             }
             foreach (var kv in a.CustomValues) sb.Append(" /").Append(kv.Key).Append(' ').Append(Str(kv.Value));
             foreach (var kv in a.Dictionary.Items)
@@ -317,9 +317,10 @@ namespace Syncfusion.Pdf
             return sb.Append(" >>").ToString();
         }
 
-        /// <summary>A free text's default appearance: its font size and its text colour.</summary>
-        private static string TextAppearance(PdfFont font, PdfColor text) =>
-            Str("/Helv " + N(font?.Size ?? 10) + " Tf " + N(text.R / 255.0) + " " + N(text.G / 255.0) + " " + N(text.B / 255.0) + " rg");
+        /// <summary>A free text's default appearance: its font size, its text colour and, when it has one, its border colour.</summary>
+        private static string TextAppearance(PdfFont font, PdfColor text, PdfColor border) =>
+            Str("/Helv " + N(font?.Size ?? 10) + " Tf " + N(text.R / 255.0) + " " + N(text.G / 255.0) + " " + N(text.B / 255.0) + " rg"
+                + (border.IsEmpty || border.A == 0 ? "" : " " + N(border.R / 255.0) + " " + N(border.G / 255.0) + " " + N(border.B / 255.0) + " RG"));
 
         private static string Ink(List<List<float>> strokes) => "[" + string.Join(" ", strokes.Select(s => "[" + string.Join(" ", s.Select(v => N(v))) + "]")) + "]";
 

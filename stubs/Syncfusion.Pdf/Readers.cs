@@ -197,6 +197,7 @@ namespace Syncfusion.Pdf
                             free.Font = new PdfStandardFont(PdfFontFamily.Helvetica, size);
                         }
                         free.TextMarkupColor = TextColour(parts);
+                        if (parts.Contains("RG")) free.BorderColor = TextColour(parts, "RG");
                     }
                     a = free;
                     break;
@@ -271,9 +272,9 @@ namespace Syncfusion.Pdf
         }
 
         /// <summary>The text colour a default appearance string (its parts) sets with "r g b rg"; black without one.</summary>
-        internal static PdfColor TextColour(string[] parts)
+        internal static PdfColor TextColour(string[] parts, string colourOperator = "rg")
         {
-            int rg = Array.IndexOf(parts, "rg");
+            int rg = Array.IndexOf(parts, colourOperator);
             if (rg >= 3 && float.TryParse(parts[rg - 3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cr)
                 && float.TryParse(parts[rg - 2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cg)
                 && float.TryParse(parts[rg - 1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float cbl))
