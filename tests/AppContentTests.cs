@@ -679,9 +679,18 @@ public class AppContentTests
         return await Popup<T>(shell);
     }
 
+    /// <summary>The image, selected in its block's editor, opened by the editor's 편집 in the image editor.</summary>
+    static async Task<ImageEditPage> EditImage(Shell shell, Element editor, ImageEditCollectionData image)
+    {
+        image.Command.Execute(image.CommandParam);
+        await Tap(editor, "EditImage");
+        return await Until(() => shell.Navigation.ModalStack.LastOrDefault() as ImageEditPage);
+    }
+
     /// <summary>
     /// A text, an image and a PDF block filled in their editors show their text and image in the reader, not their
-    /// placeholder; the PDF block's page is drawn in the reader's PDF page with nothing thrown on the UI thread.
+    /// placeholder; the image's 제목 and 설명 typed in the image editor are the reader's caption and summary, and its
+    /// editor shows them again; the PDF block's page is drawn in the reader's PDF page with nothing thrown on the UI thread.
     /// </summary>
     [Fact]
     public async Task BlocksFilledInTheirEditors_ShowTheirContentInTheReader_AndThePdfsPageIsDrawn()
@@ -699,6 +708,7 @@ public class AppContentTests
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         List<string> texts = null;
         string shownImage = null, blob = null;
+        (string, string) caption = default, titled = default;
         var thrown = new StringWriter();
         var stderr = Console.Error;
         await WithNewStory(host, async (shell, tab, card) =>
@@ -715,8 +725,14 @@ public class AppContentTests
             var editor = await EditBlock<SELVIMEXImageBlockEditorView>(shell, page, imageBlock);
             await Tap(editor, "AddImage");
             await host.Dialogs.Answer(image);
-            await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentImageCollectionEditor.ImageItems.FirstOrDefault());
-            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            // The image, selected, gets its 제목 and 설명 in the image editor its 편집 opens.
+            var picked = await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentImageCollectionEditor.ImageItems.FirstOrDefault());
+            var editorPage = shell.Navigation.ModalStack.Last();
+            var entries = (await EditImage(shell, editor, picked)).GetVisualTreeDescendants().OfType<Entry>().ToList();
+            (entries[0].Text, entries[1].Text) = ("a caption", "a description");
+            await Tap(shell.Navigation.ModalStack.Last(), "SaveImage");
+            await Until(() => shell.Navigation.ModalStack.Last() == editorPage ? "" : null);
+            await Tap(editorPage, "GoNext");
             await Until(() => imageBlock.Data.Items.Count > 0 && !imageBlock.IsUpdating && !vm.IsContentEditViewEnable ? "" : null);
             await Tap(page, "AddPDFMDXItem");
             var pdfBlock = await Block(page, "PDFDocument");
@@ -738,6 +754,8 @@ public class AppContentTests
             // The image block's first image, shown once loaded.
             shownImage = await Until(() => shown[1].GetVisualTreeDescendants().OfType<Image>().Where(Shown).Select(i => i.Source).OfType<FileImageSource>().Select(s => Path.GetFileName(s.File)).FirstOrDefault());
             blob = ((SelviMexContentViewItemViewModel)shown[1].BindingContext).Data.Items[0].GetString("Block.Source");
+            var image0 = ((SelviMexContentViewItemViewModel)shown[1].BindingContext).ImageListViewDetails[0];
+            caption = (image0.CaptionText, image0.AbstractText);
 
             // The PDF block's tap opens the reader's PDF page, which draws the page.
             Console.SetError(thrown);
@@ -746,6 +764,13 @@ public class AppContentTests
             await Until(() => pdfPage.GetVisualTreeDescendants().OfType<Syncfusion.Maui.PdfViewer.PdfPageView>().FirstOrDefault(p => p.IsContentRendered));
             Console.SetError(stderr);
             await shell.Navigation.PopModalAsync();
+
+            // The image block's editor, opened again: the image's 편집 shows its 제목 and 설명.
+            var again = await Open(shell, card, editing: true);
+            var reopened = await EditBlock<SELVIMEXImageBlockEditorView>(shell, again, await Block(again, "ImageList"));
+            var stored = await Until(() => ((SelviMexContentEditorViewModel)reopened.BindingContext).CurrentImageCollectionEditor.ImageItems.FirstOrDefault());
+            var edit = await EditImage(shell, reopened, stored);
+            titled = (edit.TitleText, edit.AbstractText);
         });
         Console.SetError(stderr);
         File.Delete(image);
@@ -754,6 +779,8 @@ public class AppContentTests
         Assert.Contains("filled text", texts);
         Assert.DoesNotContain(texts, t => t?.StartsWith("여기를 클릭해서") == true);
         Assert.Equal(blob, shownImage);
+        Assert.Equal(("a caption", "a description"), caption);
+        Assert.Equal(("a caption", "a description"), titled);
         Assert.Equal("", thrown.ToString());
     }
 
@@ -840,26 +867,36 @@ public class AppContentTests
 
     /// <summary>
     /// A 텍스트 block with 굵게 and 밑줄 checked in its editor reads bold and underlined; edited again with only its text
-    /// changed, it still reads bold and underlined.
+    /// changed, it still reads bold and underlined; its 제목, ticked and unticked before 저장, stays unticked.
     /// </summary>
     [Fact]
     public async Task ATextBlocksBoldAndUnderlineCheckedInItsEditor_ShowInTheReader_AndStayWhenOnlyItsTextIsEditedAgain()
     {
-        static void Check(Element editor, string box)
+        static CheckBox Box(Element editor, string box)
         {
             var label = editor.GetVisualTreeDescendants().OfType<Label>().Single(l => l.Text == box);
             var row = (Layout)label.Parent;
-            ((CheckBox)row[row.IndexOf(label) - 1]).IsChecked = true;
+            return (CheckBox)row[row.IndexOf(label) - 1];
         }
+        bool titled = true;
         var labels = await ShownInTheReader<SELVIMEXTextBlockEditorView>("AddTextMDXItem", "Text", editor =>
         {
-            Check(editor, "굵게");
-            Check(editor, "밑줄");
+            Box(editor, "굵게").IsChecked = true;
+            Box(editor, "밑줄").IsChecked = true;
+            // 제목 ticked and typed, then unticked before 저장.
+            Box(editor, "제목").IsChecked = true;
+            editor.GetVisualTreeDescendants().OfType<Entry>().First(e => e.Placeholder == "제목").Text = "a title";
+            Box(editor, "제목").IsChecked = false;
             editor.GetVisualTreeDescendants().OfType<Editor>().First().Text = "a formatted text";
-        }, editor => editor.GetVisualTreeDescendants().OfType<Editor>().First().Text = "a formatted text, edited");
+        }, editor =>
+        {
+            titled = Box(editor, "제목").IsChecked;
+            editor.GetVisualTreeDescendants().OfType<Editor>().First().Text = "a formatted text, edited";
+        });
 
         Assert.Equal(new[] { "a formatted text", "a formatted text, edited" }.Select(t => (t, FontAttributes.Bold, TextDecorations.Underline)),
             labels.Where(l => l.Text?.StartsWith("a formatted text") == true).Select(l => (l.Text, l.FontAttributes, l.TextDecorations)));
+        Assert.False(titled);
     }
 
     /// <summary>The sentence typed into a 꾸밈 block's 꾸미기 문장 shows on the editing page right after 저장, and in the reader.</summary>

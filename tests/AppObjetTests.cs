@@ -33,12 +33,29 @@ public class AppObjetTests
         return user;
     }
 
-    /// <summary>An objet stored for its owner.</summary>
-    static async Task<ObroLixDataEntity> NewObjet(string owner, string title, string kind = null)
+    /// <summary>An objet stored for its owner (with the cover blob, if given).</summary>
+    static async Task<ObroLixDataEntity> NewObjet(string owner, string title, string kind = null, string cover = null)
     {
-        var objet = new ObroLixDataEntity(NewGuid(), owner) { Title = title, ObroLixCode = NewCode(), Kind = kind };
+        var objet = new ObroLixDataEntity(NewGuid(), owner) { Title = title, ObroLixCode = NewCode(), Kind = kind, CoverImage = cover };
         Assert.True(await Store.SaveObroLixDataEntityAsync(objet));
         return objet;
+    }
+
+    /// <summary>A cover image stored in the objets' container; its blob name.</summary>
+    static async Task<string> NewCover()
+    {
+        var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        File.WriteAllBytes(file, [0x89, 0x50, 0x4E, 0x47]);
+        Assert.True(await Store.UploadFileToContainerAsync(file, Path.GetFileName(file), ObroLixServiceManager.ObroLixDataContainer, null));
+        File.Delete(file);
+        return Path.GetFileName(file);
+    }
+
+    /// <summary>The file of the cover the objet's card shows, once it is one that exists.</summary>
+    static async Task<string> CardCover(Page page, ObroLixMainPageViewModel vm, string objet)
+    {
+        var card = (await ObjetCard(page, vm, objet)).Card;
+        return await Until(() => card.GetVisualTreeDescendants().OfType<Image>().Single().Source is FileImageSource f && File.Exists(f.File) ? f.File : null);
     }
 
     /// <summary>The two users are friends (both rows accepted).</summary>
@@ -115,8 +132,9 @@ public class AppObjetTests
     public async Task AnObjetRegisteredAndOneRegisteredByAnotherUsersCode_SavedWithADoubleTap_AreStoredOnceAndBothListAfterReload()
     {
         var user = await NewUser("objet owner");
-        var theirs = await NewObjet(NewGuid(), "their objet");
+        var theirs = await NewObjet(NewGuid(), "their objet", cover: await NewCover());
         var title = "my objet " + NewGuid();
+        var covers = new List<string>();
         WithObjetTab(user, async (shell, page, vm) =>
         {
             foreach (var (command, code, name) in new[] { ("AddObroLixCommand", NewCode(), title), ("RegisterObroLixCommand", theirs.ObroLixCode, null) })
@@ -135,10 +153,15 @@ public class AppObjetTests
                 await Tap(register, "Save");
                 await Until(() => shell.Navigation.ModalStack.Contains(register) ? null : "");
             }
+            // The registered card shows its objet's cover, as does the card the next load builds.
+            covers.Add(await CardCover(page, vm, theirs.RowKey));
         });
         List<ObroLixViewModel> listed = null;
         WithObjetTab(user, async (shell, page, vm) =>
-            listed = await Until(() => vm.FilteredMyObjetItems.Count >= 2 ? vm.FilteredMyObjetItems.ToList() : null));
+        {
+            listed = await Until(() => vm.FilteredMyObjetItems.Count >= 2 ? vm.FilteredMyObjetItems.ToList() : null);
+            covers.Add(await CardCover(page, vm, theirs.RowKey));
+        });
 
         var links = await DeleteLinks(user.RowKey);
         var objets = await Store.GetObroLixDataEntityByOwnerGuidAsync(user.RowKey);
@@ -149,6 +172,30 @@ public class AppObjetTests
 
         Assert.Equal([("their objet", "LinkedObjet"), (title, "MyObjet")], listed.Select(i => (i.TitleText, i.Kind)).OrderBy(i => i.Kind));
         Assert.Equal((1, 1), (objets.Count, links.Count));
+        Assert.Equal(2, covers.Count(File.Exists));
+    }
+
+    [Fact]
+    public async Task AnObjetEditedFromItsMenu_KeepsItsCardsCover()
+    {
+        var user = await NewUser("objet owner");
+        var objet = await NewObjet(user.RowKey, "edited objet", cover: await NewCover());
+        string cover = null;
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            var item = await OpenMenu(vm, objet.RowKey);
+            await Tap(page, "EditObroLix");
+            var edit = await Popup<RensaTix.ObroLixPropertyEditManager>(shell);
+            edit.GetVisualTreeDescendants().OfType<Entry>().First().Text = "renamed";
+            await Tap(edit, "Save");
+            await Until(() => item.TitleText == "renamed" ? "" : null);
+            cover = ((await ObjetCard(page, vm, objet.RowKey)).Card.GetVisualTreeDescendants().OfType<Image>().Single().Source as FileImageSource)?.File;
+        });
+
+        await Store.DeleteTableDataAsync(objet);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.True(File.Exists(cover), cover);
     }
 
     [Fact]

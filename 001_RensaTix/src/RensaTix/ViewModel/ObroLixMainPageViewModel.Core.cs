@@ -177,7 +177,7 @@ namespace RensaTix.ViewModel
                 listed.TagData = link;
                 listed.ObroLixFriendEntity = friend;
                 listed.StatusText = FriendStatusText(friend);
-                if (listed.Entity?.Timestamp != entity.Timestamp)
+                if (listed.Entity?.Timestamp != entity.Timestamp || listed.CoverImage == null)
                 {
                     listed.Entity = entity;
                     listed.ObjetOwner = await OwnerName(entity);
@@ -211,6 +211,7 @@ namespace RensaTix.ViewModel
                 ObroLixFriendEntity = friend,
                 StatusText = FriendStatusText(friend),
                 ObjetOwner = await OwnerName(entity),
+                CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage),
                 TagData = link,
             });
             Trace.WriteLine($"ObroLixMainPageViewModel: {kind} {entity.RowKey}");

@@ -109,7 +109,7 @@ namespace RensaTix.ViewModel
                     case MediaEditingKind.Text:
                         SetBlock(data, "Text");
                         data.SetString("Block.Text", CurrentFormattedText?.ContentText);
-                        data.SetString("Block.Text.Title", CurrentFormattedText?.TitleText);
+                        data.SetString("Block.Text.Title", CurrentFormattedText?.EnableTitleText == true ? CurrentFormattedText.TitleText : null);
                         data.SetString("Block.Text.Tag", CurrentFormattedText?.TagText);
                         data.SetString("Block.Text.Format.Color", CurrentFormattedText?.TextColor?.ToArgbHex());
                         data.SetString("Block.Text.Format.Size", CurrentFormattedText?.TextFontSize.ToString());
@@ -193,6 +193,7 @@ namespace RensaTix.ViewModel
                             {
                                 var item = content.Data ?? AXIUIUtility.NewDataItem("ImageItem");
                                 if (content.ContentBlob != null) item.SetString("Block.Source", content.ContentBlob);
+                                item.SetString("Block.CaptionText", content.TitleText);
                                 item.SetString("Abstract.Text", content.DescriptionText);
                                 data.Items.Add(item);
                             }

@@ -442,14 +442,14 @@ namespace RensaTix.ViewModel
                                                     }
 
                                                     // Every child item is treated as a remote image
-                                                    // stored in the book container. The title and the
-                                                    // description are both read from "Abstract.Text".
+                                                    // stored in the book container. The title is read from
+                                                    // "Block.CaptionText", the description from "Abstract.Text".
                                                     foreach (var item in _selectedbookitemviewmodel.Data.Items)
                                                     {
                                                         var img_file = DravaRen.Data.DataItemHelper.GetString(item, $"Block.Source");
                                                         var decs_text = DravaRen.Data.DataItemHelper.GetString(item, $"Abstract.Text");
 
-                                                        var capt_text = DravaRen.Data.DataItemHelper.GetString(item, $"Abstract.Text");
+                                                        var capt_text = DravaRen.Data.DataItemHelper.GetString(item, $"Block.CaptionText");
                                                         ImageEditCollectionData image_edit = new ImageEditCollectionData()
                                                         {
                                                             Guid = item.Guid,
