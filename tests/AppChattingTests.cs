@@ -126,7 +126,10 @@ public class AppChattingTests
         Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
     }
 
-    /// <summary>Two files picked together: both show in the sender's and the reader's lists, each bubble with its name.</summary>
+    /// <summary>
+    /// A text typed before the picture goes with it, and the editor is then empty: the text is stored once. Two files
+    /// picked together: both show in the sender's and the reader's lists, each bubble with its name.
+    /// </summary>
     [Fact]
     public async Task AnImageAndTwoFilesSentFromTheRoomPagesSendMenu_ShowInTheRoomAnotherMemberEntered()
     {
@@ -149,10 +152,13 @@ public class AppChattingTests
             var senderChat = (RensaTixChatViewModel)page.BindingContext;
             await Until(() => senderChat.TitleText == null || senderChat.IsBusy ? null : "");
             await Task.Delay(2000);
+            var editor = page.FindByName<Editor>("editMessage");
+            editor.Text = "a caption";
             await Tap(page, "SendMoreMenu");
             await Tap(page, "SendImages");
             Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
             await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == "Images"));
+            Assert.True(string.IsNullOrEmpty(editor.Text));
 
             await Tap(page, "SendMoreMenu");
             await Tap(page, "SendFiles");
@@ -168,6 +174,8 @@ public class AppChattingTests
                 }
             senderChat.Dispose();
         });
+        var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.Chat.RowKey).ToListAsync();
+        Assert.Single(stored, e => e.JsonData.Contains("a caption"));
     }
 
     [Fact]
@@ -413,13 +421,21 @@ public class AppChattingTests
         await Until(() => list.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
     }
 
-    /// <summary>Leaves the room from the chat tab; the room's route then opens no page.</summary>
+    /// <summary>
+    /// Leaves the room, listed in the robot tab too, from the chat tab; the room's route then opens no page, and the
+    /// robot tab shown again no longer lists it.
+    /// </summary>
     static void LeaveRoom(HostPlatform host, Room room) => Run(host, async shell =>
     {
+        var robotTab = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
+        await Until(() => robotTab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
         var tab = await ChatTab(shell, room);
         await Until(() => shell.Items.FirstOrDefault(e => e.Route == "Chat." + room.Objet.RowKey));
+        await shell.GoToAsync("//MainTab/ChattingManager");
         await ExitRoom(host, tab, room);
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
+        await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+        await Until(() => robotTab.ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
     });
 
     /// <summary>

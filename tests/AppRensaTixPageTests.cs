@@ -184,7 +184,8 @@ public class AppRensaTixPageTests
     /// <summary>
     /// The robot tab's chat button shows the user's assistant on the RensaTix page: its title in the header and its
     /// objet's panel. A question's answer long-pressed (no tap before) shows the answer's menu entries; the panel's 닫기
-    /// closes it. The menu's 쓰기 opens the writer for the user's own objet, listing its story.
+    /// closes it. The menu closes after its 복사, and after its 쓰기, which opens the writer for the user's own objet,
+    /// listing its story.
     /// </summary>
     [Fact]
     public async Task TheAssistantsPage_ShowsItsTitleAndPanel_AndALongPressedAnswersMenuWritesToTheOwnObjet()
@@ -212,17 +213,22 @@ public class AppRensaTixPageTests
             chat.ChatMessageText = "how are you";
             await Tap(page, "SendMessage");
             var answer = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.Data?.GetString("DIR") == "OToU"));
+            List<string> Menu() => page.GetVisualTreeDescendants().OfType<Button>().Where(b => Shown(b) && b.Command == chat.RensaTixItemMenuCommand)
+                .Select(b => b.Text).ToList() is { Count: > 0 } shown ? shown : null;
             answer.ChatItemCommand.Execute(answer.LongPressMenuCommandParamData);
-            entries = await Until(() => page.GetVisualTreeDescendants().OfType<Button>().Where(b => Shown(b) && b.Command == chat.RensaTixItemMenuCommand)
-                .Select(b => b.Text).ToList() is { Count: > 0 } shown ? shown : null);
+            entries = await Until(Menu);
 
             // The panel's close button uncovers the chat.
             await Tap(panel, "ExitPELTAVIAChatPanel");
             await Until(() => Shown(panel) ? null : "");
 
+            await Tap(page, "CopyToClipboard");
+            await Until(() => Menu() == null ? "" : null);
+            answer.ChatItemCommand.Execute(answer.LongPressMenuCommandParamData);
             await Tap(page, "WriteToSelviMex");
             var writer = await Until(() => shell.Navigation.ModalStack.OfType<WriteToSelviMexManager>().FirstOrDefault());
             await Until(() => ((WriteToSelviMexManagerViewModel)writer.BindingContext).Contentltems.FirstOrDefault(e => e.Guid == story.RowKey));
+            Assert.Null(Menu());
         });
 
         await Store.DeleteTableDataAsync(link);
@@ -233,12 +239,14 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's 엑시 채팅 (tapped as soon as the text shows) shows the
-    /// assistant again. A question asked there and left before its answer came: 엑시 채팅 again shows the answer, under the
-    /// assistant's title and with only its talk.
+    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's (or the chat tab's)
+    /// 엑시 채팅 (tapped as soon as the text shows) shows the assistant again. A question asked there and left before its
+    /// answer came: 엑시 채팅 again shows the answer, under the assistant's title and with only its talk.
     /// </summary>
-    [Fact]
-    public async Task TheAssistantChatButton_AfterAnotherObjet_AndLeftBeforeTheAnswer_ShowsTheAssistantsAnswer()
+    [Theory]
+    [InlineData("//MainTab/RensaTixRobotManager")]
+    [InlineData("//MainTab/ChattingManager")]
+    public async Task TheAssistantChatButton_AfterAnotherObjet_AndLeftBeforeTheAnswer_ShowsTheAssistantsAnswer(string tabWithTheButton)
     {
         var user = await NewUser();
         var b = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet B", ObroLixCode = NewGuid() };
@@ -264,10 +272,10 @@ public class AppRensaTixPageTests
                 await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.ChatMessageText == text));
             }
             await Ask("hello B");
-            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await shell.GoToAsync(tabWithTheButton);
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Ask("how are you");
-            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            await shell.GoToAsync(tabWithTheButton);
             await Task.Delay(4000);
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.Data?.GetString("DIR") == "OToU"));

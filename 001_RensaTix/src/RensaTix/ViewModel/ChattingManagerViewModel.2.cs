@@ -443,7 +443,7 @@ namespace RensaTix.ViewModel
                     break;
                 case "SelectObroLixChatPanel":
                     Trace.WriteLine("ChattingManagerViewModel NavigateCommand : " + param);
-                    await Shell.Current.GoToAsync("//RensaTix", true);
+                    await Shell.Current.GoToAsync("//RensaTix", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", new ShellShareData { Kind = "Command", Param = "RensaTixObjet", Data = GlobalParameters.Instance.ObroLixEntity } } });
                     break;
                 case "ExitPage":
                     // The token is this view model's hash code, so only receivers registered with

@@ -40,6 +40,7 @@ namespace RensaTix.ViewModel
         /// </summary>
         async Task ProcessRensaTixItemMenuCommand(string param)
         {
+          IsRensaTixItemMenuVisible = false;
 
           if (param == "OpenContent")
           {

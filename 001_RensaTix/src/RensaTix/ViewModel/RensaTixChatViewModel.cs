@@ -690,6 +690,7 @@ namespace RensaTix.ViewModel
                 talkentity.JsonData = DravaRen.Helpers.JsonDataController.GetJSONStringFromData(dataitem);
                 if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SaveObroLixChatItemDataEntityAsync(talkentity))
                 {
+                    ChatMessageText = null;
                     await LoadPELTAVIATalkData();
                     SendChatItemEventToPeer(talkentity);
                 }

@@ -44,6 +44,8 @@ namespace RensaTix.ViewModel
                 case "OnAppearing":
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
+                        if (_isLoggedIn)
+                            LoadChattingItems();
                     });
                     break;
                 case "OnDisappearing":
