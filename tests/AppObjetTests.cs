@@ -604,20 +604,25 @@ public class AppObjetTests
         Assert.Contains(DateTimeFormat.EasyFormat(story.DocumentCreationTimeStamp, DateTimeKind.Utc), Texts(found[1].Card));
     }
 
-    /// <summary>The QR an objet's code badge shows, read by the search popup's QR entry, finds the objet.</summary>
+    /// <summary>
+    /// The QR an objet's code badge shows, read by the search popup's QR entry, finds the objet; read by another
+    /// user's QR 연결 in the tab's menu, it makes the two friends and lists the objet.
+    /// </summary>
     [Fact]
-    public async Task AnObjetsBadgeQR_ScannedInTheSearchPopup_FindsIt()
+    public async Task AnObjetsBadgeQR_ScannedInTheSearchPopup_FindsIt_AndInAnotherUsersQRConnect_MakesThemFriends()
     {
         var user = await NewUser("objet owner");
-        var objet = await NewObjet(user.RowKey, "badge objet");
+        var other = await NewUser("QR reader");
+        var objet = await NewObjet(user.RowKey, "badge objet", "RensaTix");
         ObroLixViewModel found = null;
+        string qr = null;
         WithObjetTab(user, async (shell, page, vm) =>
         {
             var (item, card) = await ObjetCard(page, vm, objet.RowKey);
             await Tap(card, item.ObroLixCodeMneuCommandParam);
             await Tap(page, "ShowObroLixCode");
             var badge = await Popup<RensaTix.ObroLixSharingPopup>(shell);
-            var qr = await Until(() => badge.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Barcode.SfBarcodeGenerator>().Single().Value is string v && v.Contains(objet.ObroLixCode) ? v : null);
+            qr = await Until(() => badge.GetVisualTreeDescendants().OfType<Syncfusion.Maui.Barcode.SfBarcodeGenerator>().Single().Value is string v && v.Contains(objet.ObroLixCode) ? v : null);
             await Tap(badge, "ExitPage");
             await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
 
@@ -629,11 +634,24 @@ public class AppObjetTests
             await Tap(reader, "Save");
             found = await Until(() => ((ObroLixSearchManagerViewModel)popup.BindingContext).ObroLixSearchResultItems.FirstOrDefault());
         });
+        WithObjetTab(other, async (shell, page, vm) =>
+        {
+            await Tap(page, "GoMenu");
+            await Tap(page, "ConnectFromQR");
+            var reader = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as QRCodeReader);
+            reader.QRCode = qr;
+            await Tap(reader, "Save");
+            await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == objet.RowKey));
+        });
 
+        var rows = await FriendStatuses(user.RowKey, other.RowKey);
+        await Unfriend(user.RowKey, other.RowKey);
         await Store.DeleteTableDataAsync(objet);
+        await Store.DeleteTableDataAsync(other);
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal(objet.RowKey, found.Guid);
+        Assert.Equal(["Accepted", "Accepted"], rows);
     }
 
     /// <summary>The QR reader closed without a code: the tab's command ends, so its buttons work again (the keypad opens).</summary>

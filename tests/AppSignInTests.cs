@@ -126,6 +126,7 @@ public class AppSignInTests
     /// Sign-in with the ID and password: a wrong password is refused on the page, a blocked user (with the
     /// right one) gets the shell's blocked-account alert, and the right password signs in to the main tabs.
     /// After a log out the kept sign-in page holds no password: 로그인 with nothing typed gets the form's reason.
+    /// The sign-in is the user's last access: the robot tab's card says 방금 and the user's row keeps it.
     /// </summary>
     [Fact]
     public async Task SignIn_RefusesAWrongPasswordAndABlockedUser_AndTakesTheRightOne()
@@ -137,9 +138,11 @@ public class AppSignInTests
             UserName = status, UserStatus = status, Password = Hash("secret1"),
         };
         var user = NewUser("Active");
+        user.LastAccessDate = DateTimeOffset.UtcNow.AddDays(-3);
         var blocked = NewUser("Blocked");
         var signedIn = GlobalParameters.Instance.UserEntity;
-        string wrong = null, alert = null, location = null, password = null, reason = null;
+        string wrong = null, alert = null, location = null, password = null, reason = null, cardDate = null;
+        DateTimeOffset? stored = null;
         foreach (var u in new[] { user, blocked })
             Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
         try
@@ -161,6 +164,9 @@ public class AppSignInTests
                 form.UserID = user.UserID;
                 await Tap(signIn, "SignIn");
                 location = await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey && shell.CurrentState.Location.OriginalString.StartsWith("//MainTab") ? shell.CurrentState.Location.OriginalString : null);
+                var robot = (RensaTixRobotManagerViewModel)shell.CurrentPage.BindingContext;
+                cardDate = await Until(() => robot.LastAccessDate is { Length: > 0 } date ? date : null);
+                stored = (await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == user.RowKey))?.LastAccessDate;
 
                 await shell.GoToAsync("//MyData");
                 await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
@@ -182,14 +188,17 @@ public class AppSignInTests
 
         Assert.Equal(("Wrong ID or password.", "계정 차단", "//MainTab/RensaTixRobotManager"), (wrong, alert, location));
         Assert.Equal(("", "ID and password?"), (password, reason));
+        Assert.Equal("방금", cardDate);
+        Assert.InRange(stored.Value, DateTimeOffset.UtcNow.AddMinutes(-2), DateTimeOffset.UtcNow);
     }
 
     /// <summary>
     /// The user search's number button (a message's receivers, from the robot tab's message box): the code typed on the
-    /// keypad finds that user, listed and selected, and the message editor takes them as a receiver.
+    /// keypad finds that user, listed and selected, and the message editor takes them as a receiver. A code typed in
+    /// the search box (its helper text asks for an ID or the 11-digit code) finds that user too.
     /// </summary>
     [Fact]
-    public async Task AUserFoundByTheKeypadInTheUserSearch_BecomesTheMessagesReceiver()
+    public async Task AUserFoundByTheKeypadOrByACodeInTheSearchBox_BecomesTheMessagesReceiver()
     {
         var folder = Path.Combine(Path.GetTempPath(), "rensatix-signin-" + Guid.NewGuid().ToString("N"));
         var sender = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAUser") { UserName = "sender" };
@@ -197,10 +206,14 @@ public class AppSignInTests
         {
             UserName = "receiver", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString(),
         };
-        foreach (var u in new[] { sender, other })
+        var typed = new PELTAVIAPlatformUserSignInItemEntity(Guid.NewGuid().ToString().ToUpper(), "PELTAVIAUser")
+        {
+            UserName = "typed", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString(),
+        };
+        foreach (var u in new[] { sender, other, typed })
             Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
         var signedIn = GlobalParameters.Instance.UserEntity;
-        CollabAXIuserViewModel listed = null;
+        CollabAXIuserViewModel listed = null, byCode = null;
         PELTAVIAMessageEditorViewModel.MessageReceiver receiver = null;
         try
         {
@@ -214,20 +227,25 @@ public class AppSignInTests
                 var selector = await Popup<PELTAVIAPlatformUserSelector>(shell);
                 await Tap(selector, "EditObroLixNumber");
                 await TypeOnKeypad(shell, other.ObroLixCode);
-                listed = await Until(() => ((PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext).CollabPELTAVIAUserltems.FirstOrDefault());
+                var search = (PELTAVIAPlatformUserSelectorViewModel)selector.BindingContext;
+                listed = await Until(() => search.CollabPELTAVIAUserltems.FirstOrDefault());
+                search.SearchText = typed.ObroLixCode;
+                await Tap(selector, "DoSearch");
+                byCode = await Until(() => search.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == typed.RowKey));
                 await Tap(selector, "Save");
                 receiver = await Until(() => ((PELTAVIAMessageEditorViewModel)editor.BindingContext).SelectedUsers.FirstOrDefault());
             });
         }
         finally
         {
-            foreach (var u in new[] { sender, other })
+            foreach (var u in new[] { sender, other, typed })
                 await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(u);
             GlobalParameters.Instance.UserEntity = signedIn;
             Directory.Delete(folder, true);
         }
 
         Assert.Equal((other.RowKey, true), (listed.Guid, listed.IsSelected));
+        Assert.True(byCode.IsSelected);
         Assert.Equal((other.RowKey, "receiver"), (receiver.Guid, receiver.Title));
     }
 

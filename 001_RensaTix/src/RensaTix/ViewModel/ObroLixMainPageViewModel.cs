@@ -870,7 +870,8 @@ namespace RensaTix.ViewModel
 						try
 						{
 							var uri = new Uri(qrcode);
-							string obrolixcodeparam = HttpUtility.ParseQueryString(uri.Query).Get("code");
+							var queryParams = HttpUtility.ParseQueryString(uri.Query);
+							string obrolixcodeparam = queryParams.Get("code") ?? queryParams.Get("obrolixcode");
 							if (!string.IsNullOrEmpty(obrolixcodeparam) && obrolixcodeparam.Length == 11)
 							{
 								var objetentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.Kind == "RensaTix" && e.ObroLixCode == obrolixcodeparam);

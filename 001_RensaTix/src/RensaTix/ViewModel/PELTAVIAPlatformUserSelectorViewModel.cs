@@ -73,7 +73,8 @@ public partial class PELTAVIAPlatformUserSelectorViewModel : ObservableObject
         if (string.IsNullOrEmpty(text))
             return;
 
-        await AddFoundUserAsync(() => ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(ObroLixServiceManager.UserDataQueryKind.UserID, text));
+        await AddFoundUserAsync(async () => await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(ObroLixServiceManager.UserDataQueryKind.UserID, text)
+            ?? await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.ObroLixCode == text));
     }
 
     /// <summary>The user the lookup finds joins the found list once, selected.</summary>
