@@ -363,13 +363,14 @@ public class AppContentTests
 
     /// <summary>
     /// In the reader, a collection opened from the table of contents (목차, its row tapped) is left by 이전 back to the story's
-    /// top with its title, as after the collection's own tap.
+    /// top with its title, as after the collection's own tap; its row tapped again then opens it again.
     /// </summary>
     [Fact]
     public async Task ForReading_ACollectionOpenedFromTheTableOfContents_IsLeftByBackToTheStorysTopWithItsTitle()
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         string[] back = null;
+        string[] again = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
             var page = await Open(shell, card, editing: true);
@@ -380,23 +381,31 @@ public class AppContentTests
 
             var reader = await Open(shell, card, editing: false);
             var vm = (SelviMexContentViewModel)reader.BindingContext;
-            await Tap(reader, "GoToC");
-            // The tree laid out as the phone does, the story's entry expanded (its expander) and the collection's row tapped.
             var tree = reader.FindByName<Syncfusion.Maui.TreeView.SfTreeView>("tocTreeView");
-            tree.ExpandNode(await Until(() => tree.Nodes.FirstOrDefault()));
-            ((IView)tree).Measure(360, 640);
-            ((IView)tree).Arrange(new Rect(0, 0, 360, 640));
             static IEnumerable<Element> Rows(Element e) => ((IElementController)e).LogicalChildren.SelectMany(c => Rows(c).Prepend(c));
-            var row = await Until(() => Rows(tree).OfType<Syncfusion.Maui.TreeView.TreeViewItem>()
-                .FirstOrDefault(r => (r.TreeViewItemInfo.Node?.Content as SelviMexContentViewModel.TableofContentItem)?.ItemName.StartsWith("문서제목") == true));
-            ((IElementController)row.Content).LogicalChildren.OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>())
-                .First(g => g.NumberOfTapsRequired == 1 && g.Command != null).Command.Execute(null);
+            async Task OpenCollectionFromToC()
+            {
+                await Tap(reader, "GoToC");
+                // The tree laid out as the phone does, the story's entry expanded (its expander) and the collection's row tapped.
+                tree.ExpandNode(await Until(() => tree.Nodes.FirstOrDefault()));
+                ((IView)tree).Measure(360, 640);
+                ((IView)tree).Arrange(new Rect(0, 0, 360, 640));
+                var row = await Until(() => Rows(tree).OfType<Syncfusion.Maui.TreeView.TreeViewItem>()
+                    .FirstOrDefault(r => (r.TreeViewItemInfo.Node?.Content as SelviMexContentViewModel.TableofContentItem)?.ItemName.StartsWith("문서제목") == true));
+                ((IElementController)row.Content).LogicalChildren.OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    .First(g => g.NumberOfTapsRequired == 1 && g.Command != null).Command.Execute(null);
+            }
+            await OpenCollectionFromToC();
             await Until(() => !vm.IsToCOpen && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? "" : null);
             await Tap(reader, "GoBackward");
             back = await Until(() => vm.SelviMexContentItems.Any(i => i.Name == "CollectionSection") ? vm.SelviMexContentItems.Select(i => i.Name).ToArray() : null);
+            // The same row tapped again opens the collection again.
+            await OpenCollectionFromToC();
+            again = await Until(() => !vm.IsToCOpen && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? vm.SelviMexContentItems.Select(i => i.Name).ToArray() : null);
         });
 
         Assert.Equal(new[] { "TitleSection", "CollectionSection", "EndofDoc" }, back);
+        Assert.Equal(new[] { "CollectionSectionTitle", "EndofDoc" }, again);
     }
 
     /// <summary>

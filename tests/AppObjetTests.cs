@@ -570,7 +570,7 @@ public class AppObjetTests
         Assert.True(await Store.SaveTableDataAsync(owner));
         var theirs = new ObroLixDataEntity(NewGuid(), owner.RowKey) { Title = "searched objet", Description = "its description", Kind = "MemberObjet", ObroLixCode = NewCode(), RegitserationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await Store.SaveObroLixDataEntityAsync(theirs));
-        var story = new SelviMexDataEntity(NewGuid(), owner.RowKey) { TitleText = "searched story", ObroLixCode = NewCode(), DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
+        var story = new SelviMexDataEntity(NewGuid(), owner.RowKey) { TitleText = "searched story", ObroLixCode = NewCode(), AccessLevel = "PublicShareAuth", DocumentCreationTimeStamp = DateTimeOffset.UtcNow };
         Assert.True(await Store.SaveSelviMexDataEntityAsync(story));
         var found = new List<(ObroLixViewModel Item, View Card)>();
         WithObjetTab(user, async (shell, page, vm) =>

@@ -79,8 +79,12 @@ public class AppStoriesTests
         return await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.TitleText == title));
     }
 
+    /// <summary>
+    /// The cards show, and a tapped card opens its story; the story then shows in the reader's 최근 본 스토리 as read just now
+    /// (not as made years ago), also once its card's cover has come.
+    /// </summary>
     [Fact]
-    public async Task TheUsersStoriesShowInTheStoryTab_AndTappingACardOpensItsStory()
+    public async Task TheUsersStoriesShowInTheStoryTab_AndTappingACardOpensItsStory_ShownInTheReadingHistoryAsReadJustNow()
     {
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "story owner" };
         // Another user's story, linked into this user's list as the tab's code entry stores it.
@@ -91,9 +95,14 @@ public class AppStoriesTests
         ObroLixCoverViewModel shown = null, linked = null;
         Page opened = null;
         ObroLixObservationDataEntity read = null;
+        string readAt = null;
         await WithStoryTab(user, async (host, shell, page, card, book) =>
         {
             shown = card;
+            // The story was made years ago and has a cover, loaded after its history card shows.
+            (book.DocumentCreationTimeStamp, book.CoverImage) = (new DateTimeOffset(2020, 3, 1, 0, 0, 0, TimeSpan.Zero), NewGuid() + ".png");
+            Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", book.CoverImage, ObroLixServiceManager.SelviMexDataContainer));
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
             linked = await Until(() => ((SelviMexManagerViewModel)page.BindingContext).FilteredContentltems.FirstOrDefault(c => c.Guid == other.RowKey));
             var tap = ItemView(page, card).GestureRecognizers.OfType<TapGestureRecognizer>().First(g => g.Command != null);
             tap.Command.Execute(tap.CommandParameter);
@@ -102,6 +111,10 @@ public class AppStoriesTests
             // The opened story's read is counted, as its card's view count reads it.
             for (var i = 0; i < 100 && read == null; i++, await Task.Delay(100))
                 read = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixObservationDataEntity>(e => e.PartitionKey == card.Guid && e.Kind == "SelviMexRead");
+            await Tap(opened, "SelectReadingSelviMexPanel");
+            var history = await Popup<SelviMexHistoryManagerPopup>(shell);
+            var item = await Until(() => ((SelviMexHistoryManagerViewModel)history.BindingContext).SelviMexHistoryltems.FirstOrDefault(i => i.Guid == card.Guid && i.CoverImage != null));
+            readAt = item.TimeStamp;
         });
 
         await ObroLixServiceManager.Instance.DeleteTableDataAsync(link);
@@ -111,6 +124,47 @@ public class AppStoriesTests
         Assert.Equal(("their story", "LinkedSelviMex", link.RowKey), (linked.TitleText, linked.SelviMexClass, linked.SelviMexGuid));
         Assert.Equal(shown.Guid, ((SelviMexContentViewModel)opened.BindingContext).CurrentSelviMexDataEntity.RowKey);
         Assert.Equal(1, read.IndexData);
+        Assert.Equal("방금", readAt);
+    }
+
+    /// <summary>
+    /// The tab's 검색, by code on its keypad, finds another user's story only when it is shared, as the tab's code entry does.
+    /// </summary>
+    [Fact]
+    public async Task TheTabsSearch_FindsAnotherUsersStoryOnlyWhenItIsShared()
+    {
+        static string NewCode() => Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString();
+        var hidden = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "their private story", BookKind = "Story", ObroLixCode = NewCode() };
+        var shared = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "their shared story", BookKind = "Story", ObroLixCode = NewCode(), AccessLevel = "PublicShareAuth" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(hidden));
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(shared));
+        var found = new List<string[]>();
+        try
+        {
+            await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "reader" }, async (host, shell, page, card, book) =>
+            {
+                foreach (var story in new[] { hidden, shared })
+                {
+                    await Tap(page, "Search");
+                    var popup = await Popup<RensaTix.Views.ObroLix.ObroLixSearchManagerPopup>(shell);
+                    var search = (ObroLixSearchManagerViewModel)popup.BindingContext;
+                    await Tap(popup, "QueryObjetIndex");
+                    await TypeOnKeypad(shell, story.ObroLixCode);
+                    await Until(() => search.SearchText == story.ObroLixCode && !search.IsBusy ? "" : null);
+                    found.Add(search.ObroLixSearchResultItems.Select(r => r.Guid).ToArray());
+                    await Tap(popup, "ExitPage");
+                    await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+                }
+            });
+        }
+        finally
+        {
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(hidden);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(shared);
+        }
+
+        Assert.Empty(found[0]);
+        Assert.Equal(new[] { shared.RowKey }, found[1]);
     }
 
     [Fact]

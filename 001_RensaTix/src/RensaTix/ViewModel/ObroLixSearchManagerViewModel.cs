@@ -109,7 +109,8 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
             {
                 var story = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.ObroLixCode == text)
                             ?? await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.TitleText == text);
-                if (story != null)
+                // As the story tab's code entry: another user's story is found only when it is shared.
+                if (story != null && (story.AccessLevel is "PublicShareAuth" or "AllMemberShareAuth" or "MemberShareAuth" || story.PartitionKey == GlobalParameters.Instance.UserEntity?.RowKey))
                 {
                     ObroLixSearchResultItems.Add(new ObroLixViewModel
                     {

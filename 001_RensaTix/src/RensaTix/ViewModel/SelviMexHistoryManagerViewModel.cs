@@ -50,7 +50,10 @@ namespace RensaTix.ViewModel
                 if (entity == null)
                     continue;
                 var vm = new SelviMexHistoryItemViewModel(entity) { Command = ItemCommand };
-                vm.TimeStamp = item.GetString("LastAccessDate") ?? string.Empty;
+                // When it was read; the card's load sets the story's creation date, maybe later (after its cover comes), so it is set back.
+                var read = DateTimeOffset.TryParse(item.GetString("LastAccessDate"), out var date) ? DateTimeFormat.SimpleEasyFormat(date) : string.Empty;
+                vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(vm.TimeStamp)) vm.TimeStamp = read; };
+                vm.TimeStamp = read;
                 Items.Add(vm);
                 vm.LoadedCommand?.Execute(null);
             }

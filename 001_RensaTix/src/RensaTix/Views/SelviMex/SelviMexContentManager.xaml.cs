@@ -93,6 +93,8 @@ public partial class SelviMexContentManager : ContentPage, IQueryAttributable
 		// チャット画面初期化
 		Loaded += _Loaded;
 		Unloaded += _Unloaded;
+		// A ToC entry is taken as it is selected (TocSelectionChanged); the selection is let go, so the same entry can be tapped again.
+		tocTreeView.SelectionChanged += (s, e) => tocTreeView.SelectedItem = null;
 	}
 
 	private void _Unloaded(object? sender, EventArgs e)
