@@ -210,6 +210,7 @@ public class ImageEditorTests
             foreach (var backAsThePopupShows in new[] { false, true })
             {
                 bool shownClosed = false;
+                Task tapped = null;
                 var page = new RensaTix.Views.Common.ImageEditPage(source);
                 var editor = page.FindByName<SfImageEditor>("imageEditor");
                 var loaded = new TaskCompletionSource();
@@ -223,7 +224,7 @@ public class ImageEditorTests
                         return;
                     if (backAsThePopupShows)
                     {
-                        page.Dispatcher.Dispatch(() => _ = AppHost.Tap(page, "GoBackward"));
+                        page.Dispatcher.Dispatch(() => tapped = AppHost.Tap(page, "GoBackward"));
                         if (page.Dispatcher.IsDispatchRequired)
                             SpinWait.SpinUntil(() => popup.Window == null, 5000);
                     }
@@ -234,6 +235,8 @@ public class ImageEditorTests
                 if (!backAsThePopupShows)
                     await AppHost.Tap(page, "GoBackward");
                 Assert.True(File.Exists(await AppHost.Until(() => page.FilePath != source ? page.FilePath : null)));
+                if (backAsThePopupShows)
+                    await await AppHost.Until(() => tapped);
                 Assert.False(shownClosed);
             }
         });

@@ -396,7 +396,8 @@ namespace Syncfusion.Maui.Scheduler
                 object item = changedOccurrence;
                 if (list.Count > 0 && list[0] is not SchedulerAppointment && parent?.DataItem != null)
                 {
-                    // A bound source gets an item of its own type: the series' mapped values with the changed occurrence's times and recurrence fields.
+                    // A bound source gets an item of its own type: the series' mapped values with the changed
+                    // occurrence's times and recurrence fields.
                     item = SchedulerViewHelper.CreateObject(list);
                     foreach (var field in this.PropertyInfoCache.Where(f => f.Key is not (nameof(SchedulerAppointment.Id) or nameof(SchedulerAppointment.RecurrenceExceptionDates) or nameof(SchedulerAppointment.Reminders))))
                     {

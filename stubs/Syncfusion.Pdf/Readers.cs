@@ -271,7 +271,7 @@ namespace Syncfusion.Pdf
             return new PdfLoadedAnnotation("Link") { Original = dict };
         }
 
-        /// <summary>The text colour a default appearance string (its parts) sets with "r g b rg"; black without one.</summary>
+        /// <summary>The colour a default appearance string (its parts) sets with "r g b" before the given operator: rg, or RG for a border; black without one.</summary>
         internal static PdfColor TextColour(string[] parts, string colourOperator = "rg")
         {
             int rg = Array.IndexOf(parts, colourOperator);
