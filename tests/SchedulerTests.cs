@@ -187,12 +187,13 @@ public class SchedulerTests
         popup.AcceptCommand.Execute(null);
         Assert.Equal(("Stand-up at the box office", honolulu, honolulu, Colors.Red, Colors.White, "FREQ=WEEKLY;INTERVAL=1;BYDAY=MO,WE;COUNT=6"), (standUp.Subject, standUp.StartTimeZone, standUp.EndTimeZone, ((SolidColorBrush)standUp.Background).Color, standUp.TextColor, standUp.RecurrenceRule));
 
-        // Wednesday's occurrence alone (the popup's accept), renamed: a changed occurrence with no rule of its own.
-        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(350, 960), 2));
+        // Monday's occurrence alone (the popup's accept; the week's first shown, marked Pattern), renamed: a changed
+        // occurrence with no rule of its own, its date an exception of the series, which keeps its subject.
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(150, 960), 2));
         seriesPopup.AcceptCommand.Execute(null);
-        form.FindByName<Entry>("subjectEntry").Text = "Wednesday's stand-up";
+        form.FindByName<Entry>("subjectEntry").Text = "Monday's stand-up";
         popup.AcceptCommand.Execute(null);
-        Assert.Equal(("FREQ=WEEKLY;INTERVAL=1;BYDAY=MO,WE;COUNT=6", "", standUp.Id, new DateTime(2025, 3, 5, 9, 0, 0)), (standUp.RecurrenceRule, appointments[1].RecurrenceRule, appointments[1].RecurrenceId, appointments[1].StartTime));
+        Assert.Equal(("FREQ=WEEKLY;INTERVAL=1;BYDAY=MO,WE;COUNT=6", "", standUp.Id, new DateTime(2025, 3, 3, 9, 0, 0), (DateTime?)new DateTime(2025, 3, 3)), (standUp.RecurrenceRule, appointments[1].RecurrenceRule, appointments[1].RecurrenceId, appointments[1].StartTime, standUp.RecurrenceExceptionDates?.Single()));
 
         foreach (var (subject, x) in new[] { ("Ticket sale", 450), ("Box office", 550) })
         {
@@ -205,7 +206,7 @@ public class SchedulerTests
 
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
 
-        Assert.Equal(new[] { ("Stand-up at the box office", 3), ("Wednesday's stand-up", 5), ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
+        Assert.Equal(new[] { ("Stand-up at the box office", 3), ("Monday's stand-up", 3), ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
         Assert.True(popup.IsOpen);
     }
 

@@ -164,7 +164,7 @@ namespace Syncfusion.Maui.Scheduler
                     this.GetAppointmentFromEditor(clonedAppointment);
                     this.UpdateCustomItemsSource(this.editingAppointment, this.recurrenceEditMode, this.editingAppointment.DataItem, clonedAppointment);
                 }
-                else if (this.recurrenceEditMode == RecurringAppointmentEditMode.Occurrence && this.editingAppointment.Type == SchedulerAppointmentType.Occurrence)
+                else if (this.recurrenceEditMode == RecurringAppointmentEditMode.Occurrence && this.editingAppointment.Type is SchedulerAppointmentType.Occurrence or SchedulerAppointmentType.Pattern)
                 {
                     var clonedAppointment = AppointmentHelper.CloneSchedulerAppointment(this.editingAppointment);
                     this.GetAppointmentFromEditor(clonedAppointment);
