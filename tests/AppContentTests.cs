@@ -737,8 +737,8 @@ public class AppContentTests
             // The image, selected, gets its 제목 and 설명 in the image editor its 편집 opens.
             var picked = await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentImageCollectionEditor.ImageItems.FirstOrDefault());
             var editorPage = shell.Navigation.ModalStack.Last();
-            var entries = (await EditImage(shell, editor, picked)).GetVisualTreeDescendants().OfType<Entry>().ToList();
-            (entries[0].Text, entries[1].Text) = ("a caption", "a description");
+            var entries = (await EditImage(shell, editor, picked)).GetVisualTreeDescendants().OfType<Syncfusion.Maui.Core.SfTextInputLayout>().ToDictionary(l => l.Hint, l => (Entry)l.Content);
+            (entries["제목"].Text, entries["설명"].Text) = ("a caption", "a description");
             await Tap(shell.Navigation.ModalStack.Last(), "SaveImage");
             await Until(() => shell.Navigation.ModalStack.Last() == editorPage ? "" : null);
             await Tap(editorPage, "GoNext");

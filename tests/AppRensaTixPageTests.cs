@@ -239,14 +239,13 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's (or the chat tab's)
-    /// 엑시 채팅 (tapped as soon as the text shows) shows the assistant again. A question asked there and left before its
-    /// answer came: 엑시 채팅 again shows the answer, under the assistant's title and with only its talk.
+    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's 엑시 채팅 (tapped as soon
+    /// as the text shows) shows the assistant again. A question asked there and left before its answer came: 엑시 채팅 again
+    /// shows the answer, under the assistant's title and with only its talk. With B opened again, the chat tab's 엑시 채팅
+    /// shows the assistant too.
     /// </summary>
-    [Theory]
-    [InlineData("//MainTab/RensaTixRobotManager")]
-    [InlineData("//MainTab/ChattingManager")]
-    public async Task TheAssistantChatButton_AfterAnotherObjet_AndLeftBeforeTheAnswer_ShowsTheAssistantsAnswer(string tabWithTheButton)
+    [Fact]
+    public async Task TheAssistantChatButton_AfterAnotherObjet_AndLeftBeforeTheAnswer_ShowsTheAssistantsAnswer()
     {
         var user = await NewUser();
         var b = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet B", ObroLixCode = NewGuid() };
@@ -272,14 +271,22 @@ public class AppRensaTixPageTests
                 await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.ChatMessageText == text));
             }
             await Ask("hello B");
-            await shell.GoToAsync(tabWithTheButton);
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Ask("how are you");
-            await shell.GoToAsync(tabWithTheButton);
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Task.Delay(4000);
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.Data?.GetString("DIR") == "OToU"));
             (title, texts) = (chat.TitleText, chat.TalkDataItemViewList.Select(i => i.ChatMessageText).Where(t => t != null).ToList());
+
+            await shell.GoToAsync("//MainTab/ObroLixCollection");
+            await OpenMenu((ObroLixMainPageViewModel)tab.BindingContext, b.RowKey);
+            await Tap(tab, "GotoRensaTix");
+            await Panel(page, b.RowKey);
+            await shell.GoToAsync("//MainTab/ChattingManager");
+            await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
+            await Until(() => shell.CurrentPage == page && chat.TitleText == title ? "" : null);
         });
 
         await Store.DeleteTableDataAsync(b);

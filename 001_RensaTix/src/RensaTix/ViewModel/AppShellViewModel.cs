@@ -311,6 +311,8 @@ namespace RensaTix.ViewModel
                                      if (data != null)
                                      {
                                          _ssUserSignInEntity = data;
+                                         _ssUserSignInEntity.LastAccessDate = DateTimeOffset.UtcNow; // To Update LastAccessDate
+                                         await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(_ssUserSignInEntity);
                                          _isSignInCompleted = true;
                                          _isSignInStarted = false;
                                          GlobalParameters.Instance.UserEntity = _ssUserSignInEntity;

@@ -50,7 +50,8 @@ namespace RensaTix.ViewModel
                                 try
                                 {
                                     var uri = new Uri(QRResult);
-                                    string obrolixcodeparam = System.Web.HttpUtility.ParseQueryString(uri.Query).Get("code");
+                                    var queryParams = System.Web.HttpUtility.ParseQueryString(uri.Query);
+                                    string obrolixcodeparam = queryParams.Get("code") ?? queryParams.Get("obrolixcode");
                                     if (!string.IsNullOrEmpty(obrolixcodeparam) && obrolixcodeparam.Length == 11)
                                     {
                                         var objetentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.Kind == "RensaTix" && e.ObroLixCode == obrolixcodeparam);

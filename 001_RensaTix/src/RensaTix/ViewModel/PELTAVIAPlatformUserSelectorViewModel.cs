@@ -9,7 +9,7 @@ using VelleRio.CloudService.Azure.TableDataEntity;
 namespace RensaTix.ViewModel;
 
 /// <summary>
-/// View model of PELTAVIAPlatformUserSelector: finds platform users by the ID typed in SearchText
+/// View model of PELTAVIAPlatformUserSelector: finds platform users by the ID or code typed in SearchText
 /// or by the code typed on the number keypad ("EditObroLixNumber"), and lets the caller pick some of
 /// them (SelectedCollabPELTAVIAUserltemsList). "Save" and "ExitPage"
 /// go to the popup as ViewActionMessage, with this instance's hash code as the token.

@@ -45,6 +45,8 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
             {
                 // ChattingManagerViewModel 를 로딩
                 await Update();
+                PELTAVIAMessageCount = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == myssusernentity.RowKey && e.Status == "Received").CountAsync();
+                PELTAVIAMessageCountText = PELTAVIAMessageCount > 0 ? PELTAVIAMessageCount.ToString() : null;
 
                 // 사전 로딩 정보를 반영한다.
                 await PreLoadingData();

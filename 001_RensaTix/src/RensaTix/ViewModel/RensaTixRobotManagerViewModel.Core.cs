@@ -103,7 +103,7 @@ namespace RensaTix.ViewModel
             }
         }
 
-        /// <summary>The header (the user's name, picture, last visit and unread messages), the objet's robot and the fuel gauge.</summary>
+        /// <summary>The header (the user's name, picture and last visit), the objet's robot and the fuel gauge.</summary>
         public async Task Update()
         {
             var user = GlobalParameters.Instance.UserEntity;
@@ -112,8 +112,6 @@ namespace RensaTix.ViewModel
             IamName = user.UserName;
             IamImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user.RowKey);
             LastAccessDate = DateTimeFormat.SimpleEasyFormat(user.LastAccessDate, DateTimeKind.Local);
-            PELTAVIAMessageCount = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == user.RowKey && e.Status == "Received").CountAsync();
-            PELTAVIAMessageCountText = PELTAVIAMessageCount > 0 ? PELTAVIAMessageCount.ToString(CultureInfo.CurrentCulture) : null;
             _obrolixentity ??= GlobalParameters.Instance.ObroLixEntity;
             if (_obrolixentity != null)
                 await LoadRensaTixRobot(_obrolixentity);

@@ -66,8 +66,6 @@ public partial class RensaTixSignInManagerViewModel : ObservableObject
             {
                 // The shell keeps this page: after a log out it holds the ID, not the password.
                 Password = string.Empty;
-                entity.LastAccessDate = DateTimeOffset.UtcNow; // as the silent sign-in does
-                await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(entity);
                 Send("SignInSuccess", entity);
             }
         }
