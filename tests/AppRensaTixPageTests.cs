@@ -75,16 +75,21 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// Objet A's chat holds an objet item of B. A opened from the objet tab ("열기") shows A's panel on the RensaTix page;
-    /// a tap on B's item there goes to the objet tab, and B opened from it shows B's panel alone. B's panel opens its
-    /// followers, its social book and its chat (one room and the user's membership stored); the objet tab's "오브제 채팅"
-    /// popup then lists B.
+    /// Objet A's chat holds an objet item of B. A opened from the objet tab ("열기") shows A's panel on the RensaTix page,
+    /// its header showing A's cover; a tap on B's item there goes to the objet tab, and B opened from it shows B's panel
+    /// alone. B's panel opens its followers, its social book and its chat (one room and the user's membership stored);
+    /// the objet tab's "오브제 채팅" popup then lists B. B deleted from the objet tab (삭제, 예) leaves the RensaTix page
+    /// without B's panel.
     /// </summary>
     [Fact]
     public async Task AnObjetOpenedOnTheRensaTixPage_ShowsItsPanel_WhoseFollowersSocialBookAndChatOpen()
     {
         var user = await NewUser();
-        var a = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet A", ObroLixCode = NewGuid() };
+        var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        File.WriteAllBytes(file, [0x89, 0x50, 0x4E, 0x47]);
+        Assert.True(await Store.UploadFileToContainerAsync(file, Path.GetFileName(file), ObroLixServiceManager.ObroLixDataContainer, null));
+        File.Delete(file);
+        var a = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet A", ObroLixCode = NewGuid(), CoverImage = Path.GetFileName(file) };
         var b = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "objet B", ObroLixCode = NewGuid() };
         var chat = new ObroLixChatDataEntity(NewGuid(), a.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = user.RowKey };
         var member = new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) };
@@ -103,6 +108,9 @@ public class AppRensaTixPageTests
         foreach (var row in rows)
             Assert.True(await Store.SaveTableDataAsync((dynamic)row));
         List<string> listed = null;
+        string cover = null;
+        List<string> shownAfter = null;
+        var host = AppChattingTests.SignedIn("page-objet", user);
         Signed("page-objet", user, async shell =>
         {
             await shell.GoToAsync("//MainTab/ObroLixCollection");
@@ -113,6 +121,8 @@ public class AppRensaTixPageTests
             var page = await RensaTixPage(shell);
             var panelA = await Panel(page, a.RowKey);
             await Until(() => ((RensaTixChatViewModel)panelA.BindingContext).ObroLixItems.FirstOrDefault(e => e.Entity?.RowKey == story.RowKey));
+            var header = ((Layout)panelA.FindByName("objetContentContainer")).OfType<Image>().First();
+            cover = await Until(() => header.Source is FileImageSource f && File.Exists(f.File) ? f.File : null);
 
             var chatVm = (RensaTixChatViewModel)page.BindingContext;
             var bubble = await Until(() => chatVm.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ObroLixGuid") == b.RowKey));
@@ -136,7 +146,17 @@ public class AppRensaTixPageTests
             await Tap(tab, "SelectObroLixChatPanel");
             var popup = await Popup<ObroLixChatManager>(shell);
             listed = (await Until(() => popup.ObroLixChatItems.Count > 0 ? popup.ObroLixChatItems : null)).Select(e => e.Guid).ToList();
-        });
+            await Tap(popup, "Exit");
+            await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
+
+            await OpenMenu(objets, b.RowKey);
+            await Tap(tab, "RemoveObroLix");
+            await host.Dialogs.Answer("예");
+            await Until(() => objets.MyObjetItems.Any(i => i.Guid == b.RowKey) ? null : "");
+            await shell.GoToAsync("//RensaTix");
+            shownAfter = (await RensaTixPage(shell)).GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>().Where(Shown)
+                .Select(p => p.GetObroLixDataEntity()?.RowKey).ToList();
+        }, host);
 
         // One room for B, however many of the page's view models opened it.
         var rooms = await Store.GetTableDataAsync<ObroLixChatDataEntity>(e => e.PartitionKey == b.RowKey).ToListAsync();
@@ -144,10 +164,13 @@ public class AppRensaTixPageTests
         foreach (var row in rows)
             await Store.DeleteTableDataAsync((dynamic)row);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        await Store.RemoveFileAtContainer(a.CoverImage, ObroLixServiceManager.ObroLixDataContainer);
 
         Assert.Single(rooms);
         Assert.NotNull(membership);
         Assert.Contains(b.RowKey, listed);
+        Assert.EndsWith(a.CoverImage, cover);
+        Assert.DoesNotContain(b.RowKey, shownAfter);
     }
 
     /// <summary>

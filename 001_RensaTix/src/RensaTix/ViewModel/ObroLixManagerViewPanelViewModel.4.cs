@@ -255,7 +255,8 @@ namespace RensaTix.ViewModel
                     FollowerText = Utility.FormattedCount(entity.FollowerCount) ?? "",
                     FollowingText = Utility.FormattedCount(entity.FollowingCount) ?? "",
                     ObjetKindIcon = ObjetKindIcon,
-                    ObjetKindText = ObjetKindText
+                    ObjetKindText = ObjetKindText,
+                    CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage),
                 };
 
 

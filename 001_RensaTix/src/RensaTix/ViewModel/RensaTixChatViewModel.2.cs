@@ -206,6 +206,7 @@ namespace RensaTix.ViewModel
                 ObroLixClassCode=_entity.ObroLixClassCode,
                 ObroLixBadgeIcon= badge,
                 Entity = _entity,
+                CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(_entity.CoverImage) ? "CO_objet.jpg" : _entity.CoverImage),
             };
             // These values are copied onto this view model as well, so commands here can read the
             // codes without going through CurrentObroLixViewModel.

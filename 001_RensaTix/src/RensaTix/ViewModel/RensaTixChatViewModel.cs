@@ -271,6 +271,11 @@ namespace RensaTix.ViewModel
 
                             IsRensaTixObjetViewListViewVisible = false;
                             break;                  
+                        case "RemoveObroLix" when m.Data is ObroLixDataEntity removed:
+                            DravaRen.Helpers.GlobalParameters.Instance.GetActiveObroLixManagerViewlList().Remove(removed.RowKey);
+                            foreach (var view in RensaTixObjetViewList.OfType<ObroLixManagerViewPanel>().Where(v => v.GetObroLixDataEntity()?.RowKey == removed.RowKey).ToList())
+                                RensaTixObjetViewList.Remove(view);
+                            break;
                     }
                 });
             }
