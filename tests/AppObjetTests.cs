@@ -334,7 +334,7 @@ public class AppObjetTests
 
     /// <summary>
     /// A friend's objet card: it shows its owner and 친구; its long press opens the objet menu; its ⋯ the friend menu, whose
-    /// 친구 끊기 sets both friend rows pending.
+    /// 친구 끊기 sets both friend rows pending, and whose 신고 closes it with the report popup.
     /// </summary>
     [Fact]
     public async Task AFriendsObjetCardsMoreButton_OpensTheFriendMenu_WhoseUnfriendSetsBothRowsPending()
@@ -343,7 +343,7 @@ public class AppObjetTests
         var friend = await NewUser("friend");
         var theirs = await NewObjet(friend.RowKey, "friend's objet", "RensaTix");
         await MakeFriends(user.RowKey, friend.RowKey);
-        bool objetMenu = false;
+        bool objetMenu = false, friendMenu = true;
         (string, string) shown = default;
         WithObjetTab(user, async (shell, page, vm) =>
         {
@@ -357,6 +357,13 @@ public class AppObjetTests
             await Tap(card, item.MoreMneuCommandParam);
             await Tap(page, "PendingFriend");
             await Until(() => item.StatusText == "친구요청" ? "" : null);
+
+            await Tap(card, item.MoreMneuCommandParam);
+            await Tap(page, "ReportObroLix");
+            var report = await Until(() => shell.Navigation.ModalStack.LastOrDefault());
+            await Tap(report, "ExitPage");
+            await Until(() => shell.Navigation.ModalStack.Contains(report) ? null : "");
+            friendMenu = vm.IsObroLixUserItemMenuVisible;
         });
 
         var statuses = await FriendStatuses(user.RowKey, friend.RowKey);
@@ -368,6 +375,7 @@ public class AppObjetTests
         Assert.Equal(("friend", "친구"), shown);
         Assert.True(objetMenu);
         Assert.Equal(["Pending", "Pending"], statuses);
+        Assert.False(friendMenu);
     }
 
     /// <summary>
@@ -654,23 +662,34 @@ public class AppObjetTests
         Assert.Equal(["Accepted", "Accepted"], rows);
     }
 
-    /// <summary>The QR reader closed without a code: the tab's command ends, so its buttons work again (the keypad opens).</summary>
+    /// <summary>
+    /// Each row of the 메뉴 sheet closes the sheet (it is gone once what the row opened is closed); the QR reader closed
+    /// without a code: the tab's command ends, so its buttons work again (the keypad opens).
+    /// </summary>
     [Fact]
     public async Task AfterTheQRReaderIsClosed_TheTabsButtonsWork()
     {
         var user = await NewUser("objet owner");
+        var sheetLeftOpen = new List<string>();
         WithObjetTab(user, async (shell, page, vm) =>
         {
-            await Tap(page, "GoMenu");
-            await Tap(page, "ConnectFromQR");
-            var reader = await Until(() => shell.Navigation.ModalStack.LastOrDefault() as QRCodeReader);
-            await Tap(reader, "ExitPage");
-            await Until(() => shell.Navigation.ModalStack.Contains(reader) ? null : "");
+            foreach (var (row, exit) in new[] { ("SelectReadingObroLixPanel", "ExitPage"), ("SelectObroLixChatPanel", "Exit"), ("RegisterRensaTixFriend", "ExitPage"), ("ConnectFromQR", "ExitPage") })
+            {
+                await Tap(page, "GoMenu");
+                await Tap(page, row);
+                var opened = await Until(() => shell.Navigation.ModalStack.LastOrDefault());
+                await Tap(opened, exit);
+                await Until(() => shell.Navigation.ModalStack.Contains(opened) ? null : "");
+                if (vm.IsSheetObroLixSelectorMenuVisible)
+                    sheetLeftOpen.Add(row);
+            }
             await Tap(page, "QueryObjetIndex");
             await Tap(await Popup<NumberInputModeManager>(shell), "ExitInputMode");
         });
 
         await Store.DeleteTableDataAsync(user);
+
+        Assert.Empty(sheetLeftOpen);
     }
 
     /// <summary>The code menu an objet's code badge opens closes with the code popup it shows.</summary>

@@ -129,7 +129,7 @@ namespace RensaTix.ViewModel
 
 				case "ReportObroLix":
 				{
-					IsObroLixMenuVisible = false;
+					IsObroLixMenuVisible = IsObroLixUserItemMenuVisible = false;
 					try
 					{
 						var selected = MyObjetItems.Where(s => s.IsSelected).FirstOrDefault();
@@ -418,6 +418,7 @@ namespace RensaTix.ViewModel
 
 				case "SelectReadingObroLixPanel":
 				{
+					IsSheetObroLixSelectorMenuVisible = false;
 					var historyViewModel = new ObroLixHistoryManagerViewModel();
 					var popup = new ObroLixHistoryManagerPopup(historyViewModel);
 					var result = await Shell.Current.ShowPopupAsync<bool>(popup);
@@ -486,6 +487,7 @@ namespace RensaTix.ViewModel
 
 				case "SelectObroLixChatPanel":
 				{
+					IsSheetObroLixSelectorMenuVisible = false;
 					var popup = new ObroLixChatManager();
 					await Shell.Current.ShowPopupAsync<bool>(popup);
 					break;
@@ -810,7 +812,7 @@ namespace RensaTix.ViewModel
 
 				case "RegisterRensaTixFriend":
 				{
-					IsObroLixMenuVisible = false;
+					IsObroLixMenuVisible = IsSheetObroLixSelectorMenuVisible = false;
 					IsObroLixUserItemMenuVisible = false;
 
 					var selectorViewModel = new PELTAVIAPlatformUserSelectorViewModel();
@@ -856,7 +858,7 @@ namespace RensaTix.ViewModel
 
 				case "ConnectFromQR":
 				{
-					IsObroLixMenuVisible = false;
+					IsObroLixMenuVisible = IsSheetObroLixSelectorMenuVisible = false;
 					IsObroLixUserItemMenuVisible = false;
 
 					var qrCodeReader = new QRCodeReader();
