@@ -255,8 +255,7 @@ namespace RensaTix.ViewModel
                     FollowerText = Utility.FormattedCount(entity.FollowerCount) ?? "",
                     FollowingText = Utility.FormattedCount(entity.FollowingCount) ?? "",
                     ObjetKindIcon = ObjetKindIcon,
-                    ObjetKindText = ObjetKindText,
-                    CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage),
+                    ObjetKindText = ObjetKindText
                 };
 
 
@@ -268,6 +267,7 @@ namespace RensaTix.ViewModel
                  // The shimmer is turned off only on success. After an exception it keeps its
                  // previous state.
                  IsMainViewSimmerActive = false;
+                 CurrentObroLixViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
             }
             catch (Exception exception)
             {

@@ -206,12 +206,13 @@ namespace RensaTix.ViewModel
                 ObroLixClassCode=_entity.ObroLixClassCode,
                 ObroLixBadgeIcon= badge,
                 Entity = _entity,
-                CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(_entity.CoverImage) ? "CO_objet.jpg" : _entity.CoverImage),
             };
             // These values are copied onto this view model as well, so commands here can read the
             // codes without going through CurrentObroLixViewModel.
             this.ObroLixCode = _entity.ObroLixCode;
             this.ObroLixClassCode = _entity.ObroLixClassCode;
+            // The header is there at once; its cover (this header's, read before the await) once it is loaded.
+            CurrentObroLixViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(_entity.CoverImage) ? "CO_objet.jpg" : _entity.CoverImage);
            
         }
 
