@@ -170,8 +170,10 @@ public class AppSocialTests
     }
 
     /// <summary>
-    /// Objet A's social book of six posts (five shown, one waiting) is left for the objet tab; objet B's book then shows
-    /// B's one post alone (the page stays: A's shown and waiting posts were kept and shown with B's).
+    /// Objet A's social book of six posts and those of B, which A follows (five shown, two waiting), shows B's post and
+    /// not that of C, which follows A (the book read the links the wrong way round: it showed the objets that follow A);
+    /// it is left for the objet tab; objet B's book then shows B's one post alone (the page stays: A's shown and waiting
+    /// posts were kept and shown with B's).
     /// </summary>
     [Fact]
     public async Task AnotherObjetsSocialBook_ShowsOnlyItsOwnPosts()
@@ -190,7 +192,8 @@ public class AppSocialTests
             }));
             return objet;
         }
-        var (a, b) = (Objet("a", 6), Objet("b", 1));
+        var (a, b, c) = (Objet("a", 6), Objet("b", 1), Objet("c", 1));
+        rows.AddRange([new ObroLixLinkDataEntity(b.RowKey, a.RowKey), new ObroLixLinkDataEntity(a.RowKey, c.RowKey)]);
         foreach (var row in rows)
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync((dynamic)row));
         var signedIn = GlobalParameters.Instance.UserEntity;
@@ -203,12 +206,16 @@ public class AppSocialTests
                 await Tap(GlobalParameters.Instance.GetObroLixManagerView(a), "OpenSocialStoryContainer");
                 await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
                 var vm = (PELTAVIASocialBookManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
-                await Until(() => vm.SelviMexContentItems.Count == 5 && !vm.IsBusy ? "" : null);
+                var first = await Until(() => vm.SelviMexContentItems.Count == 5 && !vm.IsBusy
+                    ? vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).ToList() : null);
+                Assert.Contains("b 0", first);
+                Assert.DoesNotContain("c 0", first);
 
                 await shell.GoToAsync("//MainTab/ObroLixCollection");
                 await Tap(GlobalParameters.Instance.GetObroLixManagerView(b), "OpenSocialStoryContainer");
                 await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
-                shown = await Until(() => vm.SelviMexContentItems.Any(e => DataItemHelper.GetString(e.Data, "Block.Text") == "b 0") && !vm.IsBusy
+                shown = await Until(() => vm.SelviMexContentItems.Any(e => DataItemHelper.GetString(e.Data, "Block.Text") == "b 0")
+                    && !vm.SelviMexContentItems.Any(e => DataItemHelper.GetString(e.Data, "Block.Text") == "a 0") && !vm.IsBusy
                     ? vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).ToList() : null);
             });
         }

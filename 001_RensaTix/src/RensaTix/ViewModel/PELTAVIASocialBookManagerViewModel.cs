@@ -1230,12 +1230,12 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                             }
                         }
 
-                        // Link rows whose RowKey is this entity point to the entities being
-                        // followed through their PartitionKey.
-                        var followingitems = await CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixLinkDataEntity>(e => e.RowKey == _entity.RowKey).ToListAsync();
+                        // Link rows whose PartitionKey is this entity (the follower) point to the
+                        // entities being followed through their RowKey.
+                        var followingitems = await CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixLinkDataEntity>(e => e.PartitionKey == _entity.RowKey).ToListAsync();
                         foreach (var followingitem in followingitems)
                         {
-                            var obrolixentity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == followingitem.PartitionKey);
+                            var obrolixentity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == followingitem.RowKey);
                             // Linked entities that no longer exist are skipped.
                             if (obrolixentity is null) continue;
                             var collectionentities = await CloudServices.ObroLixServiceManager.Instance.GetObroLixItemDataEntityByObroLixGuidAsync(obrolixentity.RowKey);
