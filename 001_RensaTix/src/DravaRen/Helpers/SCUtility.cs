@@ -58,6 +58,14 @@ public partial class SCUtility
     }
 
     /// <summary>
+    /// An objet's cover (a blob of the objet container), or the default cover when it has none.
+    /// </summary>
+    public Task<ImageSource> GetObroLixCoverImageAsync(ObroLixDataEntity entity)
+    {
+        return GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
+    }
+
+    /// <summary>
     /// The user's photo thumbnail (a blob of the RensaTix container), or null.
     /// </summary>
     public Task<ImageSource> GetUserTImageSourceByTImage(string thumbnail)

@@ -181,8 +181,7 @@ namespace RensaTix.ViewModel
                 {
                     listed.Entity = entity;
                     listed.ObjetOwner = await OwnerName(entity);
-                    listed.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
-                        string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
+                    listed.CoverImage = await SCUtility.Instance.GetObroLixCoverImageAsync(entity);
                     listed.TitleText = entity.Title;
                     listed.ObjetNameText = entity.ObjetName;
                     listed.DescriptionText = entity.Description;
@@ -211,7 +210,7 @@ namespace RensaTix.ViewModel
                 ObroLixFriendEntity = friend,
                 StatusText = FriendStatusText(friend),
                 ObjetOwner = await OwnerName(entity),
-                CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage),
+                CoverImage = await SCUtility.Instance.GetObroLixCoverImageAsync(entity),
                 TagData = link,
             });
             Trace.WriteLine($"ObroLixMainPageViewModel: {kind} {entity.RowKey}");

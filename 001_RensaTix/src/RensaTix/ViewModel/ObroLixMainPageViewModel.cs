@@ -654,7 +654,7 @@ namespace RensaTix.ViewModel
 							var entity = selectedItem.Entity;
 							if (entity != null)
 							{
-								selectedItem.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
+								selectedItem.CoverImage = await SCUtility.Instance.GetObroLixCoverImageAsync(entity);
 								selectedItem.Entity = entity;
 								selectedItem.TitleText = entity.Title;
 								selectedItem.DescriptionText = entity.Description;

@@ -267,7 +267,7 @@ namespace RensaTix.ViewModel
                  // The shimmer is turned off only on success. After an exception it keeps its
                  // previous state.
                  IsMainViewSimmerActive = false;
-                 CurrentObroLixViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
+                 CurrentObroLixViewModel.CoverImage = await SCUtility.Instance.GetObroLixCoverImageAsync(entity);
             }
             catch (Exception exception)
             {

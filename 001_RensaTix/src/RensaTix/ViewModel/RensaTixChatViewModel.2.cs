@@ -212,7 +212,7 @@ namespace RensaTix.ViewModel
             this.ObroLixCode = _entity.ObroLixCode;
             this.ObroLixClassCode = _entity.ObroLixClassCode;
             // The header is there at once; its cover (this header's, read before the await) once it is loaded.
-            CurrentObroLixViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, string.IsNullOrEmpty(_entity.CoverImage) ? "CO_objet.jpg" : _entity.CoverImage);
+            CurrentObroLixViewModel.CoverImage = await SCUtility.Instance.GetObroLixCoverImageAsync(_entity);
            
         }
 

@@ -154,8 +154,7 @@ namespace RensaTix.ViewModel
             FollowingText = entity.FollowingCount.ToString(CultureInfo.CurrentCulture);
             AccessControlText = AppUtilityHelper.GetObroLixAccessControl(entity);
             ObroLixBadgeIcon = entity.CertificationKey == "Certificated" ? "obrolixbadge.png" : "licensed.png";
-            CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
-                string.IsNullOrEmpty(entity.CoverImage) ? "CO_objet.jpg" : entity.CoverImage);
+            CoverImage = await SCUtility.Instance.GetObroLixCoverImageAsync(entity);
             var user = GlobalParameters.Instance.UserEntity;
             ObjetOwner = user?.UserName;
             ObjetOwnerTImage = IamImage;
