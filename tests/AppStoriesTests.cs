@@ -128,7 +128,8 @@ public class AppStoriesTests
     }
 
     /// <summary>
-    /// The tab's 검색, by code on its keypad, finds another user's story only when it is shared, as the tab's code entry does.
+    /// The tab's 검색, by code on its keypad, finds another user's story only when it is shared, as the tab's code entry does;
+    /// by title in its search bar, it finds the user's own story though another user's private story, found first, has its title.
     /// </summary>
     [Fact]
     public async Task TheTabsSearch_FindsAnotherUsersStoryOnlyWhenItIsShared()
@@ -138,19 +139,33 @@ public class AppStoriesTests
         var shared = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "their shared story", BookKind = "Story", ObroLixCode = NewCode(), AccessLevel = "PublicShareAuth" };
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(hidden));
         Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(shared));
+        // Its partition sorts before the reader's, so the store lists it first.
+        var twin = new SelviMexDataEntity(NewGuid(), "00000000" + NewGuid()[8..]) { TitleText = "my story", BookKind = "Story" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(twin));
         var found = new List<string[]>();
+        string own = null;
         try
         {
             await WithStoryTab(new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "reader" }, async (host, shell, page, card, book) =>
             {
-                foreach (var story in new[] { hidden, shared })
+                own = book.RowKey;
+                foreach (var text in new[] { hidden.ObroLixCode, shared.ObroLixCode, book.TitleText })
                 {
                     await Tap(page, "Search");
                     var popup = await Popup<RensaTix.Views.ObroLix.ObroLixSearchManagerPopup>(shell);
                     var search = (ObroLixSearchManagerViewModel)popup.BindingContext;
-                    await Tap(popup, "QueryObjetIndex");
-                    await TypeOnKeypad(shell, story.ObroLixCode);
-                    await Until(() => search.SearchText == story.ObroLixCode && !search.IsBusy ? "" : null);
+                    if (text == book.TitleText)
+                    {
+                        var bar = popup.GetVisualTreeDescendants().OfType<SearchBar>().Single();
+                        bar.Text = text;
+                        ((ISearchBarController)bar).OnSearchButtonPressed();
+                    }
+                    else
+                    {
+                        await Tap(popup, "QueryObjetIndex");
+                        await TypeOnKeypad(shell, text);
+                    }
+                    await Until(() => search.SearchText == text && !search.IsBusy ? "" : null);
                     found.Add(search.ObroLixSearchResultItems.Select(r => r.Guid).ToArray());
                     await Tap(popup, "ExitPage");
                     await Until(() => shell.Navigation.ModalStack.Count == 0 ? "" : null);
@@ -161,10 +176,12 @@ public class AppStoriesTests
         {
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(hidden);
             await ObroLixServiceManager.Instance.DeleteTableDataAsync(shared);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(twin);
         }
 
         Assert.Empty(found[0]);
         Assert.Equal(new[] { shared.RowKey }, found[1]);
+        Assert.Equal(new[] { own }, found[2]);
     }
 
     [Fact]

@@ -107,10 +107,11 @@ public partial class ObroLixSearchManagerViewModel : ObservableObject
             CurrentObroLixSearchResultItemViewModel = new();
             if (SearchKind == "SelviMex")
             {
-                var story = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.ObroLixCode == text)
-                            ?? await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.TitleText == text);
-                // As the story tab's code entry: another user's story is found only when it is shared.
-                if (story != null && (story.AccessLevel is "PublicShareAuth" or "AllMemberShareAuth" or "MemberShareAuth" || story.PartitionKey == GlobalParameters.Instance.UserEntity?.RowKey))
+                // As the story tab's code entry: another user's story is found only when it is shared; the first match by code, else by title, that passes is taken.
+                Func<SelviMexDataEntity, bool> found = s => s.AccessLevel is "PublicShareAuth" or "AllMemberShareAuth" or "MemberShareAuth" || s.PartitionKey == GlobalParameters.Instance.UserEntity?.RowKey;
+                var story = await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.ObroLixCode == text).FirstOrDefaultAsync(found)
+                            ?? await ObroLixServiceManager.Instance.GetTableDataAsync<SelviMexDataEntity>(e => e.TitleText == text).FirstOrDefaultAsync(found);
+                if (story != null)
                 {
                     ObroLixSearchResultItems.Add(new ObroLixViewModel
                     {
