@@ -363,17 +363,19 @@ public class AppContentTests
 
     /// <summary>
     /// In the reader, a collection opened from the table of contents (목차, its row tapped) is left by 이전 back to the story's
-    /// top with its title, as after the collection's own tap; its row tapped again then opens it again.
+    /// top with its title, as after the collection's own tap; its row tapped again then opens it again. A heading on the story's
+    /// top, its row tapped from within the collection, is then selected on the story's top with its title.
     /// </summary>
     [Fact]
     public async Task ForReading_ACollectionOpenedFromTheTableOfContents_IsLeftByBackToTheStorysTopWithItsTitle()
     {
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         string[] back = null;
-        string[] again = null;
+        string[] again = null, top = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
             var page = await Open(shell, card, editing: true);
+            await Tap(page, "AddHeaderTextMDXItem");
             await Tap(page, "AddInnerDocMDXItem");
             await Until(() => ((SelviMexContentViewModel)page.BindingContext).SelviMexContentItems.FirstOrDefault(i => i.Name == "CollectionSection"));
             await Tap(page, "SaveOnDBSelectedMDXItem");
@@ -383,7 +385,7 @@ public class AppContentTests
             var vm = (SelviMexContentViewModel)reader.BindingContext;
             var tree = reader.FindByName<Syncfusion.Maui.TreeView.SfTreeView>("tocTreeView");
             static IEnumerable<Element> Rows(Element e) => ((IElementController)e).LogicalChildren.SelectMany(c => Rows(c).Prepend(c));
-            async Task OpenCollectionFromToC()
+            async Task OpenCollectionFromToC(string name = "문서제목")
             {
                 await Tap(reader, "GoToC");
                 // The tree laid out as the phone does, the story's entry expanded (its expander) and the collection's row tapped.
@@ -391,7 +393,7 @@ public class AppContentTests
                 ((IView)tree).Measure(360, 640);
                 ((IView)tree).Arrange(new Rect(0, 0, 360, 640));
                 var row = await Until(() => Rows(tree).OfType<Syncfusion.Maui.TreeView.TreeViewItem>()
-                    .FirstOrDefault(r => (r.TreeViewItemInfo.Node?.Content as SelviMexContentViewModel.TableofContentItem)?.ItemName.StartsWith("문서제목") == true));
+                    .FirstOrDefault(r => (r.TreeViewItemInfo.Node?.Content as SelviMexContentViewModel.TableofContentItem)?.ItemName.StartsWith(name) == true));
                 ((IElementController)row.Content).LogicalChildren.OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>())
                     .First(g => g.NumberOfTapsRequired == 1 && g.Command != null).Command.Execute(null);
             }
@@ -402,10 +404,14 @@ public class AppContentTests
             // The same row tapped again opens the collection again.
             await OpenCollectionFromToC();
             again = await Until(() => !vm.IsToCOpen && vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? vm.SelviMexContentItems.Select(i => i.Name).ToArray() : null);
+            // The heading's row, tapped from within the collection.
+            await OpenCollectionFromToC("새로운 제목");
+            top = await Until(() => !vm.IsToCOpen && !vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? vm.SelviMexContentItems.Select(i => i.IsItemSelected ? i.Kind : i.Name).ToArray() : null);
         });
 
-        Assert.Equal(new[] { "TitleSection", "CollectionSection", "EndofDoc" }, back);
+        Assert.Equal(new[] { "TitleSection", "BlockSection", "CollectionSection", "EndofDoc" }, back);
         Assert.Equal(new[] { "CollectionSectionTitle", "EndofDoc" }, again);
+        Assert.Equal(new[] { "TitleSection", "HeaderText", "CollectionSection", "EndofDoc" }, top);
     }
 
     /// <summary>

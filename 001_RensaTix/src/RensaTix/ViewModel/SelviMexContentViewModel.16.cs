@@ -155,7 +155,8 @@ namespace RensaTix.ViewModel
                                         // Switching to the parent before searching is needed
                                         // because SelviMexContentItems only holds the items of the
                                         // current document.
-                                        this.CurrentSelviMexContent = FindParentTargetDataItem(selectedtoc.Guid);
+                                        // A block on the story's top has the root's ViewSection for its parent; the root is loaded, with its title.
+                                        this.CurrentSelviMexContent = parenttag.Name == "ViewSection" ? SavedSelviMexContent : parenttag;
                                         this.SelviMexContentItems.Clear();
                                         await LoadCurrentSelviMex(false);
                                     }
