@@ -372,6 +372,7 @@ public class AppContentTests
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
         string[] back = null;
         string[] again = null, top = null;
+        bool? topBack = null;
         await WithNewStory(host, async (shell, tab, card) =>
         {
             var page = await Open(shell, card, editing: true);
@@ -407,11 +408,14 @@ public class AppContentTests
             // The heading's row, tapped from within the collection.
             await OpenCollectionFromToC("새로운 제목");
             top = await Until(() => !vm.IsToCOpen && !vm.SelviMexContentItems.Any(i => i.Name == "CollectionSectionTitle") ? vm.SelviMexContentItems.Select(i => i.IsItemSelected ? i.Kind : i.Name).ToArray() : null);
+            // Nothing to go back to from the story's top: 이전 is off.
+            topBack = reader.GetVisualTreeDescendants().OfType<Button>().First(b => Equals(b.CommandParameter, "GoBackward")).IsEnabled;
         });
 
         Assert.Equal(new[] { "TitleSection", "BlockSection", "CollectionSection", "EndofDoc" }, back);
         Assert.Equal(new[] { "CollectionSectionTitle", "EndofDoc" }, again);
         Assert.Equal(new[] { "TitleSection", "HeaderText", "CollectionSection", "EndofDoc" }, top);
+        Assert.False(topBack);
     }
 
     /// <summary>

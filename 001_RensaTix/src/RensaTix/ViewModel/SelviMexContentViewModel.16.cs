@@ -159,6 +159,7 @@ namespace RensaTix.ViewModel
                                         this.CurrentSelviMexContent = parenttag.Name == "ViewSection" ? SavedSelviMexContent : parenttag;
                                         this.SelviMexContentItems.Clear();
                                         await LoadCurrentSelviMex(false);
+                                        UpdateNavigatorButtons();
                                     }
                                  
                                     var searchitem = this.SelviMexContentItems.Where(c => c.Data.Guid == selectedtoc.Guid);
