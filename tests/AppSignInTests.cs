@@ -127,6 +127,7 @@ public class AppSignInTests
     /// right one) gets the shell's blocked-account alert, and the right password signs in to the main tabs.
     /// After a log out the kept sign-in page holds no password: 로그인 with nothing typed gets the form's reason.
     /// The sign-in is the user's last access: the robot tab's card says 방금 and the user's row keeps it.
+    /// Another user signing in then sees that user's name on the card as the robot tab shows.
     /// </summary>
     [Fact]
     public async Task SignIn_RefusesAWrongPasswordAndABlockedUser_AndTakesTheRightOne()
@@ -140,10 +141,12 @@ public class AppSignInTests
         var user = NewUser("Active");
         user.LastAccessDate = DateTimeOffset.UtcNow.AddDays(-3);
         var blocked = NewUser("Blocked");
+        var other = NewUser("Active");
+        other.UserName = "another";
         var signedIn = GlobalParameters.Instance.UserEntity;
-        string wrong = null, alert = null, location = null, password = null, reason = null, cardDate = null;
+        string wrong = null, alert = null, location = null, password = null, reason = null, cardDate = null, otherCard = null;
         DateTimeOffset? stored = null;
-        foreach (var u in new[] { user, blocked })
+        foreach (var u in new[] { user, blocked, other })
             Assert.True(await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(u));
         try
         {
@@ -165,8 +168,12 @@ public class AppSignInTests
                 await Tap(signIn, "SignIn");
                 location = await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey && shell.CurrentState.Location.OriginalString.StartsWith("//MainTab") ? shell.CurrentState.Location.OriginalString : null);
                 var robot = (RensaTixRobotManagerViewModel)shell.CurrentPage.BindingContext;
+                var loaded = false;
+                robot.PropertyChanged += (s, e) => loaded |= e.PropertyName == nameof(robot.IsBusy) && !robot.IsBusy;
                 cardDate = await Until(() => robot.LastAccessDate is { Length: > 0 } date ? date : null);
                 stored = (await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == user.RowKey))?.LastAccessDate;
+                // The robot tab's first load has ended (its busy indicator gone).
+                await Until(() => loaded ? "" : null);
 
                 await shell.GoToAsync("//MyData");
                 await Tap(await Until(() => shell.CurrentPage as MyPage), "LogOut");
@@ -176,11 +183,17 @@ public class AppSignInTests
                 password = form.Password;
                 await Tap(signIn, "SignIn");
                 reason = await Until(() => form.HasError ? form.ErrorText : null);
+
+                // Another user signs in: the card as the robot tab shows (once the work its showing queued has run).
+                shell.Navigated += (s, e) => shell.Dispatcher.Dispatch(() => otherCard ??= robot.IamName);
+                (form.UserID, form.Password) = (other.UserID, "secret1");
+                await Tap(signIn, "SignIn");
+                await Until(() => otherCard);
             });
         }
         finally
         {
-            foreach (var u in new[] { user, blocked })
+            foreach (var u in new[] { user, blocked, other })
                 await ObroLixServiceManager.Instance.DeletePELTAVIAPlatformUserSignInItemEntityAsync(u);
             GlobalParameters.Instance.UserEntity = signedIn;
             Directory.Delete(folder, true);
@@ -190,6 +203,7 @@ public class AppSignInTests
         Assert.Equal(("", "ID and password?"), (password, reason));
         Assert.Equal("방금", cardDate);
         Assert.InRange(stored.Value, DateTimeOffset.UtcNow.AddMinutes(-2), DateTimeOffset.UtcNow);
+        Assert.Equal(other.UserName, otherCard);
     }
 
     /// <summary>

@@ -312,10 +312,10 @@ namespace RensaTix.ViewModel
                                      {
                                          _ssUserSignInEntity = data;
                                          _ssUserSignInEntity.LastAccessDate = DateTimeOffset.UtcNow; // To Update LastAccessDate
-                                         await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(_ssUserSignInEntity);
                                          _isSignInCompleted = true;
                                          _isSignInStarted = false;
                                          GlobalParameters.Instance.UserEntity = _ssUserSignInEntity;
+                                         await ObroLixServiceManager.Instance.SavePELTAVIAPlatformUserSignInItemEntityAsync(_ssUserSignInEntity);
                                          // UserEntity is set before LoginComplete is sent, because
                                          // the ShellEvent handler reads the user from
                                          // GlobalParameters.
