@@ -79,7 +79,7 @@ public class AppRensaTixPageTests
     /// its header showing A's cover; a tap on B's item there goes to the objet tab, and B opened from it shows B's panel
     /// alone. B's panel opens its followers, its social book and its chat (one room and the user's membership stored);
     /// the objet tab's "오브제 채팅" popup then lists B. B deleted from the objet tab (삭제, 예) leaves the RensaTix page
-    /// without B's panel.
+    /// without B's panel, showing the user's own RensaTix objet (its title in the header), not B.
     /// </summary>
     [Fact]
     public async Task AnObjetOpenedOnTheRensaTixPage_ShowsItsPanel_WhoseFollowersSocialBookAndChatOpen()
@@ -109,7 +109,7 @@ public class AppRensaTixPageTests
             Assert.True(await Store.SaveTableDataAsync((dynamic)row));
         List<string> listed = null;
         string cover = null;
-        List<string> shownAfter = null;
+        List<string> shownAfter = null, titlesAfter = null;
         var host = AppChattingTests.SignedIn("page-objet", user);
         Signed("page-objet", user, async shell =>
         {
@@ -156,6 +156,9 @@ public class AppRensaTixPageTests
             await shell.GoToAsync("//RensaTix");
             shownAfter = (await RensaTixPage(shell)).GetVisualTreeDescendants().OfType<ObroLixManagerViewPanel>().Where(Shown)
                 .Select(p => p.GetObroLixDataEntity()?.RowKey).ToList();
+            var heading = (Layout)page.FindByName("menuContainer");
+            titlesAfter = await Until(() => heading.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).ToList() is var texts
+                && texts.Contains(user.UserName + "님의 RensaTix") ? texts : null);
         }, host);
 
         // One room for B, however many of the page's view models opened it.
@@ -171,6 +174,8 @@ public class AppRensaTixPageTests
         Assert.Contains(b.RowKey, listed);
         Assert.EndsWith(a.CoverImage, cover);
         Assert.DoesNotContain(b.RowKey, shownAfter);
+        Assert.Contains(user.UserName + "님의 RensaTix", titlesAfter);
+        Assert.DoesNotContain(b.Title, titlesAfter);
     }
 
     /// <summary>

@@ -273,8 +273,12 @@ namespace RensaTix.ViewModel
                             break;                  
                         case "RemoveObroLix" when m.Data is ObroLixDataEntity removed:
                             DravaRen.Helpers.GlobalParameters.Instance.GetActiveObroLixManagerViewlList().Remove(removed.RowKey);
-                            foreach (var view in RensaTixObjetViewList.OfType<ObroLixManagerViewPanel>().Where(v => v.GetObroLixDataEntity()?.RowKey == removed.RowKey).ToList())
+                            var removedViews = RensaTixObjetViewList.OfType<ObroLixManagerViewPanel>().Where(v => v.GetObroLixDataEntity()?.RowKey == removed.RowKey).ToList();
+                            foreach (var view in removedViews)
                                 RensaTixObjetViewList.Remove(view);
+                            // The page that showed the removed objet (its panel listed here) shows the user's own RensaTix objet, loaded as one navigated to.
+                            if (removedViews.Count > 0 && removed.RowKey == _currentObroLixDataEntity?.RowKey && DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity is ObroLixDataEntity own)
+                                ApplyQueryAttributes(new Dictionary<string, object> { { "CurrentShellShareData", new ShellShareData { Guid = own.RowKey, Kind = "ObroLix", Data = own } } });
                             break;
                     }
                 });
