@@ -266,7 +266,7 @@ public class PdfViewerTests
 
     /// <summary>
     /// A sticky note, a stamp, a red free text of size 14 with a green border 3 wide and a square
-    /// 3 wide, added to a document with an open-ended line 4 wide, saved, and an ink added after, come back after a second
+    /// 3 wide, added to a document with an open-ended line 4 wide, saved, and an ink and a typed free text added after, come back after a second
     /// save and reload, or an export and import, each once on its page and with those values; an edit of one read back is
     /// raised and can be undone.
     /// </summary>
@@ -279,7 +279,7 @@ public class PdfViewerTests
     {
         OnUiThread(async () =>
         {
-            var viewer = await Show(LinePdf());
+            var viewer = await Show(LinePdf(), 800);
             viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100)));
             viewer.AddAnnotation(new StampAnnotation(StampType.Approved, 2, new PointF(20, 50)));
             viewer.AddAnnotation(new FreeTextAnnotation("Free", 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red, FontSize = 14, BorderWidth = 3, BorderColor = Colors.Green });
@@ -287,6 +287,16 @@ public class PdfViewerTests
             // One more after a save.
             viewer.SaveDocument(new MemoryStream());
             viewer.AddAnnotation(new InkAnnotation(new List<List<float>> { new() { 30, 30, 80, 60, 120, 40 } }, 2));
+            // A free text typed as a user does: tapped in free-text mode, typed into its editor, closed by a tap beside it.
+            LayOut(viewer, new Rect(0, 0, 360, 800));
+            var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
+            void Tap(double x, double y) => scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(x, y), 1));
+            viewer.AnnotationMode = AnnotationMode.FreeText;
+            Tap(150, 300);
+            for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<Editor>().Any(); wait++)
+                await Task.Delay(50);
+            viewer.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "Typed";
+            Tap(300, 600);
             var data = new MemoryStream();
             CalvaRo other;
             if (format is AnnotationDataFormat dataFormat)
@@ -306,7 +316,8 @@ public class PdfViewerTests
             Assert.Equal(("A note", StickyNoteIcon.Help, 1), (note.Text, note.Icon, note.PageNumber));
             var stamp = Assert.Single(other.Annotations.OfType<StampAnnotation>());
             Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
-            var freeText = Assert.Single(other.Annotations.OfType<FreeTextAnnotation>());
+            Assert.Equal(new[] { "Free", "Typed" }, other.Annotations.OfType<FreeTextAnnotation>().Select(f => f.Text).Order());
+            var freeText = other.Annotations.OfType<FreeTextAnnotation>().Single(f => f.Text == "Free");
             Assert.Equal((Colors.Red.ToArgbHex(), 14d, 3f), (freeText.Color.ToArgbHex(), freeText.FontSize, freeText.BorderWidth));
             Assert.Equal(Colors.Green.ToArgbHex(true), freeText.BorderColor.ToArgbHex(true));
 

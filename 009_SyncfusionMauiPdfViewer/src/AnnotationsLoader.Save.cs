@@ -274,6 +274,7 @@ namespace Syncfusion.Maui.PdfViewer
                     record["icon"] = stamp.StampType.ToString();
                     break;
                 case FreeTextAnnotation freeText:
+                    record["contents"] = freeText.Text ?? string.Empty;
                     record["width"] = Number(freeText.BorderWidth);
                     record["fontsize"] = Number(freeText.FontSize);
                     record["border-color"] = freeText.BorderColor.ToArgbHex(true);
