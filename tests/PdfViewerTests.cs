@@ -129,11 +129,17 @@ public class PdfViewerTests
     [Fact]
     public void UnloadingOrReloadingTheDocumentWhileItsPagesDrawKeepsTheAppRunning()
     {
-        byte[] pdf = PagesPdf(9);
         OnUiThread(async () =>
         {
+            // Three squares on each page, saved, so that each page drawn reads its squares while the viewer reads them all.
+            var maker = await Show(PagesPdf(9));
+            for (int i = 0; i < 27; i++)
+                maker.AddAnnotation(new SquareAnnotation(new RectF(20 + 80 * (i % 3), 50, 60, 50), i / 3 + 1));
+            var saved = new MemoryStream();
+            maker.SaveDocument(saved);
+            byte[] pdf = saved.ToArray();
             // Several runs, as it is a race: once the first page is drawn, quick zooms draw the pages again, and while
-            // they still draw the document is unloaded, or (every other run) loaded again.
+            // they still draw the document is unloaded, or (every other run) loaded again. Each load shows all the squares.
             CalvaRo viewer = null;
             for (int run = 0; run < 10; run++)
             {
@@ -145,6 +151,7 @@ public class PdfViewerTests
                     viewer.ZoomFactor = 1.5 + zoom % 2;
                     await Task.Delay(50);
                 }
+                Assert.Equal(27, viewer.Annotations.Count);
                 if (run % 2 == 0)
                     viewer.UnloadDocument();
                 else

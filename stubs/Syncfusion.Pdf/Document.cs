@@ -118,7 +118,7 @@ namespace Syncfusion.Pdf
         /// <summary>The page size as shown (width and height swap on a quarter turn), like the viewer expects.</summary>
         public override SizeF Size => size1;
         public override PdfPageRotateAngle Rotation { get => rotation; set { rotation = value; RotationChanged = true; } }
-        public override PdfAnnotationCollection Annotations => annotations ??= AnnotationReader.Read(this);
+        public override PdfAnnotationCollection Annotations { get { lock (Document.Gate) return annotations ??= AnnotationReader.Read(this); } }
         internal bool AnnotationsRead => annotations != null;
         public override PdfGraphics Graphics => graphics ??= new PdfGraphics { ClientSize = Size };
         internal bool HasDrawing => graphics != null && graphics.Commands.Count > 0;
@@ -146,7 +146,7 @@ namespace Syncfusion.Pdf
         private readonly PdfLoadedDocument document;
         private readonly PdfLoadedPage[] pages;
         public int Count => pages.Length;
-        public PdfPageBase this[int index] => pages[index] ??= new PdfLoadedPage(document, index);
+        public PdfPageBase this[int index] { get { lock (document.Gate) return pages[index] ??= new PdfLoadedPage(document, index); } }
         internal IEnumerable<PdfLoadedPage> Loaded => pages.Where(p => p != null);
         public IEnumerator<PdfPageBase> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -203,6 +203,9 @@ namespace Syncfusion.Pdf.Parsing
         internal string Password { get; }
         internal PigLib.PdfDocument Pig { get; }
 
+        /// <summary>Held by each read of Pig: one PdfPig document can't be read from several threads at once.</summary>
+        internal object Gate { get; } = new();
+
         /// <summary>The number after the last object number a save of this document handed out.</summary>
         internal long NextObjectNumber { get; set; }
 
@@ -211,14 +214,14 @@ namespace Syncfusion.Pdf.Parsing
         public bool IsEncrypted => Pig.IsEncrypted;
 
         private PdfLoadedForm form;
-        public PdfLoadedForm Form => form ??= FormReader.Read(this);
+        public PdfLoadedForm Form { get { lock (Gate) return form ??= FormReader.Read(this); } }
         internal bool FormRead => form != null;
 
         /// <summary>Each field's dictionary as read, with the value it then had, for writing changed values back.</summary>
         internal Dictionary<PdfLoadedField, (UglyToad.PdfPig.Core.IndirectReference reference, UglyToad.PdfPig.Tokens.DictionaryToken dict, string value)> FieldDictionaries { get; } = new();
 
         private PdfBookmarkBase bookmarks;
-        public PdfBookmarkBase Bookmarks => bookmarks ??= BookmarkReader.Read(this);
+        public PdfBookmarkBase Bookmarks { get { lock (Gate) return bookmarks ??= BookmarkReader.Read(this); } }
 
         /// <summary>
         /// Finds every occurrence of a text on a page. Each match's bounds are in points from the page's
@@ -299,12 +302,13 @@ namespace Syncfusion.Pdf.Parsing
         /// <summary>Writes the document with every change made to its pages, annotations and fields.</summary>
         public void Save(Stream stream)
         {
-            var bytes = PdfWriter.SaveIncremental(this);
+            byte[] bytes;
+            lock (Gate) bytes = PdfWriter.SaveIncremental(this);
             stream.Write(bytes, 0, bytes.Length);
         }
 
         public void Close(bool completely = false) { if (completely) Dispose(); }
 
-        public void Dispose() { Pig?.Dispose(); }
+        public void Dispose() { lock (Gate) Pig?.Dispose(); }
     }
 }
