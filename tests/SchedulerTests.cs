@@ -195,6 +195,13 @@ public class SchedulerTests
         popup.AcceptCommand.Execute(null);
         Assert.Equal(("FREQ=WEEKLY;INTERVAL=1;BYDAY=MO,WE;COUNT=6", "", standUp.Id, new DateTime(2025, 3, 3, 9, 0, 0), (DateTime?)new DateTime(2025, 3, 3)), (standUp.RecurrenceRule, appointments[1].RecurrenceRule, appointments[1].RecurrenceId, appointments[1].StartTime, standUp.RecurrenceExceptionDates?.Single()));
 
+        // Wednesday's alone alike (a later one): each changed occurrence keeps the series' zones, so shows at 19:00.
+        ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(350, 960), 2));
+        seriesPopup.AcceptCommand.Execute(null);
+        form.FindByName<Entry>("subjectEntry").Text = "Wednesday's stand-up";
+        popup.AcceptCommand.Execute(null);
+        Assert.Equal(new[] { "03 19:00 Monday's stand-up", "05 19:00 Wednesday's stand-up" }, Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order());
+
         foreach (var (subject, x) in new[] { ("Ticket sale", 450), ("Box office", 550) })
         {
             ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(x, 610), 2));
@@ -206,7 +213,7 @@ public class SchedulerTests
 
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
 
-        Assert.Equal(new[] { ("Stand-up at the box office", 3), ("Monday's stand-up", 3), ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
+        Assert.Equal(new[] { ("Stand-up at the box office", 3), ("Monday's stand-up", 3), ("Wednesday's stand-up", 5), ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
         Assert.True(popup.IsOpen);
     }
 

@@ -674,6 +674,8 @@ namespace Syncfusion.Maui.Scheduler
             newChangedOccurrence.TextColor = editedOccurrence.TextColor;
             newChangedOccurrence.Stroke = editedOccurrence.Stroke;
             newChangedOccurrence.IsAllDay = editedOccurrence.IsAllDay;
+            newChangedOccurrence.StartTimeZone = editedOccurrence.StartTimeZone;
+            newChangedOccurrence.EndTimeZone = editedOccurrence.EndTimeZone;
             // A fresh Id is generated only for Guid Ids. Ids of any other type are left at the
             // default.
             if (editedOccurrence.Id != null && editedOccurrence.Id.GetType() == typeof(Guid))
