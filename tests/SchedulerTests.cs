@@ -272,6 +272,13 @@ public class SchedulerTests
         Assert.Equal(new[] { new DateTime(2025, 3, 6) }, standUp.Skipped);
         Assert.Equal(("Stand-up", new DateTime(2025, 3, 6, 7, 0, 0), new DateTime(2025, 3, 6, 7, 30, 0), (Guid?)standUp.Id), (meetings[^1].Title, meetings[^1].From, meetings[^1].To, meetings[^1].SeriesId));
         Assert.Equal(new[] { "02 23:00", "03 23:00", "04 23:00", "05 21:00", "06 23:00", "07 23:00", "08 23:00" }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm")).Order());
+
+        // A bound review that does not repeat, shown on Tuesday 09:15, dragged as the review above: it shows Thursday
+        // 11:15, stored in UTC (21:15).
+        var reviewMeeting = new Meeting { Title = "Review", From = new DateTime(2025, 3, 4, 19, 15, 0), To = new DateTime(2025, 3, 4, 20, 30, 0) };
+        meetings.Add(reviewMeeting);
+        Drag((DayViewLayout)view.Parent, new Point(250, 480), new Point(450, 580));
+        Assert.Equal((new DateTime(2025, 3, 6, 21, 15, 0), new DateTime(2025, 3, 6, 22, 30, 0)), (reviewMeeting.From, reviewMeeting.To));
     }
 
     // Pressed, held, moved and released with the mouse, as a user drags an appointment.

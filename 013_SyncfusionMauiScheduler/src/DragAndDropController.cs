@@ -602,7 +602,7 @@ namespace Syncfusion.Maui.Scheduler
                     IPropertyAccessor? startTimeDataInfo = cache["StartTime"].ObjectInfo;
                     if (startTimeDataInfo != null && ((PropertyAccessor)startTimeDataInfo).PropertyInfo!.CanWrite)
                     {
-                        startTimeDataInfo.SetValue(editedAppointment.DataItem, startTime);
+                        startTimeDataInfo.SetValue(editedAppointment.DataItem, !isAllDay ? AppointmentHelper.ConvertTimeToSchedulerTimeZone(startTime, editedAppointment.StartTimeZone!, viewInfo.SchedulerTimeZoneInfo) : startTime);
                     }
                 }
 
@@ -611,7 +611,7 @@ namespace Syncfusion.Maui.Scheduler
                     IPropertyAccessor? endTimeDataInfo = cache["EndTime"].ObjectInfo;
                     if (endTimeDataInfo != null && ((PropertyAccessor)endTimeDataInfo).PropertyInfo!.CanWrite)
                     {
-                        endTimeDataInfo.SetValue(editedAppointment.DataItem, endTime);
+                        endTimeDataInfo.SetValue(editedAppointment.DataItem, !isAllDay ? AppointmentHelper.ConvertTimeToSchedulerTimeZone(endTime, editedAppointment.EndTimeZone!, viewInfo.SchedulerTimeZoneInfo) : endTime);
                     }
                 }
 
