@@ -120,6 +120,15 @@ public class SchedulerTests
 
         Assert.Equal(new[] { new DateTime(2025, 3, 6) }, standUp.RecurrenceExceptionDates);
         Assert.Equal(new[] { 2, 3, 4, 6, 7, 8 }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).OrderBy(d => d));
+
+        // The late shows with no zone, in Seoul and in Honolulu: deleting Thursday's takes only that one out.
+        foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu" })
+        {
+            var shows = LayOutLateShows(zone);
+            var before = Starts(shows);
+            SchedulerOf(shows).DeleteRecurrenceAppointment(ThursdaysShow(shows).Appointment!, RecurringAppointmentEditMode.Occurrence);
+            Assert.Equal(before.Where(s => s.Day != 6), Starts(shows));
+        }
     }
 
     // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday; with Friday and Saturday made the
@@ -215,6 +224,26 @@ public class SchedulerTests
 
         Assert.Equal(new[] { ("Stand-up at the box office", 3), ("Monday's stand-up", 3), ("Wednesday's stand-up", 5), ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
         Assert.True(popup.IsOpen);
+
+        // Thursday's late show alone, moved a day on in the editor, with no zone, in Seoul and in Honolulu: it shows on
+        // Friday, and only Thursday's is taken out.
+        foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu" })
+        {
+            var shows = LayOutLateShows(zone);
+            var before = Starts(shows);
+            var editor = SchedulerOf(shows).AppointmentEditorController;
+            Syncfusion.Maui.Popup.SfPopup Popup(string name) => (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(editor)!;
+            var showForm = (Element)Popup("popup").ContentTemplate.CreateContent();
+            ((IDoubleTapGestureListener)shows.Parent).OnDoubleTap(new TapEventArgs(ThursdaysShow(shows).AppointmentViewRect.Center, 2));
+            Popup("recurrenceEditPopup").AcceptCommand.Execute(null);
+            foreach (var calendar in new[] { "startDatePickerCalendar", "endDatePickerCalendar" })
+            {
+                showForm.FindByName<Syncfusion.Maui.Calendar.SfCalendar>(calendar).SelectedDate += TimeSpan.FromDays(1);
+            }
+
+            Popup("popup").AcceptCommand.Execute(null);
+            Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s), Starts(shows));
+        }
     }
 
     // A source of the caller's own meetings, their colour a Color: the review's subject changed in the editor is saved
@@ -279,6 +308,17 @@ public class SchedulerTests
         meetings.Add(reviewMeeting);
         Drag((DayViewLayout)view.Parent, new Point(250, 480), new Point(450, 580));
         Assert.Equal((new DateTime(2025, 3, 6, 21, 15, 0), new DateTime(2025, 3, 6, 22, 30, 0)), (reviewMeeting.From, reviewMeeting.To));
+
+        // The late shows (no exception list) with no zone, in Seoul and in Honolulu: Thursday's dragged 100 up
+        // moves two hours earlier, and no other day's goes.
+        foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu" })
+        {
+            var shows = LayOutLateShows(zone);
+            var before = Starts(shows);
+            var thursday = ThursdaysShow(shows).AppointmentViewRect.Center;
+            Drag((DayViewLayout)shows.Parent, thursday, thursday.Offset(0, -100));
+            Assert.Equal(before.Select(s => s.Day == 6 ? s.AddHours(-2) : s), Starts(shows));
+        }
     }
 
     // Pressed, held, moved and released with the mouse, as a user drags an appointment.
@@ -430,6 +470,27 @@ public class SchedulerTests
         ((IView)dayView).Arrange(new Rect(0, 0, 700, 1200));
         return Find<DayAppointmentsView>(dayView)!;
     }
+
+    // A week view (as LayOutWeek) of a daily late show from Monday 24 February 22:30, half an hour, with no zone of its
+    // own, in a scheduler with the TimeZone given (none: left unset). Seoul shows each at 07:30 the next day, Honolulu at
+    // 12:30. Its exception list is then taken away (null; set before the zone, the zone's change would throw on it).
+    static DayAppointmentsView LayOutLateShows(string? zone)
+    {
+        var show = new SchedulerAppointment { Subject = "Late show", StartTime = new DateTime(2025, 2, 24, 22, 30, 0), EndTime = new DateTime(2025, 2, 24, 23, 0, 0), RecurrenceRule = "FREQ=DAILY" };
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment> { show });
+        if (zone != null)
+        {
+            SchedulerOf(view).TimeZone = TimeZoneInfo.FindSystemTimeZoneById(zone);
+        }
+
+        show.RecurrenceExceptionDates = null;
+        return view;
+    }
+
+    // The start times the week's pieces show, in order; the piece shown on Thursday 6 March.
+    static List<DateTime> Starts(DayAppointmentsView view) => view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime).Order().ToList();
+
+    static AppointmentViewInfo ThursdaysShow(DayAppointmentsView view) => view.AppointmentViewsInfo.Single(i => i.Appointment!.ActualStartTime.Day == 6);
 
     // A scheduler in the view of 5 March 2025, 700x1400 with no time ruler, laid out headless: its current page.
     static IView LayOutPage(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView)

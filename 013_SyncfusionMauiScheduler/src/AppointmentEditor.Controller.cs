@@ -32,7 +32,7 @@ namespace Syncfusion.Maui.Scheduler
             if(recurrenceEditMode == RecurringAppointmentEditMode.Occurrence && editingAppointment.Type != SchedulerAppointmentType.ChangedOccurrence &&
                 AppointmentsViewHelper.IsRecurrenceAppointmentValueChanged(editingAppointment, clonedAppointment))
             {
-                scheduler.AddChangedOccurrence(originalData,clonedAppointment);
+                scheduler.AddChangedOccurrence(originalData, editingAppointment, clonedAppointment);
             }
             else
             {

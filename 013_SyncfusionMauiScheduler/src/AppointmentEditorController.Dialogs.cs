@@ -171,7 +171,7 @@ namespace Syncfusion.Maui.Scheduler
                     var parent = AppointmentHelper.GetParentAppointment(this.editingAppointment.Id, this.scheduler.GetAppointments());
                     if (parent != null && AppointmentsViewHelper.IsRecurrenceAppointmentValueChanged(this.editingAppointment, clonedAppointment))
                     {
-                        this.scheduler.AddChangedOccurrence(parent, clonedAppointment);
+                        this.scheduler.AddChangedOccurrence(parent, this.editingAppointment, clonedAppointment);
                     }
                 }
                 else

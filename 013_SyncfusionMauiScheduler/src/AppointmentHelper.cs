@@ -660,6 +660,17 @@ namespace Syncfusion.Maui.Scheduler
             return newAppointment;
         }
 
+        /// <summary>
+        /// The exception date that takes the occurrence out. The expansion moves each exception date's midnight
+        /// into the scheduler's zone and hides the occurrence shown on the date it lands on, which west of UTC is
+        /// the day before, so there the day after the occurrence's shown date is returned.
+        /// </summary>
+        internal static DateTime GetRecurrenceExceptionDate(SchedulerAppointment occurrence, TimeZoneInfo timeZone)
+        {
+            DateTime date = occurrence.ActualStartTime.Date;
+            return ConvertTimeToAppointmentTimeZone(date, TimeZoneInfo.Local, timeZone).Date < date ? date.AddDays(1) : date;
+        }
+
         internal static SchedulerAppointment CreateNewChangedOccurrence(SchedulerAppointment editedOccurrence)
         {
             var newChangedOccurrence = new SchedulerAppointment();

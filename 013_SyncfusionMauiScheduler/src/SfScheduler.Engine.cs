@@ -476,9 +476,9 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// Adds an edited occurrence of a series to the source as a changed occurrence, and makes its date an exception of the series.
+        /// Adds an edited occurrence of a series to the source as a changed occurrence, and makes the shown occurrence's date an exception of the series.
         /// </summary>
-        internal void AddChangedOccurrence(object? originalData, SchedulerAppointment changedOccurrence)
+        internal void AddChangedOccurrence(object? originalData, SchedulerAppointment shownOccurrence, SchedulerAppointment changedOccurrence)
         {
             if (this.AppointmentsSource is not IList source)
             {
@@ -494,7 +494,7 @@ namespace Syncfusion.Maui.Scheduler
             var occurrence = AppointmentHelper.CreateNewChangedOccurrence(changedOccurrence);
             occurrence.RecurrenceId = parent.Id;
             parent.RecurrenceExceptionDates ??= new ObservableCollection<DateTime>();
-            parent.RecurrenceExceptionDates.Add(changedOccurrence.ActualStartTime.Date);
+            parent.RecurrenceExceptionDates.Add(AppointmentHelper.GetRecurrenceExceptionDate(shownOccurrence, this.TimeZone));
             if (source.Count == 0 || source[0] is SchedulerAppointment)
             {
                 source.Add(occurrence);
@@ -527,7 +527,7 @@ namespace Syncfusion.Maui.Scheduler
             }
 
             parent.RecurrenceExceptionDates ??= new ObservableCollection<DateTime>();
-            parent.RecurrenceExceptionDates.Add(appointment.StartTime.Date);
+            parent.RecurrenceExceptionDates.Add(AppointmentHelper.GetRecurrenceExceptionDate(appointment, this.TimeZone));
         }
 
         private void AppointmentEngineDispose()

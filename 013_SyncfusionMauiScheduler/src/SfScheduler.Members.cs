@@ -390,7 +390,12 @@ namespace Syncfusion.Maui.Scheduler
             changedOccurrence.IsAllDay = isAllDay;
             var parent = ((IAppointmentViewInfo)this).GetParentAppointment(editedAppointment);
             changedOccurrence.RecurrenceId = parent?.Id;
-            parent?.RecurrenceExceptionDates?.Add(editedAppointment.StartTime.Date);
+            if (parent != null)
+            {
+                parent.RecurrenceExceptionDates ??= new ObservableCollection<DateTime>();
+                parent.RecurrenceExceptionDates.Add(AppointmentHelper.GetRecurrenceExceptionDate(editedAppointment, this.TimeZone));
+            }
+
             if (this.AppointmentsSource is System.Collections.IList list)
             {
                 object item = changedOccurrence;
