@@ -423,7 +423,7 @@ public class AppChattingTests
 
     /// <summary>
     /// Leaves the room, listed in the robot tab too, from the chat tab; the room's route then opens no page, and the
-    /// robot tab shown again no longer lists it.
+    /// robot tab and the chat tab shown again no longer list it, nor make its route or the user's membership again.
     /// </summary>
     static void LeaveRoom(HostPlatform host, Room room) => Run(host, async shell =>
     {
@@ -436,6 +436,11 @@ public class AppChattingTests
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
         await shell.GoToAsync("//MainTab/RensaTixRobotManager");
         await Until(() => robotTab.ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
+        await shell.GoToAsync("//MainTab/ChattingManager");
+        await Task.Delay(1000);
+        Assert.DoesNotContain(((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList, e => e.CommandParam == room.Chat.RowKey);
+        await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
+        Assert.Null(await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(room.Chat.RowKey, GlobalParameters.Instance.UserEntity.RowKey, "PELTAVIAUser"));
     });
 
     /// <summary>

@@ -51,9 +51,6 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                 // 사전 로딩 정보를 반영한다.
                 await PreLoadingData();
 
-                // ChattingManagerViewModel 의 마지막 쳇팅 정보를 반영
-                await UpdateChattingRoomShellItem();
-
                 // The user's membership rows are partitioned by the user's RowKey, so this returns
                 // one row per chat the user has joined. An empty result leaves the loop with
                 // nothing to do.
