@@ -407,8 +407,11 @@ public class AppChattingTests
         });
     }
 
-    /// <summary>In the tab (chat or robot), the user long-presses the room's row and leaves it from the room menu, confirming.</summary>
-    static async Task ExitRoom(HostPlatform host, Page tab, Room room)
+    /// <summary>
+    /// In the tab (chat or robot), the user long-presses the room's row and leaves it from the room menu, confirming (once
+    /// <paramref name="asked"/>, run while the dialog shows, is done).
+    /// </summary>
+    static async Task ExitRoom(HostPlatform host, Page tab, Room room, Func<Task> asked = null)
     {
         var list = (IList<ChattingItemViewModel>)((dynamic)tab.BindingContext).ChattingItemViewModelList;
         var row = (View)tab.GetVisualTreeDescendants().OfType<CollectionView>().Single(c => c.ItemsSource == list).ItemTemplate.CreateContent();
@@ -417,28 +420,51 @@ public class AppChattingTests
         press.LongPressCommand.Execute(press.LongPressCommandParameter);
 
         await Tap(tab, "ExitChattingRoom");
+        await (asked?.Invoke() ?? Task.CompletedTask);
         Assert.Equal("채팅방 나가기", (await host.Dialogs.Answer("예")).Title);
         await Until(() => list.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
     }
 
     /// <summary>
-    /// Leaves the room, listed in the robot tab too, from the chat tab; the room's route then opens no page, and the
-    /// robot tab and the chat tab shown again no longer list it, nor make its route or the user's membership again.
+    /// Leaves the room, listed in the robot tab too, from the chat tab (or while a reload of the robot tab that has read the
+    /// memberships still runs); the room's route then opens no page, and the robot tab and the chat tab shown again no
+    /// longer list it, nor make its route or the user's membership again.
     /// </summary>
-    static void LeaveRoom(HostPlatform host, Room room) => Run(host, async shell =>
+    static void LeaveRoom(HostPlatform host, Room room, bool whileReloading = false) => Run(host, async shell =>
     {
-        var robotTab = (RensaTixRobotManagerViewModel)(await Until(() => shell.CurrentPage as RensaTixRobotManager)).BindingContext;
-        await Until(() => robotTab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
+        var robotPage = await Until(() => shell.CurrentPage as RensaTixRobotManager);
+        var robotTab = (RensaTixRobotManagerViewModel)robotPage.BindingContext;
+        var robotRow = await Until(() => robotTab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == room.Chat.RowKey));
         var tab = await ChatTab(shell, room);
+        var list = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList;
         await Until(() => shell.Items.FirstOrDefault(e => e.Route == "Chat." + room.Objet.RowKey));
         await shell.GoToAsync("//MainTab/ChattingManager");
-        await ExitRoom(host, tab, room);
+        // While reloading: as 예 is asked, a text comes into the room and the robot tab reloads. When the reload, past
+        // its read of the memberships, shows the text on the room's row, the UI thread runs the rest of its queue (the
+        // 예, the leave) before the reload goes on.
+        var (text, held) = (NewGuid(), !whileReloading);
+        robotRow.PropertyChanged += (s, e) =>
+        {
+            if (held || robotRow.LastMessageText != text)
+                return;
+            held = true;
+            using var left = new CancellationTokenSource(TimeSpan.FromSeconds(15));
+            host.Dispatcher.Dispatch(async () => { await Until(() => list.Any(e => e.CommandParam == room.Chat.RowKey) ? null : ""); left.Cancel(); });
+            host.Dispatcher.Run(left.Token);
+        };
+        await ExitRoom(host, tab, room, !whileReloading ? null : async () =>
+        {
+            await Write(room, room.Creator, text, DateTimeOffset.UtcNow);
+            for (var i = 0; !held && i < 100; i++, await Task.Delay(100))
+                await Tap(robotPage, "OnAppearing");
+            Assert.True(held);
+        });
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
         await shell.GoToAsync("//MainTab/RensaTixRobotManager");
         await Until(() => robotTab.ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
         await shell.GoToAsync("//MainTab/ChattingManager");
         await Task.Delay(1000);
-        Assert.DoesNotContain(((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList, e => e.CommandParam == room.Chat.RowKey);
+        Assert.DoesNotContain(list, e => e.CommandParam == room.Chat.RowKey);
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
         Assert.Null(await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(room.Chat.RowKey, GlobalParameters.Instance.UserEntity.RowKey, "PELTAVIAUser"));
     });
@@ -452,7 +478,7 @@ public class AppChattingTests
     {
         await using var room = await NewRoom();
         var storage = ObroLixServiceManager.Instance;
-        LeaveRoom(SignedIn("leave-member", room.Member), room);
+        LeaveRoom(SignedIn("leave-member", room.Member), room, whileReloading: true);
         var left = await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == room.Chat.RowKey).ToListAsync();
         Assert.Equal(room.Creator.RowKey, Assert.Single(left).PartitionKey);
 

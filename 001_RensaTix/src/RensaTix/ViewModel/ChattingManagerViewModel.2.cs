@@ -88,10 +88,6 @@ namespace RensaTix.ViewModel
                         // Nothing is removed unless the user answers yes to the confirmation.
                         if (await Shell.Current.DisplayAlertAsync("채팅방 나가기", "채팅방에서 나가시겠습니까?", "예", "아니오"))
                         {
-                            // A list reload under way has read the membership before it goes; the leave
-                            // waits for it, so that reload does not list the room again.
-                            while (_isLoading)
-                                await Task.Delay(50);
                             IsBusy = true;
 
                             try
@@ -328,6 +324,7 @@ namespace RensaTix.ViewModel
                                     // was present, whichever branch ran and whether or not the
                                     // remote deletes succeeded.
                                     ChattingItemViewModelList.Remove(found);
+                                    RensaTixRobotManagerViewModel.LeftRooms.Add(entity.RowKey);
                                 }
 
                                 // This runs even when the room entity was null. It drops the room's

@@ -94,6 +94,7 @@ namespace RensaTix.ViewModel
             {
                 PELTAVIAMessageCount = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == user.RowKey && e.Status == "Received").CountAsync();
                 PELTAVIAMessageCountText = PELTAVIAMessageCount > 0 ? PELTAVIAMessageCount.ToString() : null;
+                var began = RensaTixRobotManagerViewModel.LeftRooms.Count;
                 var memberships = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == user.RowKey).ToListAsync();
                 var listed = new HashSet<string>();
                 foreach (var membership in memberships.OrderByDescending(e => e.LastAccessTimestamp))
@@ -103,7 +104,7 @@ namespace RensaTix.ViewModel
                         continue;
                     var row = ChattingItemViewModelList.FirstOrDefault(e => e.CurrentObroLixChatDataEntity?.RowKey == chat.RowKey)
                         ?? await CreateChattingItem(chat, user);
-                    if (row == null)
+                    if (row == null || RensaTixRobotManagerViewModel.LeftSince(chat.RowKey, began))
                         continue;
                     listed.Add(chat.RowKey);
                     if (!ChattingItemViewModelList.Contains(row))
@@ -114,6 +115,7 @@ namespace RensaTix.ViewModel
                     row.Update(GetChatGroup(row), membership.LastAccessTimestamp);
                     RensaTixRobotManagerViewModel.AddChattingRoomShellItem(row);
                 }
+                listed.RemoveWhere(room => RensaTixRobotManagerViewModel.LeftSince(room, began));
                 foreach (var gone in ChattingItemViewModelList.Where(e => !listed.Contains(e.CurrentObroLixChatDataEntity?.RowKey)).ToList())
                     ChattingItemViewModelList.Remove(gone);
             }

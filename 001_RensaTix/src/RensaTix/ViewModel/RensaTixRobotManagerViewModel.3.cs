@@ -283,6 +283,7 @@ namespace RensaTix.ViewModel
                         // The list entry is removed whenever the room had a chat entity, whatever
                         // the cloud calls returned.
                         this.ChattingItemViewModelList.Remove(matchItemViewModel);
+                        LeftRooms.Add(matchItemDataEntity.RowKey);
                     }
 
                     // After leaving or deleting, any open Shell item showing this room is closed.

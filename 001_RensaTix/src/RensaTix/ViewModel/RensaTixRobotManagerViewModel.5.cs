@@ -54,6 +54,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                 // The user's membership rows are partitioned by the user's RowKey, so this returns
                 // one row per chat the user has joined. An empty result leaves the loop with
                 // nothing to do.
+                var began = LeftRooms.Count;
                 var llusernentitylist = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>((e) =>
                         e.PartitionKey == myssusernentity.RowKey).ToListAsync();
                 List<ObroLixChatDataEntity> aviablelist = [];
@@ -383,9 +384,10 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                     }
                 }
 
-                // 이전 오브제를 다시 리스트 화면에서 갱신 (rooms the signed-in user is not a member of go too)
+                // 이전 오브제를 다시 리스트 화면에서 갱신 (rooms the signed-in user is not a member of go too, and rooms left since the read)
                 var llitemList = ChattingItemViewModelList.Where((e) => e.Kind == "RensaTix"
-                    || !aviablelist.Any(c => c.RowKey == e.CurrentObroLixChatDataEntity?.RowKey)).ToList();
+                    || !aviablelist.Any(c => c.RowKey == e.CurrentObroLixChatDataEntity?.RowKey)
+                    || LeftSince(e.CurrentObroLixChatDataEntity?.RowKey, began)).ToList();
                 foreach (var item in llitemList)
                 {
                     item.Dispose();

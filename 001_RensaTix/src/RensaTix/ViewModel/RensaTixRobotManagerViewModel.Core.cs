@@ -260,6 +260,16 @@ namespace RensaTix.ViewModel
         }
 
         /// <summary>
+        /// The rooms left in either tab (their chat's RowKey, in the order left). A list's load notes the count before it
+        /// reads the memberships: a room added after that may have been left after the read, so the load neither lists it
+        /// nor makes its shell item again (<see cref="LeftSince"/>).
+        /// </summary>
+        internal static readonly List<string> LeftRooms = new();
+
+        /// <summary>Whether the room was left after <see cref="LeftRooms"/> held <paramref name="began"/> rooms.</summary>
+        internal static bool LeftSince(string room, int began) => LeftRooms.Skip(began).Contains(room);
+
+        /// <summary>
         /// The room's shell item ("Chat.{key}"), made once (its group joined then) and titled with the
         /// room's title; the robot tab's and the chat tab's lists both call it for each room they list.
         /// </summary>
