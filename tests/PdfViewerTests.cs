@@ -164,13 +164,14 @@ public class PdfViewerTests
     [Fact]
     public void ReplacingOrUnloadingTheDocumentWhileASearchRunsKeepsTheAppRunning()
     {
-        byte[] pdf = PagesPdf(600, " tells a story");
+        byte[] pdf = PagesPdf(600, string.Concat(Enumerable.Repeat(" a story", 5)));
         OnUiThread(async () =>
         {
-            // Several runs, as it is a race: the search box's command searches a word found on every page, and while it
-            // searches (part of the pages done) the bound source is replaced by another document, or (every other run) the
+            // Several runs, as it is a race: the search box's command searches a word found five times on every page, and
+            // while it searches (part of the pages done, the tall viewer zoomed in and out, so its pages draw and highlight
+            // the matches again) the bound source is replaced by another document (and zoomed), or (every other run) the
             // document is unloaded. Each time the document is unloaded, and says so, and the next one loads.
-            var viewer = await Show(pdf);
+            var viewer = await Show(pdf, 1400);
             int unloads = 0, searched = 0;
             viewer.DocumentUnloaded += (s, e) => unloads++;
             viewer.TextSearchProgress += (s, e) => searched = e.TotalPagesSearched;
@@ -179,12 +180,16 @@ public class PdfViewerTests
                 searched = 0;
                 viewer.SearchTextCommand!.Execute("story");
                 for (int wait = 0; wait < 500 && searched < 100 + run * 40; wait++)
+                {
+                    viewer.ZoomFactor = 1 + wait % 2;
                     await Task.Delay(1);
+                }
                 if (run % 2 == 0)
                 {
                     var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
                     viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
                     viewer.DocumentSource = new MemoryStream(pdf);
+                    viewer.ZoomFactor = 1.5;
                     await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
                 }
                 else

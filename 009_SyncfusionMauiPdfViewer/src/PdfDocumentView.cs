@@ -265,7 +265,11 @@ namespace Syncfusion.Maui.PdfViewer
                     var settings = m_textSearchManager.Settings;
                     if (settings != null)
                     {
-                        view.AddSearchHighlights(pageMatches, settings.OtherMatchesHighlightColor);
+                        // Under the search's lock: a document replaced meanwhile (its unload) empties this list on another thread.
+                        lock (m_textSearchManager.MatchCollection)
+                        {
+                            view.AddSearchHighlights(pageMatches, settings.OtherMatchesHighlightColor);
+                        }
                     }
                 }
             }
