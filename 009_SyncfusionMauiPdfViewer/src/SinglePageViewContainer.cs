@@ -1251,7 +1251,11 @@ namespace Syncfusion.Maui.PdfViewer
                 var textSearchSettings = this.m_textSearchManager.Settings;
                 if (textSearchSettings != null)
                 {
-                    view.AddSearchHighlights(rectangles, textSearchSettings.OtherMatchesHighlightColor);
+                    // Under the search's lock: a document replaced meanwhile (its unload) empties this list on another thread.
+                    lock (this.m_textSearchManager.MatchCollection)
+                    {
+                        view.AddSearchHighlights(rectangles, textSearchSettings.OtherMatchesHighlightColor);
+                    }
                 }
             }
         }

@@ -263,10 +263,12 @@ namespace Syncfusion.Maui.PdfViewer
                     return;
                 }
 
-                if (SearchResults == null)
+                // Read once: a document unloaded meanwhile resets SearchResults on another thread.
+                var results = SearchResults;
+                if (results == null)
                 {
-                    SearchResults = new TextSearchResult(this);
-                    m_searchProgressEventArgs = new TextSearchProgressEventArgs(SearchResults);
+                    SearchResults = results = new TextSearchResult(this);
+                    m_searchProgressEventArgs = new TextSearchProgressEventArgs(results);
                 }
 
                 if (m_searchProgressEventArgs != null)
@@ -274,18 +276,18 @@ namespace Syncfusion.Maui.PdfViewer
                     m_searchProgressEventArgs.TotalPagesSearched++;                    
                 }
 
-                SearchResults.CurrentParsedPageIndex = i;
+                results.CurrentParsedPageIndex = i;
 
                 if (matchBounds != null)
                 {
                     if (matchBounds.Count > 0)
                     {
-                        SearchResults.TotalMatchesCount += matchBounds.Count;
+                        results.TotalMatchesCount += matchBounds.Count;
                         // The first page with a match fixes the current match and raises
                         // SearchStarted once per search.
                         if (CurrentInstanceItemIndex == -1)
                         {
-                            SearchResults.CurrentMatchIndex = 0;
+                            results.CurrentMatchIndex = 0;
                             CurrentInstanceItemIndex = 0;
                             CurrentInstancePageIndex = i;
                             SearchStarted?.Invoke(this, EventArgs.Empty);
