@@ -279,7 +279,7 @@ public class PdfViewerTests
     /// <summary>
     /// A sticky note, a stamp, a red free text of size 14 with a green border 3 wide and a square
     /// 3 wide, added to a document with an open-ended line 4 wide, saved, and an ink and a typed free text added after, come back after a second
-    /// save and reload, or an export and import, each once on its page and with those values; an edit of one read back is
+    /// save and reload (their texts with letters beyond ASCII), or an export and import, each once on its page and with those values; an edit of one read back is
     /// raised and can be undone.
     /// </summary>
     [Theory]
@@ -292,9 +292,10 @@ public class PdfViewerTests
         OnUiThread(async () =>
         {
             var viewer = await Show(LinePdf(), 800);
-            viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 1, new Point(100, 100)));
+            string more = format == null ? " 안녕 Café" : "";
+            viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note" + more, 1, new Point(100, 100)));
             viewer.AddAnnotation(new StampAnnotation(StampType.Approved, 2, new PointF(20, 50)));
-            viewer.AddAnnotation(new FreeTextAnnotation("Free", 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red, FontSize = 14, BorderWidth = 3, BorderColor = Colors.Green });
+            viewer.AddAnnotation(new FreeTextAnnotation("Free" + more, 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red, FontSize = 14, BorderWidth = 3, BorderColor = Colors.Green });
             viewer.AddAnnotation(new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { BorderWidth = 3 });
             // One more after a save.
             viewer.SaveDocument(new MemoryStream());
@@ -307,7 +308,7 @@ public class PdfViewerTests
             Tap(150, 300);
             for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<Editor>().Any(); wait++)
                 await Task.Delay(50);
-            viewer.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "Typed";
+            viewer.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "Typed" + more;
             Tap(300, 600);
             var data = new MemoryStream();
             CalvaRo other;
@@ -325,11 +326,11 @@ public class PdfViewerTests
             }
 
             var note = Assert.Single(other.Annotations.OfType<StickyNoteAnnotation>());
-            Assert.Equal(("A note", StickyNoteIcon.Help, 1), (note.Text, note.Icon, note.PageNumber));
+            Assert.Equal(("A note" + more, StickyNoteIcon.Help, 1), (note.Text, note.Icon, note.PageNumber));
             var stamp = Assert.Single(other.Annotations.OfType<StampAnnotation>());
             Assert.Equal((StampType.Approved, 2), (stamp.StampType, stamp.PageNumber));
-            Assert.Equal(new[] { "Free", "Typed" }, other.Annotations.OfType<FreeTextAnnotation>().Select(f => f.Text).Order());
-            var freeText = other.Annotations.OfType<FreeTextAnnotation>().Single(f => f.Text == "Free");
+            Assert.Equal(new[] { "Free" + more, "Typed" + more }, other.Annotations.OfType<FreeTextAnnotation>().Select(f => f.Text).Order());
+            var freeText = other.Annotations.OfType<FreeTextAnnotation>().Single(f => f.Text == "Free" + more);
             Assert.Equal((Colors.Red.ToArgbHex(), 14d, 3f), (freeText.Color.ToArgbHex(), freeText.FontSize, freeText.BorderWidth));
             Assert.Equal(Colors.Green.ToArgbHex(true), freeText.BorderColor.ToArgbHex(true));
 

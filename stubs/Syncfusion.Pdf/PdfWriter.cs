@@ -22,11 +22,12 @@ namespace Syncfusion.Pdf
 
         private static string Str(string s)
         {
+            // Text beyond ASCII as PDF holds it: UTF-16BE with its byte-order mark, in hex.
+            if (s != null && s.Any(c => c > 126)) return "<FEFF" + Convert.ToHexString(Encoding.BigEndianUnicode.GetBytes(s)) + ">";
             var sb = new StringBuilder("(");
             foreach (char c in s ?? string.Empty)
             {
                 if (c == '(' || c == ')' || c == '\\') sb.Append('\\').Append(c);
-                else if (c > 126) sb.Append('?');
                 else if (c == '\n') sb.Append("\\n");
                 else if (c == '\r') sb.Append("\\r");
                 else sb.Append(c);
