@@ -279,7 +279,7 @@ public class PdfViewerTests
     /// <summary>
     /// A sticky note, a stamp, a red free text of size 14 with a green border 3 wide and a square
     /// 3 wide, added to a document with an open-ended line 4 wide, saved, and an ink and a typed free text added after, come back after a second
-    /// save and reload (their texts with letters beyond ASCII), or an export and import, each once on its page and with those values; an edit of one read back is
+    /// save and reload, or an export and import, each once (their texts with letters beyond ASCII) on its page and with those values; an edit of one read back is
     /// raised and can be undone.
     /// </summary>
     [Theory]
@@ -292,7 +292,7 @@ public class PdfViewerTests
         OnUiThread(async () =>
         {
             var viewer = await Show(LinePdf(), 800);
-            string more = format == null ? " 안녕 Café" : "";
+            const string more = " 안녕 Café";
             viewer.AddAnnotation(new StickyNoteAnnotation(StickyNoteIcon.Help, "A note" + more, 1, new Point(100, 100)));
             viewer.AddAnnotation(new StampAnnotation(StampType.Approved, 2, new PointF(20, 50)));
             viewer.AddAnnotation(new FreeTextAnnotation("Free" + more, 1, new RectF(300, 400, 120, 30)) { Color = Colors.Red, FontSize = 14, BorderWidth = 3, BorderColor = Colors.Green });

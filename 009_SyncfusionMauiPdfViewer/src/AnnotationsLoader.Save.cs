@@ -525,9 +525,15 @@ namespace Syncfusion.Maui.PdfViewer
                 .ToList();
         }
 
-        private static string EscapeFdf(string value) => value.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
+        // Text beyond Latin-1 is written as PDF holds it: UTF-16BE after its byte-order mark.
+        private static string EscapeFdf(string value) => (value.Any(c => c > 255) ? Encoding.Latin1.GetString([0xFE, 0xFF, .. Encoding.BigEndianUnicode.GetBytes(value)]) : value)
+            .Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
 
-        private static string UnescapeFdf(string value) => Regex.Replace(value, @"\\(.)", "$1");
+        private static string UnescapeFdf(string value)
+        {
+            value = Regex.Replace(value, @"\\(.)", "$1");
+            return value.StartsWith("\u00FE\u00FF") ? Encoding.BigEndianUnicode.GetString(Encoding.Latin1.GetBytes(value[2..])) : value;
+        }
 
         /// <summary>
         /// A field name as an XML element name: characters an element name cannot hold become underscores.
