@@ -1,5 +1,6 @@
 using Azure.Storage.Blobs;
 using DravaRen.Data;
+using Microsoft.Maui.Dispatching;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
 using RensaTix.Views.SelviMex.Viewer;
@@ -152,6 +153,13 @@ public class PdfViewerTests
                     await Task.Delay(50);
                 }
                 Assert.Equal(27, viewer.Annotations.Count);
+                // Settled, each page drawn shows its three squares.
+                int[] Squares() => viewer.GetVisualTreeDescendants().OfType<PdfPageView>().Where(p => p.Children.OfType<PdfPageContentView>().Any())
+                    .Select(p => p.GetVisualTreeDescendants().OfType<SquareAnnotationView>().Count()).ToArray();
+                for (int wait = 0; wait < 20 && Squares().Any(n => n != 3); wait++)
+                    await Task.Delay(50);
+                Assert.NotEmpty(Squares());
+                Assert.All(Squares(), n => Assert.Equal(3, n));
                 if (run % 2 == 0)
                     viewer.UnloadDocument();
                 else
@@ -194,6 +202,12 @@ public class PdfViewerTests
                 }
                 else
                 {
+                    // Searched again (from the sixth run in the single-page layout), the UI thread busy a moment (as drawing)
+                    // while the search reports the pages in view, so the reports wait on it until the next document shows.
+                    if (run == 5)
+                        viewer.PageLayoutMode = PageLayoutMode.Single;
+                    viewer.SearchTextCommand!.Execute("story");
+                    Thread.Sleep(20);
                     viewer.UnloadDocument();
                     await Show(pdf, 0, viewer);
                 }
@@ -630,8 +644,8 @@ public class PdfViewerTests
     private static void OnUiThread(Func<Task> work, bool strict = false)
     {
         var ui = new HostDispatcher();
-        Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(ui);
         Exception failure = null;
+        Microsoft.Maui.Dispatching.DispatcherProvider.SetCurrent(strict ? new FailingDispatcher(ui, ex => failure ??= ex) : ui);
         if (strict)
             ui.Dispatch(() => SynchronizationContext.SetSynchronizationContext(new Failing(SynchronizationContext.Current, ex => failure ??= ex)));
         ui.Dispatch(async () =>
@@ -651,6 +665,17 @@ public class PdfViewerTests
     private sealed class Failing(SynchronizationContext host, Action<Exception> fail) : SynchronizationContext
     {
         public override void Post(SendOrPostCallback d, object state) => host.Post(s => { try { d(s); } catch (Exception ex) { fail(ex); } }, state);
+    }
+
+    /// <summary>The host's dispatcher, keeping what the work dispatched through it throws (the host would only log it).</summary>
+    private sealed class FailingDispatcher(HostDispatcher host, Action<Exception> fail) : IDispatcher, IDispatcherProvider
+    {
+        public bool IsDispatchRequired => host.IsDispatchRequired;
+        public bool Dispatch(Action action) => host.Dispatch(Kept(action));
+        public bool DispatchDelayed(TimeSpan delay, Action action) => host.DispatchDelayed(delay, Kept(action));
+        public IDispatcherTimer CreateTimer() => host.CreateTimer();
+        public IDispatcher GetForCurrentThread() => this;
+        private Action Kept(Action action) => () => { try { action(); } catch (Exception ex) { fail(ex); } };
     }
 
     [Fact]

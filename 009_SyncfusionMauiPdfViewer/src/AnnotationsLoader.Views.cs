@@ -144,6 +144,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void RenderAnnotations(PdfPageView pageView)
         {
+            m_documentManager?.WaitForAnnotationLoading();
             List<Annotation> annotations;
             lock (m_annotationsLock)
             {

@@ -273,8 +273,9 @@ namespace Syncfusion.Maui.PdfViewer
             PageCount = document.PageCount;
 
             Size size = GetDocumentSize();
-            DocumentLoadingCompleted?.Invoke(this, new DocumentLoadedEventArgs(size.Width, size.Height, document.PageCount));
+            // Started before the views hear of the load: a page view laid out at once (inline, on the UI thread) waits for them.
             StartAnnotationsLoading(document);
+            DocumentLoadingCompleted?.Invoke(this, new DocumentLoadedEventArgs(size.Width, size.Height, document.PageCount));
             return true;
         }
 

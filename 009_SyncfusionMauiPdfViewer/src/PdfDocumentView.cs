@@ -1145,9 +1145,8 @@ namespace Syncfusion.Maui.PdfViewer
                 int pageIndex = searchResults.CurrentParsedPageIndex;
                 DispatcherUtils.Dispatch(this, () =>
                 {
-                    // MatchCollection is indexed directly, so it must already hold the parsed
-                    // page.
-                    if (m_renderedPages != null && m_renderedPages.Contains(pageIndex) && textSearchManager.MatchCollection[pageIndex] != null)
+                    // A document unloaded meanwhile has emptied MatchCollection.
+                    if (m_renderedPages != null && m_renderedPages.Contains(pageIndex) && textSearchManager.MatchCollection.TryGetValue(pageIndex, out var matches) && matches != null)
                     {
                         PdfPageView? view = GetPage(pageIndex);
                         if (view != null && view.IsContentRendered)

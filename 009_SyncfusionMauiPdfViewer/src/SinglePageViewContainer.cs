@@ -1227,7 +1227,7 @@ namespace Syncfusion.Maui.PdfViewer
             var pageIndex = this.m_textSearchManager.SearchResults.CurrentParsedPageIndex;
             DispatcherUtils.Dispatch(this, () =>
             {
-                if (this.m_currentPagesInLayout != null && this.m_currentPagesInLayout.Contains(pageIndex) && this.m_textSearchManager.MatchCollection[pageIndex] != null)
+                if (this.m_currentPagesInLayout != null && this.m_currentPagesInLayout.Contains(pageIndex) && this.m_textSearchManager.MatchCollection.TryGetValue(pageIndex, out var matches) && matches != null)
                 {
                     var pageView = this.GetPage(pageIndex + 1);
                     if (pageView != null && pageView.IsContentRendered)
