@@ -313,20 +313,67 @@ public class AppSignInTests
 
     /// <summary>
     /// A user signs out and another signs in on the sign-in page in the same run: the sign-in's setup is the
-    /// second user's (that user's RensaTix objet and its fuel), not the first user's kept on.
+    /// second user's (that user's RensaTix objet and its fuel), not the first user's kept on. The first user's robot tab,
+    /// shown again before the log out, still loads at 로그인 (held as it shows that user's picture): the card shows the
+    /// second user's name as the tab shows; once signed in, that user's picture and unread count (2, the first user's
+    /// is 1) on the messages button, which the first user's load, going on, leaves.
     /// </summary>
     [Fact]
     public async Task AfterASignOut_AnotherUsersSignInSetsUpThatUsersObjetAndFuel()
     {
         var users = new[] { SwitchUser("first"), SwitchUser("second") };
+        var unread = new[] { 0, 1, 1 }.Select(i => new PELTAVIAMessageDataItemEntity(Guid.NewGuid().ToString(), "UserMessage")
+            { SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = users[i].RowKey, Status = "Received" }).ToArray();
+        foreach (var message in unread)
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(message));
+        foreach (var u in users)
+        {
+            u.UserPhotoThumbnail = Guid.NewGuid() + ".png";
+            Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", u.UserPhotoThumbnail, ObroLixServiceManager.RensatixDataContainer));
+        }
+        static string Count(Shell shell) => AppChattingTests.Shown(shell).GetVisualTreeDescendants().OfType<Button>().Single(b => Equals(b.CommandParameter, "GoPELTAVIAMessageBox")).Text;
+        CancellationTokenSource held = null;
+        string shown = null, later = null;
+        (string, string, string) card = default;
         try
         {
-            await SignOutAndIn(users, shell => Task.CompletedTask, shell => Task.CompletedTask);
+            await SignOutAndIn(users, async shell =>
+            {
+                // The first user's first load has ended; the tab shown again reloads. That reload, as it shows the user's
+                // picture, is held (the UI thread runs on: the log out, the next sign-in) until the next user is signed in.
+                var page = AppChattingTests.Shown(shell);
+                var robot = (RensaTixRobotManagerViewModel)page.BindingContext;
+                await Until(() => robot.IsBusy ? null : "");
+                robot.PropertyChanged += (s, e) =>
+                {
+                    if (held != null || e.PropertyName != nameof(robot.IamImage))
+                        return;
+                    held = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+                    ((HostDispatcher)shell.Dispatcher).Run(held.Token);
+                };
+                // The card as the tab shows for the next user (once the work its showing queued has run).
+                shell.Navigated += (s, e) => shell.Dispatcher.Dispatch(() => shown ??= GlobalParameters.Instance.UserEntity.RowKey == users[1].RowKey ? robot.IamName : null);
+                shell.Dispatcher.Dispatch(() => _ = Tap(page, "OnAppearing"));
+                await Until(() => held);
+            }, async shell =>
+            {
+                var robot = (RensaTixRobotManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
+                // Signed in: the card and the messages button; then the held load goes on.
+                card = (robot.IamName, Path.GetFileName((robot.IamImage as FileImageSource)?.File), Count(shell));
+                held.Cancel();
+                await Task.Delay(1000);
+                later = Count(shell);
+            });
             Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
             Assert.Equal(GlobalParameters.Instance.ObroLixEntity.RowKey, GlobalParameters.Instance.ObroLixFuelDataEntity?.PartitionKey);
+            Assert.Equal("second", shown);
+            Assert.Equal(("second", users[1].UserPhotoThumbnail, "2"), card);
+            Assert.Equal("2", later);
         }
         finally
         {
+            foreach (var message in unread)
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
             await DeleteSwitchUsers(users);
         }
     }

@@ -23,11 +23,15 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
     {
         try
         {
-            // Re-entry guard: a call made while a load is still running returns at once and does
-            // nothing. The flag is only cleared after the try/catch, so it is reset even when the
-            // load throws.
+            // Re-entry guard: a call made while a load is still running (one begun for the user signed
+            // in before a log out too) shows the signed-in user's card and unread count, and returns.
+            // The flag is only cleared after the try/catch, so it is reset even when the load throws.
             if (_isLoading)
+            {
+                await Update();
+                await LoadPELTAVIAMessageCount();
                 return;
+            }
             _isLoading = true;
 
             // The busy indicator is raised only on the first load; later refreshes update the list
@@ -45,8 +49,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
             {
                 // ChattingManagerViewModel 를 로딩
                 await Update();
-                PELTAVIAMessageCount = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == myssusernentity.RowKey && e.Status == "Received").CountAsync();
-                PELTAVIAMessageCountText = PELTAVIAMessageCount > 0 ? PELTAVIAMessageCount.ToString() : null;
+                await LoadPELTAVIAMessageCount();
 
                 // 사전 로딩 정보를 반영한다.
                 await PreLoadingData();

@@ -136,6 +136,16 @@ namespace RensaTix.ViewModel
             FuelText = new LocalizedString(() => string.Format(CultureInfo.CurrentCulture, "{0:N0} / {1:N0}", fuel.CurrentLevel, fuel.Capacity));
         }
 
+        /// <summary>The messages button's count: the unread received messages of the user signed in now (its text null when none).</summary>
+        async Task LoadPELTAVIAMessageCount()
+        {
+            var user = GlobalParameters.Instance.UserEntity;
+            if (user == null)
+                return;
+            PELTAVIAMessageCount = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == user.RowKey && e.Status == "Received").CountAsync();
+            PELTAVIAMessageCountText = PELTAVIAMessageCount > 0 ? PELTAVIAMessageCount.ToString() : null;
+        }
+
         /// <summary>
         /// Shows the objet (code, names, cover, counts, access) and its agent robot record, which is
         /// made on first use and kept in GlobalParameters.
