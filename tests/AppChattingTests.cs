@@ -427,8 +427,9 @@ public class AppChattingTests
 
     /// <summary>
     /// Leaves the room, listed in the robot tab too, from the chat tab (or while a reload of the robot tab that has read the
-    /// memberships still runs); the room's route then opens no page, and the robot tab and the chat tab shown again no
-    /// longer list it, nor make its route or the user's membership again.
+    /// memberships still runs, until the robot tab has shown again); the room's route then opens no page, the robot tab
+    /// shown again no longer lists it nor opens it by its row's tap, and the chat tab shown again no longer lists it,
+    /// nor makes its route or the user's membership again.
     /// </summary>
     static void LeaveRoom(HostPlatform host, Room room, bool whileReloading = false) => Run(host, async shell =>
     {
@@ -441,15 +442,15 @@ public class AppChattingTests
         await shell.GoToAsync("//MainTab/ChattingManager");
         // While reloading: as 예 is asked, a text comes into the room and the robot tab reloads. When the reload, past
         // its read of the memberships, shows the text on the room's row, the UI thread runs the rest of its queue (the
-        // 예, the leave) before the reload goes on.
-        var (text, held) = (NewGuid(), !whileReloading);
+        // 예, the leave, the robot tab's show and the row's tap) before the reload goes on.
+        var (text, held, shown) = (NewGuid(), !whileReloading, false);
         robotRow.PropertyChanged += (s, e) =>
         {
             if (held || robotRow.LastMessageText != text)
                 return;
             held = true;
             using var left = new CancellationTokenSource(TimeSpan.FromSeconds(15));
-            host.Dispatcher.Dispatch(async () => { await Until(() => list.Any(e => e.CommandParam == room.Chat.RowKey) ? null : ""); left.Cancel(); });
+            host.Dispatcher.Dispatch(async () => { await Until(() => shown ? "" : null); left.Cancel(); });
             host.Dispatcher.Run(left.Token);
         };
         await ExitRoom(host, tab, room, !whileReloading ? null : async () =>
@@ -461,6 +462,11 @@ public class AppChattingTests
         });
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
         await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+        Assert.DoesNotContain(robotTab.ChattingItemViewModelList, e => e.CommandParam == room.Chat.RowKey);
+        robotRow.Command.Execute(robotRow.CommandParam);
+        await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
+        Assert.Equal("//MainTab/RensaTixRobotManager", shell.CurrentState.Location.OriginalString);
+        shown = true;
         await Until(() => robotTab.ChattingItemViewModelList.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
         await shell.GoToAsync("//MainTab/ChattingManager");
         await Task.Delay(1000);
@@ -497,8 +503,22 @@ public class AppChattingTests
         var robotRoom = room with { Objet = robot, Chat = made };
 
         LeaveRoom(SignedIn("leave-creator", room.Creator), room);
+        // The creator removes the robot's room from the robot tab; the chat tab, shown and its row tapped at once, neither
+        // lists nor opens it.
         var host = SignedIn("remove-robot", room.Creator);
-        Run(host, async shell => await ExitRoom(host, await Until(() => shell.CurrentPage as RensaTixRobotManager), robotRoom));
+        Run(host, async shell =>
+        {
+            var tab = await ChatTab(shell, robotRoom);
+            var list = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList;
+            var (row, listed) = (list.First(e => e.CommandParam == robotRoom.Chat.RowKey), true);
+            await ExitRoom(host, await Until(() => shell.CurrentPage as RensaTixRobotManager), robotRoom);
+            tab.Appearing += (s, e) => listed = list.Contains(row);
+            await shell.GoToAsync("//MainTab/ChattingManager");
+            Assert.False(listed);
+            row.Command.Execute(row.CommandParam);
+            await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + robot.RowKey));
+            Assert.Equal("//MainTab/ChattingManager", shell.CurrentState.Location.OriginalString);
+        });
         await storage.DeleteTableDataAsync(robot);
         foreach (var removed in new[] { room, robotRoom })
         {

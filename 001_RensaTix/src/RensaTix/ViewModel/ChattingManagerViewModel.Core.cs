@@ -20,6 +20,8 @@ namespace RensaTix.ViewModel
     {
         private bool _isLoggedIn;
         private bool _isLoading;
+        /// <summary>How many rooms <see cref="RensaTixRobotManagerViewModel.LeftRooms"/> held when the tab last showed.</summary>
+        private int _leftAtShow;
 
         public ObservableCollection<ChattingItemViewModel> ChattingItemViewModelList { get; } = new();
 

@@ -19,6 +19,9 @@ namespace RensaTix.ViewModel
 {
     public partial class RensaTixRobotManagerViewModel : ObservableObject
     {
+        /// <summary>How many rooms <see cref="LeftRooms"/> held when the tab last showed.</summary>
+        private int _leftAtShow;
+
         /// <summary>
         /// Runs as async void, so an exception after the first await is not returned to the caller;
         /// it goes to the UI synchronization context. Every branch ends at the trace line,
@@ -42,6 +45,10 @@ namespace RensaTix.ViewModel
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData { CommandParam = param }), this.GetHashCode().ToString());
                     break;
                 case "OnAppearing":
+                    // Rooms left since the last show (in the chat tab) go at once, not at the end of the load (this one or one still running).
+                    foreach (var row in ChattingItemViewModelList.Where(e => LeftSince(e.CurrentObroLixChatDataEntity?.RowKey, _leftAtShow)).ToList())
+                        ChattingItemViewModelList.Remove(row);
+                    _leftAtShow = LeftRooms.Count;
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
                         if (_isLoggedIn)
