@@ -70,9 +70,9 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                 foreach (var item in llusernentitylist)
                 {
                     // The membership row's RowKey is the chat's RowKey. A chat row that no longer
-                    // exists is skipped, so its room never appears.
+                    // exists, or a room left since the memberships were read, is skipped, so its room never appears.
                     var obrolixchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>((e) => e.RowKey == item.RowKey);
-                    if (obrolixchatentity == null)
+                    if (obrolixchatentity == null || LeftSince(obrolixchatentity.RowKey, began))
                         continue;
 
                     // 사용 가능한 목록에 추가
