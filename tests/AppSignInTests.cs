@@ -314,9 +314,9 @@ public class AppSignInTests
     /// <summary>
     /// A user signs out and another signs in on the sign-in page in the same run: the sign-in's setup is the
     /// second user's (that user's RensaTix objet and its fuel), not the first user's kept on. The first user's robot tab,
-    /// shown again before the log out, still loads at 로그인 (held as it shows that user's picture): the card shows the
-    /// second user's name as the tab shows; once signed in, that user's picture and unread count (2, the first user's
-    /// is 1) on the messages button, which the first user's load, going on, leaves.
+    /// shown again before the log out (signed in two hours before), still loads at 로그인 (held as it shows that user's
+    /// picture): the card shows the second user's name as the tab shows; once signed in, that user's picture, last visit
+    /// (방금) and unread count (2, the first user's is 1) on the messages button, which the first user's load, going on, leaves.
     /// </summary>
     [Fact]
     public async Task AfterASignOut_AnotherUsersSignInSetsUpThatUsersObjetAndFuel()
@@ -331,10 +331,13 @@ public class AppSignInTests
             u.UserPhotoThumbnail = Guid.NewGuid() + ".png";
             Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", u.UserPhotoThumbnail, ObroLixServiceManager.RensatixDataContainer));
         }
-        static string Count(Shell shell) => AppChattingTests.Shown(shell).GetVisualTreeDescendants().OfType<Button>().Single(b => Equals(b.CommandParameter, "GoPELTAVIAMessageBox")).Text;
+        // The card: the name, the picture, the last visit and the messages button.
+        static (string, string, string, string) Card(Page page) => page.BindingContext is RensaTixRobotManagerViewModel robot
+            ? (robot.IamName, Path.GetFileName((robot.IamImage as FileImageSource)?.File), robot.LastAccessDate,
+                page.GetVisualTreeDescendants().OfType<Button>().Single(b => Equals(b.CommandParameter, "GoPELTAVIAMessageBox")).Text) : default;
         CancellationTokenSource held = null;
-        string shown = null, later = null;
-        (string, string, string) card = default;
+        string shown = null;
+        (string, string, string, string) card = default, later = default;
         try
         {
             await SignOutAndIn(users, async shell =>
@@ -344,6 +347,8 @@ public class AppSignInTests
                 var page = AppChattingTests.Shown(shell);
                 var robot = (RensaTixRobotManagerViewModel)page.BindingContext;
                 await Until(() => robot.IsBusy ? null : "");
+                // The first user has been signed in for two hours (the card's last visit).
+                GlobalParameters.Instance.UserEntity.LastAccessDate = DateTimeOffset.UtcNow.AddHours(-2);
                 robot.PropertyChanged += (s, e) =>
                 {
                     if (held != null || e.PropertyName != nameof(robot.IamImage))
@@ -357,18 +362,17 @@ public class AppSignInTests
                 await Until(() => held);
             }, async shell =>
             {
-                var robot = (RensaTixRobotManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
                 // Signed in: the card and the messages button; then the held load goes on.
-                card = (robot.IamName, Path.GetFileName((robot.IamImage as FileImageSource)?.File), Count(shell));
+                card = Card(AppChattingTests.Shown(shell));
                 held.Cancel();
                 await Task.Delay(1000);
-                later = Count(shell);
+                later = Card(AppChattingTests.Shown(shell));
             });
             Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
             Assert.Equal(GlobalParameters.Instance.ObroLixEntity.RowKey, GlobalParameters.Instance.ObroLixFuelDataEntity?.PartitionKey);
             Assert.Equal("second", shown);
-            Assert.Equal(("second", users[1].UserPhotoThumbnail, "2"), card);
-            Assert.Equal("2", later);
+            Assert.Equal(("second", users[1].UserPhotoThumbnail, "방금", "2"), card);
+            Assert.Equal(card, later);
         }
         finally
         {

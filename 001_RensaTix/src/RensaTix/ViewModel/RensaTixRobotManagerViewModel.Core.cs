@@ -110,8 +110,9 @@ namespace RensaTix.ViewModel
             if (user == null)
                 return;
             IamName = user.UserName;
-            IamImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user.RowKey);
+            // Shown with the name, before the picture's lookup: an Update going on after a log out sets no last visit of the user it read.
             LastAccessDate = DateTimeFormat.SimpleEasyFormat(user.LastAccessDate, DateTimeKind.Local);
+            IamImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user.RowKey);
             _obrolixentity ??= GlobalParameters.Instance.ObroLixEntity;
             if (_obrolixentity != null)
                 await LoadRensaTixRobot(_obrolixentity);
