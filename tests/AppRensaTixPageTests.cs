@@ -267,10 +267,10 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to, the robot tab's 엑시 채팅 (tapped as soon
-    /// as the text shows) shows the assistant again. A question asked there and left before its answer came: 엑시 채팅 again
-    /// shows the answer, under the assistant's title and with only its talk. With B opened again, the chat tab's 엑시 채팅
-    /// shows the assistant too.
+    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to while its chat loaded (the text shows),
+    /// the robot tab's 엑시 채팅 (tapped as soon as the text shows) shows the assistant again. A question asked there and left
+    /// before its answer came: 엑시 채팅 again shows the answer, under the assistant's title and with only its talk. With B
+    /// opened again, the chat tab's 엑시 채팅 shows the assistant too.
     /// </summary>
     [Fact]
     public async Task TheAssistantChatButton_AfterAnotherObjet_AndLeftBeforeTheAnswer_ShowsTheAssistantsAnswer()
@@ -289,16 +289,19 @@ public class AppRensaTixPageTests
             var page = await RensaTixPage(shell);
             await Panel(page, b.RowKey);
             var chat = (RensaTixChatViewModel)page.BindingContext;
-            // A question is asked once the chat shown has loaded.
-            async Task Ask(string text)
+            // A question is asked once the chat shown has loaded (B's as soon as its panel shows, while its chat loads).
+            async Task Ask(string text, bool loaded = true)
             {
-                await Until(() => chat.IsBusy ? null : "");
-                await Task.Delay(2000);
+                if (loaded)
+                {
+                    await Until(() => chat.IsBusy ? null : "");
+                    await Task.Delay(2000);
+                }
                 chat.ChatMessageText = text;
                 await Tap(page, "SendMessage");
                 await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.ChatMessageText == text));
             }
-            await Ask("hello B");
+            await Ask("hello B", false);
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Ask("how are you");
@@ -508,8 +511,9 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// A GPS scan message written into the assistant's room comes in with the page's bottom button; tapped, it shows
-    /// the scan's address above the postings found around it, and 닫기 closes them.
+    /// A GPS scan message written into the assistant's room comes in with the page's bottom button (tapped twice at once
+    /// while the list, scrolled to its top, shows older texts of the room); tapped, it shows the scan's address above the
+    /// postings found around it, and 닫기 closes them.
     /// </summary>
     [Fact]
     public async Task AGpsScanMessageTapped_ShowsItsAddressAndFoundPostings_UntilClosed()
@@ -517,12 +521,21 @@ public class AppRensaTixPageTests
         var user = await NewUser();
         bool shown = false, closed = false;
         ObroLixChatItemDataEntity item = null;
+        // The assistant's room holds 30 texts; the page shows the newest 20, the others once scrolled up.
+        var room = new ObroLixChatDataEntity(NewGuid(), user.RowKey) { ObjetKind = "RensaTixRobot", ObjetCreatorGuid = user.RowKey, GroupName = "RensaTix" };
+        var member = new ObroLixChatUserDataEntity(user.RowKey, user.RowKey) { UserKind = "MyRensaTixUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) };
+        var texts = Enumerable.Range(0, 30).Select(i => new DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new Properties(), Items = [] }).ToList();
+        foreach (var text in texts)
+            foreach (var (key, value) in new[] { ("From", user.RowKey), ("DataKind", "Text"), ("ChatMessageText", "text"), ("TimeStamp", DateTimeOffset.UtcNow.ToString("O")) })
+                text.Properties.Set(key, value);
+        var rows = texts.Select(t => new ObroLixChatItemDataEntity(t.Guid, room.RowKey) { From = user.RowKey, JsonData = JsonDataController.GetJSONStringFromData(t) }).ToList();
+        foreach (var row in rows.Cast<Azure.Data.Tables.ITableEntity>().Prepend(member).Prepend(room))
+            Assert.True(await Store.SaveTableDataAsync((dynamic)row));
         Signed("page-scan", user, async shell =>
         {
             await shell.GoToAsync("//RensaTix");
             var page = await RensaTixPage(shell);
             var chat = (RensaTixChatViewModel)page.BindingContext;
-            var room = await Store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == user.RowKey);
             var talk = new DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new Properties(), Items = [] };
             foreach (var (key, value) in new[] { ("From", user.RowKey), ("DataKind", "Text"), ("Operation", "GPSScan"), ("ScanLatitude", "37.5"), ("ScanLongitude", "127.0"),
                 ("ScanRange", "500"), ("ScanAddress", "scan street"), ("ChatMessageText", "scan"), ("TimeStamp", DateTimeOffset.UtcNow.ToString("O")) })
@@ -530,6 +543,10 @@ public class AppRensaTixPageTests
             item = new ObroLixChatItemDataEntity(talk.Guid, room.RowKey) { From = user.RowKey, JsonData = JsonDataController.GetJSONStringFromData(talk) };
             Assert.True(await Store.SaveTableDataAsync(item));
 
+            ((CollectionView)page.FindByName("obrolixChatPanel")).SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = 0, CenterItemIndex = -1 });
+            // The scroll's load has begun inserting the older texts.
+            await Task.Yield();
+            await Tap(page, "GotoBottom");
             await Tap(page, "GotoBottom");
             var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Guid == talk.Guid));
             bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
@@ -540,6 +557,9 @@ public class AppRensaTixPageTests
         });
 
         await Store.DeleteTableDataAsync(item);
+        await Store.DeleteTableDataBatchAsync(rows);
+        await Store.DeleteTableDataAsync(member);
+        await Store.DeleteTableDataAsync(room);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.True(shown && closed);
     }

@@ -416,6 +416,8 @@ namespace RensaTix.ViewModel
                 while (_talkDataItemViewLazyList.Count > 0)
                 {
                     await UpdateCollectionViewItems();
+                    // A scroll's load inserting meanwhile returns the call at once; it goes on before the next.
+                    await Task.Yield();
                 }
             }
         }
@@ -470,6 +472,9 @@ namespace RensaTix.ViewModel
                     {
                         var text = ChatMessageText;
                         ChatMessageText = null;
+                        // A text sent while the chat loads (an opened objet's room is looked up anew) goes once it is loaded.
+                        while (IsBusy)
+                            await Task.Delay(50);
                         await SendText(text);
                     }
                     break;
