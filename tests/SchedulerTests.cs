@@ -129,6 +129,15 @@ public class SchedulerTests
             SchedulerOf(shows).DeleteRecurrenceAppointment(ThursdaysShow(shows).Appointment!, RecurringAppointmentEditMode.Occurrence);
             Assert.Equal(before.Where(s => s.Day != 6), Starts(shows));
         }
+
+        // A bound stand-up with no exception list (null): deleting Thursday's puts its date in the caller's meeting.
+        var meeting = new Meeting { Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY" };
+        var week = LayOutWeek(new ObservableCollection<SchedulerAppointment>());
+        SchedulerOf(week).AppointmentMapping = new SchedulerAppointmentMapping { Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), RecurrenceRule = nameof(Meeting.Rule), RecurrenceExceptionDates = nameof(Meeting.Skipped) };
+        SchedulerOf(week).AppointmentsSource = new ObservableCollection<Meeting> { meeting };
+        SchedulerOf(week).DeleteRecurrenceAppointment(ThursdaysShow(week).Appointment!, RecurringAppointmentEditMode.Occurrence);
+        Assert.Equal(new[] { new DateTime(2025, 3, 6) }, meeting.Skipped);
+        Assert.Equal(new[] { 3, 4, 5, 7, 8 }, week.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).Order());
     }
 
     // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday; with Friday and Saturday made the
@@ -225,9 +234,10 @@ public class SchedulerTests
         Assert.Equal(new[] { ("Stand-up at the box office", 3), ("Monday's stand-up", 3), ("Wednesday's stand-up", 5), ("Ticket sale", 6), ("Box office", 7) }, appointments.Select(a => (a.Subject, a.StartTime.Day)));
         Assert.True(popup.IsOpen);
 
-        // Thursday's late show alone, moved a day on in the editor, with no zone, in Seoul and in Honolulu: it shows on
-        // Friday, and only Thursday's is taken out.
-        foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu" })
+        // Thursday's late show alone, moved a day on in the editor, with no zone, in Seoul, in Honolulu and in Sydney: it
+        // shows on Friday, and only Thursday's is taken out. A new one saved from Thursday's empty 12:00 cell shows there
+        // (in Sydney, on summer time, it showed at 13:00, saved in Brisbane's zone, of Sydney's standard name).
+        foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu", "Australia/Sydney" })
         {
             var shows = LayOutLateShows(zone);
             var before = Starts(shows);
@@ -242,7 +252,10 @@ public class SchedulerTests
             }
 
             Popup("popup").AcceptCommand.Execute(null);
-            Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s), Starts(shows));
+            ((IDoubleTapGestureListener)shows.Parent).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+            showForm.FindByName<Entry>("subjectEntry").Text = "Matinee";
+            Popup("popup").AcceptCommand.Execute(null);
+            Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s).Append(new DateTime(2025, 3, 6, 12, 0, 0)).Order(), Starts(shows));
         }
     }
 
@@ -273,7 +286,8 @@ public class SchedulerTests
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
     // keeping its length; a review kept in Honolulu time (shown at the same time here) moves there alike, stored in
     // its zone. In a Honolulu scheduler of bound meetings, the stand-up shown on Wednesday 23:00 (Thursday's) moved
-    // 100 up becomes a meeting of its own at 21:00, and only Thursday's date becomes an exception of the series.
+    // 100 up becomes a meeting of its own at 21:00, and only Thursday's date becomes an exception of the series, in
+    // the list its meeting had none of (null) before.
     [Fact]
     public void DragInTheWeekView_MovesTheAppointmentsTime()
     {
@@ -540,7 +554,7 @@ public class SchedulerTests
 
         public Guid? SeriesId { get; set; }
 
-        public ObservableCollection<DateTime> Skipped { get; set; } = new();
+        public ObservableCollection<DateTime>? Skipped { get; set; }
 
         public Color? Colour { get; set; }
     }

@@ -526,8 +526,23 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
+            this.GetRecurrenceExceptionDates(parent).Add(AppointmentHelper.GetRecurrenceExceptionDate(appointment, this.TimeZone));
+        }
+
+        /// <summary>
+        /// The series' exception dates, a new list when it has none. A bound series' item with none (its appointment
+        /// then has a list of its own) is given its appointment's list, watched as a list given at load is.
+        /// </summary>
+        private ObservableCollection<DateTime> GetRecurrenceExceptionDates(SchedulerAppointment parent)
+        {
             parent.RecurrenceExceptionDates ??= new ObservableCollection<DateTime>();
-            parent.RecurrenceExceptionDates.Add(AppointmentHelper.GetRecurrenceExceptionDate(appointment, this.TimeZone));
+            if (parent.DataItem != null && this.PropertyInfoCache.TryGetValue(nameof(SchedulerAppointment.RecurrenceExceptionDates), out var exceptionDatesInfo) && exceptionDatesInfo.ObjectInfo?.GetValue(parent.DataItem) == null)
+            {
+                exceptionDatesInfo.ObjectInfo?.SetValue(parent.DataItem, parent.RecurrenceExceptionDates);
+                this.WireExceptionDatesCollectionEvent(parent);
+            }
+
+            return parent.RecurrenceExceptionDates;
         }
 
         private void AppointmentEngineDispose()

@@ -392,8 +392,7 @@ namespace Syncfusion.Maui.Scheduler
             changedOccurrence.RecurrenceId = parent?.Id;
             if (parent != null)
             {
-                parent.RecurrenceExceptionDates ??= new ObservableCollection<DateTime>();
-                parent.RecurrenceExceptionDates.Add(AppointmentHelper.GetRecurrenceExceptionDate(editedAppointment, this.TimeZone));
+                this.GetRecurrenceExceptionDates(parent).Add(AppointmentHelper.GetRecurrenceExceptionDate(editedAppointment, this.TimeZone));
             }
 
             if (this.AppointmentsSource is System.Collections.IList list)

@@ -14,11 +14,11 @@ namespace Syncfusion.Maui.Scheduler
                 var schedulerTZ = scheduler.TimeZone;
                 var localTZ = TimeZoneInfo.Local;
 
-                // The scheduler's zone is matched against the list by standard name or by display
-                // name, because a zone object may not match an entry on both. The Key of the match
-                // is the text shown in the combo box. When nothing matches, Key is null.
-                var timeZone = timeZones.FirstOrDefault(x => x.Value.StandardName == schedulerTZ.StandardName ||
-                             x.Value.DisplayName == schedulerTZ.DisplayName).Key;
+                // The scheduler's zone is its own entry of the list (keyed by display name), else the
+                // first of the same standard name, which zones of other rules share (Sydney's is
+                // Brisbane's). The Key of the match is the text shown in the combo box. When nothing
+                // matches, Key is null.
+                var timeZone = timeZones.ContainsKey(schedulerTZ.DisplayName) ? schedulerTZ.DisplayName : timeZones.FirstOrDefault(x => x.Value.StandardName == schedulerTZ.StandardName).Key;
 
                 var deviceTZ = timeZones.FirstOrDefault(x => x.Value.StandardName == localTZ.StandardName ||
                              x.Value.DisplayName == localTZ.DisplayName).Key;
