@@ -236,7 +236,9 @@ public class SchedulerTests
 
         // Thursday's late show alone, moved a day on in the editor, with no zone, in Seoul, in Honolulu and in Sydney: it
         // shows on Friday, and only Thursday's is taken out. A new one saved from Thursday's empty 12:00 cell shows there
-        // (in Sydney, on summer time, it showed at 13:00, saved in Brisbane's zone, of Sydney's standard name).
+        // (in Sydney, on summer time, it showed at 13:00, saved in Brisbane's zone, of Sydney's standard name). Then a
+        // bound daily stand-up's Thursday alike, renamed: a meeting of the series, and its date in the series' list,
+        // given only with no zone (with a list the occurrence went, without one the save did nothing).
         foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu", "Australia/Sydney" })
         {
             var shows = LayOutLateShows(zone);
@@ -244,18 +246,33 @@ public class SchedulerTests
             var editor = SchedulerOf(shows).AppointmentEditorController;
             Syncfusion.Maui.Popup.SfPopup Popup(string name) => (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(editor)!;
             var showForm = (Element)Popup("popup").ContentTemplate.CreateContent();
-            ((IDoubleTapGestureListener)shows.Parent).OnDoubleTap(new TapEventArgs(ThursdaysShow(shows).AppointmentViewRect.Center, 2));
-            Popup("recurrenceEditPopup").AcceptCommand.Execute(null);
-            foreach (var calendar in new[] { "startDatePickerCalendar", "endDatePickerCalendar" })
+            void MoveThursdaysOn(string subject)
             {
-                showForm.FindByName<Syncfusion.Maui.Calendar.SfCalendar>(calendar).SelectedDate += TimeSpan.FromDays(1);
+                ((IDoubleTapGestureListener)shows.Parent).OnDoubleTap(new TapEventArgs(ThursdaysShow(shows).AppointmentViewRect.Center, 2));
+                Popup("recurrenceEditPopup").AcceptCommand.Execute(null);
+                foreach (var calendar in new[] { "startDatePickerCalendar", "endDatePickerCalendar" })
+                {
+                    showForm.FindByName<Syncfusion.Maui.Calendar.SfCalendar>(calendar).SelectedDate += TimeSpan.FromDays(1);
+                }
+
+                showForm.FindByName<Entry>("subjectEntry").Text = subject;
+                Popup("popup").AcceptCommand.Execute(null);
             }
 
-            Popup("popup").AcceptCommand.Execute(null);
+            MoveThursdaysOn("Late show");
             ((IDoubleTapGestureListener)shows.Parent).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
             showForm.FindByName<Entry>("subjectEntry").Text = "Matinee";
             Popup("popup").AcceptCommand.Execute(null);
             Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s).Append(new DateTime(2025, 3, 6, 12, 0, 0)).Order(), Starts(shows));
+
+            var meeting = new Meeting { Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY", Skipped = zone == null ? new() : null };
+            var meetings = new ObservableCollection<Meeting> { meeting };
+            SchedulerOf(shows).AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), RecurrenceRule = nameof(Meeting.Rule), RecurrenceId = nameof(Meeting.SeriesId), RecurrenceExceptionDates = nameof(Meeting.Skipped) };
+            SchedulerOf(shows).AppointmentsSource = meetings;
+            before = Starts(shows);
+            MoveThursdaysOn("Thursday's stand-up");
+            Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s), Starts(shows));
+            Assert.Equal((2, "Thursday's stand-up", (Guid?)meeting.Id, 1), (meetings.Count, meetings[^1].Title, meetings[^1].SeriesId, meeting.Skipped?.Count));
         }
     }
 

@@ -32,7 +32,13 @@ namespace Syncfusion.Maui.Scheduler
             if(recurrenceEditMode == RecurringAppointmentEditMode.Occurrence && editingAppointment.Type != SchedulerAppointmentType.ChangedOccurrence &&
                 AppointmentsViewHelper.IsRecurrenceAppointmentValueChanged(editingAppointment, clonedAppointment))
             {
-                scheduler.AddChangedOccurrence(originalData, editingAppointment, clonedAppointment);
+                if (scheduler.AddChangedOccurrence(originalData, editingAppointment, clonedAppointment) is SchedulerAppointment occurrence && scheduler.AppointmentsSource is IList items)
+                {
+                    // A bound source takes an item of its own type, filled from the changed occurrence's mapped fields.
+                    var data = SchedulerViewHelper.CreateObject(items);
+                    UpdateCustomAppointment(data, occurrence);
+                    items.Add(data);
+                }
             }
             else
             {

@@ -476,29 +476,32 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// Adds an edited occurrence of a series to the source as a changed occurrence, and makes the shown occurrence's date an exception of the series.
+        /// Adds an edited occurrence of a series to the source as a changed occurrence (a bound source's is returned, for the
+        /// editor to add as an item of its type), and makes the shown occurrence's date an exception of the series.
         /// </summary>
-        internal void AddChangedOccurrence(object? originalData, SchedulerAppointment shownOccurrence, SchedulerAppointment changedOccurrence)
+        internal SchedulerAppointment? AddChangedOccurrence(object? originalData, SchedulerAppointment shownOccurrence, SchedulerAppointment changedOccurrence)
         {
             if (this.AppointmentsSource is not IList source)
             {
-                return;
+                return null;
             }
 
             var parent = originalData as SchedulerAppointment ?? this.appointments.FirstOrDefault(a => a.DataItem == originalData);
             if (parent == null)
             {
-                return;
+                return null;
             }
 
             var occurrence = AppointmentHelper.CreateNewChangedOccurrence(changedOccurrence);
             occurrence.RecurrenceId = parent.Id;
-            parent.RecurrenceExceptionDates ??= new ObservableCollection<DateTime>();
-            parent.RecurrenceExceptionDates.Add(AppointmentHelper.GetRecurrenceExceptionDate(shownOccurrence, this.TimeZone));
+            this.GetRecurrenceExceptionDates(parent).Add(AppointmentHelper.GetRecurrenceExceptionDate(shownOccurrence, this.TimeZone));
             if (source.Count == 0 || source[0] is SchedulerAppointment)
             {
                 source.Add(occurrence);
+                return null;
             }
+
+            return occurrence;
         }
 
         /// <summary>
