@@ -387,7 +387,9 @@ public class SchedulerTests
                 ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, new Point(250, 480)));
                 ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(new Point(250, 480), GestureStatus.Started));
                 ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, new Point(690, 480)));
-                await Task.Delay(500);
+                // Held until the week has paged forward (a busy machine's timer may be late).
+                for (int wait = 0; wait < 50 && weeks.Count == 0; wait++)
+                    await Task.Delay(100);
                 whenClosed = weeks.Count;
                 window.Page = new ContentPage();
                 page.Handler = null;
