@@ -316,7 +316,8 @@ public class AppSignInTests
     /// second user's (that user's RensaTix objet and its fuel), not the first user's kept on. The first user's robot tab,
     /// shown again before the log out (signed in two hours before), still loads at 로그인 (held as it shows that user's
     /// picture): the card shows the second user's name as the tab shows; once signed in, that user's picture, last visit
-    /// (방금) and unread count (2, the first user's is 1) on the messages button, which the first user's load, going on, leaves.
+    /// (방금) and unread count (2, the first user's is 1) on the messages button, which the first user's load, going on, leaves;
+    /// once it has ended, the tab lists the second user's room, not the first user's.
     /// </summary>
     [Fact]
     public async Task AfterASignOut_AnotherUsersSignInSetsUpThatUsersObjetAndFuel()
@@ -326,10 +327,17 @@ public class AppSignInTests
             { SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = users[i].RowKey, Status = "Received" }).ToArray();
         foreach (var message in unread)
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(message));
+        // Each user is a member of a room of an objet of theirs (the robot tab's rows).
+        var rooms = new List<string>();
         foreach (var u in users)
         {
             u.UserPhotoThumbnail = Guid.NewGuid() + ".png";
             Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", u.UserPhotoThumbnail, ObroLixServiceManager.RensatixDataContainer));
+            var objet = new ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), u.RowKey) { Kind = "TObjet", Title = u.UserName + "'s room" };
+            var chat = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), objet.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = u.RowKey };
+            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(objet) && await ObroLixServiceManager.Instance.SaveTableDataAsync(chat)
+                && await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixChatUserDataEntity(u.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
+            rooms.Add(chat.RowKey);
         }
         // The card: the name, the picture, the last visit and the messages button.
         static (string, string, string, string) Card(Page page) => page.BindingContext is RensaTixRobotManagerViewModel robot
@@ -338,6 +346,7 @@ public class AppSignInTests
         CancellationTokenSource held = null;
         string shown = null;
         (string, string, string, string) card = default, later = default;
+        string[] rows = null;
         try
         {
             await SignOutAndIn(users, async shell =>
@@ -367,12 +376,17 @@ public class AppSignInTests
                 held.Cancel();
                 await Task.Delay(1000);
                 later = Card(AppChattingTests.Shown(shell));
+                // The rows once the held load (and what it leaves to do) has ended: the second user's room only.
+                var robot = (RensaTixRobotManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
+                for (var i = 0; i < 100 && !(rows = robot.ChattingItemViewModelList.Select(e => e.CommandParam).ToArray()).SequenceEqual([rooms[1]]); i++)
+                    await Task.Delay(100);
             });
             Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
             Assert.Equal(GlobalParameters.Instance.ObroLixEntity.RowKey, GlobalParameters.Instance.ObroLixFuelDataEntity?.PartitionKey);
             Assert.Equal("second", shown);
             Assert.Equal(("second", users[1].UserPhotoThumbnail, "방금", "2"), card);
             Assert.Equal(card, later);
+            Assert.Equal([rooms[1]], rows);
         }
         finally
         {

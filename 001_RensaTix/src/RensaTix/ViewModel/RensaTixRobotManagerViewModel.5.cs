@@ -21,6 +21,8 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
     /// </summary>
     public async Task LoadChattingItemList()
     {
+        // 1. 사용자가 참여한 모든 쳇팅에 대해 로딩하여 준다.
+        var myssusernentity = GlobalParameters.Instance.UserEntity;
         try
         {
             // Re-entry guard: a call made while a load is still running (one begun for the user signed
@@ -41,8 +43,6 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                 IsBusy = true;
             }
 
-            // 1. 사용자가 참여한 모든 쳇팅에 대해 로딩하여 준다.
-            var myssusernentity = GlobalParameters.Instance.UserEntity;
             // With no signed-in user entity nothing is loaded, the list keeps its current items,
             // and the flags below are still reset.
             if (myssusernentity != null)
@@ -424,5 +424,9 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
         // attempt failed.
         _isfirstloading = false;
         IsBusy = false;
+        // A load that went on after a log out and the next sign-in listed the user it began for (that user's
+        // own call returned at the guard): it runs again for the user signed in now.
+        if (myssusernentity?.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
+            await LoadChattingItemList();
     }
 }
