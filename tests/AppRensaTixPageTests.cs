@@ -267,10 +267,11 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
-    /// After objet B was opened on the RensaTix page (objet tab 열기) and written to while its chat loaded (the text shows),
-    /// the robot tab's 엑시 채팅 (tapped as soon as the text shows) shows the assistant again. A question asked there and left
-    /// before its answer came: 엑시 채팅 again shows the answer, under the assistant's title and with only its talk. With B
-    /// opened again, the chat tab's 엑시 채팅 shows the assistant too.
+    /// After objet B was opened on the RensaTix page (objet tab 열기) and sent a picture (send menu 사진) and a text while its
+    /// chat loaded (both show), the robot tab's 엑시 채팅 (tapped as soon as the text shows) shows the assistant again. A
+    /// question asked there and left before its answer came: 엑시 채팅 again shows the answer, under the assistant's title and
+    /// with only its talk. With B opened again and sent a file (파일) while its chat loaded (it shows), the chat tab's 엑시
+    /// 채팅 shows the assistant too.
     /// </summary>
     [Fact]
     public async Task TheAssistantChatButton_AfterAnotherObjet_AndLeftBeforeTheAnswer_ShowsTheAssistantsAnswer()
@@ -280,6 +281,11 @@ public class AppRensaTixPageTests
         Assert.True(await Store.SaveTableDataAsync(b));
         string title = null;
         List<string> texts = null;
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".png");
+        var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".txt");
+        File.WriteAllBytes(image, [0x89, 0x50, 0x4E, 0x47]);
+        File.WriteAllText(file, "a file");
+        var host = AppChattingTests.SignedIn("page-back", user);
         Signed("page-back", user, async shell =>
         {
             await shell.GoToAsync("//MainTab/ObroLixCollection");
@@ -301,7 +307,12 @@ public class AppRensaTixPageTests
                 await Tap(page, "SendMessage");
                 await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.ChatMessageText == text));
             }
+            // A picture picked from the send menu while B's chat loads, then the text.
+            await Tap(page, "SendMoreMenu");
+            await Tap(page, "SendImages");
+            Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
             await Ask("hello B", false);
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == "Images"));
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Ask("how are you");
@@ -315,10 +326,15 @@ public class AppRensaTixPageTests
             await OpenMenu((ObroLixMainPageViewModel)tab.BindingContext, b.RowKey);
             await Tap(tab, "GotoRensaTix");
             await Panel(page, b.RowKey);
+            // A file picked while B's chat loads again.
+            await Tap(page, "SendMoreMenu");
+            await Tap(page, "SendFiles");
+            Assert.Equal("pick", (await host.Dialogs.Answer(file)).Kind);
+            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.FileName == Path.GetFileName(file)));
             await shell.GoToAsync("//MainTab/ChattingManager");
             await Tap(shell.CurrentPage, "SelectObroLixChatPanel");
             await Until(() => shell.CurrentPage == page && chat.TitleText == title ? "" : null);
-        });
+        }, host);
 
         await Store.DeleteTableDataAsync(b);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);

@@ -503,11 +503,16 @@ namespace RensaTix.ViewModel
                 case "SendImages":
                     IsTalkSendMenuVisible = false;
                     var photos = await MediaPicker.Default.PickPhotosAsync(new MediaPickerOptions { SelectionLimit = 20 });
+                    // Pictures or files picked while the chat loads (as a text above) go once it is loaded.
+                    while (IsBusy)
+                        await Task.Delay(50);
                     await SendImageFiles(photos?.Select(e => e.FullPath).ToList() ?? []);
                     break;
                 case "SendFiles":
                     IsTalkSendMenuVisible = false;
                     var files = await FilePicker.Default.PickMultipleAsync();
+                    while (IsBusy)
+                        await Task.Delay(50);
                     await SendFiles(files?.Select(e => e.FullPath).ToList() ?? []);
                     break;
                 case "GotoBottom":
