@@ -316,8 +316,10 @@ public class AppSignInTests
     /// second user's (that user's RensaTix objet and its fuel), not the first user's kept on. The first user's robot tab,
     /// shown again before the log out (signed in two hours before), still loads at 로그인 (held as it shows that user's
     /// picture): the card shows the second user's name as the tab shows; once signed in, that user's picture, last visit
-    /// (방금) and unread count (2, the first user's is 1) on the messages button, which the first user's load, going on, leaves;
-    /// once it has ended, the tab lists the second user's room, not the first user's.
+    /// (방금) and unread count (2, the first user's is 1, then none) on the messages button, which the first user's load, going on, leaves;
+    /// once it has ended, the tab lists the second user's room, not the first user's. So does the chat tab, shown by the first
+    /// user while the robot tab's load is held and held in turn as it loads (the first user's message read elsewhere), before
+    /// the robot tab is shown again.
     /// </summary>
     [Fact]
     public async Task AfterASignOut_AnotherUsersSignInSetsUpThatUsersObjetAndFuel()
@@ -346,7 +348,8 @@ public class AppSignInTests
         CancellationTokenSource held = null;
         string shown = null;
         (string, string, string, string) card = default, later = default;
-        string[] rows = null;
+        string[] rows = null, chatRows = null;
+        ChattingManagerViewModel chatTab = null;
         try
         {
             await SignOutAndIn(users, async shell =>
@@ -369,16 +372,31 @@ public class AppSignInTests
                 shell.Navigated += (s, e) => shell.Dispatcher.Dispatch(() => shown ??= GlobalParameters.Instance.UserEntity.RowKey == users[1].RowKey ? robot.IamName : null);
                 shell.Dispatcher.Dispatch(() => _ = Tap(page, "OnAppearing"));
                 await Until(() => held);
+                // The chat tab shown; its load, as it counts the unread (now none), is held until the same release.
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(unread[0]);
+                chatTab = (ChattingManagerViewModel)((IShellContentController)shell.Items.OfType<TabBar>().SelectMany(t => t.Items).Single(s => s.CurrentItem.Route == "ChattingManager").CurrentItem).GetOrCreateContent().BindingContext;
+                var chatHeld = false;
+                chatTab.PropertyChanged += (s, e) =>
+                {
+                    if (!chatHeld && e.PropertyName == nameof(chatTab.PELTAVIAMessageCount) && (chatHeld = true))
+                        ((HostDispatcher)shell.Dispatcher).Run(held.Token);
+                };
+                await shell.GoToAsync("//MainTab/ChattingManager");
+                await Until(() => chatHeld ? "" : null);
+                await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             }, async shell =>
             {
                 // Signed in: the card and the messages button; then the held load goes on.
                 card = Card(AppChattingTests.Shown(shell));
+                // The chat tab's own loads for this user (as the robot tab is set up, and 500 ms after the sign-in) go first.
+                await Task.Delay(1000);
                 held.Cancel();
                 await Task.Delay(1000);
                 later = Card(AppChattingTests.Shown(shell));
                 // The rows once the held load (and what it leaves to do) has ended: the second user's room only.
                 var robot = (RensaTixRobotManagerViewModel)AppChattingTests.Shown(shell).BindingContext;
-                for (var i = 0; i < 100 && !(rows = robot.ChattingItemViewModelList.Select(e => e.CommandParam).ToArray()).SequenceEqual([rooms[1]]); i++)
+                for (var i = 0; i < 100 && !((rows = robot.ChattingItemViewModelList.Select(e => e.CommandParam).ToArray()).SequenceEqual([rooms[1]])
+                    & (chatRows = chatTab.ChattingItemViewModelList.Select(e => e.CommandParam).ToArray()).SequenceEqual([rooms[1]])); i++)
                     await Task.Delay(100);
             });
             Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
@@ -387,6 +405,7 @@ public class AppSignInTests
             Assert.Equal(("second", users[1].UserPhotoThumbnail, "방금", "2"), card);
             Assert.Equal(card, later);
             Assert.Equal([rooms[1]], rows);
+            Assert.Equal([rooms[1]], chatRows);
         }
         finally
         {

@@ -127,6 +127,10 @@ namespace RensaTix.ViewModel
             }
             _isLoading = false;
             IsBusy = false;
+            // A load that went on after a log out and the next sign-in listed the user it began for (that user's
+            // own calls returned at the guard): it runs again for the user signed in now.
+            if (user.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
+                await LoadChattingItemList();
         }
 
         async Task<ChattingItemViewModel> CreateChattingItem(ObroLixChatDataEntity chat, PELTAVIAPlatformUserSignInItemEntity user)
