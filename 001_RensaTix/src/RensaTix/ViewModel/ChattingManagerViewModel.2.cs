@@ -75,10 +75,8 @@ namespace RensaTix.ViewModel
                     break;
                 case "OnAppearing":
                 case "NavigatedTo":
-                    // Rooms left since the last show (in the robot tab) go at once, not at the end of the load (this one or one still running).
-                    foreach (var row in ChattingItemViewModelList.Where(e => RensaTixRobotManagerViewModel.LeftSince(e.CurrentObroLixChatDataEntity?.RowKey, _leftAtShow)).ToList())
-                        ChattingItemViewModelList.Remove(row);
-                    _leftAtShow = RensaTixRobotManagerViewModel.LeftRooms.Count;
+                    // Rooms left since the last show (in the robot tab) go at once.
+                    _leftAtShow = RensaTixRobotManagerViewModel.DropRoomsLeftSince(ChattingItemViewModelList, _leftAtShow);
                     await LoadChattingItemList();
                     break;
                 case "ExitChattingRoom":

@@ -45,10 +45,8 @@ namespace RensaTix.ViewModel
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData { CommandParam = param }), this.GetHashCode().ToString());
                     break;
                 case "OnAppearing":
-                    // Rooms left since the last show (in the chat tab) go at once, not at the end of the load (this one or one still running).
-                    foreach (var row in ChattingItemViewModelList.Where(e => LeftSince(e.CurrentObroLixChatDataEntity?.RowKey, _leftAtShow)).ToList())
-                        ChattingItemViewModelList.Remove(row);
-                    _leftAtShow = LeftRooms.Count;
+                    // Rooms left since the last show (in the chat tab) go at once.
+                    _leftAtShow = DropRoomsLeftSince(ChattingItemViewModelList, _leftAtShow);
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
                         if (_isLoggedIn)

@@ -281,6 +281,17 @@ namespace RensaTix.ViewModel
         internal static bool LeftSince(string room, int began) => LeftRooms.Skip(began).Contains(room);
 
         /// <summary>
+        /// A tab's show: its rows whose room was left since its last show (<paramref name="shown"/> rooms left then) go at once,
+        /// not at the end of a load (this one or one still running). Gives the count for the next show.
+        /// </summary>
+        internal static int DropRoomsLeftSince(ObservableCollection<ChattingItemViewModel> rows, int shown)
+        {
+            foreach (var row in rows.Where(e => LeftSince(e.CurrentObroLixChatDataEntity?.RowKey, shown)).ToList())
+                rows.Remove(row);
+            return LeftRooms.Count;
+        }
+
+        /// <summary>
         /// The room's shell item ("Chat.{key}"), made once (its group joined then) and titled with the
         /// room's title; the robot tab's and the chat tab's lists both call it for each room they list.
         /// </summary>
