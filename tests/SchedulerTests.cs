@@ -237,8 +237,9 @@ public class SchedulerTests
         // Thursday's late show alone, moved a day on in the editor, with no zone, in Seoul, in Honolulu and in Sydney: it
         // shows on Friday, and only Thursday's is taken out. A new one saved from Thursday's empty 12:00 cell shows there
         // (in Sydney, on summer time, it showed at 13:00, saved in Brisbane's zone, of Sydney's standard name). Then a
-        // bound daily stand-up's Thursday alike, renamed: a meeting of the series, and its date in the series' list,
-        // given only with no zone (with a list the occurrence went, without one the save did nothing).
+        // bound daily stand-up's Thursday alike, renamed: a meeting of the series (keyed by an int: a Guid written into
+        // it threw), shown once, and its date in the series' list, given only with no zone (with a list the occurrence
+        // went, without one the save did nothing).
         foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu", "Australia/Sydney" })
         {
             var shows = LayOutLateShows(zone);
@@ -265,26 +266,28 @@ public class SchedulerTests
             Popup("popup").AcceptCommand.Execute(null);
             Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s).Append(new DateTime(2025, 3, 6, 12, 0, 0)).Order(), Starts(shows));
 
-            var meeting = new Meeting { Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY", Skipped = zone == null ? new() : null };
+            var meeting = new Meeting { Id = 1, Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY", Skipped = zone == null ? new() : null };
             var meetings = new ObservableCollection<Meeting> { meeting };
             SchedulerOf(shows).AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), RecurrenceRule = nameof(Meeting.Rule), RecurrenceId = nameof(Meeting.SeriesId), RecurrenceExceptionDates = nameof(Meeting.Skipped) };
             SchedulerOf(shows).AppointmentsSource = meetings;
             before = Starts(shows);
             MoveThursdaysOn("Thursday's stand-up");
             Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s), Starts(shows));
-            Assert.Equal((2, "Thursday's stand-up", (Guid?)meeting.Id, 1), (meetings.Count, meetings[^1].Title, meetings[^1].SeriesId, meeting.Skipped?.Count));
+            Assert.Equal((2, "Thursday's stand-up", (int?)meeting.Id, 1), (meetings.Count, meetings[^1].Title, meetings[^1].SeriesId, meeting.Skipped?.Count));
+            Assert.Single(shows.AppointmentViewsInfo, i => i.Appointment!.Subject == "Thursday's stand-up");
         }
     }
 
     // A source of the caller's own meetings, their colour a Color: the review's subject changed in the editor is saved
-    // (its colour kept), and a meeting typed into an empty cell is added to the source as a meeting.
+    // (its colour kept), and a meeting typed into an empty cell is added to the source as a meeting, keyed 0 (a Guid
+    // written into its int key threw and added nothing), and shown.
     [Fact]
     public void EditorOnMappedMeetings_SavesTheEditAndAddsAMeeting()
     {
-        var meetings = new ObservableCollection<Meeting> { new() { Title = "Review", From = new DateTime(2025, 3, 4, 9, 15, 0), To = new DateTime(2025, 3, 4, 10, 30, 0), Colour = Colors.Red } };
+        var meetings = new ObservableCollection<Meeting> { new() { Id = 1, Title = "Review", From = new DateTime(2025, 3, 4, 9, 15, 0), To = new DateTime(2025, 3, 4, 10, 30, 0), Colour = Colors.Red } };
         var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment>()).Parent;
         var scheduler = SchedulerOf(dayView);
-        scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), Background = nameof(Meeting.Colour) };
+        scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), Background = nameof(Meeting.Colour) };
         scheduler.AppointmentsSource = meetings;
         var popup = (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField("popup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(scheduler.AppointmentEditorController)!;
         var form = (Element)popup.ContentTemplate.CreateContent();
@@ -296,7 +299,8 @@ public class SchedulerTests
             popup.AcceptCommand.Execute(null);
         }
 
-        Assert.Equal(new[] { ("Review at the box office", 4), ("Ticket sale", 6) }, meetings.Select(m => (m.Title, m.From.Day)));
+        Assert.Equal(new[] { (1, "Review at the box office", 4), (0, "Ticket sale", 6) }, meetings.Select(m => (m.Id, m.Title, m.From.Day)));
+        Assert.Equal(new[] { "Review at the box office", "Ticket sale" }, Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.Subject).Order());
         Assert.Equal(Colors.Red, meetings[0].Colour);
     }
 
@@ -320,7 +324,7 @@ public class SchedulerTests
         Assert.Equal((new DateTime(2025, 3, 6, 11, 15, 0), new DateTime(2025, 3, 6, 12, 30, 0)), (zonedReview.ActualStartTime, zonedReview.ActualEndTime));
         Assert.Equal((new DateTime(2025, 3, 6, 1, 15, 0), new DateTime(2025, 3, 6, 2, 30, 0)), (zonedReview.StartTime, zonedReview.EndTime));
 
-        var standUp = new Meeting { Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY" };
+        var standUp = new Meeting { Id = 1, Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY" };
         var meetings = new ObservableCollection<Meeting> { standUp };
         var view = LayOutWeek(new ObservableCollection<SchedulerAppointment>());
         var scheduler = SchedulerOf(view);
@@ -330,12 +334,12 @@ public class SchedulerTests
         Drag((DayViewLayout)view.Parent, new Point(350, 1160), new Point(350, 1060));
 
         Assert.Equal(new[] { new DateTime(2025, 3, 6) }, standUp.Skipped);
-        Assert.Equal(("Stand-up", new DateTime(2025, 3, 6, 7, 0, 0), new DateTime(2025, 3, 6, 7, 30, 0), (Guid?)standUp.Id), (meetings[^1].Title, meetings[^1].From, meetings[^1].To, meetings[^1].SeriesId));
+        Assert.Equal(("Stand-up", new DateTime(2025, 3, 6, 7, 0, 0), new DateTime(2025, 3, 6, 7, 30, 0), (int?)standUp.Id), (meetings[^1].Title, meetings[^1].From, meetings[^1].To, meetings[^1].SeriesId));
         Assert.Equal(new[] { "02 23:00", "03 23:00", "04 23:00", "05 21:00", "06 23:00", "07 23:00", "08 23:00" }, view.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm")).Order());
 
         // A bound review that does not repeat, shown on Tuesday 09:15, dragged as the review above: it shows Thursday
         // 11:15, stored in UTC (21:15).
-        var reviewMeeting = new Meeting { Title = "Review", From = new DateTime(2025, 3, 4, 19, 15, 0), To = new DateTime(2025, 3, 4, 20, 30, 0) };
+        var reviewMeeting = new Meeting { Id = 2, Title = "Review", From = new DateTime(2025, 3, 4, 19, 15, 0), To = new DateTime(2025, 3, 4, 20, 30, 0) };
         meetings.Add(reviewMeeting);
         Drag((DayViewLayout)view.Parent, new Point(250, 480), new Point(450, 580));
         Assert.Equal((new DateTime(2025, 3, 6, 21, 15, 0), new DateTime(2025, 3, 6, 22, 30, 0)), (reviewMeeting.From, reviewMeeting.To));
@@ -558,10 +562,10 @@ public class SchedulerTests
         return view is IContentView { PresentedContent: IView content } ? Find<T>(content) : null;
     }
 
-    // A meeting of a bound source, shown through an AppointmentMapping.
+    // A meeting of a bound source, shown through an AppointmentMapping, keyed as a database row (0 until stored).
     sealed class Meeting
     {
-        public Guid Id { get; set; } = Guid.NewGuid();
+        public int Id { get; set; }
 
         public string Title { get; set; } = string.Empty;
 
@@ -571,7 +575,7 @@ public class SchedulerTests
 
         public string Rule { get; set; } = string.Empty;
 
-        public Guid? SeriesId { get; set; }
+        public int? SeriesId { get; set; }
 
         public ObservableCollection<DateTime>? Skipped { get; set; }
 

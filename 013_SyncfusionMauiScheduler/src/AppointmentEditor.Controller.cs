@@ -276,7 +276,9 @@ namespace Syncfusion.Maui.Scheduler
                     {
                         scheduler.ReminderManager?.UpdateCustomReminder((editedValue as ObservableCollection<SchedulerReminder>), originalData);
                     }
-                    else
+                    // A Guid (the fresh Id of a new appointment or changed occurrence) goes only into a field that takes
+                    // one; a key of any other type is left at its default, as CreateNewChangedOccurrence leaves it.
+                    else if (editedValue is not Guid || (objInfo as Syncfusion.Maui.ScheduleAppointment.PropertyAccessor)?.PropertyInfo?.PropertyType.IsAssignableFrom(typeof(Guid)) != false)
                     {
                         // A Background mapped to a Color takes the brush's colour.
                         if (editedValue is Brush brush && (objInfo as Syncfusion.Maui.ScheduleAppointment.PropertyAccessor)?.PropertyInfo?.PropertyType == typeof(Color))
