@@ -384,20 +384,30 @@ public class PdfViewerTests
     {
         OnUiThread(async () =>
         {
-            // Several runs: the save right after the redaction each time writes the redacted document.
+            // Several runs (every other one in the page-by-page layout): the save right after the redaction each time writes the redacted document.
             for (int run = 0; run < 5; run++)
             {
                 // "word" stands on the first page's line at y = 700 (842 - 700 = 142 from the top), after "Find the ".
-                var viewer = await Show(TjPdf());
+                var viewer = await Show(TjPdf(), 800);
+                if (run % 2 == 1)
+                    viewer.PageLayoutMode = PageLayoutMode.Single;
                 var square = new SquareAnnotation(new RectF(60, 300, 120, 60), 1);
                 viewer.AddAnnotation(square);
+                // Redacted once the page draws the square, as a user sees it.
+                async Task Drawn(Annotation shown)
+                {
+                    for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<IAnnotationView>().Any(v => v.Annotation == shown); wait++)
+                        await Task.Delay(50);
+                }
+                await Drawn(square);
                 viewer.AddRedactionMark(new RedactionMark(new RectF(116, 128, 30, 18), 1));
                 await viewer.RedactAsync();
                 var saved = new MemoryStream();
                 viewer.SaveDocument(saved);
 
                 // The redaction had ended: the viewer shows the redacted document reopened, its square read from it.
-                Assert.NotSame(square, Assert.Single(viewer.Annotations.OfType<SquareAnnotation>()));
+                var listed = Assert.Single(viewer.Annotations.OfType<SquareAnnotation>());
+                Assert.NotSame(square, listed);
 
                 Assert.Equal(0, (await viewer.SearchTextAsync("word"))?.TotalMatchesCount);
                 Assert.Equal(2, (await viewer.SearchTextAsync("story"))?.TotalMatchesCount);
@@ -413,6 +423,18 @@ public class PdfViewerTests
                     catch (InvalidDataException) { }
                     Assert.DoesNotContain("word", data);
                 }
+
+                // The page draws the reopened square once; a tap selects it, and removed it is gone from the page and the file.
+                await Drawn(listed);
+                Assert.Same(listed, Assert.Single(viewer.GetVisualTreeDescendants().OfType<SquareAnnotationView>()).Annotation);
+                LayOut(viewer, new Rect(0, 0, 360, 800));
+                var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
+                scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 330), 1));
+                Assert.Same(listed, viewer.SelectedAnnotation);
+                viewer.RemoveAnnotation(listed);
+                Assert.Empty(viewer.GetVisualTreeDescendants().OfType<SquareAnnotationView>());
+                viewer.SaveDocument(saved = new MemoryStream());
+                Assert.Empty((await Show(saved.ToArray())).Annotations);
             }
         });
     }

@@ -675,6 +675,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="annotation">The annotation to add.</param>
         internal void AddAnnotation(Annotation annotation)
         {
+            if (this.GetAnnotationView(annotation) != null)
+            {
+                return;
+            }
+
             // Maps the annotation type to its view. Ink, text markup and free text views need the
             // viewport manager, so without it they stay null and nothing is added.
             InteractiveGraphicsView? view = null;

@@ -215,6 +215,8 @@ namespace Syncfusion.Maui.PdfViewer
                         pdfPageView.IsRenderingRequiredAfterApplyingRedaction = false;
                         pdfPageView.ReloadText(pdfPageView.PageNumber);
                         pdfPageView.RefreshLinkViews();
+                        pdfPageView.ClearAnnotationContainer();
+                        annotationsLoader?.RenderAnnotations(pdfPageView);
                     }
                 }
             }
