@@ -393,13 +393,14 @@ public class PdfViewerTests
                     viewer.PageLayoutMode = PageLayoutMode.Single;
                 var square = new SquareAnnotation(new RectF(60, 300, 120, 60), 1);
                 viewer.AddAnnotation(square);
-                // Redacted once the page draws the square, as a user sees it.
+                // Redacted once the page draws the square, as a user sees it (the last run at once, before the page is drawn, as an app adding it on load).
                 async Task Drawn(Annotation shown)
                 {
                     for (int wait = 0; wait < 100 && !viewer.GetVisualTreeDescendants().OfType<IAnnotationView>().Any(v => v.Annotation == shown); wait++)
                         await Task.Delay(50);
                 }
-                await Drawn(square);
+                if (run < 4)
+                    await Drawn(square);
                 viewer.AddRedactionMark(new RedactionMark(new RectF(116, 128, 30, 18), 1));
                 await viewer.RedactAsync();
                 var saved = new MemoryStream();

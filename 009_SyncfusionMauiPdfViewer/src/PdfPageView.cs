@@ -1350,6 +1350,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void ClearAnnotationContainer()
         {
+            this.pendingAnnotations?.Clear();
             if (this.annotationContainer != null && this.Children.Contains(this.annotationContainer))
             {
                 DispatcherUtils.Dispatch(this, () =>
