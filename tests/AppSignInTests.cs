@@ -315,17 +315,18 @@ public class AppSignInTests
     /// A user signs out and another signs in on the sign-in page in the same run: the sign-in's setup is the
     /// second user's (that user's RensaTix objet and its fuel), not the first user's kept on. The first user's robot tab,
     /// shown again before the log out (signed in two hours before), still loads at 로그인 (held as it shows that user's
-    /// picture): the card shows the second user's name as the tab shows; once signed in, that user's picture, last visit
-    /// (방금) and unread count (2, the first user's is 1, then none) on the messages button, which the first user's load, going on, leaves;
-    /// once it has ended, the tab lists the second user's room, not the first user's. So does the chat tab, shown by the first
-    /// user while the robot tab's load is held and held in turn as it loads (the first user's message read elsewhere), before
-    /// the robot tab is shown again.
+    /// picture): the card shows the second user's name as the tab shows, and none of the first user's picture, count, objet
+    /// or rooms; once signed in, that user's picture, last visit (방금) and unread count (3, the first user's is 2, then 1) on
+    /// the messages button, which the first user's load, going on, leaves; once it has ended, the tab lists the second user's
+    /// room, not the first user's. So does the chat tab (listing none of the first user's rooms as the second user shows it),
+    /// shown by the first user while the robot tab's load is held and held in turn as it loads (a first user's message read
+    /// elsewhere), before the robot tab is shown again.
     /// </summary>
     [Fact]
     public async Task AfterASignOut_AnotherUsersSignInSetsUpThatUsersObjetAndFuel()
     {
         var users = new[] { SwitchUser("first"), SwitchUser("second") };
-        var unread = new[] { 0, 1, 1 }.Select(i => new PELTAVIAMessageDataItemEntity(Guid.NewGuid().ToString(), "UserMessage")
+        var unread = new[] { 0, 0, 1, 1, 1 }.Select(i => new PELTAVIAMessageDataItemEntity(Guid.NewGuid().ToString(), "UserMessage")
             { SenderKind = "PELTAVIAUser", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = users[i].RowKey, Status = "Received" }).ToArray();
         foreach (var message in unread)
             Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(message));
@@ -348,7 +349,8 @@ public class AppSignInTests
         CancellationTokenSource held = null;
         string shown = null;
         (string, string, string, string) card = default, later = default;
-        string[] rows = null, chatRows = null;
+        string[] rows = null, chatRows = null, showing = null, chatShowing = null;
+        var codes = new List<string>();
         ChattingManagerViewModel chatTab = null;
         try
         {
@@ -359,22 +361,33 @@ public class AppSignInTests
                 var page = AppChattingTests.Shown(shell);
                 var robot = (RensaTixRobotManagerViewModel)page.BindingContext;
                 await Until(() => robot.IsBusy ? null : "");
+                // The chat tab has listed the first user's room too.
+                chatTab = (ChattingManagerViewModel)((IShellContentController)shell.Items.OfType<TabBar>().SelectMany(t => t.Items).Single(s => s.CurrentItem.Route == "ChattingManager").CurrentItem).GetOrCreateContent().BindingContext;
+                await Until(() => chatTab.ChattingItemViewModelList.FirstOrDefault(e => e.CommandParam == rooms[0]));
                 // The first user has been signed in for two hours (the card's last visit).
                 GlobalParameters.Instance.UserEntity.LastAccessDate = DateTimeOffset.UtcNow.AddHours(-2);
                 robot.PropertyChanged += (s, e) =>
                 {
+                    // The objet's code as the card shows it once the next user is signed in.
+                    if (e.PropertyName == nameof(robot.ObroLixCode) && GlobalParameters.Instance.UserEntity.RowKey == users[1].RowKey)
+                        codes.Add(robot.ObroLixCode);
                     if (held != null || e.PropertyName != nameof(robot.IamImage))
                         return;
                     held = new CancellationTokenSource(TimeSpan.FromSeconds(30));
                     ((HostDispatcher)shell.Dispatcher).Run(held.Token);
                 };
-                // The card as the tab shows for the next user (once the work its showing queued has run).
-                shell.Navigated += (s, e) => shell.Dispatcher.Dispatch(() => shown ??= GlobalParameters.Instance.UserEntity.RowKey == users[1].RowKey ? robot.IamName : null);
+                // The card (its picture, count, objet) and rows as the tab shows for the next user (once the work its showing queued has run).
+                shell.Navigated += (s, e) => shell.Dispatcher.Dispatch(() =>
+                {
+                    if (shown == null && GlobalParameters.Instance.UserEntity.RowKey == users[1].RowKey)
+                        (shown, showing) = (robot.IamName, [.. robot.ChattingItemViewModelList.Select(r => r.CommandParam),
+                            Path.GetFileName((robot.IamImage as FileImageSource)?.File), robot.PELTAVIAMessageCountText, robot.ObroLixCode, robot.TitleText]);
+                });
                 shell.Dispatcher.Dispatch(() => _ = Tap(page, "OnAppearing"));
                 await Until(() => held);
-                // The chat tab shown; its load, as it counts the unread (now none), is held until the same release.
-                await ObroLixServiceManager.Instance.DeleteTableDataAsync(unread[0]);
-                chatTab = (ChattingManagerViewModel)((IShellContentController)shell.Items.OfType<TabBar>().SelectMany(t => t.Items).Single(s => s.CurrentItem.Route == "ChattingManager").CurrentItem).GetOrCreateContent().BindingContext;
+                // The chat tab shown; a first user's message read elsewhere, it shows again (from work of its own, as the robot tab
+                // above: a count read at once holds that work, not this script) and its load, as it counts the unread (now one), is
+                // held until the same release. While a load begun at the sign-in (which counted before) runs, a show loads nothing.
                 var chatHeld = false;
                 chatTab.PropertyChanged += (s, e) =>
                 {
@@ -382,12 +395,19 @@ public class AppSignInTests
                         ((HostDispatcher)shell.Dispatcher).Run(held.Token);
                 };
                 await shell.GoToAsync("//MainTab/ChattingManager");
-                await Until(() => chatHeld ? "" : null);
+                var chatPage = AppChattingTests.Shown(shell);
+                await ObroLixServiceManager.Instance.DeleteTableDataAsync(unread[0]);
+                for (var i = 0; i < 40 && !chatHeld; i++, await Task.Delay(250))
+                    shell.Dispatcher.Dispatch(() => _ = Tap(chatPage, "OnAppearing"));
                 await shell.GoToAsync("//MainTab/RensaTixRobotManager");
             }, async shell =>
             {
                 // Signed in: the card and the messages button; then the held load goes on.
                 card = Card(AppChattingTests.Shown(shell));
+                // The chat tab as the second user shows it, the first user's load still held.
+                await shell.GoToAsync("//MainTab/ChattingManager");
+                chatShowing = chatTab.ChattingItemViewModelList.Select(e => e.CommandParam).ToArray();
+                await shell.GoToAsync("//MainTab/RensaTixRobotManager");
                 // The chat tab's own loads for this user (as the robot tab is set up, and 500 ms after the sign-in) go first.
                 await Task.Delay(1000);
                 held.Cancel();
@@ -402,7 +422,10 @@ public class AppSignInTests
             Assert.Equal(users[1].RowKey, GlobalParameters.Instance.ObroLixEntity?.PartitionKey);
             Assert.Equal(GlobalParameters.Instance.ObroLixEntity.RowKey, GlobalParameters.Instance.ObroLixFuelDataEntity?.PartitionKey);
             Assert.Equal("second", shown);
-            Assert.Equal(("second", users[1].UserPhotoThumbnail, "방금", "2"), card);
+            Assert.Empty(showing.Intersect([rooms[0], users[0].UserPhotoThumbnail, "1", users[0].ObroLixCode, users[0].UserName + "님의 RensaTix"]));
+            Assert.DoesNotContain(rooms[0], chatShowing);
+            Assert.DoesNotContain(users[0].ObroLixCode, codes);
+            Assert.Equal(("second", users[1].UserPhotoThumbnail, "방금", "3"), card);
             Assert.Equal(card, later);
             Assert.Equal([rooms[1]], rows);
             Assert.Equal([rooms[1]], chatRows);

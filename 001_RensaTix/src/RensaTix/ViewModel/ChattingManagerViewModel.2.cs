@@ -75,7 +75,8 @@ namespace RensaTix.ViewModel
                     break;
                 case "OnAppearing":
                 case "NavigatedTo":
-                    // Rooms left since the last show (in the robot tab) go at once.
+                    // Rows listed for another user, and rooms left since the last show (in the robot tab), go at once.
+                    RensaTixRobotManagerViewModel.DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
                     _leftAtShow = RensaTixRobotManagerViewModel.DropRoomsLeftSince(ChattingItemViewModelList, _leftAtShow);
                     await LoadChattingItemList();
                     break;

@@ -22,6 +22,8 @@ namespace RensaTix.ViewModel
         private bool _isLoading;
         /// <summary>How many rooms <see cref="RensaTixRobotManagerViewModel.LeftRooms"/> held when the tab last showed.</summary>
         private int _leftAtShow;
+        /// <summary>The user the rows were listed for.</summary>
+        private string _listedFor;
 
         public ObservableCollection<ChattingItemViewModel> ChattingItemViewModelList { get; } = new();
 
@@ -65,6 +67,7 @@ namespace RensaTix.ViewModel
                 if (m.Command is "LoginComplete" or "SilentLoginComplete")
                 {
                     _isLoggedIn = true;
+                    RensaTixRobotManagerViewModel.DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
                     ObjectSubscribe_OnLoggedInDone();
                 }
             });
@@ -91,6 +94,7 @@ namespace RensaTix.ViewModel
             if (user == null || _isLoading)
                 return;
             _isLoading = true;
+            RensaTixRobotManagerViewModel.DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
             IsBusy = ChattingItemViewModelList.Count == 0;
             try
             {
@@ -108,6 +112,9 @@ namespace RensaTix.ViewModel
                         ?? await CreateChattingItem(chat, user);
                     if (row == null || RensaTixRobotManagerViewModel.LeftSince(chat.RowKey, began))
                         continue;
+                    // Once its user is no longer signed in (another user signed in during its awaits) the load lists no more.
+                    if (user.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
+                        break;
                     listed.Add(chat.RowKey);
                     if (!ChattingItemViewModelList.Contains(row))
                         ChattingItemViewModelList.Add(row);
@@ -127,8 +134,8 @@ namespace RensaTix.ViewModel
             }
             _isLoading = false;
             IsBusy = false;
-            // A load that went on after a log out and the next sign-in listed the user it began for (that user's
-            // own calls returned at the guard): it runs again for the user signed in now.
+            // A load that went on after a log out and the next sign-in stopped listing the user it began for (that
+            // user's own calls returned at the guard): it runs again for the user signed in now.
             if (user.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
                 await LoadChattingItemList();
         }

@@ -45,7 +45,8 @@ namespace RensaTix.ViewModel
                     WeakReferenceMessenger.Default.Send(new ViewActionMessage(new CommandParamData { CommandParam = param }), this.GetHashCode().ToString());
                     break;
                 case "OnAppearing":
-                    // Rooms left since the last show (in the chat tab) go at once.
+                    // Rows listed for another user, and rooms left since the last show (in the chat tab), go at once.
+                    DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
                     _leftAtShow = DropRoomsLeftSince(ChattingItemViewModelList, _leftAtShow);
                     MainThread.BeginInvokeOnMainThread(() =>
                     {

@@ -47,6 +47,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
             // and the flags below are still reset.
             if (myssusernentity != null)
             {
+                DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
                 // ChattingManagerViewModel 를 로딩
                 await Update();
                 await LoadPELTAVIAMessageCount();
@@ -385,6 +386,14 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                             }
                             break;
                     }
+
+                    // Once its user is no longer signed in (another user signed in during its awaits) the load lists no more:
+                    // the row just made for that user goes at once with the rest of that user's.
+                    if (myssusernentity.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
+                    {
+                        ChattingItemViewModelList.Clear();
+                        break;
+                    }
                 }
 
                 // 이전 오브제를 다시 리스트 화면에서 갱신 (rooms the signed-in user is not a member of go too, and rooms left since the read)
@@ -424,8 +433,8 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
         // attempt failed.
         _isfirstloading = false;
         IsBusy = false;
-        // A load that went on after a log out and the next sign-in listed the user it began for (that user's
-        // own call returned at the guard): it runs again for the user signed in now.
+        // A load that went on after a log out and the next sign-in stopped listing the user it began for (that
+        // user's own call returned at the guard): it runs again for the user signed in now.
         if (myssusernentity?.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
             await LoadChattingItemList();
     }

@@ -27,6 +27,8 @@ namespace RensaTix.ViewModel
         private bool _isfirstloading = true;
         private ObroLixDataEntity _obrolixentity;
         private int _periodicTicks;
+        /// <summary>The user the rows were listed for, and the user the card shows.</summary>
+        private string _listedFor, _cardFor;
 
         /// <summary>Seconds (timer ticks) between two reloads of the chat list.</summary>
         const int ChattingListReloadTicks = 60;
@@ -55,7 +57,10 @@ namespace RensaTix.ViewModel
             WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", (r, m) =>
             {
                 if (m.Command is "LoginComplete" or "SilentLoginComplete")
+                {
                     _isLoggedIn = true;
+                    DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
+                }
             });
         }
 
@@ -109,11 +114,21 @@ namespace RensaTix.ViewModel
             var user = GlobalParameters.Instance.UserEntity;
             if (user == null)
                 return;
+            // Another user's card (a sign-in after a log out): the previous user's picture, count and objet go at once.
+            if (_cardFor != user.RowKey)
+            {
+                _cardFor = user.RowKey;
+                (IamImage, PELTAVIAMessageCount, PELTAVIAMessageCountText) = (null, 0, null);
+                (ObroLixCode, ObjetNameText, TitleText, DescriptionText, Date, CoverImage, FollowerText, FollowingText) = (null, null, null, null, null, null, null, null);
+            }
             IamName = user.UserName;
             // Shown with the name, before the picture's lookup: an Update going on after a log out sets no last visit of the user it read.
             LastAccessDate = DateTimeFormat.SimpleEasyFormat(user.LastAccessDate, DateTimeKind.Local);
             IamImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user.RowKey);
             _obrolixentity ??= GlobalParameters.Instance.ObroLixEntity;
+            // An objet not the signed-in user's (the previous user's, kept here or still in GlobalParameters before this user's is set) is not shown.
+            if (_obrolixentity?.PartitionKey != GlobalParameters.Instance.UserEntity?.RowKey)
+                _obrolixentity = null;
             if (_obrolixentity != null)
                 await LoadRensaTixRobot(_obrolixentity);
             await LoadPELTAVIAFuelInfo();
@@ -289,6 +304,17 @@ namespace RensaTix.ViewModel
             foreach (var row in rows.Where(e => LeftSince(e.CurrentObroLixChatDataEntity?.RowKey, shown)).ToList())
                 rows.Remove(row);
             return LeftRooms.Count;
+        }
+
+        /// <summary>
+        /// A tab's rows listed for another user (<paramref name="listedFor"/>, the user signed in before a log out) go at once:
+        /// at the next user's sign-in, at a load's start and at the tab's show. The rows are then the signed-in user's.
+        /// </summary>
+        internal static void DropRoomsListedForAnother(ObservableCollection<ChattingItemViewModel> rows, ref string listedFor)
+        {
+            if (listedFor != GlobalParameters.Instance.UserEntity?.RowKey)
+                rows.Clear();
+            listedFor = GlobalParameters.Instance.UserEntity?.RowKey;
         }
 
         /// <summary>
