@@ -409,9 +409,11 @@ public class AppChattingTests
 
     /// <summary>
     /// In the tab (chat or robot), the user long-presses the room's row and leaves it from the room menu, confirming (once
-    /// <paramref name="asked"/>, run while the dialog shows, is done).
+    /// <paramref name="asked"/>, run while the dialog shows, is done); the other tab (<paramref name="other"/>, at its route),
+    /// if given, is shown right after the 예, as the leave begins: whether it listed the room as it showed, once the leave
+    /// has ended (the room's route gone).
     /// </summary>
-    static async Task ExitRoom(HostPlatform host, Page tab, Room room, Func<Task> asked = null)
+    static async Task<bool?> ExitRoom(HostPlatform host, Page tab, Room room, Func<Task> asked = null, Page other = null, string route = null)
     {
         var list = (IList<ChattingItemViewModel>)((dynamic)tab.BindingContext).ChattingItemViewModelList;
         var row = (View)tab.GetVisualTreeDescendants().OfType<CollectionView>().Single(c => c.ItemsSource == list).ItemTemplate.CreateContent();
@@ -421,8 +423,23 @@ public class AppChattingTests
 
         await Tap(tab, "ExitChattingRoom");
         await (asked?.Invoke() ?? Task.CompletedTask);
+        bool? listed = null;
+        if (other != null)
+        {
+            other.Appearing += (s, e) => listed ??= ((IList<ChattingItemViewModel>)((dynamic)other.BindingContext).ChattingItemViewModelList).Any(r => r.CommandParam == room.Chat.RowKey);
+            // The other tab is tapped as the leave begins (the tab, not loading, busy): its show goes next on the UI thread.
+            await Until(() => ((dynamic)tab.BindingContext).IsBusy ? null : "");
+            var begun = false;
+            ((System.ComponentModel.INotifyPropertyChanged)tab.BindingContext).PropertyChanged += (s, e) =>
+            {
+                if (!begun && e.PropertyName == "IsBusy" && ((dynamic)tab.BindingContext).IsBusy && (begun = true))
+                    host.Dispatcher.Dispatch(() => _ = Shell.Current.GoToAsync(route));
+            };
+        }
         Assert.Equal("채팅방 나가기", (await host.Dialogs.Answer("예")).Title);
         await Until(() => list.Any(e => e.CommandParam == room.Chat.RowKey) ? null : "");
+        await Until(() => listed == null && other != null || Shell.Current.Items.Any(e => e.Route == "Chat." + room.Chat.PartitionKey) ? null : "");
+        return listed;
     }
 
     /// <summary>
@@ -453,13 +470,14 @@ public class AppChattingTests
             host.Dispatcher.Dispatch(async () => { await Until(() => shown ? "" : null); left.Cancel(); });
             host.Dispatcher.Run(left.Token);
         };
-        await ExitRoom(host, tab, room, !whileReloading ? null : async () =>
+        // The robot tab shown right after the 예 no longer lists the room.
+        Assert.False(await ExitRoom(host, tab, room, !whileReloading ? null : async () =>
         {
             await Write(room, room.Creator, text, DateTimeOffset.UtcNow);
             for (var i = 0; !held && i < 100; i++, await Task.Delay(100))
                 await Tap(robotPage, "OnAppearing");
             Assert.True(held);
-        });
+        }, robotPage, "//MainTab/RensaTixRobotManager"));
         await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + room.Objet.RowKey));
         await shell.GoToAsync("//MainTab/RensaTixRobotManager");
         Assert.DoesNotContain(robotTab.ChattingItemViewModelList, e => e.CommandParam == room.Chat.RowKey);
@@ -503,18 +521,14 @@ public class AppChattingTests
         var robotRoom = room with { Objet = robot, Chat = made };
 
         LeaveRoom(SignedIn("leave-creator", room.Creator), room);
-        // The creator removes the robot's room from the robot tab; the chat tab, shown and its row tapped at once, neither
-        // lists nor opens it.
+        // The creator removes the robot's room from the robot tab; the chat tab, shown right after the 예 and its row tapped
+        // at once, neither lists nor opens it.
         var host = SignedIn("remove-robot", room.Creator);
         Run(host, async shell =>
         {
             var tab = await ChatTab(shell, robotRoom);
-            var list = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList;
-            var (row, listed) = (list.First(e => e.CommandParam == robotRoom.Chat.RowKey), true);
-            await ExitRoom(host, await Until(() => shell.CurrentPage as RensaTixRobotManager), robotRoom);
-            tab.Appearing += (s, e) => listed = list.Contains(row);
-            await shell.GoToAsync("//MainTab/ChattingManager");
-            Assert.False(listed);
+            var row = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.First(e => e.CommandParam == robotRoom.Chat.RowKey);
+            Assert.False(await ExitRoom(host, await Until(() => shell.CurrentPage as RensaTixRobotManager), robotRoom, null, tab, "//MainTab/ChattingManager"));
             row.Command.Execute(row.CommandParam);
             await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + robot.RowKey));
             Assert.Equal("//MainTab/ChattingManager", shell.CurrentState.Location.OriginalString);

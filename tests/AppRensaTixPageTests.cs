@@ -345,7 +345,8 @@ public class AppRensaTixPageTests
     /// <summary>
     /// 엑시 채팅 tapped as soon as the start shows the robot tab, while its sign-in still sets up the user's assistant
     /// (a new start holding no assistant yet, or the phone still holding the assistant of the user signed in before): a
-    /// question asked on the page shows with its answer, in the user's own assistant's talk, and is stored in its room.
+    /// question asked as the page's chat is set up for the user (its room not looked up yet) shows with its answer, in the
+    /// user's own assistant's talk, and is stored in its room; ↓ tapped on the chat before any text throws nothing.
     /// </summary>
     [Theory]
     [InlineData(false)]
@@ -357,21 +358,33 @@ public class AppRensaTixPageTests
         GlobalParameters.Instance.ObroLixEntity = earlierUser ? new ObroLixDataEntity(NewGuid(), NewGuid()) { Kind = "RensaTix", Title = "earlier user's RensaTix" } : null;
         List<string> texts = null;
         ObroLixDataEntity asked = null;
+        var (stderr, errors) = (Console.Error, new StringWriter());
+        Console.SetError(TextWriter.Synchronized(errors));
         Signed("page-early", user, async shell =>
         {
             await AppChattingTests.Location(shell, "//MainTab/RensaTixRobotManager");
             await Tap(AppChattingTests.Shown(shell), "SelectObroLixChatPanel");
             var page = await RensaTixPage(shell);
-            // The question is typed once the page is not loading.
-            var chat = await Until(() => page.BindingContext is RensaTixChatViewModel { IsBusy: false } shown ? shown : null);
-            chat.ChatMessageText = "how are you";
-            await Tap(page, "SendMessage");
+            // The question is typed as the page's chat is set up for the user (its room not looked up yet); then ↓ is
+            // tapped twice at once on the chat, with no text yet.
+            RensaTixChatViewModel chat = null;
+            page.BindingContextChanged += (s, e) =>
+            {
+                if (chat != null || (chat = page.BindingContext as RensaTixChatViewModel) == null)
+                    return;
+                chat.ChatMessageText = "how are you";
+                _ = Tap(page, "SendMessage");
+                shell.Dispatcher.Dispatch(async () => { await Tap(page, "GotoBottom"); await Tap(page, "GotoBottom"); });
+            };
+            await Until(() => chat);
             asked = chat.CurrentObroLixDataEntity;
             // The talk the page shows, once the answer is there.
             texts = await Until(() => page.BindingContext is RensaTixChatViewModel shown && shown.TalkDataItemViewList.Any(i => i.Data?.GetString("DIR") == "OToU")
                 ? shown.TalkDataItemViewList.Select(i => i.ChatMessageText).Where(t => t != null).ToList() : null);
         }, atOnce: true);
+        Console.SetError(stderr);
 
+        Assert.DoesNotContain("unhandled on the UI thread", errors.ToString());
         var room = await Store.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == user.RowKey);
         List<ObroLixChatItemDataEntity> stored = room == null ? [] : await Store.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.RowKey).ToListAsync();
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);

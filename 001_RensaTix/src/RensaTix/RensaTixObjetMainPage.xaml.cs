@@ -425,6 +425,9 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                         MainThread.BeginInvokeOnMainThread(async () =>
                         {
                             await viewmodel.LoadChatDataItems(true);
+                            // A chat with no text has nothing to scroll to.
+                            if (viewmodel.TalkDataItemViewList.Count == 0)
+                                return;
 
                             _isProgramticScrolll = true;
                             var savedindex = viewmodel.TalkDataItemViewList.Count - 1;

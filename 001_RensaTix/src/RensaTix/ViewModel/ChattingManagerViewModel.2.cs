@@ -98,6 +98,12 @@ namespace RensaTix.ViewModel
 
                                 if (entity != null)
                                 {
+                                    // The item leaves the visible list whenever the room entity
+                                    // was present, whichever branch runs and whether or not the
+                                    // remote deletes succeed, and before them, so a tab shown
+                                    // meanwhile does not list it.
+                                    ChattingItemViewModelList.Remove(found);
+                                    RensaTixRobotManagerViewModel.LeftRooms.Add(entity.RowKey);
                                     var myssusernentity = GlobalParameters.Instance.UserEntity;
 
                                     // Only the room's creator takes the destructive path below,
@@ -173,9 +179,8 @@ namespace RensaTix.ViewModel
                                             }
                                                 break;
                                             // The creator of a RensaTix room only gets this
-                                            // notice. Nothing is deleted, and execution still
-                                            // falls through to remove the item from the local list
-                                            // below.
+                                            // notice. Nothing is deleted; the item was still
+                                            // removed from the local list above.
                                             case "RensaTix":
                                                 SystemMessageHelper.ToastMessage("RensaTix 채팅방은 삭제할 수 없습니다.", duration:ToastDuration.Long, 14);
                                                 break;
@@ -322,10 +327,8 @@ namespace RensaTix.ViewModel
                                         }
                                     }
 
-                                    // The item leaves the visible list whenever the room entity
-                                    // was present, whichever branch ran and whether or not the
-                                    // remote deletes succeeded.
-                                    ChattingItemViewModelList.Remove(found);
+                                    // Recorded again after the remote calls, for a load begun during them (it may
+                                    // have read the membership).
                                     RensaTixRobotManagerViewModel.LeftRooms.Add(entity.RowKey);
                                 }
 

@@ -472,8 +472,9 @@ namespace RensaTix.ViewModel
                     {
                         var text = ChatMessageText;
                         ChatMessageText = null;
-                        // A text sent while the chat loads (an opened objet's room is looked up anew) goes once it is loaded.
-                        while (IsBusy)
+                        // A text sent while the chat loads (an opened objet's room is looked up anew, or its load not yet begun)
+                        // goes once it is loaded and its room known.
+                        while (IsBusy || _axiobjchatentity == null)
                             await Task.Delay(50);
                         await SendText(text);
                     }
@@ -504,14 +505,14 @@ namespace RensaTix.ViewModel
                     IsTalkSendMenuVisible = false;
                     var photos = await MediaPicker.Default.PickPhotosAsync(new MediaPickerOptions { SelectionLimit = 20 });
                     // Pictures or files picked while the chat loads (as a text above) go once it is loaded.
-                    while (IsBusy)
+                    while (IsBusy || _axiobjchatentity == null)
                         await Task.Delay(50);
                     await SendImageFiles(photos?.Select(e => e.FullPath).ToList() ?? []);
                     break;
                 case "SendFiles":
                     IsTalkSendMenuVisible = false;
                     var files = await FilePicker.Default.PickMultipleAsync();
-                    while (IsBusy)
+                    while (IsBusy || _axiobjchatentity == null)
                         await Task.Delay(50);
                     await SendFiles(files?.Select(e => e.FullPath).ToList() ?? []);
                     break;

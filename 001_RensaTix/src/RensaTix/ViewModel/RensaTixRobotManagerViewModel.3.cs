@@ -130,6 +130,10 @@ namespace RensaTix.ViewModel
                     var matchItemDataEntity = matchItemViewModel.CurrentObroLixChatDataEntity;
                     if (matchItemDataEntity != null)
                     {
+                        // The list entry is removed whenever the room had a chat entity, whatever
+                        // the cloud calls return, and before them, so a tab shown meanwhile does not list it.
+                        this.ChattingItemViewModelList.Remove(matchItemViewModel);
+                        LeftRooms.Add(matchItemDataEntity.RowKey);
                         var myssusernentity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                         // The room's creator deletes the whole room: messages, members and the
                         // room entity. Anyone else only removes their own membership row, and the
@@ -141,8 +145,8 @@ namespace RensaTix.ViewModel
                                 case "RensaTix":
                                     {
                                         // The RensaTix room cannot be deleted even by its creator.
-                                        // The item is still removed from the local list further
-                                        // down, because that removal only depends on the chat
+                                        // The item was still removed from the local list above,
+                                        // because that removal only depends on the chat
                                         // entity being present.
                                         DravaRen.Helpers.SystemMessageHelper.ToastMessage("RensaTix 채팅방은 삭제할 수 없습니다.");
                                     }
@@ -285,9 +289,7 @@ namespace RensaTix.ViewModel
                             }
                         }
 
-                        // The list entry is removed whenever the room had a chat entity, whatever
-                        // the cloud calls returned.
-                        this.ChattingItemViewModelList.Remove(matchItemViewModel);
+                        // Recorded again after the cloud calls, for a load begun during them (it may have read the membership).
                         LeftRooms.Add(matchItemDataEntity.RowKey);
                     }
 
