@@ -266,6 +266,7 @@ namespace Syncfusion.Maui.Scheduler
             {
                 var appInfo = property.Value.AppointmentInfo;
                 var objInfo = property.Value.ObjectInfo;
+                var fieldType = (objInfo as Syncfusion.Maui.ScheduleAppointment.PropertyAccessor)?.PropertyInfo?.PropertyType;
                 if (appInfo != null && objInfo != null)
                 {
                     var editedValue = appInfo.GetValue(clonedAppointment);
@@ -278,10 +279,10 @@ namespace Syncfusion.Maui.Scheduler
                     }
                     // A Guid (the fresh Id of a new appointment or changed occurrence) goes only into a field that takes
                     // one; a key of any other type is left at its default, as CreateNewChangedOccurrence leaves it.
-                    else if (editedValue is not Guid || (objInfo as Syncfusion.Maui.ScheduleAppointment.PropertyAccessor)?.PropertyInfo?.PropertyType.IsAssignableFrom(typeof(Guid)) != false)
+                    else if (editedValue is not Guid || fieldType?.IsAssignableFrom(typeof(Guid)) != false)
                     {
                         // A Background mapped to a Color takes the brush's colour.
-                        if (editedValue is Brush brush && (objInfo as Syncfusion.Maui.ScheduleAppointment.PropertyAccessor)?.PropertyInfo?.PropertyType == typeof(Color))
+                        if (editedValue is Brush brush && fieldType == typeof(Color))
                         {
                             editedValue = SchedulerViewHelper.BrushToColorConverter(brush);
                         }

@@ -437,6 +437,16 @@ namespace RensaTix.ViewModel
 
         #region Commands' work
         /// <summary>
+        /// A text, pictures or files sent while the chat loads (an opened objet's room is looked up anew, or its load not yet
+        /// begun) go once it is loaded and its room known.
+        /// </summary>
+        private async Task WhenLoaded()
+        {
+            while (IsBusy || _axiobjchatentity == null)
+                await Task.Delay(50);
+        }
+
+        /// <summary>
         /// The page and panel actions: "Loaded"/"Opened"/"OnAppearing" show the chat,
         /// "SendMessage"/"SendText" send the typed text, "SendMoreMenu" opens or closes the send menu,
         /// whose "SendImages"/"SendFiles" send the pictures or files the user picks, "FollowingMenu"/"FollowersMenu" open the
@@ -472,10 +482,7 @@ namespace RensaTix.ViewModel
                     {
                         var text = ChatMessageText;
                         ChatMessageText = null;
-                        // A text sent while the chat loads (an opened objet's room is looked up anew, or its load not yet begun)
-                        // goes once it is loaded and its room known.
-                        while (IsBusy || _axiobjchatentity == null)
-                            await Task.Delay(50);
+                        await WhenLoaded();
                         await SendText(text);
                     }
                     break;
@@ -504,16 +511,13 @@ namespace RensaTix.ViewModel
                 case "SendImages":
                     IsTalkSendMenuVisible = false;
                     var photos = await MediaPicker.Default.PickPhotosAsync(new MediaPickerOptions { SelectionLimit = 20 });
-                    // Pictures or files picked while the chat loads (as a text above) go once it is loaded.
-                    while (IsBusy || _axiobjchatentity == null)
-                        await Task.Delay(50);
+                    await WhenLoaded();
                     await SendImageFiles(photos?.Select(e => e.FullPath).ToList() ?? []);
                     break;
                 case "SendFiles":
                     IsTalkSendMenuVisible = false;
                     var files = await FilePicker.Default.PickMultipleAsync();
-                    while (IsBusy || _axiobjchatentity == null)
-                        await Task.Delay(50);
+                    await WhenLoaded();
                     await SendFiles(files?.Select(e => e.FullPath).ToList() ?? []);
                     break;
                 case "GotoBottom":
