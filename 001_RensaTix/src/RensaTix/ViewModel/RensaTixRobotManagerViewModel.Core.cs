@@ -126,9 +126,6 @@ namespace RensaTix.ViewModel
             LastAccessDate = DateTimeFormat.SimpleEasyFormat(user.LastAccessDate, DateTimeKind.Local);
             IamImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(user.RowKey);
             _obrolixentity ??= GlobalParameters.Instance.ObroLixEntity;
-            // An objet not the signed-in user's (the previous user's, kept here or still in GlobalParameters before this user's is set) is not shown.
-            if (_obrolixentity?.PartitionKey != GlobalParameters.Instance.UserEntity?.RowKey)
-                _obrolixentity = null;
             if (_obrolixentity != null)
                 await LoadRensaTixRobot(_obrolixentity);
             await LoadPELTAVIAFuelInfo();
@@ -168,6 +165,13 @@ namespace RensaTix.ViewModel
         /// </summary>
         async Task LoadRensaTixRobot(ObroLixDataEntity entity)
         {
+            // An objet not the signed-in user's (the previous user's, kept here or still in GlobalParameters before this
+            // user's is set, read by an Update or the robot's session going on after a sign-in) is dropped, not shown.
+            if (entity.PartitionKey != GlobalParameters.Instance.UserEntity?.RowKey)
+            {
+                _obrolixentity = null;
+                return;
+            }
             ObroLixCode = entity.ObroLixCode;
             SelectedObroLixCode = entity.ObroLixCode;
             ObroLixClassCode = entity.ObroLixClassCode;
