@@ -179,23 +179,39 @@ public class AppObjetTests
     public async Task AnObjetEditedFromItsMenu_KeepsItsCardsCover()
     {
         var user = await NewUser("objet owner");
-        var objet = await NewObjet(user.RowKey, "edited objet", cover: await NewCover());
+        // The user's own RensaTix objet, which the robot tab's card shows from the (silent) sign-in on.
+        var objet = await NewObjet(user.RowKey, "edited objet", "RensaTix", await NewCover());
+        user.ObroLixCode = objet.ObroLixCode;
+        Assert.True(await Store.SaveTableDataAsync(user));
         string cover = null;
-        WithObjetTab(user, async (shell, page, vm) =>
+        (string, string) card = default;
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        Run(AppChattingTests.SignedIn("objet-edit", user), async shell =>
         {
+            var robot = (RensaTixRobotManagerViewModel)(await Until(() => GlobalParameters.Instance.UserEntity?.RowKey == user.RowKey ? shell.CurrentPage as RensaTixRobotManager : null)).BindingContext;
+            await Until(() => robot.TitleText == objet.Title ? "" : null);
+            await shell.GoToAsync("//MainTab/ObroLixCollection");
+            var (page, vm) = (shell.CurrentPage, (ObroLixMainPageViewModel)shell.CurrentPage.BindingContext);
             var item = await OpenMenu(vm, objet.RowKey);
             await Tap(page, "EditObroLix");
             var edit = await Popup<RensaTix.ObroLixPropertyEditManager>(shell);
-            edit.GetVisualTreeDescendants().OfType<Entry>().First().Text = "renamed";
+            var entries = edit.GetVisualTreeDescendants().OfType<Entry>().ToList();
+            (entries[0].Text, entries[1].Text, edit.GetVisualTreeDescendants().OfType<Editor>().Single().Text) = ("renamed", "new name", "new description");
             await Tap(edit, "Save");
             await Until(() => item.TitleText == "renamed" ? "" : null);
             cover = ((await ObjetCard(page, vm, objet.RowKey)).Card.GetVisualTreeDescendants().OfType<Image>().Single().Source as FileImageSource)?.File;
+            // The robot tab shown again: its card, once its load has run, shows the objet as saved.
+            await shell.GoToAsync("//MainTab/RensaTixRobotManager");
+            for (var i = 0; i < 50 && (card = (robot.ObjetNameText, robot.DescriptionText)) != ("new name", "new description"); i++)
+                await Task.Delay(100);
         });
+        GlobalParameters.Instance.UserEntity = signedIn;
 
         await Store.DeleteTableDataAsync(objet);
         await Store.DeleteTableDataAsync(user);
 
         Assert.True(File.Exists(cover), cover);
+        Assert.Equal(("new name", "new description"), card);
     }
 
     [Fact]

@@ -108,6 +108,10 @@ public partial class ObroLixPropertyEditViewModel : ObservableObject
             Entity.Description = DescriptionText;
             Entity.ObjetName = ObjetNameText;
             Entity.Keyword = KeywordText;
+            // The user's own objet edited through another copy (the objet tab's card's): the one kept at sign-in, which the
+            // robot tab's card shows and later jobs save, takes the edit too.
+            if (DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity is { } kept && kept.RowKey == Entity.RowKey)
+                (kept.Title, kept.Description, kept.ObjetName, kept.Keyword) = (TitleText, DescriptionText, ObjetNameText, KeywordText);
             return await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(Entity);
         }
         finally
