@@ -239,7 +239,8 @@ public class SchedulerTests
         // (in Sydney, on summer time, it showed at 13:00, saved in Brisbane's zone, of Sydney's standard name). Then a
         // bound daily stand-up's Thursday alike, renamed: a meeting of the series (keyed by an int: a Guid written into
         // it threw), shown once, and its date in the series' list, given only with no zone (with a list the occurrence
-        // went, without one the save did nothing).
+        // went, without one the save did nothing). Before it, its Sunday's saved unchanged as "this occurrence" adds
+        // nothing and leaves its list empty (its default brush, compared by reference, made it a changed occurrence).
         foreach (var zone in new[] { null, "Asia/Seoul", "Pacific/Honolulu", "Australia/Sydney" })
         {
             var shows = LayOutLateShows(zone);
@@ -266,11 +267,15 @@ public class SchedulerTests
             Popup("popup").AcceptCommand.Execute(null);
             Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s).Append(new DateTime(2025, 3, 6, 12, 0, 0)).Order(), Starts(shows));
 
-            var meeting = new Meeting { Id = 1, Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY", Skipped = zone == null ? new() : null };
+            var meeting = new Meeting { Id = 1, Title = "Stand-up", From = new DateTime(2025, 3, 2, 9, 0, 0), To = new DateTime(2025, 3, 2, 9, 30, 0), Rule = "FREQ=DAILY", Skipped = zone == null ? new() : null };
             var meetings = new ObservableCollection<Meeting> { meeting };
             SchedulerOf(shows).AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), RecurrenceRule = nameof(Meeting.Rule), RecurrenceId = nameof(Meeting.SeriesId), RecurrenceExceptionDates = nameof(Meeting.Skipped) };
             SchedulerOf(shows).AppointmentsSource = meetings;
             before = Starts(shows);
+            ((IDoubleTapGestureListener)shows.Parent).OnDoubleTap(new TapEventArgs(shows.AppointmentViewsInfo.Single(i => i.Appointment!.ActualStartTime.Day == 2).AppointmentViewRect.Center, 2));
+            Popup("recurrenceEditPopup").AcceptCommand.Execute(null);
+            Popup("popup").AcceptCommand.Execute(null);
+            Assert.Equal((1, 0), (meetings.Count, meeting.Skipped?.Count ?? 0));
             MoveThursdaysOn("Thursday's stand-up");
             Assert.Equal(before.Select(s => s.Day == 6 ? s.AddDays(1) : s), Starts(shows));
             Assert.Equal((2, "Thursday's stand-up", (int?)meeting.Id, 1), (meetings.Count, meetings[^1].Title, meetings[^1].SeriesId, meeting.Skipped?.Count));
@@ -302,6 +307,20 @@ public class SchedulerTests
         Assert.Equal(new[] { (1, "Review at the box office", 4), (0, "Ticket sale", 6) }, meetings.Select(m => (m.Id, m.Title, m.From.Day)));
         Assert.Equal(new[] { "Review at the box office", "Ticket sale" }, Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.Subject).Order());
         Assert.Equal(Colors.Red, meetings[0].Colour);
+
+        // The same into a list still empty (it threw and added nothing); then in a Kolkata scheduler one typed into
+        // Friday's 12:00 cell is stored in UTC, as a row with no zone field is read, and shown there (it showed at 17:30).
+        scheduler.AppointmentsSource = meetings = new ObservableCollection<Meeting>();
+        foreach (var (subject, x) in new[] { ("Matinee", 450), ("Gala", 550) })
+        {
+            ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(x, 610), 2));
+            form.FindByName<Entry>("subjectEntry").Text = subject;
+            popup.AcceptCommand.Execute(null);
+            scheduler.TimeZone = TimeZoneInfo.FindSystemTimeZoneById("Asia/Kolkata");
+        }
+
+        Assert.Equal(new[] { ("Matinee", new DateTime(2025, 3, 6, 12, 0, 0)), ("Gala", new DateTime(2025, 3, 7, 6, 30, 0)) }, meetings.Select(m => (m.Title, m.From)));
+        Assert.Equal(new[] { "06 17:30 Matinee", "07 12:00 Gala" }, Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order());
     }
 
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,

@@ -146,7 +146,8 @@ namespace Syncfusion.Maui.Scheduler
                 {
                     var appointment = new SchedulerAppointment();
                     this.GetAppointmentFromEditor(appointment);
-                    if (this.scheduler.AppointmentsSource is IList source && (source.Count == 0 || source[0] is SchedulerAppointment))
+                    // An empty list is told by its item type: one of the caller's own rows takes a row of that type.
+                    if (this.scheduler.AppointmentsSource is IList source && (source.Count == 0 ? source.GetType().GetGenericArguments().FirstOrDefault()?.IsAssignableFrom(typeof(SchedulerAppointment)) != false : source[0] is SchedulerAppointment))
                     {
                         source.Add(appointment);
                     }
@@ -154,6 +155,13 @@ namespace Syncfusion.Maui.Scheduler
                     {
                         // A data source takes a new item of its own type, filled from the mapped fields.
                         var data = SchedulerViewHelper.CreateObject(items);
+                        if (!appointment.IsAllDay && !this.scheduler.PropertyInfoCache.ContainsKey(nameof(SchedulerAppointment.StartTimeZone)))
+                        {
+                            // A row with no zone is read as UTC in a zoned scheduler, so it takes the editor's times in UTC.
+                            appointment.StartTime = AppointmentHelper.ConvertTimeToSchedulerTimeZone(appointment.StartTime, TimeZoneInfo.Local, this.scheduler.TimeZone);
+                            appointment.EndTime = AppointmentHelper.ConvertTimeToSchedulerTimeZone(appointment.EndTime, TimeZoneInfo.Local, this.scheduler.TimeZone);
+                        }
+
                         this.UpdateCustomAppointment(data, appointment);
                         items.Add(data);
                     }

@@ -265,7 +265,9 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         private void UpdatePropertyAccessorInfo(object? item, SchedulerAppointmentMapping mapping)
         {
-            if (item == null)
+            // An empty list gives its item type, so a row saved into it gets the mapped fields.
+            var itemType = item?.GetType() ?? this.AppointmentsSource?.GetType().GetGenericArguments().FirstOrDefault();
+            if (itemType == null)
             {
                 return;
             }
@@ -298,7 +300,7 @@ namespace Syncfusion.Maui.Scheduler
                     continue;
                 }
 
-                var objectProperty = SchedulerViewHelper.GetPropertyInfo(item.GetType(), field.Value);
+                var objectProperty = SchedulerViewHelper.GetPropertyInfo(itemType, field.Value);
                 var appointmentProperty = typeof(SchedulerAppointment).GetProperty(field.Key);
                 if (objectProperty == null || appointmentProperty == null)
                 {

@@ -141,14 +141,15 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// True when an occurrence's times or details differ from the one it was cloned from.
+        /// True when an occurrence's times or details differ from the one it was cloned from. The brush is compared by
+        /// value: a clone of an appointment with the default brush keeps a default brush of its own.
         /// </summary>
         internal static bool IsRecurrenceAppointmentValueChanged(SchedulerAppointment editingAppointment, SchedulerAppointment clonedAppointment)
         {
             return editingAppointment.StartTime != clonedAppointment.StartTime || editingAppointment.EndTime != clonedAppointment.EndTime
                 || editingAppointment.Subject != clonedAppointment.Subject || editingAppointment.Location != clonedAppointment.Location
                 || editingAppointment.Notes != clonedAppointment.Notes || editingAppointment.IsAllDay != clonedAppointment.IsAllDay
-                || editingAppointment.Background != clonedAppointment.Background || editingAppointment.TextColor != clonedAppointment.TextColor
+                || !Equals(editingAppointment.Background, clonedAppointment.Background) || editingAppointment.TextColor != clonedAppointment.TextColor
                 || editingAppointment.StartTimeZone != clonedAppointment.StartTimeZone || editingAppointment.EndTimeZone != clonedAppointment.EndTimeZone;
         }
 
