@@ -436,6 +436,21 @@ public class PdfViewerTests
                 Assert.Empty(viewer.GetVisualTreeDescendants().OfType<SquareAnnotationView>());
                 viewer.SaveDocument(saved = new MemoryStream());
                 Assert.Empty((await Show(saved.ToArray())).Annotations);
+                if (run % 2 == 1)
+                {
+                    // Page by page, paged on by the go-to-page command, then by the next-page one (its zoom kept, so the page turns
+                    // at once, as this host has no animations), a tap on a square of the page shown selects it too.
+                    var next = new SquareAnnotation(new RectF(60, 80, 180, 200), 2);
+                    viewer.AddAnnotation(next);
+                    viewer.PersistZoomOnPageChange = run == 3;
+                    (run == 3 ? viewer.GoToNextPageCommand : viewer.GoToPageCommand)!.Execute(2);
+                    Assert.Equal(2, viewer.PageNumber);
+                    await Drawn(next);
+                    LayOut(viewer, new Rect(0, 0, 360, 800));
+                    // The 300 by 400 page shows centred in its 360 by 744 view: the square spans 90-270 across, 252-452 down.
+                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180, 350), 1));
+                    Assert.Same(next, viewer.SelectedAnnotation);
+                }
             }
         });
     }

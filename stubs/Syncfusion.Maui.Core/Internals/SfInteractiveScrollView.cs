@@ -160,7 +160,8 @@ namespace Syncfusion.Maui.Core.Internals
 
         protected override Size MeasureOverride(double widthConstraint, double heightConstraint)
         {
-            Size size = base.MeasureOverride(widthConstraint, heightConstraint);
+            // With no handler MAUI measures the view as empty; a platform measures it at its requested size (unset: 0 as before).
+            Size size = this.Handler == null ? new Size(Math.Max(0, this.WidthRequest), Math.Max(0, this.HeightRequest)) : base.MeasureOverride(widthConstraint, heightConstraint);
             return size;
         }
     }
