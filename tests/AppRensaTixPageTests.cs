@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using DravaRen.Data;
 using DravaRen.Helpers;
 using RensaTix.ViewModel;
@@ -511,7 +512,10 @@ public class AppRensaTixPageTests
         Assert.Equal(("1", "LikeIt", user.RowKey), (count, likes.Single().Data, likes.Single().OwnerGuid));
     }
 
-    /// <summary>The assistant's send menu sends a picked picture and a picked file into its chat.</summary>
+    /// <summary>
+    /// The assistant's send menu sends a picked picture and a picked file into its chat, each right after a question
+    /// whose answer shows while the upload runs (the storage's reply to the upload held until then): each shows once.
+    /// </summary>
     [Fact]
     public async Task TheAssistantsSendMenu_SendsAPickedPictureAndFile()
     {
@@ -520,23 +524,64 @@ public class AppRensaTixPageTests
         var file = Path.Combine(Path.GetTempPath(), NewGuid() + ".txt");
         File.WriteAllBytes(image, [0x89, 0x50, 0x4E, 0x47]);
         File.WriteAllText(file, "a file");
-        var host = AppChattingTests.SignedIn("page-send", user);
-        Signed("page-send", user, async shell =>
+        (int, int) shown = default;
+        // A slow upload: the storage's reply to a blob put into the chat's container waits while the upload is held.
+        var upload = new ManualResetEventSlim(true);
+        IDisposable replies = null;
+        using var listeners = DiagnosticListener.AllListeners.Subscribe(new On<DiagnosticListener>(l =>
         {
-            await shell.GoToAsync("//RensaTix");
-            var page = await RensaTixPage(shell);
-            var chat = (RensaTixChatViewModel)page.BindingContext;
-            await Tap(page, "SendMoreMenu");
-            await Tap(page, "SendImages");
-            Assert.Equal("pick", (await host.Dialogs.Answer(image)).Kind);
-            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == "Images"));
-            await Tap(page, "SendMoreMenu");
-            await Tap(page, "SendFiles");
-            Assert.Equal("pick", (await host.Dialogs.Answer(file)).Kind);
-            await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.FileName == Path.GetFileName(file)));
-        }, host);
+            if (l.Name == "HttpHandlerDiagnosticListener")
+                replies = l.Subscribe(new On<KeyValuePair<string, object>>(e =>
+                {
+                    if (e.Key == "System.Net.Http.Response" && e.Value.GetType().GetProperty("Response")?.GetValue(e.Value) is HttpResponseMessage { RequestMessage: { Method.Method: "PUT" } put }
+                        && put.RequestUri.AbsolutePath.Contains("/" + ObroLixServiceManager.RensatixDataContainer + "/"))
+                        upload.Wait(TimeSpan.FromSeconds(15));
+                }));
+        }));
+        var host = AppChattingTests.SignedIn("page-send", user);
+        try
+        {
+            Signed("page-send", user, async shell =>
+            {
+                await shell.GoToAsync("//RensaTix");
+                var page = await RensaTixPage(shell);
+                var chat = (RensaTixChatViewModel)page.BindingContext;
+                // A question sent, at once the pick sent from the send menu, held until the question's answer shows.
+                async Task AskAndSend(string question, string menu, string pick)
+                {
+                    upload.Reset();
+                    chat.ChatMessageText = question;
+                    await Tap(page, "SendMessage");
+                    await Tap(page, "SendMoreMenu");
+                    await Tap(page, menu);
+                    Assert.Equal("pick", (await host.Dialogs.Answer(pick)).Kind);
+                    await Until(() => chat.TalkDataItemViewList.FirstOrDefault(i => i.ChatMessageText?.StartsWith($"\"{question}\"") == true));
+                    upload.Set();
+                }
+                await AskAndSend("how are you", "SendImages", image);
+                await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("DataExtKind") == "Images"));
+                await AskAndSend("and a file", "SendFiles", file);
+                await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.FileName == Path.GetFileName(file)));
+                await Task.Delay(1000);
+                shown = (chat.TalkDataItemViewList.Count(e => e.Data?.GetString("DataExtKind") == "Images"), chat.TalkDataItemViewList.Count(e => e.FileName == Path.GetFileName(file)));
+            }, host);
+        }
+        finally
+        {
+            upload.Set();
+            replies?.Dispose();
+        }
 
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Equal((1, 1), shown);
+    }
+
+    /// <summary>An observer that passes each value to the action.</summary>
+    sealed class On<T>(Action<T> next) : IObserver<T>
+    {
+        public void OnNext(T value) => next(value);
+        public void OnError(Exception error) { }
+        public void OnCompleted() { }
     }
 
     /// <summary>

@@ -696,6 +696,7 @@ namespace RensaTix.ViewModel
                 // The files must be attached before serialising, because JsonData captures the
                 // DataItem as it is at that moment.
                 await SendTalkFileData(dataitem, fnlist, null, "Images");
+                talkentity.RegitserationTimeStamp = DateTimeOffset.UtcNow;
                 talkentity.JsonData = DravaRen.Helpers.JsonDataController.GetJSONStringFromData(dataitem);
                 if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SaveObroLixChatItemDataEntityAsync(talkentity))
                 {
@@ -742,6 +743,7 @@ namespace RensaTix.ViewModel
                         dataitem.Properties.Set<string>("ChatMessageText", ChatMessageText!);
                         dataitem.Properties.Set("TimeStamp", DateTime.UtcNow.ToString("O"));
                         await SendTalkFileData(dataitem, fnlist, null, "Files");
+                        talkentity.RegitserationTimeStamp = DateTimeOffset.UtcNow;
                         talkentity.JsonData = DravaRen.Helpers.JsonDataController.GetJSONStringFromData(dataitem);
                         if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SaveObroLixChatItemDataEntityAsync(talkentity))
                         {
