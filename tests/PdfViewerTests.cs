@@ -441,7 +441,9 @@ public class PdfViewerTests
                     // Page by page, paged on by the go-to-page command, then by the next-page one (its zoom kept, so the page turns
                     // at once, as this host has no animations), a tap on a square of the page shown selects it too.
                     var next = new SquareAnnotation(new RectF(60, 80, 180, 200), 2);
+                    var first = new SquareAnnotation(new RectF(60, 300, 120, 60), 1);
                     viewer.AddAnnotation(next);
+                    viewer.AddAnnotation(first);
                     viewer.PersistZoomOnPageChange = run == 3;
                     (run == 3 ? viewer.GoToNextPageCommand : viewer.GoToPageCommand)!.Execute(2);
                     Assert.Equal(2, viewer.PageNumber);
@@ -450,6 +452,15 @@ public class PdfViewerTests
                     // The 300 by 400 page shows centred in its 360 by 744 view: the square spans 90-270 across, 252-452 down.
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180, 350), 1));
                     Assert.Same(next, viewer.SelectedAnnotation);
+                    // A square of page 1 removed while page 2 shows is gone when paged back to: not drawn, and a tap on its place selects nothing.
+                    viewer.RemoveAnnotation(first);
+                    viewer.PersistZoomOnPageChange = true;
+                    viewer.GoToPreviousPageCommand!.Execute(null);
+                    Assert.Equal(1, viewer.PageNumber);
+                    LayOut(viewer, new Rect(0, 0, 360, 800));
+                    Assert.DoesNotContain(viewer.GetVisualTreeDescendants().OfType<SquareAnnotationView>(), v => v.Annotation == first);
+                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 330), 1));
+                    Assert.Null(viewer.SelectedAnnotation);
                 }
             }
         });

@@ -959,6 +959,13 @@ namespace Syncfusion.Maui.PdfViewer
                 // The i-th index goes to the i-th slot; no more than three indexes may be passed.
                 this.Pages[i].PageIndex = indexes[i];
                 int index = indexes[i];
+                if (index < 0)
+                {
+                    // A negative index gets no view, so the slot's view of an earlier page is
+                    // dropped; kept, it would be found before the view showing that page.
+                    this.Pages[i].Content = null;
+                }
+
                 this.RequestPage(index);
             }
 
