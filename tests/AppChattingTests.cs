@@ -522,18 +522,38 @@ public class AppChattingTests
 
         LeaveRoom(SignedIn("leave-creator", room.Creator), room);
         // The creator removes the robot's room from the robot tab; the chat tab, shown right after the 예 and its row tapped
-        // at once, neither lists nor opens it.
+        // at once, neither lists nor opens it. The chat tab was shown before (a message come meanwhile) and that show's load,
+        // as it counts the message, is held until the tap.
         var host = SignedIn("remove-robot", room.Creator);
+        var message = new PELTAVIAMessageDataItemEntity(NewGuid(), "UserMessage") { Receiver = room.Creator.RowKey, Status = "Received" };
         Run(host, async shell =>
         {
             var tab = await ChatTab(shell, robotRoom);
-            var row = ((ChattingManagerViewModel)tab.BindingContext).ChattingItemViewModelList.First(e => e.CommandParam == robotRoom.Chat.RowKey);
+            var chatTab = (ChattingManagerViewModel)tab.BindingContext;
+            var row = chatTab.ChattingItemViewModelList.First(e => e.CommandParam == robotRoom.Chat.RowKey);
+            var (held, tapped) = (false, false);
+            chatTab.PropertyChanged += (s, e) =>
+            {
+                if (held || e.PropertyName != nameof(chatTab.PELTAVIAMessageCount))
+                    return;
+                held = true;
+                using var done = new CancellationTokenSource(TimeSpan.FromSeconds(15));
+                host.Dispatcher.Dispatch(async () => { await Until(() => tapped ? "" : null); done.Cancel(); });
+                host.Dispatcher.Run(done.Token);
+            };
+            Assert.True(await storage.SaveTableDataAsync(message));
+            // Shown from work of its own: a count read at once holds that work, not this script.
+            for (var i = 0; !held && i < 100; i++, await Task.Delay(100))
+                shell.Dispatcher.Dispatch(() => _ = Tap(tab, "OnAppearing"));
+            Assert.True(held);
             Assert.False(await ExitRoom(host, await Until(() => shell.CurrentPage as RensaTixRobotManager), robotRoom, null, tab, "//MainTab/ChattingManager"));
             row.Command.Execute(row.CommandParam);
             await Assert.ThrowsAnyAsync<Exception>(() => shell.GoToAsync("//Chat." + robot.RowKey));
             Assert.Equal("//MainTab/ChattingManager", shell.CurrentState.Location.OriginalString);
+            tapped = true;
         });
         await storage.DeleteTableDataAsync(robot);
+        await storage.DeleteTableDataAsync(message);
         foreach (var removed in new[] { room, robotRoom })
         {
             Assert.Empty(await storage.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == removed.Chat.RowKey).ToListAsync());

@@ -318,7 +318,8 @@ public class AppSignInTests
     /// picture): the card shows the second user's name as the tab shows, and none of the first user's picture, count, objet
     /// or rooms; once signed in, that user's picture, last visit (방금) and unread count (3, the first user's is 2, then 1) on
     /// the messages button, which the first user's load, going on, leaves; once it has ended, the tab lists the second user's
-    /// room, not the first user's. So does the chat tab (listing none of the first user's rooms as the second user shows it),
+    /// room, not the first user's. So does the chat tab (listing none of the first user's rooms as the second user shows it,
+    /// its messages button never the first user's count but then the second user's),
     /// shown by the first user while the robot tab's load is held and held in turn as it loads (a first user's message read
     /// elsewhere), before the robot tab is shown again.
     /// </summary>
@@ -350,6 +351,7 @@ public class AppSignInTests
         string shown = null;
         (string, string, string, string) card = default, later = default;
         string[] rows = null, chatRows = null, showing = null, chatShowing = null;
+        var chatCounts = new List<string>();
         var codes = new List<string>();
         ChattingManagerViewModel chatTab = null;
         try
@@ -391,7 +393,10 @@ public class AppSignInTests
                 var chatHeld = false;
                 chatTab.PropertyChanged += (s, e) =>
                 {
-                    if (!chatHeld && e.PropertyName == nameof(chatTab.PELTAVIAMessageCount) && (chatHeld = true))
+                    // The messages button's count as the chat tab shows it once the next user is signed in.
+                    if (e.PropertyName == nameof(chatTab.PELTAVIAMessageCountText) && GlobalParameters.Instance.UserEntity?.RowKey == users[1].RowKey)
+                        chatCounts.Add(chatTab.PELTAVIAMessageCountText);
+                    if (!chatHeld && e.PropertyName == nameof(chatTab.PELTAVIAMessageCountText) && (chatHeld = true))
                         ((HostDispatcher)shell.Dispatcher).Run(held.Token);
                 };
                 await shell.GoToAsync("//MainTab/ChattingManager");
@@ -407,6 +412,7 @@ public class AppSignInTests
                 // The chat tab as the second user shows it, the first user's load still held.
                 await shell.GoToAsync("//MainTab/ChattingManager");
                 chatShowing = chatTab.ChattingItemViewModelList.Select(e => e.CommandParam).ToArray();
+                chatCounts.Add(chatTab.PELTAVIAMessageCountText);
                 await shell.GoToAsync("//MainTab/RensaTixRobotManager");
                 // The chat tab's own loads for this user (as the robot tab is set up, and 500 ms after the sign-in) go first.
                 await Task.Delay(1000);
@@ -424,6 +430,8 @@ public class AppSignInTests
             Assert.Equal("second", shown);
             Assert.Empty(showing.Intersect([rooms[0], users[0].UserPhotoThumbnail, "1", users[0].ObroLixCode, users[0].UserName + "님의 RensaTix"]));
             Assert.DoesNotContain(rooms[0], chatShowing);
+            Assert.Empty(chatCounts.Intersect(["2", "1"]));
+            Assert.Equal("3", chatTab.PELTAVIAMessageCountText);
             Assert.DoesNotContain(users[0].ObroLixCode, codes);
             Assert.Equal(("second", users[1].UserPhotoThumbnail, "방금", "3"), card);
             Assert.Equal(card, later);

@@ -78,7 +78,8 @@ namespace RensaTix.ViewModel
                     // Rows listed for another user, and rooms left since the last show (in the robot tab), go at once.
                     RensaTixRobotManagerViewModel.DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
                     _leftAtShow = RensaTixRobotManagerViewModel.DropRoomsLeftSince(ChattingItemViewModelList, _leftAtShow);
-                    await LoadChattingItemList();
+                    // The load is handed on, not awaited (as the robot tab's show): a show while it runs is not skipped.
+                    LoadChattingItems();
                     break;
                 case "ExitChattingRoom":
                     IsChattingRoomItemMenuVisible = false;

@@ -22,8 +22,8 @@ namespace RensaTix.ViewModel
         private bool _isLoading;
         /// <summary>How many rooms <see cref="RensaTixRobotManagerViewModel.LeftRooms"/> held when the tab last showed.</summary>
         private int _leftAtShow;
-        /// <summary>The user the rows were listed for.</summary>
-        private string _listedFor;
+        /// <summary>The user the rows were listed for; the user the messages count was read for.</summary>
+        private string _listedFor, _countFor;
 
         public ObservableCollection<ChattingItemViewModel> ChattingItemViewModelList { get; } = new();
 
@@ -91,6 +91,9 @@ namespace RensaTix.ViewModel
         public async Task LoadChattingItemList()
         {
             var user = GlobalParameters.Instance.UserEntity;
+            // A count read for another user (signed in before a log out) goes at once, even when a load running returns below.
+            if (_countFor != user?.RowKey)
+                (_countFor, PELTAVIAMessageCount, PELTAVIAMessageCountText) = (user?.RowKey, 0, null);
             if (user == null || _isLoading)
                 return;
             _isLoading = true;
@@ -98,8 +101,9 @@ namespace RensaTix.ViewModel
             IsBusy = ChattingItemViewModelList.Count == 0;
             try
             {
-                PELTAVIAMessageCount = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == user.RowKey && e.Status == "Received").CountAsync();
-                PELTAVIAMessageCountText = PELTAVIAMessageCount > 0 ? PELTAVIAMessageCount.ToString() : null;
+                var count = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIAMessageDataItemEntity>(e => e.Receiver == user.RowKey && e.Status == "Received").CountAsync();
+                if (user.RowKey == GlobalParameters.Instance.UserEntity?.RowKey)
+                    (PELTAVIAMessageCount, PELTAVIAMessageCountText) = (count, count > 0 ? count.ToString() : null);
                 var began = RensaTixRobotManagerViewModel.LeftRooms.Count;
                 var memberships = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == user.RowKey).ToListAsync();
                 var listed = new HashSet<string>();
