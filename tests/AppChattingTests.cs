@@ -408,6 +408,17 @@ public class AppChattingTests
     }
 
     /// <summary>
+    /// Holds the work the UI thread is running (the thread runs the rest of its queue meanwhile) until
+    /// <paramref name="released"/>, 15 s at most.
+    /// </summary>
+    static void Hold(HostPlatform host, Func<bool> released)
+    {
+        using var done = new CancellationTokenSource(TimeSpan.FromSeconds(15));
+        host.Dispatcher.Dispatch(async () => { await Until(() => released() ? "" : null); done.Cancel(); });
+        host.Dispatcher.Run(done.Token);
+    }
+
+    /// <summary>
     /// In the tab (chat or robot), the user long-presses the room's row and leaves it from the room menu, confirming (once
     /// <paramref name="asked"/>, run while the dialog shows, is done); the other tab (<paramref name="other"/>, at its route),
     /// if given, is shown right after the 예, as the leave begins: whether it listed the room as it showed, once the leave
@@ -466,9 +477,7 @@ public class AppChattingTests
             if (held || robotRow.LastMessageText != text)
                 return;
             held = true;
-            using var left = new CancellationTokenSource(TimeSpan.FromSeconds(15));
-            host.Dispatcher.Dispatch(async () => { await Until(() => shown ? "" : null); left.Cancel(); });
-            host.Dispatcher.Run(left.Token);
+            Hold(host, () => shown);
         };
         // The robot tab shown right after the 예 no longer lists the room.
         Assert.False(await ExitRoom(host, tab, room, !whileReloading ? null : async () =>
@@ -537,9 +546,7 @@ public class AppChattingTests
                 if (held || e.PropertyName != nameof(chatTab.PELTAVIAMessageCount))
                     return;
                 held = true;
-                using var done = new CancellationTokenSource(TimeSpan.FromSeconds(15));
-                host.Dispatcher.Dispatch(async () => { await Until(() => tapped ? "" : null); done.Cancel(); });
-                host.Dispatcher.Run(done.Token);
+                Hold(host, () => tapped);
             };
             Assert.True(await storage.SaveTableDataAsync(message));
             // Shown from work of its own: a count read at once holds that work, not this script.
