@@ -388,7 +388,8 @@ public class PdfViewerTests
             for (int run = 0; run < 5; run++)
             {
                 // "word" stands on the first page's line at y = 700 (842 - 700 = 142 from the top), after "Find the ".
-                var viewer = await Show(TjPdf(), 800);
+                // Loaded into a viewer that showed a shorter document (one page), whose page table must not stay.
+                var viewer = await Show(TjPdf(), 800, await Show(FormPdf(), 800));
                 if (run % 2 == 1)
                     viewer.PageLayoutMode = PageLayoutMode.Single;
                 var square = new SquareAnnotation(new RectF(60, 300, 120, 60), 1);
@@ -462,8 +463,11 @@ public class PdfViewerTests
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 330), 1));
                     Assert.Null(viewer.SelectedAnnotation);
                 }
+                // In either layout the last-page command pages on to page 2, beyond the shorter document's count.
+                viewer.GoToLastPageCommand!.Execute(null);
+                Assert.Equal(2, viewer.PageNumber);
             }
-        });
+        }, strict: true);
     }
 
     [Fact]

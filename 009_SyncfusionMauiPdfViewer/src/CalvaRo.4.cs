@@ -231,10 +231,9 @@ namespace Syncfusion.Maui.PdfViewer
             if (this.m_viewportManager != null && this.m_documentManager != null)
             {
                 // Page count and page bounds must be set on the viewport manager before the
-                // dispatched layout work runs, because sizing and rendering read them. Bounds that
-                // are already present are kept.
+                // dispatched layout work runs, because sizing and rendering read them.
                 this.m_viewportManager.PageCount = e.TotalPagesParsed;
-                this.m_viewportManager.PagesBoundsInfo ??= this.m_documentManager.PagesBoundsInfo;
+                this.m_viewportManager.PagesBoundsInfo = this.m_documentManager.PagesBoundsInfo;
                 // Sizing, the loaded flag and the loaded event touch views, so they are dispatched
                 // to the UI thread. The loaded flag is set before queued preload requests run, so
                 // those requests can see that the document is ready.
