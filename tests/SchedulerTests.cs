@@ -320,7 +320,30 @@ public class SchedulerTests
         }
 
         Assert.Equal(new[] { ("Matinee", new DateTime(2025, 3, 6, 12, 0, 0)), ("Gala", new DateTime(2025, 3, 7, 6, 30, 0)) }, meetings.Select(m => (m.Title, m.From)));
-        Assert.Equal(new[] { "06 17:30 Matinee", "07 12:00 Gala" }, Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order());
+        Assert.Equal(new[] { "06 17:30 Matinee", "07 12:00 Gala" }, Shown());
+
+        // One typed into Friday's 11:00 cell with its zone boxes set to Tokyo shows at 07:30 (it showed at 11:00); then
+        // in a Halifax scheduler one of Friday 09:00 ticked All day, which these rows cannot mark, is stored in UTC
+        // (13:00, before summer time) and shows at 09:00 (stored unconverted, it showed at 05:00).
+        var tokyo = TimeZoneInfo.FindSystemTimeZoneById("Asia/Tokyo").DisplayName;
+        foreach (var (subject, y, allDay) in new[] { ("Tokyo call", 560, false), ("Open day", 460, true) })
+        {
+            ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(550, y), 2));
+            if (!allDay)
+            {
+                form.FindByName<Syncfusion.Maui.Buttons.SfCheckBox>("timeZoneCheckBox").IsChecked = true;
+                form.FindByName<Syncfusion.Maui.Inputs.SfComboBox>("startTimeZoneComboBox").SelectedItem = form.FindByName<Syncfusion.Maui.Inputs.SfComboBox>("endTimeZoneComboBox").SelectedItem = tokyo;
+            }
+
+            form.FindByName<Syncfusion.Maui.Buttons.SfCheckBox>("allDayCheckBox").IsChecked = allDay;
+            form.FindByName<Entry>("subjectEntry").Text = subject;
+            popup.AcceptCommand.Execute(null);
+            Assert.Contains(allDay ? "07 09:00 Open day" : "07 07:30 Tokyo call", Shown());
+            scheduler.TimeZone = TimeZoneInfo.FindSystemTimeZoneById("America/Halifax");
+        }
+
+        Assert.Equal(new[] { ("Tokyo call", new DateTime(2025, 3, 7, 2, 0, 0)), ("Open day", new DateTime(2025, 3, 7, 13, 0, 0)) }, meetings.Skip(2).Select(m => (m.Title, m.From)));
+        IEnumerable<string> Shown() => Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order();
     }
 
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,

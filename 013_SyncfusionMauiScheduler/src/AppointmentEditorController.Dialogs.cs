@@ -155,11 +155,12 @@ namespace Syncfusion.Maui.Scheduler
                     {
                         // A data source takes a new item of its own type, filled from the mapped fields.
                         var data = SchedulerViewHelper.CreateObject(items);
-                        if (!appointment.IsAllDay && !this.scheduler.PropertyInfoCache.ContainsKey(nameof(SchedulerAppointment.StartTimeZone)))
+                        if (!(appointment.IsAllDay && this.scheduler.PropertyInfoCache.ContainsKey(nameof(SchedulerAppointment.IsAllDay))) && !this.scheduler.PropertyInfoCache.ContainsKey(nameof(SchedulerAppointment.StartTimeZone)))
                         {
-                            // A row with no zone is read as UTC in a zoned scheduler, so it takes the editor's times in UTC.
-                            appointment.StartTime = AppointmentHelper.ConvertTimeToSchedulerTimeZone(appointment.StartTime, TimeZoneInfo.Local, this.scheduler.TimeZone);
-                            appointment.EndTime = AppointmentHelper.ConvertTimeToSchedulerTimeZone(appointment.EndTime, TimeZoneInfo.Local, this.scheduler.TimeZone);
+                            // A row with no zone is read as UTC in a zoned scheduler, so it takes the times shown (the editor's,
+                            // moved from its zones into the scheduler's) in UTC; so does an all-day one it cannot mark all day.
+                            appointment.StartTime = AppointmentHelper.ConvertTimeToSchedulerTimeZone(appointment.ActualStartTime, TimeZoneInfo.Local, this.scheduler.TimeZone);
+                            appointment.EndTime = AppointmentHelper.ConvertTimeToSchedulerTimeZone(appointment.ActualEndTime, TimeZoneInfo.Local, this.scheduler.TimeZone);
                         }
 
                         this.UpdateCustomAppointment(data, appointment);
