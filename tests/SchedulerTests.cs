@@ -343,7 +343,36 @@ public class SchedulerTests
         }
 
         Assert.Equal(new[] { ("Tokyo call", new DateTime(2025, 3, 7, 2, 0, 0)), ("Open day", new DateTime(2025, 3, 7, 13, 0, 0)) }, meetings.Skip(2).Select(m => (m.Title, m.From)));
+
+        // Still in Halifax: a caller's appointment marked all day on Thursday 00:00, and rows with an all-day field
+        // ticked All day in the editor on Tuesday's 00:00 cell and Saturday's 02:00 cell (stored as entered), each show
+        // in the all-day row on its own day (each showed the day before, its time moved from UTC into Halifax's).
+        scheduler.AppointmentsSource = new ObservableCollection<SchedulerAppointment> { new() { Subject = "Press day", StartTime = new DateTime(2025, 3, 6), EndTime = new DateTime(2025, 3, 6), IsAllDay = true } };
+        Assert.Equal(new[] { "06 Press day" }, ShownAllDay());
+        scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), IsAllDay = nameof(Meeting.AllDay) };
+        scheduler.AppointmentsSource = meetings = new ObservableCollection<Meeting>();
+        foreach (var (subject, x, y) in new[] { ("Load-in", 250, 10), ("Strike", 650, 110) })
+        {
+            ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(x, y), 2));
+            form.FindByName<Syncfusion.Maui.Buttons.SfCheckBox>("allDayCheckBox").IsChecked = true;
+            form.FindByName<Entry>("subjectEntry").Text = subject;
+            popup.AcceptCommand.Execute(null);
+        }
+
+        Assert.Equal(new[] { ("Load-in", new DateTime(2025, 3, 4, 0, 0, 0), true), ("Strike", new DateTime(2025, 3, 8, 2, 0, 0), true) }, meetings.Select(m => (m.Title, m.From, m.AllDay)));
+        Assert.Equal(new[] { "04 Load-in", "08 Strike" }, ShownAllDay());
         IEnumerable<string> Shown() => Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order();
+        IEnumerable<string> ShownAllDay()
+        {
+            Element page = dayView;
+            while (page is not DayViewControl)
+            {
+                page = page.Parent;
+            }
+
+            var allDay = Find<AllDayAppointmentsView>((IView)page)!;
+            return allDay.GetAppointmentViewsInfo().Item1.Select(i => allDay.VisibleDates[i.StartIndex].ToString("dd ") + i.Appointment!.Subject).Order();
+        }
     }
 
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
@@ -614,6 +643,8 @@ public class SchedulerTests
         public DateTime From { get; set; }
 
         public DateTime To { get; set; }
+
+        public bool AllDay { get; set; }
 
         public string Rule { get; set; } = string.Empty;
 

@@ -439,8 +439,8 @@ namespace Syncfusion.Maui.Scheduler
                 var endTime = app.EndTime;
                 // This writes the display times back onto the source appointments. Callers
                 // therefore see updated ActualStartTime and ActualEndTime on the original objects.
-                app.ActualStartTime = ConvertTimeToAppointmentTimeZone(startTime, app.StartTimeZone, timeZone!);
-                app.ActualEndTime = ConvertTimeToAppointmentTimeZone(endTime, app.EndTimeZone, timeZone!);
+                app.ActualStartTime = app.IsAllDay ? startTime : ConvertTimeToAppointmentTimeZone(startTime, app.StartTimeZone, timeZone!);
+                app.ActualEndTime = app.IsAllDay ? endTime : ConvertTimeToAppointmentTimeZone(endTime, app.EndTimeZone, timeZone!);
                 var occurrenceAppointments = new List<SchedulerAppointment>();
                 if (!string.IsNullOrEmpty(app.RecurrenceRule))
                 {
