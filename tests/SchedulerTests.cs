@@ -138,6 +138,25 @@ public class SchedulerTests
         SchedulerOf(week).DeleteRecurrenceAppointment(ThursdaysShow(week).Appointment!, RecurringAppointmentEditMode.Occurrence);
         Assert.Equal(new[] { new DateTime(2025, 3, 6) }, meeting.Skipped);
         Assert.Equal(new[] { 3, 4, 5, 7, 8 }, week.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.Day).Order());
+
+        // In a Halifax scheduler an all-day series of five days from Monday 3 March, 5 March an exception, shows in the
+        // all-day row on the 3rd, 4th, 6th and 7th; deleting the 7th's stores 7 March and takes out that day's only (its
+        // exception dates, given and added, were moved from UTC into Halifax's, the day before, as its days no longer are).
+        var festival = new SchedulerAppointment { Subject = "Festival", StartTime = new DateTime(2025, 3, 3), EndTime = new DateTime(2025, 3, 3), IsAllDay = true, RecurrenceRule = "FREQ=DAILY;COUNT=5", RecurrenceExceptionDates = new ObservableCollection<DateTime> { new DateTime(2025, 3, 5) } };
+        var festivalWeek = LayOutWeek(new ObservableCollection<SchedulerAppointment> { festival });
+        SchedulerOf(festivalWeek).TimeZone = TimeZoneInfo.FindSystemTimeZoneById("America/Halifax");
+        Element page = festivalWeek;
+        while (page is not DayViewControl)
+        {
+            page = page.Parent;
+        }
+
+        var allDay = Find<AllDayAppointmentsView>((IView)page)!;
+        List<AppointmentViewInfo> ShownAllDay() => allDay.GetAppointmentViewsInfo().Item1.OrderBy(i => i.StartIndex).ToList();
+        Assert.Equal(new[] { 3, 4, 6, 7 }, ShownAllDay().Select(i => allDay.VisibleDates[i.StartIndex].Day));
+        SchedulerOf(festivalWeek).DeleteRecurrenceAppointment(ShownAllDay()[3].Appointment!, RecurringAppointmentEditMode.Occurrence);
+        Assert.Equal(new[] { new DateTime(2025, 3, 5), new DateTime(2025, 3, 7) }, festival.RecurrenceExceptionDates);
+        Assert.Equal(new[] { 3, 4, 6 }, ShownAllDay().Select(i => allDay.VisibleDates[i.StartIndex].Day));
     }
 
     // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday; with Friday and Saturday made the

@@ -663,12 +663,13 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// The exception date that takes the occurrence out. The expansion moves each exception date's midnight
         /// into the scheduler's zone and hides the occurrence shown on the date it lands on, which west of UTC is
-        /// the day before, so there the day after the occurrence's shown date is returned.
+        /// the day before, so there the day after the occurrence's shown date is returned. An all-day series keeps
+        /// its exception dates as stored, so an all-day occurrence's own date is returned.
         /// </summary>
         internal static DateTime GetRecurrenceExceptionDate(SchedulerAppointment occurrence, TimeZoneInfo timeZone)
         {
             DateTime date = occurrence.ActualStartTime.Date;
-            return ConvertTimeToAppointmentTimeZone(date, TimeZoneInfo.Local, timeZone).Date < date ? date.AddDays(1) : date;
+            return !occurrence.IsAllDay && ConvertTimeToAppointmentTimeZone(date, TimeZoneInfo.Local, timeZone).Date < date ? date.AddDays(1) : date;
         }
 
         internal static SchedulerAppointment CreateNewChangedOccurrence(SchedulerAppointment editedOccurrence)
@@ -851,8 +852,9 @@ namespace Syncfusion.Maui.Scheduler
             foreach (DateTime date in nativeAppointment.RecurrenceExceptionDates)
             {
                 // Stored exception dates are treated as local times and converted into the
-                // scheduler zone. Only the date part is kept, to match occurrence dates.
-                DateTime actualDate = ConvertTimeToAppointmentTimeZone(date, TimeZoneInfo.Local, timeZone);
+                // scheduler zone; an all-day series keeps them as stored, as it does its times.
+                // Only the date part is kept, to match occurrence dates.
+                DateTime actualDate = nativeAppointment.IsAllDay ? date : ConvertTimeToAppointmentTimeZone(date, TimeZoneInfo.Local, timeZone);
                 nativeAppointment.ActualRecurrenceExceptionDates.Add(actualDate.Date);
             }
         }

@@ -388,8 +388,10 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            DateTime? added = e.NewItems != null && e.NewItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.NewItems[0]!, TimeZoneInfo.Local, this.TimeZone) : null;
-            DateTime? old = e.OldItems != null && e.OldItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.OldItems[0]!, TimeZoneInfo.Local, this.TimeZone) : null;
+            // An all-day series keeps its exception dates as stored, as it does its times.
+            var zone = (owner as SchedulerAppointment ?? this.appointments.FirstOrDefault(a => a.DataItem == owner))?.IsAllDay == true ? TimeZoneInfo.Local : this.TimeZone;
+            DateTime? added = e.NewItems != null && e.NewItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.NewItems[0]!, TimeZoneInfo.Local, zone) : null;
+            DateTime? old = e.OldItems != null && e.OldItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.OldItems[0]!, TimeZoneInfo.Local, zone) : null;
             this.UpdateRecurrenceExceptionDates(e.Action, owner, added, old);
         }
 
