@@ -145,13 +145,7 @@ public class SchedulerTests
         var festival = new SchedulerAppointment { Subject = "Festival", StartTime = new DateTime(2025, 3, 3), EndTime = new DateTime(2025, 3, 3), IsAllDay = true, RecurrenceRule = "FREQ=DAILY;COUNT=5", RecurrenceExceptionDates = new ObservableCollection<DateTime> { new DateTime(2025, 3, 5) } };
         var festivalWeek = LayOutWeek(new ObservableCollection<SchedulerAppointment> { festival });
         SchedulerOf(festivalWeek).TimeZone = TimeZoneInfo.FindSystemTimeZoneById("America/Halifax");
-        Element page = festivalWeek;
-        while (page is not DayViewControl)
-        {
-            page = page.Parent;
-        }
-
-        var allDay = Find<AllDayAppointmentsView>((IView)page)!;
+        var allDay = AllDayRowOf(festivalWeek);
         List<AppointmentViewInfo> ShownAllDay() => allDay.GetAppointmentViewsInfo().Item1.OrderBy(i => i.StartIndex).ToList();
         Assert.Equal(new[] { 3, 4, 6, 7 }, ShownAllDay().Select(i => allDay.VisibleDates[i.StartIndex].Day));
         SchedulerOf(festivalWeek).DeleteRecurrenceAppointment(ShownAllDay()[3].Appointment!, RecurringAppointmentEditMode.Occurrence);
@@ -383,13 +377,7 @@ public class SchedulerTests
         IEnumerable<string> Shown() => Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order();
         IEnumerable<string> ShownAllDay()
         {
-            Element page = dayView;
-            while (page is not DayViewControl)
-            {
-                page = page.Parent;
-            }
-
-            var allDay = Find<AllDayAppointmentsView>((IView)page)!;
+            var allDay = AllDayRowOf(dayView);
             return allDay.GetAppointmentViewsInfo().Item1.Select(i => allDay.VisibleDates[i.StartIndex].ToString("dd ") + i.Appointment!.Subject).Order();
         }
     }
@@ -586,6 +574,17 @@ public class SchedulerTests
         }
 
         return (SfScheduler)view;
+    }
+
+    // The all-day row of the week a laid-out view stands in.
+    static AllDayAppointmentsView AllDayRowOf(Element view)
+    {
+        while (view is not DayViewControl)
+        {
+            view = view.Parent;
+        }
+
+        return Find<AllDayAppointmentsView>((IView)view)!;
     }
 
     // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged

@@ -388,21 +388,21 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            // An all-day series keeps its exception dates as stored, as it does its times.
-            var zone = (owner as SchedulerAppointment ?? this.appointments.FirstOrDefault(a => a.DataItem == owner))?.IsAllDay == true ? TimeZoneInfo.Local : this.TimeZone;
-            DateTime? added = e.NewItems != null && e.NewItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.NewItems[0]!, TimeZoneInfo.Local, zone) : null;
-            DateTime? old = e.OldItems != null && e.OldItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.OldItems[0]!, TimeZoneInfo.Local, zone) : null;
-            this.UpdateRecurrenceExceptionDates(e.Action, owner, added, old);
-        }
-
-        private void UpdateRecurrenceExceptionDates(NotifyCollectionChangedAction action, object exceptionApp, DateTime? addedExceptionDate, DateTime? oldExceptionDate)
-        {
-            var exceptionAppointment = exceptionApp as SchedulerAppointment ?? this.appointments.FirstOrDefault(a => a.DataItem == exceptionApp);
+            var exceptionAppointment = owner as SchedulerAppointment ?? this.appointments.FirstOrDefault(a => a.DataItem == owner);
             if (exceptionAppointment == null)
             {
                 return;
             }
 
+            // An all-day series keeps its exception dates as stored, as it does its times.
+            var zone = exceptionAppointment.IsAllDay ? TimeZoneInfo.Local : this.TimeZone;
+            DateTime? added = e.NewItems != null && e.NewItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.NewItems[0]!, TimeZoneInfo.Local, zone) : null;
+            DateTime? old = e.OldItems != null && e.OldItems.Count > 0 ? AppointmentHelper.ConvertTimeToAppointmentTimeZone((DateTime)e.OldItems[0]!, TimeZoneInfo.Local, zone) : null;
+            this.UpdateRecurrenceExceptionDates(e.Action, owner, exceptionAppointment, added, old);
+        }
+
+        private void UpdateRecurrenceExceptionDates(NotifyCollectionChangedAction action, object exceptionApp, SchedulerAppointment exceptionAppointment, DateTime? addedExceptionDate, DateTime? oldExceptionDate)
+        {
             if (action == NotifyCollectionChangedAction.Add && addedExceptionDate != null)
             {
                 exceptionAppointment.ActualRecurrenceExceptionDates.Add(addedExceptionDate.Value.Date);
