@@ -123,6 +123,22 @@ public class PdfViewerTests
                 for (int wait = 0; wait < 100 && Drawn() < 6; wait++)
                     await Task.Delay(50);
                 Assert.Equal(6, Drawn());
+                // Zoomed in and scrolled down, a cut copy of the PDF is refused; the whole PDF loaded next, back at the top,
+                // shows all six pages drawn.
+                viewer.ZoomFactor = 2;
+                await Task.Delay(100);
+                viewer.ScrollToOffset(0, 700);
+                await Task.Delay(100);
+                var failed = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+                viewer.DocumentLoadFailed += (s, e) => failed.TrySetResult();
+                viewer.LoadDocument(new MemoryStream(pdf[..(pdf.Length / 3)]));
+                await failed.Task.WaitAsync(TimeSpan.FromSeconds(15));
+                await Show(pdf, 1400, viewer);
+                Assert.Equal(6, viewer.PageCount);
+                viewer.ScrollToOffset(0, 0);
+                for (int wait = 0; wait < 100 && Drawn() < 6; wait++)
+                    await Task.Delay(50);
+                Assert.Equal(6, Drawn());
             }
         }, strict: true);
     }

@@ -716,9 +716,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void Unload()
         {
-            // Offsets, viewport size and PagesBoundsInfo are left as they are. ZoomFactor raises
+            // Offsets and viewport size are left as they are. PagesBoundsInfo is dropped, so no
+            // page is asked for from the unloaded document's table. ZoomFactor raises
             // PropertyChanged even when it is already 1.
             PageCount = 0;
+            PagesBoundsInfo = null;
             ZoomFactor = 1;
             CurrentPageNumber = 0;
             CurrentViewportInfo?.Clear();
