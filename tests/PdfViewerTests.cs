@@ -123,22 +123,24 @@ public class PdfViewerTests
                 for (int wait = 0; wait < 100 && Drawn() < 6; wait++)
                     await Task.Delay(50);
                 Assert.Equal(6, Drawn());
-                // Zoomed in and scrolled down, a cut copy of the PDF is refused; the whole PDF loaded next, back at the top,
-                // shows all six pages drawn.
-                viewer.ZoomFactor = 2;
-                await Task.Delay(100);
+                // A phone-high viewer is scrolled down (its scroll view moved on the next turn of the loop, as a platform moves
+                // it) as a cut copy of the PDF is refused; the whole PDF, loaded a moment later, shows the two pages at the top drawn.
+                await Show(pdf, 400, viewer);
+                var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
+                scroll.ScrollToRequested += (s, e) => scroll.Dispatcher.Dispatch(() => scroll.SetScrolledPosition(e.ScrollX, e.ScrollY));
                 viewer.ScrollToOffset(0, 700);
-                await Task.Delay(100);
                 var failed = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
                 viewer.DocumentLoadFailed += (s, e) => failed.TrySetResult();
                 viewer.LoadDocument(new MemoryStream(pdf[..(pdf.Length / 3)]));
                 await failed.Task.WaitAsync(TimeSpan.FromSeconds(15));
-                await Show(pdf, 1400, viewer);
+                await Task.Delay(300);
+                await Show(pdf, 400, viewer);
                 Assert.Equal(6, viewer.PageCount);
                 viewer.ScrollToOffset(0, 0);
-                for (int wait = 0; wait < 100 && Drawn() < 6; wait++)
+                int[] DrawnAtTop() => viewer.GetVisualTreeDescendants().OfType<PdfPageView>().Where(p => p.PageNumber <= 2 && p.Children.OfType<PdfPageContentView>().Any()).Select(p => p.PageNumber).Order().ToArray();
+                for (int wait = 0; wait < 100 && DrawnAtTop().Length < 2; wait++)
                     await Task.Delay(50);
-                Assert.Equal(6, Drawn());
+                Assert.Equal([1, 2], DrawnAtTop());
             }
         }, strict: true);
     }
