@@ -145,12 +145,11 @@ public class SchedulerTests
         var festival = new SchedulerAppointment { Subject = "Festival", StartTime = new DateTime(2025, 3, 3), EndTime = new DateTime(2025, 3, 3), IsAllDay = true, RecurrenceRule = "FREQ=DAILY;COUNT=5", RecurrenceExceptionDates = new ObservableCollection<DateTime> { new DateTime(2025, 3, 5) } };
         var festivalWeek = LayOutWeek(new ObservableCollection<SchedulerAppointment> { festival });
         SchedulerOf(festivalWeek).TimeZone = TimeZoneInfo.FindSystemTimeZoneById("America/Halifax");
+        Assert.Equal(new[] { "03 Festival", "04 Festival", "06 Festival", "07 Festival" }, ShownAllDay(festivalWeek));
         var allDay = AllDayRowOf(festivalWeek);
-        List<AppointmentViewInfo> ShownAllDay() => allDay.GetAppointmentViewsInfo().Item1.OrderBy(i => i.StartIndex).ToList();
-        Assert.Equal(new[] { 3, 4, 6, 7 }, ShownAllDay().Select(i => allDay.VisibleDates[i.StartIndex].Day));
-        SchedulerOf(festivalWeek).DeleteRecurrenceAppointment(ShownAllDay()[3].Appointment!, RecurringAppointmentEditMode.Occurrence);
+        SchedulerOf(festivalWeek).DeleteRecurrenceAppointment(allDay.GetAppointmentViewsInfo().Item1.Single(i => allDay.VisibleDates[i.StartIndex].Day == 7).Appointment!, RecurringAppointmentEditMode.Occurrence);
         Assert.Equal(new[] { new DateTime(2025, 3, 5), new DateTime(2025, 3, 7) }, festival.RecurrenceExceptionDates);
-        Assert.Equal(new[] { 3, 4, 6 }, ShownAllDay().Select(i => allDay.VisibleDates[i.StartIndex].Day));
+        Assert.Equal(new[] { "03 Festival", "04 Festival", "06 Festival" }, ShownAllDay(festivalWeek));
     }
 
     // The work week of Wednesday 5 March 2025 runs from its Monday to its Friday; with Friday and Saturday made the
@@ -361,7 +360,7 @@ public class SchedulerTests
         // ticked All day in the editor on Tuesday's 00:00 cell and Saturday's 02:00 cell (stored as entered), each show
         // in the all-day row on its own day (each showed the day before, its time moved from UTC into Halifax's).
         scheduler.AppointmentsSource = new ObservableCollection<SchedulerAppointment> { new() { Subject = "Press day", StartTime = new DateTime(2025, 3, 6), EndTime = new DateTime(2025, 3, 6), IsAllDay = true } };
-        Assert.Equal(new[] { "06 Press day" }, ShownAllDay());
+        Assert.Equal(new[] { "06 Press day" }, ShownAllDay(dayView));
         scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), IsAllDay = nameof(Meeting.AllDay) };
         scheduler.AppointmentsSource = meetings = new ObservableCollection<Meeting>();
         foreach (var (subject, x, y) in new[] { ("Load-in", 250, 10), ("Strike", 650, 110) })
@@ -373,13 +372,8 @@ public class SchedulerTests
         }
 
         Assert.Equal(new[] { ("Load-in", new DateTime(2025, 3, 4, 0, 0, 0), true), ("Strike", new DateTime(2025, 3, 8, 2, 0, 0), true) }, meetings.Select(m => (m.Title, m.From, m.AllDay)));
-        Assert.Equal(new[] { "04 Load-in", "08 Strike" }, ShownAllDay());
+        Assert.Equal(new[] { "04 Load-in", "08 Strike" }, ShownAllDay(dayView));
         IEnumerable<string> Shown() => Find<DayAppointmentsView>(dayView)!.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order();
-        IEnumerable<string> ShownAllDay()
-        {
-            var allDay = AllDayRowOf(dayView);
-            return allDay.GetAppointmentViewsInfo().Item1.Select(i => allDay.VisibleDates[i.StartIndex].ToString("dd ") + i.Appointment!.Subject).Order();
-        }
     }
 
     // Pressed on the review, held, moved two columns right and 100 down, released: it moves to Thursday 11:15,
@@ -585,6 +579,13 @@ public class SchedulerTests
         }
 
         return Find<AllDayAppointmentsView>((IView)view)!;
+    }
+
+    // The day and subject of each piece the week's all-day row shows, in order.
+    static IEnumerable<string> ShownAllDay(Element view)
+    {
+        var allDay = AllDayRowOf(view);
+        return allDay.GetAppointmentViewsInfo().Item1.Select(i => allDay.VisibleDates[i.StartIndex].ToString("dd ") + i.Appointment!.Subject).Order();
     }
 
     // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
