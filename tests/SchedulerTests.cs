@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Reflection;
 using Microsoft.Maui.Dispatching;
 using RensaTix.Host.Platform;
 using Syncfusion.Maui.Core.Internals;
@@ -650,6 +651,81 @@ public class SchedulerTests
         }
 
         return view is IContentView { PresentedContent: IView content } ? Find<T>(content) : null;
+    }
+
+    // Draws every visible drawable view under the given one, parents first, each at its place in it (its frames'
+    // offsets, less a scroll view's scroll), on one canvas that records what is drawn, as a platform draws a page.
+    static DrawingRecorder Draw(IView view)
+    {
+        var canvas = DispatchProxy.Create<ICanvas, DrawingRecorder>();
+        Draw(view, canvas, 0, 0);
+        return (DrawingRecorder)(object)canvas;
+    }
+
+    static void Draw(IView view, ICanvas canvas, double x, double y)
+    {
+        if (view.Visibility != Visibility.Visible)
+        {
+            return;
+        }
+
+        x += view.Frame.X;
+        y += view.Frame.Y;
+        if (view is IDrawable drawable)
+        {
+            ((DrawingRecorder)(object)canvas).Origin = new PointF((float)x, (float)y);
+            drawable.Draw(canvas, new RectF(0, 0, (float)view.Frame.Width, (float)view.Frame.Height));
+        }
+
+        if (view is IScrollView scroll)
+        {
+            x -= scroll.HorizontalOffset;
+            y -= scroll.VerticalOffset;
+        }
+
+        foreach (var child in view is Microsoft.Maui.ILayout layout ? layout.ToList() : view is IContentView { PresentedContent: IView content } ? [content] : [])
+        {
+            Draw(child, canvas, x, y);
+        }
+    }
+
+    /// <summary>An ICanvas that records the texts, fills and lines drawn on it, placed on the page, with their colours.</summary>
+    public class DrawingRecorder : DispatchProxy
+    {
+        readonly Stack<(PointF Shift, Color? Fill, Color? Font, Color? Stroke)> saved = new();
+        PointF shift;
+        Color? fill, font, stroke;
+
+        /// <summary>Where the view being drawn stands on the page.</summary>
+        public PointF Origin { get; set; }
+
+        public List<(string Text, RectF Rect, Color? Color)> Texts { get; } = new();
+
+        public List<(RectF Rect, Color? Color)> Fills { get; } = new();
+
+        public List<(PointF From, PointF To, Color? Color)> Lines { get; } = new();
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            float F(int i) => Convert.ToSingle(args![i]);
+            RectF Placed(float x, float y, float width, float height) => new(Origin.X + shift.X + x, Origin.Y + shift.Y + y, width, height);
+            switch (method!.Name)
+            {
+                case "set_FillColor": fill = (Color?)args![0]; break;
+                case "set_FontColor": font = (Color?)args![0]; break;
+                case "set_StrokeColor": stroke = (Color?)args![0]; break;
+                case nameof(ICanvas.SetFillPaint): fill = (args![0] as SolidPaint)?.Color; break;
+                case nameof(ICanvas.Translate): shift = new PointF(shift.X + F(0), shift.Y + F(1)); break;
+                case nameof(ICanvas.SaveState): saved.Push((shift, fill, font, stroke)); break;
+                case nameof(ICanvas.RestoreState) when saved.Count > 0: (shift, fill, font, stroke) = saved.Pop(); break;
+                case nameof(ICanvas.DrawString) when args!.Length >= 6: Texts.Add(((string)args[0]!, Placed(F(1), F(2), F(3), F(4)), font)); break;
+                case nameof(ICanvas.DrawString): Texts.Add(((string)args![0]!, Placed(F(1), F(2), 0, 0), font)); break;
+                case nameof(ICanvas.FillRectangle) or "FillRoundedRectangle" or nameof(ICanvas.FillEllipse): Fills.Add((Placed(F(0), F(1), F(2), F(3)), fill)); break;
+                case nameof(ICanvas.DrawLine): Lines.Add((Placed(F(0), F(1), 0, 0).Location, Placed(F(2), F(3), 0, 0).Location, stroke)); break;
+            }
+
+            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
     }
 
     // A meeting of a bound source, shown through an AppointmentMapping, keyed as a database row (0 until stored).
