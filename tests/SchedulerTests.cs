@@ -168,7 +168,8 @@ public class SchedulerTests
     }
 
     // A double tap on Tuesday's review (x 200-299, y 462.5-525 in the week's day view) opens the editor on it; one on
-    // an empty cell opens a new one at the cell's time, but not where AppointmentEditorMode allows editing only.
+    // an empty cell opens a new one at the cell's time, but not where AppointmentEditorMode allows editing only. With
+    // no resources of the caller's own, the editor shows English texts; the caller's own resources come first.
     [Fact]
     public void DoubleTap_OpensTheEditorOnTheAppointmentOrTheCell()
     {
@@ -177,9 +178,14 @@ public class SchedulerTests
         var scheduler = SchedulerOf(dayView);
         var opened = new List<AppointmentEditorOpeningEventArgs>();
         scheduler.AppointmentEditorOpening += (s, e) => opened.Add(e);
+        var popup = (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField("popup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(scheduler.AppointmentEditorController)!;
+        var form = (Element)popup.ContentTemplate.CreateContent();
 
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(250, 480), 2));
+        var editHeader = popup.HeaderTitle;
+        popup.DeclineCommand.Execute(null);
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+        Assert.Equal(("Edit Event", "New Event", "Add Title", "All Day"), (editHeader, popup.HeaderTitle, form.FindByName<Entry>("subjectEntry").Placeholder, form.FindByName<Syncfusion.Maui.Buttons.SfCheckBox>("allDayCheckBox").Text));
         scheduler.AppointmentEditorMode = AppointmentEditorMode.Edit;
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
 
@@ -187,6 +193,25 @@ public class SchedulerTests
         Assert.Same(review, opened[0].Appointment);
         Assert.Null(opened[1].Appointment);
         Assert.Equal(new DateTime(2025, 3, 6, 12, 0, 0), opened[1].DateTime);
+
+        // The caller's own resources (a .resources file of its own) name the editor opened on the review.
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        using (var writer = new System.Resources.ResourceWriter(Path.Combine(folder, "Texts.resources")))
+        {
+            writer.AddResource("EditEvent", "Change the show");
+        }
+
+        SfSchedulerResources.ResourceManager = System.Resources.ResourceManager.CreateFileBasedResourceManager("Texts", folder, null);
+        try
+        {
+            ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(250, 480), 2));
+            Assert.Equal("Change the show", popup.HeaderTitle);
+        }
+        finally
+        {
+            SfSchedulerResources.ResourceManager = null;
+            Directory.Delete(folder, true);
+        }
     }
 
     // Two new appointments saved in a row from the editor a double tap on an empty cell opens: each is stored, and the
