@@ -167,13 +167,53 @@ public class SchedulerTests
         Assert.Equal(Enumerable.Range(2, 5).Select(d => new DateTime(2025, 3, d)), Find<DayAppointmentsView>(pages.Children[pages.CurrentChildIndex])!.VisibleDates);
     }
 
+    // The week of 5 March with default settings (the time ruler kept), drawn as a platform draws it: a stand-up on
+    // Wednesday 10:00-11:30, an all-day audit on Thursday (00:00 to 00:00), a trip from Monday 09:00 to Wednesday 17:00,
+    // all-day bookings from Saturday 1 to Monday 3 and from Friday 7 to Tuesday 11, and a daily run at 07:00 from 1 March.
+    // In Week, WorkWeek and Day every piece is filled #6750A4, and the ruler (0-50) shows the hours, each centred on its
+    // slot's line. The all-day row shows each all-day or spanning booking 25 high over the days of the header columns
+    // it covers (a one-day one over its day, those crossing the visible days' edges clipped); the Day view of Wednesday
+    // shows the trip there, beside its date drawn in the date's own column.
+    [Fact]
+    public void DaysViews_DrawFilledPiecesTheAllDayRowAndTheHours()
+    {
+        ObservableCollection<SchedulerAppointment> Booked() => new()
+        {
+            new() { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 5, 10, 0, 0), EndTime = new DateTime(2025, 3, 5, 11, 30, 0) },
+            new() { Subject = "Audit", StartTime = new DateTime(2025, 3, 6), EndTime = new DateTime(2025, 3, 6), IsAllDay = true },
+            new() { Subject = "Trip", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 5, 17, 0, 0) },
+            new() { Subject = "Get-in", StartTime = new DateTime(2025, 3, 1), EndTime = new DateTime(2025, 3, 3), IsAllDay = true },
+            new() { Subject = "Festival", StartTime = new DateTime(2025, 3, 7), EndTime = new DateTime(2025, 3, 11), IsAllDay = true },
+            new() { Subject = "Run", StartTime = new DateTime(2025, 3, 1, 7, 0, 0), EndTime = new DateTime(2025, 3, 1, 7, 30, 0), RecurrenceRule = "FREQ=DAILY;COUNT=10" },
+        };
+        var hours = Enumerable.Range(1, 23).Select(h => DateTime.Today.AddHours(h).ToString(new SchedulerDaysView().TimeFormat)).ToList();
+        var drawn = new[] { SchedulerView.Week, SchedulerView.WorkWeek, SchedulerView.Day }.Select(view => Draw(DaysPageOf(LayOutWeek(Booked(), view, defaultRuler: true)))).ToList();
+        foreach (var page in drawn)
+        {
+            Assert.All(page.Fills, f => Assert.Equal(Color.FromArgb("#6750A4"), f.Color));
+            var ruler = page.Texts.Where(t => hours.Contains(t.Text)).ToList();
+            Assert.Equal(hours, ruler.Select(t => t.Text));
+            Assert.All(ruler, t => Assert.Equal((0f, 50f), (t.Rect.X, t.Rect.Width)));
+            Assert.All(ruler, t => Assert.Contains(page.Lines, l => l.From == new PointF(0, t.Rect.Center.Y)));
+        }
+
+        // An all-day piece draws its subject over its fill; the days are those of the header's date row (30 down).
+        IEnumerable<string> AllDay(DrawingRecorder page) => page.Texts.Where(t => page.Fills.Any(f => f.Rect == t.Rect))
+            .Select(t => $"{t.Text} {string.Join(" ", page.Texts.Where(d => d.Rect.Y == 30 && t.Rect.Left < d.Rect.Center.X && d.Rect.Center.X < t.Rect.Right).Select(d => d.Text))} at {t.Rect.Y}, {t.Rect.Height} high").Order();
+        Assert.Equal(new[] { "Audit 6 at 60, 25 high", "Festival 7 8 at 60, 25 high", "Get-in 2 3 at 60, 25 high", "Trip 3 4 5 at 86, 25 high" }, AllDay(drawn[0]));
+        Assert.Equal(new[] { "Audit 6 at 60, 25 high", "Festival 7 at 60, 25 high", "Get-in 3 at 60, 25 high", "Trip 3 4 5 at 86, 25 high" }, AllDay(drawn[1]));
+        Assert.Equal(new[] { ("Wed", 0f, 50f), ("5", 0f, 50f), ("Trip", 52f, 647f) }, drawn[2].Texts.Where(t => t.Text is "Wed" or "5" or "Trip").Select(t => (t.Text, t.Rect.X, t.Rect.Width)).OrderBy(t => t.X));
+    }
+
     // A double tap on Tuesday's review (x 200-299, y 462.5-525 in the week's day view) opens the editor on it; one on
-    // an empty cell opens a new one at the cell's time, but not where AppointmentEditorMode allows editing only.
+    // an empty cell opens a new one at the cell's time, but not where AppointmentEditorMode allows editing only. One on
+    // Thursday's all-day audit (x 400-499 in the all-day row, 25 high below the 60 high view header) opens it.
     [Fact]
     public void DoubleTap_OpensTheEditorOnTheAppointmentOrTheCell()
     {
         var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
-        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
+        var audit = new SchedulerAppointment { Subject = "Audit", StartTime = new DateTime(2025, 3, 6), EndTime = new DateTime(2025, 3, 6), IsAllDay = true };
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review, audit }).Parent;
         var scheduler = SchedulerOf(dayView);
         var opened = new List<AppointmentEditorOpeningEventArgs>();
         scheduler.AppointmentEditorOpening += (s, e) => opened.Add(e);
@@ -182,11 +222,13 @@ public class SchedulerTests
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
         scheduler.AppointmentEditorMode = AppointmentEditorMode.Edit;
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
+        ((IDoubleTapGestureListener)DaysPageOf(dayView)).OnDoubleTap(new TapEventArgs(new Point(450, 72), 2));
 
-        Assert.Equal(2, opened.Count);
+        Assert.Equal(3, opened.Count);
         Assert.Same(review, opened[0].Appointment);
         Assert.Null(opened[1].Appointment);
         Assert.Equal(new DateTime(2025, 3, 6, 12, 0, 0), opened[1].DateTime);
+        Assert.Same(audit, opened[2].Appointment);
     }
 
     // Two new appointments saved in a row from the editor a double tap on an empty cell opens: each is stored, and the
@@ -503,6 +545,29 @@ public class SchedulerTests
         Assert.True(month.CanSelectAppointment(review, out _));
         Assert.True(timeline.CanSelectAppointment(review, out var rects));
         Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
+
+        // Shown inline, a tap on Wednesday (x 300-399, y 257-482) opens its list (laid out in its scroll view as a platform does, 24 in from
+        // each side): the review's row is filled #6750A4 and holds its subject and time; a tap on it raises
+        // MonthInlineAppointmentTapped once, with the review.
+        var monthPage = (MonthViewLayout)month.Parent;
+        var scheduler = SchedulerOf(monthPage);
+        scheduler.MonthView.ShowAppointmentsInline = true;
+        var tapped = new List<SchedulerAppointment?>();
+        scheduler.MonthInlineAppointmentTapped += (s, e) => tapped.Add(e.Appointment);
+        ((ITapGestureListener)monthPage).OnTap(new TapEventArgs(new Point(350, 300), 1));
+        ((IView)scheduler).Measure(700, 1400);
+        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+        var list = Find<MonthInlineAppointmentView>(monthPage)!;
+        ((IView)list).Measure(650, double.PositiveInfinity);
+        ((IView)list).Arrange(new Rect(24, 0, 650, list.DesiredSize.Height));
+        var drawn = Draw(monthPage);
+        var row = drawn.Fills.Single().Rect;
+        var format = scheduler.MonthView.MonthInlineViewStyle.TimeTextFormat;
+        Assert.Equal(Color.FromArgb("#6750A4"), drawn.Fills.Single().Color);
+        Assert.Equal(new[] { "Review", review.StartTime.ToString(format) + " - " + review.EndTime.ToString(format) }, drawn.Texts.Where(t => row.Contains(t.Rect.Center)).Select(t => t.Text));
+        var origin = ((IView)list.Parent).Frame.Location.Offset(list.Frame.X, list.Frame.Y);
+        ((ITapGestureListener)list).OnTap(new TapEventArgs(new Point(row.Center.X - origin.X, row.Center.Y - origin.Y), 1));
+        Assert.Equal(new[] { review }, tapped);
     }
 
     // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March; the
@@ -571,16 +636,18 @@ public class SchedulerTests
         return (SfScheduler)view;
     }
 
-    // The all-day row of the week a laid-out view stands in.
-    static AllDayAppointmentsView AllDayRowOf(Element view)
+    // The days page (view header, all-day row and time slots) a laid-out view stands in, and its all-day row.
+    static DayViewControl DaysPageOf(Element view)
     {
         while (view is not DayViewControl)
         {
             view = view.Parent;
         }
 
-        return Find<AllDayAppointmentsView>((IView)view)!;
+        return (DayViewControl)view;
     }
+
+    static AllDayAppointmentsView AllDayRowOf(Element view) => Find<AllDayAppointmentsView>(DaysPageOf(view))!;
 
     // The day and subject of each piece the week's all-day row shows, in order.
     static IEnumerable<string> ShownAllDay(Element view)
@@ -589,11 +656,11 @@ public class SchedulerTests
         return allDay.GetAppointmentViewsInfo().Item1.Select(i => allDay.VisibleDates[i.StartIndex].ToString("dd ") + i.Appointment!.Subject).Order();
     }
 
-    // Builds a week view of the week of 5 March 2025, 700 wide (time ruler included), measured and arranged
-    // headless, and returns the day view's appointment layer of the visible week.
-    static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView = SchedulerView.Week)
+    // Builds a week view (or the view given) of the week of 5 March 2025, 700 wide (time ruler, none or the default,
+    // included), measured and arranged headless, and returns the day view's appointment layer of the visible week.
+    static DayAppointmentsView LayOutWeek(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView = SchedulerView.Week, bool defaultRuler = false)
     {
-        var dayView = Find<DayViewLayout>(LayOutPage(appointments, schedulerView))!;
+        var dayView = Find<DayViewLayout>(LayOutPage(appointments, schedulerView, defaultRuler))!;
         ((IView)dayView).Measure(700, 1200);
         ((IView)dayView).Arrange(new Rect(0, 0, 700, 1200));
         return Find<DayAppointmentsView>(dayView)!;
@@ -620,12 +687,17 @@ public class SchedulerTests
 
     static AppointmentViewInfo ThursdaysShow(DayAppointmentsView view) => view.AppointmentViewsInfo.Single(i => i.Appointment!.ActualStartTime.Day == 6);
 
-    // A scheduler in the view of 5 March 2025, 700x1400 with no time ruler, laid out headless: its current page.
-    static IView LayOutPage(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView)
+    // A scheduler in the view of 5 March 2025, 700x1400 with no time ruler (or its default one), laid out headless: its
+    // current page.
+    static IView LayOutPage(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView, bool defaultRuler = false)
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         var scheduler = new SfScheduler { View = schedulerView, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
-        scheduler.DaysView.TimeRulerWidth = 0;
+        if (!defaultRuler)
+        {
+            scheduler.DaysView.TimeRulerWidth = 0;
+        }
+
         ((IView)scheduler).Measure(700, 1400);
         ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
         var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);

@@ -35,7 +35,7 @@ namespace Syncfusion.Maui.Scheduler
 
         private ObservableCollection<DateTime>? recurrenceExceptionDates = new ObservableCollection<DateTime>();
 
-        private Brush background = new SolidColorBrush(Colors.Transparent);
+        private Brush background = new SolidColorBrush(Color.FromArgb("#6750A4"));
 
         private Color textColor = Colors.White;
 

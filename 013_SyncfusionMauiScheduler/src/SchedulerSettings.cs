@@ -659,7 +659,7 @@ namespace Syncfusion.Maui.Scheduler
         /// Identifies the <see cref="ItemHeight"/> bindable property.
         /// </summary>
         public static readonly BindableProperty ItemHeightProperty =
-            BindableProperty.Create(nameof(ItemHeight), typeof(double), typeof(MonthInlineViewStyle), -1d, propertyChanged: (bindable, oldValue, newValue) => ((MonthInlineViewStyle)bindable).OnSettingChanged(nameof(ItemHeight), oldValue, newValue));
+            BindableProperty.Create(nameof(ItemHeight), typeof(double), typeof(MonthInlineViewStyle), 40d, propertyChanged: (bindable, oldValue, newValue) => ((MonthInlineViewStyle)bindable).OnSettingChanged(nameof(ItemHeight), oldValue, newValue));
 
         /// <summary>
         /// Identifies the <see cref="TimeTextFormat"/> bindable property.
@@ -1730,13 +1730,13 @@ namespace Syncfusion.Maui.Scheduler
         /// Identifies the <see cref="TimeRulerWidth"/> bindable property.
         /// </summary>
         public static readonly BindableProperty TimeRulerWidthProperty =
-            BindableProperty.Create(nameof(TimeRulerWidth), typeof(double), typeof(SchedulerDaysView), -1d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerDaysView)bindable).OnSettingChanged(nameof(TimeRulerWidth), oldValue, newValue));
+            BindableProperty.Create(nameof(TimeRulerWidth), typeof(double), typeof(SchedulerDaysView), 50d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerDaysView)bindable).OnSettingChanged(nameof(TimeRulerWidth), oldValue, newValue));
 
         /// <summary>
         /// Identifies the <see cref="AllDayAppointmentHeight"/> bindable property.
         /// </summary>
         public static readonly BindableProperty AllDayAppointmentHeightProperty =
-            BindableProperty.Create(nameof(AllDayAppointmentHeight), typeof(double), typeof(SchedulerDaysView), -1d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerDaysView)bindable).OnSettingChanged(nameof(AllDayAppointmentHeight), oldValue, newValue));
+            BindableProperty.Create(nameof(AllDayAppointmentHeight), typeof(double), typeof(SchedulerDaysView), 25d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerDaysView)bindable).OnSettingChanged(nameof(AllDayAppointmentHeight), oldValue, newValue));
 
         /// <summary>
         /// Identifies the <see cref="AllDayAppointmentTemplate"/> bindable property.

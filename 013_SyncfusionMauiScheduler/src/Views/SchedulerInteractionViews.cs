@@ -560,7 +560,8 @@ namespace Syncfusion.Maui.Scheduler
 
         protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
-            double timeRulerWidth = this.SchedulerViewInfo.DaysView.TimeRulerWidth;
+            // A single day's header is a column of its own beside the time slots, not over the ruler.
+            double timeRulerWidth = SchedulerViewHelper.IsSingleNumberOfDay(this.SchedulerViewInfo.View, this.SchedulerViewInfo.DaysView.NumberOfVisibleDays) ? 0 : this.SchedulerViewInfo.DaysView.TimeRulerWidth;
             double columnWidth = this.GetColumnWidth(dirtyRect.Width - timeRulerWidth);
             var settings = this.SchedulerViewInfo.DaysView.ViewHeaderSettings;
             for (int i = 0; i < this.VisibleDates.Count; i++)
@@ -608,16 +609,23 @@ namespace Syncfusion.Maui.Scheduler
             this.InvalidateDrawable();
         }
 
-        protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
+        /// <summary>
+        /// Draws the time of each slot line but the first, centred on the line, in the ruler column from x of the given width.
+        /// </summary>
+        internal static void DrawTimes(ICanvas canvas, ISchedulerViewInfo schedulerViewInfo, int timeSlotCount, float slotHeight, double x, double width)
         {
-            var daysView = this.SchedulerViewInfo.DaysView;
+            var daysView = schedulerViewInfo.DaysView;
             double interval = SchedulerViewHelper.GetTimeInterval(daysView);
-            float slotHeight = this.timeSlotHeight > 0 ? (float)this.timeSlotHeight : this.GetTimeIntervalHeight(dirtyRect.Height);
-            for (int i = 1; i < this.TimeSlotCount; i++)
+            for (int i = 1; i < timeSlotCount; i++)
             {
                 DateTime time = DateTime.Today.AddHours(daysView.StartHour).AddMinutes(i * interval);
-                SchedulerViewHelper.DrawText(canvas, time.ToString(string.IsNullOrEmpty(daysView.TimeFormat) ? "t" : daysView.TimeFormat), daysView.TimeRulerTextStyle, new Rect(0, (i * slotHeight) - 8, dirtyRect.Width, 16), HorizontalAlignment.Center);
+                SchedulerViewHelper.DrawText(canvas, time.ToString(string.IsNullOrEmpty(daysView.TimeFormat) ? "t" : daysView.TimeFormat), daysView.TimeRulerTextStyle, new Rect(x, (i * slotHeight) - 8, width, 16), HorizontalAlignment.Center);
             }
+        }
+
+        protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
+        {
+            DrawTimes(canvas, this.SchedulerViewInfo, this.TimeSlotCount, this.timeSlotHeight > 0 ? (float)this.timeSlotHeight : this.GetTimeIntervalHeight(dirtyRect.Height), 0, dirtyRect.Width);
         }
     }
 
@@ -701,9 +709,12 @@ namespace Syncfusion.Maui.Scheduler
             var rows = new List<int[]>();
             foreach (var appointment in AppointmentHelper.GetOrderedAppointments(this.visibleAppointments))
             {
-                int start = SchedulerDateTimeHelper.GetDateIndex(appointment.ActualStartTime, this.VisibleDates, false);
-                int end = SchedulerDateTimeHelper.GetDateIndex(appointment.ActualEndTime, this.VisibleDates, true);
-                if (start == -1 || end == -1)
+                // The days it covers, an all-day one's end day included, clipped to the visible ones; one wholly
+                // outside them (or on a hidden day) is skipped.
+                var lastDate = appointment.ActualStartTime.Date == appointment.ActualEndTime.Date ? appointment.ActualStartTime.Date : (appointment.IsAllDay ? appointment.ActualEndTime : appointment.ActualEndTime.AddTicks(-1)).Date;
+                int start = this.VisibleDates.FindIndex(d => d.Date >= appointment.ActualStartTime.Date);
+                int end = this.VisibleDates.FindLastIndex(d => d.Date <= lastDate);
+                if (start == -1 || end < start)
                 {
                     continue;
                 }
@@ -729,10 +740,14 @@ namespace Syncfusion.Maui.Scheduler
 
         void UpdateRects(double width)
         {
-            double cellWidth = this.GetColumnWidth(width);
+            // The day columns lie beside the time ruler, a single day's beside its header column (under desktop
+            // horizontal resources the row itself lies beside the ruler).
+            double timeRulerWidth = this.SchedulerViewInfo.DaysView.TimeRulerWidth;
+            double left = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) ? 0 : SchedulerViewHelper.GetTimeRulerBasedViewHeaderWidth(timeRulerWidth, this.SchedulerViewInfo.DaysView.NumberOfVisibleDays, this.SchedulerViewInfo.View, timeRulerWidth);
+            double cellWidth = this.GetColumnWidth(width - left);
             foreach (var info in this.appointmentViewsInfo)
             {
-                double x = info.StartIndex * cellWidth;
+                double x = left + (info.StartIndex * cellWidth);
                 double w = (info.EndIndex - info.StartIndex + 1) * cellWidth;
                 if (this.SchedulerViewInfo.IsRTLLayout)
                 {

@@ -320,7 +320,8 @@ namespace Syncfusion.Maui.Scheduler
     }
 
     /// <summary>
-    /// Draws the time slots of the day, week and work week views: a line per slot and per day.
+    /// Draws the time slots of the day, week and work week views: a line per slot and per day, and the times in the
+    /// time ruler column.
     /// </summary>
     internal class DayView : SchedulerDrawableView
     {
@@ -346,6 +347,12 @@ namespace Syncfusion.Maui.Scheduler
             {
                 float x = (float)(timeRulerWidth + (i * columnWidth));
                 canvas.DrawLine(x, 0, x, (float)this.Height);
+            }
+
+            // The times, unless desktop horizontal resources show them in a time ruler view of their own.
+            if (!SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo))
+            {
+                DayViewTimeRulerView.DrawTimes(canvas, this.SchedulerViewInfo, this.TimeSlotCount, slotHeight, this.SchedulerViewInfo.IsRTLLayout ? this.Width - timeRulerWidth : 0, timeRulerWidth);
             }
         }
     }
