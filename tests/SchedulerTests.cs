@@ -505,9 +505,66 @@ public class SchedulerTests
         Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
     }
 
-    // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March; the
-    // review then moved two weeks on is listed in the week of 16 March, and no longer in the first; an appointment added
-    // to the source is listed, and the review removed from it is not.
+    // The month of 5 March 2025 (six rows from Sunday 23 February), its view header left at its default (32) and set to
+    // 32 and 60: the day names fill the header band, each day number sits at the top of its cell, a line runs along the
+    // top of each row, Wednesday 5th's stand-up shows in its cell below its number, a tap near the top of Wednesday's
+    // first and fourth cells gives the 26th and the 19th, and the vertical month's header row takes the same height. In a
+    // month view of today's month, today's number is drawn in the today colours on a circle.
+    [Fact]
+    public void MonthView_DrawsTheHeaderAndEachNumberInItsCell_AndTapsTheSameCells()
+    {
+        foreach (var setHeight in new[] { -1d, 32, 60 })
+        {
+            var page = LayOutPage(new ObservableCollection<SchedulerAppointment> { new() { Subject = "Standup", StartTime = new DateTime(2025, 3, 5, 10, 0, 0), EndTime = new DateTime(2025, 3, 5, 11, 30, 0) } }, SchedulerView.Month);
+            var scheduler = SchedulerOf((Element)page);
+            scheduler.MonthView.ViewHeaderSettings.Height = setHeight;
+            ((IView)scheduler).Measure(700, 1400);
+            ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+            var cells = Find<MonthAppointmentsView>(page)!.Frame;
+            double header = cells.Y, cellHeight = cells.Height / 6;
+            var drawn = Draw(page);
+
+            Assert.Equal(setHeight == 60 ? 60 : 32, header);
+            Assert.Equal(new[] { "Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat" }, drawn.Texts.Where(t => t.Rect.Bottom <= header).Select(t => t.Text));
+            var numbers = drawn.Texts.Where(t => int.TryParse(t.Text, out _)).ToList();
+            Assert.Equal(42, numbers.Count);
+            Assert.Equal(numbers.Select((t, i) => (i % 7) * 100f), numbers.Select(t => t.Rect.X));
+            Assert.All(numbers.Select((t, i) => t.Rect.Y - (header + ((i / 7) * cellHeight) + 2)), offset => Assert.InRange(offset, -0.01, 0.01));
+            Assert.All(numbers, n => Assert.True(n.Rect.Height > 0 && n.Rect.Height < cellHeight - 10));
+            var standup = drawn.Texts.Single(t => t.Text == "Standup").Rect;
+            Assert.True(standup.X >= 300 && standup.Right <= 400 && standup.Top > numbers[11].Rect.Bottom && standup.Bottom < header + (2 * cellHeight));
+            Assert.Equal(Enumerable.Range(0, 6).Select(r => Math.Round(header + (r * cellHeight), 2)), drawn.Lines.Where(l => l.From.Y == l.To.Y).Select(l => Math.Round((double)l.From.Y, 2)).Distinct());
+
+            var tapped = new List<DateTime?>();
+            scheduler.Tapped += (s, e) => tapped.Add(e.Date);
+            foreach (var row in new[] { 0, 3 })
+            {
+                ((ITapGestureListener)page).OnTap(new TapEventArgs(new Point(350, header + (row * cellHeight) + 10), 1));
+            }
+
+            Assert.Equal(new DateTime?[] { new DateTime(2025, 2, 26), new DateTime(2025, 3, 19) }, tapped);
+
+            scheduler.MonthView.NavigationDirection = SchedulerMonthNavigationDirection.Vertical;
+            ((IView)scheduler).Measure(700, 1400);
+            ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+            Assert.Equal((50, header), (Find<VerticalMonthViewHeader>(scheduler.SchedulerLayout)!.Frame.Y, Find<VerticalMonthViewHeader>(scheduler.SchedulerLayout)!.Frame.Height));
+            Assert.Equal(50 + header, scheduler.SchedulerLayout.Children.OfType<CustomSnapLayout>().Single().Frame.Y);
+        }
+
+        var todays = new SfScheduler { View = SchedulerView.Month };
+        ((IView)todays).Measure(700, 1400);
+        ((IView)todays).Arrange(new Rect(0, 0, 700, 1400));
+        var pages = (CustomSnapLayout)todays.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
+        var drawnToday = Draw(pages.Children[pages.CurrentChildIndex]);
+        var today = drawnToday.Texts.Single(t => t.Text == DateTime.Today.Day.ToString() && t.Color == todays.TodayTextStyle.TextColor);
+        Assert.Contains(drawnToday.Fills, f => f.Rect.Center == today.Rect.Center && f.Color == ((SolidColorBrush)todays.TodayHighlightBrush).Color);
+    }
+
+    // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March. The
+    // week from 23 February, shown from the 1st, draws its week header, then the month header "March 2025" (150 high, its
+    // default; 60 when set), then the 1st. A tap on the review raises Tapped with it, one on Monday's day header with its
+    // date. The review then moved two weeks on is listed in the week of 16 March, and no longer in the first; an
+    // appointment added to the source is listed, and the review removed from it is not.
     [Fact]
     public void AgendaView_ListsAnEditedAddedOrRemovedAppointment()
     {
@@ -518,6 +575,27 @@ public class SchedulerTests
         ((IView)scheduler).Arrange(new Rect(0, 0, 400, 1400));
         var weeks = Find<CustomAgendaStackLayout>(Find<AgendaScrollView>(scheduler.SchedulerLayout)!)!.Children.Cast<AgendaWeekViewLayout>().ToList();
         Assert.Contains(review, weeks.Single(w => w.StartDate == new DateTime(2025, 3, 2)).GetAppointments());
+        AgendaWeekViewLayout LaidOut(AgendaWeekViewLayout week)
+        {
+            ((IView)week).Measure(400, double.PositiveInfinity);
+            ((IView)week).Arrange(new Rect(0, 0, 400, week.DesiredSize.Height));
+            return week;
+        }
+
+        var drawn = Draw(LaidOut(weeks[0]));
+        Assert.Equal((new RectF(0, 30, 400, 150), 230d), (drawn.Texts.Single(t => t.Text == "March 2025").Rect, weeks[0].DesiredSize.Height));
+        Assert.Equal(180, drawn.Texts.Single(t => t.Text == "Sat 01").Rect.Y);
+        scheduler.AgendaView.MonthHeaderSettings.Height = 60;
+        var firstWeek = (AgendaWeekViewLayout)Find<CustomAgendaStackLayout>(Find<AgendaScrollView>(scheduler.SchedulerLayout)!)!.Children[0];
+        Assert.Equal(new RectF(0, 30, 400, 60), Draw(LaidOut(firstWeek)).Texts.Single(t => t.Text == "March 2025").Rect);
+
+        var tapped = new List<(SchedulerElement, DateTime?, object?)>();
+        scheduler.Tapped += (s, e) => tapped.Add((e.Element, e.Date, e.Appointments?.Single()));
+        var secondWeek = LaidOut(weeks[1]);
+        Assert.Contains(secondWeek.GestureRecognizers, g => g is TapGestureRecognizer);
+        ((ITapGestureListener)secondWeek).OnTap(new TapEventArgs(new Point(200, 200), 1));
+        ((ITapGestureListener)secondWeek).OnTap(new TapEventArgs(new Point(30, 100), 1));
+        Assert.Equal(new (SchedulerElement, DateTime?, object?)[] { (SchedulerElement.Appointment, new DateTime(2025, 3, 5), review), (SchedulerElement.ViewHeader, new DateTime(2025, 3, 3), null) }, tapped);
 
         (review.StartTime, review.EndTime) = (new DateTime(2025, 3, 19, 9, 15, 0), new DateTime(2025, 3, 19, 10, 30, 0));
 

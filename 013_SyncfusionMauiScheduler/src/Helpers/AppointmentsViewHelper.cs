@@ -43,15 +43,14 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// Cell size and the top of the first appointment row of a month view of the given size.
+        /// Cell size and the top of the first appointment row of month cells (below the view header) of the given size.
         /// </summary>
         internal static void UpdateMonthAppointmentPosition(ISchedulerViewInfo schedulerViewInfo, float width, float height, float todayHighlightRadius, out float cellWidth, out float cellHeight, out float appTopPosition, out float appointmentHeight)
         {
             int columnCount = NonWorkingDaysHelper.GetVisibleColumnCount(schedulerViewInfo.MonthView);
             int rowCount = SchedulerViewHelper.GetNumberOfVisibleWeeks(schedulerViewInfo.MonthView);
-            float viewHeaderHeight = SchedulerViewHelper.IsMonthVerticalNavigationDirection(schedulerViewInfo) ? 0 : (float)schedulerViewInfo.MonthView.ViewHeaderSettings.Height;
             cellWidth = width / columnCount;
-            cellHeight = (height - viewHeaderHeight) / rowCount;
+            cellHeight = height / rowCount;
             appTopPosition = (todayHighlightRadius * 2) + 4;
             appointmentHeight = Math.Max(0, cellHeight - appTopPosition);
         }

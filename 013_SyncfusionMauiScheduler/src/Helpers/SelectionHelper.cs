@@ -152,7 +152,7 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// Date of the month cell under a point of the month view.
+        /// Date of the month cell under a point of the month cells (the view header above them left out).
         /// </summary>
         internal static DateTime? GetMonthViewSelectedDate(Point point, ISchedulerViewInfo schedulerViewInfo, bool isFirstColumn, List<DateTime> visibleDates, double width, double height)
         {
@@ -163,11 +163,10 @@ namespace Syncfusion.Maui.Scheduler
                 return null;
             }
 
-            double viewHeaderHeight = SchedulerViewHelper.IsMonthVerticalNavigationDirection(schedulerViewInfo) ? 0 : schedulerViewInfo.MonthView.ViewHeaderSettings.Height;
             double cellWidth = width / columnCount;
-            double cellHeight = (height - viewHeaderHeight) / rowCount;
+            double cellHeight = height / rowCount;
             int column = isFirstColumn ? 0 : (int)Math.Floor(point.X / cellWidth);
-            int row = (int)Math.Floor((point.Y - viewHeaderHeight) / cellHeight);
+            int row = (int)Math.Floor(point.Y / cellHeight);
             if (column < 0 || row < 0 || column >= columnCount || row >= rowCount)
             {
                 return null;

@@ -456,6 +456,7 @@ namespace Syncfusion.Maui.Scheduler
     /// </summary>
     internal class MonthView : SchedulerDrawableView
     {
+        readonly float todayCircleRadius;
         DateTime? selectedDate;
         DateTime? hoveredDate;
 
@@ -463,6 +464,7 @@ namespace Syncfusion.Maui.Scheduler
             : base(schedulerViewInfo, visibleDates)
         {
             this.DisabledDates = disabledDates;
+            this.todayCircleRadius = (float)todayCircleRadius;
         }
 
         /// <summary>
@@ -510,14 +512,32 @@ namespace Syncfusion.Maui.Scheduler
         {
             int columns = NonWorkingDaysHelper.GetVisibleColumnCount(this.SchedulerViewInfo.MonthView);
             int rows = Math.Max(1, this.VisibleDates.Count / columns);
-            float headerHeight = (float)this.SchedulerViewInfo.MonthView.ViewHeaderSettings.Height;
+            var headerSettings = this.SchedulerViewInfo.MonthView.ViewHeaderSettings;
+            float headerHeight = SchedulerViewHelper.IsMonthVerticalNavigationDirection(this.SchedulerViewInfo) ? 0 : SchedulerViewHelper.GetViewHeaderHeight(this.SchedulerViewInfo.View, headerSettings.Height);
             float cellWidth = dirtyRect.Width / columns;
             float cellHeight = (dirtyRect.Height - headerHeight) / rows;
             var textStyle = this.SchedulerViewInfo.MonthView.CellStyle.TextStyle;
+            canvas.StrokeColor = SchedulerViewHelper.BrushToColorConverter(this.SchedulerViewInfo.CellBorderBrush);
+            canvas.StrokeSize = 0.5f;
             for (int i = 0; i < this.VisibleDates.Count; i++)
             {
+                var date = this.VisibleDates[i];
                 var rect = new Rect((i % columns) * cellWidth, headerHeight + ((i / columns) * cellHeight), cellWidth, cellHeight);
-                SchedulerViewHelper.DrawText(canvas, this.VisibleDates[i].Day.ToString(), textStyle, rect, HorizontalAlignment.Center);
+                if (i < columns)
+                {
+                    SchedulerViewHelper.DrawText(canvas, date.ToString(headerSettings.DayFormat), headerSettings.DayTextStyle, new Rect(rect.X, 0, cellWidth, headerHeight), HorizontalAlignment.Center, VerticalAlignment.Center);
+                }
+
+                canvas.DrawLine((float)rect.X, (float)rect.Y, (float)rect.Right, (float)rect.Y);
+                canvas.DrawLine((float)rect.X, (float)rect.Y, (float)rect.X, (float)rect.Bottom);
+                var numberRect = new Rect(rect.X, rect.Y + 2, cellWidth, this.todayCircleRadius * 2);
+                if (date.Date == DateTime.Today)
+                {
+                    canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(this.SchedulerViewInfo.TodayHighlightBrush);
+                    canvas.FillEllipse((float)numberRect.Center.X - this.todayCircleRadius, (float)numberRect.Y, this.todayCircleRadius * 2, this.todayCircleRadius * 2);
+                }
+
+                SchedulerViewHelper.DrawText(canvas, date.Day.ToString(), date.Date == DateTime.Today ? this.SchedulerViewInfo.TodayTextStyle : textStyle, numberRect, HorizontalAlignment.Center, VerticalAlignment.Center);
             }
         }
     }
@@ -1233,10 +1253,9 @@ namespace Syncfusion.Maui.Scheduler
     /// One week of the agenda view: a month header when a month starts in it, the week's header, then each date's
     /// appointments in rows (a "no events" row for an empty date).
     /// </summary>
-    internal class AgendaWeekViewLayout : SfView
+    internal class AgendaWeekViewLayout : SfView, ITapGestureListener
     {
         const double ItemHeight = 50;
-        const double MonthHeaderHeight = 40;
         const double WeekHeaderHeight = 30;
         readonly IAgendaViewInfo agendaInfo;
         readonly bool isMonthStart;
@@ -1256,7 +1275,10 @@ namespace Syncfusion.Maui.Scheduler
             this.isMonthStart = isMonthStart;
             this.isMonthChange = isMonthChange;
             this.DrawingOrder = DrawingOrder.AboveContent;
+            this.AddGestureListener(this);
         }
+
+        double MonthHeaderHeight => this.agendaInfo.AgendaView.MonthHeaderSettings.Height;
 
         internal DateTime StartDate { get; }
 
@@ -1309,16 +1331,17 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// Height of the dates from start to end: a header per week (and month start), a row per appointment (one for empty days).
+        /// Height of the dates from start to end: a header per week (and month start, or the 1st of a month the week
+        /// crosses into), a row per appointment (one for empty days).
         /// </summary>
         internal double GetHeight(DateTime? from = null, DateTime? to = null)
         {
             DateTime start = (from ?? this.ViewStartDate).Date;
             DateTime end = (to ?? this.ViewEndDate).Date;
-            double height = (this.isMonthStart && from == null ? MonthHeaderHeight : 0) + WeekHeaderHeight;
+            double height = (this.isMonthStart && from == null ? this.MonthHeaderHeight : 0) + WeekHeaderHeight;
             for (DateTime date = start; date <= end; date = date.AddDays(1))
             {
-                height += Math.Max(this.GetDateAppointments(date).Count, 1) * ItemHeight;
+                height += (this.isMonthChange && date.Day == 1 ? this.MonthHeaderHeight : 0) + (Math.Max(this.GetDateAppointments(date).Count, 1) * ItemHeight);
             }
 
             return height;
@@ -1359,20 +1382,55 @@ namespace Syncfusion.Maui.Scheduler
             return new Size(double.IsFinite(widthConstraint) ? widthConstraint : 0, this.GetHeight());
         }
 
+        /// <summary>
+        /// A tap on a date's day header (its leading 64) or on one of its appointments raises the scheduler's tap.
+        /// </summary>
+        void ITapGestureListener.OnTap(TapEventArgs e)
+        {
+            double y = (this.isMonthStart ? this.MonthHeaderHeight : 0) + WeekHeaderHeight;
+            for (DateTime date = this.ViewStartDate.Date; date <= this.ViewEndDate.Date; date = date.AddDays(1))
+            {
+                y += this.isMonthChange && date.Day == 1 ? this.MonthHeaderHeight : 0;
+                var dateAppointments = this.GetDateAppointments(date);
+                int row = (int)Math.Floor((e.TapPoint.Y - y) / ItemHeight);
+                if (row >= 0 && row < Math.Max(dateAppointments.Count, 1))
+                {
+                    if (e.TapPoint.X < 64)
+                    {
+                        this.agendaInfo.TriggerSchedulerInteractionEvent(true, e.TapCount, date, SchedulerElement.ViewHeader, null, true);
+                    }
+                    else if (row < dateAppointments.Count)
+                    {
+                        this.agendaInfo.TriggerSchedulerInteractionEvent(true, e.TapCount, date, SchedulerElement.Appointment, new List<object> { dateAppointments[row] });
+                    }
+
+                    return;
+                }
+
+                y += Math.Max(dateAppointments.Count, 1) * ItemHeight;
+            }
+        }
+
         protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
             var agendaView = this.agendaInfo.AgendaView;
             double y = 0;
             if (this.isMonthStart)
             {
-                SchedulerViewHelper.DrawText(canvas, this.StartDate.ToString("MMMM yyyy"), agendaView.MonthHeaderSettings.TextStyle, new Rect(0, y, dirtyRect.Width, MonthHeaderHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
-                y += MonthHeaderHeight;
+                SchedulerViewHelper.DrawText(canvas, this.StartDate.ToString(agendaView.MonthHeaderSettings.DateFormat), agendaView.MonthHeaderSettings.TextStyle, new Rect(0, y, dirtyRect.Width, this.MonthHeaderHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
+                y += this.MonthHeaderHeight;
             }
 
             SchedulerViewHelper.DrawText(canvas, this.StartDate.ToString("MMM dd") + " - " + this.EndDate.ToString("MMM dd"), agendaView.WeekHeaderSettings.TextStyle, new Rect(0, y, dirtyRect.Width, WeekHeaderHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
             y += WeekHeaderHeight;
             for (DateTime date = this.ViewStartDate.Date; date <= this.ViewEndDate.Date; date = date.AddDays(1))
             {
+                if (this.isMonthChange && date.Day == 1)
+                {
+                    SchedulerViewHelper.DrawText(canvas, date.ToString(agendaView.MonthHeaderSettings.DateFormat), agendaView.MonthHeaderSettings.TextStyle, new Rect(0, y, dirtyRect.Width, this.MonthHeaderHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
+                    y += this.MonthHeaderHeight;
+                }
+
                 var dateAppointments = this.GetDateAppointments(date);
                 SchedulerViewHelper.DrawText(canvas, date.ToString("ddd dd"), agendaView.DayHeaderSettings.DateTextStyle, new Rect(0, y, 60, ItemHeight), HorizontalAlignment.Center, VerticalAlignment.Center);
                 if (dateAppointments.Count == 0)

@@ -50,7 +50,7 @@ namespace Syncfusion.Maui.Scheduler
 
             if (child is VerticalMonthViewHeader)
             {
-                double height = this.scheduler.MonthView.ViewHeaderSettings.Height;
+                double height = SchedulerViewHelper.GetViewHeaderHeight(SchedulerView.Month, this.scheduler.MonthView.ViewHeaderSettings.Height);
                 return new Rect(bounds.X, bounds.Y + contentTop, bounds.Width, height);
             }
 
@@ -65,7 +65,7 @@ namespace Syncfusion.Maui.Scheduler
                 double top = contentTop;
                 if (this.Children.Any(c => c is VerticalMonthViewHeader))
                 {
-                    top += this.scheduler.MonthView.ViewHeaderSettings.Height;
+                    top += SchedulerViewHelper.GetViewHeaderHeight(SchedulerView.Month, this.scheduler.MonthView.ViewHeaderSettings.Height);
                 }
 
                 bool hasResourceHeader = this.Children.Any(c => c is TimelineResourceHeaderControl);
