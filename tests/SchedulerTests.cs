@@ -491,7 +491,8 @@ public class SchedulerTests
     }
 
     // The month and timeline pages get the visible appointments at the first layout, as the days views do: the month
-    // places Wednesday's review in its cells, the timeline week from Wednesday 09:15 (1200 a day, 50 an hour).
+    // places Wednesday's review in its cells, the timeline week from Wednesday 09:15 (1200 a day, 50 an hour), the
+    // timeline month draws it across Wednesday's whole day cell (50 a day, below the 40-high header band).
     [Fact]
     public void MonthAndTimelineViews_LayOutTheVisibleAppointments()
     {
@@ -503,6 +504,52 @@ public class SchedulerTests
         Assert.True(month.CanSelectAppointment(review, out _));
         Assert.True(timeline.CanSelectAppointment(review, out var rects));
         Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
+        Assert.Equal(new RectF(200, 40, 50, 40), Draw(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.TimelineMonth)).Texts.Single(t => t.Text == "Review").Rect);
+    }
+
+    // A timeline week of 5 March 2025 with a stand-up Wednesday 10:00-11:30: the slot view spans three pages around
+    // the shown Wednesday and its lines stand every 50 px (an hour) on the stand-up's scale; the header band above the
+    // pieces (40 for the dates, 40 for the slot times) shows each date and each slot's time, and with the caller's
+    // heights (ruler 30, then view header 50) the dates, times and pieces move to them.
+    [Fact]
+    public void TimelineWeek_DrawsItsSlotLinesAndHeaderBandOnTheAppointmentsScale()
+    {
+        var standup = new SchedulerAppointment { Subject = "Standup", StartTime = new DateTime(2025, 3, 5, 10, 0, 0), EndTime = new DateTime(2025, 3, 5, 11, 30, 0) };
+        var page = LayOutPage(new ObservableCollection<SchedulerAppointment> { standup }, SchedulerView.TimelineWeek);
+        var drawn = Draw(page);
+
+        Assert.Equal((2900d, 2100d), (Find<TimelineView>(page)!.Frame.X, Find<TimelineView>(page)!.Frame.Width));
+        Assert.Equal(new RectF(4100, 80, 75, 50), drawn.Texts.Single(t => t.Text == "Standup").Rect);
+        Assert.Equal(Enumerable.Range(1, 167).Select(i => i * 50f), drawn.Lines.Select(l => l.From.X));
+        var texts = drawn.Texts.Select(t => (t.Text, t.Rect)).ToList();
+        Assert.Contains(("Wed", new RectF(3600, 0, 1200, 20)), texts);
+        Assert.Contains(("5", new RectF(3600, 20, 1200, 20)), texts);
+        Assert.Contains(("10:00 AM", new RectF(4100, 40, 50, 40)), texts);
+
+        SchedulerOf((Element)page).TimelineView.TimeRulerHeight = 30;
+        SchedulerOf((Element)page).TimelineView.ViewHeaderSettings.Height = 50;
+        texts = Draw(page).Texts.Select(t => (t.Text, t.Rect)).ToList();
+        Assert.Contains(("5", new RectF(3600, 25, 1200, 25)), texts);
+        Assert.Contains(("10:00 AM", new RectF(4100, 50, 50, 30)), texts);
+        Assert.Contains(("Standup", new RectF(4100, 80, 75, 50)), texts);
+    }
+
+    // A timeline week shown on today: the current-time line (in CurrentTimeIndicatorBrush) stands vertical at the
+    // current time, 1200 a day and 50 an hour along the timeline.
+    [Fact]
+    public void TimelineWeek_DrawsTheCurrentTimeLineVerticalAtTheCurrentTime()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var scheduler = new SfScheduler { View = SchedulerView.TimelineWeek, DisplayDate = DateTime.Today };
+        ((IView)scheduler).Measure(700, 1400);
+        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+        var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
+        var page = (TimelineViewControl)pages.Children[pages.CurrentChildIndex];
+
+        var line = Draw(page).Lines.Single(l => l.Color == ((SolidColorBrush)scheduler.TimelineView.CurrentTimeIndicatorBrush).Color);
+        double now = ((DateTime.Today - page.VisibleDates[0]).Days * 1200) + (DateTime.Now.TimeOfDay.TotalHours * 50);
+        Assert.Equal(line.From.X, line.To.X);
+        Assert.InRange(line.From.X, now - 1, now + 1);
     }
 
     // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March; the

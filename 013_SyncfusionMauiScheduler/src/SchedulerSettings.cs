@@ -1826,7 +1826,7 @@ namespace Syncfusion.Maui.Scheduler
         /// Identifies the <see cref="TimeRulerHeight"/> bindable property.
         /// </summary>
         public static readonly BindableProperty TimeRulerHeightProperty =
-            BindableProperty.Create(nameof(TimeRulerHeight), typeof(double), typeof(SchedulerTimelineView), -1d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerTimelineView)bindable).OnSettingChanged(nameof(TimeRulerHeight), oldValue, newValue));
+            BindableProperty.Create(nameof(TimeRulerHeight), typeof(double), typeof(SchedulerTimelineView), 40d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerTimelineView)bindable).OnSettingChanged(nameof(TimeRulerHeight), oldValue, newValue));
 
         /// <summary>
         /// Identifies the <see cref="ShowMonthTimeRegions"/> bindable property.

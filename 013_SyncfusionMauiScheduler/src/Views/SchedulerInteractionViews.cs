@@ -324,10 +324,19 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            float slotSize = this.GetTimeIntervalHeight(this.Height);
+            bool isTimeline = SchedulerViewHelper.IsTimelineView(this.SchedulerViewInfo.View);
+            float slotSize = isTimeline ? SchedulerViewHelper.GetTimeIntervalSize(this.SchedulerViewInfo.TimelineView.TimeIntervalWidth, this.SchedulerViewInfo.View, this.TotalWidth, this.TimeSlotCount * this.VisibleDates.Count) : this.GetTimeIntervalHeight(this.Height);
             float position = SchedulerViewHelper.GetTimeIndicatorPosition(slotSize, SchedulerViewHelper.GetTimeInterval(settings), settings.StartHour, this.SchedulerViewInfo.TimeZone);
             canvas.StrokeColor = SchedulerViewHelper.BrushToColorConverter(settings.CurrentTimeIndicatorBrush);
             canvas.StrokeSize = 1;
+            if (isTimeline)
+            {
+                // Along the timeline: today's slots follow those of the earlier dates; drawn less the arrange offset.
+                position += (this.VisibleDates.FindIndex(d => d.Date == DateTime.Today) * this.TimeSlotCount * slotSize) - (float)this.Frame.X;
+                canvas.DrawLine(position, 0, position, (float)this.Height);
+                return;
+            }
+
             canvas.DrawLine(0, position, (float)this.Width, position);
         }
     }
@@ -345,7 +354,8 @@ namespace Syncfusion.Maui.Scheduler
     }
 
     /// <summary>
-    /// Draws the time slots of the timeline views: a column per slot.
+    /// Draws the time slots of the timeline views: a column per slot, and the header band above the appointments (the
+    /// dates, and the slot times but in a month timeline). Drawn on the appointments' scale, less the arrange offset.
     /// </summary>
     internal class TimelineView : SchedulerDrawableView
     {
@@ -363,11 +373,34 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            float slotWidth = (float)this.Width / slots;
+            var settings = this.SchedulerViewInfo.TimelineView;
+            float slotWidth = SchedulerViewHelper.GetTimeIntervalSize(settings.TimeIntervalWidth, this.SchedulerViewInfo.View, this.TotalWidth, slots);
+            float left = (float)this.Frame.X;
             canvas.StrokeColor = SchedulerViewHelper.BrushToColorConverter(this.SchedulerViewInfo.CellBorderBrush);
             for (int i = 1; i < slots; i++)
             {
-                canvas.DrawLine(i * slotWidth, 0, i * slotWidth, (float)this.Height);
+                canvas.DrawLine((i * slotWidth) - left, 0, (i * slotWidth) - left, (float)this.Height);
+            }
+
+            var headerSettings = settings.ViewHeaderSettings;
+            int daySlots = Math.Max(1, this.TimeSlotCount);
+            double viewHeaderHeight = SchedulerViewHelper.GetViewHeaderHeight(this.SchedulerViewInfo.View, headerSettings.Height);
+            double timeRulerHeight = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this.SchedulerViewInfo) - viewHeaderHeight;
+            for (int i = 0; i < slots; i++)
+            {
+                double x = (i * slotWidth) - left;
+                if (i % daySlots == 0)
+                {
+                    var date = this.VisibleDates[i / daySlots];
+                    SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(headerSettings.DayFormat) ? "ddd" : headerSettings.DayFormat), headerSettings.DayTextStyle, new Rect(x, 0, daySlots * slotWidth, viewHeaderHeight / 2));
+                    SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(headerSettings.DateFormat) ? "%d" : headerSettings.DateFormat), headerSettings.DateTextStyle, new Rect(x, viewHeaderHeight / 2, daySlots * slotWidth, viewHeaderHeight / 2));
+                }
+
+                if (timeRulerHeight > 0)
+                {
+                    DateTime time = DateTime.Today.AddHours(settings.StartHour).AddMinutes((i % daySlots) * SchedulerViewHelper.GetTimeInterval(settings));
+                    SchedulerViewHelper.DrawText(canvas, time.ToString(string.IsNullOrEmpty(settings.TimeFormat) ? "t" : settings.TimeFormat), settings.TimeRulerTextStyle, new Rect(x, viewHeaderHeight, slotWidth, timeRulerHeight));
+                }
             }
         }
     }
@@ -444,9 +477,10 @@ namespace Syncfusion.Maui.Scheduler
                     continue;
                 }
 
+                var rect = info.AppointmentViewRect.Offset(-this.Frame.X, 0);
                 canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(info.Appointment.Background);
-                canvas.FillRectangle(info.AppointmentViewRect);
-                SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, this.SchedulerViewInfo.AppointmentTextStyle, info.AppointmentViewRect);
+                canvas.FillRectangle(rect);
+                SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, this.SchedulerViewInfo.AppointmentTextStyle, rect);
             }
         }
     }

@@ -37,9 +37,10 @@ namespace Syncfusion.Maui.Scheduler
         double TotalWidth => SchedulerViewHelper.GetTimelineTotalWidth(this.SchedulerViewInfo, this.Width, this.timeSlotCount, this.VisibleDates.Count);
 
         /// <summary>
-        /// X position of a date and time along the timeline.
+        /// X position of a date and time along the timeline; in a month timeline the edge of its day cell (the cell's
+        /// far edge for an end time).
         /// </summary>
-        double GetXPosition(DateTime dateTime)
+        double GetXPosition(DateTime dateTime, bool isMaxDate = false)
         {
             int dayIndex = this.VisibleDates.FindIndex(d => d.Date == dateTime.Date);
             if (dayIndex == -1)
@@ -49,7 +50,7 @@ namespace Syncfusion.Maui.Scheduler
 
             if (this.IsTimelineMonth)
             {
-                return (dayIndex + (dateTime.TimeOfDay.TotalHours / 24)) * this.SlotWidth;
+                return SchedulerViewHelper.FindDateTimeHorizontalPosition((float)this.SlotWidth, dateTime, dayIndex, this.SchedulerViewInfo.TimelineView, true, isMaxDate);
             }
 
             var settings = this.SchedulerViewInfo.TimelineView;
@@ -75,8 +76,8 @@ namespace Syncfusion.Maui.Scheduler
             {
                 double start = this.GetXPosition(appointment.ActualStartTime < this.VisibleDates[0] ? this.VisibleDates[0] : appointment.ActualStartTime);
                 double end = appointment.IsAllDay || appointment.ActualEndTime.Date > this.VisibleDates[^1].Date
-                    ? this.GetXPosition(appointment.ActualEndTime.Date > this.VisibleDates[^1].Date ? this.VisibleDates[^1].Date.AddDays(1).AddTicks(-1) : appointment.ActualEndTime.Date.AddDays(1).AddTicks(-1))
-                    : this.GetXPosition(appointment.ActualEndTime);
+                    ? this.GetXPosition(appointment.ActualEndTime.Date > this.VisibleDates[^1].Date ? this.VisibleDates[^1].Date.AddDays(1).AddTicks(-1) : appointment.ActualEndTime.Date.AddDays(1).AddTicks(-1), true)
+                    : this.GetXPosition(appointment.ActualEndTime, true);
                 end = Math.Max(end, start + 2);
                 int row = rowEnds.FindIndex(e => e <= start);
                 if (row == -1)
@@ -179,6 +180,10 @@ namespace Syncfusion.Maui.Scheduler
         void INotifySchedulerLayout.UpdateViewHeader(bool isHeightChange, bool isCurrentView)
         {
             this.timelineViewLayout.InvalidateLayoutMeasure();
+            if (isHeightChange)
+            {
+                this.timelineViewLayout.UpdateVisibleAppointments(this.GetAppointmentViewInfos());
+            }
         }
 
         void INotifySchedulerLayout.InvalidateAppointmentsDraw()
@@ -320,6 +325,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             double width = double.IsFinite(widthConstraint) ? widthConstraint : this.TotalWidth;
             double height = double.IsFinite(heightConstraint) ? heightConstraint : 0;
+            this.timelineViewLayout.UpdateViewPortSize(new Size(width, height));
             ((IView)this.timelineViewLayout).Measure(width, height);
             return new Size(width, height);
         }
