@@ -505,6 +505,111 @@ public class SchedulerTests
         Assert.Equal((4062.5, 62.5), (rects![0].X, rects[0].Width));
     }
 
+    // Two resources set before the first layout, Alice and Bob, a review of Bob's on Wednesday and a meeting of both on
+    // Tuesday. The timeline week shows their names in its resource column, a row each, each appointment in its
+    // resource's row (the meeting in both); the week and month show them side by side over their columns, the week
+    // each appointment in its resource's column. A tap on an appointment or a cell (Alice's, just above Bob's row)
+    // raises Tapped with the resource under it, and Carol added to the list later is shown at once, the review still
+    // in Bob's row or column. (The page, and so its appointments, stands 50 below the drawn names, under the header.)
+    [Fact]
+    public void Resources_ShowTheirNamesAppointmentsAndTaps()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 15, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0), ResourceIds = new ObservableCollection<object> { "B" } };
+        var both = new SchedulerAppointment { Subject = "Both", StartTime = new DateTime(2025, 3, 4, 9, 0, 0), EndTime = new DateTime(2025, 3, 4, 10, 0, 0), ResourceIds = new ObservableCollection<object> { "A", "B" } };
+        foreach (var schedulerView in new[] { SchedulerView.TimelineWeek, SchedulerView.Week, SchedulerView.Month })
+        {
+            var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Alice" }, new() { Id = "B", Name = "Bob" } };
+            var (scheduler, page) = LayOutResources(new ObservableCollection<SchedulerAppointment> { review, both }, schedulerView, resources);
+            var tapped = new List<SchedulerTappedEventArgs>();
+            scheduler.Tapped += (s, e) => tapped.Add(e);
+            RectF Name(string name) => Draw(scheduler.SchedulerLayout).Texts.Single(t => t.Text == name).Rect;
+            if (schedulerView == SchedulerView.TimelineWeek)
+            {
+                var timeline = Find<TimelineAppointmentView>(page)!;
+                Assert.Equal((0, 100), (Name("Alice").X, Name("Alice").Width));
+                Assert.True(timeline.CanSelectAppointment(both, out var bothRects));
+                Assert.True(timeline.CanSelectAppointment(review, out var reviewRects));
+                Assert.Equal(new[] { Name("Alice").Y, Name("Bob").Y }, bothRects!.Select(r => (float)r.Y + 50));
+                Assert.Equal(Name("Bob").Y, reviewRects![0].Y + 50);
+                ((ITapGestureListener)Find<TimelineViewLayout>(page)!).OnTap(new TapEventArgs(reviewRects[0].Center, 1));
+                ((ITapGestureListener)Find<TimelineViewLayout>(page)!).OnTap(new TapEventArgs(new Point(reviewRects[0].Center.X, bothRects[1].Y - 10), 1));
+                Assert.Equal(Name("Bob").Bottom, Find<TimelineViewLayout>(page)!.Frame.Bottom + 50);
+            }
+            else if (schedulerView == SchedulerView.Week)
+            {
+                Assert.Equal(((0f, 350f), (350f, 350f)), ((Name("Alice").X, Name("Alice").Width), (Name("Bob").X, Name("Bob").Width)));
+                var pieces = Find<DayAppointmentsView>(page)!.AppointmentViewsInfo;
+                Assert.Equal(new[] { ("Both", 100d), ("Both", 450d), ("Review", 500d) }, pieces.Select(i => (i.Appointment!.Subject, i.AppointmentViewRect.X)).Order());
+                ((ITapGestureListener)Find<DayViewLayout>(page)!).OnTap(new TapEventArgs(pieces.Single(i => i.Appointment == review).AppointmentViewRect.Center, 1));
+                ((ITapGestureListener)Find<DayViewLayout>(page)!).OnTap(new TapEventArgs(new Point(175, 610), 1));
+            }
+            else
+            {
+                Assert.Equal(((0f, 350f), (350f, 350f)), ((Name("Alice").X, Name("Alice").Width), (Name("Bob").X, Name("Bob").Width)));
+            }
+
+            if (schedulerView != SchedulerView.Month)
+            {
+                Assert.Equal(new[] { ("Bob", SchedulerElement.Appointment, (object?)review), ("Alice", SchedulerElement.SchedulerCell, null) }, tapped.Select(e => (e.Resource?.Name, e.Element, e.Appointments?.SingleOrDefault())));
+            }
+
+            resources.Add(new SchedulerResource { Id = "C", Name = "Carol" });
+            Assert.True(Name("Carol").Y > Name("Bob").Y || Name("Carol").X > Name("Bob").X);
+            if (schedulerView == SchedulerView.TimelineWeek)
+            {
+                Assert.True(Find<TimelineAppointmentView>(page)!.CanSelectAppointment(review, out var reviewRects));
+                Assert.Equal(Name("Bob").Y, reviewRects![0].Y + 50);
+            }
+            else if (schedulerView == SchedulerView.Week)
+            {
+                Assert.InRange(Find<DayAppointmentsView>(page)!.AppointmentViewsInfo.Single(i => i.Appointment == review).AppointmentViewRect.X, Name("Bob").X, Name("Bob").Right);
+            }
+        }
+    }
+
+    // The caller's own crews, set after the first layout and then their ResourceView.Mapping: laid out again (as a
+    // platform does on the scheduler's invalidation), the timeline week and the week show their titles, and lay each
+    // appointment out in its crew's row or column (the meeting of both in both); a tap on the review raises Tapped with
+    // its crew.
+    [Fact]
+    public void MappedResources_SetAfterLayoutAreShown()
+    {
+        var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 15, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0), ResourceIds = new ObservableCollection<object> { 2 } };
+        var both = new SchedulerAppointment { Subject = "Both", StartTime = new DateTime(2025, 3, 4, 9, 0, 0), EndTime = new DateTime(2025, 3, 4, 10, 0, 0), ResourceIds = new ObservableCollection<object> { 1, 2 } };
+        var crews = new ObservableCollection<Crew> { new() { Key = 1, Title = "Stage" }, new() { Key = 2, Title = "Sound" } };
+        foreach (var schedulerView in new[] { SchedulerView.TimelineWeek, SchedulerView.Week })
+        {
+            var page = LayOutPage(new ObservableCollection<SchedulerAppointment> { review, both }, schedulerView);
+            var scheduler = SchedulerOf((Element)page);
+            scheduler.ResourceView.Resources = crews;
+            scheduler.ResourceView.Mapping = new SchedulerResourceMapping { Id = nameof(Crew.Key), Name = nameof(Crew.Title) };
+            ((IView)scheduler).Measure(700, 1400);
+            ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+            ShowScrolled(page);
+            var tapped = new List<SchedulerTappedEventArgs>();
+            scheduler.Tapped += (s, e) => tapped.Add(e);
+            var names = Draw(scheduler.SchedulerLayout).Texts.Where(t => t.Text is "Stage" or "Sound").ToDictionary(t => t.Text, t => t.Rect);
+            if (schedulerView == SchedulerView.TimelineWeek)
+            {
+                var timeline = Find<TimelineAppointmentView>(page)!;
+                Assert.Equal((0, 100), (names["Stage"].X, names["Stage"].Width));
+                Assert.True(timeline.CanSelectAppointment(both, out var bothRects));
+                Assert.True(timeline.CanSelectAppointment(review, out var reviewRects));
+                Assert.Equal(new[] { names["Stage"].Y, names["Sound"].Y, names["Sound"].Y }, bothRects!.Concat(reviewRects!).Select(r => (float)r.Y + 50));
+                ((ITapGestureListener)Find<TimelineViewLayout>(page)!).OnTap(new TapEventArgs(reviewRects![0].Center, 1));
+            }
+            else
+            {
+                Assert.Equal(((0f, 350f), (350f, 350f)), ((names["Stage"].X, names["Stage"].Width), (names["Sound"].X, names["Sound"].Width)));
+                var pieces = Find<DayAppointmentsView>(page)!.AppointmentViewsInfo;
+                Assert.Equal(new[] { ("Both", 100d), ("Both", 450d), ("Review", 500d) }, pieces.Select(i => (i.Appointment!.Subject, i.AppointmentViewRect.X)).Order());
+                ((ITapGestureListener)Find<DayViewLayout>(page)!).OnTap(new TapEventArgs(pieces.Single(i => i.Appointment == review).AppointmentViewRect.Center, 1));
+            }
+
+            Assert.Same(crews[1], tapped.Single().Resource.DataItem);
+        }
+    }
+
     // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March; the
     // review then moved two weeks on is listed in the week of 16 March, and no longer in the first; an appointment added
     // to the source is listed, and the review removed from it is not.
@@ -632,6 +737,33 @@ public class SchedulerTests
         return pages.Children[pages.CurrentChildIndex];
     }
 
+    // A scheduler as LayOutPage builds, its resources set before the first layout, laid out headless: the scheduler and
+    // its current page, its scrolled content laid out as ShowScrolled does.
+    static (SfScheduler, IView) LayOutResources(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView, object resources)
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var scheduler = new SfScheduler { View = schedulerView, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
+        scheduler.DaysView.TimeRulerWidth = 0;
+        scheduler.ResourceView.Resources = resources;
+        ((IView)scheduler).Measure(700, 1400);
+        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+        var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
+        return (scheduler, ShowScrolled(pages.Children[pages.CurrentChildIndex]));
+    }
+
+    // Lays out a page's scrolled content (the days view's resource header and day view, the month's resource view)
+    // 700 wide, as a platform's scroll view does (headless, none does).
+    static IView ShowScrolled(IView page)
+    {
+        foreach (var (content, height) in new[] { ((IView?)Find<ResourceHeaderLayout>(page), 160d), (Find<DayViewLayout>(page), 1200), (Find<MonthResourceViewControl>(page), 1350) })
+        {
+            content?.Measure(700, height);
+            content?.Arrange(new Rect(0, 0, 700, height));
+        }
+
+        return page;
+    }
+
     static T? Find<T>(IView view) where T : class, IView
     {
         if (view is T found)
@@ -748,6 +880,14 @@ public class SchedulerTests
         public ObservableCollection<DateTime>? Skipped { get; set; }
 
         public Color? Colour { get; set; }
+    }
+
+    // A crew of the caller's own, shown as a resource through a ResourceView.Mapping.
+    sealed class Crew
+    {
+        public int Key { get; set; }
+
+        public string Title { get; set; } = string.Empty;
     }
 
     sealed class InlineDispatcherProvider : IDispatcherProvider

@@ -2218,7 +2218,7 @@ namespace Syncfusion.Maui.Scheduler
         /// Identifies the <see cref="ResourceHeaderWidth"/> bindable property.
         /// </summary>
         public static readonly BindableProperty ResourceHeaderWidthProperty =
-            BindableProperty.Create(nameof(ResourceHeaderWidth), typeof(double), typeof(SchedulerResourceView), -1d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerResourceView)bindable).OnSettingChanged(nameof(ResourceHeaderWidth), oldValue, newValue));
+            BindableProperty.Create(nameof(ResourceHeaderWidth), typeof(double), typeof(SchedulerResourceView), 100d, propertyChanged: (bindable, oldValue, newValue) => ((SchedulerResourceView)bindable).OnSettingChanged(nameof(ResourceHeaderWidth), oldValue, newValue));
 
         /// <summary>
         /// Identifies the <see cref="VisibleResourceCount"/> bindable property.

@@ -502,6 +502,16 @@ namespace Syncfusion.Maui.Scheduler
 
         void IResourceViewInfo.UpdateResourceViewSettingsChanged(bool layoutChangeRequired, bool timeSlotsChangeRequired, bool isCollectionChanged)
         {
+            if (isCollectionChanged && this.customScrollLayout != null)
+            {
+                // The resources changed: the timeline's resource header is added or removed, and its rows share the view anew.
+                ((IResourceViewInfo)this).UpdateResourceLayout(this.View);
+                if (ResourceViewHelper.CanShowResourceView(this))
+                {
+                    ResourceViewHelper.UpdateResourceHeightsInfo(this, ((IResourceViewInfo)this).ResourceAppointmentsCountInfo, Math.Max(0, this.customScrollLayout.Height - SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this)), false);
+                }
+            }
+
             if ((!ResourceViewHelper.CanShowResourceView(this) || this.resourceHeaderControl == null) && this.resourceHeaderControl != null && !SchedulerViewHelper.IsHorizontalResourceViewMobile(this) && !SchedulerViewHelper.IsSchedulerResourceVerticalMonthView(this))
             {
                     this.RemoveTimelineResourceHeaderLayout();
@@ -513,6 +523,10 @@ namespace Syncfusion.Maui.Scheduler
             {
                 this.customScrollLayout?.RemoveHorizontalResourceViewLayout();
                 this.headerLayout?.UpdateWeekNumberView();
+            }
+            else if (isCollectionChanged)
+            {
+                this.customScrollLayout?.AddHorizontalResourceViewHeaderLayout();
             }
 
             if (layoutChangeRequired)

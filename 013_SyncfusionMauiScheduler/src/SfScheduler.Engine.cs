@@ -476,7 +476,13 @@ namespace Syncfusion.Maui.Scheduler
 
         private void OnResourceViewSettingsPropertyChanged(object? sender, SchedulerPropertyChangedEventArgs e)
         {
-            ((IResourceViewInfo)this).UpdateResourceViewSettingsChanged(e.PropertyName == nameof(SchedulerResourceView.Resources), false, e.PropertyName == nameof(SchedulerResourceView.Resources));
+            bool isResourcesChanged = e.PropertyName == nameof(SchedulerResourceView.Resources) || e.PropertyName == nameof(SchedulerResourceView.Mapping);
+            if (isResourcesChanged)
+            {
+                this.resourceManager?.UpdateResources();
+            }
+
+            ((IResourceViewInfo)this).UpdateResourceViewSettingsChanged(isResourcesChanged, false, isResourcesChanged);
         }
 
         /// <summary>

@@ -93,6 +93,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             this.SchedulerLayout = new SchedulerContentLayout(this);
             this.ReminderManager = new SchedulerReminderManager(this);
+            this.resourceManager = new SchedulerResourceManager(this);
             this.InitializeThemeResources();
             this.SetSettingsParent();
             this.isRTLLayout = SchedulerViewHelper.IsRTL(this, this.CalendarType);

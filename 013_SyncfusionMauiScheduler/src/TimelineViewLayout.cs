@@ -731,7 +731,7 @@ namespace Syncfusion.Maui.Scheduler
 
             if (ResourceViewHelper.CanShowResourceView(this.schedulerViewInfo))
             {
-                height = ResourceViewHelper.GetTimelineResourceTotalHeight(this.schedulerViewInfo);
+                height = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this.schedulerViewInfo) + ResourceViewHelper.GetTimelineResourceTotalHeight(this.schedulerViewInfo);
             }
 
             foreach (var child in this.Children)
@@ -794,7 +794,7 @@ namespace Syncfusion.Maui.Scheduler
 
             if (ResourceViewHelper.CanShowResourceView(this.schedulerViewInfo))
             {
-                height = ResourceViewHelper.GetTimelineResourceTotalHeight(this.schedulerViewInfo);
+                height = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this.schedulerViewInfo) + ResourceViewHelper.GetTimelineResourceTotalHeight(this.schedulerViewInfo);
             }
             else if (!double.IsFinite(heightConstraint))
             {

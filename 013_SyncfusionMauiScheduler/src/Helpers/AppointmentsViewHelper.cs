@@ -205,7 +205,7 @@ namespace Syncfusion.Maui.Scheduler
         internal static bool CanShowResourceView(IResourceViewInfo schedulerViewInfo)
         {
             return schedulerViewInfo.SchedulerResources != null && schedulerViewInfo.SchedulerResources.Count > 0
-                && (SchedulerViewHelper.IsTimelineView(schedulerViewInfo.View) || schedulerViewInfo.View == SchedulerView.Month);
+                && SchedulerViewHelper.IsTimelineView(schedulerViewInfo.View);
         }
 
         internal static double GetResourceHeight()
@@ -272,7 +272,7 @@ namespace Syncfusion.Maui.Scheduler
             schedulerViewInfo.UpdateResourceHeightInfo(heights, resourceAppointmentsCountInfo, isLayoutRequired);
         }
 
-        internal static SchedulerResource? GetSelectedResource(IResourceViewInfo schedulerViewInfo, double yPosition, double height)
+        internal static SchedulerResource? GetSelectedResource(ISchedulerViewInfo schedulerViewInfo, double yPosition, double height)
         {
             var resources = schedulerViewInfo.SchedulerResources;
             if (resources == null)
@@ -280,7 +280,7 @@ namespace Syncfusion.Maui.Scheduler
                 return null;
             }
 
-            double top = 0;
+            double top = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(schedulerViewInfo);
             foreach (var resource in resources)
             {
                 double rowHeight = resource.Id != null && schedulerViewInfo.ResourceHeightInfo.TryGetValue(resource.Id, out double h) ? h : DefaultResourceHeight;

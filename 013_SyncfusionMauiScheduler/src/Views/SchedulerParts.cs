@@ -163,7 +163,7 @@ namespace Syncfusion.Maui.Scheduler
         void OnResourcesCollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             this.UpdateResources();
-            ((IResourceViewInfo)this.scheduler).UpdateResourceViewSettingsChanged(true, false, true);
+            ((IResourceViewInfo)this.scheduler).UpdateResourceViewSettingsChanged(true, true, true);
         }
 
         internal void UnwireResourceEvents(object? resources)
@@ -452,7 +452,7 @@ namespace Syncfusion.Maui.Scheduler
             double height = Math.Max(bounds.Height, ResourceViewHelper.GetTimelineResourceTotalHeight(this.schedulerViewInfo));
             foreach (IView child in this.Children)
             {
-                child.Arrange(new Rect(bounds.X, bounds.Y - this.scrollOffset, bounds.Width, height));
+                child.Arrange(new Rect(bounds.X, bounds.Y + SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this.schedulerViewInfo) - this.scrollOffset, bounds.Width, height));
             }
 
             return bounds.Size;

@@ -482,18 +482,23 @@ namespace Syncfusion.Maui.Scheduler
             var daysView = this.SchedulerViewInfo.DaysView;
             double timeInterval = SchedulerViewHelper.GetTimeInterval(daysView);
             float slotHeight = this.GetTimeIntervalHeight(height);
-            double columnWidth = this.GetColumnWidth(width);
+            // With resources side by side, each date has a column per resource, holding the appointments of its id.
+            var resources = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) ? this.SchedulerViewInfo.SchedulerResources : null;
+            int resourceCount = resources?.Count ?? 1;
+            double columnWidth = this.GetColumnWidth(width) / resourceCount;
             double dayStart = daysView.StartHour * 60;
             double dayEnd = daysView.EndHour * 60;
             bool isRTL = this.SchedulerViewInfo.IsRTLLayout;
 
-            for (int dayIndex = 0; dayIndex < this.VisibleDates.Count; dayIndex++)
+            for (int column = 0; column < this.VisibleDates.Count * resourceCount; column++)
             {
+                int dayIndex = column % this.VisibleDates.Count;
+                var resource = resources?[column / this.VisibleDates.Count];
                 DateTime date = this.VisibleDates[dayIndex].Date;
                 var pieces = new List<(AppointmentViewInfo Info, double Start, double End)>();
                 foreach (var appointment in AppointmentHelper.GetOrderedAppointments(this.visibleAppointments))
                 {
-                    if (appointment.IsAllDay || (AppointmentHelper.IsSpanned(appointment) && !daysView.AllowSpannedAppointmentsInTimeSlots))
+                    if (appointment.IsAllDay || (AppointmentHelper.IsSpanned(appointment) && !daysView.AllowSpannedAppointmentsInTimeSlots) || (resource != null && appointment.ResourceIds?.Contains(resource.Id) != true))
                     {
                         continue;
                     }
@@ -514,7 +519,7 @@ namespace Syncfusion.Maui.Scheduler
                         continue;
                     }
 
-                    pieces.Add((new AppointmentViewInfo(appointment, dayIndex, dayIndex, 0, dayIndex), startMinutes, Math.Max(endMinutes, startMinutes + (timeInterval / 2))));
+                    pieces.Add((new AppointmentViewInfo(appointment, column, column, 0, column), startMinutes, Math.Max(endMinutes, startMinutes + (timeInterval / 2))));
                 }
 
                 // Group pieces that overlap one another; within a group each takes the first free position.
@@ -557,7 +562,7 @@ namespace Syncfusion.Maui.Scheduler
                 foreach (var (info, startMinutes, endMinutes) in pieces)
                 {
                     double pieceWidth = (columnWidth - 1) / info.MaxPositions;
-                    double x = (dayIndex * columnWidth) + (info.Position * pieceWidth);
+                    double x = (column * columnWidth) + (info.Position * pieceWidth);
                     double y = (startMinutes - dayStart) / timeInterval * slotHeight;
                     double pieceHeight = (endMinutes - startMinutes) / timeInterval * slotHeight;
                     if (isRTL)

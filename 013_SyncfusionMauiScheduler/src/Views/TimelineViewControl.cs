@@ -71,8 +71,21 @@ namespace Syncfusion.Maui.Scheduler
             double height = SchedulerViewHelper.GetTimelineAppointmentHeight(this.SchedulerViewInfo.TimelineView.AppointmentHeight, this.SchedulerViewInfo.View);
             double top = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this.SchedulerViewInfo);
             var rowEnds = new List<double>();
-            foreach (var appointment in AppointmentHelper.GetOrderedAppointments(this.visibleAppointments))
+            // With resources, the appointments of a resource's id are laid out in its row, below the rows before it
+            // (one with two ids in both rows).
+            var resources = ResourceViewHelper.CanShowResourceView(this.SchedulerViewInfo) ? this.SchedulerViewInfo.SchedulerResources : null;
+            var appointments = AppointmentHelper.GetOrderedAppointments(this.visibleAppointments);
+            double headerHeight = top;
+            int rowsResourceIndex = -1;
+            foreach (var (appointment, resourceIndex) in resources == null ? appointments.Select(a => (a, -1)) : resources.SelectMany((r, i) => appointments.Where(a => a.ResourceIds?.Contains(r.Id) == true).Select(a => (a, i))))
             {
+                if (resourceIndex != rowsResourceIndex)
+                {
+                    top = headerHeight + resources!.Take(resourceIndex).Sum(r => r.Id != null && this.SchedulerViewInfo.ResourceHeightInfo.TryGetValue(r.Id, out double rowHeight) ? rowHeight : ResourceViewHelper.GetResourceHeight());
+                    rowEnds.Clear();
+                    rowsResourceIndex = resourceIndex;
+                }
+
                 double start = this.GetXPosition(appointment.ActualStartTime < this.VisibleDates[0] ? this.VisibleDates[0] : appointment.ActualStartTime);
                 double end = appointment.IsAllDay || appointment.ActualEndTime.Date > this.VisibleDates[^1].Date
                     ? this.GetXPosition(appointment.ActualEndTime.Date > this.VisibleDates[^1].Date ? this.VisibleDates[^1].Date.AddDays(1).AddTicks(-1) : appointment.ActualEndTime.Date.AddDays(1).AddTicks(-1))
