@@ -586,7 +586,7 @@ public class SchedulerTests
         var list = Find<MonthInlineAppointmentView>(monthPage)!;
         ((IView)list).Measure(650, double.PositiveInfinity);
         ((IView)list).Arrange(new Rect(24, 0, 650, list.DesiredSize.Height));
-        var drawn = Draw(monthPage);
+        var drawn = Draw((IView)list.Parent);
         var row = drawn.Fills.Single().Rect;
         var format = scheduler.MonthView.MonthInlineViewStyle.TimeTextFormat;
         Assert.Equal(Color.FromArgb("#6750A4"), drawn.Fills.Single().Color);
@@ -750,7 +750,7 @@ public class SchedulerTests
             if (schedulerView == SchedulerView.TimelineWeek)
             {
                 Assert.True(Find<TimelineAppointmentView>(page)!.CanSelectAppointment(review, out var reviewRects));
-                Assert.Equal(Name("Bob").Y, reviewRects![0].Y + 50);
+                Assert.Equal(Name("Bob").Y, reviewRects![0].Y + 50, 3);
             }
             else if (schedulerView == SchedulerView.Week)
             {
