@@ -165,6 +165,10 @@ public class PdfViewerTests
                 viewer = await Show(pdf, 1400, viewer);
                 for (int wait = 0; wait < 200 && !viewer.GetVisualTreeDescendants().OfType<PdfPageContentView>().Any(); wait++)
                     await Task.Delay(5);
+                // Loaded over the zoomed document (or after its unload), it reads zoom 1; zoomed as before, it shows zoomed.
+                Assert.Equal(1, viewer.ZoomFactor);
+                viewer.ZoomFactor = 2.5;
+                Assert.Equal(2.5, viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First().ZoomFactor);
                 for (int zoom = 0; zoom < 6; zoom++)
                 {
                     viewer.ZoomFactor = 1.5 + zoom % 2;
@@ -480,6 +484,16 @@ public class PdfViewerTests
                     Assert.DoesNotContain(viewer.GetVisualTreeDescendants().OfType<SquareAnnotationView>(), v => v.Annotation == first);
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 330), 1));
                     Assert.Null(viewer.SelectedAnnotation);
+                    // Zoomed to 1.8, the last-page command shows page 2 at 1.8 too (540 by 720, centred), and a tap by the square's
+                    // top left corner there (page point 83, 104; off the square at zoom 1) selects it.
+                    viewer.PersistZoomOnPageChange = false;
+                    viewer.ZoomFactor = 1.8;
+                    viewer.GoToLastPageCommand!.Execute(null);
+                    await Drawn(next);
+                    Assert.Equal(1.8, viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView { PageNumber: 2 }).ZoomFactor);
+                    LayOut(viewer, new Rect(0, 0, 360, 800));
+                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(60, 200), 1));
+                    Assert.Same(next, viewer.SelectedAnnotation);
                 }
                 // In either layout the last-page command pages on to page 2, beyond the shorter document's count.
                 viewer.GoToLastPageCommand!.Execute(null);

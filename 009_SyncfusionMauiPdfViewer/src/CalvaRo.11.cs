@@ -733,19 +733,21 @@ namespace Syncfusion.Maui.PdfViewer
 
         public void GoToFirstPage()
         {
+            int pageLeft = this.PageNumber;
             GoToPage(1);
-            if (this.PageLayoutMode == PageLayoutMode.Single && this.SinglePageViewContainer != null && !this.PersistZoomOnPageChange)
+            if (this.PageLayoutMode == PageLayoutMode.Single && this.SinglePageViewContainer != null && !this.PersistZoomOnPageChange && pageLeft != this.PageNumber)
             {
-                this.SinglePageViewContainer.ResetZoomState(this.PageNumber);
+                this.SinglePageViewContainer.ResetZoomState(pageLeft);
             }
         }
 
         public void GoToLastPage()
         {
+            int pageLeft = this.PageNumber;
             GoToPage(this.PageCount);
-            if (this.PageLayoutMode == PageLayoutMode.Single && this.SinglePageViewContainer != null && !this.PersistZoomOnPageChange)
+            if (this.PageLayoutMode == PageLayoutMode.Single && this.SinglePageViewContainer != null && !this.PersistZoomOnPageChange && pageLeft != this.PageNumber)
             {
-                this.SinglePageViewContainer.ResetZoomState(this.PageNumber);
+                this.SinglePageViewContainer.ResetZoomState(pageLeft);
             }
         }
 

@@ -131,8 +131,8 @@ namespace Syncfusion.Maui.PdfViewer
                 this.Pages[i] = new SinglePageScrollView(viewportWidth, viewportHeight);
                 this.Pages[i].MinZoomFactor = minZoom;
                 this.Pages[i].MaxZoomFactor = maxZoom;
-                // Zoom and viewport size changes of any slot are pushed up to the viewer, so every
-                // slot must keep this handler for its whole life.
+                // Zoom changes of the slot shown and viewport size changes of any slot are pushed up
+                // to the viewer, so every slot must keep this handler for its whole life.
                 this.Pages[i].PropertyChanged += new PropertyChangedEventHandler(this.SinglePage_PropertyChanged);
                 this.Pages[i].ZoomEnded += new EventHandler<ZoomEventArgs>(this.SinglePageViewContainer_ZoomEnded);
                 // Each slot takes the viewer's flow direction so its content reads correctly,
@@ -198,9 +198,9 @@ namespace Syncfusion.Maui.PdfViewer
             var singlePageScrollView = sender as SinglePageScrollView;
             if (singlePageScrollView is not null)
             {
-                // ZoomFactor goes straight to the viewer; a viewport size change instead makes the
-                // viewer recompute zoom for its current zoom mode.
-                if (e.PropertyName == "ZoomFactor")
+                // The zoom of the page shown (not of a page left behind) goes straight to the viewer;
+                // a viewport size change instead makes the viewer recompute zoom for its current zoom mode.
+                if (e.PropertyName == "ZoomFactor" && singlePageScrollView.Content is PdfPageView pageView && pageView.PageNumber == this.CurrentPageNumber)
                 {
                     this.pdfViewer.ZoomFactor = singlePageScrollView.ZoomFactor;
                 }

@@ -110,8 +110,14 @@ namespace Syncfusion.Maui.Core.Internals
                 this.Content.Scale = factor;
             }
 
+            bool changed = this.zoomFactor != factor;
             this.zoomFactor = factor;
             this.InvokeZoomChanged(new ZoomEventArgs(factor, origin));
+            if (changed)
+            {
+                this.OnPropertyChanged(nameof(this.ZoomFactor));
+            }
+
             if (this.ZoomLocation == ZoomLocation.Center && this.ExtentSize is Size extent)
             {
                 _ = this.ScrollToAsync(Math.Max(0, (extent.Width - this.Width) / 2), Math.Max(0, (extent.Height - this.Height) / 2), false);
