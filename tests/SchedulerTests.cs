@@ -170,7 +170,8 @@ public class SchedulerTests
     // The week of 5 March with default settings (the time ruler kept), drawn as a platform draws it: a stand-up on
     // Wednesday 10:00-11:30, an all-day audit on Thursday (00:00 to 00:00), a trip from Monday 09:00 to Wednesday 17:00,
     // all-day bookings from Saturday 1 to Monday 3 and from Friday 7 to Tuesday 11, and a daily run at 07:00 from 1 March.
-    // In Week, WorkWeek and Day every piece is filled #6750A4, and the ruler (0-50) shows the hours, each centred on its
+    // In Week, WorkWeek and Day every piece is filled #6750A4 with its subject in the appointment's text colour (white
+    // by default, the stand-up's own gold), and the ruler (0-50) shows the hours, each centred on its
     // slot's line. The all-day row shows each all-day or spanning booking 25 high over the days of the header columns
     // it covers (a one-day one over its day, those crossing the visible days' edges clipped); the Day view of Wednesday
     // shows the trip there, beside its date drawn in the date's own column.
@@ -179,7 +180,7 @@ public class SchedulerTests
     {
         ObservableCollection<SchedulerAppointment> Booked() => new()
         {
-            new() { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 5, 10, 0, 0), EndTime = new DateTime(2025, 3, 5, 11, 30, 0) },
+            new() { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 5, 10, 0, 0), EndTime = new DateTime(2025, 3, 5, 11, 30, 0), TextColor = Colors.Gold },
             new() { Subject = "Audit", StartTime = new DateTime(2025, 3, 6), EndTime = new DateTime(2025, 3, 6), IsAllDay = true },
             new() { Subject = "Trip", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 5, 17, 0, 0) },
             new() { Subject = "Get-in", StartTime = new DateTime(2025, 3, 1), EndTime = new DateTime(2025, 3, 3), IsAllDay = true },
@@ -191,6 +192,8 @@ public class SchedulerTests
         foreach (var page in drawn)
         {
             Assert.All(page.Fills, f => Assert.Equal(Color.FromArgb("#6750A4"), f.Color));
+            Assert.Contains(page.Texts, t => t.Text == "Stand-up");
+            Assert.All(page.Texts.Where(t => Booked().Any(a => a.Subject == t.Text)), t => Assert.Equal(t.Text == "Stand-up" ? Colors.Gold : Colors.White, t.Color));
             var ruler = page.Texts.Where(t => hours.Contains(t.Text)).ToList();
             Assert.Equal(hours, ruler.Select(t => t.Text));
             Assert.All(ruler, t => Assert.Equal((0f, 50f), (t.Rect.X, t.Rect.Width)));
@@ -559,7 +562,7 @@ public class SchedulerTests
 
     // The month and timeline pages get the visible appointments at the first layout, as the days views do: the month
     // places Wednesday's review in its cells, the timeline week from Wednesday 09:15 (1200 a day, 50 an hour), the
-    // timeline month draws it across Wednesday's whole day cell (50 a day, below the 40-high header band).
+    // timeline month draws it across Wednesday's whole day cell (50 a day, below the 40-high header band) in white.
     [Fact]
     public void MonthAndTimelineViews_LayOutTheVisibleAppointments()
     {
@@ -594,7 +597,7 @@ public class SchedulerTests
         var origin = ((IView)list.Parent).Frame.Location.Offset(list.Frame.X, list.Frame.Y);
         ((ITapGestureListener)list).OnTap(new TapEventArgs(new Point(row.Center.X - origin.X, row.Center.Y - origin.Y), 1));
         Assert.Equal(new[] { review }, tapped);
-        Assert.Equal(new RectF(200, 40, 50, 40), Draw(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.TimelineMonth)).Texts.Single(t => t.Text == "Review").Rect);
+        Assert.Equal(("Review", new RectF(200, 40, 50, 40), Colors.White), Draw(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.TimelineMonth)).Texts.Single(t => t.Text == "Review"));
     }
 
     // A timeline week of 5 March 2025 with a stand-up Wednesday 10:00-11:30: the slot view spans three pages around

@@ -480,7 +480,9 @@ namespace Syncfusion.Maui.Scheduler
                 var rect = info.AppointmentViewRect.Offset(-this.Frame.X, 0);
                 canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(info.Appointment.Background);
                 canvas.FillRectangle(rect);
-                SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, this.SchedulerViewInfo.AppointmentTextStyle, rect);
+                var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
+                textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(info.Appointment.Background, info.Appointment.TextColor);
+                SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, textStyle, rect);
             }
         }
     }
@@ -938,7 +940,9 @@ namespace Syncfusion.Maui.Scheduler
 
                 canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(info.Appointment.Background);
                 canvas.FillRectangle(info.AppointmentViewRect);
-                SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, this.SchedulerViewInfo.AppointmentTextStyle, info.AppointmentViewRect);
+                var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
+                textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(info.Appointment.Background, info.Appointment.TextColor);
+                SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, textStyle, info.AppointmentViewRect);
             }
         }
     }
@@ -1494,7 +1498,9 @@ namespace Syncfusion.Maui.Scheduler
                     var rect = new Rect(64, y + 2, Math.Max(0, dirtyRect.Width - 68), ItemHeight - 4);
                     canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(appointment.Background);
                     canvas.FillRoundedRectangle(rect, 4d);
-                    SchedulerViewHelper.DrawText(canvas, appointment.Subject, this.agendaInfo.AppointmentTextStyle, new Rect(rect.X + 4, rect.Y, rect.Width - 8, rect.Height), HorizontalAlignment.Left, VerticalAlignment.Center);
+                    var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.agendaInfo.AppointmentTextStyle, this.agendaInfo.AppointmentTextStyle.FontSize, false);
+                    textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(appointment.Background, appointment.TextColor);
+                    SchedulerViewHelper.DrawText(canvas, appointment.Subject, textStyle, new Rect(rect.X + 4, rect.Y, rect.Width - 8, rect.Height), HorizontalAlignment.Left, VerticalAlignment.Center);
                     y += ItemHeight;
                 }
             }

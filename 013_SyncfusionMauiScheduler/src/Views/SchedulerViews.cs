@@ -595,7 +595,8 @@ namespace Syncfusion.Maui.Scheduler
                 var rect = info.AppointmentViewRect;
                 canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(info.Appointment.Background);
                 canvas.FillRoundedRectangle(rect, 2d);
-                var textStyle = this.SchedulerViewInfo.AppointmentTextStyle;
+                var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
+                textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(info.Appointment.Background, info.Appointment.TextColor);
                 SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, textStyle, new Rect(rect.X + 2, rect.Y + 2, Math.Max(0, rect.Width - 4), Math.Max(0, rect.Height - 4)), HorizontalAlignment.Left, VerticalAlignment.Top);
             }
         }
