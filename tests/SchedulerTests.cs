@@ -559,7 +559,8 @@ public class SchedulerTests
 
     // The month and timeline pages get the visible appointments at the first layout, as the days views do: the month
     // places Wednesday's review in its cells, the timeline week from Wednesday 09:15 (1200 a day, 50 an hour), the
-    // timeline month draws it across Wednesday's whole day cell (50 a day, below the 40-high header band).
+    // timeline month, shown from Wednesday, draws it across Wednesday's whole day cell at its left edge (50 a day,
+    // below the 40-high header band).
     [Fact]
     public void MonthAndTimelineViews_LayOutTheVisibleAppointments()
     {
@@ -594,13 +595,15 @@ public class SchedulerTests
         var origin = ((IView)list.Parent).Frame.Location.Offset(list.Frame.X, list.Frame.Y);
         ((ITapGestureListener)list).OnTap(new TapEventArgs(new Point(row.Center.X - origin.X, row.Center.Y - origin.Y), 1));
         Assert.Equal(new[] { review }, tapped);
-        Assert.Equal(new RectF(200, 40, 50, 40), Draw(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.TimelineMonth)).Texts.Single(t => t.Text == "Review").Rect);
+        Assert.Equal(new RectF(0, 40, 50, 40), Draw(LayOutPage(new ObservableCollection<SchedulerAppointment> { review }, SchedulerView.TimelineMonth)).Texts.Single(t => t.Text == "Review").Rect);
     }
 
-    // A timeline week of 5 March 2025 with a stand-up Wednesday 10:00-11:30: the slot view spans three pages around
-    // the shown Wednesday and its lines stand every 50 px (an hour) on the stand-up's scale; the header band above the
-    // pieces (40 for the dates, 40 for the slot times) shows each date and each slot's time, and with the caller's
-    // heights (ruler 30, then view header 50) the dates, times and pieces move to them.
+    // A timeline week of 5 March 2025 with a stand-up Wednesday 10:00-11:30, shown from Wednesday 00:00 (x 3600 on the
+    // timeline, 1200 a day): the slot view spans three pages around it and its lines stand every 50 px (an hour) on
+    // the stand-up's scale; the 700-wide page shows the stand-up at 500 and, in the header band above the pieces (40
+    // for the dates, 40 for the slot times), each date and each slot's time; a tap where the stand-up is drawn (as a
+    // platform maps a touch into the shifted timeline) raises Tapped with it. With the caller's heights (ruler 30,
+    // then view header 50) the dates, times and pieces move to them.
     [Fact]
     public void TimelineWeek_DrawsItsSlotLinesAndHeaderBandOnTheAppointmentsScale()
     {
@@ -609,23 +612,31 @@ public class SchedulerTests
         var drawn = Draw(page);
 
         Assert.Equal((2900d, 2100d), (Find<TimelineView>(page)!.Frame.X, Find<TimelineView>(page)!.Frame.Width));
-        Assert.Equal(new RectF(4100, 80, 75, 50), drawn.Texts.Single(t => t.Text == "Standup").Rect);
-        Assert.Equal(Enumerable.Range(1, 167).Select(i => i * 50f), drawn.Lines.Select(l => l.From.X));
+        var shown = drawn.Texts.Single(t => t.Text == "Standup").Rect;
+        Assert.Equal(new RectF(500, 80, 75, 50), shown);
+        Assert.True(new RectF(0, 0, (float)page.Frame.Width, (float)page.Frame.Height).Contains(shown));
+        Assert.Equal(Enumerable.Range(1, 167).Select(i => (i * 50f) - 3600), drawn.Lines.Select(l => l.From.X));
         var texts = drawn.Texts.Select(t => (t.Text, t.Rect)).ToList();
-        Assert.Contains(("Wed", new RectF(3600, 0, 1200, 20)), texts);
-        Assert.Contains(("5", new RectF(3600, 20, 1200, 20)), texts);
-        Assert.Contains(("10:00 AM", new RectF(4100, 40, 50, 40)), texts);
+        Assert.Contains(("Wed", new RectF(0, 0, 1200, 20)), texts);
+        Assert.Contains(("5", new RectF(0, 20, 1200, 20)), texts);
+        Assert.Contains(("10:00 AM", new RectF(500, 40, 50, 40)), texts);
+
+        var tapped = new List<object?>();
+        SchedulerOf((Element)page).Tapped += (s, e) => tapped.Add(e.Appointments?.SingleOrDefault());
+        var layout = Find<TimelineViewLayout>(page)!;
+        ((ITapGestureListener)layout).OnTap(new TapEventArgs(((Point)shown.Center).Offset(-page.Frame.X - layout.Frame.X - layout.TranslationX, -page.Frame.Y - layout.Frame.Y - layout.TranslationY), 1));
+        Assert.Equal(new object?[] { standup }, tapped);
 
         SchedulerOf((Element)page).TimelineView.TimeRulerHeight = 30;
         SchedulerOf((Element)page).TimelineView.ViewHeaderSettings.Height = 50;
         texts = Draw(page).Texts.Select(t => (t.Text, t.Rect)).ToList();
-        Assert.Contains(("5", new RectF(3600, 25, 1200, 25)), texts);
-        Assert.Contains(("10:00 AM", new RectF(4100, 50, 50, 30)), texts);
-        Assert.Contains(("Standup", new RectF(4100, 80, 75, 50)), texts);
+        Assert.Contains(("5", new RectF(0, 25, 1200, 25)), texts);
+        Assert.Contains(("10:00 AM", new RectF(500, 50, 50, 30)), texts);
+        Assert.Contains(("Standup", new RectF(500, 80, 75, 50)), texts);
     }
 
-    // A timeline week shown on today: the current-time line (in CurrentTimeIndicatorBrush) stands vertical at the
-    // current time, 1200 a day and 50 an hour along the timeline.
+    // A timeline week shown on today, from today's start: the current-time line (in CurrentTimeIndicatorBrush) stands
+    // vertical at the current time, 50 an hour from the page's left edge.
     [Fact]
     public void TimelineWeek_DrawsTheCurrentTimeLineVerticalAtTheCurrentTime()
     {
@@ -637,7 +648,7 @@ public class SchedulerTests
         var page = (TimelineViewControl)pages.Children[pages.CurrentChildIndex];
 
         var line = Draw(page).Lines.Single(l => l.Color == ((SolidColorBrush)scheduler.TimelineView.CurrentTimeIndicatorBrush).Color);
-        double now = ((DateTime.Today - page.VisibleDates[0]).Days * 1200) + (DateTime.Now.TimeOfDay.TotalHours * 50);
+        double now = DateTime.Now.TimeOfDay.TotalHours * 50;
         Assert.Equal(line.From.X, line.To.X);
         Assert.InRange(line.From.X, now - 1, now + 1);
     }
@@ -1008,7 +1019,8 @@ public class SchedulerTests
     }
 
     // Draws every visible drawable view under the given one, parents first, each at its place in it (its frames'
-    // offsets, less a scroll view's scroll), on one canvas that records what is drawn, as a platform draws a page.
+    // offsets and translations, less a scroll view's scroll), on one canvas that records what is drawn, as a platform
+    // draws a page.
     static DrawingRecorder Draw(IView view)
     {
         var canvas = DispatchProxy.Create<ICanvas, DrawingRecorder>();
@@ -1023,8 +1035,8 @@ public class SchedulerTests
             return;
         }
 
-        x += view.Frame.X;
-        y += view.Frame.Y;
+        x += view.Frame.X + view.TranslationX;
+        y += view.Frame.Y + view.TranslationY;
         if (view is IDrawable drawable)
         {
             ((DrawingRecorder)(object)canvas).Origin = new PointF((float)x, (float)y);

@@ -149,6 +149,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             this.scrollOffset = Math.Max(0, bounds.X);
             this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
+            this.timelineViewLayout.TranslationX = -this.scrollOffset;
         }
 
         public void UpdateVisibleDatesChange(List<DateTime> visibleDates, bool isCurrentView = false)
@@ -254,6 +255,7 @@ namespace Syncfusion.Maui.Scheduler
             double step = autoScrollPosition == AutoScrollPosition.Left ? -this.SlotWidth : autoScrollPosition == AutoScrollPosition.Right ? this.SlotWidth : 0;
             this.scrollOffset = Math.Clamp(this.scrollOffset + step, 0, Math.Max(0, this.TotalWidth - this.Width));
             this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
+            this.timelineViewLayout.TranslationX = -this.scrollOffset;
         }
 
         /// <summary>
@@ -327,6 +329,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             this.scrollOffset = scrollOffset ?? (displayDate != null && this.VisibleDates.Count > 0 ? this.GetXPosition(displayDate.Value) : 0);
             this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
+            this.timelineViewLayout.TranslationX = -this.scrollOffset;
         }
 
         void INotifyTimeSlotLayout.UpdateScrollOrientation()
