@@ -802,20 +802,23 @@ public class SchedulerTests
         }
     }
 
-    // An agenda view of March 2025 (400 wide, the phone layout) lists Wednesday's review in the week of 2 March. The
-    // week from 23 February, shown from the 1st, draws its week header, then the month header "March 2025" (150 high, its
-    // default; 60 when set), then the 1st. A tap on the review raises Tapped with it, one on Monday's day header with its
-    // date. The review then moved two weeks on is listed in the week of 16 March, and no longer in the first; an
-    // appointment added to the source is listed, and the review removed from it is not.
+    // An agenda view of March 2025 (400 wide, the phone layout, running to the end of April) lists Wednesday's review
+    // in the week of 2 March. Its header band names the month in view: March from the first layout, April once the
+    // view is scrolled to the week of 6 April. The week from 23 February, shown from the 1st, draws its week header,
+    // then the month header "March 2025" (150 high, its default; 60 when set), then the 1st. A tap on the review raises
+    // Tapped with it, one on Monday's day header with its date. The review then moved two weeks on is listed in the
+    // week of 16 March, and no longer in the first; an appointment added to the source is listed, and the review
+    // removed from it is not.
     [Fact]
     public void AgendaView_ListsAnEditedAddedOrRemovedAppointment()
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 15, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0) };
-        var scheduler = new SfScheduler { View = SchedulerView.Agenda, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = new ObservableCollection<SchedulerAppointment> { review } };
-        ((IView)scheduler).Measure(400, 1400);
-        ((IView)scheduler).Arrange(new Rect(0, 0, 400, 1400));
-        var weeks = Find<CustomAgendaStackLayout>(Find<AgendaScrollView>(scheduler.SchedulerLayout)!)!.Children.Cast<AgendaWeekViewLayout>().ToList();
+        var scheduler = new SfScheduler { View = SchedulerView.Agenda, DisplayDate = new DateTime(2025, 3, 5), MaximumDateTime = new DateTime(2025, 4, 30), AppointmentsSource = new ObservableCollection<SchedulerAppointment> { review } };
+        ((IView)scheduler).Measure(400, 2000);
+        ((IView)scheduler).Arrange(new Rect(0, 0, 400, 2000));
+        var scroll = Find<AgendaScrollView>(scheduler.SchedulerLayout)!;
+        var weeks = Find<CustomAgendaStackLayout>(scroll)!.Children.Cast<AgendaWeekViewLayout>().ToList();
         Assert.Contains(review, weeks.Single(w => w.StartDate == new DateTime(2025, 3, 2)).GetAppointments());
         AgendaWeekViewLayout LaidOut(AgendaWeekViewLayout week)
         {
@@ -823,6 +826,12 @@ public class SchedulerTests
             ((IView)week).Arrange(new Rect(0, 0, 400, week.DesiredSize.Height));
             return week;
         }
+
+        string Band() => ((Button)Find<HeaderPopUpView>(scheduler.SchedulerLayout)!.Content).Text;
+        Assert.Equal("March 2025", Band());
+        weeks.ForEach(w => LaidOut(w));
+        ((IScrollViewController)scroll).SetScrolledPosition(0, weeks.TakeWhile(w => w.StartDate < new DateTime(2025, 4, 6)).Sum(w => w.DesiredSize.Height));
+        Assert.Equal("April 2025", Band());
 
         var drawn = Draw(LaidOut(weeks[0]));
         Assert.Equal((new RectF(0, 30, 400, 150), 230d), (drawn.Texts.Single(t => t.Text == "March 2025").Rect, weeks[0].DesiredSize.Height));

@@ -756,6 +756,8 @@ namespace Syncfusion.Maui.Scheduler
             }
 
             this.isLoading = true;
+            // The header shows the first loaded month until a scroll reports the month in view.
+            agendaInfo.UpdateAgendaHeader(startDate);
 
             // Loading runs on a later dispatcher pass, after the current layout pass has finished.
             Dispatcher.Dispatch(() =>

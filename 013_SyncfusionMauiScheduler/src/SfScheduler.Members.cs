@@ -238,6 +238,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             this.internalDisplayDate = dateTime;
             this.DisplayDate = dateTime;
+            this.visibleDates = new List<DateTime> { dateTime };
             this.headerLayout?.UpdateHeaderText();
         }
 
