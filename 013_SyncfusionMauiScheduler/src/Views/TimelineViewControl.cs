@@ -148,8 +148,21 @@ namespace Syncfusion.Maui.Scheduler
         void ITimelineScrollTo.ScrollTo(Rect bounds)
         {
             this.scrollOffset = Math.Max(0, bounds.X);
+            this.ShowFromScrollOffset();
+        }
+
+        /// <summary>
+        /// Shows the timeline from the scroll offset at the page's left edge (the layout's own points stay those of the
+        /// timeline), its drawn pages laid out again around it when it moved.
+        /// </summary>
+        void ShowFromScrollOffset()
+        {
             this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
-            this.timelineViewLayout.TranslationX = -this.scrollOffset;
+            if (this.timelineViewLayout.TranslationX != -this.scrollOffset)
+            {
+                this.timelineViewLayout.TranslationX = -this.scrollOffset;
+                this.timelineViewLayout.InvalidateLayoutMeasure();
+            }
         }
 
         public void UpdateVisibleDatesChange(List<DateTime> visibleDates, bool isCurrentView = false)
@@ -254,8 +267,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             double step = autoScrollPosition == AutoScrollPosition.Left ? -this.SlotWidth : autoScrollPosition == AutoScrollPosition.Right ? this.SlotWidth : 0;
             this.scrollOffset = Math.Clamp(this.scrollOffset + step, 0, Math.Max(0, this.TotalWidth - this.Width));
-            this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
-            this.timelineViewLayout.TranslationX = -this.scrollOffset;
+            this.ShowFromScrollOffset();
         }
 
         /// <summary>
@@ -271,7 +283,7 @@ namespace Syncfusion.Maui.Scheduler
 
         DateTime? INotifySchedulerLayout.GetResizePositionToDateTime(Point resizingPoint)
         {
-            return this.GetDateTime(resizingPoint.X + this.scrollOffset);
+            return this.GetDateTime(resizingPoint.X);
         }
 
         DateTime? GetDateTime(double x)
@@ -328,8 +340,7 @@ namespace Syncfusion.Maui.Scheduler
         void INotifyTimeSlotLayout.UpdateScrollPosition(DateTime? displayDate, double? scrollOffset, double? timelineVerticalOffset)
         {
             this.scrollOffset = scrollOffset ?? (displayDate != null && this.VisibleDates.Count > 0 ? this.GetXPosition(displayDate.Value) : 0);
-            this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
-            this.timelineViewLayout.TranslationX = -this.scrollOffset;
+            this.ShowFromScrollOffset();
         }
 
         void INotifyTimeSlotLayout.UpdateScrollOrientation()
