@@ -698,11 +698,13 @@ public class SchedulerTests
     }
 
     // Two resources set before the first layout, Alice and Bob, a review of Bob's on Wednesday and a meeting of both on
-    // Tuesday. The timeline week shows their names in its resource column, a row each, each appointment in its
-    // resource's row (the meeting in both); the week and month show them side by side over their columns, the week
-    // each appointment in its resource's column. A tap on an appointment or a cell (Alice's, just above Bob's row)
-    // raises Tapped with the resource under it, and Carol added to the list later is shown at once, the review still
-    // in Bob's row or column. (The page, and so its appointments, stands 50 below the drawn names, under the header.)
+    // Tuesday. The timeline week shows their names in its resource column, a row each, each appointment in its resource's
+    // row (the meeting in both); the week and month show them side by side over their columns, the week each appointment
+    // in its resource's column, the month its grid in each resource's block and each appointment in its resource's block.
+    // A tap on an appointment or a cell (Alice's, just above Bob's row; in the month her Friday 7th) raises Tapped with
+    // the resource under it (the month with the date), and Carol added to the list later is shown at once, the review
+    // still in Bob's row or column. (The page, and so its appointments, stands 50 below the drawn names, under the
+    // header.)
     [Fact]
     public void Resources_ShowTheirNamesAppointmentsAndTaps()
     {
@@ -738,6 +740,16 @@ public class SchedulerTests
             else
             {
                 Assert.Equal(((0f, 350f), (350f, 350f)), ((Name("Alice").X, Name("Alice").Width), (Name("Bob").X, Name("Bob").Width)));
+                var drawn = Draw(page);
+                var numbers = drawn.Texts.Where(t => int.TryParse(t.Text, out _)).ToList();
+                Assert.Equal(numbers.Take(42).Select(t => (t.Text, t.Rect.Y)), numbers.Skip(42).Select(t => (t.Text, t.Rect.Y)));
+                Assert.Equal(numbers.Select((t, i) => (i / 42 * 350f) + (i % 7 * 50f)), numbers.Select(t => t.Rect.X));
+                // The cells are 50 wide: the review's subject is trimmed.
+                Assert.Equal(new[] { ("Both", 2), ("Both", 9), ("Revie..", 10) }, drawn.Texts.Where(t => t.Text is "Both" or "Revie..").Select(t => (t.Text, (int)(t.Rect.X / 50))).Order());
+                var cells = Find<MonthAppointmentsView>(page)!.Frame;
+                ((ITapGestureListener)page).OnTap(new TapEventArgs(drawn.Texts.Single(t => t.Text == "Revie..").Rect.Center, 1));
+                ((ITapGestureListener)page).OnTap(new TapEventArgs(new Point(275, cells.Y + (cells.Height / 6 * 1.5)), 1));
+                Assert.Equal(new[] { ("Bob", SchedulerElement.Appointment, (object?)review, new DateTime(2025, 3, 5)), ("Alice", SchedulerElement.SchedulerCell, null, new DateTime(2025, 3, 7)) }, tapped.Select(e => (e.Resource?.Name, e.Element, e.Appointments?.SingleOrDefault(), e.Date!.Value)));
             }
 
             if (schedulerView != SchedulerView.Month)

@@ -49,7 +49,8 @@ namespace Syncfusion.Maui.Scheduler
         {
             int columnCount = NonWorkingDaysHelper.GetVisibleColumnCount(schedulerViewInfo.MonthView);
             int rowCount = SchedulerViewHelper.GetNumberOfVisibleWeeks(schedulerViewInfo.MonthView);
-            cellWidth = width / columnCount;
+            int resourceCount = SchedulerViewHelper.IsHorizontalResourceViewDesktop(schedulerViewInfo) ? Math.Max(1, schedulerViewInfo.SchedulerResources.Count) : 1;
+            cellWidth = width / (columnCount * resourceCount);
             cellHeight = height / rowCount;
             appTopPosition = (todayHighlightRadius * 2) + 4;
             appointmentHeight = Math.Max(0, cellHeight - appTopPosition);
@@ -72,11 +73,11 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// Rectangle of a month appointment piece from its row and start/end columns.
+        /// Rectangle of a month appointment piece from its row, start/end columns and resource block.
         /// </summary>
         internal static Rect GetMonthAppointmentViewPosition(float cellWidth, float cellHeight, float appStartPadding, float appEndPadding, float appTopPadding, float appTopPosition, double appointmentHeight, double totalWidth, bool isRTL, AppointmentViewInfo viewInfo)
         {
-            double x = (viewInfo.StartIndex * cellWidth) + appStartPadding;
+            double x = ((Math.Max(0, viewInfo.ColumnIndex) + viewInfo.StartIndex) * cellWidth) + appStartPadding;
             double width = ((viewInfo.EndIndex - viewInfo.StartIndex + 1) * cellWidth) - appStartPadding - appEndPadding;
             double y = (viewInfo.RowIndex * cellHeight) + appTopPosition + (viewInfo.Position * (appointmentHeight + appTopPadding));
             if (isRTL)

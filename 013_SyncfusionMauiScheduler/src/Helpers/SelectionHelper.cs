@@ -163,16 +163,17 @@ namespace Syncfusion.Maui.Scheduler
                 return null;
             }
 
-            double cellWidth = width / columnCount;
+            int resourceCount = SchedulerViewHelper.IsHorizontalResourceViewDesktop(schedulerViewInfo) ? Math.Max(1, schedulerViewInfo.SchedulerResources.Count) : 1;
+            double cellWidth = width / (columnCount * resourceCount);
             double cellHeight = height / rowCount;
             int column = isFirstColumn ? 0 : (int)Math.Floor(point.X / cellWidth);
             int row = (int)Math.Floor(point.Y / cellHeight);
-            if (column < 0 || row < 0 || column >= columnCount || row >= rowCount)
+            if (column < 0 || row < 0 || column >= columnCount * resourceCount || row >= rowCount)
             {
                 return null;
             }
 
-            int index = (row * columnCount) + column;
+            int index = (row * columnCount) + (column % columnCount);
             return index < visibleDates.Count ? visibleDates[index] : null;
         }
     }

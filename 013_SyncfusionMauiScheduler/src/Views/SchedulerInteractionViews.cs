@@ -548,16 +548,19 @@ namespace Syncfusion.Maui.Scheduler
             int rows = Math.Max(1, this.VisibleDates.Count / columns);
             var headerSettings = this.SchedulerViewInfo.MonthView.ViewHeaderSettings;
             float headerHeight = SchedulerViewHelper.IsMonthVerticalNavigationDirection(this.SchedulerViewInfo) ? 0 : SchedulerViewHelper.GetViewHeaderHeight(this.SchedulerViewInfo.View, headerSettings.Height);
-            float cellWidth = dirtyRect.Width / columns;
+            int resourceCount = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) ? Math.Max(1, this.SchedulerViewInfo.SchedulerResources.Count) : 1;
+            float cellWidth = dirtyRect.Width / (columns * resourceCount);
             float cellHeight = (dirtyRect.Height - headerHeight) / rows;
             var textStyle = this.SchedulerViewInfo.MonthView.CellStyle.TextStyle;
             canvas.StrokeColor = SchedulerViewHelper.BrushToColorConverter(this.SchedulerViewInfo.CellBorderBrush);
             canvas.StrokeSize = 0.5f;
-            for (int i = 0; i < this.VisibleDates.Count; i++)
+            // With resources side by side, each resource's block of columns shows the whole month.
+            for (int i = 0; i < this.VisibleDates.Count * resourceCount; i++)
             {
-                var date = this.VisibleDates[i];
-                var rect = new Rect((i % columns) * cellWidth, headerHeight + ((i / columns) * cellHeight), cellWidth, cellHeight);
-                if (i < columns)
+                int cell = i % this.VisibleDates.Count;
+                var date = this.VisibleDates[cell];
+                var rect = new Rect(((i / this.VisibleDates.Count * columns) + (cell % columns)) * cellWidth, headerHeight + ((cell / columns) * cellHeight), cellWidth, cellHeight);
+                if (cell < columns)
                 {
                     SchedulerViewHelper.DrawText(canvas, date.ToString(headerSettings.DayFormat), headerSettings.DayTextStyle, new Rect(rect.X, 0, cellWidth, headerHeight), HorizontalAlignment.Center, VerticalAlignment.Center);
                 }
