@@ -727,7 +727,8 @@ public class SchedulerTests
         foreach (var schedulerView in new[] { SchedulerView.TimelineWeek, SchedulerView.Week, SchedulerView.Month })
         {
             var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Alice" }, new() { Id = "B", Name = "Bob" } };
-            var (scheduler, page) = LayOutResources(new ObservableCollection<SchedulerAppointment> { review, both }, schedulerView, resources);
+            var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment> { review, both }, schedulerView, resources: resources));
+            var scheduler = SchedulerOf((Element)page);
             var tapped = new List<SchedulerTappedEventArgs>();
             scheduler.Tapped += (s, e) => tapped.Add(e);
             RectF Name(string name) => Draw(scheduler.SchedulerLayout).Texts.Single(t => t.Text == name).Rect;
@@ -977,9 +978,9 @@ public class SchedulerTests
 
     static AppointmentViewInfo ThursdaysShow(DayAppointmentsView view) => view.AppointmentViewsInfo.Single(i => i.Appointment!.ActualStartTime.Day == 6);
 
-    // A scheduler in the view of 5 March 2025, 700x1400 with no time ruler (or its default one), laid out headless: its
-    // current page.
-    static IView LayOutPage(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView, bool defaultRuler = false)
+    // A scheduler in the view of 5 March 2025, 700x1400 with no time ruler (or its default one), and the resources given
+    // set before the first layout, laid out headless: its current page.
+    static IView LayOutPage(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView, bool defaultRuler = false, object? resources = null)
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         var scheduler = new SfScheduler { View = schedulerView, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
@@ -988,24 +989,11 @@ public class SchedulerTests
             scheduler.DaysView.TimeRulerWidth = 0;
         }
 
-        ((IView)scheduler).Measure(700, 1400);
-        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
-        var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
-        return pages.Children[pages.CurrentChildIndex];
-    }
-
-    // A scheduler as LayOutPage builds, its resources set before the first layout, laid out headless: the scheduler and
-    // its current page, its scrolled content laid out as ShowScrolled does.
-    static (SfScheduler, IView) LayOutResources(ObservableCollection<SchedulerAppointment> appointments, SchedulerView schedulerView, object resources)
-    {
-        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
-        var scheduler = new SfScheduler { View = schedulerView, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = appointments };
-        scheduler.DaysView.TimeRulerWidth = 0;
         scheduler.ResourceView.Resources = resources;
         ((IView)scheduler).Measure(700, 1400);
         ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
         var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
-        return (scheduler, ShowScrolled(pages.Children[pages.CurrentChildIndex]));
+        return pages.Children[pages.CurrentChildIndex];
     }
 
     // Lays out a page's scrolled content (the days view's resource header and day view, the month's resource view)

@@ -37,6 +37,14 @@ namespace Syncfusion.Maui.Scheduler
                     schedulerViewInfo.View == SchedulerView.Month);
         }
 
+        /// <summary>
+        /// The number of resources laid out side by side (each with its own block of date columns), else 1.
+        /// </summary>
+        internal static int GetHorizontalResourceCount(IResourceViewInfo schedulerViewInfo)
+        {
+            return IsHorizontalResourceViewDesktop(schedulerViewInfo) ? schedulerViewInfo.SchedulerResources.Count : 1;
+        }
+
         internal static bool IsSchedulerResourceVerticalMonthView(ISchedulerViewInfo schedulerViewInfo)
         {
             return IsHorizontalResourceViewDesktop(schedulerViewInfo) && IsMonthVerticalNavigationDirection(schedulerViewInfo);

@@ -49,7 +49,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             int columnCount = NonWorkingDaysHelper.GetVisibleColumnCount(schedulerViewInfo.MonthView);
             int rowCount = SchedulerViewHelper.GetNumberOfVisibleWeeks(schedulerViewInfo.MonthView);
-            int resourceCount = SchedulerViewHelper.IsHorizontalResourceViewDesktop(schedulerViewInfo) ? Math.Max(1, schedulerViewInfo.SchedulerResources.Count) : 1;
+            int resourceCount = SchedulerViewHelper.GetHorizontalResourceCount(schedulerViewInfo);
             cellWidth = width / (columnCount * resourceCount);
             cellHeight = height / rowCount;
             appTopPosition = (todayHighlightRadius * 2) + 4;
@@ -213,6 +213,14 @@ namespace Syncfusion.Maui.Scheduler
             return DefaultResourceHeight;
         }
 
+        /// <summary>
+        /// The height of a resource's timeline row: the one worked out for it, else the default.
+        /// </summary>
+        internal static double GetResourceRowHeight(IResourceViewInfo schedulerViewInfo, SchedulerResource resource)
+        {
+            return resource.Id != null && schedulerViewInfo.ResourceHeightInfo.TryGetValue(resource.Id, out double height) ? height : DefaultResourceHeight;
+        }
+
         internal static int GetResourceIndex(List<SchedulerResource>? resources, object? resourceId)
         {
             if (resources == null || resourceId == null)
@@ -238,7 +246,7 @@ namespace Syncfusion.Maui.Scheduler
             double total = 0;
             foreach (var resource in schedulerViewInfo.SchedulerResources)
             {
-                total += resource.Id != null && schedulerViewInfo.ResourceHeightInfo.TryGetValue(resource.Id, out double height) ? height : DefaultResourceHeight;
+                total += GetResourceRowHeight(schedulerViewInfo, resource);
             }
 
             return total;
@@ -283,7 +291,7 @@ namespace Syncfusion.Maui.Scheduler
             double top = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(schedulerViewInfo);
             foreach (var resource in resources)
             {
-                double rowHeight = resource.Id != null && schedulerViewInfo.ResourceHeightInfo.TryGetValue(resource.Id, out double h) ? h : DefaultResourceHeight;
+                double rowHeight = GetResourceRowHeight(schedulerViewInfo, resource);
                 if (yPosition >= top && yPosition < top + rowHeight)
                 {
                     return resource;

@@ -69,7 +69,7 @@ namespace Syncfusion.Maui.Scheduler
                 return null;
             }
 
-            int resourceCount = SchedulerViewHelper.IsHorizontalResourceViewDesktop(schedulerViewInfo) ? Math.Max(1, schedulerViewInfo.SchedulerResources.Count) : 1;
+            int resourceCount = SchedulerViewHelper.GetHorizontalResourceCount(schedulerViewInfo);
             double cellWidth = (width - leftPadding) / (visibleDates.Count * resourceCount);
             int index = (int)Math.Floor((xPosition - leftPadding) / cellWidth);
             if (index < 0)
@@ -163,7 +163,7 @@ namespace Syncfusion.Maui.Scheduler
                 return null;
             }
 
-            int resourceCount = SchedulerViewHelper.IsHorizontalResourceViewDesktop(schedulerViewInfo) ? Math.Max(1, schedulerViewInfo.SchedulerResources.Count) : 1;
+            int resourceCount = SchedulerViewHelper.GetHorizontalResourceCount(schedulerViewInfo);
             double cellWidth = width / (columnCount * resourceCount);
             double cellHeight = height / rowCount;
             int column = isFirstColumn ? 0 : (int)Math.Floor(point.X / cellWidth);

@@ -470,6 +470,7 @@ namespace Syncfusion.Maui.Scheduler
 
         protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
+            var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
             foreach (var info in this.appointmentViewsInfo)
             {
                 if (info.Appointment == null || !info.IsVisible)
@@ -480,7 +481,6 @@ namespace Syncfusion.Maui.Scheduler
                 var rect = info.AppointmentViewRect.Offset(-this.Frame.X, 0);
                 canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(info.Appointment.Background);
                 canvas.FillRectangle(rect);
-                var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
                 textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(info.Appointment.Background, info.Appointment.TextColor);
                 SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, textStyle, rect);
             }
@@ -550,7 +550,7 @@ namespace Syncfusion.Maui.Scheduler
             int rows = Math.Max(1, this.VisibleDates.Count / columns);
             var headerSettings = this.SchedulerViewInfo.MonthView.ViewHeaderSettings;
             float headerHeight = SchedulerViewHelper.IsMonthVerticalNavigationDirection(this.SchedulerViewInfo) ? 0 : SchedulerViewHelper.GetViewHeaderHeight(this.SchedulerViewInfo.View, headerSettings.Height);
-            int resourceCount = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) ? Math.Max(1, this.SchedulerViewInfo.SchedulerResources.Count) : 1;
+            int resourceCount = SchedulerViewHelper.GetHorizontalResourceCount(this.SchedulerViewInfo);
             float cellWidth = dirtyRect.Width / (columns * resourceCount);
             float cellHeight = (dirtyRect.Height - headerHeight) / rows;
             var textStyle = this.SchedulerViewInfo.MonthView.CellStyle.TextStyle;
@@ -934,6 +934,7 @@ namespace Syncfusion.Maui.Scheduler
 
         protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
+            var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
             foreach (var info in this.appointmentViewsInfo)
             {
                 if (info.Appointment == null || !info.IsVisible)
@@ -943,7 +944,6 @@ namespace Syncfusion.Maui.Scheduler
 
                 canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(info.Appointment.Background);
                 canvas.FillRectangle(info.AppointmentViewRect);
-                var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
                 textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(info.Appointment.Background, info.Appointment.TextColor);
                 SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, textStyle, info.AppointmentViewRect);
             }
@@ -1479,6 +1479,7 @@ namespace Syncfusion.Maui.Scheduler
 
             SchedulerViewHelper.DrawText(canvas, this.StartDate.ToString("MMM dd") + " - " + this.EndDate.ToString("MMM dd"), agendaView.WeekHeaderSettings.TextStyle, new Rect(0, y, dirtyRect.Width, WeekHeaderHeight), HorizontalAlignment.Left, VerticalAlignment.Center);
             y += WeekHeaderHeight;
+            var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.agendaInfo.AppointmentTextStyle, this.agendaInfo.AppointmentTextStyle.FontSize, false);
             for (DateTime date = this.ViewStartDate.Date; date <= this.ViewEndDate.Date; date = date.AddDays(1))
             {
                 if (this.isMonthChange && date.Day == 1)
@@ -1501,7 +1502,6 @@ namespace Syncfusion.Maui.Scheduler
                     var rect = new Rect(64, y + 2, Math.Max(0, dirtyRect.Width - 68), ItemHeight - 4);
                     canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(appointment.Background);
                     canvas.FillRoundedRectangle(rect, 4d);
-                    var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.agendaInfo.AppointmentTextStyle, this.agendaInfo.AppointmentTextStyle.FontSize, false);
                     textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(appointment.Background, appointment.TextColor);
                     SchedulerViewHelper.DrawText(canvas, appointment.Subject, textStyle, new Rect(rect.X + 4, rect.Y, rect.Width - 8, rect.Height), HorizontalAlignment.Left, VerticalAlignment.Center);
                     y += ItemHeight;

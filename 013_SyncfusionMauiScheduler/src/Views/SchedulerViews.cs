@@ -585,6 +585,7 @@ namespace Syncfusion.Maui.Scheduler
 
         protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
+            var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
             foreach (var info in this.appointmentViewsInfo)
             {
                 if (info.Appointment == null)
@@ -595,7 +596,6 @@ namespace Syncfusion.Maui.Scheduler
                 var rect = info.AppointmentViewRect;
                 canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(info.Appointment.Background);
                 canvas.FillRoundedRectangle(rect, 2d);
-                var textStyle = AppointmentsViewHelper.GetAppointmentTextStyle(this.SchedulerViewInfo.AppointmentTextStyle, this.SchedulerViewInfo.AppointmentTextStyle.FontSize, false);
                 textStyle.TextColor = AppointmentHelper.GetAppointmentForeground(info.Appointment.Background, info.Appointment.TextColor);
                 SchedulerViewHelper.DrawText(canvas, info.Appointment.Subject, textStyle, new Rect(rect.X + 2, rect.Y + 2, Math.Max(0, rect.Width - 4), Math.Max(0, rect.Height - 4)), HorizontalAlignment.Left, VerticalAlignment.Top);
             }

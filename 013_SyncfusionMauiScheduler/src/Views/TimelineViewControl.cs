@@ -82,7 +82,7 @@ namespace Syncfusion.Maui.Scheduler
             {
                 if (resourceIndex != rowsResourceIndex)
                 {
-                    top = headerHeight + resources!.Take(resourceIndex).Sum(r => r.Id != null && this.SchedulerViewInfo.ResourceHeightInfo.TryGetValue(r.Id, out double rowHeight) ? rowHeight : ResourceViewHelper.GetResourceHeight());
+                    top = headerHeight + resources!.Take(resourceIndex).Sum(r => ResourceViewHelper.GetResourceRowHeight(this.SchedulerViewInfo, r));
                     rowEnds.Clear();
                     rowsResourceIndex = resourceIndex;
                 }
