@@ -585,8 +585,7 @@ public class SchedulerTests
         var tapped = new List<SchedulerAppointment?>();
         scheduler.MonthInlineAppointmentTapped += (s, e) => tapped.Add(e.Appointment);
         ((ITapGestureListener)monthPage).OnTap(new TapEventArgs(new Point(350, 300), 1));
-        ((IView)scheduler).Measure(700, 1400);
-        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+        LayOut(scheduler);
         var list = Find<MonthInlineAppointmentView>(monthPage)!;
         ((IView)list).Measure(650, double.PositiveInfinity);
         ((IView)list).Arrange(new Rect(24, 0, 650, list.DesiredSize.Height));
@@ -645,10 +644,7 @@ public class SchedulerTests
     {
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         var scheduler = new SfScheduler { View = SchedulerView.TimelineWeek, DisplayDate = DateTime.Today };
-        ((IView)scheduler).Measure(700, 1400);
-        ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
-        var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
-        var page = (TimelineViewControl)pages.Children[pages.CurrentChildIndex];
+        var page = (TimelineViewControl)LayOut(scheduler);
 
         var line = Draw(page).Lines.Single(l => l.Color == ((SolidColorBrush)scheduler.TimelineView.CurrentTimeIndicatorBrush).Color);
         double now = DateTime.Now.TimeOfDay.TotalHours * 50;
@@ -669,8 +665,7 @@ public class SchedulerTests
             var page = LayOutPage(new ObservableCollection<SchedulerAppointment> { new() { Subject = "Standup", StartTime = new DateTime(2025, 3, 5, 10, 0, 0), EndTime = new DateTime(2025, 3, 5, 11, 30, 0) } }, SchedulerView.Month);
             var scheduler = SchedulerOf((Element)page);
             scheduler.MonthView.ViewHeaderSettings.Height = setHeight;
-            ((IView)scheduler).Measure(700, 1400);
-            ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+            LayOut(scheduler);
             var cells = Find<MonthAppointmentsView>(page)!.Frame;
             double header = cells.Y, cellHeight = cells.Height / 6;
             var drawn = Draw(page);
@@ -696,17 +691,13 @@ public class SchedulerTests
             Assert.Equal(new DateTime?[] { new DateTime(2025, 2, 26), new DateTime(2025, 3, 19) }, tapped);
 
             scheduler.MonthView.NavigationDirection = SchedulerMonthNavigationDirection.Vertical;
-            ((IView)scheduler).Measure(700, 1400);
-            ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+            LayOut(scheduler);
             Assert.Equal((50, header), (Find<VerticalMonthViewHeader>(scheduler.SchedulerLayout)!.Frame.Y, Find<VerticalMonthViewHeader>(scheduler.SchedulerLayout)!.Frame.Height));
             Assert.Equal(50 + header, scheduler.SchedulerLayout.Children.OfType<CustomSnapLayout>().Single().Frame.Y);
         }
 
         var todays = new SfScheduler { View = SchedulerView.Month };
-        ((IView)todays).Measure(700, 1400);
-        ((IView)todays).Arrange(new Rect(0, 0, 700, 1400));
-        var pages = (CustomSnapLayout)todays.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
-        var drawnToday = Draw(pages.Children[pages.CurrentChildIndex]);
+        var drawnToday = Draw(LayOut(todays));
         var today = drawnToday.Texts.Single(t => t.Text == DateTime.Today.Day.ToString() && t.Color == todays.TodayTextStyle.TextColor);
         Assert.Contains(drawnToday.Fills, f => f.Rect.Center == today.Rect.Center && f.Color == ((SolidColorBrush)todays.TodayHighlightBrush).Color);
     }
@@ -802,8 +793,7 @@ public class SchedulerTests
             var scheduler = SchedulerOf((Element)page);
             scheduler.ResourceView.Resources = crews;
             scheduler.ResourceView.Mapping = new SchedulerResourceMapping { Id = nameof(Crew.Key), Name = nameof(Crew.Title) };
-            ((IView)scheduler).Measure(700, 1400);
-            ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
+            LayOut(scheduler);
             ShowScrolled(page);
             var tapped = new List<SchedulerTappedEventArgs>();
             scheduler.Tapped += (s, e) => tapped.Add(e);
@@ -990,6 +980,12 @@ public class SchedulerTests
         }
 
         scheduler.ResourceView.Resources = resources;
+        return LayOut(scheduler);
+    }
+
+    // Lays a scheduler out headless at 700x1400 (again, as a platform does after a change): its current page.
+    static IView LayOut(SfScheduler scheduler)
+    {
         ((IView)scheduler).Measure(700, 1400);
         ((IView)scheduler).Arrange(new Rect(0, 0, 700, 1400));
         var pages = (CustomSnapLayout)scheduler.SchedulerLayout.Children.Single(c => c is CustomSnapLayout);
