@@ -51,9 +51,10 @@ static class SchedulerExample
         }
 
         // A double tap on the ticket review opens the editor on it; pressed, held and moved two days on and an
-        // hour later, it moves there.
+        // hour later, it moves there. The day view reads points in its own coordinates: the review's centre in the
+        // appointments view, the appointments view's place beside the time ruler added.
         var review = appointments[1];
-        var center = appointmentsView.AppointmentViewsInfo.Single(i => i.Appointment == review).AppointmentViewRect.Center;
+        var center = appointmentsView.AppointmentViewsInfo.Single(i => i.Appointment == review).AppointmentViewRect.Center.Offset(appointmentsView.Frame.X, appointmentsView.Frame.Y);
         double hour = appointmentsView.GetTimeIntervalHeight(appointmentsView.Height) * 60 / SchedulerViewHelper.GetTimeInterval(scheduler.DaysView);
         var target = center.Offset(2 * appointmentsView.GetColumnWidth(appointmentsView.Width), hour);
         scheduler.AppointmentEditorOpening += (s, e) => Console.WriteLine($"Double tap: the editor opens on {e.Appointment?.Subject}");

@@ -497,20 +497,98 @@ public class SchedulerTests
             Drag((DayViewLayout)shows.Parent, thursday, thursday.Offset(0, -100));
             Assert.Equal(before.Select(s => s.Day == 6 ? s.AddHours(-2) : s), Starts(shows));
         }
+
+        // With the default time ruler and a caller's 80 wide: a ticket on Thursday 09:30 (Wednesday's in the day
+        // view), pressed and released in place, stays; grabbed at its centre or 10 from its left edge (in the day
+        // view's coordinates: the appointments view's place beside the ruler added) and moved a day right (none in
+        // the day view) and an hour down, it lands on Friday 10:30, the day and time under the finger; nudged 20
+        // down, it keeps its day.
+        foreach (var schedulerView in new[] { SchedulerView.Day, SchedulerView.Week, SchedulerView.WorkWeek })
+        {
+            foreach (var (ruler, grab) in new[] { (50d, -1d), (50, 10), (80, -1), (80, 10) })
+            {
+                int day = schedulerView == SchedulerView.Day ? 5 : 6, days = schedulerView == SchedulerView.Day ? 0 : 1;
+                var ticket = new SchedulerAppointment { Subject = "Ticket", StartTime = new DateTime(2025, 3, day, 9, 30, 0), EndTime = new DateTime(2025, 3, day, 10, 30, 0) };
+                var tickets = LayOutWeek(new ObservableCollection<SchedulerAppointment> { ticket }, schedulerView, defaultRuler: true);
+                var ticketScheduler = SchedulerOf(tickets);
+                if (ruler != ticketScheduler.DaysView.TimeRulerWidth)
+                {
+                    ticketScheduler.DaysView.TimeRulerWidth = ruler;
+                    var ruled = Find<DayViewLayout>(LayOut(ticketScheduler))!;
+                    ((IView)ruled).Measure(700, 1200);
+                    ((IView)ruled).Arrange(new Rect(0, 0, 700, 1200));
+                    tickets = Find<DayAppointmentsView>(ruled)!;
+                }
+
+                Point Grabbed()
+                {
+                    var rect = tickets.AppointmentViewsInfo.Single().AppointmentViewRect;
+                    return new Point(grab < 0 ? rect.Center.X : rect.Left + grab, rect.Center.Y).Offset(tickets.Frame.X, tickets.Frame.Y);
+                }
+
+                var dayView = (DayViewLayout)tickets.Parent;
+                double hour = tickets.GetTimeIntervalHeight(tickets.Height) * 60 / SchedulerViewHelper.GetTimeInterval(ticketScheduler.DaysView);
+                Drag(dayView, Grabbed(), Grabbed());
+                Assert.Equal(new DateTime(2025, 3, day, 9, 30, 0), ticket.StartTime);
+                Drag(dayView, Grabbed(), Grabbed().Offset(days * tickets.GetColumnWidth(tickets.Width), hour));
+                Assert.Equal((new DateTime(2025, 3, day + days, 10, 30, 0), new DateTime(2025, 3, day + days, 11, 30, 0)), (ticket.StartTime, ticket.EndTime));
+                Drag(dayView, Grabbed(), Grabbed().Offset(0, 20));
+                Assert.Equal(new DateTime(2025, 3, day + days), ticket.StartTime.Date);
+            }
+        }
+
+        // The month (drawn, as a platform does, which places its pieces), with and without week numbers: the ticket
+        // grabbed 6 from its left edge and moved a cell right lands on Friday, at its time.
+        foreach (var weekNumbers in new[] { false, true })
+        {
+            var ticket = new SchedulerAppointment { Subject = "Ticket", StartTime = new DateTime(2025, 3, 6, 9, 30, 0), EndTime = new DateTime(2025, 3, 6, 10, 30, 0) };
+            var page = LayOutPage(new ObservableCollection<SchedulerAppointment> { ticket }, SchedulerView.Month);
+            var monthScheduler = SchedulerOf((Element)page);
+            monthScheduler.ShowWeekNumber = weekNumbers;
+            var monthPage = LayOut(monthScheduler);
+            Draw(monthPage);
+            var tickets = Find<MonthAppointmentsView>(monthPage)!;
+            Assert.True(tickets.CanSelectAppointment(ticket, out var rects));
+            var grabbed = new Point(rects![0].Left + 6, rects[0].Center.Y).Offset(tickets.Frame.X, tickets.Frame.Y);
+            Drag((MonthViewLayout)tickets.Parent, grabbed, grabbed.Offset(rects[0].Width, 0));
+            Assert.Equal(new DateTime(2025, 3, 7, 9, 30, 0), ticket.StartTime);
+        }
+
+        // A week page with the default ruler, its hours scrolled 300 down: Tuesday's all-day load-in, among a review
+        // and a daily stand-up, pressed in the all-day row, held (the row's hold timer elapsing: headless timers never
+        // tick, so its tick is run), moved two days right and released there, lands on Thursday, still all-day, and
+        // each appointment is shown once.
+        var loadIn = new SchedulerAppointment { Subject = "Load-in", StartTime = new DateTime(2025, 3, 4), EndTime = new DateTime(2025, 3, 4), IsAllDay = true };
+        var daily = new SchedulerAppointment { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY" };
+        var week = LayOutWeek(new ObservableCollection<SchedulerAppointment> { loadIn, daily, new() { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 14, 0, 0), EndTime = new DateTime(2025, 3, 5, 15, 0, 0) } }, defaultRuler: true);
+        ((IScrollViewController)(ScrollView)((DayViewLayout)week.Parent).Parent).SetScrolledPosition(0, 300);
+        var allDay = AllDayRowOf(week);
+        var allDayRow = (AllDayAppointmentsLayout)allDay.Parent;
+        var loadInAt = allDay.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect.Center.Offset(allDay.Frame.X, allDay.Frame.Y);
+        var thursdayAt = loadInAt.Offset(2 * week.GetColumnWidth(week.Width), 0);
+        ((ITouchListener)allDayRow).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, loadInAt));
+        typeof(AllDayAppointmentsLayout).GetMethod("LongPressTimer_Tick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.Invoke(allDayRow, [null, EventArgs.Empty]);
+        ((ITouchListener)allDayRow).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, thursdayAt));
+        ((ITouchListener)allDayRow).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, thursdayAt));
+        Assert.Equal((new DateTime(2025, 3, 6), true), (loadIn.StartTime, loadIn.IsAllDay));
+        Assert.Equal(new[] { "06 Load-in" }, ShownAllDay(week));
+        Assert.Equal(new[] { "03 09:00 Stand-up", "04 09:00 Stand-up", "05 09:00 Stand-up", "05 14:00 Review", "06 09:00 Stand-up", "07 09:00 Stand-up", "08 09:00 Stand-up" }, week.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order());
     }
 
-    // Pressed, held, moved and released with the mouse, as a user drags an appointment.
-    static void Drag(DayViewLayout dayView, Point from, Point to)
+    // Pressed, held, moved and released with the mouse, as a user drags an appointment, in the layout's coordinates.
+    static void Drag(IView layout, Point from, Point to)
     {
-        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
-        ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
-        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, to));
-        ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, to));
+        ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
+        ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
+        ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, to));
+        ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, to));
     }
 
-    // The review dragged to the right edge and held there pages the week forward each AutoNavigationDelay; the page
-    // then closed mid-gesture (no release comes; its handler goes, as on a platform): the drag ends with it, and no
-    // later tick pages the scheduler it left (one did, threw on the timer's thread and ended the process).
+    // The review, with the default time ruler, grabbed at its centre, dragged to the right edge and held there pages
+    // the week forward each AutoNavigationDelay, and released there it lands on the Saturday of the week then shown,
+    // at its time. Dragged again and held, the page then closed mid-gesture (no release comes; its handler goes, as
+    // on a platform): the drag ends with it, and no later tick pages the scheduler it left (one did, threw on the
+    // timer's thread and ended the process).
     [Fact]
     public void DragHeldAtTheEdge_EndsWhenThePageCloses()
     {
@@ -518,25 +596,46 @@ public class SchedulerTests
         host.InstallServices();
         var weeks = new List<DateTime>();
         int whenClosed = 0;
+        DateTime? droppedOn = null, lastWeek = null;
         Exception? failure = null;
         host.Dispatcher.Dispatch(async () =>
         {
             try
             {
                 var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
-                var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }).Parent;
+                var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }, defaultRuler: true).Parent;
                 var scheduler = SchedulerOf(dayView);
                 scheduler.DragDropSettings.AutoNavigationDelay = TimeSpan.FromMilliseconds(200);
                 scheduler.ViewChanged += (s, e) => weeks.Add(e.NewVisibleDates![0]);
                 var page = new ContentPage { Content = scheduler, Handler = new HostHandler() };
                 var window = new Window(page);
 
-                ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, new Point(250, 480)));
-                ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(new Point(250, 480), GestureStatus.Started));
-                ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, new Point(690, 480)));
-                // Held until the week has paged forward (a busy machine's timer may be late).
-                for (int wait = 0; wait < 50 && weeks.Count == 0; wait++)
-                    await Task.Delay(100);
+                // Pressed on the review at its centre (in the day view's coordinates, the appointments view's place
+                // beside the ruler added), held, and moved to the right edge, where it is held until the week has
+                // paged forward (a busy machine's timer may be late): the point it is held at.
+                async Task<Point> HeldAtTheEdge(DayViewLayout layout)
+                {
+                    var appointmentsView = Find<DayAppointmentsView>(layout)!;
+                    var grabbed = appointmentsView.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(appointmentsView.Frame.X, appointmentsView.Frame.Y);
+                    var edge = new Point(698, grabbed.Y);
+                    ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, grabbed));
+                    ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(grabbed, GestureStatus.Started));
+                    ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, edge));
+                    int before = weeks.Count;
+                    for (int wait = 0; wait < 50 && weeks.Count == before; wait++)
+                        await Task.Delay(100);
+                    return edge;
+                }
+
+                var edge = await HeldAtTheEdge(dayView);
+                // The week paged to is laid out, as a platform does, and the review released there.
+                var shown = Find<DayViewLayout>(LayOut(scheduler))!;
+                ((IView)shown).Measure(700, 1200);
+                ((IView)shown).Arrange(new Rect(0, 0, 700, 1200));
+                ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, edge));
+                (droppedOn, lastWeek) = (review.StartTime, weeks.Count == 0 ? null : weeks[^1]);
+
+                await HeldAtTheEdge(shown);
                 whenClosed = weeks.Count;
                 window.Page = new ContentPage();
                 page.Handler = null;
@@ -556,7 +655,8 @@ public class SchedulerTests
         ui.Join();
 
         Assert.Null(failure);
-        Assert.True(whenClosed > 0);
+        Assert.Equal(lastWeek?.AddDays(6).AddHours(9.25), droppedOn);
+        Assert.True(whenClosed > 1);
         Assert.Equal(whenClosed, weeks.Count);
     }
 

@@ -892,7 +892,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Calculates the width that needs to be subtracted from the drop position based on the current view type.
         /// </summary>
-        /// <returns>The width to subtract from the X-coordinate in timeline views or month view.</returns>
+        /// <returns>The width to subtract from the X-coordinate in day-type views.</returns>
         double GetSubtractionWidth()
         {
             double subtractionWidth = 0;
@@ -902,15 +902,13 @@ namespace Syncfusion.Maui.Scheduler
                 return subtractionWidth;
             }
 
-            // Day-type views subtract the time ruler width and Month view subtracts the
-            // week-number column width. Timeline views subtract nothing here.
+            // Day-type views subtract the time ruler width. Month view subtracts nothing: its
+            // appointments view hands the points on in its own space, the week-number column
+            // already taken off, and no platform view adds it back. Timeline views subtract
+            // nothing here.
             if (SchedulerViewHelper.IsVerticalTimeSlotView(viewInfo.View))
             {
                 subtractionWidth = viewInfo!.DaysView!.TimeRulerWidth;
-            }
-            else if (viewInfo!.View == SchedulerView.Month)
-            {
-                subtractionWidth = SchedulerViewHelper.GetMonthWeekNumberWidth(viewInfo.ShowWeekNumber);
             }
 
             return subtractionWidth;

@@ -358,6 +358,9 @@ namespace Syncfusion.Maui.Scheduler
             if (propertyName == nameof(SchedulerAppointment.StartTime) || propertyName == nameof(SchedulerAppointment.EndTime) || propertyName == nameof(SchedulerAppointment.IsAllDay)
                 || propertyName == nameof(SchedulerAppointment.StartTimeZone) || propertyName == nameof(SchedulerAppointment.EndTimeZone))
             {
+                // A start moved past the end moves the end with it here, before the appointments are made again:
+                // set while they are made, it would make them again inside, and each would be listed twice.
+                this.UpdateInvalidStartAndEndTime(appointment);
                 appointment.ActualStartTime = !appointment.IsAllDay ? AppointmentHelper.ConvertTimeToAppointmentTimeZone(appointment.StartTime, appointment.StartTimeZone, this.TimeZone) : appointment.StartTime;
                 appointment.ActualEndTime = !appointment.IsAllDay ? AppointmentHelper.ConvertTimeToAppointmentTimeZone(appointment.EndTime, appointment.EndTimeZone, this.TimeZone) : appointment.EndTime;
                 this.UpdateTimeForInvalidEndTime(appointment);

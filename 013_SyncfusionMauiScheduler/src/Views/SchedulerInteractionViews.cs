@@ -895,8 +895,13 @@ namespace Syncfusion.Maui.Scheduler
             isAppointmentInteracted = this.GetAppointmentViewInfo(point) != null;
         }
 
+        /// <summary>
+        /// Hands a press on a piece, the moves after it and the release to the drag and drop controller, as an all-day
+        /// drag.
+        /// </summary>
         internal void OnTouch(Point point, Point currentPoint, GestureStatus status)
         {
+            DayAppointmentsView.OnTouch(this, this.GetAppointmentViewInfo, point, currentPoint, status, true);
         }
 
         internal void OnAppointmentResizingTouch(Point point, GestureStatus status)
@@ -922,6 +927,10 @@ namespace Syncfusion.Maui.Scheduler
 
         internal void EnableAppointmentDragging()
         {
+            if (this.SchedulerViewInfo.DragAndDropController != null)
+            {
+                this.SchedulerViewInfo.DragAndDropController.IsAppointmentDragging = true;
+            }
         }
 
         internal void RemoveAppointmentTemplateHandlers()

@@ -419,20 +419,31 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         internal void OnTouch(Point point, Point currentPoint, GestureStatus status)
         {
-            var dragAndDropController = this.SchedulerViewInfo.DragAndDropController;
+            OnTouch(this, p => this.appointmentViewsInfo.FirstOrDefault(info => info.AppointmentViewRect.Contains(p)), point, currentPoint, status, false);
+        }
+
+        /// <summary>
+        /// Hands a press on an appointment of the given view (the piece getAppointment finds under it), the moves after
+        /// it and the release to the drag and drop controller. The press stays in the view's coordinates, as the pieces'
+        /// rectangles are; the moves and the release go with their X in the scheduler's, the view's place beside the
+        /// time ruler added, as the controller takes the ruler off them again.
+        /// </summary>
+        internal static void OnTouch(SchedulerDrawableView view, Func<Point, AppointmentViewInfo?> getAppointment, Point point, Point currentPoint, GestureStatus status, bool isAllDay)
+        {
+            var dragAndDropController = view.SchedulerViewInfo.DragAndDropController;
+            var schedulerPoint = point.Offset(view.Frame.X, 0);
             if (status == GestureStatus.Started)
             {
-                var appointmentViewInfo = this.appointmentViewsInfo.FirstOrDefault(info => info.AppointmentViewRect.Contains(point));
-                dragAndDropController?.ProcessOnDragEnter(appointmentViewInfo!, point, this.Handler?.PlatformView, this.Width, this.Height);
+                dragAndDropController?.ProcessOnDragEnter(getAppointment(point)!, point, view.Handler?.PlatformView, view.Width, view.Height, isAllDay);
             }
             else if (status == GestureStatus.Running)
             {
-                dragAndDropController?.ProcessOnDragging(point, currentPoint);
+                dragAndDropController?.ProcessOnDragging(schedulerPoint, currentPoint);
             }
             else if (status == GestureStatus.Completed)
             {
-                dragAndDropController?.ProcessOnDrop(point, currentPoint);
-                this.InvalidateDrawable();
+                dragAndDropController?.ProcessOnDrop(schedulerPoint, currentPoint);
+                view.InvalidateDrawable();
             }
         }
 
