@@ -500,7 +500,7 @@ public class SchedulerTests
     }
 
     // Pressed, held, moved and released with the mouse, as a user drags an appointment.
-    static void Drag(DayViewLayout dayView, Point from, Point to)
+    static void Drag(SchedulerLayout dayView, Point from, Point to)
     {
         ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
         ((ILongPressGestureListener)dayView).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
@@ -605,7 +605,8 @@ public class SchedulerTests
     // the stand-up's scale; the 700-wide page shows the stand-up at 500 and, in the header band above the pieces (40
     // for the dates, 40 for the slot times), each date and each slot's time; a tap where the stand-up is drawn (as a
     // platform maps a touch into the shifted timeline) raises Tapped with it. With the caller's heights (ruler 30,
-    // then view header 50) the dates, times and pieces move to them.
+    // then view header 50) the dates, times and pieces move to them. Dragged, a booking lands under the finger in each
+    // timeline view, and a held drag scrolls the page only near its edge.
     [Fact]
     public void TimelineWeek_DrawsItsSlotLinesAndHeaderBandOnTheAppointmentsScale()
     {
@@ -635,6 +636,78 @@ public class SchedulerTests
         Assert.Contains(("5", new RectF(0, 25, 1200, 25)), texts);
         Assert.Contains(("10:00 AM", new RectF(500, 50, 50, 30)), texts);
         Assert.Contains(("Standup", new RectF(500, 80, 75, 50)), texts);
+
+        // In each timeline view, dragged through the layout's touch listener (at the page's points mapped into the
+        // shifted timeline, as the tap above) 120 right, the stand-up lands on the slot under its moved left edge,
+        // Wednesday 12:00, or in a month timeline (shown from Wednesday, 50 a day) on Friday at its time, and the drag
+        // events are raised as in the days views (over a month timeline's day); pressed, held and released in place,
+        // it stays.
+        foreach (var (view, moved) in new[] { (SchedulerView.TimelineDay, new DateTime(2025, 3, 5, 12, 0, 0)), (SchedulerView.TimelineWeek, new DateTime(2025, 3, 5, 12, 0, 0)), (SchedulerView.TimelineWorkWeek, new DateTime(2025, 3, 5, 12, 0, 0)), (SchedulerView.TimelineMonth, new DateTime(2025, 3, 7, 10, 0, 0)) })
+        {
+            var dragged = new SchedulerAppointment { Subject = "Standup", StartTime = standup.StartTime, EndTime = standup.EndTime };
+            var timeline = LayOutPage(new ObservableCollection<SchedulerAppointment> { dragged }, view);
+            var at = Draw(timeline).Texts.Single(t => t.Text == "Standup").Rect.Center;
+            var events = new List<string>();
+            SchedulerOf((Element)timeline).AppointmentDragStarting += (s, e) => events.Add("starting " + e.Appointment!.Subject);
+            SchedulerOf((Element)timeline).AppointmentDragOver += (s, e) => events.Add("over " + e.DragTime.ToString("ddd HH:mm"));
+            SchedulerOf((Element)timeline).AppointmentDrop += (s, e) => events.Add("drop " + e.DropTime.ToString("ddd HH:mm"));
+            var timelineLayout = Find<TimelineViewLayout>(timeline)!;
+            Drag(timelineLayout, Mapped(at), Mapped(at));
+            Assert.Equal(standup.StartTime, dragged.StartTime);
+            Assert.Equal(new[] { "starting Standup" }, events);
+            Drag(timelineLayout, Mapped(at), Mapped(((Point)at).Offset(120, 0)));
+            Assert.Equal((moved, moved.AddMinutes(90)), (dragged.StartTime, dragged.EndTime));
+            Assert.Equal(new[] { "starting Standup", "starting Standup", "over " + (view == SchedulerView.TimelineMonth ? moved.Date : moved).ToString("ddd HH:mm"), "drop " + moved.ToString("ddd HH:mm") }, events);
+            Point Mapped(Point point) => point.Offset(-timeline.Frame.X - timelineLayout.Frame.X - timelineLayout.TranslationX, -timeline.Frame.Y - timelineLayout.Frame.Y - timelineLayout.TranslationY);
+        }
+
+        // A drag held on the timeline week (as the page is shown, on the host's UI thread): held still after a move
+        // within the drag's threshold and after one 120 right, the page stays; held 10 from its right edge, it scrolls
+        // a slot right.
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-scheduler-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        var scrolls = new List<double>();
+        Exception? failure = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try
+            {
+                var held = LayOutPage(new ObservableCollection<SchedulerAppointment> { new SchedulerAppointment { Subject = "Standup", StartTime = standup.StartTime, EndTime = standup.EndTime } }, SchedulerView.TimelineWeek);
+                var heldLayout = Find<TimelineViewLayout>(held)!;
+                var from = new Point(537.5 - heldLayout.TranslationX, 105);
+                scrolls.Add(heldLayout.TranslationX);
+                ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
+                ((ILongPressGestureListener)heldLayout).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
+                foreach (var x in new[] { 2d, 120 })
+                {
+                    ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, from.Offset(x, 0)));
+                    await Task.Delay(300);
+                    scrolls.Add(heldLayout.TranslationX);
+                }
+
+                var nearEdge = new Point(690 - heldLayout.TranslationX, 105);
+                ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, nearEdge));
+                for (int wait = 0; wait < 50 && heldLayout.TranslationX == scrolls[^1]; wait++)
+                    await Task.Delay(100);
+                await Task.Delay(300);
+                scrolls.Add(heldLayout.TranslationX);
+                ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, nearEdge));
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
+            finally
+            {
+                host.Dispatcher.Stop();
+            }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(CancellationToken.None));
+        ui.Start();
+        ui.Join();
+
+        Assert.Null(failure);
+        Assert.Equal(new[] { -3600d, -3600, -3600, -3650 }, scrolls);
     }
 
     // A timeline week shown on today, from today's start: the current-time line (in CurrentTimeIndicatorBrush) stands

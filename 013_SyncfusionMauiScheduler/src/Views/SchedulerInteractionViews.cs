@@ -441,10 +441,31 @@ namespace Syncfusion.Maui.Scheduler
 
         internal void EnableAppointmentDragging()
         {
+            if (this.SchedulerViewInfo.DragAndDropController != null)
+            {
+                this.SchedulerViewInfo.DragAndDropController.IsAppointmentDragging = true;
+            }
         }
 
+        /// <summary>
+        /// Hands a press on an appointment (the layout's point, the timeline's), the moves after it and the release to
+        /// the drag and drop controller, which moves the appointment to the time under the release.
+        /// </summary>
         internal void OnTouch(Point point, GestureStatus status)
         {
+            if (status == GestureStatus.Started)
+            {
+                this.SchedulerViewInfo.DragAndDropController?.ProcessOnDragEnter(this.GetAppointmentViewInfo(point)!, point, this.Handler?.PlatformView, this.Width, this.Height);
+            }
+            else if (status == GestureStatus.Running)
+            {
+                this.SchedulerViewInfo.DragAndDropController?.ProcessOnDragging(point);
+            }
+            else if (status == GestureStatus.Completed)
+            {
+                this.SchedulerViewInfo.DragAndDropController?.ProcessOnDrop(point);
+                this.InvalidateDrawable();
+            }
         }
 
         internal void OnAppointmentResizingTouch(Point point, GestureStatus status)

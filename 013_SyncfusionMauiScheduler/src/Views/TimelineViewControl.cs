@@ -275,7 +275,7 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         (DateTime dateTime, SchedulerResource resource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
         {
-            double x = draggingPoint.X - (dragStartPoint.X - appViewRect.X) + this.scrollOffset;
+            double x = draggingPoint.X - (dragStartPoint.X - appViewRect.X);
             DateTime? time = this.GetDateTime(x);
             var resource = ResourceViewHelper.GetSelectedResource(this.SchedulerViewInfo, draggingPoint.Y, this.Height);
             return (time ?? this.VisibleDates[0], resource!);
@@ -293,7 +293,8 @@ namespace Syncfusion.Maui.Scheduler
 
         AutoScrollPosition INotifySchedulerLayout.GetAutoScrollPosition(AppointmentViewInfo appViewInfo, Point dragStartPoint, Point draggingPoint)
         {
-            return this.GetAutoScrollPosition(draggingPoint);
+            // A drag not yet moved past its threshold has no dragging point (zero) and scrolls nothing.
+            return draggingPoint == Point.Zero ? AutoScrollPosition.None : this.GetAutoScrollPosition(draggingPoint);
         }
 
         AutoScrollPosition INotifySchedulerLayout.GetAutoScrollPositionResize(AppointmentViewInfo appViewInfo, Point resizingPoint)
@@ -301,15 +302,20 @@ namespace Syncfusion.Maui.Scheduler
             return this.GetAutoScrollPosition(resizingPoint);
         }
 
+        /// <summary>
+        /// Scrolls when the layout's point (the timeline's) is near the edge of the page, which shows the timeline from
+        /// the scroll offset.
+        /// </summary>
         AutoScrollPosition GetAutoScrollPosition(Point point)
         {
             const double edge = 20;
-            if (point.X < edge)
+            double x = point.X - this.scrollOffset;
+            if (x < edge)
             {
                 return AutoScrollPosition.Left;
             }
 
-            return point.X > this.Width - edge ? AutoScrollPosition.Right : AutoScrollPosition.None;
+            return x > this.Width - edge ? AutoScrollPosition.Right : AutoScrollPosition.None;
         }
 
         void INotifySchedulerLayout.UpdateSemanticsNodes(bool isCurrentView)
