@@ -210,14 +210,16 @@ public class SchedulerTests
 
     // A double tap on Tuesday's review (x 200-299, y 462.5-525 in the week's day view) opens the editor on it; one on
     // an empty cell opens a new one at the cell's time, but not where AppointmentEditorMode allows editing only. One on
-    // Thursday's all-day audit (x 400-499 in the all-day row, 25 high below the 60 high view header) opens it. With
-    // no resources of the caller's own, the editor shows English texts; the caller's own resources come first.
+    // Thursday's all-day audit (x 400-499 in the all-day row, 25 high below the 60 high view header) opens it, and one
+    // on Thursday's all-day tour in the row below it opens the tour. With no resources of the caller's own, the editor
+    // shows English texts; the caller's own resources come first.
     [Fact]
     public void DoubleTap_OpensTheEditorOnTheAppointmentOrTheCell()
     {
         var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
         var audit = new SchedulerAppointment { Subject = "Audit", StartTime = new DateTime(2025, 3, 6), EndTime = new DateTime(2025, 3, 6), IsAllDay = true };
-        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review, audit }).Parent;
+        var tour = new SchedulerAppointment { Subject = "Tour", StartTime = new DateTime(2025, 3, 6), EndTime = new DateTime(2025, 3, 6), IsAllDay = true };
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review, audit, tour }).Parent;
         var scheduler = SchedulerOf(dayView);
         var opened = new List<AppointmentEditorOpeningEventArgs>();
         scheduler.AppointmentEditorOpening += (s, e) => opened.Add(e);
@@ -232,12 +234,14 @@ public class SchedulerTests
         scheduler.AppointmentEditorMode = AppointmentEditorMode.Edit;
         ((IDoubleTapGestureListener)dayView).OnDoubleTap(new TapEventArgs(new Point(450, 610), 2));
         ((IDoubleTapGestureListener)DaysPageOf(dayView)).OnDoubleTap(new TapEventArgs(new Point(450, 72), 2));
+        ((IDoubleTapGestureListener)DaysPageOf(dayView)).OnDoubleTap(new TapEventArgs(new Point(450, 98), 2));
 
-        Assert.Equal(3, opened.Count);
+        Assert.Equal(4, opened.Count);
         Assert.Same(review, opened[0].Appointment);
         Assert.Null(opened[1].Appointment);
         Assert.Equal(new DateTime(2025, 3, 6, 12, 0, 0), opened[1].DateTime);
         Assert.Same(audit, opened[2].Appointment);
+        Assert.Same(tour, opened[3].Appointment);
 
         // The caller's own resources (a .resources file of its own) name the editor opened on the review.
         var folder = Directory.CreateTempSubdirectory().FullName;
@@ -709,7 +713,11 @@ public class SchedulerTests
     // A tap on an appointment or a cell (Alice's, just above Bob's row; in the month her Friday 7th) raises Tapped with
     // the resource under it (the month with the date), and Carol added to the list later is shown at once, the review
     // still in Bob's row or column. (The page, and so its appointments, stands 50 below the drawn names, under the
-    // header.)
+    // header.) Then, with the default ruler, Bob's all-day gig on Wednesday and tour on Friday and Saturday too, and the
+    // resources set after the first layout: the week, work week and day draw the dates of the view over each
+    // resource's block, a day line at each date's left, and in the all-day row only the all-day bookings, each over its
+    // own days in Bob's block; a tap on the drawn gig raises Tapped with it and Bob and selects it (orange), and one on
+    // Alice's all-day cell of that day then selects no appointment.
     [Fact]
     public void Resources_ShowTheirNamesAppointmentsAndTaps()
     {
@@ -773,6 +781,31 @@ public class SchedulerTests
             else if (schedulerView == SchedulerView.Week)
             {
                 Assert.InRange(Find<DayAppointmentsView>(page)!.AppointmentViewsInfo.Single(i => i.Appointment == review).AppointmentViewRect.X, Name("Bob").X, Name("Bob").Right);
+                var gig = new SchedulerAppointment { Subject = "Gig", StartTime = new DateTime(2025, 3, 5), EndTime = new DateTime(2025, 3, 5), IsAllDay = true, ResourceIds = new ObservableCollection<object> { "B" } };
+                var tour = new SchedulerAppointment { Subject = "Tour", StartTime = new DateTime(2025, 3, 7), EndTime = new DateTime(2025, 3, 8), IsAllDay = true, ResourceIds = new ObservableCollection<object> { "B" } };
+                foreach (var (daysView, days, allDay) in new[] { (SchedulerView.Week, "2 3 4 5 6 7 8", "Gig Bob 5, Tour Bob 7 8"), (SchedulerView.WorkWeek, "3 4 5 6 7", "Gig Bob 5, Tour Bob 7"), (SchedulerView.Day, "5", "Gig Bob 5") })
+                {
+                    var daysScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { review, both, gig, tour }, daysView, defaultRuler: true));
+                    daysScheduler.ResourceView.Resources = resources;
+                    var shown = ShowScrolled(LayOut(daysScheduler));
+                    daysScheduler.Tapped += (s, e) => tapped.Add(e);
+                    daysScheduler.SelectedAppointmentBackground = Brush.Orange;
+                    var drawn = Draw(daysScheduler.SchedulerLayout);
+                    var names = drawn.Texts.Where(t => t.Text is "Alice" or "Bob" or "Carol").ToList();
+                    var dates = drawn.Texts.Where(t => int.TryParse(t.Text, out _)).OrderBy(t => t.Rect.X).ToList();
+                    var columns = names.SelectMany(n => days.Split(' ').Select((d, i) => (d, Math.Round(n.Rect.X + (i * n.Rect.Width / days.Split(' ').Length), 1)))).ToList();
+                    Assert.Equal(columns, dates.Select(d => (d.Text, Math.Round(d.Rect.X, 1))));
+                    Assert.Equal(columns.Select(c => c.Item2), drawn.Lines.Where(l => l.From.X == l.To.X && l.To.Y - l.From.Y > 500).Select(l => Math.Round(l.From.X, 1)).Order());
+                    var pieces = drawn.Texts.Where(t => drawn.Fills.Any(f => f.Rect == t.Rect)).ToList();
+                    Assert.Equal(allDay, string.Join(", ", pieces.Select(t => $"{t.Text} {names.Single(n => n.Rect.Left < t.Rect.Center.X && t.Rect.Center.X < n.Rect.Right).Text} {string.Join(" ", dates.Where(d => t.Rect.Left < d.Rect.Center.X && d.Rect.Center.X < t.Rect.Right).Select(d => d.Text))}").Order()));
+                    var row = Find<AllDayAppointmentsView>(shown)!;
+                    var gigRect = row.GetAppointmentViewsInfo().Item1.Single(i => i.Appointment == gig).AppointmentViewRect;
+                    ((ITapGestureListener)Find<ResourceHeaderLayout>(shown)!).OnTap(new TapEventArgs(new Point(gigRect.Center.X, gigRect.Center.Y + row.Frame.Y + Find<AllDayAppointmentsLayout>(shown)!.Frame.Y), 1));
+                    Assert.Equal(("Bob", SchedulerElement.Appointment, (object?)gig), (tapped[^1].Resource?.Name, tapped[^1].Element, tapped[^1].Appointments?.SingleOrDefault()));
+                    Assert.Contains(Draw(Find<AllDayAppointmentsLayout>(shown)!).Fills, f => f.Color == Colors.Orange);
+                    ((ITapGestureListener)Find<ResourceHeaderLayout>(shown)!).OnTap(new TapEventArgs(new Point(gigRect.Center.X - names[1].Rect.X + names[0].Rect.X, gigRect.Center.Y + row.Frame.Y + Find<AllDayAppointmentsLayout>(shown)!.Frame.Y), 1));
+                    Assert.All(Draw(Find<AllDayAppointmentsLayout>(shown)!).Fills, f => Assert.Equal(Color.FromArgb("#6750A4"), f.Color));
+                }
             }
         }
     }

@@ -1358,7 +1358,7 @@ namespace Syncfusion.Maui.Scheduler
                 resourceHeaderLayout.CreateResourceView(SchedulerViewInfo, this, OnSemanticsNodeClick, VisibleDates, isCurrentView);
                 resourceHeaderLayout.CreateViewHeader(SchedulerViewInfo, VisibleDates, DisabledDates, OnViewHeaderSemanticsNodeClick,
                     isCurrentView);
-                resourceHeaderLayout.CreateAllDayAppointmentLayout(visibleAppointments, VisibleDates, SchedulerViewHelper.GetTimeRulerBasedViewHeaderWidth(timeRulerWidth, SchedulerViewInfo.DaysView.NumberOfVisibleDays, SchedulerViewInfo.View, timeRulerWidth),
+                resourceHeaderLayout.CreateAllDayAppointmentLayout(allDayAppointments, VisibleDates, SchedulerViewHelper.GetTimeRulerBasedViewHeaderWidth(timeRulerWidth, SchedulerViewInfo.DaysView.NumberOfVisibleDays, SchedulerViewInfo.View, timeRulerWidth),
                     this, DisabledDates, OnSemanticsNodeClick);
                 resourceHeaderLayout.UpdateHoverViewVisiblesDates(VisibleDates);
                 resourceViewScrollView = new ScrollViewExt()

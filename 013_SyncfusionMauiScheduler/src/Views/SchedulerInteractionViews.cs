@@ -619,13 +619,15 @@ namespace Syncfusion.Maui.Scheduler
 
         protected override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
-            // A single day's header is a column of its own beside the time slots, not over the ruler.
-            double timeRulerWidth = SchedulerViewHelper.IsSingleNumberOfDay(this.SchedulerViewInfo.View, this.SchedulerViewInfo.DaysView.NumberOfVisibleDays) ? 0 : this.SchedulerViewInfo.DaysView.TimeRulerWidth;
-            double columnWidth = this.GetColumnWidth(dirtyRect.Width - timeRulerWidth);
+            // A single day's header is a column of its own beside the time slots, not over the ruler; with resources
+            // side by side the header lies beside the ruler and shows the dates over each resource's block.
+            double timeRulerWidth = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) || SchedulerViewHelper.IsSingleNumberOfDay(this.SchedulerViewInfo.View, this.SchedulerViewInfo.DaysView.NumberOfVisibleDays) ? 0 : this.SchedulerViewInfo.DaysView.TimeRulerWidth;
+            int resourceCount = SchedulerViewHelper.GetHorizontalResourceCount(this.SchedulerViewInfo);
+            double columnWidth = this.GetColumnWidth(dirtyRect.Width - timeRulerWidth) / resourceCount;
             var settings = this.SchedulerViewInfo.DaysView.ViewHeaderSettings;
-            for (int i = 0; i < this.VisibleDates.Count; i++)
+            for (int i = 0; i < this.VisibleDates.Count * resourceCount; i++)
             {
-                var date = this.VisibleDates[i];
+                var date = this.VisibleDates[i % this.VisibleDates.Count];
                 var rect = new Rect(timeRulerWidth + (i * columnWidth), 0, columnWidth, dirtyRect.Height / 2);
                 SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(settings.DayFormat) ? "ddd" : settings.DayFormat), settings.DayTextStyle, rect, HorizontalAlignment.Center);
                 SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(settings.DateFormat) ? "%d" : settings.DateFormat), settings.DateTextStyle, new Rect(rect.X, rect.Bottom, rect.Width, rect.Height), HorizontalAlignment.Center);
@@ -729,6 +731,7 @@ namespace Syncfusion.Maui.Scheduler
         List<SchedulerAppointment> visibleAppointments;
         List<AppointmentViewInfo> appointmentViewsInfo = new List<AppointmentViewInfo>();
         List<MoreAppointmentsViewInfo> moreAppointmentsInfo = new List<MoreAppointmentsViewInfo>();
+        AppointmentViewInfo? tappedAppointmentViewInfo;
         bool isExpanded;
         int maxSingleDayCount = CollapsedRowCount;
 
@@ -755,7 +758,8 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// Gives each all-day appointment the dates it covers and the first row free over all of them.
+        /// Gives each all-day appointment the dates it covers and the first row free over all of them; with resources
+        /// side by side, each resource's appointments take the date columns of its own block.
         /// </summary>
         internal void UpdateAppointmentViewsInfo()
         {
@@ -765,8 +769,10 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
+            var resources = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) ? this.SchedulerViewInfo.SchedulerResources : null;
+            int resourceCount = SchedulerViewHelper.GetHorizontalResourceCount(this.SchedulerViewInfo);
             var rows = new List<int[]>();
-            foreach (var appointment in AppointmentHelper.GetOrderedAppointments(this.visibleAppointments))
+            foreach (var (appointment, block) in AppointmentHelper.GetOrderedAppointments(this.visibleAppointments).SelectMany(a => Enumerable.Range(0, resourceCount).Where(r => resources == null || a.ResourceIds?.Contains(resources[r].Id) == true).Select(r => (a, r))))
             {
                 // The days it covers, an all-day one's end day included, clipped to the visible ones; one wholly
                 // outside them (or on a hidden day) is skipped.
@@ -778,10 +784,12 @@ namespace Syncfusion.Maui.Scheduler
                     continue;
                 }
 
+                start += block * this.VisibleDates.Count;
+                end += block * this.VisibleDates.Count;
                 int row = rows.FindIndex(r => Enumerable.Range(start, end - start + 1).All(i => r[i] == 0));
                 if (row == -1)
                 {
-                    rows.Add(new int[this.VisibleDates.Count]);
+                    rows.Add(new int[this.VisibleDates.Count * resourceCount]);
                     row = rows.Count - 1;
                 }
 
@@ -803,7 +811,7 @@ namespace Syncfusion.Maui.Scheduler
             // horizontal resources the row itself lies beside the ruler).
             double timeRulerWidth = this.SchedulerViewInfo.DaysView.TimeRulerWidth;
             double left = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) ? 0 : SchedulerViewHelper.GetTimeRulerBasedViewHeaderWidth(timeRulerWidth, this.SchedulerViewInfo.DaysView.NumberOfVisibleDays, this.SchedulerViewInfo.View, timeRulerWidth);
-            double cellWidth = this.GetColumnWidth(width - left);
+            double cellWidth = this.GetColumnWidth(width - left) / SchedulerViewHelper.GetHorizontalResourceCount(this.SchedulerViewInfo);
             foreach (var info in this.appointmentViewsInfo)
             {
                 double x = left + (info.StartIndex * cellWidth);
@@ -846,7 +854,10 @@ namespace Syncfusion.Maui.Scheduler
                 return null;
             }
 
-            return this.appointmentViewsInfo.FirstOrDefault(i => i.Appointment != null && i.Appointment.ActualStartTime.Date <= dateTime.Value.Date && i.Appointment.ActualEndTime.Date >= dateTime.Value.Date);
+            // A tapped appointment is the piece under the point; otherwise the first covering the date in the
+            // resource's block (the only block without resources).
+            int block = resourceId == null ? 0 : this.SchedulerViewInfo.SchedulerResources.FindIndex(r => Equals(r.Id, resourceId));
+            return isAppointmentInteracted ? this.tappedAppointmentViewInfo : this.appointmentViewsInfo.FirstOrDefault(i => i.Appointment != null && i.StartIndex / this.VisibleDates.Count == block && i.Appointment.ActualStartTime.Date <= dateTime.Value.Date && i.Appointment.ActualEndTime.Date >= dateTime.Value.Date);
         }
 
         internal bool CanSelectAppointment(SchedulerAppointment appointment, out List<Rect>? rects)
@@ -892,7 +903,8 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         internal void OnTapGestureAction(Point point, bool isTapped, int tapCount, bool isRTL, out bool isAppointmentInteracted, SchedulerResource? resource = null, bool isRightTapped = false)
         {
-            isAppointmentInteracted = this.GetAppointmentViewInfo(point) != null;
+            this.tappedAppointmentViewInfo = this.GetAppointmentViewInfo(point);
+            isAppointmentInteracted = this.tappedAppointmentViewInfo != null;
         }
 
         internal void OnTouch(Point point, Point currentPoint, GestureStatus status)

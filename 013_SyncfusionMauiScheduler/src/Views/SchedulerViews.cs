@@ -341,9 +341,11 @@ namespace Syncfusion.Maui.Scheduler
                 canvas.DrawLine(0, i * slotHeight, (float)this.Width, i * slotHeight);
             }
 
-            double timeRulerWidth = this.SchedulerViewInfo.DaysView.TimeRulerWidth;
-            double columnWidth = this.GetColumnWidth(this.Width - timeRulerWidth);
-            for (int i = 0; i < this.VisibleDates.Count; i++)
+            // With resources side by side the ruler is a view of its own and each resource's block has a line per date.
+            double timeRulerWidth = SchedulerViewHelper.IsHorizontalResourceViewDesktop(this.SchedulerViewInfo) ? 0 : this.SchedulerViewInfo.DaysView.TimeRulerWidth;
+            int resourceCount = SchedulerViewHelper.GetHorizontalResourceCount(this.SchedulerViewInfo);
+            double columnWidth = this.GetColumnWidth(this.Width - timeRulerWidth) / resourceCount;
+            for (int i = 0; i < this.VisibleDates.Count * resourceCount; i++)
             {
                 float x = (float)(timeRulerWidth + (i * columnWidth));
                 canvas.DrawLine(x, 0, x, (float)this.Height);
