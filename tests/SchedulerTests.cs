@@ -579,6 +579,34 @@ public class SchedulerTests
         Assert.Equal(new[] { "03 09:00 Stand-up", "04 09:00 Stand-up", "05 09:00 Stand-up", "05 14:00 Review", "06 09:00 Stand-up", "07 09:00 Stand-up", "08 09:00 Stand-up" }, week.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order());
     }
 
+    // Runs the work on the host's UI thread, as a shown page does (its timers dispatch there), until it ends: what it
+    // threw, if anything.
+    static Exception? OnTheHostsUIThread(Func<Task> work)
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-scheduler-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        Exception? failure = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try
+            {
+                await work();
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
+            finally
+            {
+                host.Dispatcher.Stop();
+            }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(CancellationToken.None));
+        ui.Start();
+        ui.Join();
+        return failure;
+    }
+
     // Pressed, held, moved and released with the mouse, as a user drags an appointment, in the layout's coordinates.
     static void Drag(IView layout, Point from, Point to)
     {
@@ -596,69 +624,51 @@ public class SchedulerTests
     [Fact]
     public void DragHeldAtTheEdge_EndsWhenThePageCloses()
     {
-        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-scheduler-" + Guid.NewGuid().ToString("N")));
-        host.InstallServices();
         var weeks = new List<DateTime>();
         int whenClosed = 0;
         DateTime? droppedOn = null, lastWeek = null;
-        Exception? failure = null;
-        host.Dispatcher.Dispatch(async () =>
+        Assert.Null(OnTheHostsUIThread(async () =>
         {
-            try
+            var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
+            var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }, defaultRuler: true).Parent;
+            var scheduler = SchedulerOf(dayView);
+            scheduler.DragDropSettings.AutoNavigationDelay = TimeSpan.FromMilliseconds(200);
+            scheduler.ViewChanged += (s, e) => weeks.Add(e.NewVisibleDates![0]);
+            var page = new ContentPage { Content = scheduler, Handler = new HostHandler() };
+            var window = new Window(page);
+
+            // Pressed on the review at its centre (in the day view's coordinates, the appointments view's place
+            // beside the ruler added), held, and moved to the right edge, where it is held until the week has
+            // paged forward (a busy machine's timer may be late): the point it is held at.
+            async Task<Point> HeldAtTheEdge(DayViewLayout layout)
             {
-                var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
-                var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment> { review }, defaultRuler: true).Parent;
-                var scheduler = SchedulerOf(dayView);
-                scheduler.DragDropSettings.AutoNavigationDelay = TimeSpan.FromMilliseconds(200);
-                scheduler.ViewChanged += (s, e) => weeks.Add(e.NewVisibleDates![0]);
-                var page = new ContentPage { Content = scheduler, Handler = new HostHandler() };
-                var window = new Window(page);
-
-                // Pressed on the review at its centre (in the day view's coordinates, the appointments view's place
-                // beside the ruler added), held, and moved to the right edge, where it is held until the week has
-                // paged forward (a busy machine's timer may be late): the point it is held at.
-                async Task<Point> HeldAtTheEdge(DayViewLayout layout)
-                {
-                    var appointmentsView = Find<DayAppointmentsView>(layout)!;
-                    var grabbed = appointmentsView.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(appointmentsView.Frame.X, appointmentsView.Frame.Y);
-                    var edge = new Point(698, grabbed.Y);
-                    ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, grabbed));
-                    ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(grabbed, GestureStatus.Started));
-                    ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, edge));
-                    int before = weeks.Count;
-                    for (int wait = 0; wait < 50 && weeks.Count == before; wait++)
-                        await Task.Delay(100);
-                    return edge;
-                }
-
-                var edge = await HeldAtTheEdge(dayView);
-                // The week paged to is laid out, as a platform does, and the review released there.
-                var shown = Find<DayViewLayout>(LayOut(scheduler))!;
-                ((IView)shown).Measure(700, 1200);
-                ((IView)shown).Arrange(new Rect(0, 0, 700, 1200));
-                ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, edge));
-                (droppedOn, lastWeek) = (review.StartTime, weeks.Count == 0 ? null : weeks[^1]);
-
-                await HeldAtTheEdge(shown);
-                whenClosed = weeks.Count;
-                window.Page = new ContentPage();
-                page.Handler = null;
-                await Task.Delay(1000);
+                var appointmentsView = Find<DayAppointmentsView>(layout)!;
+                var grabbed = appointmentsView.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(appointmentsView.Frame.X, appointmentsView.Frame.Y);
+                var edge = new Point(698, grabbed.Y);
+                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, grabbed));
+                ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(grabbed, GestureStatus.Started));
+                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, edge));
+                int before = weeks.Count;
+                for (int wait = 0; wait < 50 && weeks.Count == before; wait++)
+                    await Task.Delay(100);
+                return edge;
             }
-            catch (Exception ex)
-            {
-                failure = ex;
-            }
-            finally
-            {
-                host.Dispatcher.Stop();
-            }
-        });
-        var ui = new Thread(() => host.Dispatcher.Run(CancellationToken.None));
-        ui.Start();
-        ui.Join();
 
-        Assert.Null(failure);
+            var edge = await HeldAtTheEdge(dayView);
+            // The week paged to is laid out, as a platform does, and the review released there.
+            var shown = Find<DayViewLayout>(LayOut(scheduler))!;
+            ((IView)shown).Measure(700, 1200);
+            ((IView)shown).Arrange(new Rect(0, 0, 700, 1200));
+            ((ITouchListener)dayView).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, edge));
+            (droppedOn, lastWeek) = (review.StartTime, weeks.Count == 0 ? null : weeks[^1]);
+
+            await HeldAtTheEdge(shown);
+            whenClosed = weeks.Count;
+            window.Page = new ContentPage();
+            page.Handler = null;
+            await Task.Delay(1000);
+        }));
+
         Assert.Equal(lastWeek?.AddDays(6).AddHours(9.25), droppedOn);
         Assert.True(whenClosed > 1);
         Assert.Equal(whenClosed, weeks.Count);
@@ -768,49 +778,31 @@ public class SchedulerTests
         // A drag held on the timeline week (as the page is shown, on the host's UI thread): held still after a move
         // within the drag's threshold and after one 120 right, the page stays; held 10 from its right edge, it scrolls
         // a slot right.
-        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-scheduler-" + Guid.NewGuid().ToString("N")));
-        host.InstallServices();
         var scrolls = new List<double>();
-        Exception? failure = null;
-        host.Dispatcher.Dispatch(async () =>
+        Assert.Null(OnTheHostsUIThread(async () =>
         {
-            try
+            var held = LayOutPage(new ObservableCollection<SchedulerAppointment> { new SchedulerAppointment { Subject = "Standup", StartTime = standup.StartTime, EndTime = standup.EndTime } }, SchedulerView.TimelineWeek);
+            var heldLayout = Find<TimelineViewLayout>(held)!;
+            var from = new Point(537.5 - heldLayout.TranslationX, 105);
+            scrolls.Add(heldLayout.TranslationX);
+            ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
+            ((ILongPressGestureListener)heldLayout).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
+            foreach (var x in new[] { 2d, 120 })
             {
-                var held = LayOutPage(new ObservableCollection<SchedulerAppointment> { new SchedulerAppointment { Subject = "Standup", StartTime = standup.StartTime, EndTime = standup.EndTime } }, SchedulerView.TimelineWeek);
-                var heldLayout = Find<TimelineViewLayout>(held)!;
-                var from = new Point(537.5 - heldLayout.TranslationX, 105);
-                scrolls.Add(heldLayout.TranslationX);
-                ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
-                ((ILongPressGestureListener)heldLayout).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
-                foreach (var x in new[] { 2d, 120 })
-                {
-                    ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, from.Offset(x, 0)));
-                    await Task.Delay(300);
-                    scrolls.Add(heldLayout.TranslationX);
-                }
-
-                var nearEdge = new Point(690 - heldLayout.TranslationX, 105);
-                ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, nearEdge));
-                for (int wait = 0; wait < 50 && heldLayout.TranslationX == scrolls[^1]; wait++)
-                    await Task.Delay(100);
+                ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, from.Offset(x, 0)));
                 await Task.Delay(300);
                 scrolls.Add(heldLayout.TranslationX);
-                ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, nearEdge));
             }
-            catch (Exception ex)
-            {
-                failure = ex;
-            }
-            finally
-            {
-                host.Dispatcher.Stop();
-            }
-        });
-        var ui = new Thread(() => host.Dispatcher.Run(CancellationToken.None));
-        ui.Start();
-        ui.Join();
 
-        Assert.Null(failure);
+            var nearEdge = new Point(690 - heldLayout.TranslationX, 105);
+            ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, nearEdge));
+            for (int wait = 0; wait < 50 && heldLayout.TranslationX == scrolls[^1]; wait++)
+                await Task.Delay(100);
+            await Task.Delay(300);
+            scrolls.Add(heldLayout.TranslationX);
+            ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, nearEdge));
+        }));
+
         Assert.Equal(new[] { -3600d, -3600, -3600, -3650 }, scrolls);
     }
 
@@ -889,7 +881,7 @@ public class SchedulerTests
     // header.) Then, with the default ruler, Bob's all-day gig on Wednesday and tour on Friday and Saturday too, and the
     // resources set after the first layout: the week, work week and day draw the dates of the view over each
     // resource's block, a day line at each date's left, and in the all-day row only the all-day bookings, each over its
-    // own days in Bob's block; a tap on the drawn gig raises Tapped with it and Bob and selects it (orange), and one on
+    // own days in Bob's block; a tap on the drawn gig raises Tapped with it, Bob and its date and selects it (orange), and one on
     // Alice's all-day cell of that day then selects no appointment.
     [Fact]
     public void Resources_ShowTheirNamesAppointmentsAndTaps()
@@ -974,7 +966,7 @@ public class SchedulerTests
                     var row = Find<AllDayAppointmentsView>(shown)!;
                     var gigRect = row.GetAppointmentViewsInfo().Item1.Single(i => i.Appointment == gig).AppointmentViewRect;
                     ((ITapGestureListener)Find<ResourceHeaderLayout>(shown)!).OnTap(new TapEventArgs(new Point(gigRect.Center.X, gigRect.Center.Y + row.Frame.Y + Find<AllDayAppointmentsLayout>(shown)!.Frame.Y), 1));
-                    Assert.Equal(("Bob", SchedulerElement.Appointment, (object?)gig), (tapped[^1].Resource?.Name, tapped[^1].Element, tapped[^1].Appointments?.SingleOrDefault()));
+                    Assert.Equal(("Bob", SchedulerElement.Appointment, (object?)gig, (DateTime?)gig.StartTime), (tapped[^1].Resource?.Name, tapped[^1].Element, tapped[^1].Appointments?.SingleOrDefault(), tapped[^1].Date));
                     Assert.Contains(Draw(Find<AllDayAppointmentsLayout>(shown)!).Fills, f => f.Color == Colors.Orange);
                     ((ITapGestureListener)Find<ResourceHeaderLayout>(shown)!).OnTap(new TapEventArgs(new Point(gigRect.Center.X - names[1].Rect.X + names[0].Rect.X, gigRect.Center.Y + row.Frame.Y + Find<AllDayAppointmentsLayout>(shown)!.Frame.Y), 1));
                     Assert.All(Draw(Find<AllDayAppointmentsLayout>(shown)!).Fills, f => Assert.Equal(Color.FromArgb("#6750A4"), f.Color));

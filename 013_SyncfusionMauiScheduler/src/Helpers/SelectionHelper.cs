@@ -91,7 +91,7 @@ namespace Syncfusion.Maui.Scheduler
 
         internal static DateTime? GetDaysViewHoverDate(Point point, List<DateTime> visibleDates, ISchedulerViewInfo schedulerViewInfo, double width)
         {
-            double timeRulerWidth = visibleDates.Count == 1 && schedulerViewInfo.View == SchedulerView.Day ? 0 : schedulerViewInfo.DaysView.TimeRulerWidth;
+            double timeRulerWidth = (visibleDates.Count == 1 && schedulerViewInfo.View == SchedulerView.Day) || SchedulerViewHelper.IsHorizontalResourceViewDesktop(schedulerViewInfo) ? 0 : schedulerViewInfo.DaysView.TimeRulerWidth;
             double x = schedulerViewInfo.IsRTLLayout ? width - point.X : point.X;
             return GetDayColumnDate(schedulerViewInfo, visibleDates, width, timeRulerWidth, x);
         }
