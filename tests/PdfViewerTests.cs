@@ -1,5 +1,7 @@
 using Azure.Storage.Blobs;
 using DravaRen.Data;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Animations;
 using Microsoft.Maui.Dispatching;
 using RensaTix.Host.Platform;
 using RensaTix.ViewModel;
@@ -187,6 +189,24 @@ public class PdfViewerTests
                 else
                     await Show(pdf, 1400, viewer);
                 await Task.Delay(300);
+            }
+            // Page by page too, a document loaded over the zoomed one (or after its unload) shows page 1 at zoom 1 and reads
+            // 1, and the caller's zoom then shows.
+            viewer.PageLayoutMode = PageLayoutMode.Single;
+            double ShownZoom() => viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView { PageNumber: 1 }).ZoomFactor;
+            for (int run = 0; run < 2; run++)
+            {
+                viewer.ZoomFactor = 1.7;
+                Assert.Equal(1.7, ShownZoom());
+                if (run == 0)
+                {
+                    viewer.UnloadDocument();
+                    await Task.Delay(300);
+                }
+                await Show(pdf, 1400, viewer);
+                Assert.Equal((1, 1), (viewer.ZoomFactor, ShownZoom()));
+                viewer.ZoomFactor = 1.7;
+                Assert.Equal(1.7, ShownZoom());
             }
         }, strict: true);
     }
@@ -465,6 +485,9 @@ public class PdfViewerTests
                     // at once, as this host has no animations), a tap on a square of the page shown selects it too.
                     var next = new SquareAnnotation(new RectF(60, 80, 180, 200), 2);
                     var first = new SquareAnnotation(new RectF(60, 300, 120, 60), 1);
+                    // A circle below the square, under it in the page's order.
+                    var below = new CircleAnnotation(new RectF(60, 300, 80, 60), 2);
+                    viewer.AddAnnotation(below);
                     viewer.AddAnnotation(next);
                     viewer.AddAnnotation(first);
                     viewer.PersistZoomOnPageChange = run == 3;
@@ -494,6 +517,26 @@ public class PdfViewerTests
                     LayOut(viewer, new Rect(0, 0, 360, 800));
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(60, 200), 1));
                     Assert.Same(next, viewer.SelectedAnnotation);
+                    // A tap on the circle's middle (page point 100, 330), off the square, selects the circle.
+                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(90, 606), 1));
+                    Assert.Same(below, viewer.SelectedAnnotation);
+                    // On a platform where no animation runs (as a device with animations off: the strip moves at once), the previous-page
+                    // command, then the toolbar's next-page item, show the page arrived at at 1.8 as well, and taps there select what is under them.
+                    var platform = new HostPageHandler();
+                    platform.SetMauiContext(new MauiContext(new ServiceCollection().AddSingleton<IAnimationManager>(new AnimationManager(new AnimationsOff())).BuildServiceProvider()));
+                    ((Page)viewer.Parent).Handler = platform;
+                    double ShownZoom(int page) => viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView p && p.PageNumber == page).ZoomFactor;
+                    viewer.GoToPreviousPageCommand!.Execute(null);
+                    await Task.Delay(100);
+                    Assert.Equal((1, 1.8, 1.8), (viewer.PageNumber, viewer.ZoomFactor, ShownZoom(1)));
+                    LayOut(viewer.TopToolbarDesktop!.ScrollableToolbar, new Rect(0, 0, 900, 56));
+                    TapItem(viewer.TopToolbarDesktop.ScrollableToolbar, "NextPage");
+                    await Task.Delay(100);
+                    Assert.Equal((2, 1.8, 1.8), (viewer.PageNumber, viewer.ZoomFactor, ShownZoom(2)));
+                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(60, 200), 1));
+                    Assert.Same(next, viewer.SelectedAnnotation);
+                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(90, 606), 1));
+                    Assert.Same(below, viewer.SelectedAnnotation);
                 }
                 // In either layout the last-page command pages on to page 2, beyond the shorter document's count.
                 viewer.GoToLastPageCommand!.Execute(null);
@@ -762,6 +805,17 @@ public class PdfViewerTests
         public IDispatcherTimer CreateTimer() => host.CreateTimer();
         public IDispatcher GetForCurrentThread() => this;
         private Action Kept(Action action) => () => { try { action(); } catch (Exception ex) { fail(ex); } };
+    }
+
+    /// <summary>A platform's ticker with animations turned off: each animation ends at once.</summary>
+    private sealed class AnimationsOff : ITicker
+    {
+        public bool IsRunning => false;
+        public bool SystemEnabled => false;
+        public int MaxFps { get; set; } = 60;
+        public Action Fire { get; set; }
+        public void Start() { }
+        public void Stop() { }
     }
 
     [Fact]

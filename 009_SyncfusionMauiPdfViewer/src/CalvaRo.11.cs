@@ -760,11 +760,12 @@ namespace Syncfusion.Maui.PdfViewer
             }
             else if (this.PageLayoutMode == PageLayoutMode.Single)
             {
+                int pageArrivedAt = this.PageNumber - 1;
             GoToPreviousPageInSinglePageViewMode();
 
                 DispatcherUtils.Dispatch(this, () =>
                 {
-                    var scrollView = GetCurrentSinglePageView(this.PageNumber - 1);
+                    var scrollView = GetCurrentSinglePageView(pageArrivedAt);
 
                     scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point(scrollView.ScrollX, scrollView.ScrollY));
 
@@ -782,11 +783,12 @@ namespace Syncfusion.Maui.PdfViewer
             }
             else if (this.PageLayoutMode == PageLayoutMode.Single)
             {
+                int pageArrivedAt = this.PageNumber + 1;
                 GoToNextPageInSinglePageViewMode();
 
                 DispatcherUtils.Dispatch(this, () =>
                 {
-                    var scrollView = GetCurrentSinglePageView(this.PageNumber + 1);
+                    var scrollView = GetCurrentSinglePageView(pageArrivedAt);
 
                     scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point(scrollView.ScrollX, scrollView.ScrollY));
                 });

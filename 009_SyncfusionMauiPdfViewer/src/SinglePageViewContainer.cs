@@ -498,6 +498,16 @@ namespace Syncfusion.Maui.PdfViewer
             // The page list is cleared at once so that events arriving before the dispatched
             // unload no longer find the old pages.
             this.m_currentPagesInLayout?.Clear();
+            // Every slot goes back to zoom 1, so the next document opens unzoomed, as in the
+            // continuous layout.
+            foreach (var page in this.Pages)
+            {
+                if (page.ZoomFactor != 1)
+                {
+                    page.ZoomTo(1, new Microsoft.Maui.Graphics.Point(page.ScrollX, page.ScrollY));
+                }
+            }
+
             DispatcherUtils.Dispatch(this, this.UnloadChildren);
         }
 
