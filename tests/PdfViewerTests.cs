@@ -177,10 +177,10 @@ public class PdfViewerTests
                     await Task.Delay(50);
                 }
                 Assert.Equal(27, viewer.Annotations.Count);
-                // Settled, each page drawn shows its three squares.
+                // Settled (drawn again, on a busy machine late), each page drawn shows its three squares.
                 int[] Squares() => viewer.GetVisualTreeDescendants().OfType<PdfPageView>().Where(p => p.Children.OfType<PdfPageContentView>().Any())
                     .Select(p => p.GetVisualTreeDescendants().OfType<SquareAnnotationView>().Count()).ToArray();
-                for (int wait = 0; wait < 20 && Squares().Any(n => n != 3); wait++)
+                for (int wait = 0; wait < 20 && !Squares().DefaultIfEmpty().All(n => n == 3); wait++)
                     await Task.Delay(50);
                 Assert.NotEmpty(Squares());
                 Assert.All(Squares(), n => Assert.Equal(3, n));

@@ -658,12 +658,12 @@ namespace Syncfusion.Maui.PdfViewer
                 else if (redactionMark.ZOrder == -1)
                 {
                     // A ZOrder of -1 means the mark has no assigned order, so it is appended at
-                    // the end. Any other stored ZOrder is used as the insert index, and it must
-                    // not exceed Children.Count or the insert throws.
+                    // the end. Any other stored ZOrder is converted into a valid child index, as
+                    // a page drawn again may hold fewer children than the one the order was taken on.
                     redactionMark.ZOrder = this.Children.Count;
                 }
 
-                this.Children.Insert(redactionMark.ZOrder, redactionMarkView);
+                this.Children.Insert(base.GetChildIndex(redactionMark.ZOrder), redactionMarkView);
                 AbsoluteLayout.SetLayoutBounds(redactionMarkView, uiBounds);
                 ViewUtils.PreserveQualityOnZoom(redactionMarkView, this.ZoomFactor);
             });
@@ -970,7 +970,6 @@ namespace Syncfusion.Maui.PdfViewer
                         DispatcherUtils.Dispatch(this, () =>
                         {
                             // GetChildIndex converts the stored ZOrder into a valid child index.
-                            // This differs from the direct ZOrder insert that redaction marks use.
                             int currentIndex = base.GetChildIndex(annotation.ZOrder);
                             this.Children.Insert(currentIndex, view);
                             // The signature stamp has no page bounds yet, so its natural measured

@@ -792,27 +792,29 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 await Task.Run(() =>
                 {
-                    if (m_textSearchManager == null)
+                    // The search runs on the manager it starts with: an unload while it runs drops the viewer's.
+                    var textSearchManager = m_textSearchManager;
+                    if (textSearchManager == null)
                     {
-                        m_textSearchManager = new TextSearchManager();
-                        m_textSearchManager.SearchProgress += OnSearchProgress;
-                        m_textSearchManager.AssignDocumentManager(m_documentManager);
+                        m_textSearchManager = textSearchManager = new TextSearchManager();
+                        textSearchManager.SearchProgress += OnSearchProgress;
+                        textSearchManager.AssignDocumentManager(m_documentManager);
                         if (PageLayoutMode == PageLayoutMode.Continuous)
                         {
-                            DocumentView?.AssignTextSearchManager(m_textSearchManager);
+                            DocumentView?.AssignTextSearchManager(textSearchManager);
                         }
                         else
                         {
-                            this.SinglePageViewContainer?.AssignTextSearchManager(m_textSearchManager);
+                            this.SinglePageViewContainer?.AssignTextSearchManager(textSearchManager);
                         }
                     }
-                    m_textSearchManager.Settings = this.TextSearchSettings;
+                    textSearchManager.Settings = this.TextSearchSettings;
                     if (m_viewportManager is { StartingPageNumber: > 0 })
                     {
-                        m_textSearchManager.StartingPageIndex = m_viewportManager.StartingPageNumber - 1;
+                        textSearchManager.StartingPageIndex = m_viewportManager.StartingPageNumber - 1;
                     }
                     cancellationTokenSource ??= new CancellationTokenSource();
-                    m_textSearchManager.SearchText(text, cancellationTokenSource, searchOption);
+                    textSearchManager.SearchText(text, cancellationTokenSource, searchOption);
                     if (m_textSearchManager != null)
                         results = m_textSearchManager.SearchResults as TextSearchResult;
                 });
