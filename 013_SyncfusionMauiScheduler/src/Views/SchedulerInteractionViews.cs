@@ -453,19 +453,7 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         internal void OnTouch(Point point, GestureStatus status)
         {
-            if (status == GestureStatus.Started)
-            {
-                this.SchedulerViewInfo.DragAndDropController?.ProcessOnDragEnter(this.GetAppointmentViewInfo(point)!, point, this.Handler?.PlatformView, this.Width, this.Height);
-            }
-            else if (status == GestureStatus.Running)
-            {
-                this.SchedulerViewInfo.DragAndDropController?.ProcessOnDragging(point);
-            }
-            else if (status == GestureStatus.Completed)
-            {
-                this.SchedulerViewInfo.DragAndDropController?.ProcessOnDrop(point);
-                this.InvalidateDrawable();
-            }
+            DayAppointmentsView.OnTouch(this, this.GetAppointmentViewInfo, point, point, status, false, 0);
         }
 
         internal void OnAppointmentResizingTouch(Point point, GestureStatus status)
@@ -934,7 +922,7 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         internal void OnTouch(Point point, Point currentPoint, GestureStatus status)
         {
-            DayAppointmentsView.OnTouch(this, this.GetAppointmentViewInfo, point, currentPoint, status, true);
+            DayAppointmentsView.OnTouch(this, this.GetAppointmentViewInfo, point, currentPoint, status, true, this.Frame.X);
         }
 
         internal void OnAppointmentResizingTouch(Point point, GestureStatus status)

@@ -421,19 +421,19 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         internal void OnTouch(Point point, Point currentPoint, GestureStatus status)
         {
-            OnTouch(this, p => this.appointmentViewsInfo.FirstOrDefault(info => info.AppointmentViewRect.Contains(p)), point, currentPoint, status, false);
+            OnTouch(this, p => this.appointmentViewsInfo.FirstOrDefault(info => info.AppointmentViewRect.Contains(p)), point, currentPoint, status, false, this.Frame.X);
         }
 
         /// <summary>
         /// Hands a press on an appointment of the given view (the piece getAppointment finds under it), the moves after
         /// it and the release to the drag and drop controller. The press stays in the view's coordinates, as the pieces'
-        /// rectangles are; the moves and the release go with their X in the scheduler's, the view's place beside the
-        /// time ruler added, as the controller takes the ruler off them again.
+        /// rectangles are; the moves and the release go with their X in the scheduler's, the view's left (its place
+        /// beside a days view's time ruler, which the controller takes off them again; 0 in a timeline) added.
         /// </summary>
-        internal static void OnTouch(SchedulerDrawableView view, Func<Point, AppointmentViewInfo?> getAppointment, Point point, Point currentPoint, GestureStatus status, bool isAllDay)
+        internal static void OnTouch(SchedulerDrawableView view, Func<Point, AppointmentViewInfo?> getAppointment, Point point, Point currentPoint, GestureStatus status, bool isAllDay, double viewLeft)
         {
             var dragAndDropController = view.SchedulerViewInfo.DragAndDropController;
-            var schedulerPoint = point.Offset(view.Frame.X, 0);
+            var schedulerPoint = point.Offset(viewLeft, 0);
             if (status == GestureStatus.Started)
             {
                 dragAndDropController?.ProcessOnDragEnter(getAppointment(point)!, point, view.Handler?.PlatformView, view.Width, view.Height, isAllDay);
