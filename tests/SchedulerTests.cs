@@ -720,7 +720,8 @@ public class SchedulerTests
     // for the dates, 40 for the slot times), each date and each slot's time; a tap where the stand-up is drawn (as a
     // platform maps a touch into the shifted timeline) raises Tapped with it. With the caller's heights (ruler 30,
     // then view header 50) the dates, times and pieces move to them. Dragged, a booking lands under the finger in each
-    // timeline view, and a held drag scrolls the page only near its edge.
+    // timeline view, and a held drag scrolls the page only near its edge. Shown from a date near the end of its range,
+    // each timeline fills the page to its right edge.
     [Fact]
     public void TimelineWeek_DrawsItsSlotLinesAndHeaderBandOnTheAppointmentsScale()
     {
@@ -804,6 +805,31 @@ public class SchedulerTests
         }));
 
         Assert.Equal(new[] { -3600d, -3600, -3600, -3650 }, scrolls);
+
+        // A month timeline shown from Thursday 21 January 2027 (31 days of 50, 1550 wide) and the others from 22:00 of
+        // a day at the end of their range: the page shows the timeline's end at its right edge (the month from Monday
+        // 18th), its last slot line at 650 and its last date, slot and the booking in its last slot ending at 700; a
+        // tap on that booking raises Tapped with it.
+        foreach (var (view, shownFrom, booked) in new[] { (SchedulerView.TimelineDay, new DateTime(2027, 1, 21, 22, 0, 0), new DateTime(2027, 1, 21, 23, 0, 0)), (SchedulerView.TimelineWeek, new DateTime(2027, 1, 30, 22, 0, 0), new DateTime(2027, 1, 30, 23, 0, 0)), (SchedulerView.TimelineWorkWeek, new DateTime(2027, 1, 29, 22, 0, 0), new DateTime(2027, 1, 29, 23, 0, 0)), (SchedulerView.TimelineMonth, new DateTime(2027, 1, 21), new DateTime(2027, 1, 31, 8, 0, 0)) })
+        {
+            DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+            var show = new SchedulerAppointment { Subject = "Show", StartTime = booked, EndTime = booked.AddHours(1) };
+            var scheduler = new SfScheduler { View = view, DisplayDate = shownFrom, AppointmentsSource = new ObservableCollection<SchedulerAppointment> { show } };
+            var late = LayOut(scheduler);
+            var lateDrawn = Draw(late);
+            var booking = lateDrawn.Texts.Single(t => t.Text == "Show").Rect;
+            Assert.Equal((650f, 700f, 700f), (lateDrawn.Lines.Max(l => l.From.X), lateDrawn.Texts.Max(t => t.Rect.Right), booking.Right));
+            if (view == SchedulerView.TimelineMonth)
+            {
+                Assert.Equal((0f, 650f), (lateDrawn.Texts.Single(t => t.Text == "18").Rect.X, lateDrawn.Texts.Single(t => t.Text == "31").Rect.X));
+            }
+
+            var lateTapped = new List<object?>();
+            scheduler.Tapped += (s, e) => lateTapped.Add(e.Appointments?.SingleOrDefault());
+            var lateLayout = Find<TimelineViewLayout>(late)!;
+            ((ITapGestureListener)lateLayout).OnTap(new TapEventArgs(((Point)booking.Center).Offset(-late.Frame.X - lateLayout.Frame.X - lateLayout.TranslationX, -late.Frame.Y - lateLayout.Frame.Y - lateLayout.TranslationY), 1));
+            Assert.Equal(new object?[] { show }, lateTapped);
+        }
     }
 
     // A timeline week shown on today, from today's start: the current-time line (in CurrentTimeIndicatorBrush) stands
@@ -1023,7 +1049,9 @@ public class SchedulerTests
     // then the month header "March 2025" (150 high, its default; 60 when set), then the 1st. A tap on the review raises
     // Tapped with it, one on Monday's day header with its date. The review then moved two weeks on is listed in the
     // week of 16 March, and no longer in the first; an appointment added to the source is listed, and the review
-    // removed from it is not.
+    // removed from it is not. An agenda loaded from Thursday 21 January 2027 (listed from Friday 1st, in the week of
+    // Sunday 27 December) names January, February once scrolled to the week of 7 February, and January again once
+    // scrolled back to the top, the month of the first day listed there.
     [Fact]
     public void AgendaView_ListsAnEditedAddedOrRemovedAppointment()
     {
@@ -1072,6 +1100,20 @@ public class SchedulerTests
         source.Remove(review);
         weeks = Find<CustomAgendaStackLayout>(Find<AgendaScrollView>(scheduler.SchedulerLayout)!)!.Children.Cast<AgendaWeekViewLayout>().ToList();
         Assert.Equal(["Launch"], weeks.SelectMany(w => w.GetAppointments()).Select(a => a.Subject));
+
+        var radio = new SfScheduler { View = SchedulerView.Agenda, DisplayDate = new DateTime(2027, 1, 21), AppointmentsSource = new ObservableCollection<SchedulerAppointment> { new SchedulerAppointment { Subject = "News", StartTime = new DateTime(2027, 1, 21, 9, 0, 0), EndTime = new DateTime(2027, 1, 21, 10, 0, 0) } } };
+        ((IView)radio).Measure(400, 800);
+        ((IView)radio).Arrange(new Rect(0, 0, 400, 800));
+        var radioScroll = Find<AgendaScrollView>(radio.SchedulerLayout)!;
+        var radioWeeks = Find<CustomAgendaStackLayout>(radioScroll)!.Children.Cast<AgendaWeekViewLayout>().Select(LaidOut).ToList();
+        var bands = new List<string> { ((Button)Find<HeaderPopUpView>(radio.SchedulerLayout)!.Content).Text };
+        foreach (var y in new[] { radioWeeks.TakeWhile(w => w.StartDate < new DateTime(2027, 2, 7)).Sum(w => w.DesiredSize.Height), 0 })
+        {
+            ((IScrollViewController)radioScroll).SetScrolledPosition(0, y);
+            bands.Add(((Button)Find<HeaderPopUpView>(radio.SchedulerLayout)!.Content).Text);
+        }
+
+        Assert.Equal(new[] { "January 2027", "February 2027", "January 2027" }, bands);
     }
 
     // A caller loading a week through QueryAppointmentsCommand sets ShowBusyIndicator while it loads and clears it

@@ -1236,15 +1236,15 @@ namespace Syncfusion.Maui.Scheduler
             {
                 AgendaWeekViewLayout weekLayout = (AgendaWeekViewLayout)content.Children[i];
                 // The scan finds the week that contains the top edge of the viewport. The header
-                // shows that week's start month until the scroll passes the week's month header,
-                // and its end month after that.
+                // shows the month of that week's first listed day until the scroll passes the
+                // week's month header, and its end month after that.
                 if (scrollPosition <= ScrollY)
                 {
                     if (scrollPosition + weekLayout.DesiredSize.Height > this.ScrollY)
                     {
                         if (scrollPosition + weekLayout.MonthHeaderPosition > this.ScrollY)
                         {
-                            this.currentMonth = new DateTime(weekLayout.StartDate.Year, weekLayout.StartDate.Month, 1);
+                            this.currentMonth = new DateTime(weekLayout.ViewStartDate.Year, weekLayout.ViewStartDate.Month, 1);
                         }
                         else if (scrollPosition + weekLayout.MonthHeaderPosition <= this.ScrollY)
                         {

@@ -157,6 +157,13 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         void ShowFromScrollOffset()
         {
+            // Once the page's width is known the offset stays within the timeline's end, so a late date fills the
+            // page to its right edge.
+            if (this.Width > 0)
+            {
+                this.scrollOffset = Math.Min(this.scrollOffset, Math.Max(0, this.TotalWidth - this.Width));
+            }
+
             this.timelineViewLayout.UpdateScrollOffset(this.scrollOffset);
             if (this.timelineViewLayout.TranslationX != -this.scrollOffset)
             {
@@ -365,6 +372,12 @@ namespace Syncfusion.Maui.Scheduler
 
         internal override Size LayoutArrangeChildren(Rect bounds)
         {
+            // An offset set before the width was known is kept within the timeline's end now.
+            if (this.scrollOffset > Math.Max(0, this.TotalWidth - this.Width))
+            {
+                this.ShowFromScrollOffset();
+            }
+
             ((IView)this.timelineViewLayout).Arrange(new Rect(bounds.X, bounds.Y, Math.Max(bounds.Width, this.TotalWidth), bounds.Height));
             foreach (var view in this.Children.OfType<AppointmentResizeIndicatorView>())
             {
