@@ -499,11 +499,19 @@ public class PdfViewerTests
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180, 350), 1));
                     Assert.Same(next, viewer.SelectedAnnotation);
                     // A square of page 1 removed while page 2 shows is gone when paged back to: not drawn, and a tap on its place selects nothing.
+                    // Where paged back by the go-to-page command, which lays page 1 out anew, the tap comes at once, before page 1's drawing
+                    // has run, and clears the selection as a tap on an empty spot of a drawn page does; then, the page drawn, a tap there too.
                     viewer.RemoveAnnotation(first);
                     viewer.PersistZoomOnPageChange = true;
-                    viewer.GoToPreviousPageCommand!.Execute(null);
+                    (run == 3 ? viewer.GoToPreviousPageCommand : viewer.GoToPageCommand)!.Execute(1);
                     Assert.Equal(1, viewer.PageNumber);
                     LayOut(viewer, new Rect(0, 0, 360, 800));
+                    var pageOne = viewer.GetVisualTreeDescendants().OfType<PdfPageView>().Single(p => p.PageNumber == 1);
+                    Assert.Equal(run == 3, pageOne.IsContentRendered);
+                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 330), 1));
+                    Assert.Null(viewer.SelectedAnnotation);
+                    for (int wait = 0; wait < 100 && !pageOne.IsContentRendered; wait++)
+                        await Task.Delay(50);
                     Assert.DoesNotContain(viewer.GetVisualTreeDescendants().OfType<SquareAnnotationView>(), v => v.Annotation == first);
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 330), 1));
                     Assert.Null(viewer.SelectedAnnotation);

@@ -734,9 +734,19 @@ namespace Syncfusion.Maui.PdfViewer
             }
             CloseOverlayToolbar(false);
             // The tapped page's annotation container takes the tap last, at its point on the page,
-            // to select (or deselect) what is there.
+            // to select (or deselect) what is there. A page whose drawing has not ended has no
+            // container yet; the page view takes the tap as it does one on an empty spot, which
+            // clears the selection.
             var tappedPage = this.PageLayoutMode == PageLayoutMode.Single ? GetCurrentSinglePageView(pageIndex + 1)?.Content as PdfPageView : DocumentView?.Children.OfType<PdfPageView>().FirstOrDefault(page => page.PageNumber == pageIndex + 1);
-            tappedPage?.Children.OfType<AnnotationContainerExt>().FirstOrDefault()?.OnTapToSelect(new TapEventArgs(tappedPoint, e.TapCount, e.PointerDeviceType));
+            var pageTap = new TapEventArgs(tappedPoint, e.TapCount, e.PointerDeviceType);
+            if (tappedPage?.Children.OfType<AnnotationContainerExt>().FirstOrDefault() is AnnotationContainerExt container)
+            {
+                container.OnTapToSelect(pageTap);
+            }
+            else
+            {
+                tappedPage?.OnTapped(pageTap);
+            }
         }
 
         internal SinglePageScrollView? GetCurrentSinglePageView(int pageNumber)
