@@ -735,15 +735,15 @@ namespace Syncfusion.Maui.PdfViewer
             CloseOverlayToolbar(false);
             // The tapped page's annotation container takes the tap last, at its point on the page,
             // to select (or deselect) what is there. A page whose drawing has not ended has no
-            // container yet; the page view takes the tap as it does one on an empty spot, which
-            // clears the selection.
+            // container yet; the page view takes the tap as the container hands it one on an empty
+            // spot, which clears the selection.
             var tappedPage = this.PageLayoutMode == PageLayoutMode.Single ? GetCurrentSinglePageView(pageIndex + 1)?.Content as PdfPageView : DocumentView?.Children.OfType<PdfPageView>().FirstOrDefault(page => page.PageNumber == pageIndex + 1);
             var pageTap = new TapEventArgs(tappedPoint, e.TapCount, e.PointerDeviceType);
             if (tappedPage?.Children.OfType<AnnotationContainerExt>().FirstOrDefault() is AnnotationContainerExt container)
             {
                 container.OnTapToSelect(pageTap);
             }
-            else
+            else if (!DialogBase.IsAnyDialogOpen && this.AnnotationMode != AnnotationMode.FreeText)
             {
                 tappedPage?.OnTapped(pageTap);
             }
