@@ -599,12 +599,12 @@ namespace Syncfusion.Maui.Core.Annotations
             this.AnnotationViewDeselected?.Invoke(this, new AnnotationViewEventArgs(view));
         }
 
-        /// <summary>Bounds of a view in this container, at the view's scale where it is shrunk (laid out enlarged and counter-scaled).</summary>
+        /// <summary>Bounds of a view in this container, at the view's scale about its anchor where it is shrunk (laid out enlarged and counter-scaled).</summary>
         public RectF GetAnnotationBounds(InteractiveGraphicsView view)
         {
             Rect bounds = GetLayoutBounds((BindableObject)view);
             double scale = view.Scale < 1 ? view.Scale : 1;
-            return new RectF((float)bounds.X, (float)bounds.Y, (float)(bounds.Width * scale), (float)(bounds.Height * scale));
+            return new RectF((float)(bounds.X + bounds.Width * view.AnchorX * (1 - scale)), (float)(bounds.Y + bounds.Height * view.AnchorY * (1 - scale)), (float)(bounds.Width * scale), (float)(bounds.Height * scale));
         }
 
         /// <summary>The child index a stored z-order lands on: the z-order itself, kept within the children.</summary>
