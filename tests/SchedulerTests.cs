@@ -577,6 +577,85 @@ public class SchedulerTests
         Assert.Equal((new DateTime(2025, 3, 6), true), (loadIn.StartTime, loadIn.IsAllDay));
         Assert.Equal(new[] { "06 Load-in" }, ShownAllDay(week));
         Assert.Equal(new[] { "03 09:00 Stand-up", "04 09:00 Stand-up", "05 09:00 Stand-up", "05 14:00 Review", "06 09:00 Stand-up", "07 09:00 Stand-up", "08 09:00 Stand-up" }, week.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order());
+
+        // With the default ruler, in the day, week and work week: a booking and Wednesday's occurrence of a daily
+        // "Beacon test" series, each pressed, held and released where it was, raise no drop and change nothing: the
+        // booking keeps its time, the series gains no exception and the list keeps its two items.
+        foreach (var schedulerView in new[] { SchedulerView.Day, SchedulerView.Week, SchedulerView.WorkWeek })
+        {
+            var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0) };
+            var beacon = new SchedulerAppointment { Subject = "Beacon test", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY" };
+            var bookings = new ObservableCollection<SchedulerAppointment> { booking, beacon };
+            var held = LayOutWeek(bookings, schedulerView, defaultRuler: true);
+            int drops = 0;
+            SchedulerOf(held).AppointmentDrop += (s, e) => drops++;
+            foreach (var subject in new[] { "Booking", "Beacon test" })
+            {
+                var at = held.AppointmentViewsInfo.First(i => i.Appointment!.Subject == subject && i.Appointment.ActualStartTime.Day == 5).AppointmentViewRect.Center.Offset(held.Frame.X, held.Frame.Y);
+                Drag((DayViewLayout)held.Parent, at, at);
+            }
+
+            Assert.Equal((0, 2, new DateTime(2025, 3, 5, 11, 0, 0)), (drops, bookings.Count, booking.StartTime));
+            Assert.Empty(beacon.RecurrenceExceptionDates ?? new ObservableCollection<DateTime>());
+        }
+
+        // Amara, Bram and Cleo side by side (the default ruler a view of its own) in the week and the day: Amara's
+        // booking on Wednesday 11:00 and her all-day gig that day, each grabbed 10 from its left edge and taken a block
+        // right (Bram's) and, in the week, two days on, the booking an hour down too, land on the day and resource
+        // under the finger: Bram's Friday 12:00 (the day: Wednesday) and Bram's Friday, all-day.
+        foreach (var schedulerView in new[] { SchedulerView.Week, SchedulerView.Day })
+        {
+            var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } };
+            var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = new ObservableCollection<object> { "A" } };
+            var gig = new SchedulerAppointment { Subject = "Gig", StartTime = new DateTime(2025, 3, 5), EndTime = new DateTime(2025, 3, 5), IsAllDay = true, ResourceIds = new ObservableCollection<object> { "A" } };
+            var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment> { booking, gig }, schedulerView, defaultRuler: true, resources));
+            var slots = Find<DayAppointmentsView>(page)!;
+            int days = schedulerView == SchedulerView.Day ? 0 : 2;
+            double block = ((DayViewLayout)slots.Parent).Width / 3, onward = block + (days * block / slots.VisibleDates.Count);
+            double hour = slots.GetTimeIntervalHeight(slots.Height) * 60 / SchedulerViewHelper.GetTimeInterval(SchedulerOf(slots).DaysView);
+            var rect = slots.AppointmentViewsInfo.Single().AppointmentViewRect;
+            var grabbed = new Point(rect.Left + 10, rect.Center.Y).Offset(slots.Frame.X, slots.Frame.Y);
+            Drag((DayViewLayout)slots.Parent, grabbed, grabbed.Offset(onward, hour));
+            Assert.Equal((new DateTime(2025, 3, 5 + days, 12, 0, 0), "B"), (booking.StartTime, booking.ResourceIds!.Single()));
+
+            var row = Find<AllDayAppointmentsView>(page)!;
+            var gigRect = row.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect;
+            var gigAt = new Point(gigRect.Left + 10, gigRect.Center.Y).Offset(row.Frame.X, row.Frame.Y);
+            DragAllDay((AllDayAppointmentsLayout)row.Parent, gigAt, gigAt.Offset(onward, 0));
+            Assert.Equal((new DateTime(2025, 3, 5 + days), true, "B"), (gig.StartTime, gig.IsAllDay, gig.ResourceIds!.Single()));
+        }
+
+        // A timeline week (50 an hour), without resources and with Amara, Bram and Cleo: Bram's booking from Wednesday
+        // 08:30 moved 150 right, its left edge at 11:30, drops on the 11:00 slot, in Bram's row.
+        foreach (var resources in new[] { null, new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } } })
+        {
+            var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 8, 30, 0), EndTime = new DateTime(2025, 3, 5, 9, 30, 0), ResourceIds = resources == null ? null : new ObservableCollection<object> { "B" } };
+            var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, SchedulerView.TimelineWeek, resources: resources));
+            Assert.True(Find<TimelineAppointmentView>(page)!.CanSelectAppointment(booking, out var rects));
+            Drag(Find<TimelineViewLayout>(page)!, rects![0].Center, rects[0].Center.Offset(150, 0));
+            Assert.Equal((new DateTime(2025, 3, 5, 11, 0, 0), resources == null ? null : "B"), (booking.StartTime, booking.ResourceIds?.Single()));
+        }
+
+        // A booking on Tuesday 21:00-22:15 dragged 300 down, released below the day's last hour, is kept on Tuesday,
+        // at the day's end.
+        var late = new SchedulerAppointment { Subject = "Late", StartTime = new DateTime(2025, 3, 4, 21, 0, 0), EndTime = new DateTime(2025, 3, 4, 22, 15, 0) };
+        var lateView = LayOutWeek(new ObservableCollection<SchedulerAppointment> { late }, defaultRuler: true);
+        var lateAt = lateView.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(lateView.Frame.X, lateView.Frame.Y);
+        Drag((DayViewLayout)lateView.Parent, lateAt, lateAt.Offset(0, 300));
+        Assert.Equal((new DateTime(2025, 3, 4, 22, 45, 0), new DateTime(2025, 3, 5)), (late.StartTime, late.EndTime));
+
+        // A week page 1400 high, tall enough for all its hours (1200, in a scroll view laid out 1264 high where the page
+        // places it, as a platform does; headless none is): Tuesday's all-day load-in dragged in the all-day row a day
+        // right lands on Wednesday, still all-day.
+        var tallLoadIn = new SchedulerAppointment { Subject = "Load-in", StartTime = new DateTime(2025, 3, 4), EndTime = new DateTime(2025, 3, 4), IsAllDay = true };
+        var tallPage = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment> { tallLoadIn }, SchedulerView.Week, defaultRuler: true));
+        var hours = (ScrollView)Find<DayViewLayout>(tallPage)!.Parent;
+        ((IView)hours).Arrange(new Rect(Point.Zero, ((IView)hours.Parent).Frame.Size));
+        var tallRow = Find<AllDayAppointmentsView>(tallPage)!;
+        var tallAt = tallRow.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect.Center.Offset(tallRow.Frame.X, tallRow.Frame.Y);
+        var tallSlots = Find<DayAppointmentsView>(tallPage)!;
+        DragAllDay((AllDayAppointmentsLayout)tallRow.Parent, tallAt, tallAt.Offset(tallSlots.GetColumnWidth(tallSlots.Width), 0));
+        Assert.Equal((new DateTime(2025, 3, 5), true), (tallLoadIn.StartTime, tallLoadIn.IsAllDay));
     }
 
     // Runs the work on the host's UI thread, as a shown page does (its timers dispatch there), until it ends: what it
@@ -614,6 +693,16 @@ public class SchedulerTests
         ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(from, GestureStatus.Started));
         ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, to));
         ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, to));
+    }
+
+    // Pressed in the all-day row, held (the row's hold timer elapsing: headless timers never tick, so its tick is run),
+    // moved and released with the mouse, in the row's coordinates.
+    static void DragAllDay(AllDayAppointmentsLayout row, Point from, Point to)
+    {
+        ((ITouchListener)row).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
+        typeof(AllDayAppointmentsLayout).GetMethod("LongPressTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(row, [null, EventArgs.Empty]);
+        ((ITouchListener)row).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, to));
+        ((ITouchListener)row).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, to));
     }
 
     // The review, with the default time ruler, grabbed at its centre, dragged to the right edge and held there pages

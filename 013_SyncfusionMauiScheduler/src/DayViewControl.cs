@@ -623,6 +623,8 @@ namespace Syncfusion.Maui.Scheduler
             var allDayHeight = 60d / timeInterval * slotHeight;
             var startHourHeight = SchedulerViewInfo.DaysView.StartHour * allDayHeight;
             var currentSlot = (appViewRect.Y + draggingPoint.Y - dragStartPoint.Y + startHourHeight) / allDayHeight;
+            // Released below the day's last slot, the booking is kept within the day, ending at its end.
+            currentSlot = Math.Min(currentSlot, SchedulerViewInfo.DaysView.EndHour - (appViewRect.Height / allDayHeight));
             var startHour = TimeSpan.FromHours(currentSlot > 0 ? currentSlot : 0);
 
             var visibleDates = SchedulerViewInfo.VisibleDates;
@@ -1059,7 +1061,7 @@ namespace Syncfusion.Maui.Scheduler
         {
             if (SchedulerViewHelper.IsHorizontalResourceViewDesktop(SchedulerViewInfo) || !SchedulerViewHelper.IsSingleNumberOfDay(SchedulerViewInfo.View, SchedulerViewInfo.DaysView.NumberOfVisibleDays))
             {
-                if (scrollView!.ScrollY >= scrollView.ContentSize.Height - scrollView.Height)
+                if (scrollView!.ContentSize.Height > scrollView.Height && scrollView.ScrollY >= scrollView.ContentSize.Height - scrollView.Height)
                 {
                     return 0;
                 }

@@ -172,7 +172,9 @@ namespace Syncfusion.Maui.Scheduler
 
             var minThreshold = 0.5;
             var isRTL = viewInfo!.IsRTLLayout;
-            var deltaX = Math.Abs(parentTouchPos.X - dragStartPoint.X);
+            // The press is in the appointments view's own space, a move in the scheduler's (the view's left added), so
+            // the width taken off the dragging point below is taken off the move for the threshold too.
+            var deltaX = Math.Abs(parentTouchPos.X - (isRTL ? 0 : GetSubtractionWidth()) - dragStartPoint.X);
             var deltaY = Math.Abs(parentTouchPos.Y - dragStartPoint.Y);
 
             // The scroll timer also works as the "started" marker. After ProcessOnDragStarted has
@@ -189,17 +191,12 @@ namespace Syncfusion.Maui.Scheduler
             {
                 var isTimeline = SchedulerViewHelper.IsTimelineView(viewInfo!.View);
                 var containerPoint = AppointmentsViewHelper.GetContainerPoints(parentTouchPos, platformView, viewInfo!.PlatformView, isTimeline, viewInfo!.IsVirtualizationNeeded);
-                float headerWidth = 0;
-                if (ResourceViewHelper.CanShowResourceView(viewInfo!))
-                {
-                    headerWidth = (float)ResourceViewHelper.GetTimelineResourceHeaderWidth(viewInfo!.ResourceView.ResourceHeaderWidth);
-                }
 
-                // In left-to-right layouts, X is measured from the start of the slot area. The
-                // time ruler or week-number column and the resource header are subtracted from it.
-                // In right-to-left layouts the container X is used as it is. Y comes from the
-                // child position when one is given.
-                draggingPoint = new Point(!isRTL ? containerPoint.X - GetSubtractionWidth() - headerWidth : containerPoint.X,
+                // In left-to-right layouts, X is measured from the start of the slot area: the
+                // time ruler is subtracted from it (a timeline's points are its own, the resource
+                // header not in them). In right-to-left layouts the container X is used as it is.
+                // Y comes from the child position when one is given.
+                draggingPoint = new Point(!isRTL ? containerPoint.X - GetSubtractionWidth() : containerPoint.X,
                     childTouchPos != null ? childTouchPos.Value.Y : parentTouchPos.Y);
                 ProcessOnDragOver(parentTouchPos);
             }
@@ -244,13 +241,7 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            float headerWidth = 0;
-            if (ResourceViewHelper.CanShowResourceView(viewInfo))
-            {
-                headerWidth = (float)ResourceViewHelper.GetTimelineResourceHeaderWidth(viewInfo!.ResourceView.ResourceHeaderWidth);
-            }
-
-            var calculatedX = !viewInfo.IsRTLLayout ? containerPoint.X - GetSubtractionWidth() - headerWidth : containerPoint.X;
+            var calculatedX = !viewInfo.IsRTLLayout ? containerPoint.X - GetSubtractionWidth() : containerPoint.X;
             var calculatedY = childDropPos != null ? childDropPos.Value.Y : parentDropPos.Y;
 
             var (localPosTime, schedulerResource) = viewInfo!.GetPositionToDateTime(appViewInfo.AppointmentViewRect, dragStartPoint, new Point(calculatedX, calculatedY));
@@ -902,11 +893,13 @@ namespace Syncfusion.Maui.Scheduler
                 return subtractionWidth;
             }
 
-            // Day-type views subtract the time ruler width. Month view subtracts nothing: its
+            // Day-type views subtract the time ruler width, which the appointments view's left
+            // added to the points; with resources side by side the ruler is a view of its own,
+            // not in the points, and nothing is subtracted. Month view subtracts nothing: its
             // appointments view hands the points on in its own space, the week-number column
             // already taken off, and no platform view adds it back. Timeline views subtract
             // nothing here.
-            if (SchedulerViewHelper.IsVerticalTimeSlotView(viewInfo.View))
+            if (SchedulerViewHelper.IsVerticalTimeSlotView(viewInfo.View) && !SchedulerViewHelper.IsHorizontalResourceViewDesktop(viewInfo))
             {
                 subtractionWidth = viewInfo!.DaysView!.TimeRulerWidth;
             }
