@@ -559,9 +559,8 @@ public class SchedulerTests
         }
 
         // A week page with the default ruler, its hours scrolled 300 down: Tuesday's all-day load-in, among a review
-        // and a daily stand-up, pressed in the all-day row, held (the row's hold timer elapsing: headless timers never
-        // tick, so its tick is run), moved two days right and released there, lands on Thursday, still all-day, and
-        // each appointment is shown once.
+        // and a daily stand-up, dragged in the all-day row two days right, lands on Thursday, still all-day, and each
+        // appointment is shown once.
         var loadIn = new SchedulerAppointment { Subject = "Load-in", StartTime = new DateTime(2025, 3, 4), EndTime = new DateTime(2025, 3, 4), IsAllDay = true };
         var daily = new SchedulerAppointment { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY" };
         var week = LayOutWeek(new ObservableCollection<SchedulerAppointment> { loadIn, daily, new() { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 14, 0, 0), EndTime = new DateTime(2025, 3, 5, 15, 0, 0) } }, defaultRuler: true);
@@ -570,10 +569,7 @@ public class SchedulerTests
         var allDayRow = (AllDayAppointmentsLayout)allDay.Parent;
         var loadInAt = allDay.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect.Center.Offset(allDay.Frame.X, allDay.Frame.Y);
         var thursdayAt = loadInAt.Offset(2 * week.GetColumnWidth(week.Width), 0);
-        ((ITouchListener)allDayRow).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, loadInAt));
-        typeof(AllDayAppointmentsLayout).GetMethod("LongPressTimer_Tick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.Invoke(allDayRow, [null, EventArgs.Empty]);
-        ((ITouchListener)allDayRow).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, thursdayAt));
-        ((ITouchListener)allDayRow).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, thursdayAt));
+        DragAllDay(allDayRow, loadInAt, thursdayAt);
         Assert.Equal((new DateTime(2025, 3, 6), true), (loadIn.StartTime, loadIn.IsAllDay));
         Assert.Equal(new[] { "06 Load-in" }, ShownAllDay(week));
         Assert.Equal(new[] { "03 09:00 Stand-up", "04 09:00 Stand-up", "05 09:00 Stand-up", "05 14:00 Review", "06 09:00 Stand-up", "07 09:00 Stand-up", "08 09:00 Stand-up" }, week.AppointmentViewsInfo.Select(i => i.Appointment!.ActualStartTime.ToString("dd HH:mm ") + i.Appointment.Subject).Order());
