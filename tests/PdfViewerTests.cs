@@ -546,20 +546,24 @@ public class PdfViewerTests
                     Assert.Same(next, viewer.SelectedAnnotation);
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(90, 606), 1));
                     Assert.Same(below, viewer.SelectedAnnotation);
-                    // Zoomed to 2.2 there (the page 660 by 880, its left 150 off the view's), a sticky note added on it keeps its icon at
-                    // screen size, shrunk about the note's middle: a tap on the icon's middle (page point 185, 315) selects the note, and
-                    // one by the square's top left corner (page point 74, 100) still selects the square.
+                    // Zoomed to 2.2 there (the page 660 by 880, its left 150 off the view's), then on to 2.6 (780 by 1040, its left 210 off),
+                    // a sticky note added on it keeps its icon at screen size, shrunk about the note's middle: a tap on the icon's middle (page
+                    // point 185, 315) selects the note, and one by the square's top left corner (page point 85, 100) still selects the square.
                     viewer.ZoomFactor = 2.2;
                     var note = new StickyNoteAnnotation(StickyNoteIcon.Help, "A note", 2, new Point(170, 300));
                     viewer.AddAnnotation(note);
                     await Drawn(note);
                     // Later than the 600 ms in which a tap is taken as the one that placed the note.
                     await Task.Delay(700);
-                    LayOut(viewer, new Rect(0, 0, 360, 800));
-                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(257, 693), 1));
-                    Assert.Same(note, viewer.SelectedAnnotation);
-                    scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(26, 220), 1));
-                    Assert.Same(next, viewer.SelectedAnnotation);
+                    foreach (double zoom in new[] { 2.2, 2.6 })
+                    {
+                        viewer.ZoomFactor = zoom;
+                        LayOut(viewer, new Rect(0, 0, 360, 800));
+                        scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(35 * zoom + 180, 315 * zoom), 1));
+                        Assert.Same(note, viewer.SelectedAnnotation);
+                        scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180 - 65 * zoom, 100 * zoom), 1));
+                        Assert.Same(next, viewer.SelectedAnnotation);
+                    }
                 }
                 // In either layout the last-page command pages on to page 2, beyond the shorter document's count.
                 viewer.GoToLastPageCommand!.Execute(null);

@@ -272,8 +272,11 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
             Rect pageBounds = PagesBoundsInfo[i];
-            // Single page view shows the page at the top, so its stacked Y position is ignored.
+            // Single page view shows the page alone in its own scroll view, whose offsets run from
+            // the page's top left: its stacked Y position is ignored, and the viewport is moved to
+            // the page's X, so X stays in document space as in the continuous layout.
             pageBounds.Y = 0;
+            viewport.X += pageBounds.X;
             Rect intersect = viewport.Intersect(pageBounds);
             if (!intersect.IsEmpty && i == (CurrentPageNumber - 1))
             {
@@ -454,13 +457,13 @@ namespace Syncfusion.Maui.PdfViewer
             }
             var offsetY = PagesBoundsInfo[pageNumber].Y;
             // In single page view the page is drawn at the top, so a page lying further down than
-            // its own height scrolls to offset 0.
+            // its own height scrolls to offset 0; and at the left of its own view, so X is 0.
             if (IsSinglePageView && PagesBoundsInfo[pageNumber].Y > PagesBoundsInfo[pageNumber].Height)
             {
                 offsetY = 0;
             }
             // Offsets are stored zoomed; the viewport size stays the same.
-            SetScrollData(PagesBoundsInfo[pageNumber].X * ZoomFactor, offsetY * ZoomFactor, m_viewportWidth, m_viewportHeight);
+            SetScrollData((IsSinglePageView ? 0 : PagesBoundsInfo[pageNumber].X) * ZoomFactor, offsetY * ZoomFactor, m_viewportWidth, m_viewportHeight);
             ScrollRequested?.Invoke(this, null);
             if (IsSinglePageView)
             {
