@@ -157,8 +157,8 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         void ShowFromScrollOffset()
         {
-            // Once the page's width is known the offset stays within the timeline's end, so a late date fills the
-            // page to its right edge.
+            // Once the page's width is known the offset stays within the timeline's end (a scroll or a late date fills the
+            // page to its right edge).
             if (this.Width > 0)
             {
                 this.scrollOffset = Math.Min(this.scrollOffset, Math.Max(0, this.TotalWidth - this.Width));
@@ -273,7 +273,7 @@ namespace Syncfusion.Maui.Scheduler
         void ScrollBy(AutoScrollPosition autoScrollPosition)
         {
             double step = autoScrollPosition == AutoScrollPosition.Left ? -this.SlotWidth : autoScrollPosition == AutoScrollPosition.Right ? this.SlotWidth : 0;
-            this.scrollOffset = Math.Clamp(this.scrollOffset + step, 0, Math.Max(0, this.TotalWidth - this.Width));
+            this.scrollOffset = Math.Max(0, this.scrollOffset + step);
             this.ShowFromScrollOffset();
         }
 
