@@ -827,7 +827,7 @@ public class SchedulerTests
         var tapped = new List<object?>();
         SchedulerOf((Element)page).Tapped += (s, e) => tapped.Add(e.Appointments?.SingleOrDefault());
         var layout = Find<TimelineViewLayout>(page)!;
-        ((ITapGestureListener)layout).OnTap(new TapEventArgs(((Point)shown.Center).Offset(-page.Frame.X - layout.Frame.X - layout.TranslationX, -page.Frame.Y - layout.Frame.Y - layout.TranslationY), 1));
+        ((ITapGestureListener)layout).OnTap(new TapEventArgs(IntoTimeline(page, layout, shown.Center), 1));
         Assert.Equal(new object?[] { standup }, tapped);
 
         SchedulerOf((Element)page).TimelineView.TimeRulerHeight = 30;
@@ -852,13 +852,12 @@ public class SchedulerTests
             SchedulerOf((Element)timeline).AppointmentDragOver += (s, e) => events.Add("over " + e.DragTime.ToString("ddd HH:mm"));
             SchedulerOf((Element)timeline).AppointmentDrop += (s, e) => events.Add("drop " + e.DropTime.ToString("ddd HH:mm"));
             var timelineLayout = Find<TimelineViewLayout>(timeline)!;
-            Drag(timelineLayout, Mapped(at), Mapped(at));
+            Drag(timelineLayout, IntoTimeline(timeline, timelineLayout, at), IntoTimeline(timeline, timelineLayout, at));
             Assert.Equal(standup.StartTime, dragged.StartTime);
             Assert.Equal(new[] { "starting Standup" }, events);
-            Drag(timelineLayout, Mapped(at), Mapped(((Point)at).Offset(120, 0)));
+            Drag(timelineLayout, IntoTimeline(timeline, timelineLayout, at), IntoTimeline(timeline, timelineLayout, ((Point)at).Offset(120, 0)));
             Assert.Equal((moved, moved.AddMinutes(90)), (dragged.StartTime, dragged.EndTime));
             Assert.Equal(new[] { "starting Standup", "starting Standup", "over " + (view == SchedulerView.TimelineMonth ? moved.Date : moved).ToString("ddd HH:mm"), "drop " + moved.ToString("ddd HH:mm") }, events);
-            Point Mapped(Point point) => point.Offset(-timeline.Frame.X - timelineLayout.Frame.X - timelineLayout.TranslationX, -timeline.Frame.Y - timelineLayout.Frame.Y - timelineLayout.TranslationY);
         }
 
         // A drag held on the timeline week (as the page is shown, on the host's UI thread): held still after a move
@@ -912,9 +911,12 @@ public class SchedulerTests
             var lateTapped = new List<object?>();
             scheduler.Tapped += (s, e) => lateTapped.Add(e.Appointments?.SingleOrDefault());
             var lateLayout = Find<TimelineViewLayout>(late)!;
-            ((ITapGestureListener)lateLayout).OnTap(new TapEventArgs(((Point)booking.Center).Offset(-late.Frame.X - lateLayout.Frame.X - lateLayout.TranslationX, -late.Frame.Y - lateLayout.Frame.Y - lateLayout.TranslationY), 1));
+            ((ITapGestureListener)lateLayout).OnTap(new TapEventArgs(IntoTimeline(late, lateLayout, booking.Center), 1));
             Assert.Equal(new object?[] { show }, lateTapped);
         }
+
+        // A point of the page mapped into the shifted timeline layout, as a platform maps a touch.
+        static Point IntoTimeline(IView page, TimelineViewLayout layout, Point point) => point.Offset(-page.Frame.X - layout.Frame.X - layout.TranslationX, -page.Frame.Y - layout.Frame.Y - layout.TranslationY);
     }
 
     // A timeline week shown on today, from today's start: the current-time line (in CurrentTimeIndicatorBrush) stands

@@ -2362,6 +2362,12 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <inheritdoc/>
+        /// <summary>
+        /// While a dialog is open, or while placing free text, taps do not select or activate
+        /// anything.
+        /// </summary>
+        internal static bool TakesTaps(AnnotationMode mode) => !DialogBase.IsAnyDialogOpen && mode != AnnotationMode.FreeText;
+
         internal override bool OnTapToSelect(TapEventArgs e)
         {
             // Publishes the current zoom to the shared constant before any hit testing that reads
@@ -2370,14 +2376,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 AnnotationConstants.ZoomFactor = viewportManager.ZoomFactor;
             }
-            // While a dialog is open, or while placing free text, taps do not select or activate
-            // anything.
-            if (DialogBase.IsAnyDialogOpen)
-            {
-                return false;
-            }
-
-            if (this.annotationMode == AnnotationMode.FreeText)
+            if (!TakesTaps(this.annotationMode))
             {
                 return false;
             }

@@ -743,7 +743,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 container.OnTapToSelect(pageTap);
             }
-            else if (!DialogBase.IsAnyDialogOpen && this.AnnotationMode != AnnotationMode.FreeText)
+            else if (AnnotationContainerExt.TakesTaps(this.AnnotationMode))
             {
                 tappedPage?.OnTapped(pageTap);
             }

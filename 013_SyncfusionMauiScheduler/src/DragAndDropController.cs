@@ -174,7 +174,8 @@ namespace Syncfusion.Maui.Scheduler
             var isRTL = viewInfo!.IsRTLLayout;
             // The press is in the appointments view's own space, a move in the scheduler's (the view's left added), so
             // the width taken off the dragging point below is taken off the move for the threshold too.
-            var deltaX = Math.Abs(parentTouchPos.X - (isRTL ? 0 : GetSubtractionWidth()) - dragStartPoint.X);
+            var subtractionWidth = isRTL ? 0 : GetSubtractionWidth();
+            var deltaX = Math.Abs(parentTouchPos.X - subtractionWidth - dragStartPoint.X);
             var deltaY = Math.Abs(parentTouchPos.Y - dragStartPoint.Y);
 
             // The scroll timer also works as the "started" marker. After ProcessOnDragStarted has
@@ -196,7 +197,7 @@ namespace Syncfusion.Maui.Scheduler
                 // time ruler is subtracted from it (a timeline's points are its own, the resource
                 // header not in them). In right-to-left layouts the container X is used as it is.
                 // Y comes from the child position when one is given.
-                draggingPoint = new Point(!isRTL ? containerPoint.X - GetSubtractionWidth() : containerPoint.X,
+                draggingPoint = new Point(containerPoint.X - subtractionWidth,
                     childTouchPos != null ? childTouchPos.Value.Y : parentTouchPos.Y);
                 ProcessOnDragOver(parentTouchPos);
             }
