@@ -934,6 +934,25 @@ public class SchedulerTests
         Assert.InRange(line.From.X, now - 1, now + 1);
     }
 
+    // A laid-out week (columns 100 wide from Sunday 2 March) set right to left, as a caller's XAML sets it after the
+    // constructor: the scheduler lays out right to left and a tap 150 from the left lands on Friday 7th, not Monday
+    // 3rd; set back left to right, it lands on Monday again.
+    [Fact]
+    public void FlowDirection_SetOnALaidOutWeek_MirrorsWhereATapLands()
+    {
+        var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment>()).Parent;
+        var scheduler = SchedulerOf(dayView);
+        var tapped = new List<(bool, DateTime?)>();
+        scheduler.Tapped += (s, e) => tapped.Add((((ISchedulerCommon)scheduler).IsRTLLayout, e.Date));
+        foreach (var direction in new[] { FlowDirection.RightToLeft, FlowDirection.LeftToRight })
+        {
+            scheduler.FlowDirection = direction;
+            ((ITapGestureListener)dayView).OnTap(new TapEventArgs(new Point(150, 610), 1));
+        }
+
+        Assert.Equal(new (bool, DateTime?)[] { (true, new DateTime(2025, 3, 7, 12, 0, 0)), (false, new DateTime(2025, 3, 3, 12, 0, 0)) }, tapped);
+    }
+
     // The month of 5 March 2025 (six rows from Sunday 23 February), its view header left at its default (32) and set to
     // 32 and 60: the day names fill the header band, each day number sits at the top of its cell, a line runs along the
     // top of each row, Wednesday 5th's stand-up shows in its cell below its number, a tap near the top of Wednesday's

@@ -66,6 +66,18 @@ namespace Syncfusion.Maui.Scheduler
             ResourceView.TextStyle.BindingContext = BindingContext;
         }
 
+        /// <summary>
+        /// Occurs when a property changes; a flow direction change switches the right-to-left layout.
+        /// </summary>
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == nameof(FlowDirection))
+            {
+                this.UpdateLayoutFlowDirection();
+            }
+        }
+
         #endregion
 
         #region Methods
