@@ -501,7 +501,15 @@ public class PdfViewerTests
                     // A square of page 1 removed while page 2 shows is gone when paged back to: not drawn, and a tap on its place selects nothing.
                     // Where paged back by the go-to-page command, which lays page 1 out anew, the tap comes at once, before page 1's drawing
                     // has run, and clears the selection as a tap on an empty spot of a drawn page does; then, the page drawn, a tap there too.
+                    // A signature selected on page 2 (the annotation toolbar shows its delete button), whose page is left undrawn by the paging,
+                    // is deselected by that tap as on a drawn page: the event raised once, and the viewer's own handling hides the button.
                     viewer.RemoveAnnotation(first);
+                    var signature = new InkAnnotation([[250, 360, 280, 390]], 2) { IsSignature = true };
+                    viewer.AddAnnotation(signature);
+                    await Drawn(signature);
+                    viewer.SelectAnnotation(signature);
+                    int deselected = 0;
+                    viewer.AnnotationDeselected += (s, e) => deselected++;
                     viewer.PersistZoomOnPageChange = true;
                     (run == 3 ? viewer.GoToPreviousPageCommand : viewer.GoToPageCommand)!.Execute(1);
                     Assert.Equal(1, viewer.PageNumber);
@@ -511,6 +519,8 @@ public class PdfViewerTests
                         Assert.False(pageOne.IsContentRendered);
                     scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(120, 330), 1));
                     Assert.Null(viewer.SelectedAnnotation);
+                    Assert.Equal((1, false), (deselected, viewer.AnnotationsToolbarViewDesktop!.DeleteButton!.IsVisible));
+                    viewer.RemoveAnnotation(signature);
                     for (int wait = 0; wait < 100 && !pageOne.IsContentRendered; wait++)
                         await Task.Delay(50);
                     Assert.DoesNotContain(viewer.GetVisualTreeDescendants().OfType<SquareAnnotationView>(), v => v.Annotation == first);

@@ -2361,13 +2361,13 @@ namespace Syncfusion.Maui.PdfViewer
             this.annotationCanvas = null;
         }
 
-        /// <inheritdoc/>
         /// <summary>
         /// While a dialog is open, or while placing free text, taps do not select or activate
         /// anything.
         /// </summary>
         internal static bool TakesTaps(AnnotationMode mode) => !DialogBase.IsAnyDialogOpen && mode != AnnotationMode.FreeText;
 
+        /// <inheritdoc/>
         internal override bool OnTapToSelect(TapEventArgs e)
         {
             // Publishes the current zoom to the shared constant before any hit testing that reads

@@ -596,6 +596,11 @@ namespace Syncfusion.Maui.PdfViewer
         internal void DeselectAnnotation(Annotation annotation)
         {
             this.annotationContainer?.DeselectAnnotation(annotation);
+
+            if (this.annotationContainer == null)
+            {
+                this.annotationsLoader?.OnAnnotationDeselected(new AnnotationEventArgs(annotation));
+            }
         }
 
         internal void DeselectRedactionMark(RedactionMark redactionMark)
