@@ -219,8 +219,9 @@ public class PdfViewerTests
         {
             // Several runs, as it is a race: the search box's command searches a word found five times on every page, and
             // while it searches (part of the pages done, the tall viewer zoomed in and out, so its pages draw and highlight
-            // the matches again) the bound source is replaced by another document (and zoomed), or (every other run) the
-            // document is unloaded. Each time the document is unloaded, and says so, and the next one loads.
+            // the matches again) the bound source is replaced by another document (and zoomed in and out while the old one
+            // unloads), or (every other run) the document is unloaded. Each time the document is unloaded, and says so, and
+            // the next one loads.
             var viewer = await Show(pdf, 1400);
             int unloads = 0, searched = 0;
             viewer.DocumentUnloaded += (s, e) => unloads++;
@@ -239,14 +240,18 @@ public class PdfViewerTests
                     var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
                     viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
                     viewer.DocumentSource = new MemoryStream(pdf);
-                    viewer.ZoomFactor = 1.5;
+                    for (int zoom = 0; zoom < 5000 && !loaded.Task.IsCompleted; zoom++)
+                    {
+                        viewer.ZoomFactor = 1.5 + zoom % 2 / 4.0;
+                        await Task.Yield();
+                    }
                     await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
                 }
                 else
                 {
-                    // Searched again (from the sixth run in the single-page layout), the UI thread busy a moment (as drawing)
+                    // Searched again (from the fourth run in the single-page layout), the UI thread busy a moment (as drawing)
                     // while the search reports the pages in view, so the reports wait on it until the next document shows.
-                    if (run == 5)
+                    if (run == 3)
                         viewer.PageLayoutMode = PageLayoutMode.Single;
                     viewer.SearchTextCommand!.Execute("story");
                     Thread.Sleep(20);
@@ -814,7 +819,7 @@ public class PdfViewerTests
         thread.Start();
         Assert.True(thread.Join(TimeSpan.FromSeconds(60)));
         if (failure != null)
-            throw failure;
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
     }
 
     /// <summary>The host's UI-thread context, keeping what its posted work throws (the host would only log it).</summary>

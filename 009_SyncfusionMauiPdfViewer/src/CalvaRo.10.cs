@@ -815,8 +815,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                     cancellationTokenSource ??= new CancellationTokenSource();
                     textSearchManager.SearchText(text, cancellationTokenSource, searchOption);
-                    if (m_textSearchManager != null)
-                        results = m_textSearchManager.SearchResults as TextSearchResult;
+                    results = m_textSearchManager?.SearchResults as TextSearchResult;
                 });
                 return results;
             }

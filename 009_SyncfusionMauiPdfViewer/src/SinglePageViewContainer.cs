@@ -1234,14 +1234,15 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="args">TextSearchProgressEventArgs parameter.</param>
         internal void OnSearchProgress(TextSearchProgressEventArgs args)
         {
-            if (this.m_textSearchManager == null || this.m_textSearchManager.SearchResults == null || this.m_textSearchManager.SearchResults.TotalMatchesCount == 0)
+            var searchResults = this.m_textSearchManager?.SearchResults;
+            if (searchResults == null || searchResults.TotalMatchesCount == 0)
             {
                 return;
             }
 
             // Only the page just parsed is highlighted, and only if it is in the layout and
             // already rendered; other pages get their highlights when they render.
-            var pageIndex = this.m_textSearchManager.SearchResults.CurrentParsedPageIndex;
+            var pageIndex = searchResults.CurrentParsedPageIndex;
             DispatcherUtils.Dispatch(this, () =>
             {
                 if (this.m_currentPagesInLayout != null && this.m_currentPagesInLayout.Contains(pageIndex) && this.m_textSearchManager.MatchCollection.TryGetValue(pageIndex, out var matches) && matches != null)

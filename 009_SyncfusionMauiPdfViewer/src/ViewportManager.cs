@@ -227,15 +227,16 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
+            var pagesBoundsInfo = PagesBoundsInfo;
             // Starts at the current page's zero-based index and walks toward the first page.
             for (int i = CurrentPageNumber - 1; i >= 0; i--)
             {
                 // Stops at the first page without bounds, since no page beyond it can be located.
-                if (PagesBoundsInfo == null || !PagesBoundsInfo.ContainsKey(i))
+                if (pagesBoundsInfo == null || !pagesBoundsInfo.ContainsKey(i))
                 {
                     break;
                 }
-                Rect pageBounds = PagesBoundsInfo[i];
+                Rect pageBounds = pagesBoundsInfo[i];
                 Rect intersect = viewport.Intersect(pageBounds);
                 if (!intersect.IsEmpty)
                 {
@@ -267,11 +268,12 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
             int i = CurrentPageNumber - 1;
-            if (PagesBoundsInfo == null || !PagesBoundsInfo.ContainsKey(i))
+            var pagesBoundsInfo = PagesBoundsInfo;
+            if (pagesBoundsInfo == null || !pagesBoundsInfo.ContainsKey(i))
             {
                 return;
             }
-            Rect pageBounds = PagesBoundsInfo[i];
+            Rect pageBounds = pagesBoundsInfo[i];
             // Single page view shows the page alone in its own scroll view, whose offsets run from
             // the page's top left: its stacked Y position is ignored, and the viewport is moved to
             // the page's X, so X stays in document space as in the continuous layout.
@@ -293,14 +295,15 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="dict">current page info</param>
         private void CheckForward(Rect viewport, Dictionary<int, Rect> dict)
         {
+            var pagesBoundsInfo = PagesBoundsInfo;
             // Starts at the page after the current one; PageCount bounds the walk.
             for (int i = CurrentPageNumber; i < PageCount; i++)
             {
-                if (PagesBoundsInfo == null || !PagesBoundsInfo.ContainsKey(i))
+                if (pagesBoundsInfo == null || !pagesBoundsInfo.ContainsKey(i))
                 {
                     break;
                 }
-                Rect pageBounds = PagesBoundsInfo[i];
+                Rect pageBounds = pagesBoundsInfo[i];
                 Rect intersect = viewport.Intersect(pageBounds);
                 if (!intersect.IsEmpty)
                 {
@@ -324,8 +327,9 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // Zero-based index of the current page, clamped to 0 when no page is current.
             int index = Math.Max(0, CurrentPageNumber - 1);
+            var pagesBoundsInfo = PagesBoundsInfo;
             // -1 tells UpdateScrollData to leave the current page alone.
-            if (PagesBoundsInfo == null || PagesBoundsInfo.Count == 0)
+            if (pagesBoundsInfo == null || pagesBoundsInfo.Count == 0)
             {
                 return -1;
             }
@@ -336,20 +340,20 @@ namespace Syncfusion.Maui.PdfViewer
             // Takes the key Count - 1 as the last page, so keys are expected to run from 0 without
             // gaps. Once the viewport bottom reaches that page's zoomed bottom, the last page
             // becomes current even if the viewport center lies on an earlier page.
-            Rect lastPageBounds = PagesBoundsInfo[PagesBoundsInfo.Count - 1];
+            Rect lastPageBounds = pagesBoundsInfo[pagesBoundsInfo.Count - 1];
             double pageHeight = lastPageBounds.Bottom * ZoomFactor;
             if (VerticalOffset + m_viewportHeight >= pageHeight)
             {
-                return PagesBoundsInfo.Count - 1;
+                return pagesBoundsInfo.Count - 1;
             }
             // Searches only in the scroll direction for the page whose zoomed span contains the
             // viewport's center line. Example: offset 1200 with an 800-high viewport puts the
             // center at 1600.
             if (isForward)
             {
-                for (var i = index; i < PagesBoundsInfo.Count; i++)
+                for (var i = index; i < pagesBoundsInfo.Count; i++)
                 {
-                    var currentViewBounds = PagesBoundsInfo[i];
+                    var currentViewBounds = pagesBoundsInfo[i];
                     // Get page index at the center of the viewport.
                     if (RectContainsY(currentViewBounds, VerticalOffset + m_viewportHeight / 2))
                     {
@@ -361,9 +365,9 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 for (var i = index; i >= 0; i--)
                 {
-                    if (PagesBoundsInfo.ContainsKey(i))
+                    if (pagesBoundsInfo.ContainsKey(i))
                     {
-                        var currentViewBounds = PagesBoundsInfo[i];
+                        var currentViewBounds = pagesBoundsInfo[i];
                         // Get page index at the center of the viewport.
                         if (RectContainsY(currentViewBounds, VerticalOffset + (m_viewportHeight / 2)))
                         {
