@@ -576,12 +576,14 @@ public class SchedulerTests
 
         // With the default ruler, in the day, week and work week: a booking and Wednesday's occurrence of a daily
         // "Beacon test" series, each pressed, held and released where it was, raise no drop and change nothing: the
-        // booking keeps its time, the series gains no exception and the list keeps its two items.
+        // booking keeps its time, the series gains no exception and the list keeps its four items. So do, in the all-day
+        // row, an all-day load-in and Wednesday's occurrence of a daily all-day drill.
         foreach (var schedulerView in new[] { SchedulerView.Day, SchedulerView.Week, SchedulerView.WorkWeek })
         {
             var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0) };
             var beacon = new SchedulerAppointment { Subject = "Beacon test", StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY" };
-            var bookings = new ObservableCollection<SchedulerAppointment> { booking, beacon };
+            var drill = new SchedulerAppointment { Subject = "Drill", StartTime = new DateTime(2025, 3, 3), EndTime = new DateTime(2025, 3, 3), IsAllDay = true, RecurrenceRule = "FREQ=DAILY" };
+            var bookings = new ObservableCollection<SchedulerAppointment> { booking, beacon, drill, new() { Subject = "Load-in", StartTime = new DateTime(2025, 3, 5), EndTime = new DateTime(2025, 3, 5), IsAllDay = true } };
             var held = LayOutWeek(bookings, schedulerView, defaultRuler: true);
             int drops = 0;
             SchedulerOf(held).AppointmentDrop += (s, e) => drops++;
@@ -591,8 +593,15 @@ public class SchedulerTests
                 Drag((DayViewLayout)held.Parent, at, at);
             }
 
-            Assert.Equal((0, 2, new DateTime(2025, 3, 5, 11, 0, 0)), (drops, bookings.Count, booking.StartTime));
-            Assert.Empty(beacon.RecurrenceExceptionDates ?? new ObservableCollection<DateTime>());
+            var heldRow = AllDayRowOf(held);
+            foreach (var info in heldRow.GetAppointmentViewsInfo().Item1.Where(i => heldRow.VisibleDates[i.StartIndex].Day == 5).ToList())
+            {
+                var at = info.AppointmentViewRect.Center.Offset(heldRow.Frame.X, heldRow.Frame.Y);
+                DragAllDay((AllDayAppointmentsLayout)heldRow.Parent, at, at);
+            }
+
+            Assert.Equal((0, 4, new DateTime(2025, 3, 5, 11, 0, 0)), (drops, bookings.Count, booking.StartTime));
+            Assert.Empty((beacon.RecurrenceExceptionDates ?? []).Concat(drill.RecurrenceExceptionDates ?? []));
         }
 
         // Amara, Bram and Cleo side by side (the default ruler a view of its own) in the week and the day: Amara's
@@ -621,6 +630,22 @@ public class SchedulerTests
             Assert.Equal((new DateTime(2025, 3, 5 + days), true, "B"), (gig.StartTime, gig.IsAllDay, gig.ResourceIds!.Single()));
         }
 
+        // The three side by side in the week, two to a view, the blocks scrolled 100 along (as a platform's scroll view,
+        // its content as wide as it measures): Bram's booking on Wednesday 11:00 grabbed 10 from its left edge and moved
+        // a day left lands under the finger, on Bram's Tuesday.
+        var bramsBooking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = new ObservableCollection<object> { "B" } };
+        var twoScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { bramsBooking }, SchedulerView.Week, defaultRuler: true, new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } }));
+        twoScheduler.ResourceView.VisibleResourceCount = 2;
+        var blocks = Find<DayViewLayout>(LayOut(twoScheduler))!;
+        ((IView)blocks).Measure(double.PositiveInfinity, 1200);
+        ((IView)blocks).Arrange(new Rect(0, 0, ((IView)blocks).DesiredSize.Width, 1200));
+        ((IScrollViewController)(ScrollView)blocks.Parent).SetScrolledPosition(100, 0);
+        var twoSlots = Find<DayAppointmentsView>(blocks)!;
+        var bramsRect = twoSlots.AppointmentViewsInfo.Single().AppointmentViewRect;
+        var bramsAt = new Point(bramsRect.Left + 10, bramsRect.Center.Y).Offset(twoSlots.Frame.X, twoSlots.Frame.Y);
+        Drag(blocks, bramsAt, bramsAt.Offset(-blocks.Width / 3 / twoSlots.VisibleDates.Count, 0));
+        Assert.Equal((new DateTime(2025, 3, 4, 11, 0, 0), "B"), (bramsBooking.StartTime, bramsBooking.ResourceIds!.Single()));
+
         // A timeline week (50 an hour), without resources and with Amara, Bram and Cleo: Bram's booking from Wednesday
         // 08:30 moved 150 right, its left edge at 11:30, drops on the 11:00 slot, in Bram's row.
         foreach (var resources in new[] { null, new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } } })
@@ -631,6 +656,39 @@ public class SchedulerTests
             Drag(Find<TimelineViewLayout>(page)!, rects![0].Center, rects[0].Center.Offset(150, 0));
             Assert.Equal((new DateTime(2025, 3, 5, 11, 0, 0), resources == null ? null : "B"), (booking.StartTime, booking.ResourceIds?.Single()));
         }
+
+        // Released at an edge, where a drag scrolls on, on the host's UI thread, where a shown page's scroll ticks come
+        // (none between a move and its release).
+        Assert.Null(OnTheHostsUIThread(() =>
+        {
+            // The booking released 100 past the timeline's end lands on the last slot of the last day shown: Saturday
+            // 23:00 in the timeline week, Wednesday 23:00 in the timeline day.
+            foreach (var (schedulerView, lastDay) in new[] { (SchedulerView.TimelineWeek, 8), (SchedulerView.TimelineDay, 5) })
+            {
+                var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 8, 30, 0), EndTime = new DateTime(2025, 3, 5, 9, 30, 0) };
+                var timeline = Find<TimelineViewLayout>(LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, schedulerView))!;
+                Assert.True(Find<TimelineAppointmentView>(timeline)!.CanSelectAppointment(booking, out var rects));
+                Drag(timeline, rects![0].Center, new Point(timeline.Width + 100, rects[0].Center.Y));
+                Assert.Equal(new DateTime(2025, 3, lastDay, 23, 0, 0), booking.StartTime);
+            }
+
+            // With the days' hours 8 to 18: Tuesday's all-day load-in moved two days right in the all-day row, and a
+            // review on Wednesday 09:00 released 20 above the hours, over the all-day row, are all-day at midnight, on
+            // Thursday and Wednesday.
+            var eightLoadIn = new SchedulerAppointment { Subject = "Load-in", StartTime = new DateTime(2025, 3, 4), EndTime = new DateTime(2025, 3, 4), IsAllDay = true };
+            var eightReview = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 0, 0), EndTime = new DateTime(2025, 3, 5, 10, 0, 0) };
+            var eightScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { eightLoadIn, eightReview }, SchedulerView.Week, defaultRuler: true));
+            (eightScheduler.DaysView.StartHour, eightScheduler.DaysView.EndHour) = (8, 18);
+            var eightPage = ShowScrolled(LayOut(eightScheduler));
+            var eightRow = Find<AllDayAppointmentsView>(eightPage)!;
+            var eightSlots = Find<DayAppointmentsView>(eightPage)!;
+            var eightAt = eightRow.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect.Center.Offset(eightRow.Frame.X, eightRow.Frame.Y);
+            DragAllDay((AllDayAppointmentsLayout)eightRow.Parent, eightAt, eightAt.Offset(2 * eightSlots.GetColumnWidth(eightSlots.Width), 0));
+            var eightReviewAt = eightSlots.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(eightSlots.Frame.X, eightSlots.Frame.Y);
+            Drag((DayViewLayout)eightSlots.Parent, eightReviewAt, new Point(eightReviewAt.X, -20));
+            Assert.Equal((new DateTime(2025, 3, 6), true, new DateTime(2025, 3, 5), true), (eightLoadIn.StartTime, eightLoadIn.IsAllDay, eightReview.StartTime, eightReview.IsAllDay));
+            return Task.CompletedTask;
+        }));
 
         // A booking on Tuesday 21:00-22:15 dragged 300 down, released below the day's last hour, is kept on Tuesday,
         // at the day's end.

@@ -615,7 +615,7 @@ namespace Syncfusion.Maui.Scheduler
             var timeRulerWidth = isHorizontalResourceView ? 0 : SchedulerViewInfo.DaysView.TimeRulerWidth;
             var viewWidth = dayViewLayout!.Width - timeRulerWidth;
             var resourceViewHeight = dayViewLayout.Height;
-            var overSourceTarget = ResourceViewHelper.GetSelectedHorizontalResourceView(SchedulerViewInfo, draggingPoint.X + scrollView!.ScrollX, viewWidth);
+            var overSourceTarget = ResourceViewHelper.GetSelectedHorizontalResourceView(SchedulerViewInfo, draggingPoint.X, viewWidth);
             var timeInterval = SchedulerViewHelper.GetTimeInterval(SchedulerViewInfo?.DaysView);
             var linesCount = SchedulerViewHelper.GetHorizontalLinesCount(SchedulerViewInfo!.DaysView, SchedulerViewInfo.View);
             var slotHeight = SchedulerViewHelper.GetTimeIntervalSize(SchedulerViewInfo.DaysView.TimeIntervalHeight, SchedulerViewInfo.View, resourceViewHeight, linesCount);
@@ -623,9 +623,10 @@ namespace Syncfusion.Maui.Scheduler
             var allDayHeight = 60d / timeInterval * slotHeight;
             var startHourHeight = SchedulerViewInfo.DaysView.StartHour * allDayHeight;
             var currentSlot = (appViewRect.Y + draggingPoint.Y - dragStartPoint.Y + startHourHeight) / allDayHeight;
-            // Released below the day's last slot, the booking is kept within the day, ending at its end.
+            // Released below the day's last slot, the booking is kept within the day, ending at its end; released above
+            // the slots (the all-day row), it takes no time of day.
             currentSlot = Math.Min(currentSlot, SchedulerViewInfo.DaysView.EndHour - (appViewRect.Height / allDayHeight));
-            var startHour = TimeSpan.FromHours(currentSlot > 0 ? currentSlot : 0);
+            var startHour = TimeSpan.FromHours(currentSlot > 0 && draggingPoint.Y >= 0 ? currentSlot : 0);
 
             var visibleDates = SchedulerViewInfo.VisibleDates;
             var cellWidth = viewWidth / visibleDates.Count;
@@ -633,7 +634,6 @@ namespace Syncfusion.Maui.Scheduler
             int currentColumn;
             if (isHorizontalResourceView)
             {
-                draggingPoint.X = draggingPoint.X + scrollView.ScrollX; // To fix the resource giude line issues while scrolling manually
                 var resourcesCount = SchedulerViewInfo.SchedulerResources != null ? SchedulerViewInfo.SchedulerResources.Count : 0;
                 cellWidth = cellWidth / resourcesCount;
                 if (SchedulerViewHelper.IsResourceType(SchedulerViewInfo))

@@ -173,9 +173,10 @@ namespace Syncfusion.Maui.Scheduler
             var minThreshold = 0.5;
             var isRTL = viewInfo!.IsRTLLayout;
             // The press is in the appointments view's own space, a move in the scheduler's (the view's left added), so
-            // the width taken off the dragging point below is taken off the move for the threshold too.
+            // the width taken off the dragging point below is taken off the move for the threshold too; the all-day
+            // row, standing at x 0, hands both in one space, and nothing is taken off.
             var subtractionWidth = isRTL ? 0 : GetSubtractionWidth();
-            var deltaX = Math.Abs(parentTouchPos.X - subtractionWidth - dragStartPoint.X);
+            var deltaX = Math.Abs(parentTouchPos.X - (isAllDay ? 0 : subtractionWidth) - dragStartPoint.X);
             var deltaY = Math.Abs(parentTouchPos.Y - dragStartPoint.Y);
 
             // The scroll timer also works as the "started" marker. After ProcessOnDragStarted has

@@ -282,7 +282,8 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         (DateTime dateTime, SchedulerResource resource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
         {
-            double x = draggingPoint.X - (dragStartPoint.X - appViewRect.X);
+            // Released past the timeline's end, the edge is kept within its last slot.
+            double x = Math.Min(draggingPoint.X - (dragStartPoint.X - appViewRect.X), this.TotalWidth - 1);
             DateTime? time = this.GetDateTime(x);
             var resource = ResourceViewHelper.GetSelectedResource(this.SchedulerViewInfo, draggingPoint.Y, this.Height);
             return (time ?? this.VisibleDates[0], resource!);
