@@ -475,11 +475,11 @@ namespace Syncfusion.Maui.PdfViewer
                             this.SinglePageViewContainer.Intialize(pageNumber, false);
                             this.AdjustZoomForZoomMode(this.ZoomMode);
 
-                            //Set view on double tap(2X zoom) zoom center is point of View center when PersistZoom false
+                            //Zoomed about the page's top left when PersistZoom false, so the slot stays where the page starts
                             if (!this.PersistZoomOnPageChange)
                             {
                                 var pageView = GetCurrentSinglePageView(pageNumber);
-                                pageView?.ZoomTo(this.ZoomFactor, new Point(pageView.ScrollX, pageView.ScrollY));
+                                pageView?.ZoomTo(this.ZoomFactor, new Point());
                             }
                             else
                             {

@@ -685,7 +685,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             foreach (var page in this.Pages)
             {
-                if (page.ScrollY > 0)
+                if (page.ScrollX > 0 || page.ScrollY > 0)
                 {
                     page.ScrollToAsync(0, 0, false);
                 }

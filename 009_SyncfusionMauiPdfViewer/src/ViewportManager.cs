@@ -464,7 +464,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
             // Offsets are stored zoomed; the viewport size stays the same.
             SetScrollData((IsSinglePageView ? 0 : PagesBoundsInfo[pageNumber].X) * ZoomFactor, offsetY * ZoomFactor, m_viewportWidth, m_viewportHeight);
-            ScrollRequested?.Invoke(this, null);
+            (IsSinglePageView ? SinglePageScrollRequested : ScrollRequested)?.Invoke(this, null);
             if (IsSinglePageView)
             {
                 SetCurrentPageNumber(pageNumber + 1, true);
