@@ -455,9 +455,12 @@ public class SchedulerTests
     // keeping its length; a review kept in Honolulu time (shown at the same time here) moves there alike, stored in
     // its zone. In a Honolulu scheduler of bound meetings, the stand-up shown on Wednesday 23:00 (Thursday's) moved
     // 100 up becomes a meeting of its own at 21:00, and only Thursday's date becomes an exception of the series, in
-    // the list its meeting had none of (null) before.
+    // the list its meeting had none of (null) before. All on the host's UI thread, where a shown page's scroll ticks
+    // come (none between a move and its release).
     [Fact]
-    public void DragInTheWeekView_MovesTheAppointmentsTime()
+    public void DragInTheWeekView_MovesTheAppointmentsTime() => Assert.Null(OnTheHostsUIThread(DragsInTheWeekView));
+
+    static Task DragsInTheWeekView()
     {
         var honolulu = TimeZoneInfo.FindSystemTimeZoneById("Pacific/Honolulu");
         var review = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 4, 9, 15, 0), EndTime = new DateTime(2025, 3, 4, 10, 30, 0) };
@@ -657,38 +660,32 @@ public class SchedulerTests
             Assert.Equal((new DateTime(2025, 3, 5, 11, 0, 0), resources == null ? null : "B"), (booking.StartTime, booking.ResourceIds?.Single()));
         }
 
-        // Released at an edge, where a drag scrolls on, on the host's UI thread, where a shown page's scroll ticks come
-        // (none between a move and its release).
-        Assert.Null(OnTheHostsUIThread(() =>
+        // The booking released 100 past the timeline's end lands on the last slot of the last day shown: Saturday
+        // 23:00 in the timeline week, Wednesday 23:00 in the timeline day.
+        foreach (var (schedulerView, lastDay) in new[] { (SchedulerView.TimelineWeek, 8), (SchedulerView.TimelineDay, 5) })
         {
-            // The booking released 100 past the timeline's end lands on the last slot of the last day shown: Saturday
-            // 23:00 in the timeline week, Wednesday 23:00 in the timeline day.
-            foreach (var (schedulerView, lastDay) in new[] { (SchedulerView.TimelineWeek, 8), (SchedulerView.TimelineDay, 5) })
-            {
-                var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 8, 30, 0), EndTime = new DateTime(2025, 3, 5, 9, 30, 0) };
-                var timeline = Find<TimelineViewLayout>(LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, schedulerView))!;
-                Assert.True(Find<TimelineAppointmentView>(timeline)!.CanSelectAppointment(booking, out var rects));
-                Drag(timeline, rects![0].Center, new Point(timeline.Width + 100, rects[0].Center.Y));
-                Assert.Equal(new DateTime(2025, 3, lastDay, 23, 0, 0), booking.StartTime);
-            }
+            var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 8, 30, 0), EndTime = new DateTime(2025, 3, 5, 9, 30, 0) };
+            var timeline = Find<TimelineViewLayout>(LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, schedulerView))!;
+            Assert.True(Find<TimelineAppointmentView>(timeline)!.CanSelectAppointment(booking, out var rects));
+            Drag(timeline, rects![0].Center, new Point(timeline.Width + 100, rects[0].Center.Y));
+            Assert.Equal(new DateTime(2025, 3, lastDay, 23, 0, 0), booking.StartTime);
+        }
 
-            // With the days' hours 8 to 18: Tuesday's all-day load-in moved two days right in the all-day row, and a
-            // review on Wednesday 09:00 released 20 above the hours, over the all-day row, are all-day at midnight, on
-            // Thursday and Wednesday.
-            var eightLoadIn = new SchedulerAppointment { Subject = "Load-in", StartTime = new DateTime(2025, 3, 4), EndTime = new DateTime(2025, 3, 4), IsAllDay = true };
-            var eightReview = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 0, 0), EndTime = new DateTime(2025, 3, 5, 10, 0, 0) };
-            var eightScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { eightLoadIn, eightReview }, SchedulerView.Week, defaultRuler: true));
-            (eightScheduler.DaysView.StartHour, eightScheduler.DaysView.EndHour) = (8, 18);
-            var eightPage = ShowScrolled(LayOut(eightScheduler));
-            var eightRow = Find<AllDayAppointmentsView>(eightPage)!;
-            var eightSlots = Find<DayAppointmentsView>(eightPage)!;
-            var eightAt = eightRow.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect.Center.Offset(eightRow.Frame.X, eightRow.Frame.Y);
-            DragAllDay((AllDayAppointmentsLayout)eightRow.Parent, eightAt, eightAt.Offset(2 * eightSlots.GetColumnWidth(eightSlots.Width), 0));
-            var eightReviewAt = eightSlots.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(eightSlots.Frame.X, eightSlots.Frame.Y);
-            Drag((DayViewLayout)eightSlots.Parent, eightReviewAt, new Point(eightReviewAt.X, -20));
-            Assert.Equal((new DateTime(2025, 3, 6), true, new DateTime(2025, 3, 5), true), (eightLoadIn.StartTime, eightLoadIn.IsAllDay, eightReview.StartTime, eightReview.IsAllDay));
-            return Task.CompletedTask;
-        }));
+        // With the days' hours 8 to 18: Tuesday's all-day load-in moved two days right in the all-day row, and a
+        // review on Wednesday 09:00 released 20 above the hours, over the all-day row, are all-day at midnight, on
+        // Thursday and Wednesday.
+        var eightLoadIn = new SchedulerAppointment { Subject = "Load-in", StartTime = new DateTime(2025, 3, 4), EndTime = new DateTime(2025, 3, 4), IsAllDay = true };
+        var eightReview = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 9, 0, 0), EndTime = new DateTime(2025, 3, 5, 10, 0, 0) };
+        var eightScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { eightLoadIn, eightReview }, SchedulerView.Week, defaultRuler: true));
+        (eightScheduler.DaysView.StartHour, eightScheduler.DaysView.EndHour) = (8, 18);
+        var eightPage = ShowScrolled(LayOut(eightScheduler));
+        var eightRow = Find<AllDayAppointmentsView>(eightPage)!;
+        var eightSlots = Find<DayAppointmentsView>(eightPage)!;
+        var eightAt = eightRow.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect.Center.Offset(eightRow.Frame.X, eightRow.Frame.Y);
+        DragAllDay((AllDayAppointmentsLayout)eightRow.Parent, eightAt, eightAt.Offset(2 * eightSlots.GetColumnWidth(eightSlots.Width), 0));
+        var eightReviewAt = eightSlots.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(eightSlots.Frame.X, eightSlots.Frame.Y);
+        Drag((DayViewLayout)eightSlots.Parent, eightReviewAt, new Point(eightReviewAt.X, -20));
+        Assert.Equal((new DateTime(2025, 3, 6), true, new DateTime(2025, 3, 5), true), (eightLoadIn.StartTime, eightLoadIn.IsAllDay, eightReview.StartTime, eightReview.IsAllDay));
 
         // A booking on Tuesday 21:00-22:15 dragged 300 down, released below the day's last hour, is kept on Tuesday,
         // at the day's end.
@@ -710,6 +707,7 @@ public class SchedulerTests
         var tallSlots = Find<DayAppointmentsView>(tallPage)!;
         DragAllDay((AllDayAppointmentsLayout)tallRow.Parent, tallAt, tallAt.Offset(tallSlots.GetColumnWidth(tallSlots.Width), 0));
         Assert.Equal((new DateTime(2025, 3, 5), true), (tallLoadIn.StartTime, tallLoadIn.IsAllDay));
+        return Task.CompletedTask;
     }
 
     // Runs the work on the host's UI thread, as a shown page does (its timers dispatch there), until it ends: what it

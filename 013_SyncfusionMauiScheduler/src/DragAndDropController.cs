@@ -746,10 +746,12 @@ namespace Syncfusion.Maui.Scheduler
         /// <param name="e">The event arguments.</param>
         private async void OnScrollTimerElapsed(object? sender, ElapsedEventArgs e)
         {
+            // Read once: a drop on the UI thread sets it to null while this tick runs.
+            var timer = scrollTimer;
             if (dragPopup == null
                 || viewInfo == null
                 || appViewInfo == null
-                || scrollTimer == null
+                || timer == null
                 || !IsAppointmentDragging)
             {
                 return;
@@ -763,7 +765,7 @@ namespace Syncfusion.Maui.Scheduler
 
             // Paging to new dates waits AutoNavigationDelay between ticks. Plain scrolling near an
             // edge repeats every 10 ms.
-            scrollTimer!.Interval = (autoScrollPosition == AutoScrollPosition.LeftSwipe || autoScrollPosition == AutoScrollPosition.RightSwipe)
+            timer.Interval = (autoScrollPosition == AutoScrollPosition.LeftSwipe || autoScrollPosition == AutoScrollPosition.RightSwipe)
                 ? viewInfo!.DragDropSettings.AutoNavigationDelay.TotalMilliseconds : TimeSpan.FromMilliseconds(10).TotalMilliseconds;
 
             // The number of visible weeks is passed to the navigation checks along with the view,
