@@ -613,7 +613,7 @@ public class SchedulerTests
         // under the finger: Bram's Friday 12:00 (the day: Wednesday) and Bram's Friday, all-day.
         foreach (var schedulerView in new[] { SchedulerView.Week, SchedulerView.Day })
         {
-            var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } };
+            var resources = AmaraBramAndCleo();
             var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = new ObservableCollection<object> { "A" } };
             var gig = new SchedulerAppointment { Subject = "Gig", StartTime = new DateTime(2025, 3, 5), EndTime = new DateTime(2025, 3, 5), IsAllDay = true, ResourceIds = new ObservableCollection<object> { "A" } };
             var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment> { booking, gig }, schedulerView, defaultRuler: true, resources));
@@ -637,7 +637,7 @@ public class SchedulerTests
         // its content as wide as it measures): Bram's booking on Wednesday 11:00 grabbed 10 from its left edge and moved
         // a day left lands under the finger, on Bram's Tuesday.
         var bramsBooking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = new ObservableCollection<object> { "B" } };
-        var twoScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { bramsBooking }, SchedulerView.Week, defaultRuler: true, new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } }));
+        var twoScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { bramsBooking }, SchedulerView.Week, defaultRuler: true, AmaraBramAndCleo()));
         twoScheduler.ResourceView.VisibleResourceCount = 2;
         var blocks = Find<DayViewLayout>(LayOut(twoScheduler))!;
         ((IView)blocks).Measure(double.PositiveInfinity, 1200);
@@ -651,7 +651,7 @@ public class SchedulerTests
 
         // A timeline week (50 an hour), without resources and with Amara, Bram and Cleo: Bram's booking from Wednesday
         // 08:30 moved 150 right, its left edge at 11:30, drops on the 11:00 slot, in Bram's row.
-        foreach (var resources in new[] { null, new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } } })
+        foreach (var resources in new[] { null, AmaraBramAndCleo() })
         {
             var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 8, 30, 0), EndTime = new DateTime(2025, 3, 5, 9, 30, 0), ResourceIds = resources == null ? null : new ObservableCollection<object> { "B" } };
             var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, SchedulerView.TimelineWeek, resources: resources));
@@ -708,6 +708,9 @@ public class SchedulerTests
         DragAllDay((AllDayAppointmentsLayout)tallRow.Parent, tallAt, tallAt.Offset(tallSlots.GetColumnWidth(tallSlots.Width), 0));
         Assert.Equal((new DateTime(2025, 3, 5), true), (tallLoadIn.StartTime, tallLoadIn.IsAllDay));
         return Task.CompletedTask;
+
+        // Amara, Bram and Cleo, the resources of the side-by-side and timeline drags, new for each scheduler.
+        static ObservableCollection<SchedulerResource> AmaraBramAndCleo() => new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Amara" }, new() { Id = "B", Name = "Bram" }, new() { Id = "C", Name = "Cleo" } };
     }
 
     // Runs the work on the host's UI thread, as a shown page does (its timers dispatch there), until it ends: what it
