@@ -707,6 +707,51 @@ public class SchedulerTests
         var tallSlots = Find<DayAppointmentsView>(tallPage)!;
         DragAllDay((AllDayAppointmentsLayout)tallRow.Parent, tallAt, tallAt.Offset(tallSlots.GetColumnWidth(tallSlots.Width), 0));
         Assert.Equal((new DateTime(2025, 3, 5), true), (tallLoadIn.StartTime, tallLoadIn.IsAllDay));
+
+        // With the days' hours 9 to 20 and 7.5 to 17: a review on Wednesday 11:00 grabbed at its centre and released 2
+        // below the all-day row, in the first slot, starts at the first shown hour.
+        foreach (var (startHour, endHour) in new[] { (9d, 20d), (7.5, 17) })
+        {
+            var firstSlot = new SchedulerAppointment { Subject = "Review", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0) };
+            var hoursScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { firstSlot }, SchedulerView.Week));
+            (hoursScheduler.DaysView.StartHour, hoursScheduler.DaysView.EndHour) = (startHour, endHour);
+            var reviewSlots = Find<DayAppointmentsView>(ShowScrolled(LayOut(hoursScheduler)))!;
+            var reviewAt = reviewSlots.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(reviewSlots.Frame.X, reviewSlots.Frame.Y);
+            Drag((DayViewLayout)reviewSlots.Parent, reviewAt, new Point(reviewAt.X, 2));
+            Assert.Equal(new DateTime(2025, 3, 5).AddHours(startHour), firstSlot.StartTime);
+        }
+
+        // Bram's booking, in the blocks above scrolled to their end, released 50 past the last block: it lands on the
+        // last day of the last resource, Cleo's Saturday.
+        ((IScrollViewController)(ScrollView)blocks.Parent).SetScrolledPosition(blocks.Width - 700, 0);
+        bramsAt = twoSlots.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(twoSlots.Frame.X, twoSlots.Frame.Y);
+        Drag(blocks, bramsAt, new Point(blocks.Width + 50, bramsAt.Y));
+        Assert.Equal((new DateTime(2025, 3, 8, 11, 0, 0), "C"), (bramsBooking.StartTime, bramsBooking.ResourceIds!.Single()));
+
+        // Pressed, held (as every drag starts), moved 100 right and released with a finger, then tapped with one where
+        // pressed, in the week (its slots and its view header), the month and the timeline week: each tap raises Tapped,
+        // as before the hold.
+        foreach (var schedulerView in new[] { SchedulerView.Week, SchedulerView.Month, SchedulerView.TimelineWeek })
+        {
+            var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment>(), schedulerView));
+            var tapped = new List<SchedulerElement>();
+            SchedulerOf((Element)page).Tapped += (s, e) => tapped.Add(e.Element);
+            var slots = (IView?)Find<DayViewLayout>(page) ?? (IView?)Find<MonthViewLayout>(page) ?? Find<TimelineViewLayout>(page)!;
+            foreach (var (layout, at) in new[] { (slots, new Point(150, 300)), (page, new Point(150, 20)) }.Take(schedulerView == SchedulerView.Week ? 2 : 1))
+            {
+                void Finger(PointerActions action, Point point) => ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, action, PointerDeviceType.Touch, point));
+                Finger(PointerActions.Pressed, at);
+                ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(at, GestureStatus.Started));
+                Finger(PointerActions.Moved, at.Offset(100, 0));
+                Finger(PointerActions.Released, at.Offset(100, 0));
+                Finger(PointerActions.Pressed, at);
+                Finger(PointerActions.Released, at);
+                ((ITapGestureListener)layout).OnTap(new TapEventArgs(at, 1));
+            }
+
+            Assert.Equal((schedulerView, schedulerView == SchedulerView.Week ? "SchedulerCell ViewHeader" : "SchedulerCell"), (schedulerView, string.Join(" ", tapped)));
+        }
+
         return Task.CompletedTask;
 
         // Amara, Bram and Cleo, the resources of the side-by-side and timeline drags, new for each scheduler.

@@ -185,6 +185,9 @@ namespace Syncfusion.Maui.Scheduler
         /// <inheritdoc/>
         void ITouchListener.OnTouch(PointerEventArgs e)
         {
+            if (e.Action == PointerActions.Pressed)
+                isHoldingTriggered = false;
+
             if (AppointmentsViewHelper.IsAppointmentDragging(SchedulerViewInfo.DragAndDropController) || AppointmentsViewHelper.IsAppointmentResizing(SchedulerViewInfo.AppointmentResizingController))
                 return;
 
@@ -233,7 +236,6 @@ namespace Syncfusion.Maui.Scheduler
                 {
                     longPressedPoint = e.TouchPoint;
                     StartLongPressTimer();
-                    isHoldingTriggered = false;
                 }
                 else if (e.Action == PointerActions.Released || e.Action == PointerActions.Cancelled)
                 {
@@ -614,6 +616,9 @@ namespace Syncfusion.Maui.Scheduler
             var isHorizontalResourceView = SchedulerViewHelper.IsHorizontalResourceViewDesktop(SchedulerViewInfo);
             var timeRulerWidth = isHorizontalResourceView ? 0 : SchedulerViewInfo.DaysView.TimeRulerWidth;
             var viewWidth = dayViewLayout!.Width - timeRulerWidth;
+            // A release past the side-by-side blocks is kept within them, on the nearest block's day and resource.
+            if (isHorizontalResourceView)
+                draggingPoint.X = Math.Clamp(draggingPoint.X, 0, viewWidth - 1);
             var resourceViewHeight = dayViewLayout.Height;
             var overSourceTarget = ResourceViewHelper.GetSelectedHorizontalResourceView(SchedulerViewInfo, draggingPoint.X, viewWidth);
             var timeInterval = SchedulerViewHelper.GetTimeInterval(SchedulerViewInfo?.DaysView);
@@ -623,10 +628,11 @@ namespace Syncfusion.Maui.Scheduler
             var allDayHeight = 60d / timeInterval * slotHeight;
             var startHourHeight = SchedulerViewInfo.DaysView.StartHour * allDayHeight;
             var currentSlot = (appViewRect.Y + draggingPoint.Y - dragStartPoint.Y + startHourHeight) / allDayHeight;
-            // Released below the day's last slot, the booking is kept within the day, ending at its end; released above
-            // the slots (the all-day row), it takes no time of day.
+            // Released below the day's last slot, the booking is kept within the day, ending at its end; released in the
+            // slots, it starts no earlier than the first shown hour; released above them (the all-day row), it takes no
+            // time of day.
             currentSlot = Math.Min(currentSlot, SchedulerViewInfo.DaysView.EndHour - (appViewRect.Height / allDayHeight));
-            var startHour = TimeSpan.FromHours(currentSlot > 0 && draggingPoint.Y >= 0 ? currentSlot : 0);
+            var startHour = TimeSpan.FromHours(draggingPoint.Y >= 0 ? Math.Max(currentSlot, SchedulerViewInfo.DaysView.StartHour) : 0);
 
             var visibleDates = SchedulerViewInfo.VisibleDates;
             var cellWidth = viewWidth / visibleDates.Count;

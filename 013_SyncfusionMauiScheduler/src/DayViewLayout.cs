@@ -201,6 +201,9 @@ namespace Syncfusion.Maui.Scheduler
                 schedulerViewInfo.HideAppointmentTooltip();
             }
 
+            if (e.Action == PointerActions.Pressed)
+                isHoldingTriggered = false;
+
             if (e.PointerDeviceType == PointerDeviceType.Mouse)
             {
                 if (e.Action == PointerActions.Pressed)
@@ -209,7 +212,6 @@ namespace Syncfusion.Maui.Scheduler
                     // stopped by a move (unless dragging) or by release.
                     longPressedPoint = e.TouchPoint;
                     StartLongPressTimer();
-                    isHoldingTriggered = false;
                 }
                 else if (e.Action == PointerActions.Moved && !AppointmentsViewHelper.IsAppointmentDragging(schedulerViewInfo.DragAndDropController))
                 {

@@ -404,13 +404,15 @@ namespace Syncfusion.Maui.Scheduler
                     this.SchedulerViewInfo.HideAppointmentTooltip();
             }
 
+            if (e.Action == PointerActions.Pressed)
+                this.isHoldingTriggered = false;
+
             if (e.PointerDeviceType == PointerDeviceType.Mouse)
             {
                 if (e.Action == PointerActions.Pressed)
                 {
                     this.longPressedPoint = e.TouchPoint;
                     this.StartLongPressTimer();
-                    this.isHoldingTriggered = false;
                 }
                 else if (e.Action == PointerActions.Moved && !AppointmentsViewHelper.IsAppointmentDragging(this.SchedulerViewInfo.DragAndDropController))
                 {

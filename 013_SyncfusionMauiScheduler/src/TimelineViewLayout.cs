@@ -239,13 +239,17 @@ namespace Syncfusion.Maui.Scheduler
                 }
             }
 
+            if (e.Action == PointerActions.Pressed)
+            {
+                this.isHoldingTriggered = false;
+            }
+
             if (e.PointerDeviceType == PointerDeviceType.Mouse)
             {
                 if (e.Action == PointerActions.Pressed)
                 {
                     this.longPressedPoint = e.TouchPoint;
                     this.StartLongPressTimer();
-                    this.isHoldingTriggered = false;
                 }
                 else if (e.Action == PointerActions.Moved && !AppointmentsViewHelper.IsAppointmentDragging(this.schedulerViewInfo!.DragAndDropController))
                 {
