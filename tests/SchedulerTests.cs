@@ -995,21 +995,59 @@ public class SchedulerTests
 
     // A laid-out week (columns 100 wide from Sunday 2 March) set right to left, as a caller's XAML sets it after the
     // constructor: the scheduler lays out right to left and a tap 150 from the left lands on Friday 7th, not Monday
-    // 3rd; set back left to right, it lands on Monday again.
+    // 3rd, under the 7 its day header draws there (the dates from the right); set back left to right, it lands on
+    // Monday again, the dates from the left. A timeline week shown from Wednesday 5th, set right to left before its
+    // first layout or after it, shows Wednesday 00:00 at the page's right edge (a stand-up then ends at 700), and left
+    // to right again at its left edge. Right to left, on the host's UI thread (where a shown page's scroll ticks come),
+    // a timeline booking of Wednesday 09:00-10:30 dragged 100 left (two hours later) lands on 11:00, and released 100
+    // past the timeline's left end, on its last slot, Saturday 23:00.
     [Fact]
     public void FlowDirection_SetOnALaidOutWeek_MirrorsWhereATapLands()
     {
         var dayView = (DayViewLayout)LayOutWeek(new ObservableCollection<SchedulerAppointment>()).Parent;
         var scheduler = SchedulerOf(dayView);
         var tapped = new List<(bool, DateTime?)>();
+        var dates = new List<string>();
         scheduler.Tapped += (s, e) => tapped.Add((((ISchedulerCommon)scheduler).IsRTLLayout, e.Date));
         foreach (var direction in new[] { FlowDirection.RightToLeft, FlowDirection.LeftToRight })
         {
             scheduler.FlowDirection = direction;
             ((ITapGestureListener)dayView).OnTap(new TapEventArgs(new Point(150, 610), 1));
+            dates.Add(string.Join(" ", Draw(DaysPageOf(dayView)).Texts.Where(t => t.Rect.Y == 30).OrderBy(t => t.Rect.X).Select(t => t.Text)));
         }
 
         Assert.Equal(new (bool, DateTime?)[] { (true, new DateTime(2025, 3, 7, 12, 0, 0)), (false, new DateTime(2025, 3, 3, 12, 0, 0)) }, tapped);
+        Assert.Equal(new[] { "8 7 6 5 4 3 2", "2 3 4 5 6 7 8" }, dates);
+
+        foreach (var directions in new[] { new[] { FlowDirection.RightToLeft, FlowDirection.LeftToRight }, [FlowDirection.LeftToRight, FlowDirection.RightToLeft, FlowDirection.LeftToRight] })
+        {
+            DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+            var timeline = new SfScheduler { View = SchedulerView.TimelineWeek, DisplayDate = new DateTime(2025, 3, 5), AppointmentsSource = new ObservableCollection<SchedulerAppointment> { new() { Subject = "Stand-up", StartTime = new DateTime(2025, 3, 5), EndTime = new DateTime(2025, 3, 5, 1, 0, 0) } } };
+            var ends = directions.Select(direction =>
+            {
+                timeline.FlowDirection = direction;
+                return Draw(LayOut(timeline)).Texts.Single(t => t.Text == "Stand-up").Rect.Right;
+            });
+            Assert.Equal(directions.Select(d => d == FlowDirection.RightToLeft ? 700f : 50f), ends.ToList());
+        }
+
+        var starts = new List<DateTime>();
+        Assert.Null(OnTheHostsUIThread(() =>
+        {
+            foreach (var pastTheEnd in new[] { false, true })
+            {
+                var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 9, 0, 0), EndTime = new DateTime(2025, 3, 5, 10, 30, 0) };
+                var rightToLeft = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, SchedulerView.TimelineWeek));
+                rightToLeft.FlowDirection = FlowDirection.RightToLeft;
+                var layout = Find<TimelineViewLayout>(LayOut(rightToLeft))!;
+                Assert.True(Find<TimelineAppointmentView>(layout)!.CanSelectAppointment(booking, out var rects));
+                Drag(layout, rects![0].Center, pastTheEnd ? new Point(-100, rects[0].Center.Y) : rects[0].Center.Offset(-100, 0));
+                starts.Add(booking.StartTime);
+            }
+
+            return Task.CompletedTask;
+        }));
+        Assert.Equal(new[] { new DateTime(2025, 3, 5, 11, 0, 0), new DateTime(2025, 3, 8, 23, 0, 0) }, starts);
     }
 
     // The month of 5 March 2025 (six rows from Sunday 23 February), its view header left at its default (32) and set to

@@ -637,7 +637,7 @@ namespace Syncfusion.Maui.Scheduler
             for (int i = 0; i < this.VisibleDates.Count * resourceCount; i++)
             {
                 var date = this.VisibleDates[i % this.VisibleDates.Count];
-                var rect = new Rect(timeRulerWidth + (i * columnWidth), 0, columnWidth, dirtyRect.Height / 2);
+                var rect = new Rect(this.SchedulerViewInfo.IsRTLLayout ? dirtyRect.Width - timeRulerWidth - ((i + 1) * columnWidth) : timeRulerWidth + (i * columnWidth), 0, columnWidth, dirtyRect.Height / 2);
                 SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(settings.DayFormat) ? "ddd" : settings.DayFormat), settings.DayTextStyle, rect, HorizontalAlignment.Center);
                 SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(settings.DateFormat) ? "%d" : settings.DateFormat), settings.DateTextStyle, new Rect(rect.X, rect.Bottom, rect.Width, rect.Height), HorizontalAlignment.Center);
             }

@@ -14,6 +14,7 @@ namespace Syncfusion.Maui.Scheduler
         List<SchedulerAppointment> visibleAppointments = new List<SchedulerAppointment>();
         int timeSlotCount;
         double scrollOffset;
+        bool isRTLScrollOffset;
 
         internal TimelineViewControl(ISchedulerViewInfo schedulerViewInfo, List<DateTime> visibleDates, List<DateTime> disabledDates, DateTime? selectedDate, bool isCurrentView)
         {
@@ -278,12 +279,13 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
-        /// The time (and resource) at the dragged appointment's new left edge.
+        /// The time (and resource) at the dragged appointment's new start edge (its right edge right to left).
         /// </summary>
         (DateTime dateTime, SchedulerResource resource) INotifySchedulerLayout.GetPositionToDateTime(Rect appViewRect, Point dragStartPoint, Point draggingPoint)
         {
-            // Released past the timeline's end, the edge is kept within its last slot.
-            double x = Math.Min(draggingPoint.X - (dragStartPoint.X - appViewRect.X), this.TotalWidth - 1);
+            // Released past the timeline's end (its left right to left), the edge is kept within its last slot.
+            double x = draggingPoint.X - (dragStartPoint.X - appViewRect.X);
+            x = this.SchedulerViewInfo.IsRTLLayout ? Math.Max(x + appViewRect.Width, 1) : Math.Min(x, this.TotalWidth - 1);
             DateTime? time = this.GetDateTime(x);
             var resource = ResourceViewHelper.GetSelectedResource(this.SchedulerViewInfo, draggingPoint.Y, this.Height);
             return (time ?? this.VisibleDates[0], resource!);
@@ -354,6 +356,8 @@ namespace Syncfusion.Maui.Scheduler
         void INotifyTimeSlotLayout.UpdateScrollPosition(DateTime? displayDate, double? scrollOffset, double? timelineVerticalOffset)
         {
             this.scrollOffset = scrollOffset ?? (displayDate != null && this.VisibleDates.Count > 0 ? this.GetXPosition(displayDate.Value) : 0);
+            // The offset is made left to right; right to left it is mirrored at arrange, where the width is known.
+            this.isRTLScrollOffset = false;
             this.ShowFromScrollOffset();
         }
 
@@ -373,8 +377,15 @@ namespace Syncfusion.Maui.Scheduler
 
         internal override Size LayoutArrangeChildren(Rect bounds)
         {
-            // An offset set before the width was known is kept within the timeline's end now.
-            if (this.scrollOffset > Math.Max(0, this.TotalWidth - this.Width))
+            // An offset made for the other direction is mirrored (the page shows the same span), and one set before
+            // the width was known is kept within the timeline's end now.
+            if (this.Width > 0 && this.isRTLScrollOffset != this.SchedulerViewInfo.IsRTLLayout)
+            {
+                this.scrollOffset = Math.Max(0, this.TotalWidth - this.scrollOffset - this.Width);
+                this.isRTLScrollOffset = this.SchedulerViewInfo.IsRTLLayout;
+                this.ShowFromScrollOffset();
+            }
+            else if (this.scrollOffset > Math.Max(0, this.TotalWidth - this.Width))
             {
                 this.ShowFromScrollOffset();
             }
