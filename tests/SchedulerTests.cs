@@ -938,12 +938,14 @@ public class SchedulerTests
                 scrolls.Add(heldLayout.TranslationX);
             }
 
+            // Its first step is kept as it is made, however many the wait holds.
+            double? firstStep = null;
+            heldLayout.PropertyChanged += (s, e) => firstStep ??= e.PropertyName == nameof(heldLayout.TranslationX) ? heldLayout.TranslationX : null;
             var nearEdge = new Point(690 - heldLayout.TranslationX, 105);
             ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, nearEdge));
-            for (int wait = 0; wait < 50 && heldLayout.TranslationX == scrolls[^1]; wait++)
+            for (int wait = 0; wait < 50 && firstStep == null; wait++)
                 await Task.Delay(100);
-            await Task.Delay(300);
-            scrolls.Add(heldLayout.TranslationX);
+            scrolls.Add(firstStep ?? heldLayout.TranslationX);
             ((ITouchListener)heldLayout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, nearEdge));
         }));
 

@@ -975,7 +975,8 @@ namespace Syncfusion.Maui.PdfViewer
             // being replayed on another one.
             this.changeTracker?.ClearStacks();
             this.SelectedAnnotation = null;
-            this.AnnotationMode = AnnotationMode.None;
+            // A load unloads the last document on its own thread; the mode is set on the UI thread.
+            DispatcherUtils.Dispatch(this, () => this.AnnotationMode = AnnotationMode.None);
         }
 
         #endregion

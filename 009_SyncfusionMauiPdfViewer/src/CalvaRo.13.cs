@@ -33,7 +33,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // Transient viewer state is reset before the document resources are released.
             ResetState();
-            IsCommentsPanelVisible = false;
+            DispatcherUtils.Dispatch(this, () => SetValue(IsCommentsPanelVisibleProperty, false));
             m_isDocumentLoaded = false;
             m_allowDoubleTapZoomRequest = true;
             UnloadDocumentResources();

@@ -323,6 +323,14 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (e.PropertyName == "CurrentPageNumber")
             {
+                // Also raised off the UI thread (a load unloading the last document, a search, the scroll
+                // view's data timer): the page number and the views are then set on the UI thread.
+                if (Dispatcher.IsDispatchRequired)
+                {
+                    Dispatcher.Dispatch(() => OnViewportPropertyChanged(sender, e));
+                    return;
+                }
+
                 if (m_viewportManager != null)
                 {
                     PageNumber = m_viewportManager.CurrentPageNumber;
@@ -379,7 +387,9 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (m_documentManager != null)
                 {
-                    PageCount = m_documentManager.PageCount;
+                    // Also raised on the load's thread: the page count is set on the UI thread.
+                    int pageCount = m_documentManager.PageCount;
+                    DispatcherUtils.Dispatch(this, () => PageCount = pageCount);
                 }
             }
             else if (e.PropertyName == "PageSizeMultiplier" && m_documentManager != null && m_viewportManager != null)

@@ -406,8 +406,8 @@ namespace Syncfusion.Maui.PdfViewer
         {
             // One args instance is reused; InvokePagesRequest clears its data after raising the
             // event.
-            m_pagesChangedEventArgs ??= new PagesChangedEventArgs();
-            m_pagesChangedEventArgs.SetData(keys);
+            PagesChangedEventArgs args = m_pagesChangedEventArgs ??= new PagesChangedEventArgs();
+            args.SetData(keys);
         }
 
         /// <summary>
