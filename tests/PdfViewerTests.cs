@@ -261,6 +261,37 @@ public class PdfViewerTests
             }
             await Task.Delay(100);
             Assert.Equal(8, unloads);
+            // Page by page and continuous, "story" typed in the search dialog (opened by the toolbar's item) and entered; while
+            // it searches, the source is replaced by 30 pages without it. The dialog shows no count of the old document; the new
+            // one's "page" is found 30 times by the caller (kept once the dialog is closed by its button) and by the dialog.
+            LayOut(viewer, new Rect(0, 0, 900, 1400));
+            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Search");
+            var (entry, count) = (viewer.SearchDialog!.TextEntry!, viewer.SearchDialog.SearchCount!);
+            foreach (var layout in new[] { PageLayoutMode.Single, PageLayoutMode.Continuous })
+            {
+                viewer.PageLayoutMode = layout;
+                await Show(pdf, 0, viewer);
+                searched = 0;
+                entry.Text = "story";
+                entry.SendCompleted();
+                for (int wait = 0; wait < 500 && searched < 100; wait++)
+                    await Task.Delay(1);
+                var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+                viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
+                viewer.DocumentSource = new MemoryStream(PagesPdf(30));
+                await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
+                await Task.Delay(300);
+                Assert.DoesNotMatch("[1-9]", count.Text);
+                var found = await viewer.SearchTextAsync("page");
+                viewer.SearchDialog.GetVisualTreeDescendants().OfType<Button>().Single(b => b.AutomationId == "SearchDialogCloseButtonIcon").SendClicked();
+                Assert.Equal(30, found?.TotalMatchesCount);
+                TapItem(viewer.TopToolbarDesktop.ScrollableToolbar, "Search");
+                entry.Text = "page";
+                entry.SendCompleted();
+                for (int wait = 0; wait < 100 && count.Text != "1 / 30"; wait++)
+                    await Task.Delay(20);
+                Assert.Equal("1 / 30", count.Text);
+            }
         }, strict: true);
     }
 

@@ -39,6 +39,7 @@ namespace Syncfusion.Maui.PdfViewer
             UnloadDocumentResources();
             m_textSearchManager?.Clear();
             m_textSearchManager = null;
+            DispatcherUtils.Dispatch(this, () => SearchDialog?.Clear());
             focusedStickyNote = null;
             // While unloaded, the overscan count is forced to 1. The caller's value is kept in
             // m_overscanCountRequest, and the flag marks the change as internal so it can be

@@ -1636,7 +1636,8 @@ namespace Syncfusion.Maui.PdfViewer
                 // dispatch runs.
                 this.Dispatcher.Dispatch(() =>
                 {
-                    if (searchStatusLabel != null)
+                    // Not once the dialog is cleared (as on an unload) since the call.
+                    if (searchStatusLabel != null && SearchResult != null)
                     {
                         searchStatusLabel.Text = "" + currentMatch + " / " + totalMatches;
                     }
@@ -1866,13 +1867,14 @@ namespace Syncfusion.Maui.PdfViewer
         /// The progress handler is detached first, so a search still running no longer updates the
         /// count or replaces SearchResult once the dialog is cleared.
         /// </summary>
-        private void Clear()
+        internal void Clear()
         {
             if (SearchHelper != null)
             {
                 SearchHelper.TextSearchProgress -= SearchHelperTextSearchProgress;
             }
             SearchResult?.Clear();
+            SearchResult = null;
             RefreshNavigation();
             ClearStatus();
             // Resetting the remembered text makes the next submit run a full search even if it is
