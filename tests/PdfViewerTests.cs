@@ -607,6 +607,28 @@ public class PdfViewerTests
                         scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180 + (35 - (page == 1 ? 595 : 300) / 2.0) * 3, 105), 1));
                         Assert.Same(notes[page - 1], viewer.SelectedAnnotation);
                     }
+                    // Two pages, 300 by 400 and 300 by 980 (the second stacked at y 400 and the gap, not below its own height), zoomed to 3
+                    // or 4, the slot scrolled right and down: the go-to-page call, its command and the first- and last-page commands, with
+                    // PersistZoomOnPageChange false and true, and the next- and previous-page commands into a slot that held the other page
+                    // (at another zoom) before a go-to-page call re-laid the slots, show the page from its top left, the viewport manager's
+                    // offsets the slot's.
+                    string Sized(int height) => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 {height}] >>";
+                    await Show(Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>", Sized(400), Sized(980)), 800, viewer);
+                    viewer.ZoomFactor = 3;
+                    foreach (var (go, page, persist, zoom) in new (Action, int, bool, double)[] { (() => viewer.GoToPage(2), 2, false, 3), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, false, 3), (() => viewer.GoToPage(1), 1, false, 3), (() => viewer.GoToNextPageCommand!.Execute(null), 2, false, 4), (() => viewer.GoToPageCommand!.Execute(2), 2, false, 4), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, false, 3), (() => viewer.GoToFirstPageCommand!.Execute(null), 1, true, 3), (() => viewer.GoToLastPageCommand!.Execute(null), 2, true, 4), (() => viewer.GoToPage(1), 1, true, 3), (() => viewer.GoToPageCommand!.Execute(2), 2, true, 3) })
+                    {
+                        viewer.PersistZoomOnPageChange = persist;
+                        viewer.ZoomFactor = zoom;
+                        Slot().SetScrolledPosition(400, 400);
+                        await Task.Delay(100);
+                        go();
+                        for (int wait = 0; wait < 100 && !Images().Contains(new Rect(0, 0, 360 / zoom, 744 / zoom)); wait++)
+                            await Task.Delay(50);
+                        await Task.Delay(300);
+                        Assert.Equal((page, zoom, 0d, 0d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ScrollX, Slot().ScrollY, Slot().ViewportManager.HorizontalOffset, Slot().ViewportManager.VerticalOffset));
+                        // Kept zoomed on the page change, no slot is left scrolled to where an old page's zoom took it, whose offsets it would report.
+                        Assert.DoesNotContain(slots, v => persist && (v.ScrollX, v.ScrollY) != (0, 0));
+                    }
                 }
                 // In either layout the last-page command pages on to page 2, beyond the shorter document's count.
                 viewer.GoToLastPageCommand!.Execute(null);

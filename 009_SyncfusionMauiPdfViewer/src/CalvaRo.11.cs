@@ -767,7 +767,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     var scrollView = GetCurrentSinglePageView(pageArrivedAt);
 
-                    scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point(scrollView.ScrollX, scrollView.ScrollY));
+                    scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point());
 
                 });
             }
@@ -790,7 +790,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     var scrollView = GetCurrentSinglePageView(pageArrivedAt);
 
-                    scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point(scrollView.ScrollX, scrollView.ScrollY));
+                    scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point());
                 });
             }
         }

@@ -483,7 +483,9 @@ namespace Syncfusion.Maui.PdfViewer
                             }
                             else
                             {
-                                //Set view on double tap(2X zoom) zoom center is point of View center when PersistZoom true
+                                //Zoomed about the page's top left when PersistZoom true too; the slots Intialize zoomed about their old
+                                //scroll points are put back to their top left, so none reports an old page's offsets
+                                this.SinglePageViewContainer.ResetScrollData();
                                 this.isDispatcherCompletedInGotoPage = false;
                                 // The zoom is deferred to the dispatcher, so it applies to the
                                 // page view that Intialize has just set up. The flag stays false
@@ -491,7 +493,7 @@ namespace Syncfusion.Maui.PdfViewer
                                 this.Dispatcher.Dispatch(() =>
                                 {
                                     var pageView = GetCurrentSinglePageView(pageNumber);
-                                    pageView?.ZoomTo(this.preserveZoom, new Point(pageView.ScrollX, pageView.ScrollY));
+                                    pageView?.ZoomTo(this.preserveZoom, new Point());
                                     this.isDispatcherCompletedInGotoPage = true;
                                 });
                             }

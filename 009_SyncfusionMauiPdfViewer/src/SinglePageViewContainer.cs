@@ -681,7 +681,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Resets to top-left on content present.
         /// </summary>
-        private void ResetScrollData()
+        internal void ResetScrollData()
         {
             foreach (var page in this.Pages)
             {

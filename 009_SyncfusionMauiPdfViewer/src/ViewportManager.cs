@@ -460,9 +460,8 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
             var offsetY = PagesBoundsInfo[pageNumber].Y;
-            // In single page view the page is drawn at the top, so a page lying further down than
-            // its own height scrolls to offset 0; and at the left of its own view, so X is 0.
-            if (IsSinglePageView && PagesBoundsInfo[pageNumber].Y > PagesBoundsInfo[pageNumber].Height)
+            // In single page view the page is drawn at the top left of its own view, so Y and X are 0.
+            if (IsSinglePageView)
             {
                 offsetY = 0;
             }
