@@ -271,9 +271,11 @@ namespace Syncfusion.Maui.PdfViewer
                     m_searchProgressEventArgs = new TextSearchProgressEventArgs(results);
                 }
 
-                if (m_searchProgressEventArgs != null)
+                // Read once too: the unload's Reset sets the progress arguments to null.
+                var progressArgs = m_searchProgressEventArgs;
+                if (progressArgs != null)
                 {
-                    m_searchProgressEventArgs.TotalPagesSearched++;                    
+                    progressArgs.TotalPagesSearched++;                    
                 }
 
                 results.CurrentParsedPageIndex = i;
