@@ -398,20 +398,27 @@ namespace Syncfusion.Maui.PdfViewer
 
         private void ShowCurrentInstance(int pageIndex, DisplayPosition displayPosition)
         {
-            if (m_textSearchManager == null || m_textSearchManager.MatchCollection == null || !m_textSearchManager.MatchCollection.ContainsKey(pageIndex))
+            if (m_textSearchManager == null || m_textSearchManager.MatchCollection == null)
             {
                 return;
             }
 
-            var matchList = m_textSearchManager.MatchCollection[pageIndex];
-            if (matchList != null)
+            Rect bounds;
+            // Read under the collection's lock, as a search cleared on another thread empties its lists.
+            lock (m_textSearchManager.MatchCollection)
             {
-                // The current item index is taken to be valid for the list of the current page.
-                var bounds = matchList[m_textSearchManager.CurrentInstanceItemIndex];
-                if (m_viewportManager?.IsRectInsideViewport(bounds, pageIndex) == false)
+                if (!m_textSearchManager.MatchCollection.TryGetValue(pageIndex, out var matchList) || matchList == null)
                 {
-                    m_viewportManager?.GoToPageAndBounds(pageIndex, bounds, displayPosition);
+                    return;
                 }
+
+                // The current item index is taken to be valid for the list of the current page.
+                bounds = matchList[m_textSearchManager.CurrentInstanceItemIndex];
+            }
+
+            if (m_viewportManager?.IsRectInsideViewport(bounds, pageIndex) == false)
+            {
+                m_viewportManager?.GoToPageAndBounds(pageIndex, bounds, displayPosition);
             }
         }
 

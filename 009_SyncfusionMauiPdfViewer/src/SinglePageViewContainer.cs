@@ -1209,22 +1209,29 @@ namespace Syncfusion.Maui.PdfViewer
         private void ShowCurrentInstance(int instancePageIndex, DisplayPosition displayPosition)
         {
             // Returns without action when there are no matches on that page.
-            if (this.m_textSearchManager == null || this.m_textSearchManager.MatchCollection == null || !this.m_textSearchManager.MatchCollection.ContainsKey(instancePageIndex))
+            if (this.m_textSearchManager == null || this.m_textSearchManager.MatchCollection == null)
             {
                 return;
             }
 
-            List<Rect> rectangles = this.m_textSearchManager.MatchCollection[instancePageIndex];
-            if (rectangles != null)
+            Rect bounds;
+            // Read under the collection's lock, as a search cleared on another thread empties its lists.
+            lock (this.m_textSearchManager.MatchCollection)
             {
-                // CurrentInstanceItemIndex must be in range for the rectangles of this page.
-                Rect bounds = rectangles[this.m_textSearchManager.CurrentInstanceItemIndex];
-                bool result = this.m_viewportManager?.IsRectInsideViewport(bounds, instancePageIndex) ?? false;
-                // The view moves only when the match is not already visible.
-                if (result == false)
+                if (!this.m_textSearchManager.MatchCollection.TryGetValue(instancePageIndex, out List<Rect>? rectangles) || rectangles == null)
                 {
-                    this.m_viewportManager?.GoToPageAndBounds(instancePageIndex, bounds, displayPosition);
+                    return;
                 }
+
+                // CurrentInstanceItemIndex must be in range for the rectangles of this page.
+                bounds = rectangles[this.m_textSearchManager.CurrentInstanceItemIndex];
+            }
+
+            bool result = this.m_viewportManager?.IsRectInsideViewport(bounds, instancePageIndex) ?? false;
+            // The view moves only when the match is not already visible.
+            if (result == false)
+            {
+                this.m_viewportManager?.GoToPageAndBounds(instancePageIndex, bounds, displayPosition);
             }
         }
 
