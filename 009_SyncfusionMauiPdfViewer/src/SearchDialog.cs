@@ -1619,18 +1619,19 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         private void UpdateStatus()
         {
-
-            if (SearchResult != null)
+            // Read once: the search thread calls this while Clear sets the result to null on the UI thread.
+            var result = SearchResult;
+            if (result != null)
             {
                 int currentMatch = 0;
-                if (SearchResult.TotalMatchesCount > 0)
+                if (result.TotalMatchesCount > 0)
                 {
                     // CurrentMatchIndex is zero-based, so one is added for display. When there are
                     // no matches, the position stays 0 instead of showing index + 1.
-                    currentMatch = SearchResult.CurrentMatchIndex + 1;
+                    currentMatch = result.CurrentMatchIndex + 1;
                 }
 
-                int totalMatches = SearchResult.TotalMatchesCount;
+                int totalMatches = result.TotalMatchesCount;
                 // The values are copied into locals before dispatching, so the label shows the
                 // counts from the moment of the call even if the result changes before the
                 // dispatch runs.
