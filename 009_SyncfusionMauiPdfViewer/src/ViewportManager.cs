@@ -418,7 +418,9 @@ namespace Syncfusion.Maui.PdfViewer
         /// <returns>True if the rectangle is inside the viewport otherwise false.</returns>
         internal bool IsRectInsideViewport(Rect rect, int pageIndex)
         {
-            if (PagesBoundsInfo != null && PagesBoundsInfo.ContainsKey(pageIndex))
+            // Read once: the search thread calls this while an unload drops the bounds on another thread.
+            var pagesBoundsInfo = PagesBoundsInfo;
+            if (pagesBoundsInfo != null && pagesBoundsInfo.ContainsKey(pageIndex))
             {
                 Rect viewport = new Rect(HorizontalOffset / ZoomFactor, VerticalOffset / ZoomFactor, m_viewportWidth / ZoomFactor, m_viewportHeight / ZoomFactor);
                 // rect is relative to its page. It is shifted into document space except in single
@@ -426,8 +428,8 @@ namespace Syncfusion.Maui.PdfViewer
                 // inside the viewport.
                 if (!IsSinglePageView)
                 {
-                    rect.X += PagesBoundsInfo[pageIndex].X;
-                    rect.Y += PagesBoundsInfo[pageIndex].Y;
+                    rect.X += pagesBoundsInfo[pageIndex].X;
+                    rect.Y += pagesBoundsInfo[pageIndex].Y;
                 }
                 if (viewport.Contains(rect))
                 {
@@ -487,14 +489,16 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="position">The display position.</param>
         internal void GoToPageAndBounds(int pageNumber, Rect bounds, DisplayPosition position = DisplayPosition.Auto)
         {
-            if (PagesBoundsInfo == null || !PagesBoundsInfo.ContainsKey(pageNumber))
+            // Read once, as in IsRectInsideViewport.
+            var pagesBoundsInfo = PagesBoundsInfo;
+            if (pagesBoundsInfo == null || !pagesBoundsInfo.ContainsKey(pageNumber))
             {
                 return;
             }
             // bounds are page-relative and unzoomed. The result is the zoomed offset that puts the
             // top-left of bounds at the top-left of the viewport.
-            var offsetX = (PagesBoundsInfo[pageNumber].X + bounds.X) * ZoomFactor;
-            var offsetY = (PagesBoundsInfo[pageNumber].Y + bounds.Y) * ZoomFactor;
+            var offsetX = (pagesBoundsInfo[pageNumber].X + bounds.X) * ZoomFactor;
+            var offsetY = (pagesBoundsInfo[pageNumber].Y + bounds.Y) * ZoomFactor;
             if (IsSinglePageView)
             {
                 // In single page view the page sits at the origin, so only the offset of bounds
