@@ -15,6 +15,9 @@ public class MarkdownViewerTests
         Assert.Contains("<strong>rare</strong>", html);
         Assert.Contains("<div class=\"mermaid\">A--&gt;B</div>", html);
         Assert.Equal("Objet\n\nA rare link.\n\nA-->B", viewer.GetText().ReplaceLineEndings("\n"));
+
+        viewer.Source = "## **Carrots**\n> Sow *thinly*.\n- `Nantes` [seed](https://x.example)\n1. Cover _lightly_.";
+        Assert.Equal("Carrots\n\nSow thinly.\nNantes seed\nCover lightly.", viewer.GetText().ReplaceLineEndings("\n"));
     }
 
     [Fact]

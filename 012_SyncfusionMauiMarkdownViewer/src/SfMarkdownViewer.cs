@@ -497,7 +497,7 @@ namespace Syncfusion.Maui.MarkdownViewer
                     
                     if (headerStart < line.Length)
                     {
-                        string headerText = line.Substring(headerStart).Trim();
+                        string headerText = StripInlineFormatting(line.Substring(headerStart).Trim());
                         result.AppendLine(headerText);
                         
                         // Add extra line after headers for readability
@@ -511,7 +511,7 @@ namespace Syncfusion.Maui.MarkdownViewer
                 if (trimmed.StartsWith(">"))
                 {
                     int quoteStart = trimmed.IndexOf('>') + 1;
-                    string quoteText = trimmed.Substring(quoteStart).Trim();
+                    string quoteText = StripInlineFormatting(trimmed.Substring(quoteStart).Trim());
                     result.AppendLine(quoteText);
                     continue;
                 }
@@ -526,7 +526,7 @@ namespace Syncfusion.Maui.MarkdownViewer
                     {
                         listItem = listItem.Substring(3).Trim();
                     }
-                    result.AppendLine(listItem);
+                    result.AppendLine(StripInlineFormatting(listItem));
                     inList = true;
                     continue;
                 }
@@ -536,7 +536,7 @@ namespace Syncfusion.Maui.MarkdownViewer
                 {
                     Match match = Regex.Match(trimmed, @"^\d+\.\s");
                     string listItem = trimmed.Substring(match.Length).Trim();
-                    result.AppendLine(listItem);
+                    result.AppendLine(StripInlineFormatting(listItem));
                     inList = true;
                     continue;
                 }
@@ -571,8 +571,29 @@ namespace Syncfusion.Maui.MarkdownViewer
                 }
 
                 // Process inline formatting
-                string processed = line;
+                string processed = StripInlineFormatting(line);
 
+                result.AppendLine(processed);
+
+                // Add an empty line after content lines if there's a paragraph break
+                if (i < lines.Length - 1 && string.IsNullOrWhiteSpace(lines[i + 1]) && !string.IsNullOrWhiteSpace(processed))
+                {
+                    result.AppendLine();
+                }
+            }
+
+            // Clean up excessive blank lines
+            string cleanedResult = result.ToString();
+            while (cleanedResult.Contains(Environment.NewLine + Environment.NewLine + Environment.NewLine))
+            {
+                cleanedResult = cleanedResult.Replace(Environment.NewLine + Environment.NewLine + Environment.NewLine, Environment.NewLine + Environment.NewLine);
+            }
+
+            return cleanedResult.Trim();
+
+            // Removes inline formatting (code, emphasis, strikethrough, images, links, HTML tags) from one line's text
+            static string StripInlineFormatting(string processed)
+            {
                 // Remove inline code
                 processed = Regex.Replace(processed, @"`([^`]+)`", "$1");
 
@@ -595,24 +616,8 @@ namespace Syncfusion.Maui.MarkdownViewer
                 
                 // Remove HTML tags
                 processed = Regex.Replace(processed, @"<[^>]+>", string.Empty);
-
-                result.AppendLine(processed);
-
-                // Add an empty line after content lines if there's a paragraph break
-                if (i < lines.Length - 1 && string.IsNullOrWhiteSpace(lines[i + 1]) && !string.IsNullOrWhiteSpace(processed))
-                {
-                    result.AppendLine();
-                }
+                return processed;
             }
-
-            // Clean up excessive blank lines
-            string cleanedResult = result.ToString();
-            while (cleanedResult.Contains(Environment.NewLine + Environment.NewLine + Environment.NewLine))
-            {
-                cleanedResult = cleanedResult.Replace(Environment.NewLine + Environment.NewLine + Environment.NewLine, Environment.NewLine + Environment.NewLine);
-            }
-
-            return cleanedResult.Trim();
         }
 
         /// <summary>
