@@ -544,6 +544,18 @@ public class SchedulerTests
             }
         }
 
+        // A booking on Wednesday 12:10, grabbed 10 below its top and moved exactly an hour down in the week and two
+        // hours up in the day, keeps its minutes: 13:10 and 10:10.
+        foreach (var (schedulerView, moved) in new[] { (SchedulerView.Week, 50), (SchedulerView.Day, -100) })
+        {
+            var tenPast = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 12, 10, 0), EndTime = new DateTime(2025, 3, 5, 13, 0, 0) };
+            var tenPastView = LayOutWeek(new ObservableCollection<SchedulerAppointment> { tenPast }, schedulerView);
+            var tenPastRect = tenPastView.AppointmentViewsInfo.Single().AppointmentViewRect;
+            var tenPastAt = new Point(tenPastRect.Center.X, tenPastRect.Top + 10).Offset(tenPastView.Frame.X, tenPastView.Frame.Y);
+            Drag((DayViewLayout)tenPastView.Parent, tenPastAt, tenPastAt.Offset(0, moved));
+            Assert.Equal(new DateTime(2025, 3, 5, 12, 10, 0).AddMinutes(moved * 1.2), tenPast.StartTime);
+        }
+
         // The month (drawn, as a platform does, which places its pieces), with and without week numbers: the ticket
         // grabbed 6 from its left edge and moved a cell right lands on Friday, at its time.
         foreach (var weekNumbers in new[] { false, true })
@@ -727,6 +739,16 @@ public class SchedulerTests
         bramsAt = twoSlots.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(twoSlots.Frame.X, twoSlots.Frame.Y);
         Drag(blocks, bramsAt, new Point(blocks.Width + 50, bramsAt.Y));
         Assert.Equal((new DateTime(2025, 3, 8, 11, 0, 0), "C"), (bramsBooking.StartTime, bramsBooking.ResourceIds!.Single()));
+
+        // Right to left, Amara's booking released 60 past the blocks' left end lands on the last day of the last
+        // resource, Cleo's Saturday.
+        var amarasBooking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = new ObservableCollection<object> { "A" } };
+        var rightToLeft = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { amarasBooking }, SchedulerView.Week, defaultRuler: true, AmaraBramAndCleo()));
+        rightToLeft.FlowDirection = FlowDirection.RightToLeft;
+        var amarasSlots = Find<DayAppointmentsView>(ShowScrolled(LayOut(rightToLeft)))!;
+        var amarasAt = amarasSlots.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(amarasSlots.Frame.X, amarasSlots.Frame.Y);
+        Drag((DayViewLayout)amarasSlots.Parent, amarasAt, new Point(-60, amarasAt.Y));
+        Assert.Equal((new DateTime(2025, 3, 8, 11, 0, 0), "C"), (amarasBooking.StartTime, amarasBooking.ResourceIds!.Single()));
 
         // Pressed, held (as every drag starts), moved 100 right and released with a finger, then tapped with one where
         // pressed, in the week (its slots and its view header), the month and the timeline week: each tap raises Tapped,
@@ -1044,10 +1066,11 @@ public class SchedulerTests
     // constructor: the scheduler lays out right to left and a tap 150 from the left lands on Friday 7th, not Monday
     // 3rd, under the 7 its day header draws there (the dates from the right); set back left to right, it lands on
     // Monday again, the dates from the left. A timeline week shown from Wednesday 5th, set right to left before its
-    // first layout or after it, shows Wednesday 00:00 at the page's right edge (a stand-up then ends at 700), and left
-    // to right again at its left edge. Right to left, on the host's UI thread (where a shown page's scroll ticks come),
-    // a timeline booking of Wednesday 09:00-10:30 dragged 100 left (two hours later) lands on 11:00, and released 100
-    // past the timeline's left end, on its last slot, Saturday 23:00.
+    // first layout or after it, shows Wednesday 00:00 at the page's right edge (a stand-up then ends at 700, under the
+    // header's Wed, 5 and 12:00 AM: its dates and times read from the right), and left to right again at its left
+    // edge. Right to left, on the host's UI thread (where a shown page's scroll ticks come), a timeline booking of
+    // Wednesday 09:00-10:30 dragged 100 left (two hours later) lands on 11:00, and released 100 past the timeline's
+    // left end, on its last slot, Saturday 23:00.
     [Fact]
     public void FlowDirection_SetOnALaidOutWeek_MirrorsWhereATapLands()
     {
@@ -1073,9 +1096,11 @@ public class SchedulerTests
             var ends = directions.Select(direction =>
             {
                 timeline.FlowDirection = direction;
-                return Draw(LayOut(timeline)).Texts.Single(t => t.Text == "Stand-up").Rect.Right;
+                var drawn = Draw(LayOut(timeline));
+                var standUp = drawn.Texts.Single(t => t.Text == "Stand-up").Rect;
+                return (standUp.Right, string.Join(" ", drawn.Texts.Where(t => t.Rect.Y < 80 && t.Rect.Left <= standUp.Left + 1 && standUp.Left + 1 < t.Rect.Right).Select(t => t.Text)));
             });
-            Assert.Equal(directions.Select(d => d == FlowDirection.RightToLeft ? 700f : 50f), ends.ToList());
+            Assert.Equal(directions.Select(d => (d == FlowDirection.RightToLeft ? 700f : 50f, "Wed 5 12:00 AM")), ends.ToList());
         }
 
         var starts = new List<DateTime>();

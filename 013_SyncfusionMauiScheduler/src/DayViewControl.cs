@@ -616,9 +616,10 @@ namespace Syncfusion.Maui.Scheduler
             var isHorizontalResourceView = SchedulerViewHelper.IsHorizontalResourceViewDesktop(SchedulerViewInfo);
             var timeRulerWidth = isHorizontalResourceView ? 0 : SchedulerViewInfo.DaysView.TimeRulerWidth;
             var viewWidth = dayViewLayout!.Width - timeRulerWidth;
-            // A release past the side-by-side blocks is kept within them, on the nearest block's day and resource.
+            // A release past the side-by-side blocks is kept within them, on the nearest block's day and resource (from 1:
+            // right to left, 0 is mirrored to the full width, past the last block).
             if (isHorizontalResourceView)
-                draggingPoint.X = Math.Clamp(draggingPoint.X, 0, viewWidth - 1);
+                draggingPoint.X = Math.Clamp(draggingPoint.X, 1, viewWidth - 1);
             var resourceViewHeight = dayViewLayout.Height;
             var overSourceTarget = ResourceViewHelper.GetSelectedHorizontalResourceView(SchedulerViewInfo, draggingPoint.X, viewWidth);
             var timeInterval = SchedulerViewHelper.GetTimeInterval(SchedulerViewInfo?.DaysView);
@@ -658,7 +659,7 @@ namespace Syncfusion.Maui.Scheduler
 
             var currentDate = visibleDates[currentColumn];
 
-            return (currentDate.AddHours(startHour.Hours).AddMinutes(startHour.Minutes), overSourceTarget);
+            return (currentDate.AddMinutes(Math.Floor(startHour.TotalMinutes + 1e-6)), overSourceTarget);
         }
 
         /// <inheritdoc/>

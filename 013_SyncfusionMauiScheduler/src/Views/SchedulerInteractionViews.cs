@@ -388,12 +388,14 @@ namespace Syncfusion.Maui.Scheduler
             double timeRulerHeight = SchedulerViewHelper.GetTimelineHeaderLayoutHeight(this.SchedulerViewInfo) - viewHeaderHeight;
             for (int i = 0; i < slots; i++)
             {
-                double x = (i * slotWidth) - left;
+                // Right to left the slots and days are placed from the right, as the pieces and taps are.
+                double x = ((this.SchedulerViewInfo.IsRTLLayout ? slots - i - 1 : i) * slotWidth) - left;
                 if (i % daySlots == 0)
                 {
                     var date = this.VisibleDates[i / daySlots];
-                    SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(headerSettings.DayFormat) ? "ddd" : headerSettings.DayFormat), headerSettings.DayTextStyle, new Rect(x, 0, daySlots * slotWidth, viewHeaderHeight / 2));
-                    SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(headerSettings.DateFormat) ? "%d" : headerSettings.DateFormat), headerSettings.DateTextStyle, new Rect(x, viewHeaderHeight / 2, daySlots * slotWidth, viewHeaderHeight / 2));
+                    double dayX = ((this.SchedulerViewInfo.IsRTLLayout ? slots - i - daySlots : i) * slotWidth) - left;
+                    SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(headerSettings.DayFormat) ? "ddd" : headerSettings.DayFormat), headerSettings.DayTextStyle, new Rect(dayX, 0, daySlots * slotWidth, viewHeaderHeight / 2));
+                    SchedulerViewHelper.DrawText(canvas, date.ToString(string.IsNullOrEmpty(headerSettings.DateFormat) ? "%d" : headerSettings.DateFormat), headerSettings.DateTextStyle, new Rect(dayX, viewHeaderHeight / 2, daySlots * slotWidth, viewHeaderHeight / 2));
                 }
 
                 if (timeRulerHeight > 0)
