@@ -1492,10 +1492,11 @@ namespace Syncfusion.Maui.Scheduler
             }
 
             // The first tick comes 100 ms before midnight. For example, at 22:00 the interval is
-            // 7,200,000 - 100 = 7,199,900 ms. Later intervals are 24 h minus 100 ms.
-            var dateTime = DateTime.Now.Date.AddDays(1);
-            var span = dateTime - DateTime.Now;
-            var context = span.TotalMilliseconds - 100;
+            // 7,200,000 - 100 = 7,199,900 ms; within those last 100 ms it is 1 ms, the tick at once.
+            // Later intervals are 24 h minus 100 ms.
+            var now = DateTime.Now;
+            var span = now.Date.AddDays(1) - now;
+            var context = Math.Max(1, span.TotalMilliseconds - 100);
             this.todayTimer = new System.Timers.Timer(context);
             this.StartTodayTimerElapsed();
         }
