@@ -212,6 +212,50 @@ public class PdfViewerTests
     }
 
     [Fact]
+    public void ADocumentOfFewerPagesLoadedOverOneShownAtALaterPageShowsFromItsFirstPage()
+    {
+        // Four pages, the first 240 wide (1.5 fitted to the 360 wide viewer's width), loaded over six 300 wide.
+        string Sized(int width) => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {width} 400] >>";
+        byte[] six = PagesPdf(6), four = Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R 6 0 R] /Count 4 >>", Sized(240), Sized(300), Sized(300), Sized(300));
+        OnUiThread(async () =>
+        {
+            // Page by page and continuous, at page 5 or 6, at zoom 1, zoomed or fitted to the width, the four pages are loaded by the
+            // bound source, the asynchronous and the plain load, the UI thread busy a moment (as drawing) while the load runs. Each
+            // loads, at zoom 1 or (by the plain load, whose fit mode the views' unload keeps) fitted to page 1; page by page, page 1 shows.
+            var viewer = await Show(six, 800);
+            var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
+            scroll.ScrollToRequested += (s, e) => scroll.Dispatcher.Dispatch(() => scroll.SetScrolledPosition(e.ScrollX, e.ScrollY));
+            foreach (var layout in new[] { PageLayoutMode.Single, PageLayoutMode.Continuous })
+                for (int way = 0; way < 3; way++)
+                    foreach (var (zoom, mode) in new[] { (1d, ZoomMode.Default), (2.3, ZoomMode.Default), (1d, ZoomMode.FitToWidth) })
+                    {
+                        await Show(six, 800, viewer);
+                        viewer.PageLayoutMode = layout;
+                        viewer.GoToPage(5 + way % 2);
+                        viewer.ZoomFactor = zoom;
+                        viewer.ZoomMode = mode;
+                        await Task.Delay(100);
+                        var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+                        viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
+                        var load = way == 1 ? viewer.LoadDocumentAsync(new MemoryStream(four)) : Task.CompletedTask;
+                        if (way == 0)
+                            viewer.DocumentSource = new MemoryStream(four);
+                        else if (way == 2)
+                            viewer.LoadDocument(new MemoryStream(four));
+                        Thread.Sleep(50);
+                        await load;
+                        await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
+                        await Task.Delay(300);
+                        Assert.Equal(4, viewer.PageCount);
+                        if (mode == ZoomMode.Default || way == 2)
+                            Assert.Equal(mode == ZoomMode.Default ? 1 : layout == PageLayoutMode.Single ? 1.5 : 1.2, viewer.ZoomFactor);
+                        if (layout == PageLayoutMode.Single)
+                            Assert.Equal((1, viewer.ZoomFactor), (viewer.PageNumber, viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView { PageNumber: 1 }).ZoomFactor));
+                    }
+        }, strict: true);
+    }
+
+    [Fact]
     public void ReplacingOrUnloadingTheDocumentWhileASearchRunsKeepsTheAppRunning()
     {
         byte[] pdf = PagesPdf(600, string.Concat(Enumerable.Repeat(" a story", 5)));

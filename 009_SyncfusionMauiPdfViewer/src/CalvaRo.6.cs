@@ -80,7 +80,9 @@ namespace Syncfusion.Maui.PdfViewer
               (PageLayoutMode == PageLayoutMode.Continuous && DocumentView != null && DocumentView.Width > 0) || PageLayoutMode == PageLayoutMode.Single)
             {
                 IsZoomModeChanging = true;
-                var rect = GetCurrentPageBounds(PageNumber);
+                // The page the viewport manager is at: a load's thread comes here before the viewer's page number follows it.
+                int pageNumber = m_viewportManager?.CurrentPageNumber ?? PageNumber;
+                var rect = GetCurrentPageBounds(pageNumber);
                 var ratio = rect.Width / rect.Height;
 
                 if (ZoomMode != ZoomMode.Default)
@@ -119,7 +121,7 @@ namespace Syncfusion.Maui.PdfViewer
                 }
                 else
                 {
-                    SinglePageScrollView? view = GetCurrentSinglePageView(PageNumber);
+                    SinglePageScrollView? view = GetCurrentSinglePageView(pageNumber);
 
                     if (view != null)
                     {
