@@ -655,9 +655,11 @@ public class PdfViewerTests
                         Assert.Same(next, viewer.SelectedAnnotation);
                     }
                     // Zoomed to 3, the page's slot scrolled as a user pans it (right and down; before the next-page command only right,
-                    // as a slot scrolled down is put back anyway), the go-to-page call, its command and the next- and previous-page commands
-                    // show the page arrived at from its top left (its slot not scrolled, on a platform that scrolls as asked), drawn sharper
-                    // there (page region 0, 0, 120, 248), and a tap on the note at its top left (page point 35, 35) selects it.
+                    // as a slot scrolled down is put back anyway), the go-to-page call, its command, the next- and previous-page commands
+                    // and the last- and first-page commands (which zoom the page left back to 1) show the page arrived at from its top left
+                    // (its slot not scrolled, on a platform that scrolls as asked), drawn sharper there (page region 0, 0, 120, 248), the
+                    // viewport manager at its zoom; a tap on the note at its top left (page point 35, 35) selects it, and one by the icon's
+                    // corner (page point 22, 22: on the icon at zoom 1, off it as it shows at 3) selects nothing.
                     var notes = new[] { new StickyNoteAnnotation(StickyNoteIcon.Help, "Top", 1, new Point(20, 20)), new StickyNoteAnnotation(StickyNoteIcon.Help, "Top", 2, new Point(20, 20)) };
                     viewer.AddAnnotation(notes[0]);
                     viewer.AddAnnotation(notes[1]);
@@ -666,14 +668,14 @@ public class PdfViewerTests
                     slots.ForEach(v => v.ScrollToRequested += (s, e) => v.Dispatcher.Dispatch(() => { v.SetScrolledPosition(e.ScrollX, e.ScrollY); ((IScrollView)v).ScrollFinished(); }));
                     SinglePageScrollView Slot() => slots.First(v => v.Content is PdfPageView p && p.PageNumber == viewer.PageNumber);
                     Rect[] Images() => Slot().Content is PdfPageView shown ? shown.Children.OfType<PdfPageContentView>().Select(AbsoluteLayout.GetLayoutBounds).ToArray() : [];
-                    foreach (var (go, page, down) in new (Action, int, double)[] { (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToPageCommand!.Execute(2), 2, 400), (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToNextPageCommand!.Execute(null), 2, 0), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, 400) })
+                    foreach (var (go, page, down) in new (Action, int, double)[] { (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToPageCommand!.Execute(2), 2, 400), (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToNextPageCommand!.Execute(null), 2, 0), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, 400), (() => viewer.GoToLastPageCommand!.Execute(null), 2, 400), (() => viewer.GoToFirstPageCommand!.Execute(null), 1, 400) })
                     {
                         Slot().SetScrolledPosition(400, down);
                         await Task.Delay(100);
                         go();
                         for (int wait = 0; wait < 100 && !Images().Contains(new Rect(0, 0, 120, 248)); wait++)
                             await Task.Delay(50);
-                        Assert.Equal((page, 3d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ScrollX, Slot().ScrollY));
+                        Assert.Equal((page, 3d, 3d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ViewportManager.ZoomFactor, Slot().ScrollX, Slot().ScrollY));
                         Assert.Contains(new Rect(0, 0, 120, 248), Images());
                         // The note drawn anew, later than the 600 ms in which a tap is taken as the one that placed it.
                         await Drawn(notes[page - 1]);
@@ -681,6 +683,8 @@ public class PdfViewerTests
                         LayOut(viewer, new Rect(0, 0, 360, 800));
                         scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180 + (35 - (page == 1 ? 595 : 300) / 2.0) * 3, 105), 1));
                         Assert.Same(notes[page - 1], viewer.SelectedAnnotation);
+                        scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180 + (22 - (page == 1 ? 595 : 300) / 2.0) * 3, 66), 1));
+                        Assert.Null(viewer.SelectedAnnotation);
                     }
                     // Two pages, 300 by 400 and 300 by 980 (the second stacked at y 400 and the gap, not below its own height), zoomed to 3
                     // or 4, the slot scrolled right and down: the go-to-page call, its command and the first- and last-page commands, with

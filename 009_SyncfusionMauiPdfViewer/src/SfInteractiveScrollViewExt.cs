@@ -174,7 +174,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="e">The zoom event arguments.</param>
         private async void OnZoomEnded(object? sender, ZoomEventArgs e)
         {
-            m_viewportManager?.UpdateZoomData(e.ZoomFactor);
+            // Page by page only the slot of the page shown sets the viewport manager's zoom, not a slot left (zoomed back to 1).
+            if (this is not SinglePageScrollView { Content: PdfPageView page } || page.PageNumber == m_viewportManager?.CurrentPageNumber)
+            {
+                m_viewportManager?.UpdateZoomData(e.ZoomFactor);
+            }
             if (Content == null)
             {
                 return;

@@ -178,10 +178,10 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="e">The event arguments.</param>
         private void SinglePageViewContainer_ZoomEnded(object sender, ZoomEventArgs e)
         {
-            if (this.m_viewportManager != null)
+            if (this.m_viewportManager != null && (sender as SinglePageScrollView)?.Content is PdfPageView page && page.PageNumber == this.CurrentPageNumber)
             {
-                // The viewport manager keeps the zoom of the page that finished zooming, so later
-                // viewport rendering uses it.
+                // The viewport manager keeps the zoom of the page shown when its slot finished zooming, so later
+                // viewport rendering uses it; a slot left (zoomed back to 1) does not set it.
                 this.m_viewportManager.ZoomFactor = e.ZoomFactor;
             }
 
