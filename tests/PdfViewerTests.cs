@@ -665,7 +665,13 @@ public class PdfViewerTests
                     viewer.AddAnnotation(notes[1]);
                     viewer.ZoomFactor = 3;
                     var slots = viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().ToList();
-                    slots.ForEach(v => v.ScrollToRequested += (s, e) => v.Dispatcher.Dispatch(() => { v.SetScrolledPosition(e.ScrollX, e.ScrollY); ((IScrollView)v).ScrollFinished(); }));
+                    // Later also on a platform that makes each scroll asked a moment later.
+                    bool later = false;
+                    slots.ForEach(v => v.ScrollToRequested += (s, e) =>
+                    {
+                        Action scrolled = () => { v.SetScrolledPosition(e.ScrollX, e.ScrollY); ((IScrollView)v).ScrollFinished(); };
+                        _ = later ? v.Dispatcher.DispatchDelayed(TimeSpan.FromMilliseconds(30), scrolled) : v.Dispatcher.Dispatch(scrolled);
+                    });
                     SinglePageScrollView Slot() => slots.First(v => v.Content is PdfPageView p && p.PageNumber == viewer.PageNumber);
                     Rect[] Images() => Slot().Content is PdfPageView shown ? shown.Children.OfType<PdfPageContentView>().Select(AbsoluteLayout.GetLayoutBounds).ToArray() : [];
                     foreach (var (go, page, down) in new (Action, int, double)[] { (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToPageCommand!.Execute(2), 2, 400), (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToNextPageCommand!.Execute(null), 2, 0), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, 400), (() => viewer.GoToLastPageCommand!.Execute(null), 2, 400), (() => viewer.GoToFirstPageCommand!.Execute(null), 1, 400) })
@@ -686,12 +692,33 @@ public class PdfViewerTests
                         scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180 + (22 - (page == 1 ? 595 : 300) / 2.0) * 3, 66), 1));
                         Assert.Null(viewer.SelectedAnnotation);
                     }
+                    // Four pages, kept zoomed (2.6, then 3.7), on a platform that makes each scroll asked a moment later (those asked together
+                    // then in either order), twice: the go-to-page call to page 3 from page 1 scrolled, and the page entry to 2 from page 4
+                    // scrolled, leave no slot scrolled to where the scroll point of the page it held before took it, the page shown at 0, 0
+                    // with the viewport manager's offsets 0, 0.
+                    string Sized(int height) => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 {height}] >>";
+                    await Show(Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R 6 0 R] /Count 4 >>", Sized(400), Sized(980), Sized(400), Sized(980)), 800, viewer);
+                    (viewer.PersistZoomOnPageChange, later) = (true, true);
+                    for (int twice = 0; twice < 2; twice++)
+                        foreach (var (from, zoom, go, page) in new (int, double, Action, int)[] { (1, 2.6, () => viewer.GoToPage(3), 3), (4, 3.7, () => { viewer.TopToolbarDesktop!.PageEntry!.Text = "2"; viewer.TopToolbarDesktop.PageEntry.SendCompleted(); }, 2) })
+                        {
+                            viewer.GoToPage(from);
+                            await Task.Delay(300);
+                            viewer.ZoomFactor = zoom;
+                            await Task.Delay(300);
+                            Slot().SetScrolledPosition(400, 300);
+                            await Task.Delay(100);
+                            go();
+                            await Task.Delay(500);
+                            Assert.Equal((page, zoom, 0d, 0d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ScrollX, Slot().ScrollY, Slot().ViewportManager.HorizontalOffset, Slot().ViewportManager.VerticalOffset));
+                            Assert.DoesNotContain(slots, v => (v.ScrollX, v.ScrollY) != (0, 0));
+                        }
+                    later = false;
                     // Two pages, 300 by 400 and 300 by 980 (the second stacked at y 400 and the gap, not below its own height), zoomed to 3
                     // or 4, the slot scrolled right and down: the go-to-page call, its command and the first- and last-page commands, with
                     // PersistZoomOnPageChange false and true, and the next- and previous-page commands into a slot that held the other page
                     // (at another zoom) before a go-to-page call re-laid the slots, show the page from its top left, the viewport manager's
                     // offsets the slot's.
-                    string Sized(int height) => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 {height}] >>";
                     await Show(Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>", Sized(400), Sized(980)), 800, viewer);
                     viewer.ZoomFactor = 3;
                     foreach (var (go, page, persist, zoom) in new (Action, int, bool, double)[] { (() => viewer.GoToPage(2), 2, false, 3), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, false, 3), (() => viewer.GoToPage(1), 1, false, 3), (() => viewer.GoToNextPageCommand!.Execute(null), 2, false, 4), (() => viewer.GoToPageCommand!.Execute(2), 2, false, 4), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, false, 3), (() => viewer.GoToFirstPageCommand!.Execute(null), 1, true, 3), (() => viewer.GoToLastPageCommand!.Execute(null), 2, true, 4), (() => viewer.GoToPage(1), 1, true, 3), (() => viewer.GoToPageCommand!.Execute(2), 2, true, 3) })

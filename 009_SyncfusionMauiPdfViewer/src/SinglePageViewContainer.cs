@@ -955,9 +955,11 @@ namespace Syncfusion.Maui.PdfViewer
         {
             foreach (var page in this.Pages)
             {
-                if (page.Content is PdfPageView pdfPageView && pdfPageView.PageNumber == pageNumber)
+                // A page already at the zoom is left as it is; one that is not (its view new) is zoomed about its top left, not
+                // about the scroll point its slot kept from the page it held before.
+                if (page.Content is PdfPageView pdfPageView && pdfPageView.PageNumber == pageNumber && pdfPageView.Scale != this.pdfViewer.ZoomFactor)
                 {
-                    page.ZoomTo(this.pdfViewer.ZoomFactor, new Microsoft.Maui.Graphics.Point(page.ScrollX, page.ScrollY));
+                    page.ZoomTo(this.pdfViewer.ZoomFactor, new Microsoft.Maui.Graphics.Point());
                 }
             }
         }
