@@ -212,6 +212,50 @@ public class PdfViewerTests
     }
 
     [Fact]
+    public void ADocumentOfFewerPagesLoadedOverOneShownAtALaterPageShowsFromItsFirstPage()
+    {
+        // Four pages, the first 240 wide (1.5 fitted to the 360 wide viewer's width), loaded over six 300 wide.
+        string Sized(int width) => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {width} 400] >>";
+        byte[] six = PagesPdf(6), four = Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R 6 0 R] /Count 4 >>", Sized(240), Sized(300), Sized(300), Sized(300));
+        OnUiThread(async () =>
+        {
+            // Page by page and continuous, at page 5 or 6, at zoom 1, zoomed or fitted to the width, the four pages are loaded by the
+            // bound source, the asynchronous and the plain load, the UI thread busy a moment (as drawing) while the load runs. Each
+            // loads, at zoom 1 or (by the plain load, whose fit mode the views' unload keeps) fitted to page 1; page by page, page 1 shows.
+            var viewer = await Show(six, 800);
+            var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
+            scroll.ScrollToRequested += (s, e) => scroll.Dispatcher.Dispatch(() => scroll.SetScrolledPosition(e.ScrollX, e.ScrollY));
+            foreach (var layout in new[] { PageLayoutMode.Single, PageLayoutMode.Continuous })
+                for (int way = 0; way < 3; way++)
+                    foreach (var (zoom, mode) in new[] { (1d, ZoomMode.Default), (2.3, ZoomMode.Default), (1d, ZoomMode.FitToWidth) })
+                    {
+                        await Show(six, 800, viewer);
+                        viewer.PageLayoutMode = layout;
+                        viewer.GoToPage(5 + way % 2);
+                        viewer.ZoomFactor = zoom;
+                        viewer.ZoomMode = mode;
+                        await Task.Delay(100);
+                        var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+                        viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
+                        var load = way == 1 ? viewer.LoadDocumentAsync(new MemoryStream(four)) : Task.CompletedTask;
+                        if (way == 0)
+                            viewer.DocumentSource = new MemoryStream(four);
+                        else if (way == 2)
+                            viewer.LoadDocument(new MemoryStream(four));
+                        Thread.Sleep(50);
+                        await load;
+                        await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
+                        await Task.Delay(300);
+                        Assert.Equal(4, viewer.PageCount);
+                        if (mode == ZoomMode.Default || way == 2)
+                            Assert.Equal(mode == ZoomMode.Default ? 1 : layout == PageLayoutMode.Single ? 1.5 : 1.2, viewer.ZoomFactor);
+                        if (layout == PageLayoutMode.Single)
+                            Assert.Equal((1, viewer.ZoomFactor), (viewer.PageNumber, viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView { PageNumber: 1 }).ZoomFactor));
+                    }
+        }, strict: true);
+    }
+
+    [Fact]
     public void ReplacingOrUnloadingTheDocumentWhileASearchRunsKeepsTheAppRunning()
     {
         byte[] pdf = PagesPdf(600, string.Concat(Enumerable.Repeat(" a story", 5)));
@@ -611,25 +655,33 @@ public class PdfViewerTests
                         Assert.Same(next, viewer.SelectedAnnotation);
                     }
                     // Zoomed to 3, the page's slot scrolled as a user pans it (right and down; before the next-page command only right,
-                    // as a slot scrolled down is put back anyway), the go-to-page call, its command and the next- and previous-page commands
-                    // show the page arrived at from its top left (its slot not scrolled, on a platform that scrolls as asked), drawn sharper
-                    // there (page region 0, 0, 120, 248), and a tap on the note at its top left (page point 35, 35) selects it.
+                    // as a slot scrolled down is put back anyway), the go-to-page call, its command, the next- and previous-page commands
+                    // and the last- and first-page commands (which zoom the page left back to 1) show the page arrived at from its top left
+                    // (its slot not scrolled, on a platform that scrolls as asked), drawn sharper there (page region 0, 0, 120, 248), the
+                    // viewport manager at its zoom; a tap on the note at its top left (page point 35, 35) selects it, and one by the icon's
+                    // corner (page point 22, 22: on the icon at zoom 1, off it as it shows at 3) selects nothing.
                     var notes = new[] { new StickyNoteAnnotation(StickyNoteIcon.Help, "Top", 1, new Point(20, 20)), new StickyNoteAnnotation(StickyNoteIcon.Help, "Top", 2, new Point(20, 20)) };
                     viewer.AddAnnotation(notes[0]);
                     viewer.AddAnnotation(notes[1]);
                     viewer.ZoomFactor = 3;
                     var slots = viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().ToList();
-                    slots.ForEach(v => v.ScrollToRequested += (s, e) => v.Dispatcher.Dispatch(() => { v.SetScrolledPosition(e.ScrollX, e.ScrollY); ((IScrollView)v).ScrollFinished(); }));
+                    // Later also on a platform that makes each scroll asked a moment later.
+                    bool later = false;
+                    slots.ForEach(v => v.ScrollToRequested += (s, e) =>
+                    {
+                        Action scrolled = () => { v.SetScrolledPosition(e.ScrollX, e.ScrollY); ((IScrollView)v).ScrollFinished(); };
+                        _ = later ? v.Dispatcher.DispatchDelayed(TimeSpan.FromMilliseconds(30), scrolled) : v.Dispatcher.Dispatch(scrolled);
+                    });
                     SinglePageScrollView Slot() => slots.First(v => v.Content is PdfPageView p && p.PageNumber == viewer.PageNumber);
                     Rect[] Images() => Slot().Content is PdfPageView shown ? shown.Children.OfType<PdfPageContentView>().Select(AbsoluteLayout.GetLayoutBounds).ToArray() : [];
-                    foreach (var (go, page, down) in new (Action, int, double)[] { (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToPageCommand!.Execute(2), 2, 400), (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToNextPageCommand!.Execute(null), 2, 0), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, 400) })
+                    foreach (var (go, page, down) in new (Action, int, double)[] { (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToPageCommand!.Execute(2), 2, 400), (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToNextPageCommand!.Execute(null), 2, 0), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, 400), (() => viewer.GoToLastPageCommand!.Execute(null), 2, 400), (() => viewer.GoToFirstPageCommand!.Execute(null), 1, 400) })
                     {
                         Slot().SetScrolledPosition(400, down);
                         await Task.Delay(100);
                         go();
                         for (int wait = 0; wait < 100 && !Images().Contains(new Rect(0, 0, 120, 248)); wait++)
                             await Task.Delay(50);
-                        Assert.Equal((page, 3d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ScrollX, Slot().ScrollY));
+                        Assert.Equal((page, 3d, 3d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ViewportManager.ZoomFactor, Slot().ScrollX, Slot().ScrollY));
                         Assert.Contains(new Rect(0, 0, 120, 248), Images());
                         // The note drawn anew, later than the 600 ms in which a tap is taken as the one that placed it.
                         await Drawn(notes[page - 1]);
@@ -637,13 +689,36 @@ public class PdfViewerTests
                         LayOut(viewer, new Rect(0, 0, 360, 800));
                         scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180 + (35 - (page == 1 ? 595 : 300) / 2.0) * 3, 105), 1));
                         Assert.Same(notes[page - 1], viewer.SelectedAnnotation);
+                        scroll.PresentedContent.RaiseTapped(scroll, new Syncfusion.Maui.Core.Internals.TapEventArgs(new Point(180 + (22 - (page == 1 ? 595 : 300) / 2.0) * 3, 66), 1));
+                        Assert.Null(viewer.SelectedAnnotation);
                     }
+                    // Four pages, kept zoomed (2.6, then 3.7), on a platform that makes each scroll asked a moment later (those asked together
+                    // then in either order), twice: the go-to-page call to page 3 from page 1 scrolled, and the page entry to 2 from page 4
+                    // scrolled, leave no slot scrolled to where the scroll point of the page it held before took it, the page shown at 0, 0
+                    // with the viewport manager's offsets 0, 0.
+                    string Sized(int height) => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 {height}] >>";
+                    await Show(Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R 6 0 R] /Count 4 >>", Sized(400), Sized(980), Sized(400), Sized(980)), 800, viewer);
+                    (viewer.PersistZoomOnPageChange, later) = (true, true);
+                    for (int twice = 0; twice < 2; twice++)
+                        foreach (var (from, zoom, go, page) in new (int, double, Action, int)[] { (1, 2.6, () => viewer.GoToPage(3), 3), (4, 3.7, () => { viewer.TopToolbarDesktop!.PageEntry!.Text = "2"; viewer.TopToolbarDesktop.PageEntry.SendCompleted(); }, 2) })
+                        {
+                            viewer.GoToPage(from);
+                            await Task.Delay(300);
+                            viewer.ZoomFactor = zoom;
+                            await Task.Delay(300);
+                            Slot().SetScrolledPosition(400, 300);
+                            await Task.Delay(100);
+                            go();
+                            await Task.Delay(500);
+                            Assert.Equal((page, zoom, 0d, 0d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ScrollX, Slot().ScrollY, Slot().ViewportManager.HorizontalOffset, Slot().ViewportManager.VerticalOffset));
+                            Assert.DoesNotContain(slots, v => (v.ScrollX, v.ScrollY) != (0, 0));
+                        }
+                    later = false;
                     // Two pages, 300 by 400 and 300 by 980 (the second stacked at y 400 and the gap, not below its own height), zoomed to 3
                     // or 4, the slot scrolled right and down: the go-to-page call, its command and the first- and last-page commands, with
                     // PersistZoomOnPageChange false and true, and the next- and previous-page commands into a slot that held the other page
                     // (at another zoom) before a go-to-page call re-laid the slots, show the page from its top left, the viewport manager's
                     // offsets the slot's.
-                    string Sized(int height) => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 {height}] >>";
                     await Show(Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>", Sized(400), Sized(980)), 800, viewer);
                     viewer.ZoomFactor = 3;
                     foreach (var (go, page, persist, zoom) in new (Action, int, bool, double)[] { (() => viewer.GoToPage(2), 2, false, 3), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, false, 3), (() => viewer.GoToPage(1), 1, false, 3), (() => viewer.GoToNextPageCommand!.Execute(null), 2, false, 4), (() => viewer.GoToPageCommand!.Execute(2), 2, false, 4), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, false, 3), (() => viewer.GoToFirstPageCommand!.Execute(null), 1, true, 3), (() => viewer.GoToLastPageCommand!.Execute(null), 2, true, 4), (() => viewer.GoToPage(1), 1, true, 3), (() => viewer.GoToPageCommand!.Execute(2), 2, true, 3) })

@@ -178,10 +178,10 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="e">The event arguments.</param>
         private void SinglePageViewContainer_ZoomEnded(object sender, ZoomEventArgs e)
         {
-            if (this.m_viewportManager != null)
+            if (this.m_viewportManager != null && (sender as SinglePageScrollView)?.Content is PdfPageView page && page.PageNumber == this.CurrentPageNumber)
             {
-                // The viewport manager keeps the zoom of the page that finished zooming, so later
-                // viewport rendering uses it.
+                // The viewport manager keeps the zoom of the page shown when its slot finished zooming, so later
+                // viewport rendering uses it; a slot left (zoomed back to 1) does not set it.
                 this.m_viewportManager.ZoomFactor = e.ZoomFactor;
             }
 
@@ -955,9 +955,11 @@ namespace Syncfusion.Maui.PdfViewer
         {
             foreach (var page in this.Pages)
             {
-                if (page.Content is PdfPageView pdfPageView && pdfPageView.PageNumber == pageNumber)
+                // A page already at the zoom is left as it is; one that is not (its view new) is zoomed about its top left, not
+                // about the scroll point its slot kept from the page it held before.
+                if (page.Content is PdfPageView pdfPageView && pdfPageView.PageNumber == pageNumber && pdfPageView.Scale != this.pdfViewer.ZoomFactor)
                 {
-                    page.ZoomTo(this.pdfViewer.ZoomFactor, new Microsoft.Maui.Graphics.Point(page.ScrollX, page.ScrollY));
+                    page.ZoomTo(this.pdfViewer.ZoomFactor, new Microsoft.Maui.Graphics.Point());
                 }
             }
         }
