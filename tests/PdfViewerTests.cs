@@ -221,7 +221,7 @@ public class PdfViewerTests
         {
             // Page by page and continuous, at page 5 or 6, at zoom 1, zoomed or fitted to the width, the four pages are loaded by the
             // bound source, the asynchronous and the plain load, the UI thread busy a moment (as drawing) while the load runs. Each
-            // loads, at zoom 1 or (by the plain load, whose fit mode the views' unload keeps) fitted to page 1; page by page, page 1 shows.
+            // loads at zoom 1 or fitted to page 1 (the zoom mode kept), at page 1, the scroll view at its top.
             var viewer = await Show(six, 800);
             var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
             scroll.ScrollToRequested += (s, e) => scroll.Dispatcher.Dispatch(() => scroll.SetScrolledPosition(e.ScrollX, e.ScrollY));
@@ -247,10 +247,9 @@ public class PdfViewerTests
                         await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
                         await Task.Delay(300);
                         Assert.Equal(4, viewer.PageCount);
-                        if (mode == ZoomMode.Default || way == 2)
-                            Assert.Equal(mode == ZoomMode.Default ? 1 : layout == PageLayoutMode.Single ? 1.5 : 1.2, viewer.ZoomFactor);
+                        Assert.Equal((mode == ZoomMode.Default ? 1 : layout == PageLayoutMode.Single ? 1.5 : 1.2, mode, 1, 0d), (viewer.ZoomFactor, viewer.ZoomMode, viewer.PageNumber, scroll.ScrollY));
                         if (layout == PageLayoutMode.Single)
-                            Assert.Equal((1, viewer.ZoomFactor), (viewer.PageNumber, viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView { PageNumber: 1 }).ZoomFactor));
+                            Assert.Equal(viewer.ZoomFactor, viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView { PageNumber: 1 }).ZoomFactor);
                     }
         }, strict: true);
     }

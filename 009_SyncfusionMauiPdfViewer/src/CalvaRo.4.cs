@@ -293,9 +293,10 @@ namespace Syncfusion.Maui.PdfViewer
             }
 
             // Zoom is fitted to the zoom mode even when no viewport manager exists, and only then
-            // is the new-document flag reset.
+            // is the new-document flag reset, on the UI thread: a load's thread comes here before
+            // the views' unload (whose zoom to 1 keeps the zoom mode) and the work queued above run.
             this.AdjustZoomForZoomMode(this.ZoomMode);
-            this.m_newDocumentLoad = false;
+            this.Dispatch(() => this.m_newDocumentLoad = false);
         }
 
         internal void FocusPDFViewer()

@@ -727,11 +727,17 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
 
-                // A fresh document starts at the top-left unless a GoToPage or ScrollTo request is
-                // pending. Pending requests are consumed here so they apply only once.
+                // Zoom-mode sizing runs once the page layout for the new document is in place, and
+                // before the document is put at the top-left, so the fit's zoom (about the scroll
+                // view's offset) does not scroll it back to where the last document was.
+                AdjustZoomForZoomMode(this.ZoomMode);
+
+                // A fresh document starts at the top-left, the scroll view too, unless a GoToPage or
+                // ScrollTo request is pending. Pending requests are consumed here so they apply only once.
                 if (!m_goToPageRequest.HasValue && !m_scrollToRequest.HasValue)
                 {
                     m_viewportManager.UpdateScrollData(0d, 0d, ScrollView.ViewportWidth, ScrollView.ViewportHeight, false, false);
+                    ScrollView.ScrollToWithoutEvent(0d, 0d);
                 }
                 else
                 {
@@ -752,10 +758,6 @@ namespace Syncfusion.Maui.PdfViewer
                 Unload();
                 NotifyDocumentLoadingFailed(null, "Document loading has been cancelled");
             }
-
-            // Zoom-mode sizing runs last, after the viewport and page layout for the new document
-            // are in place.
-            AdjustZoomForZoomMode(this.ZoomMode);
         }
 
         #endregion
