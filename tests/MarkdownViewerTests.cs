@@ -18,6 +18,9 @@ public class MarkdownViewerTests
 
         viewer.Source = "## **Carrots**\n> Sow *thinly*.\n- `Nantes` [seed](https://x.example)\n1. Cover _lightly_.";
         Assert.Equal("Carrots\n\nSow thinly.\nNantes seed\nCover lightly.", viewer.GetText().ReplaceLineEndings("\n"));
+
+        viewer.Source = "## studio_b_mic\n> Log to studio_b_mic, _thank-you_.\n- file_name_v2 __now__";
+        Assert.Equal("studio_b_mic\n\nLog to studio_b_mic, thank-you.\nfile_name_v2 now", viewer.GetText().ReplaceLineEndings("\n"));
     }
 
     [Fact]

@@ -599,11 +599,11 @@ namespace Syncfusion.Maui.MarkdownViewer
 
                 // Remove bold/italic formatting
                 processed = Regex.Replace(processed, @"\*\*\*([^*]+)\*\*\*", "$1"); // Bold + Italic
-                processed = Regex.Replace(processed, @"___([^_]+)___", "$1"); // Bold + Italic (alt syntax)
+                processed = Regex.Replace(processed, @"(?<![\p{L}\p{N}])___([^_]+)___(?![\p{L}\p{N}])", "$1"); // Bold + Italic (alt syntax)
                 processed = Regex.Replace(processed, @"\*\*([^*]+)\*\*", "$1"); // Bold
-                processed = Regex.Replace(processed, @"__([^_]+)__", "$1"); // Bold (alt syntax)
+                processed = Regex.Replace(processed, @"(?<![\p{L}\p{N}])__([^_]+)__(?![\p{L}\p{N}])", "$1"); // Bold (alt syntax)
                 processed = Regex.Replace(processed, @"\*([^*]+)\*", "$1"); // Italic
-                processed = Regex.Replace(processed, @"_([^_]+)_", "$1"); // Italic (alt syntax)
+                processed = Regex.Replace(processed, @"(?<![\p{L}\p{N}])_([^_]+)_(?![\p{L}\p{N}])", "$1"); // Italic (alt syntax)
                 
                 // Remove strikethrough
                 processed = Regex.Replace(processed, @"~~([^~]+)~~", "$1");
