@@ -750,6 +750,37 @@ public class SchedulerTests
         Drag((DayViewLayout)amarasSlots.Parent, amarasAt, new Point(-60, amarasAt.Y));
         Assert.Equal((new DateTime(2025, 3, 8, 11, 0, 0), "C"), (amarasBooking.StartTime, amarasBooking.ResourceIds!.Single()));
 
+        // Left to right and right to left, in the day and the week (their hours scrolled 300 down), the week with Amara,
+        // Bram and Cleo side by side and the timeline week (shown from Wednesday): Bram's booking on Wednesday 11:00,
+        // pressed at its centre, held and moved 30 right and 40 down (the page laid out again once the copy is added, as
+        // a platform does), has its copy where the finger holds it: where the booking is drawn, moved as much.
+        foreach (var mirrored in new[] { false, true })
+        {
+            foreach (var (schedulerView, resources) in new[] { (SchedulerView.Day, null), (SchedulerView.Week, null), (SchedulerView.Week, AmaraBramAndCleo()), (SchedulerView.TimelineWeek, null) })
+            {
+                var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = resources == null ? null : new ObservableCollection<object> { "B" } };
+                var copyScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, schedulerView, defaultRuler: true, resources));
+                copyScheduler.FlowDirection = mirrored ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+                var page = ShowScrolled(LayOut(copyScheduler));
+                var slots = Find<DayAppointmentsView>(page);
+                ((IScrollViewController?)(slots?.Parent as DayViewLayout)?.Parent)?.SetScrolledPosition(0, 300);
+                List<Rect>? rects = null;
+                var at = slots?.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(slots.Frame.X, slots.Frame.Y) ?? (Find<TimelineAppointmentView>(page)!.CanSelectAppointment(booking, out rects) ? rects![0].Center : default);
+                var drawn = Draw((IView)copyScheduler.SchedulerLayout);
+                var shown = drawn.Fills.Single(f => f.Rect.Contains(drawn.Texts.Single(t => t.Text == "Booking").Rect.Center)).Rect;
+                var layout = (IView?)slots?.Parent ?? Find<TimelineViewLayout>(page)!;
+                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, at));
+                ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(at, GestureStatus.Started));
+                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, at.Offset(20, 0)));
+                LayOut(copyScheduler);
+                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, at.Offset(30, 40)));
+                var copy = copyScheduler.SchedulerLayout.Children.OfType<DragAppointmentView>().Single();
+                var copied = new Rect(copy.Frame.Location.Offset(copy.Content.Frame.X, copy.Content.Frame.Y), copy.Content.Frame.Size);
+                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, at.Offset(30, 40)));
+                Assert.Equal((schedulerView, mirrored, ((RectF)shown.Offset(30, 40)).ToString()), (schedulerView, mirrored, ((RectF)copied).ToString()));
+            }
+        }
+
         // Pressed, held (as every drag starts), moved 100 right and released with a finger, then tapped with one where
         // pressed, in the week (its slots and its view header), the month and the timeline week: each tap raises Tapped,
         // as before the hold.
@@ -1041,6 +1072,23 @@ public class SchedulerTests
             var lateLayout = Find<TimelineViewLayout>(late)!;
             ((ITapGestureListener)lateLayout).OnTap(new TapEventArgs(IntoTimeline(late, lateLayout, booking.Center), 1));
             Assert.Equal(new object?[] { show }, lateTapped);
+        }
+
+        // Its slots fitted to the page (TimeIntervalWidth -1), a timeline day of Wednesday 22 August 2029 from 7 to 19
+        // (twelve slots of 58.3) draws a noon surgery (12:10-13:40) at its time, left to right and right to left, and
+        // the surgery dragged a slot later (right; left right to left) drops on 13:00.
+        foreach (var direction in new[] { FlowDirection.LeftToRight, FlowDirection.RightToLeft })
+        {
+            DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+            var surgery = new SchedulerAppointment { Subject = "Noon surgery", StartTime = new DateTime(2029, 8, 22, 12, 10, 0), EndTime = new DateTime(2029, 8, 22, 13, 40, 0) };
+            var fitted = new SfScheduler { View = SchedulerView.TimelineDay, DisplayDate = new DateTime(2029, 8, 22), FlowDirection = direction, AppointmentsSource = new ObservableCollection<SchedulerAppointment> { surgery } };
+            (fitted.TimelineView.TimeIntervalWidth, fitted.TimelineView.StartHour, fitted.TimelineView.EndHour) = (-1, 7, 19);
+            var fittedPage = LayOut(fitted);
+            var piece = Draw(fittedPage).Texts.Single(t => t.Text == "Noon surgery").Rect;
+            Assert.Equal((direction == FlowDirection.LeftToRight ? 301.4 : 311.1, 87.5), (Math.Round(piece.X, 1), Math.Round(piece.Width, 1)));
+            var fittedLayout = Find<TimelineViewLayout>(fittedPage)!;
+            Drag(fittedLayout, IntoTimeline(fittedPage, fittedLayout, piece.Center), IntoTimeline(fittedPage, fittedLayout, ((Point)piece.Center).Offset(direction == FlowDirection.LeftToRight ? 700 / 12d : -700 / 12d, 0)));
+            Assert.Equal(new DateTime(2029, 8, 22, 13, 0, 0), surgery.StartTime);
         }
 
         // A point of the page mapped into the shifted timeline layout, as a platform maps a touch.

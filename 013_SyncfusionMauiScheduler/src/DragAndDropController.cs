@@ -85,6 +85,11 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         bool canDragOver;
 
+        /// <summary>
+        /// Place, in the scheduler's layout that holds the drag view, of the space the drag positions are in.
+        /// </summary>
+        Point viewPlace;
+
         #endregion
 
         #region Constructors
@@ -128,7 +133,8 @@ namespace Syncfusion.Maui.Scheduler
         /// <param name="appContainerWidth">Width of the appointment container.</param>
         /// <param name="appContainerHeight">Height of the appointment container (optional).</param>
         /// <param name="isAllDay">Indicates whether the appointment is an all-day appointment.</param>
-        internal void ProcessOnDragEnter(AppointmentViewInfo appViewInfo, Point dragStartPosition, object? platformView, double appContainerWidth, double? appContainerHeight = 0, bool isAllDay = false)
+        /// <param name="viewPlace">Place of the drag positions' space in the scheduler's layout.</param>
+        internal void ProcessOnDragEnter(AppointmentViewInfo appViewInfo, Point dragStartPosition, object? platformView, double appContainerWidth, double? appContainerHeight = 0, bool isAllDay = false, Point viewPlace = default)
         {
             // A second enter while a drag is in progress is ignored, so the captured start point
             // and appointment stay those of the current drag.
@@ -153,6 +159,7 @@ namespace Syncfusion.Maui.Scheduler
             totalWidth = appContainerWidth;
             totalHeight = appContainerHeight;
             this.isAllDay = isAllDay;
+            this.viewPlace = viewPlace;
         }
 
         /// <summary>
@@ -454,8 +461,8 @@ namespace Syncfusion.Maui.Scheduler
 
             bool isTimeline = SchedulerViewHelper.IsTimelineView(viewInfo!.View);
             var containerPoint = AppointmentsViewHelper.GetContainerPoints(new Point(posX, posY), platformView, viewInfo!.PlatformView, isTimeline, viewInfo!.IsVirtualizationNeeded);
-            posX = containerPoint.X;
-            posY = containerPoint.Y;
+            posX = containerPoint.X + viewPlace.X;
+            posY = containerPoint.Y + viewPlace.Y;
 
             Rect newLocation = new Rect(posX,
                                         posY,

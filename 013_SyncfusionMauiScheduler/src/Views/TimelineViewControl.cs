@@ -15,6 +15,7 @@ namespace Syncfusion.Maui.Scheduler
         int timeSlotCount;
         double scrollOffset;
         bool isRTLScrollOffset;
+        double appointmentsWidth;
 
         internal TimelineViewControl(ISchedulerViewInfo schedulerViewInfo, List<DateTime> visibleDates, List<DateTime> disabledDates, DateTime? selectedDate, bool isCurrentView)
         {
@@ -388,6 +389,13 @@ namespace Syncfusion.Maui.Scheduler
             else if (this.scrollOffset > Math.Max(0, this.TotalWidth - this.Width))
             {
                 this.ShowFromScrollOffset();
+            }
+
+            // Slots fitted to the width lay the pieces out again when the width is first known or changes.
+            if (this.SchedulerViewInfo.TimelineView.TimeIntervalWidth == -1 && this.Width != this.appointmentsWidth)
+            {
+                this.appointmentsWidth = this.Width;
+                this.timelineViewLayout.UpdateVisibleAppointments(this.GetAppointmentViewInfos());
             }
 
             ((IView)this.timelineViewLayout).Arrange(new Rect(bounds.X, bounds.Y, Math.Max(bounds.Width, this.TotalWidth), bounds.Height));
