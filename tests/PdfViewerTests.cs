@@ -219,35 +219,41 @@ public class PdfViewerTests
         byte[] six = PagesPdf(6), four = Pdf("<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R 6 0 R] /Count 4 >>", Sized(240), Sized(300), Sized(300), Sized(300));
         OnUiThread(async () =>
         {
-            // Page by page and continuous, at page 5 or 6, at zoom 1, zoomed or fitted to the width, the four pages are loaded by the
-            // bound source, the asynchronous and the plain load, the UI thread busy a moment (as drawing) while the load runs. Each
-            // loads at zoom 1 or fitted to page 1 (the zoom mode kept), at page 1, the scroll view at its top.
+            // Page by page and continuous, at page 5 or 6, at zoom 1, zoomed or fitted to the width or the page, the four pages are
+            // loaded by the bound source, the asynchronous and the plain load (also a moment after an unload), the UI thread busy a
+            // moment (as drawing) while the load runs. Each loads at zoom 1 or fitted to page 1 (the zoom mode kept), at page 1, the
+            // scroll view at its top.
             var viewer = await Show(six, 800);
             var scroll = viewer.GetVisualTreeDescendants().OfType<SfInteractiveScrollViewExt>().First();
             scroll.ScrollToRequested += (s, e) => scroll.Dispatcher.Dispatch(() => scroll.SetScrolledPosition(e.ScrollX, e.ScrollY));
             foreach (var layout in new[] { PageLayoutMode.Single, PageLayoutMode.Continuous })
-                for (int way = 0; way < 3; way++)
-                    foreach (var (zoom, mode) in new[] { (1d, ZoomMode.Default), (2.3, ZoomMode.Default), (1d, ZoomMode.FitToWidth) })
+                for (int way = 0; way < 4; way++)
+                    foreach (var (zoom, mode) in new[] { (1d, ZoomMode.Default), (2.3, ZoomMode.Default), (1d, ZoomMode.FitToWidth), (1d, ZoomMode.FitToPage) })
                     {
                         await Show(six, 800, viewer);
                         viewer.PageLayoutMode = layout;
-                        viewer.GoToPage(5 + way % 2);
                         viewer.ZoomFactor = zoom;
                         viewer.ZoomMode = mode;
+                        viewer.GoToPage(5 + way % 2);
                         await Task.Delay(100);
                         var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
                         viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
                         var load = way == 1 ? viewer.LoadDocumentAsync(new MemoryStream(four)) : Task.CompletedTask;
                         if (way == 0)
                             viewer.DocumentSource = new MemoryStream(four);
-                        else if (way == 2)
+                        else if (way == 3)
+                        {
+                            viewer.UnloadDocument();
+                            await Task.Delay(100);
+                        }
+                        if (way >= 2)
                             viewer.LoadDocument(new MemoryStream(four));
                         Thread.Sleep(50);
                         await load;
                         await loaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
                         await Task.Delay(300);
                         Assert.Equal(4, viewer.PageCount);
-                        Assert.Equal((mode == ZoomMode.Default ? 1 : layout == PageLayoutMode.Single ? 1.5 : 1.2, mode, 1, 0d), (viewer.ZoomFactor, viewer.ZoomMode, viewer.PageNumber, scroll.ScrollY));
+                        Assert.Equal((mode == ZoomMode.Default ? 1 : layout == PageLayoutMode.Single || mode == ZoomMode.FitToPage ? 1.5 : 1.2, mode, 1, 0d), (viewer.ZoomFactor, viewer.ZoomMode, viewer.PageNumber, scroll.ScrollY));
                         if (layout == PageLayoutMode.Single)
                             Assert.Equal(viewer.ZoomFactor, viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().First(v => v.Content is PdfPageView { PageNumber: 1 }).ZoomFactor);
                     }
@@ -713,6 +719,24 @@ public class PdfViewerTests
                             Assert.DoesNotContain(slots, v => (v.ScrollX, v.ScrollY) != (0, 0));
                         }
                     later = false;
+                    // Six pages of mixed sizes, fitted to the width or the page: each move (the go-to-page call and command, the next- and
+                    // previous-page commands, toolbar items and calls, the first- and last-page commands) shows the page arrived at at its
+                    // own fit (its slot 360 by 744), the zoom mode kept; the caller's zoom then sets Default.
+                    int[][] sizes = [[300, 400], [520, 400], [240, 900], [360, 400], [210, 500], [410, 300]];
+                    await Show(Pdf(["<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R 6 0 R 7 0 R 8 0 R] /Count 6 >>", .. sizes.Select(z => $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {z[0]} {z[1]}] >>")]), 800, viewer);
+                    foreach (var mode in new[] { ZoomMode.FitToWidth, ZoomMode.FitToPage })
+                    {
+                        viewer.ZoomMode = mode;
+                        foreach (var (go, page) in new (Action, int)[] { (() => viewer.GoToPage(5), 5), (() => viewer.GoToPreviousPageCommand!.Execute(null), 4), (() => viewer.GoToNextPageCommand!.Execute(null), 5), (() => viewer.GoToNextPageCommand!.Execute(null), 6), (() => TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "PreviousPage"), 5), (() => viewer.GoToFirstPageCommand!.Execute(null), 1), (() => viewer.GoToNextPage(), 2), (() => viewer.GoToPreviousPage(), 1), (() => viewer.GoToLastPageCommand!.Execute(null), 6), (() => viewer.GoToPageCommand!.Execute(3), 3), (() => TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "NextPage"), 4) })
+                        {
+                            go();
+                            await Task.Delay(300);
+                            double fit = Math.Round(Math.Min(360.0 / sizes[page - 1][0], mode == ZoomMode.FitToPage ? 744.0 / sizes[page - 1][1] : 9), 3);
+                            Assert.Equal((page, mode, fit, fit), (viewer.PageNumber, viewer.ZoomMode, Math.Round(viewer.ZoomFactor, 3), Math.Round(ShownZoom(page), 3)));
+                        }
+                    }
+                    viewer.ZoomFactor = 2;
+                    Assert.Equal(ZoomMode.Default, viewer.ZoomMode);
                     // Two pages, 300 by 400 and 300 by 980 (the second stacked at y 400 and the gap, not below its own height), zoomed to 3
                     // or 4, the slot scrolled right and down: the go-to-page call, its command and the first- and last-page commands, with
                     // PersistZoomOnPageChange false and true, and the next- and previous-page commands into a slot that held the other page

@@ -767,7 +767,8 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     var scrollView = GetCurrentSinglePageView(pageArrivedAt);
 
-                    scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point());
+                    if (ZoomMode == ZoomMode.Default)
+                        scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point());
 
                 });
             }
@@ -790,7 +791,8 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     var scrollView = GetCurrentSinglePageView(pageArrivedAt);
 
-                    scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point());
+                    if (ZoomMode == ZoomMode.Default)
+                        scrollView?.ZoomTo(preserveZoom, new Microsoft.Maui.Graphics.Point());
                 });
             }
         }

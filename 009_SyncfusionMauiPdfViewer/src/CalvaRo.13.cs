@@ -57,10 +57,12 @@ namespace Syncfusion.Maui.PdfViewer
             }
             SignatureHelper.CurrentSignatureItem = null;
             // Views are unloaded on the dispatcher, and DocumentUnloaded fires only after they are
-            // gone.
+            // gone. Their zoom back to 1 is not the user's, so it keeps the zoom mode.
             DispatcherUtils.Dispatch(this, () =>
             {
+                IsZoomModeChanging = true;
                 UnloadViews();
+                IsZoomModeChanging = false;
                 DocumentUnloaded?.Invoke(this, EventArgs.Empty);
             });
             DispatcherUtils.Dispatch(this, () =>

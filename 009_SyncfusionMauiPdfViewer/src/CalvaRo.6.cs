@@ -80,8 +80,8 @@ namespace Syncfusion.Maui.PdfViewer
               (PageLayoutMode == PageLayoutMode.Continuous && DocumentView != null && DocumentView.Width > 0) || PageLayoutMode == PageLayoutMode.Single)
             {
                 IsZoomModeChanging = true;
-                // The page the viewport manager is at: a load's thread comes here before the viewer's page number follows it.
-                int pageNumber = m_viewportManager?.CurrentPageNumber ?? PageNumber;
+                // The page the viewport manager is at (page 1 while a load has not yet set it): a load's thread comes here before the viewer's page number follows it.
+                int pageNumber = Math.Max(1, m_viewportManager?.CurrentPageNumber ?? PageNumber);
                 var rect = GetCurrentPageBounds(pageNumber);
                 var ratio = rect.Width / rect.Height;
 
@@ -110,7 +110,9 @@ namespace Syncfusion.Maui.PdfViewer
                                 ZoomFactor = ScrollView.ViewportHeight / rect.Height;
                             }
 
-                            GoToPage(PageNumber);
+                            // Only once loaded: before, it would be kept as the caller's go-to and done after the load.
+                            if (m_isDocumentLoaded)
+                                GoToPage(pageNumber);
                         }
                         else if (e == ZoomMode.FitToWidth)
                         {

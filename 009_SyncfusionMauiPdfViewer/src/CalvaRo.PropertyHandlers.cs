@@ -171,12 +171,13 @@ namespace Syncfusion.Maui.PdfViewer
                     }
 
                     // In single page layout each page keeps its own zoom. The current factor is
-                    // re-applied to the newly shown page when a fit mode is active or persistence
-                    // is on.
+                    // re-applied to the newly shown page when a fit mode is active (fitted to that
+                    // page first) or persistence is on.
                     if (pdfViewer.SinglePageViewContainer != null && pdfViewer.PageLayoutMode == PageLayoutMode.Single)
                     {
                         if (pdfViewer.ZoomMode != ZoomMode.Default || pdfViewer.PersistZoomOnPageChange)
                         {
+                            pdfViewer.AdjustZoomForZoomMode(pdfViewer.ZoomMode);
                             pdfViewer.ZoomTo(pdfViewer.ZoomFactor);
                         }
                     }
