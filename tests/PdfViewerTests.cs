@@ -232,10 +232,15 @@ public class PdfViewerTests
                     {
                         await Show(six, 800, viewer);
                         viewer.PageLayoutMode = layout;
+                        // A moment first: a page-by-page slot zoomed by the load reports its top left a moment later, which a continuous
+                        // layout switched to meanwhile takes as its own (page 1, the view left at the later page).
+                        await Task.Delay(300);
                         viewer.ZoomFactor = zoom;
                         viewer.ZoomMode = mode;
                         viewer.GoToPage(5 + way % 2);
                         await Task.Delay(100);
+                        // At the page asked (continuous, the last page once the end of the document is in view).
+                        Assert.InRange(viewer.PageNumber, 5 + way % 2, 6);
                         var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
                         viewer.DocumentLoaded += (s, e) => loaded.TrySetResult();
                         var load = way == 1 ? viewer.LoadDocumentAsync(new MemoryStream(four)) : Task.CompletedTask;
