@@ -840,6 +840,9 @@ namespace Syncfusion.Maui.PdfViewer
             var document = m_documentManager.LoadedDocument;
             if (rects == null || document == null)
             {
+                // Asked for before a load has set the page bounds and the document, the page is taken
+                // off the requested ones, so that the load's end asks for it again.
+                m_blankPageViewIndexes?.Remove(pageIndex);
                 return;
             }
 

@@ -24,6 +24,8 @@ namespace Syncfusion.Maui.PdfViewer
 
         private CancellationTokenSource m_cancellationTokenSource;
 
+        private readonly Lock m_searchLock = new Lock();
+
         private TextSearchProgressEventArgs m_searchProgressEventArgs;
 
         #endregion        
@@ -165,18 +167,15 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Cancels any running search and clears the last result before starting. The caller's
-        /// token source is used to cancel this search.
+        /// Cancels any running search, waits for it to end and clears the last result before
+        /// starting. The caller's token source is used to cancel this search.
         /// </summary>
         internal void SearchText(string key, CancellationTokenSource cancellationTokenSource, TextSearchOption searchOption = TextSearchOption.None)
         {
             m_cancellationTokenSource?.Cancel();
-            // The returned task is not awaited, so this loop waits by spinning until the other
-            // search resets the flag.
-            while (IsSearchProgressing)
-            {
-                Task.Delay(10);
-            }
+            // Searches run one at a time, so the token source and the match collection are only
+            // ever the running search's.
+            using var searchScope = m_searchLock.EnterScope();
 
             SearchResults?.Clear();
 
