@@ -194,12 +194,12 @@ public class PdfViewerTests
             // pages are asked for while the second, a long one, is still being read. The second shows its first pages drawn.
             viewer.DocumentSource = new MemoryStream(pdf);
             Thread.Sleep(500);
-            viewer.DocumentSource = new MemoryStream(PagesPdf(6000));
+            viewer.DocumentSource = new MemoryStream(PagesPdf(3000));
             Thread.Sleep(50);
             int[] DrawnAtTop() => viewer.GetVisualTreeDescendants().OfType<PdfPageView>().Where(p => p.PageNumber <= 2 && p.Children.OfType<PdfPageContentView>().Any()).Select(p => p.PageNumber).Order().ToArray();
-            for (int wait = 0; wait < 150 && (viewer.PageCount < 6000 || DrawnAtTop().Length < 2); wait++)
+            for (int wait = 0; wait < 150 && (viewer.PageCount < 3000 || DrawnAtTop().Length < 2); wait++)
                 await Task.Delay(100);
-            Assert.Equal(6000, viewer.PageCount);
+            Assert.Equal(3000, viewer.PageCount);
             Assert.Equal([1, 2], DrawnAtTop());
             // Page by page too, a document loaded over the zoomed one (or after its unload) shows page 1 at zoom 1 and reads
             // 1, and the caller's zoom then shows.

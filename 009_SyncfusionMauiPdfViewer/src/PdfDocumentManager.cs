@@ -263,13 +263,14 @@ namespace Syncfusion.Maui.PdfViewer
                 PasswordVerified?.Invoke(this, EventArgs.Empty);
             }
 
+            // Made before the document is set: a page view added as soon as the document is set draws it.
+            PageContentManager.CreateNewPageContentProvider(this, new MemoryStream(bytes), password);
             LoadedDocument = document;
             m_documentBytes = bytes;
             m_password = password;
             m_flattenOptions = flattenOptions;
             CurrentPageNumber = 1;
             UpdatePagesBounds();
-            PageContentManager.CreateNewPageContentProvider(this, new MemoryStream(bytes), password);
             PageCount = document.PageCount;
 
             Size size = GetDocumentSize();
