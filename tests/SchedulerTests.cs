@@ -751,12 +751,13 @@ public class SchedulerTests
         Assert.Equal((new DateTime(2025, 3, 8, 11, 0, 0), "C"), (amarasBooking.StartTime, amarasBooking.ResourceIds!.Single()));
 
         // Left to right and right to left, in the day and the week (their hours scrolled 300 down), the week with Amara,
-        // Bram and Cleo side by side and the timeline week (shown from Wednesday): Bram's booking on Wednesday 11:00,
-        // pressed at its centre, held and moved 30 right and 40 down (the page laid out again once the copy is added, as
-        // a platform does), has its copy where the finger holds it: where the booking is drawn, moved as much.
-        foreach (var mirrored in new[] { false, true })
+        // Bram and Cleo side by side, the timeline week (shown from Wednesday) and the month, each with and without an
+        // appointment template: Bram's booking on Wednesday 11:00, pressed at its centre, held and moved 2 right and 2
+        // down, then 30 right and 40 down (the page laid out after each move, as a platform does), has its copy where the
+        // finger holds it (where the booking is drawn, moved as much) and the time label 20 above it.
+        foreach (var (mirrored, templated) in new[] { (false, false), (true, false), (false, true), (true, true) })
         {
-            foreach (var (schedulerView, resources) in new[] { (SchedulerView.Day, null), (SchedulerView.Week, null), (SchedulerView.Week, AmaraBramAndCleo()), (SchedulerView.TimelineWeek, null) })
+            foreach (var (schedulerView, resources) in new[] { (SchedulerView.Day, null), (SchedulerView.Week, null), (SchedulerView.Week, AmaraBramAndCleo()), (SchedulerView.TimelineWeek, null), (SchedulerView.Month, null) })
             {
                 var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = resources == null ? null : new ObservableCollection<object> { "B" } };
                 var copyScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, schedulerView, defaultRuler: true, resources));
@@ -764,20 +765,37 @@ public class SchedulerTests
                 var page = ShowScrolled(LayOut(copyScheduler));
                 var slots = Find<DayAppointmentsView>(page);
                 ((IScrollViewController?)(slots?.Parent as DayViewLayout)?.Parent)?.SetScrolledPosition(0, 300);
-                List<Rect>? rects = null;
-                var at = slots?.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(slots.Frame.X, slots.Frame.Y) ?? (Find<TimelineAppointmentView>(page)!.CanSelectAppointment(booking, out rects) ? rects![0].Center : default);
                 var drawn = Draw((IView)copyScheduler.SchedulerLayout);
                 var shown = drawn.Fills.Single(f => f.Rect.Contains(drawn.Texts.Single(t => t.Text == "Booking").Rect.Center)).Rect;
-                var layout = (IView?)slots?.Parent ?? Find<TimelineViewLayout>(page)!;
+                List<Rect>? rects = null;
+                var month = Find<MonthAppointmentsView>(page);
+                var at = slots?.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(slots.Frame.X, slots.Frame.Y) ?? (Find<TimelineAppointmentView>(page)?.CanSelectAppointment(booking, out rects) ?? month!.CanSelectAppointment(booking, out rects) ? rects![0].Center.Offset(month?.Frame.X ?? 0, month?.Frame.Y ?? 0) : default);
+                var template = templated ? new DataTemplate(() => new Label()) : null;
+                (copyScheduler.DaysView.AppointmentTemplate, copyScheduler.TimelineView.AppointmentTemplate, copyScheduler.MonthView.AppointmentTemplate) = (template, template, template);
+                var layout = (IView?)slots?.Parent ?? (IView?)Find<TimelineViewLayout>(page) ?? Find<MonthViewLayout>(page)!;
                 ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, at));
                 ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(at, GestureStatus.Started));
-                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, at.Offset(20, 0)));
-                LayOut(copyScheduler);
-                ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, at.Offset(30, 40)));
-                var copy = copyScheduler.SchedulerLayout.Children.OfType<DragAppointmentView>().Single();
-                var copied = new Rect(copy.Frame.Location.Offset(copy.Content.Frame.X, copy.Content.Frame.Y), copy.Content.Frame.Size);
+                // Moved to the point given and laid out as a platform does (the drag view's content filling it): the centre
+                // of the copy in the scheduler's layout (a template's view, none without one; measuring nothing headless,
+                // it stands at its bounds' centre) and the label's top.
+                (SchedulerView, bool, bool, string, double) Moved(float x, float y)
+                {
+                    ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, at.Offset(x, y)));
+                    LayOut(copyScheduler);
+                    var copy = copyScheduler.SchedulerLayout.Children.OfType<DragAppointmentView>().Single();
+                    foreach (var view in new ICrossPlatformLayout[] { copy, (Layout)copy.Content })
+                    {
+                        view.CrossPlatformMeasure(((IView)view).Frame.Width, ((IView)view).Frame.Height);
+                        view.CrossPlatformArrange(new Rect(Point.Zero, ((IView)view).Frame.Size));
+                    }
+
+                    var placed = ((Layout)copy.Content).Children.Select(c => (RectF)c.Frame.Offset(copy.Frame.X + copy.Content.Frame.X, copy.Frame.Y + copy.Content.Frame.Y)).ToList();
+                    return (schedulerView, mirrored, templated, templated ? placed[0].Center.ToString() : "", Math.Round(placed[^1].Y, 3));
+                }
+
+                var copied = new[] { Moved(2, 2), Moved(30, 40) };
                 ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, at.Offset(30, 40)));
-                Assert.Equal((schedulerView, mirrored, ((RectF)shown.Offset(30, 40)).ToString()), (schedulerView, mirrored, ((RectF)copied).ToString()));
+                Assert.Equal(new[] { (2, 2), (30, 40) }.Select(d => (schedulerView, mirrored, templated, templated ? shown.Offset(d.Item1, d.Item2).Center.ToString() : "", Math.Round(shown.Y + d.Item2 - 20, 3))), copied);
             }
         }
 
@@ -1658,6 +1676,8 @@ public class SchedulerTests
                 case nameof(ICanvas.DrawString) when args!.Length >= 6: Texts.Add(((string)args[0]!, Placed(F(1), F(2), F(3), F(4)), font)); break;
                 case nameof(ICanvas.DrawString): Texts.Add(((string)args![0]!, Placed(F(1), F(2), 0, 0), font)); break;
                 case nameof(ICanvas.FillRectangle) or "FillRoundedRectangle" or nameof(ICanvas.FillEllipse): Fills.Add((Placed(F(0), F(1), F(2), F(3)), fill)); break;
+                // A path (the month's pieces, each corner rounded on its own) as the rectangle its points span.
+                case nameof(ICanvas.FillPath): var points = ((PathF)args![0]!).Points.ToList(); Fills.Add((Placed(points.Min(p => p.X), points.Min(p => p.Y), points.Max(p => p.X) - points.Min(p => p.X), points.Max(p => p.Y) - points.Min(p => p.Y)), fill)); break;
                 case nameof(ICanvas.DrawLine): Lines.Add((Placed(F(0), F(1), 0, 0).Location, Placed(F(2), F(3), 0, 0).Location, stroke)); break;
             }
 

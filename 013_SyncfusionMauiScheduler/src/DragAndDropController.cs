@@ -188,7 +188,7 @@ namespace Syncfusion.Maui.Scheduler
 
             // The scroll timer also works as the "started" marker. After ProcessOnDragStarted has
             // created it, later moves skip the starting event and do not add the drag view again.
-            ProcessOnDragStarted();
+            ProcessOnDragStarted(parentTouchPos);
 
             minThreshold = 4;
             // Movement of more than 4 units on either axis counts as a real drag. For example, a
@@ -390,7 +390,8 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Handles the drag start event, initializing the drag operation and raising the drag starting event.
         /// </summary>
-        void ProcessOnDragStarted()
+        /// <param name="dragPosition">The position of the move that starts the drag.</param>
+        void ProcessOnDragStarted(Point dragPosition)
         {
             if (appViewInfo == null || !IsAppointmentDragging || scrollTimer != null || viewInfo == null)
             {
@@ -419,7 +420,7 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            AddDragAppView();
+            AddDragAppView(dragPosition);
         }
 
         /// <summary>
@@ -476,13 +477,6 @@ namespace Syncfusion.Maui.Scheduler
             // the area.
             indicatorText = CanShowDragTextIndicator(containerBounds) ? indicatorText : string.Empty;
 
-            var popup = dragPopup!.Content;
-            if (popup != null)
-            {
-                popup!.Measure(newLocation.Width, newLocation.Height);
-                popup!.Arrange(newLocation);
-            }
-
             var isMonth = viewInfo!.View == SchedulerView.Month;
             // Timeline views other than Month pass the preview's own X to the indicator. Month and
             // day-type views pass the container width in right-to-left layouts and 0 otherwise.
@@ -499,7 +493,8 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Adds the drag appointment view to the scheduler and configures its size and position.
         /// </summary>
-        void AddDragAppView()
+        /// <param name="dragPosition">The position of the move that starts the drag.</param>
+        void AddDragAppView(Point dragPosition)
         {
             InitializeDragAppView();
 
@@ -509,13 +504,14 @@ namespace Syncfusion.Maui.Scheduler
             }
 
             var appViewInfoRect = appViewInfo.AppointmentViewRect;
-            var appLeftPos = appViewInfoRect.Left;
-            var appTopPos = appViewInfoRect.Top;
+            // Placed as in ProcessOnDragOver: the grab offset kept, in the scheduler's layout.
+            var appLeftPos = dragPosition.X - (dragStartPoint.X - appViewInfoRect.Left);
+            var appTopPos = dragPosition.Y - (dragStartPoint.Y - appViewInfoRect.Top);
 
             var isTimelineView = SchedulerViewHelper.IsTimelineView(viewInfo!.View);
             var containerPoint = AppointmentsViewHelper.GetContainerPoints(new Point(appLeftPos, appTopPos), platformView, viewInfo!.PlatformView, isTimelineView, viewInfo!.IsVirtualizationNeeded);
-            appLeftPos = containerPoint.X;
-            appTopPos = containerPoint.Y;
+            appLeftPos = containerPoint.X + viewPlace.X;
+            appTopPos = containerPoint.Y + viewPlace.Y;
 
             Rect rect = new Rect(appLeftPos,
                                  appTopPos,
@@ -546,13 +542,7 @@ namespace Syncfusion.Maui.Scheduler
                 templatedView!.WidthRequest = rect.Width;
 
                 dragPopup.AddChild(templatedView);
-                var content = dragPopup.Content;
-                content?.Measure(rect.Width, rect.Height);
-                content?.Arrange(rect);
             }
-
-            dragPopup!.Measure(rect.Width, rect.Height);
-            dragPopup!.Arrange(rect);
 
             dragPopup.UpdateDragItemIndicator(appViewInfo, newDraggedLocation: rect);
         }

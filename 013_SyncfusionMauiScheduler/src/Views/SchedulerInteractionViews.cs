@@ -214,6 +214,7 @@ namespace Syncfusion.Maui.Scheduler
     {
         readonly AbsoluteLayout layout = new AbsoluteLayout();
         readonly Label indicator = new Label();
+        View? copy;
 
         internal DragAppointmentView(ISchedulerViewInfo viewInfo)
         {
@@ -223,11 +224,17 @@ namespace Syncfusion.Maui.Scheduler
 
         internal void AddChild(View view)
         {
+            this.copy = view;
             this.layout.Insert(0, view);
         }
 
         internal void UpdateDragItemIndicator(AppointmentViewInfo? appViewInfo, Rect newDraggedLocation, double xPosition = 0, string? indicatorText = null)
         {
+            if (this.copy != null)
+            {
+                AbsoluteLayout.SetLayoutBounds(this.copy, newDraggedLocation);
+            }
+
             this.indicator.Text = indicatorText ?? appViewInfo?.Appointment?.Subject ?? string.Empty;
             AbsoluteLayout.SetLayoutBounds(this.indicator, new Rect(xPosition, newDraggedLocation.Y - 20, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
         }
