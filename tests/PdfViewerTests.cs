@@ -688,13 +688,22 @@ public class PdfViewerTests
                     var slots = viewer.GetVisualTreeDescendants().OfType<SinglePageScrollView>().ToList();
                     // Later also on a platform that makes each scroll asked a moment later.
                     bool later = false;
+                    int pending = 0;
                     slots.ForEach(v => v.ScrollToRequested += (s, e) =>
                     {
-                        Action scrolled = () => { v.SetScrolledPosition(e.ScrollX, e.ScrollY); ((IScrollView)v).ScrollFinished(); };
+                        pending++;
+                        Action scrolled = () => { pending--; v.SetScrolledPosition(e.ScrollX, e.ScrollY); ((IScrollView)v).ScrollFinished(); };
                         _ = later ? v.Dispatcher.DispatchDelayed(TimeSpan.FromMilliseconds(30), scrolled) : v.Dispatcher.Dispatch(scrolled);
                     });
                     SinglePageScrollView Slot() => slots.First(v => v.Content is PdfPageView p && p.PageNumber == viewer.PageNumber);
                     Rect[] Images() => Slot().Content is PdfPageView shown ? shown.Children.OfType<PdfPageContentView>().Select(AbsoluteLayout.GetLayoutBounds).ToArray() : [];
+                    // Waits (at most 10 s) until the state is met, the slots' pages drawn and each scroll asked of the platform made.
+                    async Task Settled(Func<bool> met)
+                    {
+                        int wait = 0;
+                        do await Task.Delay(50);
+                        while (++wait < 200 && !(pending == 0 && slots.All(v => v.Content is not PdfPageView p || p.IsContentRendered) && met()));
+                    }
                     foreach (var (go, page, down) in new (Action, int, double)[] { (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToPageCommand!.Execute(2), 2, 400), (() => viewer.GoToPage(1), 1, 400), (() => viewer.GoToNextPageCommand!.Execute(null), 2, 0), (() => viewer.GoToPreviousPageCommand!.Execute(null), 1, 400), (() => viewer.GoToLastPageCommand!.Execute(null), 2, 400), (() => viewer.GoToFirstPageCommand!.Execute(null), 1, 400) })
                     {
                         Slot().SetScrolledPosition(400, down);
@@ -724,13 +733,13 @@ public class PdfViewerTests
                         foreach (var (from, zoom, go, page) in new (int, double, Action, int)[] { (1, 2.6, () => viewer.GoToPage(3), 3), (4, 3.7, () => { viewer.TopToolbarDesktop!.PageEntry!.Text = "2"; viewer.TopToolbarDesktop.PageEntry.SendCompleted(); }, 2) })
                         {
                             viewer.GoToPage(from);
-                            await Task.Delay(300);
+                            await Settled(() => viewer.PageNumber == from);
                             viewer.ZoomFactor = zoom;
-                            await Task.Delay(300);
+                            await Settled(() => (Slot().ZoomFactor, Slot().ViewportManager.ZoomFactor) == (zoom, zoom));
                             Slot().SetScrolledPosition(400, 300);
                             await Task.Delay(100);
                             go();
-                            await Task.Delay(500);
+                            await Settled(() => (viewer.PageNumber, Slot().ScrollX, Slot().ScrollY) == (page, 0, 0));
                             Assert.Equal((page, zoom, 0d, 0d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ScrollX, Slot().ScrollY, Slot().ViewportManager.HorizontalOffset, Slot().ViewportManager.VerticalOffset));
                             Assert.DoesNotContain(slots, v => (v.ScrollX, v.ScrollY) != (0, 0));
                         }
@@ -746,8 +755,8 @@ public class PdfViewerTests
                         foreach (var (go, page) in new (Action, int)[] { (() => viewer.GoToPage(5), 5), (() => viewer.GoToPreviousPageCommand!.Execute(null), 4), (() => viewer.GoToNextPageCommand!.Execute(null), 5), (() => viewer.GoToNextPageCommand!.Execute(null), 6), (() => TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "PreviousPage"), 5), (() => viewer.GoToFirstPageCommand!.Execute(null), 1), (() => viewer.GoToNextPage(), 2), (() => viewer.GoToPreviousPage(), 1), (() => viewer.GoToLastPageCommand!.Execute(null), 6), (() => viewer.GoToPageCommand!.Execute(3), 3), (() => TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "NextPage"), 4) })
                         {
                             go();
-                            await Task.Delay(300);
                             double fit = Math.Round(Math.Min(360.0 / sizes[page - 1][0], mode == ZoomMode.FitToPage ? 744.0 / sizes[page - 1][1] : 9), 3);
+                            await Settled(() => (viewer.PageNumber, viewer.ZoomMode, Math.Round(viewer.ZoomFactor, 3), Math.Round(ShownZoom(page), 3)) == (page, mode, fit, fit));
                             Assert.Equal((page, mode, fit, fit), (viewer.PageNumber, viewer.ZoomMode, Math.Round(viewer.ZoomFactor, 3), Math.Round(ShownZoom(page), 3)));
                         }
                     }
@@ -767,9 +776,7 @@ public class PdfViewerTests
                         Slot().SetScrolledPosition(400, 400);
                         await Task.Delay(100);
                         go();
-                        for (int wait = 0; wait < 100 && !Images().Contains(new Rect(0, 0, 360 / zoom, 744 / zoom)); wait++)
-                            await Task.Delay(50);
-                        await Task.Delay(300);
+                        await Settled(() => Images().Contains(new Rect(0, 0, 360 / zoom, 744 / zoom)) && (Slot().ScrollX, Slot().ScrollY, Slot().ViewportManager.HorizontalOffset, Slot().ViewportManager.VerticalOffset) == (0, 0, 0, 0));
                         Assert.Equal((page, zoom, 0d, 0d, 0d, 0d), (viewer.PageNumber, Slot().ZoomFactor, Slot().ScrollX, Slot().ScrollY, Slot().ViewportManager.HorizontalOffset, Slot().ViewportManager.VerticalOffset));
                         // Kept zoomed on the page change, no slot is left scrolled to where an old page's zoom took it, whose offsets it would report.
                         Assert.DoesNotContain(slots, v => persist && (v.ScrollX, v.ScrollY) != (0, 0));
