@@ -730,7 +730,11 @@ namespace Syncfusion.Maui.PdfViewer
 
                 // Zoom-mode sizing runs once the page layout for the new document is in place, and
                 // before the document is put at the top-left, so the fit's zoom (about the scroll
-                // view's offset) does not scroll it back to where the last document was.
+                // view's offset) does not scroll it back to where the last document was. It fits the
+                // page the document opens at: the scroll view, at the last document's offsets until
+                // then, may have reported them against the new page bounds (its data timer), a later page.
+                if (!m_goToPageRequest.HasValue && !m_scrollToRequest.HasValue)
+                    m_viewportManager.UpdateScrollData(0d, 0d, ScrollView.ViewportWidth, ScrollView.ViewportHeight, false, false);
                 AdjustZoomForZoomMode(this.ZoomMode);
 
                 // A fresh document starts at the top-left, the scroll view too, unless a GoToPage or
