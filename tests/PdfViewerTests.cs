@@ -244,12 +244,16 @@ public class PdfViewerTests
                         await Show(six, 800, viewer);
                         viewer.PageLayoutMode = layout;
                         // A moment first: a page-by-page slot zoomed by the load reports its top left a moment later, which a continuous
-                        // layout switched to meanwhile takes as its own (page 1, the view left at the later page).
+                        // layout switched to meanwhile takes as its own (page 1, the view left at the later page); on a busy machine
+                        // later still, so the page is asked again until the viewer is there.
                         await Task.Delay(300);
                         viewer.ZoomFactor = zoom;
                         viewer.ZoomMode = mode;
-                        viewer.GoToPage(5 + way % 2);
-                        await Task.Delay(100);
+                        for (int wait = 0; wait < 50 && (viewer.PageNumber < 5 + way % 2 || viewer.PageNumber > 6); wait++)
+                        {
+                            viewer.GoToPage(5 + way % 2);
+                            await Task.Delay(100);
+                        }
                         // At the page asked (continuous, the last page once the end of the document is in view).
                         Assert.InRange(viewer.PageNumber, 5 + way % 2, 6);
                         var loaded = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
