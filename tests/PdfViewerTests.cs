@@ -1067,14 +1067,16 @@ public class PdfViewerTests
         var block = DataItemHelper.BuildDefaultDataItem(Guid.NewGuid().ToString().ToUpper(), "PDFDocument");
         DataItemHelper.SetString(block, "Block.Source", blob);
 
-        // The app runs (its resources are the page's), and the story opens the page as it does: modal, over the shell.
+        // The app runs (its resources are the page's), and the story opens the page as it does: modal, over the shell,
+        // once the start has gone to its first page (that navigation closes modal pages).
         var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-pdf-" + Guid.NewGuid().ToString("N")));
         host.InstallServices();
         using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
         CalvaRo viewer = null;
         host.Dispatcher.Dispatch(async () =>
         {
-            host.StartApp();
+            var shell = (Shell)host.StartApp().Page;
+            await AppHost.Until(() => shell.CurrentState?.Location.OriginalString == "//RensaTixSignInManager" ? "" : null);
             var page = new PDFViewPage(new SelviMexPDFViewerViewModel(block));
             viewer = page.FindByName<CalvaRo>("pdfViewer");
             viewer.PropertyChanged += (s, e) =>
@@ -1087,8 +1089,8 @@ public class PdfViewerTests
         var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
         ui.Start();
         ui.Join();
-        // The shell's pages let go of their message handlers too (a later start's sign-in is its own).
-        foreach (var element in host.Window.Page.GetVisualTreeDescendants().OfType<Element>())
+        // The shell's pages and the story page let go of their message handlers too (a later start's sign-in is its own).
+        foreach (var element in host.Window.Page.Navigation.ModalStack.Prepend(host.Window.Page).SelectMany(p => p.GetVisualTreeDescendants()).OfType<Element>())
         {
             CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(element);
             if (element.BindingContext != null)
