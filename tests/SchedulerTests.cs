@@ -751,15 +751,16 @@ public class SchedulerTests
         Assert.Equal((new DateTime(2025, 3, 8, 11, 0, 0), "C"), (amarasBooking.StartTime, amarasBooking.ResourceIds!.Single()));
 
         // Left to right and right to left, in the day and the week (their hours scrolled 300 down), the week with Amara,
-        // Bram and Cleo side by side, the timeline week (shown from Wednesday) and the month, each with and without an
-        // appointment template: Bram's booking on Wednesday 11:00, pressed at its centre, held and moved 2 right and 2
-        // down, then 30 right and 40 down (the page laid out after each move, as a platform does), has its copy where the
-        // finger holds it (where the booking is drawn, moved as much) and the time label 20 above it.
+        // Bram and Cleo side by side, the timeline week (shown from Wednesday), the month and the week's all-day row (the
+        // booking all-day, held by the row's timer), each with and without an appointment template: Bram's booking on
+        // Wednesday 11:00, pressed at its centre, held and moved 2 right and 2 down, then 30 right and 40 down (the page
+        // laid out after each move, as a platform does), has its copy where the finger holds it (where the booking is
+        // drawn, moved as much) and the time label 20 above it.
         foreach (var (mirrored, templated) in new[] { (false, false), (true, false), (false, true), (true, true) })
         {
-            foreach (var (schedulerView, resources) in new[] { (SchedulerView.Day, null), (SchedulerView.Week, null), (SchedulerView.Week, AmaraBramAndCleo()), (SchedulerView.TimelineWeek, null), (SchedulerView.Month, null) })
+            foreach (var (schedulerView, resources, wholeDay) in new[] { (SchedulerView.Day, null, false), (SchedulerView.Week, null, false), (SchedulerView.Week, AmaraBramAndCleo(), false), (SchedulerView.TimelineWeek, null, false), (SchedulerView.Month, null, false), (SchedulerView.Week, null, true) })
             {
-                var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), ResourceIds = resources == null ? null : new ObservableCollection<object> { "B" } };
+                var booking = new SchedulerAppointment { Subject = "Booking", StartTime = new DateTime(2025, 3, 5, 11, 0, 0), EndTime = new DateTime(2025, 3, 5, 12, 0, 0), IsAllDay = wholeDay, ResourceIds = resources == null ? null : new ObservableCollection<object> { "B" } };
                 var copyScheduler = SchedulerOf((Element)LayOutPage(new ObservableCollection<SchedulerAppointment> { booking }, schedulerView, defaultRuler: true, resources));
                 copyScheduler.FlowDirection = mirrored ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
                 var page = ShowScrolled(LayOut(copyScheduler));
@@ -769,12 +770,21 @@ public class SchedulerTests
                 var shown = drawn.Fills.Single(f => f.Rect.Contains(drawn.Texts.Single(t => t.Text == "Booking").Rect.Center)).Rect;
                 List<Rect>? rects = null;
                 var month = Find<MonthAppointmentsView>(page);
-                var at = slots?.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(slots.Frame.X, slots.Frame.Y) ?? (Find<TimelineAppointmentView>(page)?.CanSelectAppointment(booking, out rects) ?? month!.CanSelectAppointment(booking, out rects) ? rects![0].Center.Offset(month?.Frame.X ?? 0, month?.Frame.Y ?? 0) : default);
+                var row = wholeDay ? Find<AllDayAppointmentsView>(page) : null;
+                var at = row != null ? row.GetAppointmentViewsInfo().Item1.Single().AppointmentViewRect.Center.Offset(row.Frame.X, row.Frame.Y) : slots?.AppointmentViewsInfo.Single().AppointmentViewRect.Center.Offset(slots.Frame.X, slots.Frame.Y) ?? (Find<TimelineAppointmentView>(page)?.CanSelectAppointment(booking, out rects) ?? month!.CanSelectAppointment(booking, out rects) ? rects![0].Center.Offset(month?.Frame.X ?? 0, month?.Frame.Y ?? 0) : default);
                 var template = templated ? new DataTemplate(() => new Label()) : null;
-                (copyScheduler.DaysView.AppointmentTemplate, copyScheduler.TimelineView.AppointmentTemplate, copyScheduler.MonthView.AppointmentTemplate) = (template, template, template);
-                var layout = (IView?)slots?.Parent ?? (IView?)Find<TimelineViewLayout>(page) ?? Find<MonthViewLayout>(page)!;
+                (copyScheduler.DaysView.AppointmentTemplate, copyScheduler.DaysView.AllDayAppointmentTemplate, copyScheduler.TimelineView.AppointmentTemplate, copyScheduler.MonthView.AppointmentTemplate) = (template, template, template, template);
+                var layout = (IView?)row?.Parent ?? (IView?)slots?.Parent ?? (IView?)Find<TimelineViewLayout>(page) ?? Find<MonthViewLayout>(page)!;
                 ((ITouchListener)layout).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, at));
-                ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(at, GestureStatus.Started));
+                if (row != null)
+                {
+                    HoldAllDay((AllDayAppointmentsLayout)layout);
+                }
+                else
+                {
+                    ((ILongPressGestureListener)layout).OnLongPress(new LongPressEventArgs(at, GestureStatus.Started));
+                }
+
                 // Moved to the point given and laid out as a platform does (the drag view's content filling it): the centre
                 // of the copy in the scheduler's layout (a template's view, none without one; measuring nothing headless,
                 // it stands at its bounds' centre) and the label's top.
@@ -871,10 +881,13 @@ public class SchedulerTests
     static void DragAllDay(AllDayAppointmentsLayout row, Point from, Point to)
     {
         ((ITouchListener)row).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, from));
-        typeof(AllDayAppointmentsLayout).GetMethod("LongPressTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(row, [null, EventArgs.Empty]);
+        HoldAllDay(row);
         ((ITouchListener)row).OnTouch(new PointerEventArgs(1, PointerActions.Moved, PointerDeviceType.Mouse, to));
         ((ITouchListener)row).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, to));
     }
+
+    // The all-day row's hold timer elapsing after a press.
+    static void HoldAllDay(AllDayAppointmentsLayout row) => typeof(AllDayAppointmentsLayout).GetMethod("LongPressTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(row, [null, EventArgs.Empty]);
 
     // The review, with the default time ruler, grabbed at its centre, dragged to the right edge and held there pages
     // the week forward each AutoNavigationDelay, and released there it lands on the Saturday of the week then shown,
