@@ -125,6 +125,22 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
+        /// Gets the place in the scheduler's layout (which holds the dragged copy) of the given element: its and its
+        /// parents' frames and translations, less their scroll offsets.
+        /// </summary>
+        /// <param name="element">The element whose space the drag positions are in.</param>
+        internal static Point GetPlaceInSchedulerLayout(VisualElement? element)
+        {
+            var place = Point.Zero;
+            for (; element != null && element is not SchedulerContentLayout; element = element.Parent as VisualElement)
+            {
+                place = place.Offset(element.Frame.X + element.TranslationX - ((element as ScrollView)?.ScrollX ?? 0), element.Frame.Y + element.TranslationY - ((element as ScrollView)?.ScrollY ?? 0));
+            }
+
+            return place;
+        }
+
+        /// <summary>
         /// Handles the start of a drag operation, initializing drag state and appointment information.
         /// </summary>
         /// <param name="appViewInfo">Information about the appointment being dragged.</param>
@@ -454,21 +470,8 @@ namespace Syncfusion.Maui.Scheduler
 
             viewInfo?.RaiseAppointmentDragOverEvent(eventArgs);
 
-            // The grab offset inside the appointment is kept, so the preview does not jump under
-            // the finger. For example, an appointment whose left edge is 50, grabbed at 80, has an
-            // offset of 30, so a touch at 200 puts the preview's left edge at 170.
-            var posX = dragPosition.X - (dragStartPoint.X - containerBounds.Left);
-            var posY = dragPosition.Y - (dragStartPoint.Y - containerBounds.Top);
-
             bool isTimeline = SchedulerViewHelper.IsTimelineView(viewInfo!.View);
-            var containerPoint = AppointmentsViewHelper.GetContainerPoints(new Point(posX, posY), platformView, viewInfo!.PlatformView, isTimeline, viewInfo!.IsVirtualizationNeeded);
-            posX = containerPoint.X + viewPlace.X;
-            posY = containerPoint.Y + viewPlace.Y;
-
-            Rect newLocation = new Rect(posX,
-                                        posY,
-                                        containerBounds.Width,
-                                        containerBounds.Height);
+            Rect newLocation = GetDragCopyRect(dragPosition, containerBounds);
 
             // The time label uses the configured format and the culture for the scheduler's
             // calendar type.
@@ -491,6 +494,24 @@ namespace Syncfusion.Maui.Scheduler
         }
 
         /// <summary>
+        /// Gets the dragged copy's rectangle in the scheduler's layout for a drag position.
+        /// </summary>
+        /// <param name="dragPosition">The current position of the drag operation.</param>
+        /// <param name="containerBounds">The dragged appointment's rectangle.</param>
+        Rect GetDragCopyRect(Point dragPosition, Rect containerBounds)
+        {
+            // The grab offset inside the appointment is kept, so the preview does not jump under
+            // the finger. For example, an appointment whose left edge is 50, grabbed at 80, has an
+            // offset of 30, so a touch at 200 puts the preview's left edge at 170.
+            var posX = dragPosition.X - (dragStartPoint.X - containerBounds.Left);
+            var posY = dragPosition.Y - (dragStartPoint.Y - containerBounds.Top);
+
+            bool isTimeline = SchedulerViewHelper.IsTimelineView(viewInfo!.View);
+            var containerPoint = AppointmentsViewHelper.GetContainerPoints(new Point(posX, posY), platformView, viewInfo!.PlatformView, isTimeline, viewInfo!.IsVirtualizationNeeded);
+            return new Rect(containerPoint.X + viewPlace.X, containerPoint.Y + viewPlace.Y, containerBounds.Width, containerBounds.Height);
+        }
+
+        /// <summary>
         /// Adds the drag appointment view to the scheduler and configures its size and position.
         /// </summary>
         /// <param name="dragPosition">The position of the move that starts the drag.</param>
@@ -503,20 +524,7 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            var appViewInfoRect = appViewInfo.AppointmentViewRect;
-            // Placed as in ProcessOnDragOver: the grab offset kept, in the scheduler's layout.
-            var appLeftPos = dragPosition.X - (dragStartPoint.X - appViewInfoRect.Left);
-            var appTopPos = dragPosition.Y - (dragStartPoint.Y - appViewInfoRect.Top);
-
-            var isTimelineView = SchedulerViewHelper.IsTimelineView(viewInfo!.View);
-            var containerPoint = AppointmentsViewHelper.GetContainerPoints(new Point(appLeftPos, appTopPos), platformView, viewInfo!.PlatformView, isTimelineView, viewInfo!.IsVirtualizationNeeded);
-            appLeftPos = containerPoint.X + viewPlace.X;
-            appTopPos = containerPoint.Y + viewPlace.Y;
-
-            Rect rect = new Rect(appLeftPos,
-                                 appTopPos,
-                                 appViewInfoRect.Width,
-                                 appViewInfoRect.Height);
+            Rect rect = GetDragCopyRect(dragPosition, appViewInfo.AppointmentViewRect);
 
             View? templatedView = null;
             var daysView = viewInfo!.DaysView;

@@ -360,14 +360,8 @@ namespace Syncfusion.Maui.Scheduler
             if (status == GestureStatus.Started)
             {
                 var selectedAppViewInfo = GetAppointmentViewInfo(new Point(touchPosition.X, touchPosition.Y));
-                // The place in the scheduler's layout (which holds the dragged copy) of this view, whose space the
-                // points are in: its and its parents' frames and translations, less their scroll offsets.
-                var place = Point.Zero;
-                for (var view = (VisualElement?)this; view != null && view is not SchedulerContentLayout; view = view.Parent as VisualElement)
-                {
-                    place = place.Offset(view.Frame.X + view.TranslationX - ((view as ScrollView)?.ScrollX ?? 0), view.Frame.Y + view.TranslationY - ((view as ScrollView)?.ScrollY ?? 0));
-                }
-
+                // The points are in this view's own space.
+                var place = DragAndDropController.GetPlaceInSchedulerLayout(this);
                 schedulerViewInfo.DragAndDropController?.ProcessOnDragEnter(selectedAppViewInfo, touchPosition, this.Handler?.PlatformView, Width, Height, viewPlace: place);
             }
             else if (status == GestureStatus.Running)

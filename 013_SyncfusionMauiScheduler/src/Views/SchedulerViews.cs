@@ -436,14 +436,8 @@ namespace Syncfusion.Maui.Scheduler
             var schedulerPoint = point.Offset(viewLeft, 0);
             if (status == GestureStatus.Started)
             {
-                // The place in the scheduler's layout (which holds the dragged copy) of the view's parent, whose space
-                // the moves are in: its and its parents' frames and translations, less their scroll offsets.
-                var place = Point.Zero;
-                for (var parent = view.Parent as VisualElement; parent != null && parent is not SchedulerContentLayout; parent = parent.Parent as VisualElement)
-                {
-                    place = place.Offset(parent.Frame.X + parent.TranslationX - ((parent as ScrollView)?.ScrollX ?? 0), parent.Frame.Y + parent.TranslationY - ((parent as ScrollView)?.ScrollY ?? 0));
-                }
-
+                // The moves are in the space of the view's parent.
+                var place = DragAndDropController.GetPlaceInSchedulerLayout(view.Parent as VisualElement);
                 dragAndDropController?.ProcessOnDragEnter(getAppointment(point)!, point, view.Handler?.PlatformView, view.Width, view.Height, isAllDay, place);
             }
             else if (status == GestureStatus.Running)
