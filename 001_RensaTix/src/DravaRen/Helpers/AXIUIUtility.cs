@@ -308,7 +308,7 @@ public class AXIUIUtility
     }
 
     /// <summary>
-    /// Each of the three branches yields "Percent", so any value that is read returns "Percent";
+    /// An "Absolute" value returns "Absolute" and any other value that is read returns "Percent";
     /// null comes back only if reading the property throws.
     /// </summary>
     public static string GetDataItemUnitValue(DataItem data, string propoerty)
@@ -324,7 +324,7 @@ public class AXIUIUtility
                     curValue = "Percent";
                     break;
                 case "Absolute":
-                    curValue = "Percent";
+                    curValue = "Absolute";
                     break;
                 default:
                     curValue = "Percent";
