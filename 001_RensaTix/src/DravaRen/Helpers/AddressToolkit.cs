@@ -16,11 +16,13 @@ namespace DravaRen.Helpers
         {
             string url = @"http://www.juso.go.kr/addrlink/addrLinkApi.do?currentPage={0}&countPerPage={1}&keyword={2}&confmKey={3}";
 
-            var requestUrl = string.Format(url, cp, cpp, keyword, _confirmKey);
+            var requestUrl = string.Format(url, cp, cpp, WebUtility.UrlEncode(keyword), _confirmKey);
 
             // DTD processing is prohibited so the response cannot pull in external entities while
             // being parsed.
-            XmlReader xmlReader = new XmlTextReader(await new WebClient().OpenReadTaskAsync(requestUrl)) { DtdProcessing = DtdProcessing.Prohibit };
+            using var webClient = new WebClient();
+            using var responseStream = await webClient.OpenReadTaskAsync(requestUrl);
+            using XmlReader xmlReader = new XmlTextReader(responseStream) { DtdProcessing = DtdProcessing.Prohibit };
             var dataSet = new DataSet();
             dataSet.ReadXml(xmlReader);
             
@@ -35,7 +37,9 @@ namespace DravaRen.Helpers
             // Asks for page 0 with up to 1000 rows in a single call.
             var ds = await GetAddress(addressKeyword, 0, 1000);
             // Table 1 holds the result rows; table 0 is taken to be the response header, so an
-            // empty result or missing table will throw here.
+            // empty result or missing table yields an empty list.
+            if (ds.Tables.Count < 2)
+                return itemList;
             foreach (DataRow row in ds.Tables[1].Select())
             {
                 itemList.Add(new AddressItem((string)row["roadAddr"], (string)row["zipNo"]));
