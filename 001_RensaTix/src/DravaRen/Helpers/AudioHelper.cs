@@ -11,6 +11,7 @@ namespace DravaRen.Helpers
         private IAudioPlayer audioPlayer;
         private IAudioPlayer clickbuttonaudioPlayer;
         private IAudioPlayer TickSoundPlayer;
+        private readonly SemaphoreSlim audioPlayerLock = new SemaphoreSlim(1, 1);
 
         private static readonly Lazy<AudioHelper> instanceHolder = new Lazy<AudioHelper>(() => new AudioHelper());
         public static AudioHelper Instance { get { return instanceHolder.Value; } }
@@ -26,7 +27,7 @@ namespace DravaRen.Helpers
 
             Task.Run(async () =>
             {
-
+                await audioPlayerLock.WaitAsync();
                 try
                 {
                     if (audioPlayer != null)
@@ -52,6 +53,11 @@ namespace DravaRen.Helpers
                 }
                 catch (Exception ex)
                 {
+                    RensaTix.Helpers.LogHelper.CreateLogWithException("Error", GetType().Name, ex);
+                }
+                finally
+                {
+                    audioPlayerLock.Release();
                 }
 
             });
