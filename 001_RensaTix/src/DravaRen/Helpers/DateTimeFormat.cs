@@ -89,7 +89,7 @@ public class DateTimeFormat
        
         try
         {
-            DateTime dataTime = date.DateTime;
+            DateTime dataTime = date.UtcDateTime;
 
             switch (kind)
             {
