@@ -72,7 +72,7 @@ namespace DravaRen.Helpers
 
         public static System.Dynamic.ExpandoObject GetGeoPositionByAddressNoAsync(string address)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://api.odcloud.kr/api/nts-businessman/v1/validate?serviceKey=YOUR_SERVICE_KEY&returnType=JSON");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(string.Format("https://naveropenapi.apigw.ntruss.com/map-geocode/v2/geocode?query={0}", System.Web.HttpUtility.UrlEncode(address)));
             request.ContentType = "application/x-www-form-urlencoded";
             request.Method = "GET";
             request.Headers.Add("X-NCP-APIGW-API-KEY-ID", "YOUR_API_KEY_ID");
@@ -203,7 +203,7 @@ namespace DravaRen.Helpers
 
         public static Stream GetNaverMapImage(string x, string y, string level)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(string.Format("https://naveropenapi.apigw.ntruss.com/map-static/v2/raster?w=500&h=500&format=png&markers=type:d|size:small|pos:{0}%20{1}&maptype=satellite", y, x, level));
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(string.Format("https://naveropenapi.apigw.ntruss.com/map-static/v2/raster?w=500&h=500&format=png&markers=type:d|size:small|pos:{0}%20{1}&level={2}&maptype=satellite", y, x, level));
             request.ContentType = "application/x-www-form-urlencoded";
             request.Method = "GET";
             request.Headers.Add("X-NCP-APIGW-API-KEY-ID", "YOUR_API_KEY_ID");

@@ -119,7 +119,7 @@ public class NaverCSUtility
     {
         // The marker position is longitude first, then latitude, separated by an encoded space
         // (%20).
-        string Url = $"https://naveropenapi.apigw.ntruss.com/map-static/v2/raster?w=300&h=300&format=jpg&markers=type:d|size:small|pos:{lng}%20{lat}|color:red";
+        string Url = $"https://naveropenapi.apigw.ntruss.com/map-static/v2/raster?w=300&h=300&format=jpg&markers=type:d|size:small|pos:{lng}%20{lat}|color:red&level={level}";
         try
         {
 
