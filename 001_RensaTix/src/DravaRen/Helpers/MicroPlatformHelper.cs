@@ -49,7 +49,7 @@ public class MicroPlatformHelper
             request.AddHeader("Accept", "application/json");
             // The body is built by hand in form syntax so that it matches the Content-Type header
             // set above.
-            request.AddStringBody($"source={source}&target={target}&text={ttstext}", DataFormat.Binary);
+            request.AddStringBody($"source={Uri.EscapeDataString(source)}&target={Uri.EscapeDataString(target)}&text={Uri.EscapeDataString(ttstext)}", DataFormat.Binary);
 
             RestResponse response = await client.PostAsync(request);
             Trace.WriteLine($"Result ={response?.IsSuccessStatusCode}, {response.Content}");
