@@ -134,7 +134,7 @@ public class NaverCSUtility
                 {
                     Stream ms = await response.Content.ReadAsStreamAsync();
 
-                    using (FileStream outStream = File.OpenWrite(filePath))
+                    using (FileStream outStream = File.Create(filePath))
                     {
                         ms.Position = 0;
                         await ms.CopyToAsync(outStream);

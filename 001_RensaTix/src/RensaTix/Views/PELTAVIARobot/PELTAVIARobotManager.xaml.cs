@@ -86,14 +86,14 @@ public partial class PELTAVIARobotManager : Popup<bool>
 
     /// <summary>
     /// Copies the picked photo into the cache under its own file name. A same-named earlier file is
-    /// opened and overwritten in place.
+    /// replaced.
     /// </summary>
     async Task<string> LoadPhotoAsync(FileResult photo)
     {
         // save the file into local storage
         var newFile = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
         using (var stream = await photo.OpenReadAsync())
-        using (var newStream = File.OpenWrite(newFile))
+        using (var newStream = File.Create(newFile))
             await stream.CopyToAsync(newStream);
 
         return newFile;
