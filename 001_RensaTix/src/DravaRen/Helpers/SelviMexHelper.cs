@@ -1638,7 +1638,8 @@ namespace DravaRen.Helpers
         /// Copies one node and its descendants with new Guids, but for a link block, whose Guid is the linked
         /// story's RowKey and is kept. Every property whose value is a
         /// valid file name that exists in the book data container is copied to a new blob, and the
-        /// new name is stored; other values are copied as they are.
+        /// new name is stored; other values are copied as they are. Returns null when checking or
+        /// copying a file of the node or of a descendant throws.
         /// </summary>
         private async Task<DataItem> CopySelviMexNextAsync(DataItem datasrc, PELTAVIAPlatformUserSignInItemEntity usernetity,
             Action<int, int> action)
@@ -1701,6 +1702,7 @@ namespace DravaRen.Helpers
                 catch (Exception ex)
                 {
                     Trace.WriteLine("error =" + ex.Message);
+                    return null;
                 }
             }
 
@@ -1747,10 +1749,11 @@ namespace DravaRen.Helpers
                 else
                 {
                     var newsubdata = await CopySelviMexNextAsync(item, usernetity, action);
-                    if (newsubdata != null)
+                    if (newsubdata == null)
                     {
-                        newdata.Items.Add(newsubdata);
+                        return null;
                     }
+                    newdata.Items.Add(newsubdata);
                 }
             }
 
@@ -1772,8 +1775,9 @@ namespace DravaRen.Helpers
         /// <summary>
         /// Copies a whole book: loads its rows, copies its files to new blobs, gives every node but a
         /// link block a new Guid, sets the new owner, saves a new book entity and its rows. Returns null if the
-        /// source has no title row, if usernetity is null, or if the book entity cannot be saved;
-        /// files copied before that point stay in storage.
+        /// source has no title row, if usernetity is null, if checking or copying one of its files
+        /// throws, or if the book entity cannot be saved; files copied before that point stay in
+        /// storage.
         /// </summary>
         public async Task<SelviMexDataEntity> CopySelviMexAsync(SelviMexDataEntity entity,
             PELTAVIAPlatformUserSignInItemEntity usernetity, Action<int, int> action = null, string kind = null,
@@ -1866,6 +1870,7 @@ namespace DravaRen.Helpers
                     catch (Exception ex)
                     {
                         Trace.WriteLine("error =" + ex.Message);
+                        return null;
                     }
                 }
             }
@@ -1916,6 +1921,10 @@ namespace DravaRen.Helpers
                     {
                         var newbook =
                             await CopySelviMexAsync(book, usernetity, action, "BookChapterSection", newdataitem);
+                        if (newbook == null)
+                        {
+                            continue;
+                        }
 
                         // Language rows of each chapter book are duplicated under the new book's
                         // RowKey with new row keys; this needs the nested copy to have returned a
@@ -1936,10 +1945,11 @@ namespace DravaRen.Helpers
                 else
                 {
                     var newsubdata = await CopySelviMexNextAsync(item, usernetity, action);
-                    if (newsubdata != null)
+                    if (newsubdata == null)
                     {
-                        newdata.Items.Add(newsubdata);
+                        return null;
                     }
+                    newdata.Items.Add(newsubdata);
                 }
             }
 
