@@ -427,14 +427,14 @@ namespace DravaRen.Helpers
 										// "contentmd5" entry, and the source size is counted and
 										// cached only when that entry is non-empty. If the
 										// metadata is null or the entry is empty, the source adds
-										// nothing on this pass. The IDictionary indexer throws
-										// when the key is absent.
+										// nothing on this pass. A missing entry counts as
+										// empty.
 										if (string.Equals(checksum, "ReadyToComplete"))
 										{
 											IDictionary<string, string> filemetadata = ObroLixServiceManager.Instance.GetFileMetaData(source, ObroLixServiceManager.SelviMexDataContainer);
 											if (filemetadata != null)
 											{
-												checksum = filemetadata["contentmd5"];
+												filemetadata.TryGetValue("contentmd5", out checksum);
 												if (!string.IsNullOrEmpty(checksum))
 												{
 													dataitem.Properties.Set("Block.Source.Checksum", checksum);
@@ -672,7 +672,7 @@ namespace DravaRen.Helpers
 							foreach (DataItem dst in dataitem.Items)
 							{
 								string source = dst.Properties.Get("Function.TextToSpeechMediaSource") as string;
-								long? contentlength = GetContentLength(dataitem, "TextToSpeechMediaSource");
+								long? contentlength = GetContentLength(dst, "TextToSpeechMediaSource");
 								if (contentlength != null)
 								{
 									size += contentlength.Value;
@@ -681,7 +681,7 @@ namespace DravaRen.Helpers
 								if (!string.IsNullOrEmpty(source))
 								{
 									long contentsize = await ObroLixServiceManager.Instance.GetBlobFileSizeAsync(source, ObroLixServiceManager.SelviMexDataContainer);
-									dataitem.Properties.Set("Data.CoverImage.ContentLength", contentsize.ToString());
+									dst.Properties.Set("Data.TextToSpeechMediaSource.ContentLength", contentsize.ToString());
 									size += contentsize;
 								}
 							}
@@ -980,7 +980,7 @@ namespace DravaRen.Helpers
                     }
                 case "InnerDocSection":
                     {
-                        string coverimage = data.Properties.Get("InnerDoc.CoverImage") as string;
+                        string coverimage = data.Properties.Get("InnerDocument.CoverImage") as string;
                         string source = data.Properties.Get("InnerDoc.Source") as string;
 						{
 							if (!string.IsNullOrEmpty(coverimage))
@@ -1296,8 +1296,8 @@ namespace DravaRen.Helpers
 								DataItem titleitem = GetTitleDataSection(data);
 								foreach (DataItem item in titleitem.Items)
 								{
-									string timage = selected.Properties.Get("Block.CoverImage") as string;
-									string source = selected.Properties.Get("Block.Source") as string;
+									string timage = item.Properties.Get("Block.CoverImage") as string;
+									string source = item.Properties.Get("Block.Source") as string;
 									if (!string.IsNullOrEmpty(timage))
 									{
 										await ObroLixServiceManager.Instance.RemoveFileAtContainer(timage, ObroLixServiceManager.SelviMexDataContainer);

@@ -288,7 +288,7 @@ public class SelviMexUtilityHelpers
                                     var Sprop = await ObroLixServiceManager.Instance.GetFileMetaDataAsync(source, ObroLixServiceManager.SelviMexDataContainer);
                                     if (Sprop != null)
                                     {
-                                        checksum = Sprop["contentmd5"];
+                                        Sprop.TryGetValue("contentmd5", out checksum);
                                         if (!string.IsNullOrEmpty(checksum))
                                         {
                                             // Replacing the marker with the real checksum sends
