@@ -548,7 +548,7 @@ public class SelviMexUtilityHelpers
                     foreach (var subitem in item.Items)
                     {
                         string Meidasource = subitem.Properties.Get("Function.TextToSpeechMediaSource") as string;
-                        Int64? len = GetContentLength(item, "TextToSpeechMediaSource");
+                        Int64? len = GetContentLength(subitem, "TextToSpeechMediaSource");
                         if (len != null)
                         {
                             size = size + (long)len;
@@ -556,7 +556,7 @@ public class SelviMexUtilityHelpers
                         else if (!string.IsNullOrEmpty(Meidasource))
                         {
                             Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(Meidasource, ObroLixServiceManager.SelviMexDataContainer);
-                            item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
+                            subitem.Properties.Set<string>("Data.TextToSpeechMediaSource.ContentLength", z_len.ToString());
                             size = size + z_len;
                         }
                     }
