@@ -22,16 +22,16 @@ public partial class App : Application
             // Initialize settings asynchronously
             InitializeSettingsAsync();
 
-            // Opens CategoryPage only when a handler context exists and its PresentationService
-            // has HidePraysAtOpen set; otherwise MainPage opens.
-            MainPage = Handler?.MauiContext is not null &&
-                       Handler.MauiContext.Services.GetService<PresentationService>() is { HidePraysAtOpen: true }
+            // Opens CategoryPage only when the app's service provider has a PresentationService
+            // with HidePraysAtOpen set; otherwise MainPage opens.
+            MainPage = IPlatformApplication.Current?.Services.GetService<PresentationService>() is { HidePraysAtOpen: true }
                 ? new NavigationPage(new CategoryPage(imageLoadingService))
                 : new NavigationPage(new MainPage(imageLoadingService));
         }
-        catch
+        catch (Exception ex)
         {
-            // ignored
+            System.Diagnostics.Debug.WriteLine(ex);
+            MainPage ??= new NavigationPage(new MainPage(imageLoadingService));
         }
     }
 
