@@ -30,10 +30,10 @@ namespace RensaTix
             {
                 Shell.Current.DisplayAlertAsync("Push notifications demo", $"{e} action received.", "OK").ContinueWith((task) =>
                 {
-                    // A failed alert task is rethrown inside the continuation, not on the caller.
+                    // A failed alert task is logged inside the continuation, not on the caller.
                     if (task.IsFaulted)
                     {
-                        throw task.Exception;
+                        LogHelper.CreateLogWithException("Error", "NotificationActionTriggered", task.Exception);
                     }
                 });
             });
