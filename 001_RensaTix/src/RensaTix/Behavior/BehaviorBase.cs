@@ -40,6 +40,7 @@ public class BehaviorBase<T> : Behavior<T> where T : BindableObject
         base.OnBindingContextChanged();
         // Reads AssociatedObject, which is null after detach; the event is unhooked in
         // OnDetachingFrom before that happens.
-        BindingContext = AssociatedObject.BindingContext;
+        if (AssociatedObject != null)
+            BindingContext = AssociatedObject.BindingContext;
     }
 }
