@@ -74,6 +74,12 @@ namespace RensaTix.Behavior
 
         void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // An emptied selection (such as the reset below) is not a tap.
+            if (e.CurrentSelection is null || e.CurrentSelection.Count == 0)
+            {
+                return;
+            }
+
             // With no command bound, the selection is still cleared, so a tap never leaves an item
             // selected.
             if (Command is null)
@@ -86,8 +92,8 @@ namespace RensaTix.Behavior
             if (parameter is null && UseSelectedItem)
             {
                 // Falls back to the first selected item only when no CommandParameter is bound. In
-                // multiple selection, later items are ignored. When the selection is cleared,
-                // CurrentSelection is empty and the parameter stays null.
+                // multiple selection, later items are ignored. An emptied selection has already
+                // returned above.
                 parameter = e.CurrentSelection?.FirstOrDefault();
             }
 
