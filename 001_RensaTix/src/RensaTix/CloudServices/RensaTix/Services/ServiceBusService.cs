@@ -11,11 +11,13 @@ public sealed class ServiceBusService : IAsyncDisposable
 {
     private readonly ServiceBusClient _client;
     private readonly string _queueName;
+    private readonly ServiceBusReceiver _receiver;
 
     public ServiceBusService(string connectionString, string queueName)
     {
         _client = new ServiceBusClient(connectionString);
         _queueName = queueName;
+        _receiver = _client.CreateReceiver(_queueName);
     }
 
     /// <summary>
@@ -41,10 +43,9 @@ public sealed class ServiceBusService : IAsyncDisposable
     /// </summary>
     public async Task<ServiceBusReceivedMessage?> ReceiveMessageAsync(TimeSpan maxWait)
     {
-        // The receiver is disposed when this returns, so the message has to be completed through
-        // CompleteMessageAsync below, which uses a new receiver.
-        await using var receiver = _client.CreateReceiver(_queueName);
-        return await receiver.ReceiveMessageAsync(maxWait);
+        // The shared receiver is kept open, so the message can be completed through
+        // CompleteMessageAsync below, which uses the same receiver.
+        return await _receiver.ReceiveMessageAsync(maxWait);
     }
 
     /// <summary>
@@ -52,8 +53,7 @@ public sealed class ServiceBusService : IAsyncDisposable
     /// </summary>
     public async Task CompleteMessageAsync(ServiceBusReceivedMessage message)
     {
-        await using var receiver = _client.CreateReceiver(_queueName);
-        await receiver.CompleteMessageAsync(message);
+        await _receiver.CompleteMessageAsync(message);
     }
 
     /// <summary>
