@@ -19,9 +19,8 @@ public class AnyTrueMultiConverter : IMultiValueConverter
             }
             else
             {
-                // A non-bool value anywhere before a true value makes the result false, even if a
-                // later value is true.
-                return false;
+                // A non-bool value is skipped; a later true value still makes the result true.
+                continue;
             }
         }
 
