@@ -67,8 +67,9 @@ public class FeedCarouselView : CarouselView
 
     protected override void OnHandlerChanging(HandlerChangingEventArgs args)
     {
-        if (args.NewHandler == null)
-            PositionChanged -= OnPositionChanged;
+        PositionChanged -= OnPositionChanged;
+        if (args.NewHandler != null)
+            PositionChanged += OnPositionChanged;
 
         base.OnHandlerChanging(args);
     }
