@@ -80,9 +80,12 @@ public class HyperlinkLabel : Label
     }
     private void Rebuild()
     {
-        // Returns before any spans are built, so FormattedText keeps whatever it held before.
+        // Returns before any spans are built, after clearing what FormattedText held before.
         if (string.IsNullOrEmpty(RawText))
+        {
+            FormattedText = null;
             return;
+        }
 
         var fs = new FormattedString();
         fs.Spans.Clear();
