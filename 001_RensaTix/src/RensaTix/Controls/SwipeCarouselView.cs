@@ -141,15 +141,22 @@ public sealed class SwipeCarouselView : ContentView
     {
         base.OnHandlerChanging(args);
 
-        // Handlers are unhooked only on detach; they are hooked once in the constructor, so a view
-        // that gets a new handler after detaching no longer reacts to swipes or item changes.
-        if (args.NewHandler != null) return;
-
+        // Handlers are unhooked on every handler change and hooked again when a new handler
+        // arrives, so a view that gets a new handler after detaching still reacts to swipes and
+        // item changes.
         _swipeLeftGesture.Swiped -= OnSwipeLeft;
         _swipeRightGesture.Swiped -= OnSwipeRight;
         _pointerGesture.PointerPressed -= OnPointerPressed;
         _pointerGesture.PointerReleased -= OnPointerReleased;
         Items.CollectionChanged -= OnItemsCollectionChanged;
+
+        if (args.NewHandler == null) return;
+
+        _swipeLeftGesture.Swiped += OnSwipeLeft;
+        _swipeRightGesture.Swiped += OnSwipeRight;
+        _pointerGesture.PointerPressed += OnPointerPressed;
+        _pointerGesture.PointerReleased += OnPointerReleased;
+        Items.CollectionChanged += OnItemsCollectionChanged;
     }
 
     public void MoveNext() => MoveTo(CurrentIndex + 1);
@@ -194,9 +201,7 @@ public sealed class SwipeCarouselView : ContentView
             _isInternalIndexUpdate = true;
             CurrentIndex = normalizedIndex;
             _isInternalIndexUpdate = false;
-            // Returns without redrawing, because the callback is suppressed and the stale item
-            // stays shown until the next change.
-            return;
+            // The callback is suppressed, so the item at the corrected index is shown below.
         }
 
         UpdateDisplayedItem(normalizedIndex, normalizedIndex, animate: false);
@@ -254,14 +259,16 @@ public sealed class SwipeCarouselView : ContentView
         }
 
         var normalizedIndex = NormalizeIndex(newIndex);
-        // An out-of-range value written by a binding is put back in range and nothing is redrawn
-        // in this pass, so observers see only the corrected value.
+        // An out-of-range value written by a binding is put back in range before the item is
+        // redrawn, so observers see only the corrected value; one that comes back to the shown
+        // index changes nothing.
         if (normalizedIndex != newIndex)
         {
             _isInternalIndexUpdate = true;
             CurrentIndex = normalizedIndex;
             _isInternalIndexUpdate = false;
-            return;
+            if (normalizedIndex == oldIndex)
+                return;
         }
 
         UpdateDisplayedItem(oldIndex, normalizedIndex, AnimateTransitions);
@@ -289,9 +296,9 @@ public sealed class SwipeCarouselView : ContentView
         nextView.Opacity = animate ? 0 : 1;
         _host.Children.Add(nextView);
 
-        // The fade always lasts 120 ms; SlideDuration is not read here.
+        // The fade lasts SlideDuration milliseconds.
         if (animate)
-            await nextView.FadeTo(1, 120, Easing.CubicOut);
+            await nextView.FadeTo(1, SlideDuration, Easing.CubicOut);
     }
 
     private int NormalizeIndex(int index)
