@@ -9,7 +9,7 @@ namespace RensaTix.Helpers
     {
         private static readonly HttpClient _httpClient = new();
 
-        public static string SubscriptionKey { get; private set; } = "YOUR_TRANSLATOR_SUBSCRIPTION_KEY";
+        public static string SubscriptionKey { get; private set; }
         public static string Location { get; private set; }
 
         public static string Endpoint { get; private set; } = "https://api.cognitive.microsofttranslator.com";
