@@ -30,6 +30,9 @@ public partial class ImageAnalysisClient
         cancellationToken.ThrowIfCancellationRequested();
         return Response.FromValue(new ImageAnalysisResult(new ReadResult(new List<DetectedTextBlock>())), null);
     }
+
+    public virtual Task<Response<ImageAnalysisResult>> AnalyzeAsync(BinaryData imageData, VisualFeatures visualFeatures, ImageAnalysisOptions options = default, CancellationToken cancellationToken = default)
+        => Task.FromResult(Analyze(imageData, visualFeatures, options, cancellationToken));
 }
 
 public partial struct ImageAnalysisOptions

@@ -43,13 +43,12 @@ namespace RensaTix.Helpers
             {
                 var result = "*";
 
-                 using var stream = new FileStream(file, FileMode.Open);
+                 using var stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
               
-              // Analyze is the synchronous call, so the calling thread blocks until the service
-              // replies even though the method is async.
-              var analysisResult = _client.Analyze(                  
+              // AnalyzeAsync is awaited, so the calling thread is free while the service replies.
+              var analysisResult = (await _client.AnalyzeAsync(                  
                     BinaryData.FromStream(stream),
-                    VisualFeatures.Read).Value;
+                    VisualFeatures.Read)).Value;
 
                 // Extraire les mots détectés
                 var builder = new System.Text.StringBuilder();
@@ -59,8 +58,9 @@ namespace RensaTix.Helpers
                     {
                         foreach (var word in line.Words)
                         {
-                            // Words are appended with no separator, so words on the same line run
-                            // together.
+                            // Words on the same line are separated by a single space.
+                            if (builder.Length > 0 && builder[builder.Length - 1] != '\n')
+                                builder.Append(' ');
                             builder.Append(word.Text);
 
                         }
