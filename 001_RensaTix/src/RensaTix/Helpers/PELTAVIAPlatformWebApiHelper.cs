@@ -28,7 +28,7 @@ namespace RensaTix.Helpers
             try
             {
                 var options = new RestClientOptions(PlatformApiEndpoint);
-                var client = new RestClient(options);
+                using var client = new RestClient(options);
                 var request = new RestRequest()
                 {
                     Method = Method.Get,
@@ -73,7 +73,7 @@ namespace RensaTix.Helpers
                 try
                 {
                     var options = new RestClientOptions(PlatformApiEndpoint);
-                    var client = new RestClient(options);
+                    using var client = new RestClient(options);
                     var request = new RestRequest()
                     {
                         Method = Method.Get,
