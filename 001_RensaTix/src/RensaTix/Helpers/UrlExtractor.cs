@@ -13,11 +13,11 @@ namespace RensaTix.Helpers;
 public static class UrlExtractor
 {
     // http/https 또는 www.로 시작하는 토큰을 보수적으로 찾음
-    // 공백/개행/괄호 꺾기로 강제 종료하고 문자 클래스에 ':'를 넣지 않아
+    // 공백/개행/꺾쇠로 강제 종료하고 괄호는 짝이 맞는 한 단계만 허용하며, ']' 바로 뒤의 '('에서는 끊어
     // '[https://example.com](https://example.com)' 같은 패턴에서 ']'처럼 끊기도록 함
     private static readonly Regex UrlRegex =
         new(
-            @"(?:(?:https?):\/\/|www\.)[^\s<>()]+",
+            @"(?:(?:https?):\/\/|www\.)(?:[^\s<>()]|(?<!\])\([^\s<>()]*\))+",
             RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
     private static readonly char[] TrailingPunctuations =
@@ -131,7 +131,8 @@ public static class UrlExtractor
 
     private static string TrimTrailingPunctuation(string s)
     {
-        while (s.Length > 0 && TrailingPunctuations.Contains(s[^1]))
+        while (s.Length > 0 && TrailingPunctuations.Contains(s[^1]) &&
+               !(s[^1] == ')' && s.Count(c => c == '(') >= s.Count(c => c == ')')))
             s = s[..^1];
         return s;
     }
