@@ -395,8 +395,8 @@ public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
 
     void obrolixChatPanel_SizeChanged(object? sender, EventArgs e)
     {
-        // Runs on a thread pool thread, so ScrollTo here is called off the UI thread.
-        _ = Task.Run(async () =>
+        // Marshalled to the UI thread, so ScrollTo here is called on the UI thread.
+        MainThread.BeginInvokeOnMainThread(() =>
         {
             //滾動的目標物件須滿足 > 3個以上始呼叫滾動功能
             if (obrolixChatPanel.ItemsSource.OfType<PELTAVIATalkViewItemViewModel>().Count() > 3)
