@@ -38,14 +38,24 @@ namespace RensaTix
         public ObroLixMainPage()
         {
             InitializeComponent();
-            Application.Current.RequestedThemeChanged += (_sender, _args) =>
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Application.Current.RequestedThemeChanged += OnRequestedThemeChanged;
+        }
+        protected override void OnDisappearing()
+        {
+            Application.Current.RequestedThemeChanged -= OnRequestedThemeChanged;
+            base.OnDisappearing();
+        }
+        private void OnRequestedThemeChanged(object? _sender, AppThemeChangedEventArgs _args)
+        {
+            var viewModel = BindingContext as ObroLixMainPageViewModel;
+            if (viewModel != null)
             {
-                var viewModel = BindingContext as ObroLixMainPageViewModel;
-                if (viewModel != null)
-                {
-                    var appTheme = Application.Current.RequestedTheme;
-                }
-            };
+                var appTheme = Application.Current.RequestedTheme;
+            }
         }
         private async void KindChip_Clicked(object sender, EventArgs e)
         {

@@ -57,7 +57,6 @@ public partial class PELTAVIAMessageViewer : ContentPage, IQueryAttributable
         Loaded += _Loaded;
         Unloaded += _Unloaded;
 
-        Application.Current.RequestedThemeChanged += OnAppThemeChanged;
         htmlViewer.Navigated += HtmlViewer_Navigated;
     }
 
@@ -97,6 +96,7 @@ public partial class PELTAVIAMessageViewer : ContentPage, IQueryAttributable
     void _Unloaded(object sender, System.EventArgs e)
     {
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(this);
+        Application.Current.RequestedThemeChanged -= OnAppThemeChanged;
     }
 
 
@@ -112,6 +112,7 @@ public partial class PELTAVIAMessageViewer : ContentPage, IQueryAttributable
     {
         // 再度登録(ニュース許可の場合もあるので)
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.UnregisterAll(this);
+        Application.Current.RequestedThemeChanged += OnAppThemeChanged;
 
         // ListViewの関数から呼び出された場合のメッセージ
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(
