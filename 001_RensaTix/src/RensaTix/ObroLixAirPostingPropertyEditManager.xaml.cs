@@ -32,8 +32,8 @@ public partial class ObroLixAirPostingPropertyEditManager : ContentPage
     new(TaskCreationOptions.RunContinuationsAsynchronously);
 
     /// <summary>
-    /// Completes once, when the view model sends "Save" or "ExitPage". Both complete it with Status
-    /// "OK" and Command "SaveComplete".
+    /// Completes once, when the view model sends "Save" (Status "OK", Command "SaveComplete") or
+    /// "ExitPage" (Status "Cancel", Command "ExitPage").
     /// </summary>
     public Task<CommonReturnResult> ResultTask => _resultTcs.Task;
     public ObroLixAirPostingPropertyEditManager(ObroLixPropertyEditViewModel viewmodel)
@@ -94,7 +94,7 @@ public partial class ObroLixAirPostingPropertyEditManager : ContentPage
                 try
                 {
                    
-                    var result = new CommonReturnResult { Status = "OK", Command = "SaveComplete" };
+                    var result = new CommonReturnResult { Status = "Cancel", Command = "ExitPage" };
                     
                     _resultTcs.TrySetResult(result);
                     await Navigation.PopModalAsync();

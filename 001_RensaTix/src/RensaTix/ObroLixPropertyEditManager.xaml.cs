@@ -93,8 +93,8 @@ public partial class ObroLixPropertyEditManager : ContentPage
                 {
                     CommonReturnResult result = new CommonReturnResult()
                     {
-                        Status = "OK",
-                        Command = "SaveComplete"
+                        Status = "Cancel",
+                        Command = "ExitPage"
                     };
                     _resultTcs.TrySetResult(result);
                     await this.Navigation.PopModalAsync();
