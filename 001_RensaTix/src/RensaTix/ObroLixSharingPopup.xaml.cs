@@ -46,7 +46,7 @@ public partial class ObroLixSharingPopup : CommunityToolkit.Maui.Views.Popup<boo
             case "SavePhoto":
                 try
                 {
-                    // On failure the exception is swallowed and the view model keeps its previous
+                    // On failure the exception is traced and the view model keeps its previous
                     // photo path.
                     string fileName = await Utility.SaveContentViewAsImageAsync(qnBadgeGrid);
                     if (BindingContext is ObroLixSharingViewModel vm)
@@ -54,8 +54,9 @@ public partial class ObroLixSharingPopup : CommunityToolkit.Maui.Views.Popup<boo
                         vm.SetPhotoFilePath(fileName);
                     }
                 }
-                catch (Exception)
+                catch (Exception excp)
                 {
+                    Trace.WriteLine(excp.Message + excp.InnerException?.Message + " " + excp.StackTrace);
                 }
                 break;
 
