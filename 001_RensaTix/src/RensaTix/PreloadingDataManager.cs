@@ -55,8 +55,7 @@ namespace RensaTix
         }
 
         /// <summary>
-        /// Returns null when the file does not exist. Malformed JSON throws from the deserializer
-        /// rather than returning null.
+        /// Returns null when the file does not exist or holds malformed JSON.
         /// </summary>
         public static List<PreloadingData> LoadCurrentPreloadingData(string path)
         {
@@ -71,7 +70,14 @@ namespace RensaTix
 
                 var jsonString = File.ReadAllText(path);
                 
-                return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
+                try
+                {
+                    return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
+                }
+                catch (JsonException)
+                {
+                    return null;
+                }
             }
 
             return null;
@@ -162,7 +168,14 @@ namespace RensaTix
 
                 var jsonString = File.ReadAllText(path);
 
-                return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
+                try
+                {
+                    return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
+                }
+                catch (JsonException)
+                {
+                    return null;
+                }
             }
 
             return null;
@@ -242,7 +255,14 @@ namespace RensaTix
 
                 var jsonString = System.IO.File.ReadAllText(path);
 
-                return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
+                try
+                {
+                    return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
+                }
+                catch (JsonException)
+                {
+                    return null;
+                }
             }
 
             return null;
