@@ -44,8 +44,8 @@ public partial class RensaTixRobotManager : ContentPage, IQueryAttributable
         //Register GlobalMessage
         WeakReferenceMessenger.Default.Register<MessageData, string>(this, "GlobalMessage", OnGlobalMessageAction);
 
-        // The timer starts in the constructor and never stops in the shown code, so
-        // PeriodicProcess runs once a second on the UI thread while the page exists.
+        // The timer starts in the constructor and again on Loaded, and stops on Unloaded, so
+        // PeriodicProcess runs once a second on the UI thread while the page is loaded.
         sysTimerElpased = Dispatcher.CreateTimer();
         sysTimerElpased.Interval = TimeSpan.FromSeconds(1);
         sysTimerElpased.IsRepeating = true;
@@ -53,12 +53,14 @@ public partial class RensaTixRobotManager : ContentPage, IQueryAttributable
         sysTimerElpased.Start();
         Loaded += (s, e) =>
         {
+            sysTimerElpased?.Start();
             Dispatcher.Dispatch(async () =>
             {
             });
         };
         Unloaded += (s, e) =>
         {
+            sysTimerElpased?.Stop();
         };
         Appearing += (s, e) =>
         {
