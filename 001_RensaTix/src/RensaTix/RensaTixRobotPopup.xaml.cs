@@ -55,8 +55,9 @@ public partial class RensaTixRobotPopup : Popup<bool>
                             viewmodel.SetPhotoFilePath(photoFilePath);
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        System.Diagnostics.Trace.WriteLine(ex.Message + ex.InnerException?.Message + " " + ex.StackTrace);
                     }
                 }
                 break;
