@@ -50,7 +50,7 @@ public sealed class RuntimeFontService : IRuntimeFontService
             var url = NSUrl.FromFilename(localPath);
             NSError? err = CoreText.CTFontManager.RegisterFontsForUrl(url, CoreText.CTFontManagerScope.Process);
 
-            if (err is not null && err.Code != 0)
+            if (err is not null && err.Code != 0 && err.Code != (long)CTFontManagerError.AlreadyRegistered)
             {
                 return null;
             }
