@@ -206,9 +206,10 @@ public partial class AIRLinkManagerViewModel : ObservableObject
                     #endregion
                     Trace.WriteLine($"NavigateCommand = {param}");
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    Trace.WriteLine(ex);
+                    IsBusy = false;
                 }
             },
             (arg) =>
