@@ -60,9 +60,19 @@ namespace RensaTix.ViewModel
                             // the busy indicator covers the address lookup too.
                             IsBusy = true;
 
-                            await LoadFound();
-
-                            IsBusy = false;
+                            try
+                            {
+                                await LoadFound();
+                            }
+                            catch (System.Exception ex)
+                            {
+                                _isLoaded = false;
+                                System.Diagnostics.Trace.WriteLine($"LoadFound failed: {ex}");
+                            }
+                            finally
+                            {
+                                IsBusy = false;
+                            }
                             break;
 
                         case "SelectionComplete":
@@ -225,6 +235,8 @@ namespace RensaTix.ViewModel
             _isLoaded
            = true;
 
+            this.FoundItems.Clear();
+
             System.Diagnostics.Trace.WriteLine($"_airpostinglist = {_airpostinglist.Count}");
 
             // Kinds other than "ObroLix" and "SelviMex" are skipped without an entry.
@@ -364,8 +376,8 @@ namespace RensaTix.ViewModel
             CurrentAddress = address;
 
             // The flag is cleared when the load finishes, so it only blocks overlapping calls. A
-            // later "Opened" runs the loop again and appends to FoundItems, which is never cleared
-            // here.
+            // later "Opened" runs the loop again and refills FoundItems, which is cleared at the
+            // start of each load.
             _isLoaded = false;
 
         }
