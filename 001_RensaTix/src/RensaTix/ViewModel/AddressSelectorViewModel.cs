@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using DravaRen.Helpers;
+using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows.Input;
@@ -58,9 +59,11 @@ namespace RensaTix.ViewModel
                         break;
                     case "DoSearch":
                         {
-                            // IsBusy is reset only after the results are copied; if the search
-                            // throws, it stays true because no finally block clears it.
+                            // IsBusy is reset in the finally block, whether or not the search
+                            // succeeds.
                             IsBusy = true;
+                            try
+                            {
                             List<AddressItem>  ret = await AddressToolkit.GetAddressSearchResearch(SearchText);
                             // The list is cleared after the await, so the old results remain
                             // visible while the search runs, and each result is copied into a new
@@ -75,7 +78,15 @@ namespace RensaTix.ViewModel
                                     ZipCode = p.ZipCode,
                                 });
                             }
-                            IsBusy = false;
+                            }
+                            catch (Exception ex)
+                            {
+                                Trace.WriteLine($"Address search failed = {ex}");
+                            }
+                            finally
+                            {
+                                IsBusy = false;
+                            }
                         }
                         break;
                     case "Save":
