@@ -370,10 +370,19 @@ namespace RensaTix.ViewModel
 
                                     MainThread.BeginInvokeOnMainThread(async () =>
                                     {
-                                        // The Web PubSub connection is awaited first, so the
-                                        // sign-in preferences below are saved only after the
-                                        // connect call completes.
-                                        await RensaTixWebPubSubManager.Instance.Connect(entity.RowKey);
+                                        try
+                                        {
+                                        // The Web PubSub connection is awaited first. A failed
+                                        // connect is logged, and the sign-in preferences below
+                                        // are still saved.
+                                        try
+                                        {
+                                            await RensaTixWebPubSubManager.Instance.Connect(entity.RowKey);
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            LogHelper.CreateLogWithException("Error", this.GetType().Name ?? "", ex);
+                                        }
 
                                         // These two values are what the next launch's Loaded step
                                         // uses to sign in silently.
@@ -443,6 +452,11 @@ namespace RensaTix.ViewModel
                                         // device record is handled, so listeners see the final
                                         // entity.
                                         WeakReferenceMessenger.Default.Send(new MessageData() { Command = "LoginComplete" }, "GlobalMessage");
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            LogHelper.CreateLogWithException("Error", this.GetType().Name ?? "", ex);
+                                        }
                                     });
                                 }
                             }
