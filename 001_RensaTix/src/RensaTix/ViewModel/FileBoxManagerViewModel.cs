@@ -81,7 +81,7 @@ namespace RensaTix.ViewModel
 
                         await LoadFileBoxContent();
 
-                        _IsLoaded = true;
+                        IsLoaded = true;
                         break;
                     case "GoMenu":
                         IsMainMenuVisible = true;
@@ -358,7 +358,7 @@ namespace RensaTix.ViewModel
                     {
                         return ImageSource.FromFile(thumbnail);
                     }
-                    return ImageSource.FromFile("video_96.png");
+                    return ImageSource.FromFile("file_b_96.png");
                 // default는 문서 타입
                 default:
                     if (!string.IsNullOrEmpty(thumbnail) && System.IO.File.Exists(thumbnail))
@@ -422,6 +422,10 @@ namespace RensaTix.ViewModel
             DataItem filedb = LocalStorageController.Instance.GetFileBoxDataItem();
             if (filedb != null)
             {
+                foreach (var existing in FileBoxItems)
+                {
+                    existing.Option = "NotFound";
+                }
                 foreach (DataItem item in filedb.Items)
                 {
                     // Items already in the list are matched by Guid and kept as they are, so a
@@ -503,13 +507,6 @@ namespace RensaTix.ViewModel
             // When the local file is missing, nothing is uploaded and the method returns false.
             if (System.IO.File.Exists(path))
             {
-                // An old blob is removed before the new one is uploaded, so a failed upload leaves
-                // neither copy on the server.
-                if (!string.IsNullOrEmpty(blobtodelete))
-                {
-                    await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
-
-                }
                 // 업로드
                 long filesize = new System.IO.FileInfo(path).Length;
                 // The file's MD5 is sent as "contentmd5" metadata with the upload.
@@ -540,6 +537,12 @@ namespace RensaTix.ViewModel
                 // hides the progress bar and returns false.
                 if (properties)
                 {
+                    // An old blob is removed only after the new one is uploaded, so a failed
+                    // upload keeps the old copy on the server.
+                    if (!string.IsNullOrEmpty(blobtodelete) && blobtodelete != blob)
+                    {
+                        await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
+                    }
                     ItemProgText = "전송중입니다.";
                     IsItemProgEnable = false;
                     return true;
