@@ -102,6 +102,8 @@ namespace RensaTix.ViewModel
                            
                         }
                         // New entries go to the front, so the newest download is listed first.
+                        if (itm1 != null)
+                            datalist.Items.Remove(itm1);
                         datalist.Items.Insert(0, newdata);
                         LocalStorageController.Instance.SaveFileBoxDataItem();
 
