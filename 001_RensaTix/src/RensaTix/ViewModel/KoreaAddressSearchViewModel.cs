@@ -31,16 +31,21 @@ public partial class KoreaAddressSearchViewModel : ObservableObject
         // Empty or whitespace queries do nothing, so earlier results stay listed.
         if (string.IsNullOrWhiteSpace(SearchQuery)) return;
 
-        // Set before the await so a bound indicator shows while the service runs; only reset after
-        // the loop, so an exception from the service leaves it true.
+        // Set before the await so a bound indicator shows while the service runs; reset in the
+        // finally block, so an exception from the service also clears it.
         IsBusy = true;
-        Results.Clear();
+        try
+        {
+            Results.Clear();
 
-        var links = await _service.SearchAsync(SearchQuery);
-        foreach (var item in links)
-            Results.Add(item);
-
-        IsBusy = false;
+            var links = await _service.SearchAsync(SearchQuery);
+            foreach (var item in links)
+                Results.Add(item);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 
     [RelayCommand]
