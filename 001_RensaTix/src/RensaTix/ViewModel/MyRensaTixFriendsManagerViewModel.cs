@@ -60,7 +60,7 @@ namespace RensaTix.ViewModel
                                             var collabusernentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == objetentity.PartitionKey);
                                             if (collabusernentity != null)
                                             {
-                                                var found = RensaTixObjetFriendItems.FirstOrDefault(s => s.Entity.PartitionKey == collabusernentity.RowKey);
+                                                var found = RensaTixObjetFriendItems.FirstOrDefault(s => s.Entity.RowKey == collabusernentity.RowKey);
                                                 if (found != null)
                                                 {
                                                     DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{found.UserName}님은 이미 친구로 등록되어 있습니다.");
@@ -70,16 +70,21 @@ namespace RensaTix.ViewModel
                                                 var tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, ogentity.RowKey) { Ack = "Allow", Status = "Accepted" };
                                                 if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(tempentity))
                                                 {
-                                                    tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(ogentity.RowKey, collabusernentity.RowKey) { Ack = "Request", Status = "Accepted" };
-                                                    if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(tempentity))
+                                                    var reqentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(ogentity.RowKey, collabusernentity.RowKey) { Ack = "Request", Status = "Accepted" };
+                                                    if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(reqentity))
                                                     {
                                                         await LoadRensaTixObjetFriendItems();
                                                         DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabusernentity.UserName}님을 친구로 등록했습니다.");
                                                     }
                                                     else
                                                     {
+                                                        await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(tempentity);
                                                         DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabusernentity.UserName}님을 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.");
                                                     }
+                                                }
+                                                else
+                                                {
+                                                    DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabusernentity.UserName}님을 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.");
                                                 }
                                             }
                                             else
@@ -277,6 +282,7 @@ namespace RensaTix.ViewModel
                                                     }
                                                     else
                                                     {
+                                                        await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, ogentity.RowKey));
                                                         DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{item.UserName}님을 친구로 요청했습니다. 인터넷 연결을 확인하세요.");
                                                     }
                                                 }
@@ -503,6 +509,8 @@ namespace RensaTix.ViewModel
 
                                         string[] values = { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail","UserID" };
                                         var collabusernentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, values);
+                                        if (collabusernentity == null)
+                                            continue;
                                         RensaTixObjetFriendViewModel temp = new RensaTixObjetFriendViewModel(item)
                                         {
                                             Guid = item.RowKey,

@@ -299,7 +299,10 @@ namespace RensaTix.ViewModel
 												if (await ObroLixServiceManager.Instance.SaveTableDataAsync(friendEntity))
 													SystemMessageHelper.ToastMessage(collabuserentity.UserName + "님을 오브제 친구로 등록했습니다.", ToastDuration.Long, 14);
 												else
+												{
+													await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabuserentity.RowKey, userentity.RowKey));
 													SystemMessageHelper.ToastMessage(collabuserentity.UserName + "님을 오브제 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
+												}
 											}
 
 											var messageItem = DataItemUtility.NewDataItem("ObroLixEvent");
@@ -346,7 +349,10 @@ namespace RensaTix.ViewModel
 														if (await ObroLixServiceManager.Instance.SaveTableDataAsync(friendEntity))
 															SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님을 오브제 친구로 등록했습니다.", ToastDuration.Long, 14);
 														else
+														{
+															await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, userentity.RowKey));
 															SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님을 오브제 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
+														}
 													}
 												}
 											}
@@ -846,7 +852,10 @@ namespace RensaTix.ViewModel
 									if (await ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(friendEntity))
 										SystemMessageHelper.ToastMessage(user.UserName + "님을 오브제 친구로 요청했습니다.", ToastDuration.Long, 14);
 									else
+									{
+										await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabuserentity.RowKey, userentity.RowKey));
 										SystemMessageHelper.ToastMessage(user.UserName + "님을 오브제 친구로 요청했습니다. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
+									}
 								}
 							}
 
@@ -911,6 +920,7 @@ namespace RensaTix.ViewModel
 											}
 											else
 											{
+												await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, userentity.RowKey));
 												SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님을 오브제 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
 											}
 										}
