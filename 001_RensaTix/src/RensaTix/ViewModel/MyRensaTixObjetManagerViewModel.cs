@@ -132,7 +132,7 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
                         ObroLixTitle = ObroLixEntity.Title;
                         ObroLixCode = ObroLixEntity.ObroLixCode;
                         ObroLixClassCode = ObroLixEntity.ObroLixClassCode;
-                        ObroLixDate = ObroLixEntity.RegitserationTimeStamp.Date.ToLocalTime().ToLongDateString();
+                        ObroLixDate = ObroLixEntity.RegitserationTimeStamp.ToLocalTime().Date.ToLongDateString();
                     }
 
                     await LoadObroLixItems();
@@ -248,6 +248,11 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
                                     if (image.Localtion == "Remote")
                                     {
                                         await ObroLixServiceManager.Instance.RemoveFileAtContainer(image.File, image.BlobContainer);
+                                        if (string.Equals(image.File, ObroLixEntity.CoverImage))
+                                        {
+                                            ObroLixEntity.CoverImage = string.Empty;
+                                            isCoverImageChanged = true;
+                                        }
                                     }
                                     break;
                                 default:
@@ -255,8 +260,8 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
                             }
                         }
 
-                        // The entity is saved only when a new cover was uploaded. A Remove on its
-                        // own triggers no save.
+                        // The entity is saved only when a new cover was uploaded or the current
+                        // cover was removed.
                         if (isCoverImageChanged)
                         {
                             if (await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(ObroLixEntity))
