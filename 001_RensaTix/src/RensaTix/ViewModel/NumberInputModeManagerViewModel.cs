@@ -245,11 +245,15 @@ public partial class NumberInputModeManagerViewModel : ObservableObject
                         if (string.IsNullOrEmpty(KeyPadInputData))
                             break;
 
-                        KeyPadInputData = KeyPadInputData.Substring(0, KeyPadInputData.Length - 1);
+                        // The last text element is cut whole, so a surrogate pair set by Set leaves
+                        // no broken half behind.
+                        var elementStarts = StringInfo.ParseCombiningCharacters(KeyPadInputData);
+                        KeyPadInputData = KeyPadInputData.Substring(0, elementStarts[elementStarts.Length - 1]);
 
-                        // This scans from slot 11 down, so the rightmost filled slot is cleared.
-                        // That matches the character just cut from the end of KeyPadInputData, and
-                        // the two stay in step for inputs of up to eleven digits.
+                        // While fewer than eleven digits remain, this scans from slot 11 down, so the rightmost filled slot is cleared.
+                        // That matches the element just cut from the end of KeyPadInputData. With
+                        // eleven or more left, the slots already show the first eleven and stay.
+                        if (GetTextElements(KeyPadInputData).Count() < 11)
                         for (int i = 11; i >= 1; i--)
                         {
                             if (!string.IsNullOrEmpty((string)GetType().GetProperty($"KeyPadData{i}")!.GetValue(this)!))
