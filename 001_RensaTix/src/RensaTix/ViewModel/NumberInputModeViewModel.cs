@@ -212,14 +212,14 @@ namespace RensaTix.ViewModel {
                         if (String.IsNullOrEmpty(KeyPadInputData)) {
                             break;
                         }
-                        // Drops one UTF-16 char. Strings passed to Set can hold emoji or surrogate
-                        // pairs, so this may split one into a broken half while a whole box is
-                        // cleared below.
-                        KeyPadInputData = KeyPadInputData.Substring(0, KeyPadInputData.Length - 1);
+                        // Drops the last text element. Strings passed to Set can hold emoji or
+                        // surrogate pairs, so one is removed whole, matching the box cleared below.
+                        var elementStarts = StringInfo.ParseCombiningCharacters(KeyPadInputData);
+                        KeyPadInputData = KeyPadInputData.Substring(0, elementStarts[elementStarts.Length - 1]);
                         // Searching from box 11 down clears the last filled box, which keeps the
                         // boxes filled from the left with no gaps.
                         for (int i = 11; i >= 1; i--) {
-                            if (!String.IsNullOrEmpty((string)this.GetType().GetProperty($"KeyPadData{i.ToString()}").GetValue(this))) {
+                            if (elementStarts.Length <= 11 && !String.IsNullOrEmpty((string)this.GetType().GetProperty($"KeyPadData{i.ToString()}").GetValue(this))) {
                                 this.GetType().GetProperty($"KeyPadData{i.ToString()}").SetValue(this, String.Empty);
                                 break;
                             }
