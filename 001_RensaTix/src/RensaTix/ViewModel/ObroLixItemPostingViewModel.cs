@@ -186,9 +186,9 @@ public partial class ObroLixItemPostingViewModel : ObservableObject
 						// ToLocalTime on load.
 						_entity.PostingStartTimeStamp = ActiveStartDate == null ? DateTimeOffset.UtcNow : ActiveStartDate.Value.ToUniversalTime();
 						_entity.PostingEndTimeStamp = ActiveEndDate == null ? DateTimeOffset.UtcNow : ActiveEndDate.Value.ToUniversalTime();
-						// This throws if SelectedMode is null, for example after loading an
-						// unknown PostingMethod.
-						_entity.PostingMethod = this.SelectedMode.Kind;
+						// A null SelectedMode, for example after loading an unknown
+						// PostingMethod, keeps the stored value.
+						_entity.PostingMethod = this.SelectedMode?.Kind ?? _entity.PostingMethod;
 						_entity.LimitedCount = LimitedCount;
 						if (IsPostingActive)
 						{
