@@ -742,7 +742,7 @@ namespace RensaTix.ViewModel
 					await Shell.Current.Navigation.PushModalAsync(registerManager);
 
 					var result = await registerManager.ResultTask;
-					Trace.WriteLine("MyObjetItems = " + result.Status);
+					Trace.WriteLine("MyObjetItems = " + result?.Status);
 					if (result != null && result.Status == "OK")
 					{
 						var entity = registerViewModel.Entity;
