@@ -74,7 +74,7 @@ namespace RensaTix.ViewModel
                                 {
                                     // The view model is reloaded from the saved entity only after
                                     // a successful save.
-                                    await this.CurrentObroLixViewModel?.LoadContent(this._currentObroLixDataEntity);
+                                    if (this.CurrentObroLixViewModel is not null) await this.CurrentObroLixViewModel.LoadContent(this._currentObroLixDataEntity);
                                     SystemMessageHelper.ToastMessage("에어링크가 설정되었습니다.", CommunityToolkit.Maui.Core.ToastDuration.Short);
                                 }
                                 else
@@ -92,7 +92,7 @@ namespace RensaTix.ViewModel
                                 bool result1 = await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(this._currentObroLixDataEntity);
                                 if (result1)
                                 {
-                                    await this.CurrentObroLixViewModel?.LoadContent(this._currentObroLixDataEntity);
+                                    if (this.CurrentObroLixViewModel is not null) await this.CurrentObroLixViewModel.LoadContent(this._currentObroLixDataEntity);
                                     SystemMessageHelper.ToastMessage("에어링크가 제거되었습니다.", CommunityToolkit.Maui.Core.ToastDuration.Short);
                                 }
                                 else
@@ -205,7 +205,7 @@ namespace RensaTix.ViewModel
                         // Shell.Current.Items only when no item with that route exists yet. The
                         // absolute GoToAsync below needs the route to be registered, so this step
                         // must come before navigation.
-                        if (Shell.Current.Items.FirstOrDefault(x => x.Route == chatRoute) is null)
+                        if (Shell.Current.Items.FirstOrDefault(x => x.Route == chatRoute || x.Items.Any(s => s.Items.Any(c => c.Route == chatRoute))) is null)
                         {
                             ShellContent chatContent = new ShellContent()
                             {
