@@ -72,7 +72,7 @@ namespace RensaTix.ViewModel
                                                 {
                                                     try
                                                     {
-                                                        foreach (ObroLixCoverViewModel itemEntity in localitemEntities)
+                                                        foreach (ObroLixCoverViewModel itemEntity in localitemEntities.ToList())
                                                         {
                                                             if (GlobalParameters.Instance.UserEntity?.RowKey != obrolixentity?.PartitionKey)
                                                             {
@@ -102,6 +102,10 @@ namespace RensaTix.ViewModel
                                                     // here, once per entry, and only when at least one
                                                     // card needs it.
                                                     obrolixentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == item.SelviMexGuid);
+                                                    if (obrolixentity == null)
+                                                    {
+                                                        break;
+                                                    }
                                                     foreach (var trackedObroLix in track)
                                                     {
                                                         // Size, codes, text, cover and access text are all
@@ -149,7 +153,7 @@ namespace RensaTix.ViewModel
                                             {
                                                 try
                                                 {
-                                                    foreach (ObroLixCoverViewModel itemEntity in localitemEntities)
+                                                    foreach (ObroLixCoverViewModel itemEntity in localitemEntities.ToList())
                                                     {
                                                         if (GlobalParameters.Instance.UserEntity?.RowKey != selvimexentity?.PartitionKey)
                                                         {
@@ -169,6 +173,10 @@ namespace RensaTix.ViewModel
                                             if (track != null && track.Any())
                                             {
                                                 selvimexentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == item.SelviMexGuid);
+                                                if (selvimexentity == null)
+                                                {
+                                                    break;
+                                                }
                                                 foreach (var trackedObroLix in track)
                                                 {
                                                     trackedObroLix.ViewWidth = GetSelviMexItemWidth();
