@@ -48,9 +48,9 @@ namespace RensaTix.ViewModel
         /// </summary>
         public void Dispose()
         {
-            // Throws if no entity was ever set, because _currentObroLixDataEntity is dereferenced
-            // before the null-coalescing applies.
-            RensaTixWebPubSubManager.Instance.DisConnect(_currentObroLixDataEntity.RowKey ?? "");
+            // No group is left if no entity was ever set.
+            if (_currentObroLixDataEntity != null)
+                RensaTixWebPubSubManager.Instance.DisConnect(_currentObroLixDataEntity.RowKey ?? "");
             WeakReferenceMessenger.Default.UnregisterAll(this);
         }
         public void ApplyQueryAttributes(IDictionary<string, object> query)
