@@ -158,7 +158,7 @@ public partial class ObroLixPhotoManagerViewModel : ObservableObject
                                }
                                catch (Exception ex)
                                {
-
+                                   System.Diagnostics.Trace.WriteLine($"NavigateCommand OnAppearing failed: {ex}");
                                }
                                break;
                            case "EditImage":
