@@ -160,9 +160,9 @@ namespace RensaTix.ViewModel
                         PELTAVIAPlatformUserSignInItemEntity = null;
                     }
                     ObjetNameText =  CurrentObroLixDataEntity?.ObjetName;
-                    // Unlike the owner lookup above, this dereferences CurrentObroLixDataEntity
-                    // without a null check, so a null objet entity throws here.
-                    if (string.IsNullOrEmpty(CurrentObroLixDataEntity.CoverImage))
+                    // This reads CurrentObroLixDataEntity with a null check, so a null objet
+                    // entity gets the default cover.
+                    if (string.IsNullOrEmpty(CurrentObroLixDataEntity?.CoverImage))
                     {
                         // An empty cover falls back to "CO_objet.png" fetched by name, without the
                         // "coverimage" argument used for real covers.
@@ -219,6 +219,7 @@ namespace RensaTix.ViewModel
             OnPropertyChanged(nameof(ObjetOwnerKind));
             OnPropertyChanged(nameof(ObjectKindIcon));
             OnPropertyChanged(nameof(ObjectKindText));
+            OnPropertyChanged(nameof(ObjetNameText));
 
         }
         /// <summary>
