@@ -21,8 +21,8 @@ namespace RensaTix.ViewModel
         }
         /// <summary>
         /// LoadContent is started without being awaited, so the properties fill in after
-        /// construction, and an exception it throws is not seen by the caller. hasmormenu is not
-        /// used here.
+        /// construction; a failure inside it is traced and still raises the notifications.
+        /// hasmormenu is not used here.
         /// </summary>
         public ObroLixSimpleViewModel(ObroLixDataEntity entity, bool hasmormenu = true)
         {
@@ -72,6 +72,8 @@ namespace RensaTix.ViewModel
         /// </summary>
         private async Task LoadContent(ObroLixDataEntity entity)
         {
+            try
+            {
             ImageSource imagesource = null;
             if (string.IsNullOrEmpty(entity.CoverImage))
             {
@@ -154,6 +156,15 @@ namespace RensaTix.ViewModel
                         break;
                     default:
                         break;
+                }
+            }
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+                if (CoverImage == null)
+                {
+                    CoverImage = SCUtility.Instance.GetDefaultImage("ObroLix");
                 }
             }
             OnPropertyChanged(nameof(CoverImage));
