@@ -188,23 +188,27 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                nameof(PELTAVIAPlatformUserSignInItemEntity.UserID)
            ]);
 
-            // The new partner row is keyed by the signed-in user's RowKey as partition and the
-            // other user's RowKey as row, so InsertOrMerge on the same pair merges into one row
-            // instead of adding a duplicate.
-            var newFriend = new ObroLixUserDataEntity()
+            if (userItem != null)
             {
-                PartitionKey = App.CurrentUserData.User.RowKey,
-                RowKey = userItem.RowKey,
-                TimeStamp = DateTime.Now,
-            };
+                // The new partner row is keyed by the signed-in user's RowKey as partition and the
+                // other user's RowKey as row, so InsertOrMerge on the same pair merges into one row
+                // instead of adding a duplicate.
+                var newFriend = new ObroLixUserDataEntity()
+                {
+                    PartitionKey = App.CurrentUserData.User.RowKey,
+                    RowKey = userItem.RowKey,
+                    OtherUserName = result.User,
+                    TimeStamp = DateTime.Now,
+                };
 
-            //add the latest friend as chat partner
-            await ObroLixServiceManager.Instance.
-                InsertOrMergeTableItemAsync<ObroLixUserDataEntity>(newFriend);
+                //add the latest friend as chat partner
+                await ObroLixServiceManager.Instance.
+                    InsertOrMergeTableItemAsync<ObroLixUserDataEntity>(newFriend);
 
-            // Adding to the in-memory list keeps later postings by the same author in this session
-            // from repeating the lookup and insert.
-            App.CurrentUserData.ChatFriends.Add(newFriend);
+                // Adding to the in-memory list keeps later postings by the same author in this session
+                // from repeating the lookup and insert.
+                App.CurrentUserData.ChatFriends.Add(newFriend);
+            }
         }
 
         // The result row is written whether or not a partner was added, and it is written last, so
