@@ -357,7 +357,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                             {
                                 switch (SelviMexDataEntity?.AccessLevel)
                                 {
-                                    case "Private":
+                                    case "PrivateAuth":
                                         // The storybook is skipped if the user has no
                                         // PELTAVIAPlatformUser record for this posting.
                                         if (await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(item.RowKey, user.RowKey, "PELTAVIAPlatformUser") is null) continue;

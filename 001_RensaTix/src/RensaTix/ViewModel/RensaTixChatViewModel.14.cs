@@ -179,10 +179,10 @@ namespace RensaTix.ViewModel
                             if (currentSelviMexDataEntity != null)
                             {
                                 // Books read AccessLevel, where objets read AccessControl. Any
-                                // value other than "Private" is shown.
+                                // value other than "PrivateAuth" is shown.
                                 switch (currentSelviMexDataEntity?.AccessLevel)
                                 {
-                                    case "Private":
+                                    case "PrivateAuth":
                                         //Compulsory Process
                                         var vx = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(item.RowKey, current.RowKey, "PELTAVIAPlatformUser");
                                         if (vx == null)
