@@ -28,6 +28,8 @@ namespace RensaTix.ViewModel
             }
 
             isBusy = true;
+            try
+            {
 
             Location? location = null;
             // This loop runs at most once. A non-null location breaks out, and a null one shows
@@ -222,7 +224,7 @@ namespace RensaTix.ViewModel
                     ChatMessages.Insert(ChatMessages.Count, airTextView);
                     HistryChatMessage = ChatMessages.ToList();
 
-                    airTextView.Message = "Board found " + fdsObjet.ObjetName + " - Board UID:" + fdsObjet.ObjetUIDlt;
+                    airTextView.Message = "Board found " + fdsObjet?.ObjetName + " - Board UID:" + fdsObjet?.ObjetUIDlt;
 
                     bool bookingDateValid = true;
                     // Dates are checked only when an end date is set. Finding any free objet among
@@ -286,6 +288,11 @@ namespace RensaTix.ViewModel
                 isBusy = false;
 
             });
+            }
+            finally
+            {
+                isBusy = false;
+            }
 
         }
     }
