@@ -591,8 +591,8 @@ public partial class ObroLixPostingManagerViewModel : ObservableObject
                     Items = new List<DataItem>()
                 };
 
-                data.Properties.Set<string>("Latitude", p.lat.ToString());
-                data.Properties.Set<string>("Longitude", p.lng.ToString());
+                data.Properties.Set<string>("Latitude", p.lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                data.Properties.Set<string>("Longitude", p.lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 item.Items.Add(data);
 
             }

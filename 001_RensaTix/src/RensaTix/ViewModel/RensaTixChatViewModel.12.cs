@@ -160,12 +160,12 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                             List<Microsoft.Maui.Devices.Sensors.Location> foundLocationGeoCoords = new List<Microsoft.Maui.Devices.Sensors.Location>();
                                             foreach (var child in PolygonDataChart.Items)
                                             {
-                                                // double.Parse uses the current culture, and a
+                                                // double.Parse uses the invariant culture, and a
                                                 // missing or malformed vertex throws. That exception
                                                 // is caught at the end of the method and ends the
                                                 // whole scan, not just this posting.
-                                                var latitude    = double.Parse(child.Properties.Get("Latitude") as string);
-                                                var longitude   = double.Parse(child.Properties.Get("Longitude") as string);
+                                                var latitude    = double.Parse(child.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                                var longitude   = double.Parse(child.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
                                                 foundLocationGeoCoords.Add(new Microsoft.Maui.Devices.Sensors.Location() { Latitude = latitude, Longitude = longitude });
                                             }
                                             // A bounded posting is listed only when the user's own
@@ -236,8 +236,8 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                             List<Microsoft.Maui.Devices.Sensors.Location> foundLocationGeoCoords = new List<Microsoft.Maui.Devices.Sensors.Location>();
                                             foreach (var child in PolygonDataChart.Items)
                                             {
-                                                var latitude = double.Parse(child.Properties.Get("Latitude") as string);
-                                                var longitude = double.Parse(child.Properties.Get("Longitude") as string);
+                                                var latitude = double.Parse(child.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                                var longitude = double.Parse(child.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
                                                 foundLocationGeoCoords.Add(new Microsoft.Maui.Devices.Sensors.Location() { Latitude = latitude, Longitude = longitude });
                                             }
                                             bool found = LocationService.IsPointInPolygon(location, foundLocationGeoCoords, true);
@@ -324,8 +324,8 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                         {
                                             // A parse failure here also ends the scan through the
                                             // catch below.
-                                            var latitude = double.Parse(child.Properties.Get("Latitude") as string);
-                                            var longitude = double.Parse(child.Properties.Get("Longitude") as string);
+                                            var latitude = double.Parse(child.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var longitude = double.Parse(child.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
                                             foundLocationGeoCoords.Add(new Microsoft.Maui.Devices.Sensors.Location() { Latitude = latitude, Longitude = longitude });
                                         }
                                         bool found = LocationService.IsPointInPolygon(location, foundLocationGeoCoords, true);
@@ -389,8 +389,8 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                         List<Microsoft.Maui.Devices.Sensors.Location> foundLocationGeoCoords = new List<Microsoft.Maui.Devices.Sensors.Location>();
                                         foreach (var child in PolygonDataChart.Items)
                                         {
-                                            var latitude = double.Parse(child.Properties.Get("Latitude") as string);
-                                            var longitude = double.Parse(child.Properties.Get("Longitude") as string);
+                                            var latitude = double.Parse(child.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var longitude = double.Parse(child.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
                                             foundLocationGeoCoords.Add(new Microsoft.Maui.Devices.Sensors.Location() { Latitude = latitude, Longitude = longitude });
                                         }
                                         bool found = LocationService.IsPointInPolygon(location, foundLocationGeoCoords, true);

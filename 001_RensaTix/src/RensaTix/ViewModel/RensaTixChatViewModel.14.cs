@@ -140,11 +140,11 @@ namespace RensaTix.ViewModel
                                         foreach (DravaRen.Data.DataItem dv in pz.Items)
                                         {
                                             // Latitude and Longitude are stored as strings and
-                                            // parsed with the current culture. A missing or
+                                            // parsed with the invariant culture. A missing or
                                             // unparsable value throws and ends the whole scan in
                                             // the catch below.
-                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string);
-                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string);
+                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
 
                                             gps.Add(new Location() { Latitude = lat, Longitude = lng });
                                         }
@@ -216,8 +216,8 @@ namespace RensaTix.ViewModel
                                         var gps = new List<Location>();
                                         foreach (DravaRen.Data.DataItem dv in pz.Items)
                                         {
-                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string);
-                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string);
+                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
 
                                             gps.Add(new Location() { Latitude = lat, Longitude = lng });
                                         }

@@ -120,9 +120,9 @@ public partial class ObroLixPostingManager : ContentPage
                     {
 
                         // Latitude and Longitude must be stored as strings. Any other type makes
-                        // the cast null and Parse throws, and Parse follows the device culture.
-                        double lat = double.Parse((item.Properties.Get("Latitude") as string)!);
-                        double lon = double.Parse((item.Properties.Get("Longitude") as string)!);
+                        // the cast null and Parse throws; they are read in the invariant culture they are written in.
+                        double lat = double.Parse((item.Properties.Get("Latitude") as string)!, System.Globalization.CultureInfo.InvariantCulture);
+                        double lon = double.Parse((item.Properties.Get("Longitude") as string)!, System.Globalization.CultureInfo.InvariantCulture);
 
                         _currentGPSDataList.Add(new GPSData { lat = lat, lng = lon });
 
