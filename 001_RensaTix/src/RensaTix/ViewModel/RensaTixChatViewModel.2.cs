@@ -457,7 +457,7 @@ namespace RensaTix.ViewModel
                 {
                     case "Private":
                         {
-                            var userentity = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(ss.RowKey, myssusernentity.RowKey, "PELTAVIAPlatformUser");
+                            var userentity = myssusernentity == null ? null : await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(ss.RowKey, myssusernentity.RowKey, "PELTAVIAPlatformUser");
 
                             if (userentity == null)
                             {
