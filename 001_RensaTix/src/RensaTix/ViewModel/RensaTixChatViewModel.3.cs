@@ -35,11 +35,7 @@ namespace RensaTix.ViewModel
             //path is temp file path
             if (System.IO.File.Exists(path))
             {
-                // The old blob is removed before the new one is uploaded.
-                if(!string.IsNullOrEmpty(blobtodelete))
-                {
-                    await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
-                }
+                // The old blob is removed only after the new one has been uploaded.
                 long length = new System.IO.FileInfo(path).Length;
                 Trace.WriteLine( $"UploadFileOnSSAzureContainer path = {path} length = {length}");
                 ItemProgMax = 100;
@@ -61,6 +57,10 @@ namespace RensaTix.ViewModel
                 })
                 , metadata))
                 {
+                    if(!string.IsNullOrEmpty(blobtodelete) && blobtodelete != blob)
+                    {
+                        await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
+                    }
                     return true;
                 }
             }
@@ -624,6 +624,10 @@ namespace RensaTix.ViewModel
                     catch (Exception ex)
                     {
                         LogHelper.CreateLogWithException($"RensaTix", $"LoadPELTAVIATalkData", ex);
+                    }
+                    finally
+                    {
+                        IsPreloading = false;
                     }
                 }
             }
