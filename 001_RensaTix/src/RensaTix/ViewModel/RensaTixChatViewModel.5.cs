@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Security.Cryptography.X509Certificates;
@@ -55,12 +56,14 @@ namespace RensaTix.ViewModel
                           switch (operation)
                           {
                               case "GPSScan":                            
-                                  // double.Parse throws when any scan property is missing or not a
-                                  // number in the current culture, and the exception leaves this
-                                  // command before the container becomes visible.
-                                  double latitude = double.Parse(selected.Data?.Properties.Get("ScanLatitude") as string);
-                                  double longitude = double.Parse(selected.Data?.Properties.Get("ScanLongitude") as string);   
-                                  double range = double.Parse(selected.Data?.Properties.Get("ScanRange") as string);
+                                  // When any scan property is missing or not an invariant-culture
+                                  // number, the scan is skipped and the container stays hidden.
+                                  if (!double.TryParse(selected.Data?.Properties.Get("ScanLatitude") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double latitude)
+                                      || !double.TryParse(selected.Data?.Properties.Get("ScanLongitude") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double longitude)
+                                      || !double.TryParse(selected.Data?.Properties.Get("ScanRange") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double range))
+                                  {
+                                      break;
+                                  }
                                   string address = selected.Data?.Properties.Get("ScanAddress") as string;
                               
                                   Trace.WriteLine($"GPSScan ={latitude}, {longitude} {range} {address}");

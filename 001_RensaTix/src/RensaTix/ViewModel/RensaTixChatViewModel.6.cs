@@ -103,13 +103,14 @@ namespace RensaTix.ViewModel
 									switch (operation)
 									{
 										case "GPSScan":
-											// These scan values must be present and parseable as
-											// numbers in the current culture. If one is missing or
-											// malformed, double.Parse throws and the exception
-											// leaves the command, so the menu is not shown.
-											double latitude = double.Parse(selected.Data?.Properties.Get("ScanLatitude") as String);
-											double longitude = double.Parse(selected.Data?.Properties.Get("ScanLongitude") as String);
-											double range = double.Parse(selected.Data?.Properties.Get("ScanRange") as String);
+											// When any scan value is missing or not an invariant-culture
+											// number, the scan is skipped and the menu is still shown.
+											if (!double.TryParse(selected.Data?.Properties.Get("ScanLatitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double latitude)
+											    || !double.TryParse(selected.Data?.Properties.Get("ScanLongitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double longitude)
+											    || !double.TryParse(selected.Data?.Properties.Get("ScanRange") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double range))
+											{
+												break;
+											}
 											string address= selected.Data?.Properties.Get("ScanAddress") as String;
 											System.Diagnostics.Trace.WriteLine(
 								$"GPSScan ={latitude}, {longitude} {range} {address}");
@@ -160,15 +161,13 @@ namespace RensaTix.ViewModel
 										default:
 											if (kind== "DataMessage")
 											{
-												if (operation1 == "GPSScan")
+												// This has the same parse rules as the Text GPSScan
+												// branch: a missing or malformed value skips the scan.
+												if (operation1 == "GPSScan"
+												    && double.TryParse(selected.Data?.Properties.Get("ScanLatitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var latitude)
+												    && double.TryParse(selected.Data?.Properties.Get("ScanLongitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var longitude)
+												    && double.TryParse(selected.Data?.Properties.Get("ScanRange") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var range))
 												{
-													// This has the same parse rules as the Text GPSScan
-													// branch: a missing or malformed value throws.
-													var latitude =
-														double.Parse(selected.Data?.Properties.Get("ScanLatitude") as String);
-													var longitude =
-														double.Parse(selected.Data?.Properties.Get("ScanLongitude") as String);
-													var range = double.Parse(selected.Data?.Properties.Get("ScanRange") as String);
 													
 													var address= selected.Data?.Properties.Get("ScanAddress") as String;
 													IsSelviMexStoryContainerVisible = true;
