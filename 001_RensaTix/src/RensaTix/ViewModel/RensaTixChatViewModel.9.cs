@@ -33,10 +33,12 @@ namespace RensaTix.ViewModel
         {
             List<ObroLixItemDataEntity>? dataitems = await ObroLixServiceManager.Instance.GetObroLixItemsAsync();
 
-            // IsBusy is only set after the fetch returns, and it is not reset in a finally block,
-            // so an exception anywhere below leaves IsBusy true.
+            // IsBusy is only set after the fetch returns, and it is reset in a finally block,
+            // so an exception anywhere below still clears IsBusy.
             this.IsBusy = true;
 
+            try
+            {
             if (dataitems != null)
             {
                 // Newest registrations first
@@ -150,7 +152,11 @@ namespace RensaTix.ViewModel
                 }
             }
 
-            this.IsBusy = false;
+            }
+            finally
+            {
+                this.IsBusy = false;
+            }
         }
 
         /// <summary>
