@@ -244,9 +244,9 @@ namespace RensaTix.ViewModel
                                 dataitemobj.Properties.Set<string>("To", _currentObroLixDataEntity.RowKey!);
                                 VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity userentity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                                 dataitemobj.Properties.Set<string>("FromObjetKind", "RensaTix");
-                                // UserEntity is dereferenced without a null check here, unlike the
-                                // resume path, which checks for null before use.
-                                dataitemobj.Properties.Set<string>("From", userentity.RowKey);
+                                // UserEntity may be null here; "From" is then left null, as the
+                                // save has already completed.
+                                dataitemobj.Properties.Set<string>("From", userentity?.RowKey);
                                 dataitemobj.Properties.Set<string>("ObroLixGuid", _currentObroLixDataEntity.RowKey);
                                 dataitemobj.Properties.Set<string>("SelviMexGuid", selvimexentity.RowKey);
                                 // The event is sent to the object's own group. The ?? "" fallback
