@@ -101,11 +101,12 @@ namespace RensaTix.ViewModel
                             if (item != null && item.CurrentPELTAVIARensaTixObjetFriendDataEntity != null)
                             {
                                 // The status is set on the in-memory entity before the save. If
-                                // the save fails, the item stays in the list with its status
-                                // already changed locally, while StatusText still shows the old
-                                // label until the next reload.
+                                // the save fails, the previous status is put back and the item
+                                // stays in the list.
+                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
                                 item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Blocked";
                                 var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
+                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
                                 if (result)
                                 {
                                     // The item is removed from the list whatever the current
@@ -127,8 +128,10 @@ namespace RensaTix.ViewModel
                             var item = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected == true);
                             if (item != null && item.CurrentPELTAVIARensaTixObjetFriendDataEntity != null)
                             {
+                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
                                 item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Accepted";
                                 var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
+                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
                                 // The requester's row (the pair's other half) is accepted too, as the objet tab's acceptance does.
                                 var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
                                 var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
@@ -171,9 +174,12 @@ namespace RensaTix.ViewModel
                             {
                                 // Reject writes "Pending", the same value as the unfriend action,
                                 // and then removes the row from the list. The row comes back under
-                                // "All" or "PendingFriend" on the next reload.
+                                // "All" or "PendingFriend" on the next reload. If the save fails,
+                                // the previous status is put back.
+                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
                                 item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Pending";
                                 var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
+                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
                                 if (result)
                                 {
                                     CollabPELTAVIAUserltems.Remove(item);
@@ -192,8 +198,10 @@ namespace RensaTix.ViewModel
                             var item = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected == true);
                             if (item != null && item.CurrentPELTAVIARensaTixObjetFriendDataEntity != null)
                             {
+                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
                                 item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Pending";
                                 var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
+                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
                                 // The friend's row (the pair's other half) is set pending too, as the objet tab's unfriend does.
                                 var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
                                 var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
@@ -367,19 +375,19 @@ namespace RensaTix.ViewModel
 
         private async Task LoadRensaTixObjetCollabUser()
         {
-            // Guards against overlapping loads. A chip change that arrives during a load is
-            // dropped rather than queued, so the list can show the previous filter until the next
-            // reload.
+            // Guards against overlapping loads. A call that arrives during a load is dropped; a
+            // chip changed meanwhile gets one more load when the current one ends.
             if (_isLoading) return;
             _isLoading = true;
             IsBusy = true;
+            var key = SelectedFriendViewModel?.Key;
             try
             {
                 var myssusernentity = GlobalParameters.Instance.UserEntity;
                 if (myssusernentity != null)
                 {
                     // The list is cleared before the query runs. If the query throws, the screen
-                    // is left empty and the catch below only traces the error.
+                    // is left empty and the catch below traces the error and shows a toast.
                     CollabPELTAVIAUserltems.Clear();
 
                     // Friend rows are partitioned by the signed-in user's RowKey. Each row's own
@@ -411,10 +419,9 @@ namespace RensaTix.ViewModel
                                 CurrentPELTAVIARensaTixObjetFriendDataEntity = item,
                                 UserEntity = collabusernentity,
                             };
-                            // Filters by the chip selected at the time of each row, so a chip
-                            // change while the load runs can leave rows from two filters in one
-                            // list. A key that matches none of the four cases adds no rows at all.
-                            switch (SelectedFriendViewModel.Key)
+                            // Filters by the chip selected when the load started. A key that
+                            // matches none of the four cases adds no rows at all.
+                            switch (key)
                             {
                                 case "All":
                                     {
@@ -475,12 +482,15 @@ namespace RensaTix.ViewModel
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.Message + ex.InnerException?.Message + " " + ex.StackTrace);
+                SystemMessageHelper.ToastMessage($"목록을 불러오지 못했습니다. 인터넷 연결을 확인하세요.", CommunityToolkit.Maui.Core.ToastDuration.Long, 14);
             }
             // These resets sit after the catch, so an exception caught above still clears the busy
             // flag and the guard. Only an exception thrown outside the try would leave _isLoading
             // stuck at true and stop all later loads.
             IsBusy = false;
             _isLoading = false;
+            if (SelectedFriendViewModel?.Key != key)
+                await LoadRensaTixObjetCollabUser();
         }
 
         /// <summary>
