@@ -21,8 +21,8 @@ namespace RensaTix.ViewModel
         /// <summary>
         /// Routes every tap on the book's content list by CommandParam, and for content taps also
         /// by the item's Name and Kind. Exactly one branch runs per call. Unknown values and items
-        /// that cannot be found fall through with no action. Every exception is swallowed, so a
-        /// failed lookup, save or navigation leaves the page as it was and shows no message.
+        /// that cannot be found fall through with no action. Every exception is caught and traced, so a
+        /// failed lookup, save or navigation leaves the page as it was and shows an alert.
         /// </summary>
         [RelayCommand]
         async Task ItemSelected(ShellShareData param)
@@ -313,7 +313,7 @@ namespace RensaTix.ViewModel
                                             // This constructor dereferences the current book with
                                             // the ! operator and dereferences the signed-in user.
                                             // A null book or a null user throws, and the outer
-                                            // catch swallows it, so no reaction is stored.
+                                            // catch reports it, so no reaction is stored.
                                             var da_ = new ObroLixCommentDataEntity(guid, this._currentSelviMexDataEntity.RowKey!)
                                             {
                                                 ObjetKind = "SelviMex",
@@ -554,7 +554,7 @@ namespace RensaTix.ViewModel
                                                                 // whose SubItems contain its Data.Guid. FeedPosition
                                                                 // then picks the feed entry currently shown. A
                                                                 // position outside the list throws, and the
-                                                                // exception is swallowed.
+                                                                // outer catch reports it.
                                                                 var selectedChapterItem = this.SelviMexContentItems.FirstOrDefault(item => item.SubItems.FirstOrDefault(s => s.Data.Guid == selected.Data.Guid) != null);
                                                                 if (selectedChapterItem != null)
                                                                 {
@@ -714,8 +714,13 @@ namespace RensaTix.ViewModel
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Diagnostics.Trace.WriteLine($"ItemSelected failed: {ex}");
+                if (Application.Current?.MainPage != null)
+                {
+                    await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
+                }
             }
         }
     }
