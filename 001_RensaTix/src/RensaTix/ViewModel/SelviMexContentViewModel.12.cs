@@ -167,8 +167,8 @@ namespace RensaTix.ViewModel {
             MessagingCenter.Subscribe<object, string>(this, MessengerKeys.GotoItems, async (s, m) => {
 
                 // No jump is made when the carousel is already at position 0.
-                if (CarouselPositionIndex!=0)
-                    await ActualSelviMexContentManager?.GoTocVisible(CarouselPositionIndex);
+                if (CarouselPositionIndex!=0 && ActualSelviMexContentManager is not null)
+                    await ActualSelviMexContentManager.GoTocVisible(CarouselPositionIndex);
             });
         }
 
@@ -198,7 +198,7 @@ namespace RensaTix.ViewModel {
 
             // This also uses SingleOrDefault, so it relies on at most one item being selected.
             if (Items.Where(s => s.IsSelected).SingleOrDefault() is SelviMexContentViewItemViewModel item) {
-                if (item.Value is SelviMexDataItemEntity so && so.IsToc && so.ObjectUi is not null) {
+                if (item.Value is SelviMexDataItemEntity so && so.IsToc && so.ObjectUi is not null && ActualSelviMexContentManager is not null) {
                     // The TOC is first shown from position 0 and only then moved to the page's own
                     // TOC entries.
                     await ActualSelviMexContentManager?.GoTocVisible(0);
@@ -209,6 +209,10 @@ namespace RensaTix.ViewModel {
         }
 
         public void Dispose() {
+            MessagingCenter.Unsubscribe<object, MessageData>(this, MessengerKeys.PELTAVIAContentSystem);
+            MessagingCenter.Unsubscribe<object, string>(this, MessengerKeys.BuyNowSelviMex);
+            MessagingCenter.Unsubscribe<object, string>(this, MessengerKeys.GotoItems);
+            MessagingCenter.Unsubscribe<PELTAVIATalkPage, string>(this, MessengerKeys.GotoItems);
             Items = null;
             ActualSelviMexContentManager = null;
         }
