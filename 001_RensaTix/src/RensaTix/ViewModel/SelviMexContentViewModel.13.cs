@@ -73,8 +73,10 @@ namespace RensaTix.ViewModel
 								case "Text":
 									var textdata = chatData.Data?.Properties.Get("ChatMessageText") as string;
 									var modeldata = chatData.Data?.Properties.Get("ChatModel") as string;
-									await AddSelviMexItemData("Text", modeldata, textdata, null, null, chatData.Data);
-									SystemMessageHelper.ToastMessage($"현재 SelviMex에 저장되었습니다.", ToastDuration.Long);
+									if (await AddSelviMexItemData("Text", modeldata, textdata, null, null, chatData.Data))
+										SystemMessageHelper.ToastMessage($"현재 SelviMex에 저장되었습니다.", ToastDuration.Long);
+									else
+										SystemMessageHelper.ToastMessage($"오류로 인해, 저장되지 않았습니다.", ToastDuration.Long);
 									break;
 								case "MapData":
 									{
@@ -88,9 +90,11 @@ namespace RensaTix.ViewModel
 										Guid fileguid = Guid.NewGuid();
 										var fileName = $"{fileguid.ToString()}{Path.GetExtension(mapimage)}";
 
-										await ObroLixServiceManager.Instance.CopyBlobAsync(ObroLixServiceManager.RensatixDataContainer, ObroLixServiceManager.SelviMexDataContainer, mapimage, fileName);
-										await AddSelviMexItemData("MapContainer", null, null, fileName, null, chatData.Data);
-										SystemMessageHelper.ToastMessage($"현재 SelviMex에 저장되었습니다.", ToastDuration.Long);
+										if (await ObroLixServiceManager.Instance.CopyBlobAsync(ObroLixServiceManager.RensatixDataContainer, ObroLixServiceManager.SelviMexDataContainer, mapimage, fileName)
+											&& await AddSelviMexItemData("MapContainer", null, null, fileName, null, chatData.Data))
+											SystemMessageHelper.ToastMessage($"현재 SelviMex에 저장되었습니다.", ToastDuration.Long);
+										else
+											SystemMessageHelper.ToastMessage($"오류로 인해, 저장되지 않았습니다.", ToastDuration.Long);
 										fileName = null;
 									}
 									break;
@@ -99,9 +103,11 @@ namespace RensaTix.ViewModel
 										var coverimage = chatData.Data?.Properties.Get("CoverImage") as string;
 										Guid fileguid = Guid.NewGuid();
 										var fileName = $"{fileguid.ToString()}{Path.GetExtension(coverimage)}";
-										await ObroLixServiceManager.Instance.CopyBlobAsync(ObroLixServiceManager.RensatixDataContainer, ObroLixServiceManager.SelviMexDataContainer, coverimage, fileName);
-										await AddSelviMexItemData("Webpage", null, null, fileName, null, chatData.Data);
-										SystemMessageHelper.ToastMessage($"현재 SelviMex에 저장되었습니다.", ToastDuration.Long);
+										if (await ObroLixServiceManager.Instance.CopyBlobAsync(ObroLixServiceManager.RensatixDataContainer, ObroLixServiceManager.SelviMexDataContainer, coverimage, fileName)
+											&& await AddSelviMexItemData("Webpage", null, null, fileName, null, chatData.Data))
+											SystemMessageHelper.ToastMessage($"현재 SelviMex에 저장되었습니다.", ToastDuration.Long);
+										else
+											SystemMessageHelper.ToastMessage($"오류로 인해, 저장되지 않았습니다.", ToastDuration.Long);
 										fileName = null;
 									}
 									break;
@@ -251,6 +257,7 @@ namespace RensaTix.ViewModel
 
 		public async Task<bool> AddSelviMexItemData(string dataKind, string? source, string? description, string? coverimage, List<CopyBlobData>? attachments, DataItem? dataItem) {
 			bool retval = false;
+			bool anyFailed = false;
 			//rootabook and rootcontents
 			// adding action is
 			var rootabookentity = SelviMexHelper.SelviMexStaticData;
@@ -263,7 +270,7 @@ namespace RensaTix.ViewModel
 				// myItem이 이미 만들어져 있는 상태여야 한다.
 				if (SelviMexContentVM.ShowItems.Any(e => e.Guid == item.GroupData))
 				{
-					break;
+					continue;
 				}
 
 				// item에 있는 데이터가 컨텐츠가 속한 아벅의 ID와 같아야 하기 때문에, 같은 아벅은 모두 같은 값이 있다는 것을 이용하자.
@@ -288,11 +295,12 @@ namespace RensaTix.ViewModel
 				else
 				{
 					retval = false;
+					anyFailed = true;
 				}
 			}
 			SelviMexContentVM.AddSelviMexItems(rootSelviMexDataContents, false);
 			SelviMexContentVM.InvokeGetItemView(this);
-			return retval;
+			return retval && !anyFailed;
 		}
 
 		public async Task<SelviMexContentEditorViewModel.ContentUpdateResult> AddContentAsync() {
@@ -326,7 +334,7 @@ namespace RensaTix.ViewModel
 				return;
 			}
 			try {	
-                if (_collectionView != null)
+                if (_collectionView != null && last?.Selected != null)
                 {
 					var found = ShowItems.LastOrDefault(s => s.Data.Guid == last.Selected.Guid);
 					if (found != null)
@@ -489,6 +497,7 @@ namespace RensaTix.ViewModel
         public ICommand ChangeValueCommand =>
 			new Command<CommandParamData?>(async (p) => {
 				BusySet();
+				try {
 				if (p != null) {
 					switch (p.Command) {
 						case "GroupExpanded":
@@ -496,7 +505,8 @@ namespace RensaTix.ViewModel
                                 lock (ShowItemLock)
                                 {									
 									ViewItems.Where(e => e.Data.GroupData == p.CommandParam & e.Data.Category != 9).ToList().ForEach(i => {
-											ShowItems.Add(i);
+											if (!ShowItems.Contains(i))
+												ShowItems.Add(i);
 										});
                                     }
 							}
@@ -524,8 +534,12 @@ namespace RensaTix.ViewModel
 							// groupData= ImageDataFileName이다, CommandParam은 groupData의 rowKey
 							break;
 					}
-          BusyReset();
 					p = null;
+				}
+				}
+				finally
+				{
+					BusyReset();
 				}
 			});
 		#endregion
