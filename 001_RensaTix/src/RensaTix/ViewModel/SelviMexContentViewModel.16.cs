@@ -440,8 +440,8 @@ namespace RensaTix.ViewModel
             try
             {
                 DravaRen.Data.DataItem dw = await BuildSelviMexDataItemAsync(entity);
-                // If no TitleSection row exists, dw is null and this throws; the empty catch below
-                // then leaves the current document as it was.
+                // If no TitleSection row exists, dw is null and this throws; the catch below
+                // then leaves the current document as it was and passes the error on.
                 var editingmode = dw.Properties.Get("Document.EditingMode") as string;
                 switch (editingmode)
                 {
@@ -473,7 +473,8 @@ namespace RensaTix.ViewModel
             }
             catch (Exception ex)
             {
-
+                Trace.WriteLine($"{this.GetType().Name}= {ex.Message}{ex.InnerException?.Message} {ex.StackTrace}");
+                throw;
             }
         }
     }
