@@ -305,9 +305,9 @@ namespace RensaTix.ViewModel
 										SelviMexContentItems.Insert(index + 1, item);
 
 										// Only the top level of the view section is searched. If
-										// the selected block is not found there, the new item goes
-										// to index 0 of the section, while the view model still
-										// follows the selection.
+										// the selected block is not found there, InsertDocumentViewItem
+										// places the new item as the other overloads do: at the top
+										// for the title, otherwise at the end.
 										var resultSection = GetViewSection(CurrentSelviMexContent).Items.Where((item) => item.Guid == selected.Data.Guid).FirstOrDefault();
 
 										if(resultSection != null)
@@ -320,7 +320,7 @@ namespace RensaTix.ViewModel
 									    }
 									    else
                                         {
-											GetViewSection(CurrentSelviMexContent).Items.Insert(0, dataitem);
+											SelviMexUtility.InsertDocumentViewItem(GetViewSection(CurrentSelviMexContent), selected.Data, dataitem);
 										}
 
 										SelectSelviMexContentItem(item);
@@ -544,8 +544,9 @@ namespace RensaTix.ViewModel
 							dataitem.Properties.Set("Block.MapGPSY", gpsy);
 						}
 						break;
-					// Unlike Decorator in the other overload, this sets no Block.BlockKind.
+					// Like Decorator in the other overload, this saves a Decorator block.
 					case "Separator":
+						dataitem.Properties.Set("Block.BlockKind", "Decorator");
 						dataitem.Properties.Set("Block.DecoratorKind", "Separator");
 						dataitem.Properties.Set("Block.DecoratorLineColor", "#050000");
 						dataitem.Properties.Set("Block.DecoratorLineWidth", "1");
