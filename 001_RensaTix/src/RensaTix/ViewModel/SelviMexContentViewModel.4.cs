@@ -299,9 +299,9 @@ namespace RensaTix.ViewModel
                     {
                         if (SelviMexContentItems.Count > 2)
                         {
-                            SelectSelviMexContentItem(SelviMexContentItems[index - 1]);
+                            SelectSelviMexContentItem(SelviMexContentItems[index > 0 ? index - 1 : 0]);
                         }
-                        else
+                        else if (SelviMexContentItems.Count > 0)
                         {
                             SelectSelviMexContentItem(SelviMexContentItems[0]);
                         }
