@@ -37,7 +37,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                    return dataContentItem;
               }
 
-                var downloadfile = Path.Combine(Microsoft.Maui.Storage.FileSystem.CacheDirectory, entity.MicroDocumentBloBName);
+                var downloadfile = Path.Combine(Microsoft.Maui.Storage.FileSystem.CacheDirectory, string.IsNullOrEmpty(entity.MicroDocumentBloBName) ? entity.MicroDocumentGuid : entity.MicroDocumentBloBName);
                 BlobProperties? bobProperties = await Instance.GetBlobProperties(entity.MicroDocumentBloBName, SelviMexDataContainer);
                 if (bobProperties != null)
                 {
@@ -46,7 +46,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                         var fileMD5 = checkMD5(downloadfile);
                        // ContentHash is the stored MD5 as raw bytes; it is turned into lowercase
                        // hex without dashes so it can be compared with checkMD5's result.
-                       if (BitConverter.ToString(bobProperties.ContentHash).Replace("-", "").ToLowerInvariant() == fileMD5)
+                       if (bobProperties.ContentHash != null && BitConverter.ToString(bobProperties.ContentHash).Replace("-", "").ToLowerInvariant() == fileMD5)
                        {
                              // The cached file is reused only while its hash matches the stored
                              // file; otherwise it is downloaded again and overwritten.
