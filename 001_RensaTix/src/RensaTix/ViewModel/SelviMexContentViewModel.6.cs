@@ -280,10 +280,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                     view.Timestamp = recordtime;
 
                                     // Each block's "Data.UpdateTimestamp" is parsed inside the
-                                    // query, so any block whose value is missing or unparsable
-                                    // throws here; the catch below then appends this post at the
-                                    // end and logs the raw value.
-                                    var beforeRecord = dataSource.Where(e => DateTimeOffset.Parse(e.Properties.Get("Data.UpdateTimestamp") as string) < recordtime)
+                                    // query, and any block whose value is missing or unparsable
+                                    // is skipped when looking for the preceding record.
+                                    var beforeRecord = dataSource.Where(e => DateTimeOffset.TryParse(e.Properties.Get("Data.UpdateTimestamp") as string, out var blockTime) && blockTime < recordtime)
                                                                   .OrderByDescending(e => DateTimeOffset.Parse(e.Properties.Get("Data.UpdateTimestamp") as string))
                                                                   .FirstOrDefault();
                                     if (beforeRecord != null)
