@@ -88,11 +88,11 @@ namespace RensaTix.ViewModel
                 else if (param == "ShowSampleSelviMex")
                 {
                     var selected = this.SelviMexKindltems.FirstOrDefault(x => x.IsSelected);
-                    if (selected != null)
+                    if (selected != null && !string.IsNullOrEmpty(selected.ObroLixCode))
                     {
                         // The lookup is by the selected cover's ObroLixCode. Only the story
-                        // item is given a code in LoadBookKindItems, so for the other kinds the
-                        // query matches on a null code.
+                        // item is given a code in LoadBookKindItems, so for the other kinds no
+                        // lookup is made.
                         var bookItems = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.ObroLixCode == selected.ObroLixCode);
                         // The pattern match also skips the case where the lookup returns null, so
                         // navigation happens only when a book entity comes back.
@@ -251,6 +251,8 @@ namespace RensaTix.ViewModel
                      {
                          this.TitleText = current.TitleText;
                          this.DescriptionText =current.AbstractText;
+                         this.OnPropertyChanged(nameof(TitleText));
+                         this.OnPropertyChanged(nameof(DescriptionText));
                      }
                  }
                  Trace.WriteLine($"MDXContentItemCommand = {param?.GetType()}");
