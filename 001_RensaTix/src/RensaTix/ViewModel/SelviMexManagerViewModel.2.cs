@@ -107,12 +107,12 @@ namespace RensaTix.ViewModel
         {
             TagItems.Clear();
             // Only covers that are currently selected contribute tags. Their Tags strings are
-            // joined with no separator before being split on commas.
+            // joined with commas before being split on commas.
             var LocList = Contentltems.Where(x => x.IsSelected).ToList().ConvertAll(x => x.Entity.Tags);
             // Distinct compares the untrimmed pieces; trimming is applied only to each label's
-            // text. With nothing selected, Concat gives "" and Split yields one empty entry, so a
+            // text. With nothing selected, Join gives "" and Split yields one empty entry, so a
             // single blank label is added.
-            var SelectedItems = String.Concat(LocList).Split(",").Distinct().ToList();
+            var SelectedItems = String.Join(",", LocList).Split(",").Distinct().ToList();
 
             foreach (var item in SelectedItems)
             {
@@ -127,7 +127,7 @@ namespace RensaTix.ViewModel
             // Uses the same join-and-split rule as ReadTagItems, applied to UserAuthList. An empty
             // selection likewise produces one blank label.
             List<string> SelectedItems = Contentltems.Where(x => x.IsSelected).ToList().ConvertAll(x => x.Entity.UserAuthList);
-            var list = String.Concat(SelectedItems).Split(",").Distinct().ToList();
+            var list = String.Join(",", SelectedItems).Split(",").Distinct().ToList();
 
             foreach (var item in list)
             {
@@ -427,6 +427,7 @@ namespace RensaTix.ViewModel
                         ObroLixClassCode = CurrentSelectedSelviMexViewModel.Entity.ObroLixClassCode,
                         ObroLixKind = CurrentSelectedSelviMexViewModel.Entity.ObroLixKind,
                         ObroLixType = CurrentSelectedSelviMexViewModel.Entity.ObroLixType,
+                        ObroLixPartNo = CurrentSelectedObroLixPostingViewModel.Entity?.ObroLixPartNo ?? 0,
                         StoryAxisType = CurrentSelectedObroLixPostingViewModel.StoryAxisType,
                         UserAlias = GlobalParameters.Instance.UserEntity.UserName,
                         UserCode = GlobalParameters.Instance.UserEntity.RowKey,
@@ -679,7 +680,7 @@ namespace RensaTix.ViewModel
                                 ParentParam = new CommandParamData() { CommandParam = "SelviMexContent", ParamIndex = 1, ParamObject = CurrentSelectedObroLixPostingViewModel.CurrentSelectedObroLixPostingViewModel.Entity },
 
                                 Key = c.Value,
-                                CchipTitle = $"{c.Kind} {className} {obroLixTypeName}",
+                                CchipTitle = $"{groupName} {className} {obroLixTypeName}",
                                 CchipImage = OwnerTypeItems.Where(x => x.Key == c.Kind).FirstOrDefault()?.Image,
 
                             });
@@ -706,6 +707,7 @@ namespace RensaTix.ViewModel
             }
             catch (Exception ex)
             {
+                await DravaRen.Helpers.SystemMessageHelper.AlertMessage(ex.Message, "ðŸš«Error!");
             }
             finally { IsBusy = false; }
             await Task.CompletedTask;
@@ -745,10 +747,10 @@ namespace RensaTix.ViewModel
             // 1) Try asset for requested language
             try
             {
-                // The async open is awaited by blocking on Result, so this method runs
+                // The async open is awaited by blocking on its awaiter, so this method runs
                 // synchronously. The path is directory + language + ".json", for example "Books/"
                 // + "fr" gives "Books/fr.json".
-                using var stream = FileSystem.OpenAppPackageFileAsync($"{directory}{lang}.json").Result;
+                using var stream = FileSystem.OpenAppPackageFileAsync($"{directory}{lang}.json").GetAwaiter().GetResult();
                 using var reader = new StreamReader(stream);
                 return reader.ReadToEnd();
             }
