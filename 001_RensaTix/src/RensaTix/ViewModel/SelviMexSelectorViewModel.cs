@@ -24,6 +24,8 @@ namespace RensaTix.ViewModel
     {
         List<string> _excludelist;
 
+        bool _isLoading;
+
         [ObservableProperty]
         private bool _isRefreshing;
 
@@ -53,6 +55,9 @@ namespace RensaTix.ViewModel
         }
         public SelviMexSelectorViewModel(string message, List<string> excludelist = null, string kind = "All")
         {
+            _message = message;
+            _excludelist = excludelist;
+            _kind = kind;
             InitPage();
         }
         /// <summary>
@@ -344,11 +349,12 @@ namespace RensaTix.ViewModel
         {
             await Task.Delay(100);
 
-            // A second load while one is running returns at once. Once IsBusy is cleared after the
-            // first 20 items, this guard no longer blocks a new load.
-            if (IsBusy)
+            // A second load while one is running returns at once, also after IsBusy is cleared
+            // for the first 20 items.
+            if (IsBusy || _isLoading)
                 return;
             IsBusy = true;
+            _isLoading = true;
 
             try
             {
@@ -396,6 +402,9 @@ namespace RensaTix.ViewModel
                             // during a long load.
                             await Task.Yield();
 
+                            if (_excludelist != null && _excludelist.Contains(entity.RowKey))
+                                continue;
+
                             var founditems = Contentltems.Where(s => s.Guid == entity.RowKey);
                             if (founditems.Any())
                             {
@@ -414,7 +423,7 @@ namespace RensaTix.ViewModel
                                         founditem.ViewHeight = GetSelviMexItemHeight();
                                         founditem.Entity = entity;
                                         founditem.CoverImage = string.IsNullOrEmpty(entity.CoverImage) ? null :
-                                            await CXService.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer, entity.CoverImage);
+                                            await CXService.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer, entity.CoverImage, "coverimage", null, false);
                                         founditem.TitleText = entity.TitleText;
                                         founditem.AbstractText = entity.AbstractText;
                                         founditem.TimeStamp = DateTimeFormat.SimpleEasyFormat(entity.DocumentCreationTimeStamp);
@@ -518,10 +527,13 @@ namespace RensaTix.ViewModel
             {
                 Trace.WriteLine($"SelviMexSelectorViewModel.LoadContentItemsAsync Exception: {ex.Message}");
                 LogHelper.CreateLogWithException("Error", "SelviMexSelectorViewModel.LoadContentItemsAsync", ex);
+                Contentltems.CollectionChanged -= Contentltems_CollectionChanged;
+                Contentltems.CollectionChanged += Contentltems_CollectionChanged;
             }
 
 
             IsBusy = false;
+            _isLoading = false;
         }
 
     }
