@@ -54,8 +54,8 @@ namespace RensaTix.ViewModel
                         case "Opened":
                             // The rebuild is posted to the main thread because it clears and fills
                             // ToCList, which the tree view is bound to. Any exception during the
-                            // rebuild is swallowed, so a failed load leaves a partial or empty
-                            // tree.
+                            // rebuild is written to the trace output, and a failed load leaves a
+                            // partial or empty tree.
                             MainThread.BeginInvokeOnMainThread(async () =>
                             {
                                 try
@@ -64,6 +64,7 @@ namespace RensaTix.ViewModel
                                 }
                                 catch (Exception ex)
                                 {
+                                    Trace.WriteLine("UpdateToCList failed: " + ex);
                                 }
                             });
                             break;
@@ -260,9 +261,9 @@ namespace RensaTix.ViewModel
                     ToCList.Add(titleitem);
                 }
             }
-            // When the root is not a TitleSection, ToCList is empty and the target list passed
-            // here is null, so nothing that follows may rely on a non-null list.
-            await UpdateToCListNext(data, ToCList?.FirstOrDefault()?.SubToCList);
+            // When the root is not a TitleSection, ToCList is empty and the entries are added
+            // directly to ToCList.
+            await UpdateToCListNext(data, ToCList?.FirstOrDefault()?.SubToCList ?? ToCList);
             await Task.Yield();
             // Yield and a short delay let the tree view take in the new items before the view is
             // told to expand them, so ExpandAll finds nodes to open.
