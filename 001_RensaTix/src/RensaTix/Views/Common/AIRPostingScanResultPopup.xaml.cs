@@ -77,7 +77,7 @@ public partial class AIRPostingScanResultPopup : CommunityToolkit.Maui.Views.Pop
         var viewmodel = this.BindingContext as AIRPostingScanResultViewModel;
         if (viewmodel != null)
         {
-            viewmodel.ViewHeight = obroLixCollectionView.Width;
+            viewmodel.ViewHeight = obroLixCollectionView.Height;
             viewmodel.ViewWidth = obroLixCollectionView.Width;
         }
     }
