@@ -68,6 +68,8 @@ public partial class CommonHybridWebViewVideoPlayer : ContentView
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
+                try
+                {
                 await Task.Delay(500);
                 if (Source is null)
                     await HybridWebView.EvaluateJavaScriptAsync("stopVideo()");
@@ -75,6 +77,11 @@ public partial class CommonHybridWebViewVideoPlayer : ContentView
                 {
                     if (Source == "default") return;
                     await HybridWebView.EvaluateJavaScriptAsync("setSource(\'" + HttpUtility.JavaScriptStringEncode(Source) + "\', true, '', true, true, 'cover')");
+                }
+                }
+                catch (Exception)
+                {
+                    // ignored
                 }
             });
         }
