@@ -100,7 +100,6 @@ BindableProperty.Create(
                     if (Source == null)
                     {
                         videoController.Stop();
-                        videoController.Dispose();
                         videoController.Source = Source;
                     }
                     else
