@@ -161,7 +161,7 @@ public partial class FileBoxManager : ContentPage
         #endregion
 
         #region ファイルボックス読み込み
-        LoadFileBox();
+        if (mode != 5003) LoadFileBox();
         #endregion
 
         #region Set Buttons
@@ -245,11 +245,12 @@ public partial class FileBoxManager : ContentPage
                 // the first post reads message + "16sec.", then 12, 8 and 4.
                 lblExpired.Text = message + TimeSpan.FromMilliseconds(numberOfItems * delay).TotalSeconds + "sec.";
                 await Task.Delay(delay);
+                SetTimeLimitAndShare(numberOfItems - 1, delay, message);
             });
 
-            // The recursion queues one main-thread post per step and never waits on them, so all
-            // posts are queued before this returns; the string returned is the plain message.
-            return SetTimeLimitAndShare(numberOfItems - 1, delay, message);
+            // Each post queues the next step only after its delay; the string returned is the
+            // plain message.
+            return message;
         }
         else return message;
     }
