@@ -91,7 +91,7 @@ public partial class GoogleMapEditor : ContentPage
 
 					var location = paramdata.Data as Microsoft.Maui.Devices.Sensors.Location;
 					await HybridWebView.EvaluateJavaScriptAsync("Clear()");               // JS 호출
-					await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({location.Latitude},{location.Longitude})");               // JS 호출
+					await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({location.Latitude},{location.Longitude})"));               // JS 호출
 				}
 				break;
 			case "GoAddressLocation":
@@ -127,7 +127,7 @@ public partial class GoogleMapEditor : ContentPage
 							// lat/lng/name/guid property names are the keys the page script
 							// receives.
 							await HybridWebView.EvaluateJavaScriptAsync("ShowPolygonPath('" + JsonStr + "')");               // JS 호출
-							await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({location.Latitude},{location.Longitude})");               // JS 호출
+							await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({location.Latitude},{location.Longitude})"));               // JS 호출
 						}
 					}
 					else
@@ -151,7 +151,7 @@ public partial class GoogleMapEditor : ContentPage
 
 							var JsonStr = JsonSerializer.Serialize(list);
 							await HybridWebView.EvaluateJavaScriptAsync("ShowPolygonPath('" + JsonStr + "')");               // JS 호출
-							await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({location.Latitude},{location.Longitude})");               // JS 호출
+							await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({location.Latitude},{location.Longitude})"));               // JS 호출
 						}
 					}
 
@@ -174,7 +174,7 @@ public partial class GoogleMapEditor : ContentPage
 						var JsonStr =JsonSerializer.Serialize(paramdata.Data as List<GPSData>);
 						await HybridWebView.EvaluateJavaScriptAsync("Clear()");               // JS 호출
 						await HybridWebView.EvaluateJavaScriptAsync("ShowPolygonPath('" + JsonStr + "')");               // JS 호출
-						await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({currentLocation.Latitude},{currentLocation.Longitude})");               // JS 호출
+						await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({currentLocation.Latitude},{currentLocation.Longitude})"));               // JS 호출
 					}
 				}
 				break;
@@ -277,7 +277,7 @@ public partial class GoogleMapEditor : ContentPage
 							await this.DisplayAlertAsync("알림", "설정된 GPS 데이터가 없습니다.", "확인");
 						}
 					}
-					catch (Exception ex) { }
+					catch (Exception ex) { await this.DisplayAlertAsync("알림", ex.Message, "확인"); }
 				}
 				break;
 			case "ExitPage":
@@ -330,7 +330,7 @@ public partial class GoogleMapEditor : ContentPage
 				}
 				var dataparamstring=JsonSerializer.Serialize(_currentGPSDataList);
 				await HybridWebView.EvaluateJavaScriptAsync("ShowPolygonPath('" + dataparamstring + "')");
-				await HybridWebView.EvaluateJavaScriptAsync($"SetLocation({_gpsdataresult.lat},{_gpsdataresult.lng})");
+				await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetLocation({_gpsdataresult.lat},{_gpsdataresult.lng})"));
 				System.Diagnostics.Trace.WriteLine($"GoogleMapEditor_Loaded: {_currentGPSDataList.Count} items {dataparamstring}");
 			}
 			else
@@ -380,7 +380,7 @@ public partial class GoogleMapEditor : ContentPage
 
 				if (string.IsNullOrEmpty(viewmodel.CurrentAddress))
 					viewmodel.CurrentAddress = resultvalue.results.Where(s => s.types.Contains("sublocality_level_2")).FirstOrDefault()?.formatted_address;
-				await HybridWebView.EvaluateJavaScriptAsync($"SetLocation({lat},{lng})");               // JS 호출
+				await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetLocation({lat},{lng})"));               // JS 호출
 
 			});
 		});
