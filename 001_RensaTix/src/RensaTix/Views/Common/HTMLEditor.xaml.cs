@@ -128,7 +128,7 @@ BindableProperty.Create(nameof(HtmlText), typeof(string), typeof(HTMLEditor), de
             return ((char)code).ToString();
         });
 
-        result = result.Replace("\\", string.Empty);
+        result = Regex.Replace(result, @"\\(.)", m => m.Groups[1].Value switch { "n" => "\n", "r" => "\r", "t" => "\t", "b" => "\b", "f" => "\f", var c => c }, RegexOptions.Singleline);
 
         return result;
     }
@@ -145,7 +145,7 @@ BindableProperty.Create(nameof(HtmlText), typeof(string), typeof(HTMLEditor), de
         // characters, so the argument passes as one string.
         var source = JsonSerializer.Serialize(text);
 
-        var result = await HybridWebView.EvaluateJavaScriptAsync("sethtml('" + source + "')");
+        var result = await HybridWebView.EvaluateJavaScriptAsync("sethtml(" + source + ")");
     }
 
     #region HybridWebView
