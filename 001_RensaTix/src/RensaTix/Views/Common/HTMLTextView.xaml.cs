@@ -38,13 +38,17 @@ public partial class HTMLTextView : ContentView
         HybridWebView.SetInvokeJavaScriptTarget(this);
         
         this.Loaded += HTMLTextView_Loaded;
-        
-        // Subscribes to the application-wide theme event, so every instance follows light and dark
-        // switches for as long as the application holds it.
-        Application.Current.RequestedThemeChanged += async (_, __) =>
-        {
-            await ApplyThemeToWebViewAsync();
-        };
+        this.Unloaded += HTMLTextView_Unloaded;
+    }
+
+    private async void Application_RequestedThemeChanged(object? sender, AppThemeChangedEventArgs e)
+    {
+        await ApplyThemeToWebViewAsync();
+    }
+
+    private void HTMLTextView_Unloaded(object? sender, EventArgs e)
+    {
+        Application.Current.RequestedThemeChanged -= Application_RequestedThemeChanged;
     }
 
     private void HybridWebView_HandlerChanged(object sender, EventArgs e)
@@ -63,8 +67,14 @@ public partial class HTMLTextView : ContentView
         }
     }
 
-    private void HTMLTextView_Loaded(object? sender, EventArgs e)
+    private async void HTMLTextView_Loaded(object? sender, EventArgs e)
     {
+        // Subscribes to the application-wide theme event, so every instance follows light and dark
+        // switches for as long as it is loaded; a switch made while it was unloaded is applied now.
+        Application.Current.RequestedThemeChanged -= Application_RequestedThemeChanged;
+        Application.Current.RequestedThemeChanged += Application_RequestedThemeChanged;
+        if (_canUpdate)
+            await ApplyThemeToWebViewAsync();
     }
 
     public void UpdateHTMLText()
