@@ -77,7 +77,7 @@ public partial class ImageCollectionEditor : ContentView
         if (items == null)
             this._collection = new ObservableCollection<string>();
         else
-            this._collection = new ObservableCollection<string>(items.Select(cv => cv).Take(this.MaxImages));
+            this._collection = new ObservableCollection<string>(this.MaxImages <= 0 ? items : items.Select(cv => cv).Take(this.MaxImages));
 
         await this.RefreshCollectionListView();
 
