@@ -13,6 +13,7 @@ public partial class ImageEditPage : ContentPage
     public string _abstracttext;
     private string _imagefile;
     private bool _IsLoaded;
+    private bool _isSaving;
 
     public Task<bool> ResultTask => _resultTcs.Task;
     public bool HasTitleAndAbstractInput { get; set; }
@@ -102,8 +103,12 @@ public partial class ImageEditPage : ContentPage
             {
                 case "GoBackward":
                     {
-                        // Going back never completes ResultTask, so a caller awaiting it keeps
-                        // waiting after this page is closed.
+                        // Going back completes ResultTask with false, so a caller awaiting it
+                        // resumes when this page is closed. A save already under way completes
+                        // it with true when it ends, so its edit is not lost.
+                        if (!_isSaving)
+                            _resultTcs.TrySetResult(false);
+
                         await Navigation.PopModalAsync();
                         break;
                     }
@@ -118,6 +123,7 @@ public partial class ImageEditPage : ContentPage
                                 // Only png, jpg, jpeg and bmp are saved. Any other extension skips
                                 // the save, so ImageSaved never fires, ResultTask stays pending
                                 // and the page stays open.
+                                _isSaving = true;
                                 switch (Path.GetExtension(_imagefile).ToLower())
                                 {
                                     case ".png":
@@ -133,10 +139,14 @@ public partial class ImageEditPage : ContentPage
                                     case ".bmp":
                                         imageEditor.Save(Syncfusion.Maui.ImageEditor.ImageFileType.Bmp, FileSystem.CacheDirectory, Path.GetFileNameWithoutExtension(_imagefile));
                                         break;
+                                    default:
+                                        _isSaving = false;
+                                        break;
                                 }
                             }
                             catch (Exception ex)
                             {
+                                _isSaving = false;
                                 System.Diagnostics.Trace.WriteLine($"ImageEditor Save Exception = {this.GetType().Name}= {ex.Message}{ex.InnerException?.Message} {ex.StackTrace}");
                             }
                         }
