@@ -126,6 +126,9 @@ namespace RensaTix.Views.Common {
 									Directory.CreateDirectory(Path.GetDirectoryName(destinationfile));
                                 }
                                 File.Copy(fileResult.FullPath, destinationfile, true);
+                                _savedImageFile = destinationfile;
+                                this.editor.Source = ImageSource.FromFile(_savedImageFile);
+                                (NavigateCommand as Command).ChangeCanExecute();
 
                                 this.busyindicator.IsRunning = false;
                             }
@@ -149,7 +152,7 @@ namespace RensaTix.Views.Common {
 						_isvalid = true;
 						break;
 					case "ImageSelectCompleted":
-						if (string.IsNullOrEmpty(_savedImageFile)) break;
+						if (string.IsNullOrEmpty(_savedImageFile)) { _isvalid = false; break; }
 						_isvalid = true;
 						break;
 					case "ImageSelect":
@@ -265,9 +268,9 @@ namespace RensaTix.Views.Common {
             // If filename is already an absolute path, Path.Combine returns it unchanged, so
             // newFile is filename itself rather than a path inside the cache.
             string newFile = Path.Combine(FileSystem.CacheDirectory, filename);
-            // File.OpenWrite does not truncate. Writing fewer bytes than the existing file leaves
-            // its old tail in place.
-            using (var newStream = File.OpenWrite(newFile))
+            // File.Create truncates an existing file, so no old tail remains after writing fewer
+            // bytes.
+            using (var newStream = File.Create(newFile))
             {
                 // The stream may already have been read, so it is rewound first. This requires a
                 // seekable stream.

@@ -114,6 +114,7 @@ public partial class InkEditorPage : ContentPage
                             Trace.WriteLine($"Completer _msg =" + file.FullPath);
                             // Later saves write beside this copy, not beside the picked original.
                             _savedImageFile = folderPath;
+                            editor.Source = ImageSource.FromFile(_savedImageFile);
                             ((Command)NavigateCommand).ChangeCanExecute();
                             GC.Collect();
                             busyindicator.IsRunning = false;
@@ -137,8 +138,7 @@ public partial class InkEditorPage : ContentPage
             Trace.WriteLine($"NavigateCommand = {param}");
         }, (arg) =>
         {
-            // Any argument that breaks out of the switch falls through to the final return, so
-            // every argument is enabled, including ImageSelectCompleted with no file.
+            // Every argument is enabled except ImageSelectCompleted while no file is loaded.
             switch (arg)
             {
                 case "Save":
@@ -149,7 +149,7 @@ public partial class InkEditorPage : ContentPage
 
                 case "ImageSelectCompleted":
                     if (string.IsNullOrEmpty(_savedImageFile))
-                        break;
+                        return false;
                     return (true);
 
                 case "ImageSelect":
