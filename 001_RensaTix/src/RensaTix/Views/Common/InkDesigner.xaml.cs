@@ -57,11 +57,11 @@ public partial class InkDesigner : ContentPage
                 case "Save":
                     {
                         // 취소토큰(5초 제한) 만들기
-                        var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                        using var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(5));
 
                         // The image is taken at the view's current size, and the token cancels the
                         // capture after five seconds.
-                        var imageStream = await drawingView.GetImageStream(drawingView.Width, drawingView.Height, cancellationTokenSource.Token);
+                        using var imageStream = await drawingView.GetImageStream(drawingView.Width, drawingView.Height, cancellationTokenSource.Token);
 
                         // The Guid gives every save its own file name in the cache folder.
                         var path = Path.Combine(
@@ -95,10 +95,15 @@ public partial class InkDesigner : ContentPage
                         break;
                     }
 
-                // These cases only close the page and leave ResultTask incomplete.
+                // These cases complete ResultTask without data and close the page.
                 case "GoBackward":
                 case "ExitPage":
                     {
+                        _resultTcs.TrySetResult(new CommonReturnResult
+                        {
+                            Status = "Cancel",
+                            Command = param
+                        });
                         await Navigation.PopModalAsync();
 
                         break;

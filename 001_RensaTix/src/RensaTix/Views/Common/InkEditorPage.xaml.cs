@@ -88,6 +88,12 @@ public partial class InkEditorPage : ContentPage
                     break;
 
                 case "ExitPage":
+                    // Leaving completes ResultTask without data, so a caller awaiting it resumes.
+                    _resultTcs.TrySetResult(new CommonReturnResult
+                    {
+                        Status = "Cancel",
+                        Command = param
+                    });
                     await Navigation.PopModalAsync();
                     break;
 
