@@ -263,7 +263,7 @@ public partial class InkEditorPage : ContentPage
     {
         // save the file into local storage
         string newFile = Path.Combine(FileSystem.CacheDirectory, filename);
-        using (var newStream = File.OpenWrite(newFile))
+        using (var newStream = File.Create(newFile))
         {
             // Rewinds before copying, because the stream may already have been read to its end.
             stream.Position = 0;
