@@ -67,6 +67,7 @@ public partial class ObroLixPhotoManager : ContentPage
                 }
                 catch (Exception ex)
                 {
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
                 break;
             case "Save":
