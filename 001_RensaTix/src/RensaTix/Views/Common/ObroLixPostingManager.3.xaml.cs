@@ -27,7 +27,7 @@ public partial class ObroLixPostingManager : ContentPage
                     // Clear() comes before SetCurrentLocation so an outline or marker left from an
                     // earlier action never stays beside the new position.
                     await HybridWebView.EvaluateJavaScriptAsync("Clear()");
-					await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({location.Latitude},{location.Longitude})");
+					await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({location.Latitude},{location.Longitude})"));
 					location = null;
 
                 }
@@ -61,7 +61,7 @@ public partial class ObroLixPostingManager : ContentPage
                             // satisfies this.
                             string _polygonJson = JsonSerializer.Serialize(_currentGPSDataList);
                             await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{_polygonJson}')");
-                            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({this_location.Latitude},{this_location.Longitude})");
+                            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({this_location.Latitude},{this_location.Longitude})"));
                             _currentGPSDataList = null;
                         }
                         this_location = null;
@@ -90,7 +90,7 @@ public partial class ObroLixPostingManager : ContentPage
                             await HybridWebView.EvaluateJavaScriptAsync("Clear()");
                             string _polygonJson = JsonSerializer.Serialize(_currentGPSDataList);
                             await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{_polygonJson}')");
-                            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({_lastlocation.Latitude},{_lastlocation.Longitude})");
+                            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({_lastlocation.Latitude},{_lastlocation.Longitude})"));
                             _lastlocation = null;
                             _currentGPSDataList = null;
                         }
@@ -114,7 +114,7 @@ public partial class ObroLixPostingManager : ContentPage
                         await HybridWebView.EvaluateJavaScriptAsync("Clear()");
                         string _polygonJson = JsonSerializer.Serialize(_currentGPSDataList);
                         await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{_polygonJson}')");
-                        await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({_lastlocation.Latitude},{_lastlocation.Longitude})");
+                        await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({_lastlocation.Latitude},{_lastlocation.Longitude})"));
                         _currentGPSDataList = null;
                     }
                     _lastlocation = null;

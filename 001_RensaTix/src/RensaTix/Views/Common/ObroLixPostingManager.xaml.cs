@@ -138,7 +138,7 @@ public partial class ObroLixPostingManager : ContentPage
                     var centerLat = entity.CenterLat != null ? entity.CenterLat.Value : 37.5665;
                     var centerLng = entity.CenterLng != null ? entity.CenterLng.Value : 126.9780;
 
-                    await HybridWebView.EvaluateJavaScriptAsync($"SetLocation({centerLat},{centerLng})");
+                    await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetLocation({centerLat},{centerLng})"));
 
                     Trace.WriteLine($"GoogleMapEditor_Loaded: {_currentGPSDataList.Count} items {dataparamstring}");
                 }
@@ -194,7 +194,7 @@ public partial class ObroLixPostingManager : ContentPage
 
                 // The map marker moves only after the address step, and it runs on the UI thread
                 // like the property updates above.
-                await HybridWebView.EvaluateJavaScriptAsync($"SetLocation({lat},{lng})");
+                await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetLocation({lat},{lng})"));
             });
         });
         return new BrowserParamData {  Command = "SetHTMLText", Data = "" };
