@@ -34,6 +34,7 @@ public partial class RensaTixObjetFriendsManager : Popup<bool>
     private void Popup_Closed(object sender, EventArgs e)
     {
         WeakReferenceMessenger.Default.UnregisterAll(this);
+        _resultTcs.TrySetResult(false);
     }
 
     private void Popup_Opened(object sender, EventArgs e)
