@@ -68,7 +68,7 @@ public partial class SelviMexToCSelector : Popup<bool>
                 {
                     // Closing is bounded to five seconds; a timeout or failure is only traced, and
                     // the popup may then stay open.
-                    CancellationTokenSource cts = new(TimeSpan.FromSeconds(5));
+                    using CancellationTokenSource cts = new(TimeSpan.FromSeconds(5));
                     await CloseAsync(true, cts.Token);
                 }
                 catch (Exception ex)
@@ -84,7 +84,7 @@ public partial class SelviMexToCSelector : Popup<bool>
                 // 닫기 + 결과 반환
                 try
                 {
-                    CancellationTokenSource cts = new(TimeSpan.FromSeconds(5));
+                    using CancellationTokenSource cts = new(TimeSpan.FromSeconds(5));
                     await CloseAsync(false, cts.Token);
                 }
                 catch (Exception ex)
