@@ -67,7 +67,7 @@ public partial class WebContentPopup : Popup<bool>
                     {
                         // A close that takes over five seconds is cancelled, and any failure is
                         // swallowed so the command never throws.
-                        var timeoutToken = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                        using var timeoutToken = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                         await CloseAsync(true, timeoutToken.Token);
                     }
                     catch (Exception) { }
@@ -76,7 +76,7 @@ public partial class WebContentPopup : Popup<bool>
                     // Handle back action here.
                     try
                     {
-                        var timeoutToken = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                        using var timeoutToken = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                         await CloseAsync(false, timeoutToken.Token);
                     }
                     catch (Exception) { }
