@@ -427,9 +427,9 @@ public partial class ObroLixResourceDictionary : ResourceDictionary
                 Vibrate(timeSpany);
                 break;
             case 21000000:
-                // The code is inserted into the query string without escaping, so characters such
-                // as '&' or '?' in it change how Param1 is read.
-                await Shell.Current.GoToAsync($"{nameof(Views.SearchPage)}{"?Param1="}{objetViewModel.ObroLixCode}", true);
+                // The code is escaped before it is inserted into the query string, so characters
+                // such as '&' or '?' in it stay part of Param1.
+                await Shell.Current.GoToAsync($"{nameof(Views.SearchPage)}{"?Param1="}{Uri.EscapeDataString(objetViewModel.ObroLixCode ?? string.Empty)}", true);
                 break;
             case 22000000:
                 await Shell.Current.GoToAsync($"{nameof(Views.HomeTaxesView)}", true);
@@ -648,12 +648,9 @@ public partial class ObroLixResourceDictionary : ResourceDictionary
         Preferences.Set(Constants.KEY_APPID, "YOUR_APP_ID");
         OwnerId.SCRUM_MICRO_NEW = "829304713082146821";
         Preferences.Set(Constants.KEY_CLIENTID, "YOUR_CLIENT_ID");
-        // The id written just above does not fit in an int, so int.Parse throws an
-        // OverflowException here and navigation never happens.
-        await Shell.Current.GoToAsync($"{nameof(Views.ObroLixView)}", true, new Dictionary<string, object>
-        {
-            ["SquareMasterId"] = int.Parse(OwnerId.SCRUM_MICRO_NEW)
-        });
+        // The id written just above does not fit in an int, so it is passed as a query string
+        // value, as in MicroScrumNewObroLixViewAsync.
+        await Shell.Current.GoToAsync($"{nameof(Views.ObroLixView)}{"?squareMasterId="}{OwnerId.SCRUM_MICRO_NEW}", true);
     }
 
     //  μSCRUM 수금관리 수신동의
@@ -716,7 +713,7 @@ public partial class ObroLixResourceDictionary : ResourceDictionary
 
     public async Task WebPageOpenAsync(string findtext)
     {
-        await Shell.Current.GoToAsync($"{nameof(Views.WebPage)}{"?textUrl="}{findtext}");
+        await Shell.Current.GoToAsync($"{nameof(Views.WebPage)}{"?textUrl="}{Uri.EscapeDataString(findtext ?? string.Empty)}");
     }
 
 
@@ -725,21 +722,9 @@ public partial class ObroLixResourceDictionary : ResourceDictionary
     {
         try
         {
-            // The number is first passed as it was scanned, then again with a "tel:" prefix, so on
-            // supported devices the dialer can be opened twice.
+            // The number is passed to the dialer once, as it was scanned.
             if (PhoneDialer.Default.IsSupported)
                 PhoneDialer.Default.Open(number);
-        }
-        catch (Exception ex)
-        {
-            // Other error has occurred.
-            MessageBox($"인식이 실패되었습니다." + "\n" + "\n" + ex.Message);
-        }
-
-        try
-        {
-            if (PhoneDialer.Default.IsSupported)
-                PhoneDialer.Default.Open("tel:" + number);
         }
         catch (ArgumentNullException anEx)
         {
