@@ -99,7 +99,9 @@ public partial class HTMLInLineEditor : ContentView
                                                           MainThread.BeginInvokeOnMainThread(async() => {await HybridWebView.EvaluateJavaScriptAsync("ExecuteCommand('underline')");});
                                                           break;
                                                       case "IncFontSize":
-                                                          MainThread.BeginInvokeOnMainThread(async() => {await HybridWebView.EvaluateJavaScriptAsync("ExecuteCommand('underline')");});
+                                                          var nextSize = FontSizes.FirstOrDefault(s => s > TextFontSize);
+                                                          if (nextSize > 0)
+                                                              TextFontSize = nextSize;
                                                           break;
                                                       case "AlignLeft":
                                                           MainThread.BeginInvokeOnMainThread(async() => {await HybridWebView.EvaluateJavaScriptAsync("ExecuteCommand('justifyLeft')");});
@@ -171,7 +173,15 @@ public partial class HTMLInLineEditor : ContentView
     public async void OnHTMLChanged(string html)
     {
         var BindingContext = this.BindingContext as SelviMexContentEditorViewModel;
-        var DecodeHTML = System.Text.RegularExpressions.Regex.Unescape(html);
+        string DecodeHTML;
+        try
+        {
+            DecodeHTML = System.Text.RegularExpressions.Regex.Unescape(html);
+        }
+        catch (ArgumentException)
+        {
+            DecodeHTML = html;
+        }
         // Needs a SelviMexContentEditorViewModel as BindingContext; any other context throws
         // here.
         BindingContext.HTMLContentText = DecodeHTML;
@@ -208,7 +218,7 @@ public partial class HTMLInLineEditor : ContentView
         try
         {
             // JSON 문자열 형태로 감싸서 안전하게 Decode
-            return JsonSerializer.Deserialize<string>($"\"{input.Replace("\\", "\\\\").Replace("\"", "\\\"")}\"");
+            return JsonSerializer.Deserialize<string>($"\"{input.Replace("\"", "\\\"")}\"");
         }
         catch
         {
@@ -251,11 +261,12 @@ public partial class HTMLInLineEditor : ContentView
     
     public static string DecodeUnicodeEscapeByCustom(string input)
     {
-        var Return = Regex.Replace(input, @"\\u([0-9A-Fa-f]{4})",
-                                   match => ((char)int.Parse(match.Groups[1].Value, System.Globalization.NumberStyles.HexNumber)).ToString());
-
-        // Deletes every remaining backslash, including any that were meant to stay in the HTML.
-        return Return.Replace(@"\",string.Empty);
+        // \uXXXX becomes its character, \n, \r, \t, \b and \f their control characters, and any
+        // other escaped character, a backslash included, itself.
+        return Regex.Replace(input, @"\\(?:u([0-9A-Fa-f]{4})|(.))",
+                             match => match.Groups[1].Success
+                                 ? ((char)int.Parse(match.Groups[1].Value, System.Globalization.NumberStyles.HexNumber)).ToString()
+                                 : match.Groups[2].Value switch { "n" => "\n", "r" => "\r", "t" => "\t", "b" => "\b", "f" => "\f", var c => c });
 
 
     }

@@ -15,6 +15,7 @@ using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using System.Text.Json;
+using System.Linq;
 
 namespace RensaTix.Views.PELTAVIAMessage
 {
@@ -96,7 +97,15 @@ namespace RensaTix.Views.PELTAVIAMessage
         public async void OnHTMLChanged(string html)
         {
             PELTAVIAMessageEditorViewModel vm = this.BindingContext as PELTAVIAMessageEditorViewModel;
-            var txt = System.Text.RegularExpressions.Regex.Unescape(html);
+            string txt;
+            try
+            {
+                txt = System.Text.RegularExpressions.Regex.Unescape(html);
+            }
+            catch (ArgumentException)
+            {
+                txt = html;
+            }
             vm.HtmlText = txt;
         }
 
@@ -124,7 +133,7 @@ namespace RensaTix.Views.PELTAVIAMessage
             {
                 // ✅ JSON 기반 디코딩
                 return JsonSerializer.Deserialize<string>(
-                    "\"" + input.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""
+                    "\"" + input.Replace("\"", "\\\"") + "\""
                 );
             }
             catch
@@ -167,11 +176,23 @@ namespace RensaTix.Views.PELTAVIAMessage
         public static string DecodeUnicodeEscapeByCustom(string input)
         {
             // Match any \uXXXX format and convert it to the actual Unicode character
-            return Regex.Replace(input, @"\\u([0-9A-Fa-f]{4})", match =>
+            return Regex.Replace(input, @"\\(?:u([0-9A-Fa-f]{4})|(.))", match =>
             {
-                int codePoint = int.Parse(match.Groups[1].Value, NumberStyles.HexNumber);
-                return ((char)codePoint).ToString();
-            }).Replace("\\", string.Empty);
+                if (match.Groups[1].Success)
+                {
+                    int codePoint = int.Parse(match.Groups[1].Value, NumberStyles.HexNumber);
+                    return ((char)codePoint).ToString();
+                }
+                return match.Groups[2].Value switch
+                {
+                    "n" => "\n",
+                    "r" => "\r",
+                    "t" => "\t",
+                    "b" => "\b",
+                    "f" => "\f",
+                    var c => c
+                };
+            });
         }
 
 
@@ -250,10 +271,9 @@ namespace RensaTix.Views.PELTAVIAMessage
                         });
                         break;
                     case "IncFontSize":
-                        MainThread.BeginInvokeOnMainThread(async () =>
-                        {
-                            var Ret = await HybridWebView.EvaluateJavaScriptAsync("ExecuteCommand('underline')");
-                        });
+                        var nextSize = FontSizes.FirstOrDefault(s => s > TextFontSize);
+                        if (nextSize > 0)
+                            TextFontSize = nextSize;
                         break;
                     case "AlignLeft":
                         MainThread.BeginInvokeOnMainThread(async () =>

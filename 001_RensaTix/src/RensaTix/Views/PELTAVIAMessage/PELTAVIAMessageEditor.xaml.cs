@@ -221,7 +221,15 @@ public partial class PELTAVIAMessageEditor : ContentPage, IQueryAttributable
     {
         var viewmodel = BindingContext as ViewModel.PELTAVIAMessageEditorViewModel;
 
-        var text = Regex.Unescape(html);
+        string text;
+        try
+        {
+            text = Regex.Unescape(html);
+        }
+        catch (ArgumentException)
+        {
+            text = html;
+        }
 
         viewmodel.HtmlText = text;
     }
@@ -258,11 +266,15 @@ public partial class PELTAVIAMessageEditor : ContentPage, IQueryAttributable
     // 지원 안 할 경우
     public static string DecodeUnicodeEscapeByCustom(string input)
     {
+        // \uXXXX becomes its character, \n, \r, \t, \b and \f their control characters, and any
+        // other escaped character, a backslash included, itself.
         return Regex.Replace(
             input,
-            @"\\u([0-9A-Fa-f]{4})",
-            match => ((char)Convert.ToInt32(match.Groups[1].Value, 16)).ToString()
-        ).Replace(@"\", string.Empty);
+            @"\\(?:u([0-9A-Fa-f]{4})|(.))",
+            match => match.Groups[1].Success
+                ? ((char)Convert.ToInt32(match.Groups[1].Value, 16)).ToString()
+                : match.Groups[2].Value switch { "n" => "\n", "r" => "\r", "t" => "\t", "b" => "\b", "f" => "\f", var c => c }
+        );
     }
 
     public string Base64Encode(string data)
