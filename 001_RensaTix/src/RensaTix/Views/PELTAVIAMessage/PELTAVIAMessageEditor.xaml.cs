@@ -259,7 +259,7 @@ public partial class PELTAVIAMessageEditor : ContentPage, IQueryAttributable
         // Both null and empty input yield null, not an empty string.
         if (string.IsNullOrEmpty(input)) return null;
 
-        return JavaScriptEncoder.Default.Encode(input);
+        return DecodeUnicodeEscapeByCustom(input);
     }
 
 
