@@ -323,7 +323,7 @@ public partial class PELTAVIATalkMapContentEditor
           viewmodel.CurrentAddress = resultvalue.results.Where(s => s.types.Contains("sublocality_level_2")).FirstOrDefault()?.formatted_address;
         }
         // Moves the marker only after the address has been chosen.
-        await HybridWebView.EvaluateJavaScriptAsync($"SetLocation({lat},{lng})");
+        await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetLocation({lat},{lng})"));
       });
     });
 

@@ -86,7 +86,7 @@ public partial class PELTAVIATalkMapContentManager : ContentPage
                         await HybridWebView.EvaluateJavaScriptAsync("Clear()");
                         // Zoom level 16 is passed to the script together with the stored last
                         // location.
-                        await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocationWithZoom({viewmodel.LastLocation.Latitude},{viewmodel.LastLocation.Longitude}, 16)");
+                        await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocationWithZoom({viewmodel.LastLocation.Latitude},{viewmodel.LastLocation.Longitude}, 16)"));
                     }
                     catch (Exception ex)
                     {
@@ -99,7 +99,7 @@ public partial class PELTAVIATalkMapContentManager : ContentPage
                     Location location = param.Data as Location;
 
                     await HybridWebView.EvaluateJavaScriptAsync("Clear()");
-                    await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({location.Latitude},{location.Longitude})");
+                    await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({location.Latitude},{location.Longitude})"));
                 }
                 break;
             case "GoAddressLocation":                
@@ -137,7 +137,7 @@ public partial class PELTAVIATalkMapContentManager : ContentPage
                             // and strings with double quotes, which keeps this quoting intact.
                             await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{data}')");
 
-                            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({currentLocation.Latitude},{currentLocation.Longitude})");
+                            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({currentLocation.Latitude},{currentLocation.Longitude})"));
                         }
                     }
                     else
@@ -163,7 +163,7 @@ public partial class PELTAVIATalkMapContentManager : ContentPage
                             var data = System.Text.Json.JsonSerializer.Serialize(list);
                             await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{data}')");
 
-                            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({currentLocation.Latitude},{currentLocation.Longitude})");
+                            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({currentLocation.Latitude},{currentLocation.Longitude})"));
                         }
                     }
                 }
@@ -178,7 +178,7 @@ public partial class PELTAVIATalkMapContentManager : ContentPage
                 {
                     // Only a non-null last location lets the given shape be drawn and the map be
                     // centred on that location.
-                    var compareLocation = (BindingContext as PELTAVIATalkMapContentEditorViewModel).LastLocation;
+                    var compareLocation = (BindingContext as PELTAVIATalkMapContentManagerViewModel).LastLocation;
                     if (compareLocation != null)
                     {
                         List<GPSData> list = param.Data as List<GPSData>;
@@ -187,7 +187,7 @@ public partial class PELTAVIATalkMapContentManager : ContentPage
                         var data = System.Text.Json.JsonSerializer.Serialize(list);
                         await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{data}')");
 
-                        await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({compareLocation.Latitude},{compareLocation.Longitude})");
+                        await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({compareLocation.Latitude},{compareLocation.Longitude})"));
                     }                
                 }
                 break;
