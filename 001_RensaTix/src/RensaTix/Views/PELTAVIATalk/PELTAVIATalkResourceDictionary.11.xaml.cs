@@ -48,7 +48,7 @@ public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
                 };
 
                 // Serializa SOLO ese access y navega
-                _ = Shell.Current.GoToAsync("PELTAVIAVizGraphView?message=" + JsonSerializer.Serialize(access));
+                _ = Shell.Current.GoToAsync("PELTAVIAVizGraphView?message=" + Uri.EscapeDataString(JsonSerializer.Serialize(access)));
             }
             catch (Exception ex)
             {
