@@ -30,8 +30,10 @@ public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
                     frameData.CurrentMargin = new Thickness(15, 5, 15, 10);
                     break;
                 case TouchActionType.Cancelled:
+                    frameData.CurrentMargin = new Thickness(15, 5, 15, 10);
                     break;
                 case TouchActionType.Exited:
+                    frameData.CurrentMargin = new Thickness(15, 5, 15, 10);
                     break;
             }
         }
