@@ -82,8 +82,8 @@ namespace RensaTix.Views.PELTAVIATalk
 			// Remove existing handler
 			var shareButton = tapGestureRecognizer.Parent.LogicalChildren.FirstOrDefault(
 				c => c.GetType().Name.Contains("ShareButtonVerticalStackLayout", StringComparison.OrdinalIgnoreCase));
-			if (shareButton is not null)
-				shareButton.BindingContextChanged -= RightShareButtonView_Loaded;
+			if (shareButton is VisualElement shareButtonView)
+				shareButtonView.Loaded -= RightShareButtonView_Loaded;
 			
 			// Remove existing handler
 			var contentButton = tapGestureRecognizer.Parent.LogicalChildren.FirstOrDefault(
