@@ -10,7 +10,12 @@ namespace RensaTix.Views.PELTAVIATalk
 
             // The handler is on a static event, so it reaches this dictionary no matter which view
             // model instance changed the setting.
-            PELTAVIATalkViewItemViewModel.StaticPropertyChanged += OnPELTAVIATalkViewItemViewModelStaticPropertyChanged;
+            var weakSelf = new System.WeakReference<PELTAVIATalkResourceDictionary>(this);
+            PELTAVIATalkViewItemViewModel.StaticPropertyChanged += (sender, e) =>
+            {
+                if (weakSelf.TryGetTarget(out var self))
+                    self.OnPELTAVIATalkViewItemViewModelStaticPropertyChanged(sender, e);
+            };
         }
 
         private void OnPELTAVIATalkViewItemViewModelStaticPropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
