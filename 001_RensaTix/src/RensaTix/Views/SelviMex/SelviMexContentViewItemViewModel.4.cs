@@ -959,7 +959,9 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
 
                                 // _lastVisibleIndex is set only when a video is switched on, so it
                                 // keeps its old value when the matched video was already playing.
-                                _lastVisibleIndex = count;
+                                // It holds the video's position in the list, as
+                                // SetVideoPlayState reads it, not the count of videos.
+                                _lastVisibleIndex = PELTAVIASocialFeedDataItemList.IndexOf(item);
                             }
                         }
                         else
@@ -1026,6 +1028,8 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
                         this.FeedPosition--;
                         this.SelectedSocialFeedItem = this.PELTAVIASocialFeedDataItemList[FeedPosition];
                         this.CoverImage = this.SelectedSocialFeedItem.Coverimage;
+                        this.IsFeedVideoPlayMode = this.SelectedSocialFeedItem.IsVideoPlayMode;
+                        this.VideoSource = this.SelectedSocialFeedItem.VideoSource;
                     }
                     else
                     {

@@ -108,11 +108,12 @@ namespace RensaTix.Views.SelviMex
                         {
                             // Repeated scroll events with the same centre item leave a video that
                             // is already playing untouched, and _lastVisibleIndex changes only
-                            // when playback is switched on.
+                            // when playback is switched on. It holds the video's position in the
+                            // list, as SetVideoPlayState reads it.
                             if (!item.IsVideoPlay)
                             {
                                 item.IsVideoPlay = true;
-                                _lastVisibleIndex = i;
+                                _lastVisibleIndex = PELTAVIASocialFeedDataItemList.IndexOf(item);
                             }
                         }
                         else
