@@ -1089,9 +1089,9 @@ namespace RensaTix.Views.SelviMex
                                 // throws, for example because padding or border width is not a
                                 // number, every setter after it is skipped, and the properties
                                 // those skipped setters would set keep their earlier values. The
-                                // padding is parsed with the current culture and becomes a uniform
+                                // padding is parsed with the invariant culture and becomes a uniform
                                 // thickness that defaults to 4.
-                                TextBlockPadding = new Thickness(padding != null ? double.Parse(padding) : 4);
+                                TextBlockPadding = new Thickness(padding != null ? double.Parse(padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
                                 SetTextBlockAlign(align);
                                 SetTextBoarderDecoKind(decoratekind, borderwidth, bordercolor);
                                 SetTextBlockFontSize(textsize);
@@ -1150,7 +1150,7 @@ namespace RensaTix.Views.SelviMex
                             CurrentTextType = TextType.Text;
                             try
                             {
-                                TextBlockPadding = new Thickness(padding != null ? double.Parse(padding) : 4);
+                                TextBlockPadding = new Thickness(padding != null ? double.Parse(padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
                                 SetTextBlockAlign(align);
                                 SetTextBoarderDecoKind(decoratekind, borderwidth, bordercolor);
                                 SetTextBlockFontSize(textsize);
@@ -1177,7 +1177,7 @@ namespace RensaTix.Views.SelviMex
                             var contentheightstr = data.Properties.Get("Block.Text.Format.ContentHeight") as string;
                             if(!string.IsNullOrEmpty(contentheightstr))
                             {
-                                ContentHeight = double.Parse(contentheightstr);
+                                ContentHeight = double.Parse(contentheightstr, System.Globalization.CultureInfo.InvariantCulture);
                             }
 
                         }

@@ -56,11 +56,11 @@ namespace RensaTix.Views.SelviMex
                     try
                     {
                         // Padding is one number applied to all four sides, and it defaults to 4
-                        // when the key is absent. It is parsed with the current culture, so text
+                        // when the key is absent. It is parsed with the invariant culture, so text
                         // that doesn't parse throws into the catch below. In that case none of the
                         // later setters in this block run, which makes the order of these calls
                         // matter.
-                        TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding) : 4);
+                        TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
                         SetTextBlockAlign(TextBlock_Text_Align);
                         SetTextBoarderDecoKind(TextBlock_Text_DecoKind, TextBlock_Text_DecoWidth, TextBlock_Text_DecoColor);
                         SetTextBlockFontSize(TextBlock_Text_Size);

@@ -296,8 +296,8 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
                         // Padding is parsed first inside the try, so a value double.Parse rejects
                         // throws before align, border, font size, style and colour are applied,
                         // and all of those keep their previous values. The decimal separator it
-                        // accepts depends on the device culture.
-                        TextBlockPadding = new Thickness(padding != null? double.Parse(padding) : 4);
+                        // accepts is the invariant one.
+                        TextBlockPadding = new Thickness(padding != null? double.Parse(padding, CultureInfo.InvariantCulture) : 4);
 
                         //Align
                         SetTextBlockAlign(align);
@@ -338,7 +338,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
                     // This parse is outside any try, so a non-numeric ContentHeight throws out of
                     // LoadTextData, and LoadCommonData and the command parameter below are never
                     // reached.
-                    this.ContentHeight = double.Parse(contentHeight);
+                    this.ContentHeight = double.Parse(contentHeight, CultureInfo.InvariantCulture);
                 }
 
 
@@ -376,7 +376,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
 
                     try
                     {
-                        TextBlockPadding = new Thickness(padding != null ? double.Parse(padding) : 4);
+                        TextBlockPadding = new Thickness(padding != null ? double.Parse(padding, CultureInfo.InvariantCulture) : 4);
 
                         //Align
                         SetTextBlockAlign(align);
@@ -557,7 +557,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
                 }
                 try
                 {
-                    TextBlockPadding = new Thickness(padding != null? double.Parse(padding) : 4);
+                    TextBlockPadding = new Thickness(padding != null? double.Parse(padding, CultureInfo.InvariantCulture) : 4);
 
                     //Align
                     SetTextBlockAlign(align);
@@ -608,7 +608,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
                 }
                 try
                 {
-                    TextBlockPadding = new Thickness(padding != null? double.Parse(padding) : 4);
+                    TextBlockPadding = new Thickness(padding != null? double.Parse(padding, CultureInfo.InvariantCulture) : 4);
 
                     //Align
                     SetTextBlockAlign(align);
