@@ -236,7 +236,7 @@ public partial class SelviMexContentViewItemViewModel : ObservableObject, IDispo
             }
             catch (Exception ee)
             {
-
+                System.Diagnostics.Trace.WriteLine(ee);
             }
         });
 
