@@ -263,10 +263,9 @@ namespace RensaTix.Views.SelviMex
             {
 
                 var timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
-                // .Date returns a DateTime of Kind Unspecified, and ToLocalTime treats Unspecified
-                // as UTC. At UTC-5, the midnight value becomes 19:00 of the day before, so the
-                // long date shows one day earlier than the stored date part.
-                var timestamp = DateTimeOffset.Parse(timestr).Date;
+                // The timestamp is converted to local time with its time of day kept, so the
+                // long date shown is the local date.
+                var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                 timestamp = timestamp.ToLocalTime();
 
                 TimeStamp = timestamp.ToLongDateString();
@@ -426,7 +425,7 @@ namespace RensaTix.Views.SelviMex
 
 
                 var timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
-                var timestamp = DateTimeOffset.Parse(timestr).Date;
+                var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                 timestamp = timestamp.ToLocalTime();
                 TimeStamp = timestamp.ToLongDateString();
 
@@ -589,7 +588,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                    var timestamp = DateTimeOffset.Parse(timestr).Date;
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                     timestamp = timestamp.ToLocalTime();
                     TimeStamp = timestamp.ToLongDateString();
 
@@ -721,7 +720,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                    var timestamp = DateTimeOffset.Parse(timestr).Date;
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                     timestamp = timestamp.ToLocalTime();
                     TimeStamp = timestamp.ToLongDateString();
 
@@ -843,7 +842,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                    var timestamp = DateTimeOffset.Parse(timestr).Date;
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                     timestamp = timestamp.ToLocalTime();
                     TimeStamp = timestamp.ToLongDateString();
 
@@ -949,7 +948,7 @@ namespace RensaTix.Views.SelviMex
 
                 string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                var timestamp = DateTimeOffset.Parse(timestr).Date;
+                var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                 timestamp = timestamp.ToLocalTime();
                 TimeStamp = timestamp.ToLongDateString();
 
@@ -1007,7 +1006,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                    var timestamp = DateTimeOffset.Parse(timestr).Date;
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                     timestamp = timestamp.ToLocalTime();
                     TimeStamp = timestamp.ToLongDateString();
 
@@ -1214,7 +1213,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                    var timestamp = DateTimeOffset.Parse(timestr).Date;
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                     timestamp = timestamp.ToLocalTime();
                     TimeStamp = timestamp.ToLongDateString();
 
@@ -1450,7 +1449,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                    var timestamp = DateTimeOffset.Parse(timestr).Date;
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
                     timestamp = timestamp.ToLocalTime();
                     TimeStamp = timestamp.ToLongDateString();
 

@@ -158,10 +158,9 @@ namespace RensaTix.Views.SelviMex
                 // timestamp throws out of the method. Because the method is async void, that
                 // exception is not returned to the caller.
                 DateTimeOffset dateTimeOffset = DateTimeOffset.Parse(timestamp);
-                // .Date keeps only the calendar day of the offset's own clock time and gives
-                // Unspecified kind. ToLocalTime then treats that midnight as UTC, so west of UTC
-                // the displayed day can be the previous one.
-                DateTime dateTime = dateTimeOffset.Date;
+                // The timestamp is converted to local time with its time of day kept, so the
+                // displayed day is the local one.
+                DateTime dateTime = dateTimeOffset.LocalDateTime;
                 dateTime = dateTime.ToLocalTime();
                 TimeStamp = (dateTime.ToLongDateString() ?? "");
                 this.OnPropertyChanged("TimeStamp");
@@ -236,7 +235,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
                     DateTimeOffset dateTimeOffset = DateTimeOffset.Parse(timestamp);
-                    DateTime dateTime = dateTimeOffset.Date;
+                    DateTime dateTime = dateTimeOffset.LocalDateTime;
                     dateTime = dateTime.ToLocalTime();
                     TimeStamp = (dateTime.ToLongDateString() ?? "");
                 }

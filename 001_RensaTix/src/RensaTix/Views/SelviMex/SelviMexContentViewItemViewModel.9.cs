@@ -86,9 +86,9 @@ namespace RensaTix.Views.SelviMex
                     // A missing or malformed Data.UpdateTimestamp throws here and is swallowed
                     // below, leaving TimeStamp unchanged.
                     var topDataTimestamp = DateTimeOffset.Parse(data.Properties.Get("Data.UpdateTimestamp") as string);
-                    // The date part of the offset is converted to local time before formatting, so
+                    // The offset is converted to local time and its date part is formatted, so
                     // the shown day follows the device's time zone and culture.
-                    this.TimeStamp = topDataTimestamp.Date.ToLocalTime().ToLongDateString() ?? "";
+                    this.TimeStamp = topDataTimestamp.ToLocalTime().Date.ToLongDateString() ?? "";
                 }
                 catch
                 {
