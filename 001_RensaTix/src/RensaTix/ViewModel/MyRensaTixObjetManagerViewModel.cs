@@ -802,13 +802,6 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
         // Returns false without touching the progress fields when the local file does not exist.
         if (File.Exists(path))
         {
-            // The old blob is removed before the new one is uploaded, so if the upload then fails,
-            // the old blob is already gone.
-            if (!string.IsNullOrEmpty(blobtodelete))
-            {
-                await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
-            }
-
             FileInfo fi = new FileInfo(path);
             length = fi.Length;
             Trace.WriteLine($"UploadFileOnSSAzureContainer path = {path} length = {length}");
@@ -829,11 +822,16 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
             {
                 ItemProgText = FileSizeFormat.ByteSize(s) + " / " + FileSizeFormat.ByteSize(length) + " 전숭중...";
                 // Long integer division gives whole percents, for example 512,000 of 2,048,000
-                // bytes gives 25.
-                ItemProgValue = s * 100 / length;
+                // bytes gives 25; an empty file reports 100.
+                ItemProgValue = length > 0 ? s * 100 / length : 100;
 
             }), metadata))
             {
+                // The old blob is removed only after the new one has been uploaded.
+                if (!string.IsNullOrEmpty(blobtodelete) && blobtodelete != blob)
+                {
+                    await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
+                }
                 return true;
             }
         }
@@ -885,7 +883,7 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
     {
         var newFile = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
         using (var stream = await photo.OpenReadAsync())
-        using (var newStream = File.OpenWrite(newFile))
+        using (var newStream = File.Create(newFile))
             await stream.CopyToAsync(newStream);
 
         return newFile;
@@ -917,7 +915,7 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
                     ItemProgText = FileSizeFormat.ByteSize(s) + " / " + FileSizeFormat.ByteSize(length) + " 전숭중...";
                     // Sets ItemProgIndex, while UploadFileOnSSAzureContainer sets ItemProgValue.
                     // Bindings must follow whichever property the upload path in use writes.
-                    ItemProgIndex = (int)(s * 100 / length);
+                    ItemProgIndex = length > 0 ? (int)(s * 100 / length) : 100;
 
                 }));
 

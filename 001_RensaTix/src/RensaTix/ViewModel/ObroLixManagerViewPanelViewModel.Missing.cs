@@ -114,7 +114,7 @@ namespace RensaTix.ViewModel
                 if (await ObroLixServiceManager.Instance.UploadFileToContainerAsync(path, blob, container, new Progress<long>((finishedBytes) =>
                 {
                     ItemProgText = FileSizeFormat.ByteSize(finishedBytes) + " / " + FileSizeFormat.ByteSize(length) + " 전숭중...";
-                    ItemProgValue = finishedBytes * 100 / length;
+                    ItemProgValue = length > 0 ? finishedBytes * 100 / length : 100;
                 }), metadata))
                 {
                     return true;

@@ -52,8 +52,8 @@ namespace RensaTix.ViewModel
                 {
                     ItemProgText = FileSizeFormat.ByteSize(finishedBytes) + " / " + FileSizeFormat.ByteSize(length) + " 전숭중...";
                     // Progress is a percentage of the file length. For example, 512 bytes sent of
-                    // 2048 gives 25.
-                    ItemProgValue = finishedBytes * 100 / length;
+                    // 2048 gives 25; an empty file reports 100.
+                    ItemProgValue = length > 0 ? finishedBytes * 100 / length : 100;
                 })
                 , metadata))
                 {

@@ -458,12 +458,6 @@ namespace RensaTix.Views.SelviMex
             // A missing local file returns false without touching the container.
             if (System.IO.File.Exists(path))
             {
-                // Any blob named in blobtodelete is removed before the upload begins, so if the
-                // upload then fails the old blob is already gone.
-                if (!string.IsNullOrEmpty(blobtodelete))
-                {
-                    await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
-                }
                 fileSize = new System.IO.FileInfo(path).Length;
 
                 string md5sum = checkMD5(path);
@@ -477,13 +471,18 @@ namespace RensaTix.Views.SelviMex
                 var uplodedFile = await ObroLixServiceManager.Instance.UploadFileToContainerAsync(path, blob, container, new Progress<long>(finishedBytes =>
                 {
                     // Integer division on long values yields whole percentages 0 to 100, e.g.
-                    // 512000 of 2048000 bytes gives 25. A zero-length file divides by zero on the
-                    // first report.
-                    Progress = finishedBytes * 100 / fileSize;
+                    // 512000 of 2048000 bytes gives 25. A zero-length file reports 100.
+                    Progress = fileSize > 0 ? finishedBytes * 100 / fileSize : 100;
                 }), box);
 
                 if (uplodedFile)
                 {
+                    // Any blob named in blobtodelete is removed only after the upload succeeds,
+                    // so a failed upload leaves the old blob in place.
+                    if (!string.IsNullOrEmpty(blobtodelete) && blobtodelete != blob)
+                    {
+                        await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
+                    }
                     return true;
                 }
 
@@ -666,9 +665,9 @@ namespace RensaTix.Views.SelviMex
             {
                 var updatetimestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
                 var xdatetime = DateTimeOffset.Parse(updatetimestamp);
-                // The time of day is dropped before conversion to local time, so the date shown
-                // can shift by one day near midnight.
-                var updateDate = xdatetime.Date;
+                // The timestamp is converted to local time with its time of day kept, so the
+                // date shown is the local date.
+                var updateDate = xdatetime.LocalDateTime;
 
                 updateDate = updateDate.ToLocalTime();
 
