@@ -14,6 +14,8 @@ public partial class SelviMexItemSelector : Popup<bool>
 
     private readonly TaskCompletionSource<bool> _resultTcs;
 
+    private bool _saveRequested;
+
     public SelviMexItemSelector()
     {
         // Continuations run asynchronously so code awaiting ResultTask does not resume inline on
@@ -43,6 +45,7 @@ public partial class SelviMexItemSelector : Popup<bool>
     void Popup_Closed(object? sender, EventArgs e)
     {
         WeakReferenceMessenger.Default.UnregisterAll(this);
+        _resultTcs.TrySetResult(_saveRequested);
     }
 
     async void OnViewAction(object recipient, ViewActionMessage message)
@@ -56,10 +59,12 @@ public partial class SelviMexItemSelector : Popup<bool>
                     // Each close attempt is bounded to five seconds; a timeout or failure is only
                     // traced and the popup stays as it is.
                     var timeoutCts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                    _saveRequested = true;
                     await this.CloseAsync(true, timeoutCts.Token);
                 }
                 catch (Exception ex)
                 {
+                    _saveRequested = false;
                     Trace.WriteLine(ex.Message + ex.InnerException?.Message + " " + ex.StackTrace);
                 }
 
@@ -70,6 +75,7 @@ public partial class SelviMexItemSelector : Popup<bool>
                 try
                 {
                     var timeoutCts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                    _saveRequested = false;
                     await this.CloseAsync(false, timeoutCts.Token);
                 }
                 catch (Exception ex)
