@@ -59,7 +59,7 @@ public partial class SelviMexKindSelectorPopup : Popup<bool>
                 {
                     // Closing is cancelled after five seconds; the resulting exception is traced
                     // like any other close failure.
-                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                    using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                     await CloseAsync(true, cts.Token);
                 }
                 catch (Exception ex)
@@ -70,7 +70,7 @@ public partial class SelviMexKindSelectorPopup : Popup<bool>
             case "ExitPage":
                 try
                 {
-                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                    using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                     await CloseAsync(false, cts.Token);
                 }
                 catch (Exception ex)
