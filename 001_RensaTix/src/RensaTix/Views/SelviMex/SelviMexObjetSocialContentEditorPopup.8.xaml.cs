@@ -225,7 +225,10 @@ public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
                 JsonArray items = new JsonArray();
                 items.Add(jsonI); // Image
 
-                container.SelectAction.Title = "recueil";
+                if (container.SelectAction != null)
+                {
+                    container.SelectAction.Title = "recueil";
+                }
                 container.SelectAction = null;
 
                 items.Add(container?.ToJson());
@@ -242,6 +245,12 @@ public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
         }
 
         // Ajout des liens supplémentaires 💥
+        JsonArray linkActions = jsonContainer[UiConstants.CARD_PROPERTY_ACTIONS] as JsonArray;
+        if (linkActions == null)
+        {
+            linkActions = new JsonArray();
+            jsonContainer[UiConstants.CARD_PROPERTY_ACTIONS] = linkActions;
+        }
         foreach (CommonChipViewModel item in viewmodel.ListLinkCommonChipViewModel)
         {
             if (item.IsMain)
@@ -256,7 +265,7 @@ public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
                 ["title"] = item.Text,
                 ["url"] = item.Text
             };
-            textBlock.Add(linkElement);
+            linkActions.Add(linkElement);
         }
 
 
@@ -264,6 +273,7 @@ public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
 
         // Structure finale du JSON 💥
         completeResult = jsonContainer; ;
+        viewmodel.Content = completeResult.ToJsonString();
 
         // Fermeture de la popup ✅
         CloseAsync(true);
