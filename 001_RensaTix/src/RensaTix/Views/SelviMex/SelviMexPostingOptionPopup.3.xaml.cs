@@ -147,8 +147,7 @@ public partial class SelviMexPostingOptionPopup : Popup<bool>
                 // UTC time.
                 _entity.PostingStartTimeStamp = ActiveStartDate?.ToUniversalTime() ?? DateTimeOffset.UtcNow;
                 _entity.PostingEndTimeStamp = ActiveEndDate?.ToUniversalTime() ?? DateTimeOffset.UtcNow;
-                // Throws if SelectedMode is null, which LoadPostingOptions can produce when the
-                // stored PostingMethod matches no Kind.
+                // Throws if SelectedMode is null.
                 _entity.PostingMethod = SelectedMode.Kind;
                 _entity.LimitedCount = LimitedCount;
                 // Only "Active" and "Ready" are written, matching the two values
@@ -257,9 +256,8 @@ public partial class SelviMexPostingOptionPopup : Popup<bool>
         {
             if (_entity != null)
             {
-                // Yields null when the stored mode matches no entry, replacing the first-entry
-                // default set in the constructor.
-                SelectedMode = ModeList.FirstOrDefault(x => x.Kind == _entity.PostingMethod);
+                // Falls back to the first entry when the stored mode matches no entry.
+                SelectedMode = ModeList.FirstOrDefault(x => x.Kind == _entity.PostingMethod) ?? ModeList.FirstOrDefault();
                 // Stored timestamps are converted back to local time for display; missing ones
                 // default to now.
                 ActiveStartDate = _entity.PostingStartTimeStamp?.DateTime.ToLocalTime() ?? DateTime.Now;
