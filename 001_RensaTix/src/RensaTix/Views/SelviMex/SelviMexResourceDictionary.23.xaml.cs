@@ -179,6 +179,8 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
             Margin = new Thickness(4),
         };
         ((INameScope)nameScope).RegisterName("indicatorView", indicatorView);
+        indicatorView.SetBinding(IndicatorView.ItemsSourceProperty, new Binding("ImageListViewDetails"));
+        indicatorView.SetBinding(IndicatorView.PositionProperty, new Binding("SelectedIndex", source: collectionViewImageData));
         Grid.SetRow(indicatorView, 1);
         imageGrid.Children.Add(indicatorView);
 
