@@ -118,7 +118,7 @@ public partial class SelviMexResourceDictionary : global::Microsoft.Maui.Control
 			// Both buttons sit in the media grid cell over the carousel, added after it so they
 			// draw on top; the pill is added last and sits above both.
 			mediaGrid.Children.Add(CreateSlideButton(containerGrid, "IsPrevButtonEnable", "GoPrevSlideCommand", LayoutOptions.Start, "arrowleft_w_50.png"));
-			mediaGrid.Children.Add(CreateSlideButton(containerGrid, "IsNextButtonEnable", "GoNextSlideCommand", LayoutOptions.End, "arrowmostright_b_50.png"));
+			mediaGrid.Children.Add(CreateSlideButton(containerGrid, "IsNextButtonEnable", "GoNextSlideCommand", LayoutOptions.End, "arrowright_w_50.png"));
 
 			var positionLabel = new Label
 			{
