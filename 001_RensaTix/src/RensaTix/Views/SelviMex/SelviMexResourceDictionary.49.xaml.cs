@@ -7,7 +7,6 @@ using Syncfusion.Maui.PullToRefresh;
 using Syncfusion.Maui.TabView;
 namespace RensaTix.Views.SelviMex;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
     /// <summary>

@@ -37,7 +37,6 @@ using Plugin.Maui.MarkdownView.ViewSuppliers;
 using Plugin.Maui.Audio;
 using RensaTix.Views.Common;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
 	/// <summary>
