@@ -136,7 +136,7 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
         };
         mediaInfoGrid.Add(CreateMediaInfoItem("MediaDate", "clock_b_64.png", "MediaDate", 10, false), 0);
         mediaInfoGrid.Add(CreateMediaInfoItem("MediaPlace", "location_b_64.png", "MediaPlace", 10, true), 1);
-        mediaInfoGrid.Add(CreateMediaInfoItem("MediaPlace", "edit_48.png", "TitleText", 11, true), 2);
+        mediaInfoGrid.Add(CreateMediaInfoItem("TitleText", "edit_48.png", "TitleText", 11, true), 2);
         return mediaInfoGrid;
     }
 
