@@ -22,7 +22,6 @@ using FileInfo = RensaTix.Models.FileInfo;
 
 namespace RensaTix.Views.SelviMex;
 
-[XamlFilePath("Views/SelviMex/SelviMexResourceDictionary.xaml")]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
     private static DataTemplate CreateFileInfoTemplate()

@@ -24,7 +24,6 @@ using CommunityToolkit.Mvvm.Input;
 
 namespace RensaTix.Views.SelviMex;
 
-[XamlFilePath("Views/SelviMex/SelviMexResourceDictionary.xaml")]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
     // Bindings of a book content item to its view model

@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls;
 
 namespace RensaTix.Views.SelviMex;
 
-[XamlFilePath("Views/SelviMex/SelviMexResourceDictionary.xaml")]
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
     private static DataTemplate CreateSocialFeedItemTemplate()
