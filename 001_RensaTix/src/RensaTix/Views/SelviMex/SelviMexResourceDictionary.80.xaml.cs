@@ -46,9 +46,9 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
             tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, nameof(PELTAVIASocialFeedDataItemViewModel.CommandParam));
             mediaView.GestureRecognizers.Add(tapGesture);
 
-            // The swipe has no direction set and no parameter bound, so the swipe command receives
-            // no item-specific argument.
-            var swipeGesture = new SwipeGestureRecognizer();
+            // The swipe has no parameter bound, so the swipe command receives no item-specific
+            // argument.
+            var swipeGesture = new SwipeGestureRecognizer { Direction = SwipeDirection.Left | SwipeDirection.Right };
             swipeGesture.SetBinding(SwipeGestureRecognizer.CommandProperty, nameof(PELTAVIASocialFeedDataItemViewModel.SwipeCommand));
             mediaView.GestureRecognizers.Add(swipeGesture);
 
