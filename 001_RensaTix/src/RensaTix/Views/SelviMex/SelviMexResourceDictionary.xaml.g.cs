@@ -81,7 +81,7 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
 			};
 			((Microsoft.Maui.Controls.Internals.INameScope)nameScope).RegisterName("coverImageControl", coverImageControl);
 			coverImageControl.SetBinding(FFImageLoading.Maui.CachedImage.SourceProperty, nameof(PELTAVIASocialFeedDataItemViewModel.Coverimage));
-			coverImageControl.SetBinding(FFImageLoading.Maui.CachedImage.DownsampleWidthProperty, nameof(PELTAVIASocialFeedDataItemViewModel.ImageViewHeight));
+			coverImageControl.SetBinding(FFImageLoading.Maui.CachedImage.DownsampleWidthProperty, nameof(PELTAVIASocialFeedDataItemViewModel.ImageViewWidth));
 			coverImageControl.SetBinding(FFImageLoading.Maui.CachedImage.DownsampleHeightProperty, nameof(PELTAVIASocialFeedDataItemViewModel.ImageViewHeight));
 			coverImageControl.SetBinding(VisualElement.HeightRequestProperty, nameof(PELTAVIASocialFeedDataItemViewModel.ImageViewHeight));
 			coverImageControl.SetBinding(VisualElement.WidthRequestProperty, nameof(PELTAVIASocialFeedDataItemViewModel.ImageViewWidth));
