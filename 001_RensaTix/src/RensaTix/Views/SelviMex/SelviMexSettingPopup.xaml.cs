@@ -645,11 +645,11 @@ public partial class SelviMexSettingPopup : Popup<bool>
         authTitleGrid.Children.Add(authIcon);
         authTitleGrid.Children.Add(authLabel);
 
-        // Filter chips in Single choice mode allow at most one sharing mode to be selected at
+        // Choice chips in Single choice mode allow at most one sharing mode to be selected at
         // once.
         authModeChipGroup = new SfChipGroup
         {
-            ChipType = SfChipsType.Filter,
+            ChipType = SfChipsType.Choice,
             ChoiceMode = ChoiceMode.Single,
             SelectedChipBackground = Brush.Black,
             SelectedChipTextColor = Colors.White,
