@@ -38,7 +38,11 @@ public partial class SelviMexShortMediaContentManager : ContentPage, IQueryAttri
         }
         catch (Exception ex)
         {
-            Trace.WriteLine($"RensaTixMainPage ApplyQueryAttributes Exception = {ex.Message}");
+            Trace.WriteLine($"{nameof(SelviMexShortMediaContentManager)} ApplyQueryAttributes Exception = {ex}");
+            RensaTix.Helpers.LogHelper.CreateLogWithException(
+                "Error",
+                this.GetType().Name,
+                ex);
         }
     }
 
