@@ -180,6 +180,9 @@ public partial class FileContainerViewPage : ContentPage, IDisposable
             ItemTemplate = CreateFileItemTemplate()
         };
         ItemsListView.SetBinding(Syncfusion.Maui.ListView.SfListView.ItemsSourceProperty, new Binding("FileInfoList"));
+        ItemsListView.ItemTapped += OnItemsListViewItemTapped;
+        ItemsListView.ItemLongPress += OnLongPressed;
+        ItemsListView.SizeChanged += OnItemsListViewLayoutChanged;
         listGrid.Children.Add(ItemsListView);
 
         var contentHeading = new RensaTix.Views.Common.ContentHeadingView
@@ -393,6 +396,7 @@ public partial class FileContainerViewPage : ContentPage, IDisposable
             Color = Colors.Red
         };
         busyindicator.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsBusy"));
+        busyindicator.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsBusy"));
 
         var rootGrid = new Grid();
         rootGrid.Children.Add(mainGrid);
