@@ -59,7 +59,8 @@ namespace RensaTix.Views.SelviMex.Viewer
                 touchBehavior.SetBinding(TouchBehavior.CommandParameterProperty, new Binding("CommandParam"));
                 touchBehavior.DefaultAnimationDuration = 250;
                 touchBehavior.DefaultAnimationEasing = Easing.CubicInOut;
-                touchBehavior.SetBinding(TouchBehavior.LongPressCommandProperty, new Binding("Binding"));
+                // A file row has no menu of its own: a long press runs the row's Command, as a tap does.
+                touchBehavior.SetBinding(TouchBehavior.LongPressCommandProperty, new Binding("Command"));
                 touchBehavior.SetBinding(TouchBehavior.LongPressCommandParameterProperty, new Binding("LongPressedMenuCommandParamData"));
                 // A long press needs a full second of holding, so an ordinary tap never triggers
                 // it.
