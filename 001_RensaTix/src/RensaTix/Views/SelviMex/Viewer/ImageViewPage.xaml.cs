@@ -78,8 +78,8 @@ public partial class ImageViewPage : ContentPage , IDisposable
 		//---------------------
 		// 레이아웃 리소스 정리 
 		//----------------------
-		viewModel.ResetLayout();
-		// The view model is set in the constructor, so it needs no null check.
-		viewModel.ClearAllLayoutItems();
+		viewModel?.ResetLayout();
+		// The view model is not set by every constructor, so it may be null here.
+		viewModel?.ClearAllLayoutItems();
     }
 }
