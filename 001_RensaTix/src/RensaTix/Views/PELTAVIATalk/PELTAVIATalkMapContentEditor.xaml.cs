@@ -73,7 +73,7 @@ public partial class PELTAVIATalkMapContentEditor
 
             // Clearing first leaves only the new marker on the map.
             await HybridWebView.EvaluateJavaScriptAsync($"Clear()");
-            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocationWithZoom({location.Latitude},{location.Longitude}, 16)");
+            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocationWithZoom({location.Latitude},{location.Longitude}, 16)"));
           }
         }
         catch (Exception ex)
@@ -86,7 +86,7 @@ public partial class PELTAVIATalkMapContentEditor
         {
           var gpslocation = value.Data as Location;
           await HybridWebView.EvaluateJavaScriptAsync($"Clear()");
-          await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({gpslocation.Latitude},{gpslocation.Longitude})");
+          await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({gpslocation.Latitude},{gpslocation.Longitude})"));
         }
         break;
       case "SetAddress":
@@ -111,7 +111,7 @@ public partial class PELTAVIATalkMapContentEditor
               viewmodel.LastLocation = new Location(gecodelocation.Latitude, gecodelocation.Longitude);
 
               await HybridWebView.EvaluateJavaScriptAsync($"Clear()");
-              await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({gecodelocation.Latitude},{gecodelocation.Longitude})");
+              await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({gecodelocation.Latitude},{gecodelocation.Longitude})"));
               // Set only when a result was found, so a failed search leaves the flag unchanged.
               viewmodel.IsLastLocationUpdated = true;
             }
@@ -125,7 +125,7 @@ public partial class PELTAVIATalkMapContentEditor
             if (location != null)
             {
               await HybridWebView.EvaluateJavaScriptAsync($"Clear()");
-              await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({location.Latitude},{location.Longitude})");
+              await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({location.Latitude},{location.Longitude})"));
               viewmodel.IsLastLocationUpdated = true;
             }
             viewmodel.IsBusy = false;
@@ -163,7 +163,7 @@ public partial class PELTAVIATalkMapContentEditor
               // The JSON is embedded in a single-quoted JavaScript literal. The serialized text
               // must therefore contain no unescaped single quote or line break.
               await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{locationstring}')");
-              await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({gecodelocation.Latitude},{gecodelocation.Longitude})");
+              await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({gecodelocation.Latitude},{gecodelocation.Longitude})"));
             }
           }
           else
@@ -184,7 +184,7 @@ public partial class PELTAVIATalkMapContentEditor
               await HybridWebView.EvaluateJavaScriptAsync($"Clear()");
               var locationstring = JsonSerializer.Serialize(locationarray);
               await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{locationstring}')");
-              await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({location.Latitude},{location.Longitude})");
+              await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({location.Latitude},{location.Longitude})"));
             }
           }
         }
@@ -206,7 +206,7 @@ public partial class PELTAVIATalkMapContentEditor
             await HybridWebView.EvaluateJavaScriptAsync($"Clear()");
             var locationstring = JsonSerializer.Serialize(locationarray);
             await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{locationstring}')");
-            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({lastlocation.Latitude},{lastlocation.Longitude})");
+            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({lastlocation.Latitude},{lastlocation.Longitude})"));
           }
         }
         break;

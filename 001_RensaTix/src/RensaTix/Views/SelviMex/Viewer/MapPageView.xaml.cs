@@ -108,8 +108,8 @@ public partial class MapPageView : ContentPage
            && viewModel.LastLocation != null)
         {
             await HybridWebView.EvaluateJavaScriptAsync(
-                $"SetCurrentLocationWithZoom({viewModel?.LastLocation.Latitude}," +
-                $"{viewModel?.LastLocation.Longitude}, 16)");
+                $"SetCurrentLocationWithZoom({viewModel?.LastLocation.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture)}," +
+                $"{viewModel?.LastLocation.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture)}, 16)");
         }
     }
 
