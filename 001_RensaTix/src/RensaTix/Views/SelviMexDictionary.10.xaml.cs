@@ -164,10 +164,10 @@ public partial class SelviMexDictionary : ResourceDictionary
 
     private void InitializeUI(List<IssueImage>? refLists = null)
     {
-        string wwwroot = System.IO.Path.Combine("PELTAVIAStory/wwwroot");
+        string wwwroot = System.IO.Path.Combine(Microsoft.Maui.Storage.FileSystem.Current.AppDataDirectory, "PELTAVIAStory/wwwroot");
         nameFileJSON = System.IO.Path.Combine(wwwroot, "json");
-        // CreateDirectory does nothing if the folder already exists. The path is relative, so it
-        // resolves against the process working directory, not AppDataDirectory.
+        // CreateDirectory does nothing if the folder already exists. The path is rooted at
+        // AppDataDirectory, not the process working directory.
         Directory.CreateDirectory(nameFileJSON);
 
         Path = Microsoft.Maui.Storage.FileSystem.Current.AppDataDirectory;
