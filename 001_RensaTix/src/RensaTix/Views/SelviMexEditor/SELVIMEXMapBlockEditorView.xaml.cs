@@ -43,9 +43,9 @@ public partial class SELVIMEXMapBlockEditorView : ContentView
         switch (message.Value.CommandParam)
         {
             case "SetCurrentLocation":
-                if (BindingContext is SelviMexContentEditorViewModel viewModel)
+                if (BindingContext is SelviMexContentEditorViewModel viewModel && viewModel.LastLocation != null)
                 {
-                    await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({viewModel?.LastLocation.Latitude},{viewModel?.LastLocation.Longitude})");
+                    await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({viewModel?.LastLocation.Latitude},{viewModel?.LastLocation.Longitude})"));
                 }
                 break;
             case "SetAddress":
@@ -68,7 +68,7 @@ public partial class SELVIMEXMapBlockEditorView : ContentView
                             // Clear runs before SetCurrentLocation, so the map ends with just the
                             // new position.
                             await HybridWebView.EvaluateJavaScriptAsync("Clear()");
-                            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({MapLocation.Latitude},{MapLocation.Longitude})");
+                            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({MapLocation.Latitude},{MapLocation.Longitude})"));
                             vm.IsLastLocationUpdated = true;
                             MapLocation = null;
                         }
@@ -87,7 +87,7 @@ public partial class SELVIMEXMapBlockEditorView : ContentView
                         if (MapLocation != null)
                         {
                             await HybridWebView.EvaluateJavaScriptAsync("Clear()");
-                            await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({MapLocation.Latitude},{MapLocation.Longitude})");
+                            await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({MapLocation.Latitude},{MapLocation.Longitude})"));
                             if (vm != null)
                             {
                                 vm.IsLastLocationUpdated = true;
@@ -115,7 +115,7 @@ public partial class SELVIMEXMapBlockEditorView : ContentView
                     if (MapLocation != null)
                     {
                         await HybridWebView.EvaluateJavaScriptAsync("Clear()");
-                        var response = await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocation({MapLocation.Latitude},{MapLocation.Longitude})");
+                        var response = await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocation({MapLocation.Latitude},{MapLocation.Longitude})"));
                         Trace.WriteLine($"SetCurrentLocation response: {response}");
                     }
                     if (vm != null)
@@ -148,7 +148,7 @@ public partial class SELVIMEXMapBlockEditorView : ContentView
             {
                 // Zoom level 16 is applied only on first load. Later moves use SetCurrentLocation,
                 // which keeps the current zoom.
-                await HybridWebView.EvaluateJavaScriptAsync($"SetCurrentLocationWithZoom({viewModel?.LastLocation.Latitude},{viewModel?.LastLocation.Longitude}, 16)");
+                await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetCurrentLocationWithZoom({viewModel?.LastLocation.Latitude},{viewModel?.LastLocation.Longitude}, 16)"));
             }
         });
     }
