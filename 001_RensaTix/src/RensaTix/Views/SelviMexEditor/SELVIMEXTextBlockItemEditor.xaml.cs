@@ -129,11 +129,11 @@ public partial class SELVIMEXTextBlockItemEditor : ContentView, IDisposable
         data.Properties.Set<string>("Block.Text", Text);
         data.Properties.Set<string>("Block.Text.Format.Color", this.TextColor.ToArgbHex(false));
         data.Properties.Set<string>("Block.Text.Format.Size", FontSize.ToString());
-        // Justify is stored as "Left" here, because CurrentTextAlignment reports it as Start.
+        // CurrentTextAlignment reports Justify as Start, so the justify button is checked here.
         switch (CurrentTextAlignment)
         {
             case TextAlignment.Start:
-                data.Properties.Set<string>("Block.Text.Format.Align", "Left");
+                data.Properties.Set<string>("Block.Text.Format.Align", justifyAlign.IsChecked == true ? "Justify" : "Left");
                 break;
             case TextAlignment.Center:
                 data.Properties.Set<string>("Block.Text.Format.Align", "Center");
@@ -175,7 +175,7 @@ public partial class SELVIMEXTextBlockItemEditor : ContentView, IDisposable
         // "#FF0000".
         colorpickerTextColor.SelectedColor = TextColor = string.IsNullOrEmpty(textcolor) ? Colors.Black : Color.FromArgb(textcolor);
         var backgroundcolor = _data.Properties.Get("Block.Text.Format.BlackgroundColor") as string;
-        this.BackgroundColor = _data.GetDataItemColorValue("Block.Text.Format.Color", Colors.Transparent);
+        this.BackgroundColor = _data.GetDataItemColorValue("Block.Text.Format.BlackgroundColor", Colors.Transparent);
         colorpickerBackgroundColor.SelectedColor = BackgroundColor;
         // Falls back to 14 when the size key is absent.
         this.FontSize = _data.GetDataItemIntValue("Block.Text.Format.Size", 14);
