@@ -13,6 +13,8 @@ public partial class YoutubeVideoSelector : ContentPage
         // The pressed entry must already be in SelectedItems; the lookup finds it by equality with
         // the command parameter.
         var selectedIndex = VideoList.SelectedItems.IndexOf(data);
+        if (selectedIndex < 0)
+            return;
         YoutubeInfoViewItemViewModel selectedData = VideoList.SelectedItems[selectedIndex] as YoutubeInfoViewItemViewModel;
 
         // Attaches the more-options action and the pressed entry's data to this selected item.
