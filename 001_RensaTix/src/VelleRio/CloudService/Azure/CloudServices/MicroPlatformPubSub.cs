@@ -124,7 +124,9 @@ public class MicroPlatformPubSub
     /// </summary>
     public async void SendTo(string group, string data)
     {
-        await _client?.SendToGroupAsync(group, BinaryData.FromString(data), WebPubSubDataType.Text);
+        var client = _client;
+        if (client == null) return;
+        await client.SendToGroupAsync(group, BinaryData.FromString(data), WebPubSubDataType.Text);
     }
 
 
