@@ -114,9 +114,9 @@ namespace VelleRio.CloudService.Azure.CloudServices
             string message = "";
             foreach (var item in bytes)
             {
-                // Hex digits are lowercase and not padded, so a byte below 16 gives one digit:
-                // 0x0A becomes "%a", not "%0A".
-                string codeHex = Convert.ToString(item, 16);
+                // Hex digits are lowercase and padded to two digits:
+                // 0x0A becomes "%0a".
+                string codeHex = item.ToString("x2");
                 // Repeated string concatenation is quadratic in length; a StringBuilder would
                 // scale better for long inputs.
                 message += "%" + codeHex;
