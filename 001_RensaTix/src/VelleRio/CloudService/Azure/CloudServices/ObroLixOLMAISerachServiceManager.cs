@@ -70,8 +70,8 @@ namespace VelleRio.CloudService.Azure.CloudServices
             // Each byte becomes one escape, so a two-byte Korean character gives two escapes, e.g.
             // "%b0%a1".
             foreach (byte b in euckrBytes) { 
-                 // Bytes below 0x10 give one hex digit, so 0x0A becomes "%a" rather than "%0A".
-                 string hex =  Convert.ToString(b, 16); //converting data to hexadecimal string
+                 // Bytes below 0x10 are padded to two hex digits, so 0x0A becomes "%0a".
+                 string hex =  Convert.ToString(b, 16).PadLeft(2, '0'); //converting data to hexadecimal string
                  euckrEncoded += "%" + hex;
             }
             
