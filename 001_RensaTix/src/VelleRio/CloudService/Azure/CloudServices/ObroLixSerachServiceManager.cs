@@ -68,8 +68,8 @@ namespace VelleRio.CloudService.Azure.CloudServices
             string euckrEncoded = "";
             foreach (byte b in euckrBytes)
             { 
-                 // Bytes below 0x10 give one hex digit, e.g. "%a" instead of "%0A".
-                 string hex =  Convert.ToString(b, 16); //converting data to hexadecimal string
+                 // Bytes below 0x10 are padded to two hex digits, e.g. "%0a".
+                 string hex =  Convert.ToString(b, 16).PadLeft(2, '0'); //converting data to hexadecimal string
                  euckrEncoded += "%" + hex;
             }
             
