@@ -113,15 +113,16 @@ namespace VelleRio.CloudService.Azure.CloudServices
                     return (page.Values.ToList(), page.ContinuationToken);
                 }
 
-                // No page at all yields an empty list with a null token, the same shape as the
-                // failure path below.
+                // No page at all yields an empty list with a null token.
                 return (Array.Empty<T>(), null);
             }
-            catch (RequestFailedException)
+            catch (RequestFailedException e)
             {
-                // Storage errors are swallowed and look like an empty last page, so a pager loop
-                // stops instead of throwing.
-                return (Array.Empty<T>(), null);
+                // Storage errors are logged and rethrown so a pager loop cannot mistake them for
+                // an empty last page.
+                Trace.WriteLine(
+                    $"StorageException at {typeof(T).Name} {MethodBase.GetCurrentMethod()?.Name} occurred: {e.Message}");
+                throw;
             }
         }
 
