@@ -29,8 +29,11 @@ public partial class ObroLixServiceManager
                 // A duration of -1 seconds requests an infinite lease, which lasts until it is
                 // broken or released.
                 await lease.AcquireAsync(TimeSpan.FromSeconds(-1));
+                BlobProperties properties;
+                try
+                {
 
-                BlobProperties properties = await blobClient.GetPropertiesAsync();
+                properties = await blobClient.GetPropertiesAsync();
                 Console.WriteLine($"Lease state: {properties.LeaseState}");
 
                 // The new GUID prefix gives the copy a distinct name, so it never overwrites the
@@ -46,6 +49,12 @@ public partial class ObroLixServiceManager
                 if (properties.LeaseState == LeaseState.Leased)
                 {
                     await lease.BreakAsync();
+                }
+                }
+                catch
+                {
+                    await lease.BreakAsync();
+                    throw;
                 }
 
                 properties = await blobClient.GetPropertiesAsync();
@@ -75,7 +84,7 @@ public partial class ObroLixServiceManager
             {
                 foreach (var batch in partition.Chunk(100))
                 {
-                    var batchOperation = batch.Select(entity => new TableTransactionAction(TableTransactionActionType.Delete, (ITableEntity)entity)).ToList();
+                    var batchOperation = batch.Select(entity => new TableTransactionAction(TableTransactionActionType.UpdateMerge, (ITableEntity)entity)).ToList();
                     // Each chunk commits on its own, so a failure here returns false while earlier
                     // chunks stay applied.
                     await tableClient.SubmitTransactionAsync(batchOperation);
