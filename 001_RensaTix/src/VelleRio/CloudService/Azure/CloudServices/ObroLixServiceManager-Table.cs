@@ -134,10 +134,11 @@ namespace VelleRio.CloudService.Azure.CloudServices
                 }
 
                 // Grouping by partition key lets each group use one table client and one row-key
-                // filter.
-                foreach (var partitionEntities in entityList.GroupBy(entity => entity.PartitionKey))
+                // filter; a group is taken 15 rows at a time, so a filter stays within the
+                // service's 15 comparisons.
+                foreach (var partitionEntities in entityList.GroupBy(entity => entity.PartitionKey).SelectMany(group => group.Chunk(15)))
                 {
-                    var partitionKey = partitionEntities.Key;
+                    var partitionKey = partitionEntities[0].PartitionKey;
                     var tableClient = ResolveTableClientForPartition<T>(partitionKey);
                     // The caller's objects are used only for their keys. The rows are read again
                     // below, so each delete carries the ETag the table holds now.

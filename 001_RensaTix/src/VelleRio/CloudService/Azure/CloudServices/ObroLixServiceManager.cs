@@ -714,9 +714,10 @@ namespace VelleRio.CloudService.Azure.CloudServices
         }
         /// <summary>
         /// Fetches entities by RowKey across all partitions. Null, blank and duplicate keys are
-        /// dropped first, and the keys are then queried in chunks of batchSize, for example 45 keys
-        /// with batchSize 20 give three queries of 20, 20 and 5. If a later batch fails, the
-        /// entities from earlier batches are still returned.
+        /// dropped first, and the keys are then queried in chunks of batchSize, at most 15 so a
+        /// filter stays within the service's 15 comparisons, for example 45 keys with batchSize 20
+        /// give three queries of 15. If a later batch fails, the entities from earlier batches are
+        /// still returned.
         /// </summary>
         public async Task<List<T>> GetTableDataItemAsync<T>(IEnumerable<String> rowKeys, IEnumerable<String> select = null, int batchSize = 20, int? maxPerPage = null) where T : class, ITableEntity, new()
         {
@@ -741,7 +742,7 @@ namespace VelleRio.CloudService.Azure.CloudServices
                 var tableClient = ResolveTableClientFor<T>();
 
                 // PartitionKey agnostic batching: RowKey only
-                foreach (var rowKeyBatch in distinctRowKeys.Chunk(batchSize))
+                foreach (var rowKeyBatch in distinctRowKeys.Chunk(Math.Min(batchSize, 15)))
                 {
                     var filter = BuildRowKeyBatchQueryFilter(rowKeyBatch);
                     var pageable = tableClient.QueryAsync<T>(filter, maxPerPage, select);
@@ -791,8 +792,9 @@ namespace VelleRio.CloudService.Azure.CloudServices
         /// <summary>
         /// Fetches entities by (PartitionKey, RowKey) pairs. Pairs with a blank part are dropped
         /// and exact duplicates are removed. Keys are grouped by partition so that every query
-        /// filter names a single partition; for example, 25 keys in partition A and 3 in B with
-        /// batchSize 20 give the queries A:20, A:5 and B:3.
+        /// filter names a single partition. A batch holds at most 14 row keys, so a filter stays
+        /// within the service's 15 comparisons; for example, 25 keys in partition A and 3 in B with
+        /// batchSize 20 give the queries A:14, A:11 and B:3.
         /// </summary>
         public async Task<List<T>> GetTableDataItemsAsync<T>(IEnumerable<(string PartitionKey, string RowKey)> keys,
             IEnumerable<String> select = null, int batchSize = 20, int? maxPerPage = null) where T : class, ITableEntity, new()
@@ -818,7 +820,7 @@ namespace VelleRio.CloudService.Azure.CloudServices
                 // PartitionKey + RowKey batching
                 foreach (var partitionGroup in distinctKeys.GroupBy(k => k.PartitionKey))
                 {
-                    foreach (var rowKeyBatch in partitionGroup.Select(k => k.RowKey).Distinct().Chunk(batchSize))
+                    foreach (var rowKeyBatch in partitionGroup.Select(k => k.RowKey).Distinct().Chunk(Math.Min(batchSize, 14)))
                     {
                         var filter = BuildBatchQueryFilter(partitionGroup.Key, rowKeyBatch);
                         var pageable = tableClient.QueryAsync<T>(filter, maxPerPage, select);
