@@ -38,7 +38,7 @@ public class MicroPlatformHelper
             };
 
             var options = new RestClientOptions("https://naveropenapi.apigw.ntruss.com/nmt/v1/translation");
-            var client = new RestClient(options);
+            using var client = new RestClient(options);
             var request = new RestRequest();
             request.Method = Method.Post;
             // The third argument, false, turns off RestSharp's URL encoding for this value only.
@@ -77,7 +77,7 @@ public class MicroPlatformHelper
     {
         try
         {
-            var client = new RestClient("https://backend.example/api/converter/langconv");
+            using var client = new RestClient("https://backend.example/api/converter/langconv");
             var request = new RestRequest();
             request.Method = Method.Get;
             request.AddQueryParameter("guid", guid);
@@ -105,7 +105,7 @@ public class MicroPlatformHelper
         try
         {
 
-            var client = new RestClient("https://backend.example/api/microbook/list/recent");
+            using var client = new RestClient("https://backend.example/api/microbook/list/recent");
             var request = new RestRequest();
             request.Method = Method.Get;
             request.AddQueryParameter("index", index);
@@ -132,7 +132,7 @@ public class MicroPlatformHelper
     /// </summary>
     public static async Task<ExpandoObject> GetNiceAPIBankAccountHolderInfo(string acct_gb, string bnk_cd, string acct_no, string name)
     {
-        var client = new RestClient("https://backend.example/api/utility/bankinfo/validation");
+        using var client = new RestClient("https://backend.example/api/utility/bankinfo/validation");
         var request = new RestRequest();
         request.Method = Method.Get;
         request.AddQueryParameter("acct_gb", acct_gb);
@@ -161,7 +161,7 @@ public class MicroPlatformHelper
     /// </summary>
     public static async Task<string?> MembershipWidthdraw(string userguid)
     {
-        var client = new RestClient("https://backend.example/api/users/usermembershipwithdrawal");
+        using var client = new RestClient("https://backend.example/api/users/usermembershipwithdrawal");
         var request = new RestRequest();
         request.Method = Method.Post;
         request.AddQueryParameter("userguid", userguid, false);
@@ -183,7 +183,7 @@ public class MicroPlatformHelper
     /// </summary>
     public static async Task<string?> GetMHPMicroCode(string address)
     {
-        var client = new RestClient("https://backend.example/api/qncode/mhpcodebyaddress");
+        using var client = new RestClient("https://backend.example/api/qncode/mhpcodebyaddress");
         var request = new RestRequest();
         request.Method = Method.Get;
         request.AddQueryParameter("address", address);
@@ -205,7 +205,7 @@ public class MicroPlatformHelper
     /// </summary>
     public static async Task<string?> SendNotificationTOSeller(string touserguid, string fromuserguid, string orderguid, string orderitemguid)
     {
-        var client = new RestClient("https://backend.example/api/notification/notiftoseller");
+        using var client = new RestClient("https://backend.example/api/notification/notiftoseller");
         var request = new RestRequest();
         request.Method = Method.Post;
         request.AddQueryParameter("touserguid", touserguid);

@@ -83,7 +83,7 @@ public class NaverCSUtility
 
             var options = new RestClientOptions("https://naveropenapi.apigw.ntruss.com/map-geocode/v2/geocode");
 
-            var client = new RestClient(options);
+            using var client = new RestClient(options);
             // The query and the key headers are client defaults, so they are attached to every
             // request this client sends.
             client.AddDefaultParameter("query", address, ParameterType.QueryString);

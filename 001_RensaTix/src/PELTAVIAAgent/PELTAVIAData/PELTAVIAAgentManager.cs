@@ -8,7 +8,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 {
     /// <summary>
     /// Stateless static wrappers around the agent service. Each method builds its own client, sends
-    /// one request with the ApiKey query parameter, and writes a trace line. Most methods return
+    /// one request with the ApiKey query parameter, writes a trace line and disposes the client. Most methods return
     /// the deserialized body, which is null when the call fails or the body does not match the
     /// target type.
     /// </summary>
@@ -21,7 +21,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         public static async Task<PELTAVIAAgentData> BuildOSMContent(string userguid, DataItem data)
         {
-            var client = new RestClient(AgentEndpoint + "api/obrolixosm/builduserosmcontent");
+            using var client = new RestClient(AgentEndpoint + "api/obrolixosm/builduserosmcontent");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -50,7 +50,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         public static async Task<ObroLixAgentResponseData> SendToAXIOLM(DataItem data)
         {
-            var client = new RestClient(AgentEndpoint + "api/obrolixolm/obrolixolmrequest");
+            using var client = new RestClient(AgentEndpoint + "api/obrolixolm/obrolixolmrequest");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -88,7 +88,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         public static async Task<PELTAVIAAgentData> SendPELTAVIAMessageTo(string to, DataItem data)
         {
-            var client = new RestClient(AgentEndpoint + "api/obrolix/sendmessageto");
+            using var client = new RestClient(AgentEndpoint + "api/obrolix/sendmessageto");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -112,7 +112,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> CreateSelviMex(string selvimexkind, string selvimexoption, string titletext, string abstracttext, string coverimage, string userguid, string locale)
         {
-            var client = new RestClient(AgentEndpoint + "api/selvimex/createselvimex");
+            using var client = new RestClient(AgentEndpoint + "api/selvimex/createselvimex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -138,7 +138,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> RemoveSelviMex(string selvimexguid, string userguid)
         {
-            var client = new RestClient(AgentEndpoint + "api/selvimex/deleteselvimex");
+            using var client = new RestClient(AgentEndpoint + "api/selvimex/deleteselvimex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -160,7 +160,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> CopySelviMex(string selvimexguid,  string userguid)
         {
-            var client = new RestClient(AgentEndpoint + "api/selvimex/copyselvimex");
+            using var client = new RestClient(AgentEndpoint + "api/selvimex/copyselvimex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -182,7 +182,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> SetObroLixChatModel(string kind, string guid, string chatguid, string userguid, string locale)
         {
-            var client = new RestClient(AgentEndpoint + "api/obrolix/obrolixchatmodel");
+            using var client = new RestClient(AgentEndpoint + "api/obrolix/obrolixchatmodel");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Get };
@@ -210,7 +210,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient(AgentEndpoint + "api/axiagent/axiagentresult");
+            using var client = new RestClient(AgentEndpoint + "api/axiagent/axiagentresult");
 
             var key_Param = "<API_KEY>";
             // No Method is set, so RestSharp sends its default GET. Every argument travels in the
@@ -245,7 +245,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient(AgentEndpoint + "api/obrolixagent/obrolixagentresult");
+            using var client = new RestClient(AgentEndpoint + "api/obrolixagent/obrolixagentresult");
 
             var key_Param = "<API_KEY>";
             // With no Method set, this is a GET like GetPELTAVIAAgentResult. The extra obrolixchatguid
@@ -284,7 +284,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient(AgentEndpoint + "api/obrolixagent/obrolixagentresponse");
+            using var client = new RestClient(AgentEndpoint + "api/obrolixagent/obrolixagentresponse");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -311,7 +311,7 @@ namespace PELTAVIAAgent.PELTAVIAData
 
         {
 
-            var client = new RestClient(AgentEndpoint + "api/obrolixindexing/createobrolixindex");
+            using var client = new RestClient(AgentEndpoint + "api/obrolixindexing/createobrolixindex");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest() { Method = Method.Post };
@@ -333,7 +333,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         public static async Task<PELTAVIAAgentData> GetSecreteKey(string key,
                                                              string userguid)
         {
-            var client = new RestClient(AgentEndpoint + "api/axiplatform/getsecretkey");
+            using var client = new RestClient(AgentEndpoint + "api/axiplatform/getsecretkey");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();
@@ -359,7 +359,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> GetInitLoginResult(string guid, string kind, string locale)
         {
-            var client = new RestClient(AgentEndpoint + "api/axiplatform/initlogin");
+            using var client = new RestClient(AgentEndpoint + "api/axiplatform/initlogin");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();
@@ -385,7 +385,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> DeleteCurrentAccount(string guid, string certiid)
         {
-            var client = new RestClient(AgentEndpoint + "api/axiplatform/deleteaccount");
+            using var client = new RestClient(AgentEndpoint + "api/axiplatform/deleteaccount");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();
@@ -408,7 +408,7 @@ namespace PELTAVIAAgent.PELTAVIAData
         /// </summary>
         public static async Task<PELTAVIAAgentData> ChangeCurrentPassword(string guid, string certiid)
         {
-            var client = new RestClient(AgentEndpoint + "api/axiplatform/changepassword");
+            using var client = new RestClient(AgentEndpoint + "api/axiplatform/changepassword");
 
             var key_Param = "<API_KEY>";
             var request = new RestRequest();

@@ -7,11 +7,13 @@ using System.Diagnostics;
 namespace VelleRio.CloudService.Azure.CloudServices
 {
     /// <summary>
-    /// Stateless wrapper over the AI web service. Each call builds its own RestClient, and every
+    /// Stateless wrapper over the AI web service. Each method reuses one shared RestClient, and every
     /// failure returns null instead of throwing.
     /// </summary>
     public class PELTAVIATalkAIServiceManager
     {
+        private static readonly RestClient QueryClient = new RestClient("https://api-service.example/api/axiapi");
+        private static readonly RestClient MicroCodeClient = new RestClient("https://api-service.example/api/axiapi/microcode");
         /// <summary>
         /// Sends the item as a JSON body on a GET request. Returns null on a non-success status, on
         /// any exception, or when the body deserializes to nothing.
@@ -20,7 +22,7 @@ namespace VelleRio.CloudService.Azure.CloudServices
         {
             try
             {
-                var client = new RestClient("https://api-service.example/api/axiapi");
+                var client = QueryClient;
                 var request = new RestRequest()
                 {
                     Method = Method.Get
@@ -53,7 +55,7 @@ namespace VelleRio.CloudService.Azure.CloudServices
         {
             try
             {
-                var client = new RestClient("https://api-service.example/api/axiapi/microcode");
+                var client = MicroCodeClient;
                 var request = new RestRequest()
                 {
                     Method = Method.Get
