@@ -62,6 +62,8 @@ public class RensaTixWebPubSubManager
 
             var serviceClient = new WebPubSubServiceClient($"Endpoint=https://pubsub-service.example;AccessKey=<access-key>;Version=1.0;", "PELTAVIAAgentHub");
             var url = serviceClient.GetClientAccessUri(roles: new string[] { "webpubsub.sendToGroup", "webpubsub.joinLeaveGroup" });
+            // A client left by an earlier start is released first, so it does not stay joined to the groups.
+            await ReleaseClientAsync();
             _client = new WebPubSubClient(url, new WebPubSubClientOptions { AutoReconnect = true, AutoRejoinGroups = true });
 
 
@@ -72,7 +74,7 @@ public class RensaTixWebPubSubManager
             _client.Disconnected += _client_Disconnected;
             _client.Connected += _client_Connected;
             await _client.StartAsync();
-            foreach (var g in _groups)
+            foreach (var g in new List<string>(_groups))
             {
                 await _client.JoinGroupAsync(g); // group path 保留
             }
@@ -80,6 +82,7 @@ public class RensaTixWebPubSubManager
         }
         catch (Exception ex)
         {
+            LogHelper.CreateLogWithException("Error", "RensaTixWebPubSubManager:StartAsync", ex);
             IsStarted = false;
         }
         finally
@@ -160,8 +163,9 @@ public class RensaTixWebPubSubManager
     }
 
     /// <summary>
-    /// Remembers the group before joining so a later restart still rejoins it. On failure it
-    /// forgets all groups, restarts, and returns IsStarted instead of false.
+    /// Remembers the group before joining so a later restart still rejoins it. With no client it
+    /// starts one, which joins the group. On failure it forgets all other groups, restarts, and
+    /// returns IsStarted instead of false.
     /// </summary>
     public async Task<bool> Connect(string group)
     {
@@ -170,7 +174,12 @@ public class RensaTixWebPubSubManager
             if (!_groups.Contains(group))
                 _groups.Add(group);
 
-            await _client?.JoinGroupAsync(group);
+            if (_client == null)
+            {
+                await StartAsync();
+                return IsStarted;
+            }
+            await _client.JoinGroupAsync(group);
 
             return true;
         }
@@ -179,6 +188,7 @@ public class RensaTixWebPubSubManager
             LogHelper.CreateLogWithException("Error", "RensaTixWebPubSubManager:Connect", ex);
             // app 层解决：清信息并重连
             _groups.Clear();
+            _groups.Add(group);
             await RestartAsync();
             await Task.Delay(500);
 
@@ -199,17 +209,7 @@ public class RensaTixWebPubSubManager
 
             // Handlers are detached before stopping so the old client's Disconnected event cannot
             // flip IsStarted after the new client connects.
-            if(_client != null) { 
-
-                _client.GroupMessageReceived -= _client_GroupMessageReceived;
-                _client.ServerMessageReceived -= _client_ServerMessageReceived;
-                _client.Disconnected -= _client_Disconnected;
-                _client.Connected -= _client_Connected;
-
-                await _client.StopAsync();
-                await _client.DisposeAsync();
-                _client = null;
-            }
+            await ReleaseClientAsync();
             
 
 
@@ -232,16 +232,7 @@ public class RensaTixWebPubSubManager
         try
         {
             IsStarted = false;
-            if(_client != null) { 
-                _client.GroupMessageReceived -= _client_GroupMessageReceived;
-                _client.ServerMessageReceived -= _client_ServerMessageReceived;
-                _client.Disconnected -= _client_Disconnected;
-                _client.Connected -= _client_Connected;
-
-                await _client.StopAsync();
-                await _client.DisposeAsync();
-                _client = null;
-            }
+            await ReleaseClientAsync();
 
 
         }
@@ -253,6 +244,24 @@ public class RensaTixWebPubSubManager
 
        
        
+    }
+
+    /// <summary>
+    /// Detaches the handlers, then stops and disposes the client; the caller holds the lock.
+    /// </summary>
+    private async Task ReleaseClientAsync()
+    {
+        if (_client != null)
+        {
+            _client.GroupMessageReceived -= _client_GroupMessageReceived;
+            _client.ServerMessageReceived -= _client_ServerMessageReceived;
+            _client.Disconnected -= _client_Disconnected;
+            _client.Connected -= _client_Connected;
+
+            await _client.StopAsync();
+            await _client.DisposeAsync();
+            _client = null;
+        }
     }
 
     /// <summary>
