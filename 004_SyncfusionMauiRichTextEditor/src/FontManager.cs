@@ -84,9 +84,9 @@ namespace Syncfusion.Maui.RichTextEditor
             if (_disposed)
                 throw new ObjectDisposedException(nameof(FontManager));
 
-            // The size is formatted with the current culture, so on a comma-decimal culture 10.5
-            // becomes "10,5".
-            string script = $"{fontSize}";
+            // The size is formatted with the invariant culture, so 10.5 stays "10.5" on every
+            // culture.
+            string script = fontSize.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             await _javaScriptBridge.SetFontSizeAsync(script);
 

@@ -1516,7 +1516,7 @@ namespace Syncfusion.Maui.RichTextEditor
                 if (_manager.JavaScriptBridge != null)
                 {
                     UpdateEditorBackground();
-                    await _manager.JavaScriptBridge.SetDefaultFontSizeAsync($"{DefaultFontSize}px");
+                    await _manager.JavaScriptBridge.SetDefaultFontSizeAsync(FormattableString.Invariant($"{DefaultFontSize}px"));
                 }
 
                 // Initialize content
@@ -1559,7 +1559,7 @@ namespace Syncfusion.Maui.RichTextEditor
                     if (!string.IsNullOrEmpty(Placeholder))
                     {
                         var escapedPlaceholder = Placeholder.Replace("'", "\\'");
-                        await _manager.JavaScriptBridge.ExecuteScriptAsync($"setPlaceholderWithFontTag('{escapedPlaceholder}', {PlaceholderFontSize});");
+                        await _manager.JavaScriptBridge.ExecuteScriptAsync(FormattableString.Invariant($"setPlaceholderWithFontTag('{escapedPlaceholder}', {PlaceholderFontSize});"));
                     }
 
                     MainThread.BeginInvokeOnMainThread(async () =>
@@ -2687,7 +2687,7 @@ namespace Syncfusion.Maui.RichTextEditor
                     if (editor._manager?.JavaScriptBridge != null && !string.IsNullOrEmpty(placeholder))
                     {
                         var escapedPlaceholder = placeholder.Replace("'", "\\'");
-                        await editor._manager.JavaScriptBridge.ExecuteScriptAsync($"setPlaceholderWithFontTag('{escapedPlaceholder}', {editor.PlaceholderFontSize});");
+                        await editor._manager.JavaScriptBridge.ExecuteScriptAsync(FormattableString.Invariant($"setPlaceholderWithFontTag('{escapedPlaceholder}', {editor.PlaceholderFontSize});"));
                     }
                 });
             }
@@ -2768,7 +2768,7 @@ namespace Syncfusion.Maui.RichTextEditor
                     {
                         string placeholder = editor.Placeholder;
                         var escapedPlaceholder = placeholder.Replace("'", "\\'");
-                        await editor._manager.JavaScriptBridge.ExecuteScriptAsync($"setPlaceholderWithFontTag('{escapedPlaceholder}', {fontSize});");
+                        await editor._manager.JavaScriptBridge.ExecuteScriptAsync(FormattableString.Invariant($"setPlaceholderWithFontTag('{escapedPlaceholder}', {fontSize});"));
                     }
                 });
             }
@@ -2938,7 +2938,7 @@ namespace Syncfusion.Maui.RichTextEditor
                 {
                     if (editor._manager?.JavaScriptBridge != null)
                     {
-                        await editor._manager.JavaScriptBridge.SetDefaultFontSizeAsync($"{fontSize}px");
+                        await editor._manager.JavaScriptBridge.SetDefaultFontSizeAsync(FormattableString.Invariant($"{fontSize}px"));
                     }
                 });
             }
