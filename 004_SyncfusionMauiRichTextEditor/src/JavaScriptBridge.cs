@@ -839,7 +839,7 @@ namespace Syncfusion.Maui.RichTextEditor
                 return string.Empty;
 
             //Replaces unicode characters with its corresponding character (for example, \\u003C with <).
-            return Regex.Replace(WebUtility.HtmlDecode(result), @"\\u([0-9A-Fa-f]{4})", match =>
+            return Regex.Replace(result, @"\\u([0-9A-Fa-f]{4})", match =>
             {
                 return ((char)Convert.ToInt32(match.Groups[1].Value, 16)).ToString();
             });
@@ -964,6 +964,15 @@ namespace Syncfusion.Maui.RichTextEditor
             UndoRequested = null;
             RedoRequested = null;
             HyperlinkFormatChanged = null;
+            ContentChanged = null;
+            ContentHeightChanged = null;
+            HyperlinkClicked = null;
+            HyperLinkToolbarOpening = null;
+            KeyPressed = null;
+            TableContextMenuRequested = null;
+            MessageReceived = null;
+            HistoryActionRequested = null;
+            ListFormatChanged = null;
         }
         #endregion
     }
