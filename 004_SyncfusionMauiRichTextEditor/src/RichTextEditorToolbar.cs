@@ -842,8 +842,8 @@ namespace Syncfusion.Maui.RichTextEditor
 
             return Regex.Replace(
                 html,
-                "<pre[^>]*class=[\"']auto-generated[\"'][^>]*>.*?</pre>",
-                match => "<p>" + match.Groups[0].Value + "</p>",
+                "<pre[^>]*class=[\"']auto-generated[\"'][^>]*>(.*?)</pre>",
+                match => "<p>" + match.Groups[1].Value + "</p>",
                 RegexOptions.IgnoreCase | RegexOptions.Singleline);
         }
 
@@ -2037,6 +2037,7 @@ namespace Syncfusion.Maui.RichTextEditor
 
             mainLayout.Children.Add(displayTextLayout);
             mainLayout.Children.Add(urlLayout);
+            mainLayout.Children.Add(validationLabel);
             return mainLayout;
         }
 
@@ -2114,7 +2115,7 @@ namespace Syncfusion.Maui.RichTextEditor
                     var text = displayTextEntry?.Text;
                     var url = urlEntry?.Text;
 
-                    if (!string.IsNullOrEmpty(url) && !string.IsNullOrEmpty(text))
+                    if (!string.IsNullOrEmpty(url) && !string.IsNullOrEmpty(text) && HyperlinkManager.ValidateUrl(url.Trim()))
                     {
                         var existingLink = await editor.GetHyperlinkInfoAsync();
                         if (existingLink != null)
@@ -2644,7 +2645,7 @@ namespace Syncfusion.Maui.RichTextEditor
                                 "Bold", "Italic", "Underline", "Strikethrough", "Subscript",
                                 "Superscript", "ClearFormat", "TextColor", "HighlightColor", "FontFamily",
                                 "FontSize", "TextAlignment", "ParagraphFormat", "IncreaseIndent", "DecreaseIndent",
-                                "BulletList", "NumberList", "Image", "Hyperlink", "Table", "Alignment",
+                                "BulletList", "NumberList", "Image", "Hyperlink", "Table", "Alignment", "HeadingStyle",
                                };
             foreach (var item in _primaryToolbar.Items)
             {
