@@ -347,7 +347,7 @@ namespace Syncfusion.Maui.Toolbar
                     (toolbarItem.Size.Height - (toolbarItem.IconSize + size.Height)) : 0;
                     double margin = remainingHeight > 0 ? remainingHeight / 2 : 0;
                     textWidth = child.DesiredSize.Height < toolbarItem.Size.Height ? child.DesiredSize.Height : toolbarItem.Size.Height;
-                    height = bounds.Height - remainingHeight - margin;
+                    height = textWidth;
                     // With the caption at the bottom, the icon sits at the top margin; otherwise
                     // it is pushed to the lower end of the box. The startPoint assignment only
                     // feeds the conditional and is not read later.
