@@ -190,9 +190,10 @@ namespace Syncfusion.Maui.Toolbar
                     OnBackIconTapped();
                     isPressed = false;
                 }
-                // Any of these pointer actions closes the tooltip, even one that was just opened
-                // by the mouse-move branch above.
-                UpdatePopup(false);
+                // Entered and Exited close the tooltip; a pointer move leaves it to the
+                // mouse-move branch above.
+                if (c.Action != PointerActions.PointerMoved)
+                    UpdatePopup(false);
             }
         }
 
@@ -269,13 +270,13 @@ namespace Syncfusion.Maui.Toolbar
         /// <param name="dirtyRect">The dirty region.</param>
         protected sealed override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
-            canvas.SaveState();
             // No separator is drawn when there is no back icon or when a template supplies the
             // back icon. None is drawn in glass mode either.
             if (BackIcon == null || BackIconTemplate != null)
                 return;
             if (((IToolbarView)this).EnableLiquidGlassEffect)
                 return;
+            canvas.SaveState();
 
             // Without an SfToolbar parent, isHorizontal is false, so the separator is drawn as a
             // horizontal line, the same as for a vertical toolbar.
@@ -396,11 +397,18 @@ namespace Syncfusion.Maui.Toolbar
         /// <returns>The measured size.</returns>
         protected sealed override Size MeasureContent(double widthConstraint, double heightConstraint)
         {
-            // Only the scroll view and the items layout are meant to fit the area beside the back
-            // icon. Both branches still measure with the full constraints, and the full constraint
-            // size is always reported.
+            // Only the scroll view and the items layout are measured to fit the area beside the
+            // back icon, and the full constraint size is always reported.
             var width = widthConstraint;
             var height = heightConstraint;
+            if (BackIcon != null && BackIcon.IsVisible)
+            {
+                SfToolbar? parentToolbar = Parent as SfToolbar;
+                if (parentToolbar != null && parentToolbar.Orientation == ToolbarOrientation.Horizontal)
+                    width = widthConstraint - BackButtonAreaSize - DividedLineStrokeThickness;
+                else
+                    height = heightConstraint - BackButtonAreaSize - DividedLineStrokeThickness;
+            }
             foreach (var child in Children)
         {
             // The back icon is skipped here; ArrangeContent gives it a fixed 56-unit area instead.
