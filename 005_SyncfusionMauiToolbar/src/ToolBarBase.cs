@@ -1073,6 +1073,11 @@ namespace Syncfusion.Maui.Toolbar
                 return;
             }
 
+            if (oldValue is ObservableCollection<SfToolbarItem> oldSelectedCollection)
+            {
+                oldSelectedCollection.CollectionChanged -= toolbar.OnSelectedItemsCollectionChanged;
+            }
+
             // Handle when SelectedItems becomes null (deselect all)
             if (toolbar.SelectedItems == null)
             {
