@@ -17,7 +17,7 @@ namespace Syncfusion.Maui.Toolbar
     {
 #if IOS || MACCATALYST
         /// <summary>
-        /// Cached across calls and across views; it is looked up once and cleared only when a press
+        /// Cached across calls; it is looked up again when another view asks, and cleared when a press
         /// reaches Ended, Cancelled or Failed.
         /// </summary>
         private static UILongPressGestureRecognizer? uILongPressGestureRecognizer = null;
@@ -134,10 +134,11 @@ namespace Syncfusion.Maui.Toolbar
         /// </summary>
         internal static bool IsLongPressInBeganState(this IView view)
         {
-            if (uILongPressGestureRecognizer is null)
+            if (uILongPressGestureRecognizer is null || uILongPressGestureRecognizer.View != (view.Handler.PlatformView as UIView))
             {
-                // The cached recognizer may belong to an earlier view, because the cache is shared
-                // and is only reset when a press finishes.
+                // The cache is shared, so a recognizer that belongs to another view is replaced
+                // with the one on this view.
+                uILongPressGestureRecognizer = null;
                 var view1 = view.Handler.PlatformView as UIView;
                 if (view1?.GestureRecognizers != null && view1.GestureRecognizers.Length > 0)
                 {
