@@ -179,14 +179,14 @@ namespace Syncfusion.Maui.ImageEditor
 
 
 			// The pivot is moved only while it still sits at the centre and the zoomed width
-			// overflows the viewport. The origin is shifted by twice the centred overflow.
-			// Example: content 400 at scale 2 in a 500-wide view gives (800-500)*0.5*2 = 300 added
+			// overflows the viewport. The origin is shifted by half the overflow.
+			// Example: content 400 at scale 2 in a 500-wide view gives (800-500)*0.5 = 150 added
 			// to the touch X.
 			if (imageLayout!.AnchorX == contentHorizontalAlignmentProportion
 				&& originalContentSize.Width > 0
 				&& (originalContentSize.Width * e.ZoomFactor) > scrollView!.Width!)
 			{
-				var origin = e.ZoomOrigin.X + (((originalContentSize.Width * imageLayout.Scale) - scrollView.Width!) * contentHorizontalAlignmentProportion * 2);
+				var origin = e.ZoomOrigin.X + (((originalContentSize.Width * imageLayout.Scale) - scrollView.Width!) * contentHorizontalAlignmentProportion);
 				imageLayout.AnchorX = GetDesiredAnchorX(e.ZoomFactor, origin);
 				imageLayout.TranslationX = GetDesiredTranslationX(imageLayout.AnchorX, imageLayout.Scale);
 			}
@@ -195,7 +195,7 @@ namespace Syncfusion.Maui.ImageEditor
 				&& originalContentSize.Height > 0
 				&& (originalContentSize.Height * e.ZoomFactor) > scrollView!.Height!)
 			{
-				var origin = e.ZoomOrigin.Y + (((originalContentSize.Height * imageLayout.Scale) - scrollView.Height!) * contentVerticalAlignmentProportion * 2);
+				var origin = e.ZoomOrigin.Y + (((originalContentSize.Height * imageLayout.Scale) - scrollView.Height!) * contentVerticalAlignmentProportion);
 				imageLayout.AnchorY = GetDesiredAnchorY(e.ZoomFactor, origin);
 				imageLayout.TranslationY = GetDesiredTranslationY(imageLayout.AnchorY, imageLayout.Scale);
 			}
