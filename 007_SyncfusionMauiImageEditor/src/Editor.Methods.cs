@@ -181,6 +181,9 @@ namespace Syncfusion.Maui.ImageEditor
 
 		void IToolbarActions.AddCustomView(View? view, ImageEditorAnnotationSettings settings)
 		{
+			if (currentAction.HasValue)
+				((IToolbarActions)this).CancelEdit();
+
             currentAction = ToolbarAction.CustomView;
             imageLayout!.AddCustomView(view, settings);
 		}
@@ -321,7 +324,7 @@ namespace Syncfusion.Maui.ImageEditor
 				{
 					Dispatcher.Dispatch(() =>
 					{
-						cropingPanel.UpdateSize(imageLayout.Frame);
+						cropingPanel?.UpdateSize(imageLayout.Frame);
 					});
 				}
 
