@@ -8,6 +8,11 @@ namespace Syncfusion.Maui.ImageEditor
     public sealed class ImageEditorToolbarGroupItem : BindableObject, IImageEditorToolbarItem
     {
         /// <summary>
+        /// The children that hiding or disabling the group turned off, to be turned on again with it.
+        /// </summary>
+        readonly List<ImageEditorToolbarItem> hiddenItems = new List<ImageEditorToolbarItem>(), disabledItems = new List<ImageEditorToolbarItem>();
+
+        /// <summary>
         /// Identifies the <see cref="Name"/> bindable property.
         /// </summary>
         public static readonly BindableProperty NameProperty =
@@ -130,12 +135,15 @@ namespace Syncfusion.Maui.ImageEditor
             // The pattern also rejects a null Items list, because Count cannot match on null.
             if (bindable is ImageEditorToolbarGroupItem item && item is { Items.Count: > 0 } && newValue is bool isVisible)
             {
-                foreach (var subItem in item.Items)
+                // Hiding the group hides its visible children and keeps them; showing the group
+                // again shows just those, so a child that was hidden on its own stays hidden.
+                var subItems = isVisible ? item.hiddenItems.ToList() : item.Items.Where(i => i.IsVisible).ToList();
+                item.hiddenItems.Clear();
+                if (!isVisible)
+                    item.hiddenItems.AddRange(subItems);
+                foreach (var subItem in subItems)
                 {
-                    // Only children that are visible at this moment take the new value; a hidden
-                    // child stays false either way. For example, hiding the group sets its visible
-                    // children to false, and showing the group again then leaves them all false.
-                    subItem.IsVisible = subItem.IsVisible ? isVisible : subItem.IsVisible;
+                    subItem.IsVisible = isVisible;
                 }
             }
         }
@@ -147,11 +155,15 @@ namespace Syncfusion.Maui.ImageEditor
         {
             if (bindable is ImageEditorToolbarGroupItem item && item is { Items.Count: > 0 } && newValue is bool isEnable)
             {
-                foreach (var subItem in item.Items)
+                // Enabling the group enables just the children that disabling it disabled, so a
+                // child that was disabled on its own (Undo with nothing to undo) stays disabled.
+                var subItems = isEnable ? item.disabledItems.ToList() : item.Items.Where(i => i.IsEnabled).ToList();
+                item.disabledItems.Clear();
+                if (!isEnable)
+                    item.disabledItems.AddRange(subItems);
+                foreach (var subItem in subItems)
                 {
-                    // Only children that are enabled at this moment take the new value; a disabled
-                    // child stays disabled even when the group is enabled.
-                    subItem.IsEnabled = subItem.IsEnabled ? isEnable : subItem.IsEnabled;
+                    subItem.IsEnabled = isEnable;
                 }
             }
 
