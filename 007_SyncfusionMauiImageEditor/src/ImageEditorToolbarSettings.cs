@@ -117,8 +117,9 @@ namespace Syncfusion.Maui.ImageEditor
                 nameof(TextStyle),
                 typeof(ImageEditorTextStyle),
                 typeof(ImageEditorToolbarSettings),
-                new ImageEditorTextStyle() { TextColor = Color.FromArgb("#49454F") }, 
-                BindingMode.TwoWay);
+                null,
+                BindingMode.TwoWay,
+                defaultValueCreator: (bindable) => new ImageEditorTextStyle() { TextColor = Color.FromArgb("#49454F") });
 
         /// <summary>
         /// This has a getter only, because the value comes from the theme resource and not from
@@ -615,9 +616,8 @@ namespace Syncfusion.Maui.ImageEditor
         /// </value>
         public ImageEditorTextStyle TextStyle
         {
-            // The getter can return the single default ImageEditorTextStyle created at
-            // registration. Changing that object changes it for every settings instance that has
-            // not assigned its own style.
+            // The getter returns a default ImageEditorTextStyle created for this settings instance
+            // when no style has been assigned.
             get { return (ImageEditorTextStyle)GetValue(TextStyleProperty); }
             set { SetValue(TextStyleProperty, value); }
         }
@@ -649,8 +649,7 @@ namespace Syncfusion.Maui.ImageEditor
             if (settings is not null)
             {
                 // This writes into whatever TextStyle instance is current. If no TextStyle was
-                // assigned, that is the default object created once in TextStyleProperty, so every
-                // settings instance shares it and the write affects all of them.
+                // assigned, that is the default object created for this settings instance.
                 settings.TextStyle.TextColor = (Color)newValue;
             }
         }
