@@ -104,7 +104,10 @@ namespace Syncfusion.Maui.ImageEditor
                 // The stream factory is awaited synchronously with a default token, so this call
                 // blocks until the stream is ready. GetExtensionFromStream then reads its leading
                 // bytes and does not seek back.
-                imagePath = GetExtensionFromStream(streamImageSource.Stream.Invoke(default(System.Threading.CancellationToken)).GetAwaiter().GetResult());
+                using (var imageStream = streamImageSource.Stream.Invoke(default(System.Threading.CancellationToken)).GetAwaiter().GetResult())
+                {
+                    imagePath = GetExtensionFromStream(imageStream);
+                }
             }
             else if (source is UriImageSource uriImageSource)
             {
