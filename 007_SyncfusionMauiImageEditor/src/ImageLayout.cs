@@ -1156,6 +1156,7 @@ namespace Syncfusion.Maui.ImageEditor
                 return;
             }
 
+            AnnotationsLayout layout = annotationsLayout;
             bool hasEventFired = false;
             EventHandler? sizeChangedHandler = null;
             // Runs at most once, whether the annotation layer's first size change or the queued
@@ -1169,7 +1170,7 @@ namespace Syncfusion.Maui.ImageEditor
                 }
 
                 hasEventFired = true;
-                annotationsLayout.SizeChanged -= sizeChangedHandler;
+                layout.SizeChanged -= sizeChangedHandler;
                 // Dispatched so listeners run after the current layout pass rather than inside the
                 // size-changed callback.
                 this.Dispatcher?.Dispatch(() => this.imageEditorInfo.RaiseAnnotationsDeserialized());
