@@ -85,10 +85,11 @@ namespace Syncfusion.Maui.ImageEditor
                     return;
                 }
 
-                // A quality between 0 and 1 set by the handler re-encodes the image.
-                if (savedImageInfo.CompressionQuality >= 0 && savedImageInfo.CompressionQuality <= 1)
+                // A quality between 0 and 1 set by the handler, or a changed file type, re-encodes
+                // the image in the chosen type.
+                if ((savedImageInfo.CompressionQuality >= 0 && savedImageInfo.CompressionQuality <= 1) || savedImageInfo.FileType != imageFileType)
                 {
-                    imageStream = GetMergedStream(image, layoutView, imageFileType, requiredSize, savedImageInfo.CompressionQuality);
+                    imageStream = GetMergedStream(image, layoutView, savedImageInfo.FileType, requiredSize, savedImageInfo.CompressionQuality);
 
                     if (pickedFile is not null)
                     {

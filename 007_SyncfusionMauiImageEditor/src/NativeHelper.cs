@@ -94,11 +94,12 @@ namespace Syncfusion.Maui.ImageEditor
                     return;
                 }
 
-                // A quality between 0 and 1 set by the handler re-encodes the image from the
-                // merged view. The new stream overwrites the picker's file in place.
-                if (savedImageInfo.CompressionQuality >= 0 && savedImageInfo.CompressionQuality <= 1)
+                // A quality between 0 and 1 set by the handler, or a changed file type, re-encodes
+                // the image from the merged view in the chosen type. The new stream overwrites the
+                // picker's file in place.
+                if ((savedImageInfo.CompressionQuality >= 0 && savedImageInfo.CompressionQuality <= 1) || savedImageInfo.FileType != imageFileType)
                 {
-                    imageStream = GetMergedStream(image, layoutView, imageFileType, requiredSize, savedImageInfo.CompressionQuality);
+                    imageStream = GetMergedStream(image, layoutView, savedImageInfo.FileType, requiredSize, savedImageInfo.CompressionQuality);
 
                     if (fileUrl is not null)
                     {
@@ -119,8 +120,13 @@ namespace Syncfusion.Maui.ImageEditor
                     fileName = savedImageInfo.FileName + "." + ImageHelper.GetImageExtension(savedImageInfo.FileType);
                     filePath = Path.GetFullPath(Path.Combine(savedImageInfo.FilePath, fileName));
 
-                    // If imageStream was already read to the end, for example by WriteImageStream,
-                    // it may yield no data here.
+                    // imageStream may already have been read, for example by WriteImageStream, so
+                    // it is rewound when possible.
+                    if (imageStream.CanSeek)
+                    {
+                        imageStream.Seek(0, SeekOrigin.Begin);
+                    }
+
                     var data = NSData.FromStream(imageStream);
                     if (data != null)
                     {
