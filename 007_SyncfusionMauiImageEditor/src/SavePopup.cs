@@ -152,11 +152,11 @@ namespace Syncfusion.Maui.ImageEditor
         /// </summary>
         private void InitializePopupLayout()
         {
-            // Both columns have fixed widths: 80 for the message and 20 for the close icon.
+            // Both columns share the popup width proportionally: 80 for the message and 20 for the close icon.
             this.savePopupLayout.ColumnDefinitions = new Microsoft.Maui.Controls.ColumnDefinitionCollection()
             {
-                new Microsoft.Maui.Controls.ColumnDefinition() { Width = new Microsoft.Maui.GridLength(80, Microsoft.Maui.GridUnitType.Absolute) },
-                new Microsoft.Maui.Controls.ColumnDefinition() { Width = new Microsoft.Maui.GridLength(20, Microsoft.Maui.GridUnitType.Absolute) }
+                new Microsoft.Maui.Controls.ColumnDefinition() { Width = new Microsoft.Maui.GridLength(80, Microsoft.Maui.GridUnitType.Star) },
+                new Microsoft.Maui.Controls.ColumnDefinition() { Width = new Microsoft.Maui.GridLength(20, Microsoft.Maui.GridUnitType.Star) }
             };
             this.savePopupLayout.VerticalOptions = Microsoft.Maui.Controls.LayoutOptions.End;
             this.savePopupLayout.HorizontalOptions = Microsoft.Maui.Controls.LayoutOptions.Center;
