@@ -643,7 +643,27 @@ namespace Syncfusion.Maui.ImageEditor
 					}
 				}
 
-				((IKeyboardListener)this).OnKeyDown(args);
+				// The selection is then tried once more from the start.
+				bool selected = false;
+				foreach (var item in toolbarItems)
+				{
+					if (item.ToolbarView is IToolbarLayoutActions layout)
+					{
+						if (!selected)
+						{
+							selected = layout.SetKeyboardSelectedItem(args.IsShiftKeyPressed);
+						}
+						else
+						{
+							layout.SetKeyboardFocus(false);
+						}
+					}
+				}
+
+				if (selected)
+				{
+					args.Handled = true;
+				}
 			}
 		}
 
@@ -672,15 +692,6 @@ namespace Syncfusion.Maui.ImageEditor
 				}
 
 				Children.Clear();
-			}
-		}
-
-		private void OnToolbarSettingsPropertyChanged(object? sender, PropertyChangedEventArgs e)
-		{
-			// A change notification with no property name is ignored.
-			if (!string.IsNullOrEmpty(e.PropertyName))
-			{
-				UpdateToolbarSettingsChange(e.PropertyName);
 			}
 		}
 
@@ -1392,7 +1403,7 @@ namespace Syncfusion.Maui.ImageEditor
 			// settings are attached.
 			if (oldValue is ImageEditorToolbarSettings oldSettings)
 			{
-				oldSettings.PropertyChanged -= imageEditor.OnToolbarSettingsPropertyChanged;
+				oldSettings.PropertyChanged -= imageEditor.proxy.OnToolbarSettingsPropertyChanged;
 				oldSettings.TextStyle.PropertyChanged -= imageEditor.proxy.OnToolbarSettingsPropertyChanged;
 				oldSettings.Parent = null;
 			}
@@ -1400,7 +1411,7 @@ namespace Syncfusion.Maui.ImageEditor
 			if (newValue is ImageEditorToolbarSettings newSettings)
 			{
 				newSettings.Parent = imageEditor;
-				newSettings.PropertyChanged += imageEditor.OnToolbarSettingsPropertyChanged;
+				newSettings.PropertyChanged += imageEditor.proxy.OnToolbarSettingsPropertyChanged;
 				newSettings.TextStyle.PropertyChanged += imageEditor.proxy.OnToolbarSettingsPropertyChanged;
 				// The new settings inherit the editor's binding context, so their bindings resolve
 				// against the same source.
