@@ -144,8 +144,14 @@ public class AppStoryRouteTests
                 Assert.True(row.IsSelected);
                 await Menu(files, "Share");
                 await Until(() => shared.ToString().Contains("/" + doc + "?") ? "" : null);
+                // While the file is saved the page shows its busy indicator, and hides it once saved.
+                var busy = files.GetVisualTreeDescendants().OfType<ActivityIndicator>().Single();
+                var busyShown = false;
+                busy.PropertyChanged += (s, e) => busyShown |= e.PropertyName == nameof(ActivityIndicator.IsVisible) && busy.IsVisible;
                 await Menu(files, "SaveOn");
                 await Until(() => File.Exists(Path.Combine(Album, doc)) ? "" : null);
+                await Until(() => busy.IsVisible ? null : "");
+                Assert.True(busyShown);
                 Assert.Same(files, shell.Navigation.ModalStack.Last());
 
                 var map = new MapPageView(new SelviMexMapViewerViewModel(mapBlock));
