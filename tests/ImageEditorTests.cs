@@ -90,6 +90,76 @@ public class ImageEditorTests
         Assert.False(editor.IsImageEdited);
         Directory.Delete(folder, true);
     }
+
+    // A saving handler that asks for JPEG gets a JPEG file: the image is encoded anew, not the PNG's bytes under .jpeg.
+    [Fact]
+    public void ASavingHandlerThatChangesTheFileType_GetsAFileOfThatType()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcher());
+        string folder = Path.Combine(Path.GetTempPath(), "ImageEditorTests_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        string source = NewPng(200, 100);
+        var editor = new SfImageEditor { Source = ImageSource.FromFile(source) };
+        host = HostHandler.Show(editor);
+        editor.Rotate();
+
+        HostPermissions.Install();
+        var savedTo = new TaskCompletionSource<string>();
+        editor.ImageSaving += (s, e) => e.FileType = ImageFileType.Jpeg;
+        editor.ImageSaved += (s, e) => savedTo.TrySetResult(e.Location);
+        editor.Save(ImageFileType.Png, folder, "edited");
+        Assert.True(savedTo.Task.Wait(5000));
+
+        Assert.Equal(Path.Combine(folder, "edited.jpeg"), savedTo.Task.Result);
+        using (var codec = SKCodec.Create(savedTo.Task.Result))
+        {
+            Assert.Equal(SKEncodedImageFormat.Jpeg, codec.EncodedFormat);
+            Assert.Equal((100, 200), (codec.Info.Width, codec.Info.Height));
+        }
+
+        File.Delete(source);
+        Directory.Delete(folder, true);
+    }
+
+    // As a page writes it, on a UI thread: an editor shown without its toolbar is given a Tab, as the platform gives a key;
+    // no toolbar takes it, so the key is left to the page.
+    [Fact]
+    public void WithTheToolbarHidden_ATabIsLeftToThePage()
+    {
+        string source = NewPng(120, 80);
+
+        var ui = new HostDispatcher();
+        DispatcherProvider.SetCurrent(ui);
+        bool? handled = null;
+        Exception? failure = null;
+        ui.Dispatch(async () =>
+        {
+            try
+            {
+                var editor = new SfImageEditor { Source = ImageSource.FromFile(source), ShowToolbar = false };
+                HostHandler.Show(editor);
+                await Task.Delay(100);
+                var tab = new Syncfusion.Maui.Core.Internals.KeyEventArgs(Syncfusion.Maui.Core.Internals.KeyboardKey.Tab);
+                ((Syncfusion.Maui.Core.Internals.IKeyboardListener)editor).OnKeyDown(tab);
+                handled = tab.Handled;
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
+            finally
+            {
+                ui.Stop();
+            }
+        });
+        var thread = new Thread(() => ui.Run(CancellationToken.None));
+        thread.Start();
+        thread.Join();
+
+        Assert.Null(failure);
+        Assert.False(handled);
+        File.Delete(source);
+    }
     // As a caller writes it, on a UI thread: the editor made with its source, ImageLoaded handled after. The handler hears
     // the load once; a new source (the editor resets for it) is heard once more.
     [Fact]
