@@ -170,6 +170,27 @@ public class ToolbarTests
         Assert.Empty(change.NewToolbarItems);
     }
 
+    // The page hands the toolbar a list of selected items and later another: an item added to the first list then
+    // selects nothing and reports no change.
+    [Fact]
+    public void MultipleSelection_AReplacedSelectedItemsList_NoLongerSelects()
+    {
+        var toolbar = CreateToolbar(ToolbarOrientation.Horizontal, "A", "B");
+        toolbar.SelectionMode = ToolbarSelectionMode.Multiple;
+        Layout(toolbar, 300, 56);
+        var first = new ObservableCollection<SfToolbarItem>();
+        toolbar.SelectedItems = first;
+        toolbar.SelectedItems = new ObservableCollection<SfToolbarItem>();
+        var changes = new List<ToolbarSelectionChangedEventArgs>();
+        toolbar.SelectionChanged += (s, e) => changes.Add(e);
+
+        first.Add((SfToolbarItem)toolbar.Items[0]);
+
+        Assert.Empty(toolbar.InternalSelectedItems);
+        Assert.Empty(changes);
+        Assert.False(((DefaultToolbarItemView)toolbar.Items[0].DefaultView!).IsSelected);
+    }
+
     [Theory]
     [InlineData(ToolbarSelectionMode.Single)]
     [InlineData(ToolbarSelectionMode.Multiple)]
