@@ -268,6 +268,39 @@ public class AppObjetTests
     }
 
     [Fact]
+    public async Task AFriendsObjetFoundByTheKeypadAfterTheAppStartedAgain_ReachesTheFriendsAppOnce()
+    {
+        var user = await NewUser("objet owner");
+        var friend = await NewUser("friend");
+        var theirs = await NewObjet(friend.RowKey, "friend's objet", "RensaTix");
+        var received = 0;
+        var friendsApp = new object();
+        // The friend's app joins its group on the hub; then the app starts again, which rejoins it.
+        WithObjetTab(user, (shell, page, vm) => RensaTixWebPubSubManager.Instance.Connect(friend.RowKey));
+        WithObjetTab(user, async (shell, page, vm) =>
+        {
+            WeakReferenceMessenger.Default.Register<RensaTixMessage>(friendsApp, (r, m) =>
+            {
+                if (m.Value.GetString("To") == friend.RowKey && m.Value.GetString("CommandParam") == "MakeRensaTixFriend")
+                    Interlocked.Increment(ref received);
+            });
+            await Tap(page, "QueryObjetIndex");
+            await TypeOnKeypad(shell, theirs.ObroLixCode);
+            await Until(() => vm.FilteredMyObjetItems.FirstOrDefault(i => i.Guid == theirs.RowKey));
+            await Until(() => Volatile.Read(ref received) > 0 ? "" : null);
+            await Task.Delay(500);
+        });
+        WeakReferenceMessenger.Default.UnregisterAll(friendsApp);
+
+        await Unfriend(user.RowKey, friend.RowKey);
+        await Store.DeleteTableDataAsync(theirs);
+        await Store.DeleteTableDataAsync(friend);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.Equal(1, received);
+    }
+
+    [Fact]
     public async Task AnObjetTransferredToAFriend_StoresTheTransactionAndChangesTheOwner()
     {
         var user = await NewUser("objet owner");
