@@ -98,7 +98,7 @@ public class AppChattingTests
     public async Task ATextAndALinkSentInARoom_ShowInTheRoomAnotherMemberEnteredFromTheChatTab()
     {
         await using var room = await NewRoom();
-        string shown = null;
+        string shown = null, link = null;
         Run(SignedIn("chatting", room.Member), async shell =>
         {
             var readerChat = (RensaTixChatViewModel)(await EnterFromChatTab(shell, room)).BindingContext;
@@ -114,6 +114,11 @@ public class AppChattingTests
             senderChat.NavigateCommand.Execute("SendMessage");
             await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "see https://example.com/page"));
             await Until(() => senderChat.IsBusy ? null : "");
+            // A link whose path holds a pair of parentheses is taken whole.
+            senderChat.ChatMessageText = "see https://en.wikipedia.org/wiki/Mercury_(planet) too";
+            senderChat.NavigateCommand.Execute("SendMessage");
+            link = (await Until(() => readerChat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "see https://en.wikipedia.org/wiki/Mercury_(planet) too"))).Url;
+            await Until(() => senderChat.IsBusy ? null : "");
             senderChat.ChatMessageText = "hello, reader";
             senderChat.NavigateCommand.Execute("SendMessage");
 
@@ -122,6 +127,7 @@ public class AppChattingTests
             senderChat.Dispose();
         });
         Assert.Equal(room.Creator.RowKey, shown);
+        Assert.Equal("https://en.wikipedia.org/wiki/Mercury_(planet)", link);
         var stored = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == room.Chat.RowKey).ToListAsync();
         Assert.Contains(stored, e => e.From == room.Creator.RowKey && e.JsonData.Contains("hello, reader"));
     }
