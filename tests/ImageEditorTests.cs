@@ -269,7 +269,8 @@ public class ImageEditorTests
 
     // The app's photo edit page: an edit, 저장, and 뒤로 at once, before the save ends; then, saved again, 뒤로 as the "saved"
     // popup is being shown. The UI thread closes the page as soon as it can: a show on another thread waits for the close.
-    // Each save still ends (its popup never shown on the closed page): the page hears it, the file written.
+    // Each save still ends (its popup never shown on the closed page): the page hears it, the file written, and the caller
+    // awaiting the page gets the saved edit. A page left with 뒤로 and no edit tells its caller that nothing was saved.
     [Fact]
     public void SaveThenBackBeforeTheSaveEnds_TheFileIsSaved()
     {
@@ -308,7 +309,12 @@ public class ImageEditorTests
                 if (backAsThePopupShows)
                     await await AppHost.Until(() => tapped);
                 Assert.False(shownClosed);
+                Assert.True(await page.ResultTask.WaitAsync(TimeSpan.FromSeconds(10)));
             }
+            var left = new RensaTix.Views.Common.ImageEditPage(source);
+            await shell.Navigation.PushModalAsync(left, false);
+            await AppHost.Tap(left, "GoBackward");
+            Assert.False(await left.ResultTask.WaitAsync(TimeSpan.FromSeconds(10)));
         });
         File.Delete(source);
     }
