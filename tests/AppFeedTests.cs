@@ -189,9 +189,14 @@ public class AppFeedTests
                 await Tap(await Popup<SelviMexObjetSocialContentEditorPopup>(shell), "ExitPage");
                 await Closed(shell);
 
-                // The popup's text, a picture from the album, and a web link with its picture.
+                // The popup's 사진, then 그리기: the drawing page, left with its 뒤로, gives the popup its buttons back.
                 await Tap(page, "PostPublicSocialFeed");
                 var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
+                await Tap(editor, "AddSocialImageData");
+                await Tap(await Popup<ImageKindSelectorPopup>(shell), "CreateInkPhoto");
+                await Tap(await Until(() => shell.Navigation.ModalStack.LastOrDefault() as InkDesigner), "GoBackward");
+
+                // The popup's text, a picture from the album, and a web link with its picture.
                 editor.GetVisualTreeDescendants().OfType<Editor>().Single().Text = "my first post";
                 await Tap(editor, "AddSocialImageData");
                 await Tap(await Popup<ImageKindSelectorPopup>(shell), "SelectAlbumn");
