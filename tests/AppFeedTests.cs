@@ -264,6 +264,54 @@ public class AppFeedTests
         }
     }
 
+    /// <summary>
+    /// The story picker of the plus button's post popup: a story changed after the picker listed it is shown again,
+    /// changed and with its cover, when the picker opens again.
+    /// </summary>
+    [Fact]
+    public async Task AStoryChangedAfterThePostsStoryPickerListedIt_ShowsWithItsCoverWhenThePickerOpensAgain()
+    {
+        var user = NewUser();
+        var host = NewHost();
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { TitleText = "my story", BookKind = "Story", MDXKind = "Story", DocumentCreationTimeStamp = DateTimeOffset.UtcNow, CoverImage = NewGuid() + ".png" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(user));
+        Assert.True(await ObroLixServiceManager.Instance.UploadStringToContainerAsync("x", book.CoverImage, ObroLixServiceManager.SelviMexDataContainer));
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+        ObroLixCoverViewModel first = null, again = null;
+        try
+        {
+            Run(host, async shell =>
+            {
+                await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, user, "//MainTab/ObroLixFeed");
+                await Tap(AppChattingTests.Shown(shell), "PostPublicSocialFeed");
+                var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
+                await Tap(editor, "AddSocialSelviMexData");
+                var selector = await Popup<SelviMexItemSelector>(shell);
+                var picker = (SelviMexSelectorViewModel)selector.BindingContext;
+                first = await Until(() => picker.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey && c.CoverImage != null && !picker.IsBusy));
+                await Tap(selector, "ExitPage");
+                book.TitleText = "my story, changed";
+                Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+                await Tap(editor, "AddSocialSelviMexData");
+                selector = await Popup<SelviMexItemSelector>(shell);
+                again = await Until(() => picker.FilteredContentltems.FirstOrDefault(c => c.Guid == book.RowKey && c.TitleText == book.TitleText && !picker.IsBusy));
+                await Tap(selector, "ExitPage");
+                await Tap(editor, "ExitPage");
+                await Closed(shell);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(book);
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(user);
+        }
+
+        Assert.Same(first, again);
+        Assert.NotNull(again.CoverImage);
+    }
+
     [Fact]
     public async Task APostOfAnObjetsSocialBook_ShowsItsText_CountsAReactionAndAComment_IsSharedFromItsMenuAndBand_AndIsReportedAndRemoved()
     {
