@@ -78,6 +78,25 @@ public class AppCommonTests
         Assert.Equal("", keypad.KeyPadData3);
     }
 
+    /// <summary>
+    /// Twelve digits typed fill the eleven slots; deleting the twelfth keeps all eleven shown, and the next delete
+    /// clears the eleventh.
+    /// </summary>
+    [Fact]
+    public void NumberKeypad_TrimPastElevenDigits_KeepsTheSlotsInStepWithTheCode()
+    {
+        var keypad = new NumberInputModeManagerViewModel();
+        foreach (var digit in "123456789012")
+            keypad.NavigateCommand.Execute("KeyPad" + digit);
+
+        keypad.NavigateCommand.Execute("TrimKeyEnd");
+        Assert.Equal("12345678901", keypad.KeyPadInputData);
+        Assert.Equal("1", keypad.KeyPadData11);
+        keypad.NavigateCommand.Execute("TrimKeyEnd");
+        Assert.Equal("1234567890", keypad.KeyPadInputData);
+        Assert.Equal("", keypad.KeyPadData11);
+    }
+
     [Fact]
     public void NumberKeypad_Set_KeepsTheWholeCodeButFillsOnlyElevenSlots()
     {
