@@ -180,6 +180,48 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
+    /// An objet's panel on the RensaTix page: its 채팅 tapped again after going back to the page shows the same room page,
+    /// which the shell holds once.
+    /// </summary>
+    [Fact]
+    public async Task AnObjetPanelsChatTappedAgain_ShowsTheSameRoomPage()
+    {
+        var user = await NewUser();
+        var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "chat again", ObroLixCode = NewGuid() };
+        Assert.True(await Store.SaveTableDataAsync(objet));
+        Page first = null, second = null;
+        int held = 0;
+        Signed("page-chat-again", user, async shell =>
+        {
+            await shell.GoToAsync("//MainTab/ObroLixCollection");
+            var tab = (ObroLixMainPage)AppChattingTests.Shown(shell);
+            await OpenMenu((ObroLixMainPageViewModel)tab.BindingContext, objet.RowKey);
+            await Tap(tab, "GotoRensaTix");
+            var panel = await Panel(await RensaTixPage(shell), objet.RowKey);
+            await Tap(panel, "OpenChatContainer");
+            await AppChattingTests.Location(shell, "//Chat." + objet.RowKey);
+            first = AppChattingTests.Shown(shell);
+
+            await shell.GoToAsync("//RensaTix");
+            await Tap(panel, "OpenChatContainer");
+            await AppChattingTests.Location(shell, "//Chat." + objet.RowKey);
+            second = AppChattingTests.Shown(shell);
+            held = shell.Items.Count(i => i.Route == "Chat." + objet.RowKey || i.Items.Any(s => s.Items.Any(c => c.Route == "Chat." + objet.RowKey)));
+        });
+
+        foreach (var room in await Store.GetTableDataAsync<ObroLixChatDataEntity>(e => e.PartitionKey == objet.RowKey).ToListAsync())
+        {
+            await Store.DeleteTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, room.RowKey));
+            await Store.DeleteTableDataAsync(room);
+        }
+        await Store.DeleteTableDataAsync(objet);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+
+        Assert.Same(first, second);
+        Assert.Equal(1, held);
+    }
+
+    /// <summary>
     /// The robot tab's [오브제 찾기] opens the keypad on the RensaTix page; the typed code finds a robot objet nobody owns,
     /// whose registration is offered, and applied it shows the robot's panel, the robot now the user's.
     /// </summary>
