@@ -680,6 +680,48 @@ public class AppRensaTixPageTests
         Assert.True(shown && closed);
     }
 
+    /// <summary>
+    /// A GPS scan message tapped in the assistant's room lists a public story posted at the scan's place, but not a
+    /// private story posted there, which the user has no access record of.
+    /// </summary>
+    [Fact]
+    public async Task AGpsScanMessageTapped_ListsAPublicStorysPosting_ButNotAPrivateStorysWithoutAccess()
+    {
+        var user = await NewUser();
+        var (lat, lng) = (33.2 + Random.Shared.Next(10_000) / 50_000.0, 126.3 + Random.Shared.Next(10_000) / 50_000.0);
+        var room = new ObroLixChatDataEntity(NewGuid(), user.RowKey) { ObjetKind = "RensaTixRobot", ObjetCreatorGuid = user.RowKey, GroupName = "RensaTix" };
+        var member = new ObroLixChatUserDataEntity(user.RowKey, user.RowKey) { UserKind = "MyRensaTixUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) };
+        var talk = new DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new Properties(), Items = [] };
+        foreach (var (key, value) in new[] { ("From", user.RowKey), ("DataKind", "Text"), ("Operation", "GPSScan"), ("ScanLatitude", lat.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+            ("ScanLongitude", lng.ToString(System.Globalization.CultureInfo.InvariantCulture)), ("ScanRange", "500"), ("ScanAddress", "story street"), ("ChatMessageText", "scan"), ("TimeStamp", DateTimeOffset.UtcNow.ToString("O")) })
+            talk.Properties.Set(key, value);
+        var item = new ObroLixChatItemDataEntity(talk.Guid, room.RowKey) { From = user.RowKey, JsonData = JsonDataController.GetJSONStringFromData(talk) };
+        var open = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "public story", BookKind = "Story", ObroLixCode = NewGuid(), AccessLevel = "PublicAuth" };
+        var closed = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "private story", BookKind = "Story", ObroLixCode = NewGuid(), AccessLevel = "PrivateAuth" };
+        var openPosting = new ObroLixPostingDataEntity(NewGuid(), open.RowKey) { Kind = "SelviMex", GCStatus = "Active", CenterLat = lat, CenterLng = lng, RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-2) };
+        var closedPosting = new ObroLixPostingDataEntity(NewGuid(), closed.RowKey) { Kind = "SelviMex", GCStatus = "Active", CenterLat = lat, CenterLng = lng, RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-1) };
+        var rows = new Azure.Data.Tables.ITableEntity[] { room, member, item, open, closed, openPosting, closedPosting };
+        foreach (var row in rows)
+            Assert.True(await Store.SaveTableDataAsync((dynamic)row));
+        List<string> listed = null;
+        Signed("page-scan-private", user, async shell =>
+        {
+            await shell.GoToAsync("//RensaTix");
+            var page = await RensaTixPage(shell);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Guid == talk.Guid));
+            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+            await Popup<AIRPostingScanResultPopup>(shell);
+            listed = chat.FoundObroLixItems.Select(e => e.Guid).ToList();
+        });
+
+        foreach (var row in rows)
+            await Store.DeleteTableDataAsync((dynamic)row);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Contains(openPosting.RowKey, listed);
+        Assert.DoesNotContain(closedPosting.RowKey, listed);
+    }
+
     /// <summary>Opens the listed objet's menu as its more button does.</summary>
     static async Task OpenMenu(ObroLixMainPageViewModel vm, string objet)
     {
