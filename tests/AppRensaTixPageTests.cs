@@ -180,6 +180,48 @@ public class AppRensaTixPageTests
     }
 
     /// <summary>
+    /// An objet's panel on the RensaTix page: its 채팅 tapped again after going back to the page shows the same room page,
+    /// which the shell holds once.
+    /// </summary>
+    [Fact]
+    public async Task AnObjetPanelsChatTappedAgain_ShowsTheSameRoomPage()
+    {
+        var user = await NewUser();
+        var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Title = "chat again", ObroLixCode = NewGuid() };
+        Assert.True(await Store.SaveTableDataAsync(objet));
+        Page first = null, second = null;
+        int held = 0;
+        Signed("page-chat-again", user, async shell =>
+        {
+            await shell.GoToAsync("//MainTab/ObroLixCollection");
+            var tab = (ObroLixMainPage)AppChattingTests.Shown(shell);
+            await OpenMenu((ObroLixMainPageViewModel)tab.BindingContext, objet.RowKey);
+            await Tap(tab, "GotoRensaTix");
+            var panel = await Panel(await RensaTixPage(shell), objet.RowKey);
+            await Tap(panel, "OpenChatContainer");
+            await AppChattingTests.Location(shell, "//Chat." + objet.RowKey);
+            first = AppChattingTests.Shown(shell);
+
+            await shell.GoToAsync("//RensaTix");
+            await Tap(panel, "OpenChatContainer");
+            await AppChattingTests.Location(shell, "//Chat." + objet.RowKey);
+            second = AppChattingTests.Shown(shell);
+            held = shell.Items.Count(i => i.Route == "Chat." + objet.RowKey || i.Items.Any(s => s.Items.Any(c => c.Route == "Chat." + objet.RowKey)));
+        });
+
+        foreach (var room in await Store.GetTableDataAsync<ObroLixChatDataEntity>(e => e.PartitionKey == objet.RowKey).ToListAsync())
+        {
+            await Store.DeleteTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, room.RowKey));
+            await Store.DeleteTableDataAsync(room);
+        }
+        await Store.DeleteTableDataAsync(objet);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+
+        Assert.Same(first, second);
+        Assert.Equal(1, held);
+    }
+
+    /// <summary>
     /// The robot tab's [오브제 찾기] opens the keypad on the RensaTix page; the typed code finds a robot objet nobody owns,
     /// whose registration is offered, and applied it shows the robot's panel, the robot now the user's.
     /// </summary>
@@ -636,6 +678,48 @@ public class AppRensaTixPageTests
         await Store.DeleteTableDataAsync(room);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.True(shown && closed);
+    }
+
+    /// <summary>
+    /// A GPS scan message tapped in the assistant's room lists a public story posted at the scan's place, but not a
+    /// private story posted there, which the user has no access record of.
+    /// </summary>
+    [Fact]
+    public async Task AGpsScanMessageTapped_ListsAPublicStorysPosting_ButNotAPrivateStorysWithoutAccess()
+    {
+        var user = await NewUser();
+        var (lat, lng) = (33.2 + Random.Shared.Next(10_000) / 50_000.0, 126.3 + Random.Shared.Next(10_000) / 50_000.0);
+        var room = new ObroLixChatDataEntity(NewGuid(), user.RowKey) { ObjetKind = "RensaTixRobot", ObjetCreatorGuid = user.RowKey, GroupName = "RensaTix" };
+        var member = new ObroLixChatUserDataEntity(user.RowKey, user.RowKey) { UserKind = "MyRensaTixUser", RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-5) };
+        var talk = new DataItem { Guid = NewGuid(), Name = "TalkData", Properties = new Properties(), Items = [] };
+        foreach (var (key, value) in new[] { ("From", user.RowKey), ("DataKind", "Text"), ("Operation", "GPSScan"), ("ScanLatitude", lat.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+            ("ScanLongitude", lng.ToString(System.Globalization.CultureInfo.InvariantCulture)), ("ScanRange", "500"), ("ScanAddress", "story street"), ("ChatMessageText", "scan"), ("TimeStamp", DateTimeOffset.UtcNow.ToString("O")) })
+            talk.Properties.Set(key, value);
+        var item = new ObroLixChatItemDataEntity(talk.Guid, room.RowKey) { From = user.RowKey, JsonData = JsonDataController.GetJSONStringFromData(talk) };
+        var open = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "public story", BookKind = "Story", ObroLixCode = NewGuid(), AccessLevel = "PublicAuth" };
+        var closed = new SelviMexDataEntity(NewGuid(), NewGuid()) { TitleText = "private story", BookKind = "Story", ObroLixCode = NewGuid(), AccessLevel = "PrivateAuth" };
+        var openPosting = new ObroLixPostingDataEntity(NewGuid(), open.RowKey) { Kind = "SelviMex", GCStatus = "Active", CenterLat = lat, CenterLng = lng, RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-2) };
+        var closedPosting = new ObroLixPostingDataEntity(NewGuid(), closed.RowKey) { Kind = "SelviMex", GCStatus = "Active", CenterLat = lat, CenterLng = lng, RegisterationDate = DateTimeOffset.UtcNow.AddMinutes(-1) };
+        var rows = new Azure.Data.Tables.ITableEntity[] { room, member, item, open, closed, openPosting, closedPosting };
+        foreach (var row in rows)
+            Assert.True(await Store.SaveTableDataAsync((dynamic)row));
+        List<string> listed = null;
+        Signed("page-scan-private", user, async shell =>
+        {
+            await shell.GoToAsync("//RensaTix");
+            var page = await RensaTixPage(shell);
+            var chat = (RensaTixChatViewModel)page.BindingContext;
+            var bubble = await Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Guid == talk.Guid));
+            bubble.ChatItemCommand.Execute(bubble.MenuCommandParamData);
+            await Popup<AIRPostingScanResultPopup>(shell);
+            listed = chat.FoundObroLixItems.Select(e => e.Guid).ToList();
+        });
+
+        foreach (var row in rows)
+            await Store.DeleteTableDataAsync((dynamic)row);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
+        Assert.Contains(openPosting.RowKey, listed);
+        Assert.DoesNotContain(closedPosting.RowKey, listed);
     }
 
     /// <summary>Opens the listed objet's menu as its more button does.</summary>

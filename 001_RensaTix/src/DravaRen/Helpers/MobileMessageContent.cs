@@ -83,7 +83,7 @@ public class NaverCSUtility
 
             var options = new RestClientOptions("https://naveropenapi.apigw.ntruss.com/map-geocode/v2/geocode");
 
-            var client = new RestClient(options);
+            using var client = new RestClient(options);
             // The query and the key headers are client defaults, so they are attached to every
             // request this client sends.
             client.AddDefaultParameter("query", address, ParameterType.QueryString);
@@ -119,7 +119,7 @@ public class NaverCSUtility
     {
         // The marker position is longitude first, then latitude, separated by an encoded space
         // (%20).
-        string Url = $"https://naveropenapi.apigw.ntruss.com/map-static/v2/raster?w=300&h=300&format=jpg&markers=type:d|size:small|pos:{lng}%20{lat}|color:red";
+        string Url = $"https://naveropenapi.apigw.ntruss.com/map-static/v2/raster?w=300&h=300&format=jpg&markers=type:d|size:small|pos:{lng}%20{lat}|color:red&level={level}";
         try
         {
 
@@ -134,7 +134,7 @@ public class NaverCSUtility
                 {
                     Stream ms = await response.Content.ReadAsStreamAsync();
 
-                    using (FileStream outStream = File.OpenWrite(filePath))
+                    using (FileStream outStream = File.Create(filePath))
                     {
                         ms.Position = 0;
                         await ms.CopyToAsync(outStream);

@@ -140,11 +140,11 @@ namespace RensaTix.ViewModel
                                         foreach (DravaRen.Data.DataItem dv in pz.Items)
                                         {
                                             // Latitude and Longitude are stored as strings and
-                                            // parsed with the current culture. A missing or
+                                            // parsed with the invariant culture. A missing or
                                             // unparsable value throws and ends the whole scan in
                                             // the catch below.
-                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string);
-                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string);
+                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
 
                                             gps.Add(new Location() { Latitude = lat, Longitude = lng });
                                         }
@@ -179,10 +179,10 @@ namespace RensaTix.ViewModel
                             if (currentSelviMexDataEntity != null)
                             {
                                 // Books read AccessLevel, where objets read AccessControl. Any
-                                // value other than "Private" is shown.
+                                // value other than "PrivateAuth" is shown.
                                 switch (currentSelviMexDataEntity?.AccessLevel)
                                 {
-                                    case "Private":
+                                    case "PrivateAuth":
                                         //Compulsory Process
                                         var vx = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(item.RowKey, current.RowKey, "PELTAVIAPlatformUser");
                                         if (vx == null)
@@ -216,8 +216,8 @@ namespace RensaTix.ViewModel
                                         var gps = new List<Location>();
                                         foreach (DravaRen.Data.DataItem dv in pz.Items)
                                         {
-                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string);
-                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string);
+                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
 
                                             gps.Add(new Location() { Latitude = lat, Longitude = lng });
                                         }

@@ -35,11 +35,7 @@ namespace RensaTix.ViewModel
             //path is temp file path
             if (System.IO.File.Exists(path))
             {
-                // The old blob is removed before the new one is uploaded.
-                if(!string.IsNullOrEmpty(blobtodelete))
-                {
-                    await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
-                }
+                // The old blob is removed only after the new one has been uploaded.
                 long length = new System.IO.FileInfo(path).Length;
                 Trace.WriteLine( $"UploadFileOnSSAzureContainer path = {path} length = {length}");
                 ItemProgMax = 100;
@@ -56,11 +52,15 @@ namespace RensaTix.ViewModel
                 {
                     ItemProgText = FileSizeFormat.ByteSize(finishedBytes) + " / " + FileSizeFormat.ByteSize(length) + " 전숭중...";
                     // Progress is a percentage of the file length. For example, 512 bytes sent of
-                    // 2048 gives 25.
-                    ItemProgValue = finishedBytes * 100 / length;
+                    // 2048 gives 25; an empty file reports 100.
+                    ItemProgValue = length > 0 ? finishedBytes * 100 / length : 100;
                 })
                 , metadata))
                 {
+                    if(!string.IsNullOrEmpty(blobtodelete) && blobtodelete != blob)
+                    {
+                        await ObroLixServiceManager.Instance.RemoveFileAtContainer(blobtodelete, container);
+                    }
                     return true;
                 }
             }
@@ -624,6 +624,10 @@ namespace RensaTix.ViewModel
                     catch (Exception ex)
                     {
                         LogHelper.CreateLogWithException($"RensaTix", $"LoadPELTAVIATalkData", ex);
+                    }
+                    finally
+                    {
+                        IsPreloading = false;
                     }
                 }
             }

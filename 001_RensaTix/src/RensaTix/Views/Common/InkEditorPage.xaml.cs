@@ -88,6 +88,12 @@ public partial class InkEditorPage : ContentPage
                     break;
 
                 case "ExitPage":
+                    // Leaving completes ResultTask without data, so a caller awaiting it resumes.
+                    _resultTcs.TrySetResult(new CommonReturnResult
+                    {
+                        Status = "Cancel",
+                        Command = param
+                    });
                     await Navigation.PopModalAsync();
                     break;
 
@@ -114,6 +120,7 @@ public partial class InkEditorPage : ContentPage
                             Trace.WriteLine($"Completer _msg =" + file.FullPath);
                             // Later saves write beside this copy, not beside the picked original.
                             _savedImageFile = folderPath;
+                            editor.Source = ImageSource.FromFile(_savedImageFile);
                             ((Command)NavigateCommand).ChangeCanExecute();
                             GC.Collect();
                             busyindicator.IsRunning = false;
@@ -137,8 +144,7 @@ public partial class InkEditorPage : ContentPage
             Trace.WriteLine($"NavigateCommand = {param}");
         }, (arg) =>
         {
-            // Any argument that breaks out of the switch falls through to the final return, so
-            // every argument is enabled, including ImageSelectCompleted with no file.
+            // Every argument is enabled except ImageSelectCompleted while no file is loaded.
             switch (arg)
             {
                 case "Save":
@@ -149,7 +155,7 @@ public partial class InkEditorPage : ContentPage
 
                 case "ImageSelectCompleted":
                     if (string.IsNullOrEmpty(_savedImageFile))
-                        break;
+                        return false;
                     return (true);
 
                 case "ImageSelect":
@@ -257,7 +263,7 @@ public partial class InkEditorPage : ContentPage
     {
         // save the file into local storage
         string newFile = Path.Combine(FileSystem.CacheDirectory, filename);
-        using (var newStream = File.OpenWrite(newFile))
+        using (var newStream = File.Create(newFile))
         {
             // Rewinds before copying, because the stream may already have been read to its end.
             stream.Position = 0;

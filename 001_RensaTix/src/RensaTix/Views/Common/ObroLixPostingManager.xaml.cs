@@ -120,9 +120,9 @@ public partial class ObroLixPostingManager : ContentPage
                     {
 
                         // Latitude and Longitude must be stored as strings. Any other type makes
-                        // the cast null and Parse throws, and Parse follows the device culture.
-                        double lat = double.Parse((item.Properties.Get("Latitude") as string)!);
-                        double lon = double.Parse((item.Properties.Get("Longitude") as string)!);
+                        // the cast null and Parse throws; they are read in the invariant culture they are written in.
+                        double lat = double.Parse((item.Properties.Get("Latitude") as string)!, System.Globalization.CultureInfo.InvariantCulture);
+                        double lon = double.Parse((item.Properties.Get("Longitude") as string)!, System.Globalization.CultureInfo.InvariantCulture);
 
                         _currentGPSDataList.Add(new GPSData { lat = lat, lng = lon });
 
@@ -138,7 +138,7 @@ public partial class ObroLixPostingManager : ContentPage
                     var centerLat = entity.CenterLat != null ? entity.CenterLat.Value : 37.5665;
                     var centerLng = entity.CenterLng != null ? entity.CenterLng.Value : 126.9780;
 
-                    await HybridWebView.EvaluateJavaScriptAsync($"SetLocation({centerLat},{centerLng})");
+                    await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetLocation({centerLat},{centerLng})"));
 
                     Trace.WriteLine($"GoogleMapEditor_Loaded: {_currentGPSDataList.Count} items {dataparamstring}");
                 }
@@ -194,7 +194,7 @@ public partial class ObroLixPostingManager : ContentPage
 
                 // The map marker moves only after the address step, and it runs on the UI thread
                 // like the property updates above.
-                await HybridWebView.EvaluateJavaScriptAsync($"SetLocation({lat},{lng})");
+                await HybridWebView.EvaluateJavaScriptAsync(FormattableString.Invariant($"SetLocation({lat},{lng})"));
             });
         });
         return new BrowserParamData {  Command = "SetHTMLText", Data = "" };

@@ -56,11 +56,11 @@ namespace RensaTix.Views.SelviMex
                     try
                     {
                         // Padding is one number applied to all four sides, and it defaults to 4
-                        // when the key is absent. It is parsed with the current culture, so text
+                        // when the key is absent. It is parsed with the invariant culture, so text
                         // that doesn't parse throws into the catch below. In that case none of the
                         // later setters in this block run, which makes the order of these calls
                         // matter.
-                        TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding) : 4);
+                        TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
                         SetTextBlockAlign(TextBlock_Text_Align);
                         SetTextBoarderDecoKind(TextBlock_Text_DecoKind, TextBlock_Text_DecoWidth, TextBlock_Text_DecoColor);
                         SetTextBlockFontSize(TextBlock_Text_Size);
@@ -158,10 +158,9 @@ namespace RensaTix.Views.SelviMex
                 // timestamp throws out of the method. Because the method is async void, that
                 // exception is not returned to the caller.
                 DateTimeOffset dateTimeOffset = DateTimeOffset.Parse(timestamp);
-                // .Date keeps only the calendar day of the offset's own clock time and gives
-                // Unspecified kind. ToLocalTime then treats that midnight as UTC, so west of UTC
-                // the displayed day can be the previous one.
-                DateTime dateTime = dateTimeOffset.Date;
+                // The timestamp is converted to local time with its time of day kept, so the
+                // displayed day is the local one.
+                DateTime dateTime = dateTimeOffset.LocalDateTime;
                 dateTime = dateTime.ToLocalTime();
                 TimeStamp = (dateTime.ToLongDateString() ?? "");
                 this.OnPropertyChanged("TimeStamp");
@@ -236,7 +235,7 @@ namespace RensaTix.Views.SelviMex
                 {
                     string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
                     DateTimeOffset dateTimeOffset = DateTimeOffset.Parse(timestamp);
-                    DateTime dateTime = dateTimeOffset.Date;
+                    DateTime dateTime = dateTimeOffset.LocalDateTime;
                     dateTime = dateTime.ToLocalTime();
                     TimeStamp = (dateTime.ToLongDateString() ?? "");
                 }
