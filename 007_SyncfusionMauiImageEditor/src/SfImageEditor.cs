@@ -609,22 +609,7 @@ namespace Syncfusion.Maui.ImageEditor
 				toolbarItems.Reverse();
 			}
 
-			foreach (var item in toolbarItems)
-			{
-				if (item.ToolbarView is IToolbarLayoutActions layout)
-				{
-					// The first layout that accepts keyboard selection stops the search. Every
-					// later layout then loses focus, so at most one toolbar holds keyboard focus.
-					if (!rightKey)
-					{
-						rightKey =  layout.SetKeyboardSelectedItem(args.IsShiftKeyPressed);
-					}
-					else
-					{
-						layout.SetKeyboardFocus(false);
-					}
-				}
-			}
+			rightKey = SetKeyboardSelectedItem(toolbarItems, args.IsShiftKeyPressed);
 
 			if (rightKey)
 			{
@@ -644,27 +629,34 @@ namespace Syncfusion.Maui.ImageEditor
 				}
 
 				// The selection is then tried once more from the start.
-				bool selected = false;
-				foreach (var item in toolbarItems)
-				{
-					if (item.ToolbarView is IToolbarLayoutActions layout)
-					{
-						if (!selected)
-						{
-							selected = layout.SetKeyboardSelectedItem(args.IsShiftKeyPressed);
-						}
-						else
-						{
-							layout.SetKeyboardFocus(false);
-						}
-					}
-				}
-
-				if (selected)
+				if (SetKeyboardSelectedItem(toolbarItems, args.IsShiftKeyPressed))
 				{
 					args.Handled = true;
 				}
 			}
+		}
+
+		private static bool SetKeyboardSelectedItem(List<ImageEditorToolbar> toolbarItems, bool isShiftKeyPressed)
+		{
+			bool rightKey = false;
+			foreach (var item in toolbarItems)
+			{
+				if (item.ToolbarView is IToolbarLayoutActions layout)
+				{
+					// The first layout that accepts keyboard selection stops the search. Every
+					// later layout then loses focus, so at most one toolbar holds keyboard focus.
+					if (!rightKey)
+					{
+						rightKey =  layout.SetKeyboardSelectedItem(isShiftKeyPressed);
+					}
+					else
+					{
+						layout.SetKeyboardFocus(false);
+					}
+				}
+			}
+
+			return rightKey;
 		}
 
 		private void Dispose()
