@@ -157,29 +157,8 @@ namespace RensaTix
             }
         }
 
-        public static List<PreloadingData> LoadCurrentPreloadingData(string path)
-        {
-            if (File.Exists(path))
-            {
-                var Settings = new JsonSerializerSettings
-                {
-                    DateParseHandling = DateParseHandling.None
-                };
-
-                var jsonString = File.ReadAllText(path);
-
-                try
-                {
-                    return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
-                }
-                catch (JsonException)
-                {
-                    return null;
-                }
-            }
-
-            return null;
-        }
+        // The same file format and rules as the first store.
+        public static List<PreloadingData> LoadCurrentPreloadingData(string path) => PreloadingDataManager.LoadCurrentPreloadingData(path);
 
 
         public static void SaveCurrentPreloadingData(string path, List<PreloadingData> list)
@@ -243,30 +222,8 @@ namespace RensaTix
             }
         }
 
-        public static List<PreloadingData> LoadCurrentPreloadingData(string path)
-        {
-            // System.IO is named in full here; the behavior matches the other stores.
-            if(System.IO.File.Exists(path))
-            {
-                var Settings = new JsonSerializerSettings
-                {
-                    DateParseHandling = DateParseHandling.None
-                };
-
-                var jsonString = System.IO.File.ReadAllText(path);
-
-                try
-                {
-                    return JsonConvert.DeserializeObject<List<PreloadingData>>(jsonString, Settings);
-                }
-                catch (JsonException)
-                {
-                    return null;
-                }
-            }
-
-            return null;
-        }
+        // The same file format and rules as the first store.
+        public static List<PreloadingData> LoadCurrentPreloadingData(string path) => PreloadingDataManager.LoadCurrentPreloadingData(path);
 
 
         public static void SaveCurrentPreloadingData(string path, List<PreloadingData> list)

@@ -58,9 +58,7 @@ namespace RensaTix.ViewModel
                               case "GPSScan":                            
                                   // When any scan property is missing or not an invariant-culture
                                   // number, the scan is skipped and the container stays hidden.
-                                  if (!double.TryParse(selected.Data?.Properties.Get("ScanLatitude") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double latitude)
-                                      || !double.TryParse(selected.Data?.Properties.Get("ScanLongitude") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double longitude)
-                                      || !double.TryParse(selected.Data?.Properties.Get("ScanRange") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double range))
+                                  if (!TryGetScan(selected.Data, out double latitude, out double longitude, out double range))
                                   {
                                       break;
                                   }
@@ -563,5 +561,16 @@ namespace RensaTix.ViewModel
           Trace.WriteLine(String.Format("RensaTixItemMenuCommand = {0}", param));
         }
 
+        /// <summary>
+        /// Reads a GPS scan message's point and range, written in the invariant culture; false when
+        /// one is missing or not a number.
+        /// </summary>
+        private static bool TryGetScan(DravaRen.Data.DataItem data, out double latitude, out double longitude, out double range)
+        {
+            longitude = range = 0;
+            return double.TryParse(data?.Properties.Get("ScanLatitude") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out latitude)
+                && double.TryParse(data?.Properties.Get("ScanLongitude") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out longitude)
+                && double.TryParse(data?.Properties.Get("ScanRange") as string, NumberStyles.Float, CultureInfo.InvariantCulture, out range);
+        }
     }
 }

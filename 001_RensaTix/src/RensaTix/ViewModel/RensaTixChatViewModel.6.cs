@@ -105,9 +105,7 @@ namespace RensaTix.ViewModel
 										case "GPSScan":
 											// When any scan value is missing or not an invariant-culture
 											// number, the scan is skipped and the menu is still shown.
-											if (!double.TryParse(selected.Data?.Properties.Get("ScanLatitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double latitude)
-											    || !double.TryParse(selected.Data?.Properties.Get("ScanLongitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double longitude)
-											    || !double.TryParse(selected.Data?.Properties.Get("ScanRange") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double range))
+											if (!TryGetScan(selected.Data, out double latitude, out double longitude, out double range))
 											{
 												break;
 											}
@@ -164,9 +162,7 @@ namespace RensaTix.ViewModel
 												// This has the same parse rules as the Text GPSScan
 												// branch: a missing or malformed value skips the scan.
 												if (operation1 == "GPSScan"
-												    && double.TryParse(selected.Data?.Properties.Get("ScanLatitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var latitude)
-												    && double.TryParse(selected.Data?.Properties.Get("ScanLongitude") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var longitude)
-												    && double.TryParse(selected.Data?.Properties.Get("ScanRange") as String, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var range))
+												    && TryGetScan(selected.Data, out var latitude, out var longitude, out var range))
 												{
 													
 													var address= selected.Data?.Properties.Get("ScanAddress") as String;
