@@ -137,11 +137,7 @@ namespace Syncfusion.Maui.ImageEditor
             {
                 // Hiding the group hides its visible children and keeps them; showing the group
                 // again shows just those, so a child that was hidden on its own stays hidden.
-                var subItems = isVisible ? item.hiddenItems.ToList() : item.Items.Where(i => i.IsVisible).ToList();
-                item.hiddenItems.Clear();
-                if (!isVisible)
-                    item.hiddenItems.AddRange(subItems);
-                foreach (var subItem in subItems)
+                foreach (var subItem in ChildrenToSwitch(item.hiddenItems, item.Items.Where(i => i.IsVisible), isVisible))
                 {
                     subItem.IsVisible = isVisible;
                 }
@@ -157,16 +153,25 @@ namespace Syncfusion.Maui.ImageEditor
             {
                 // Enabling the group enables just the children that disabling it disabled, so a
                 // child that was disabled on its own (Undo with nothing to undo) stays disabled.
-                var subItems = isEnable ? item.disabledItems.ToList() : item.Items.Where(i => i.IsEnabled).ToList();
-                item.disabledItems.Clear();
-                if (!isEnable)
-                    item.disabledItems.AddRange(subItems);
-                foreach (var subItem in subItems)
+                foreach (var subItem in ChildrenToSwitch(item.disabledItems, item.Items.Where(i => i.IsEnabled), isEnable))
                 {
                     subItem.IsEnabled = isEnable;
                 }
             }
 
+        }
+
+        /// <summary>
+        /// The children to switch: turning the group off switches those that are on and keeps them
+        /// in <paramref name="kept"/>; turning it on switches back just the kept ones.
+        /// </summary>
+        private static List<ImageEditorToolbarItem> ChildrenToSwitch(List<ImageEditorToolbarItem> kept, IEnumerable<ImageEditorToolbarItem> on, bool value)
+        {
+            var subItems = value ? kept.ToList() : on.ToList();
+            kept.Clear();
+            if (!value)
+                kept.AddRange(subItems);
+            return subItems;
         }
     }
 }

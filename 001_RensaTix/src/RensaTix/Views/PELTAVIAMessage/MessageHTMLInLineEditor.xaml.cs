@@ -173,27 +173,8 @@ namespace RensaTix.Views.PELTAVIAMessage
                 .Replace("\\t", "\t");
         }
 
-        public static string DecodeUnicodeEscapeByCustom(string input)
-        {
-            // Match any \uXXXX format and convert it to the actual Unicode character
-            return Regex.Replace(input, @"\\(?:u([0-9A-Fa-f]{4})|(.))", match =>
-            {
-                if (match.Groups[1].Success)
-                {
-                    int codePoint = int.Parse(match.Groups[1].Value, NumberStyles.HexNumber);
-                    return ((char)codePoint).ToString();
-                }
-                return match.Groups[2].Value switch
-                {
-                    "n" => "\n",
-                    "r" => "\r",
-                    "t" => "\t",
-                    "b" => "\b",
-                    "f" => "\f",
-                    var c => c
-                };
-            });
-        }
+        // The same escapes as the inline editor's.
+        public static string DecodeUnicodeEscapeByCustom(string input) => RensaTix.Views.Common.HTMLInLineEditor.DecodeUnicodeEscapeByCustom(input);
 
 
         async Task<string> GetHTMLText()

@@ -264,18 +264,8 @@ public partial class PELTAVIAMessageEditor : ContentPage, IQueryAttributable
 
 
     // 지원 안 할 경우
-    public static string DecodeUnicodeEscapeByCustom(string input)
-    {
-        // \uXXXX becomes its character, \n, \r, \t, \b and \f their control characters, and any
-        // other escaped character, a backslash included, itself.
-        return Regex.Replace(
-            input,
-            @"\\(?:u([0-9A-Fa-f]{4})|(.))",
-            match => match.Groups[1].Success
-                ? ((char)Convert.ToInt32(match.Groups[1].Value, 16)).ToString()
-                : match.Groups[2].Value switch { "n" => "\n", "r" => "\r", "t" => "\t", "b" => "\b", "f" => "\f", var c => c }
-        );
-    }
+    // The same escapes as the inline editor's.
+    public static string DecodeUnicodeEscapeByCustom(string input) => RensaTix.Views.Common.HTMLInLineEditor.DecodeUnicodeEscapeByCustom(input);
 
     public string Base64Encode(string data)
     {

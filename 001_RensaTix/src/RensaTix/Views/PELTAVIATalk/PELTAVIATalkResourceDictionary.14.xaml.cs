@@ -27,11 +27,7 @@ public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
                 case TouchActionType.Moved:
                     break;
                 case TouchActionType.Released:
-                    frameData.CurrentMargin = new Thickness(15, 5, 15, 10);
-                    break;
                 case TouchActionType.Cancelled:
-                    frameData.CurrentMargin = new Thickness(15, 5, 15, 10);
-                    break;
                 case TouchActionType.Exited:
                     frameData.CurrentMargin = new Thickness(15, 5, 15, 10);
                     break;
