@@ -360,7 +360,13 @@ namespace Syncfusion.Maui.ImageEditor
             {
                 // Changing any one tooltip setting rebuilds the whole SliderTooltip from all three
                 // current values.
+                var tooltipPosition = item.Slider.Tooltip?.Position;
                 item.InitializeSliderTooltip();
+                if (tooltipPosition.HasValue)
+                {
+                    item.Slider.Tooltip!.Position = tooltipPosition.Value;
+                }
+
                 item.InvalidateDrawable();
             }
         }
