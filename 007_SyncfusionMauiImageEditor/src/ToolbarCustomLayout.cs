@@ -135,12 +135,13 @@ namespace Syncfusion.Maui.ImageEditor
                 }
 
                 // Children are placed in collection order, not in the order they were measured.
-                // Hidden children still get arranged with their desired size.
+                // Hidden children are arranged with zero width and take no space in the row.
                 foreach (var child in this.Children)
                 {
-                    var arrangeRect = new Rect(x, bounds.Y, child.DesiredSize.Width, child.DesiredSize.Height);
+                    var childWidth = ((View)child).IsVisible ? child.DesiredSize.Width : 0;
+                    var arrangeRect = new Rect(x, bounds.Y, childWidth, child.DesiredSize.Height);
                     child.Arrange(arrangeRect);
-                    x += child.DesiredSize.Width;
+                    x += childWidth;
                 }
             }
             else
