@@ -479,14 +479,14 @@ namespace Syncfusion.Maui.ImageEditor
 							iconItem.TextColor = imageEditorInfo.ToolbarSettings.TextStyle.TextColor;
 							iconItem.InvalidateDrawable();
 						}
-						else
+					}
+					else
+					{
+						var slider = item.Key.View as SliderToolBarItem;
+						if (slider != null)
 						{
-							var slider = item.Key.View as SliderToolBarItem;
-							if (slider != null)
-							{
-								slider.TextColor = imageEditorInfo.ToolbarSettings.TextStyle.TextColor;
-								slider.InvalidateDrawable();
-							}
+							slider.TextColor = imageEditorInfo.ToolbarSettings.TextStyle.TextColor;
+							slider.InvalidateDrawable();
 						}
 					}
 				}
@@ -1859,6 +1859,7 @@ namespace Syncfusion.Maui.ImageEditor
 			slider.Text = SfImageEditorResources.GetLocalizedString(item.Name);
 			// The slider is set before canApplyEffect becomes true, so the ValueChanged raised by
 			// this assignment does not apply the effect early.
+			slider.Slider.Minimum = -1;
 			slider.Slider.Value = this.GetEffectValue();
 			this.toolbarActions?.StartEffect();
 			this.canApplyEffect = true;
