@@ -26,10 +26,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node
+        public TreeViewNode Node
         { 
             // Only code inside the assembly can assign the node.
-            set
+            get
+            {
+                return this.node;
+            }
+
+            internal set
             {
                 this.node = value;
             }
@@ -38,10 +43,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the position of tapped node from touch location.
         /// </summary>
-        internal Point Position
+        public Point Position
         {
             // Touch location of the double tap, assigned only inside the assembly.
-            set
+            get
+            {
+                return this.position;
+            }
+
+            internal set
             {
                 this.position = value;
             }
@@ -52,10 +62,15 @@ namespace Syncfusion.Maui.TreeView
         /// </summary>
         public bool Handled
         {
-            // Handlers can only read this flag, since this type has no public setter.
+            // Handlers can read and set this flag.
             get
             {
                 return this.handled;
+            }
+
+            set
+            {
+                this.handled = value;
             }
         }
     }

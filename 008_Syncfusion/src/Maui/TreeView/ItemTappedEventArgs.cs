@@ -48,14 +48,19 @@ namespace Syncfusion.Maui.TreeView
         }
 
         /// <summary>
-        /// Gets a value indicating whether the tap event is handled . 
+        /// Gets or sets a value indicating whether the tap event is handled . 
         /// </summary>
         public bool Handled 
         {
-            // Read-only for handlers here, since this type exposes no public setter for the flag.
+            // Handlers can set this flag to keep the tap from expanding or selecting the node.
             get
             {
                 return this.handled;
+            }
+
+            set
+            {
+                this.handled = value;
             }
         }
     }
