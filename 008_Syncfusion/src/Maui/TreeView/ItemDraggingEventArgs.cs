@@ -33,11 +33,16 @@ namespace Syncfusion.Maui.TreeView
         /// Gets the info about the dragging action.
         /// </summary>
         /// <value>Action of the dragging, which is indicated by <see cref="DragAction"/> enum. There are three types of dragAction.<see cref="DragAction"/>. <see cref="DragAction"/> enum can have 3 different <see cref="DragAction"/> values.<code>Started</code>.Dragging is started and occurs when an item is about to be dragged from the TreeView. <code>Dragging </code>.Dragging is going on. <code>Dropped</code>.Dragging is completed.</value>
-        internal DragAction Action
+        public DragAction Action
         {
+            get
+            {
+                return this.action;
+            }
+
             // Phase of the drag, such as started, dragging or dropped, assigned only inside the
             // assembly.
-            set
+            internal set
             {
                 this.action = value;
             }
@@ -46,10 +51,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the position of the <see cref = "DraggingNodes" /> at the time of dragging.
         /// </summary>
-        internal Point Position
+        public Point Position
         {
+            get
+            {
+                return this.position;
+            }
+
             // Pointer position of the dragged nodes at the time the event is raised.
-            set
+            internal set
             {
                 this.position = value;
             }
@@ -63,10 +73,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets a value indicating the drop position of the tree view node.
         /// </summary>
-        internal DropPosition? DropPosition
+        public DropPosition? DropPosition
         {
+            get
+            {
+                return this.dropPosition;
+            }
+
             // Stays null until a value is assigned.
-            set
+            internal set
             {
                 this.dropPosition = value;
             }
@@ -75,10 +90,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the collection of dragging node details of the <see cref="SfTreeView"/>
         /// </summary>
-        internal List<TreeViewNode> DraggingNodes
+        public List<TreeViewNode> DraggingNodes
         {
+            get
+            {
+                return this.treeDraggingNodes;
+            }
+
             // All nodes being dragged, so one drag can carry several items.
-            set
+            internal set
             {
                 this.treeDraggingNodes = value;
             }
@@ -87,10 +107,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets current target node for dragging event.
         /// </summary>
-        internal TreeViewNode TargetNode
+        public TreeViewNode TargetNode
         {
+            get
+            {
+                return this.treeTargetNode;
+            }
+
             // Node currently under the drag, assigned only inside the assembly.
-            set
+            internal set
             {
                 this.treeTargetNode = value;
             }
