@@ -52,10 +52,14 @@ namespace Syncfusion.Maui.TreeView
         /// </summary>
         public bool Handled
         {
-            // Handlers can only read this flag, since this type has no public setter.
+            // Handlers can read and set this flag.
             get
             {
                 return this.handled;
+            }
+            set
+            {
+                this.handled = value;
             }
         }
     }
