@@ -26,11 +26,16 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets added selected items to be selected.
         /// </summary>
-        internal IList<object> AddedItems
+        public IList<object> AddedItems
         {
             // Added and removed lists can only be set inside the assembly, so handlers see the
             // proposed change but cannot replace it.
-            set
+            get
+            {
+                return this.addedItems;
+            }
+
+            internal set
             {
                 this.addedItems = value;
             }
@@ -39,9 +44,14 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets removed selected items from selected items in the tree view.
         /// </summary>
-        internal IList<object> RemovedItems
+        public IList<object> RemovedItems
         {
-            set
+            get
+            {
+                return this.removedItems;
+            }
+
+            internal set
             {
                 this.removedItems = value;
             }
