@@ -26,10 +26,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node
+        public TreeViewNode Node
         {
+            get
+            {
+                return this.node;
+            }
+
             // Only code inside the assembly can assign the node.
-            set
+            internal set
             {
                 this.node = value;
             }
@@ -38,10 +43,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the position of tapped node from touch location.
         /// </summary>
-        internal Point Position
+        public Point Position
         {
+            get
+            {
+                return this.position;
+            }
+
             // Touch location where the press was held, assigned only inside the assembly.
-            set
+            internal set
             {
                 this.position = value;
             }

@@ -26,10 +26,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node
+        public TreeViewNode Node
         { 
+            get
+            {
+                return this.node;
+            }
+
             // Only code inside the assembly can assign the tapped node.
-            set
+            internal set
             {
                 this.node = value;
             }
@@ -38,10 +43,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the position of tapped node from touch location.
         /// </summary>
-        internal Point Position
+        public Point Position
         { 
+            get
+            {
+                return this.position;
+            }
+
             // Position of the touch that produced the tap, in the control's coordinate space.
-            set
+            internal set
             {
                 this.position = value;
             }
