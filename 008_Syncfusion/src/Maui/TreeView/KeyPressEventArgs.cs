@@ -38,14 +38,19 @@ namespace Syncfusion.Maui.TreeView
         }
 
         /// <summary>
-        /// Gets a value indicating whether the key press event is handled . 
+        /// Gets or sets a value indicating whether the key press event is handled . 
         /// </summary>
         public bool Handled
         {
-            // Handlers can only read this flag, since this type has no public setter.
+            // Handlers can set this flag to suppress the default key processing.
             get
             {
                 return this.handled;
+            }
+
+            set
+            {
+                this.handled = value;
             }
         }
     }
