@@ -8,7 +8,7 @@ namespace Syncfusion.Maui.TreeView
     public sealed class QueryNodeSizeEventArgs : EventArgs
     {
         /// <summary>
-        /// Height is the only member with a public setter, so it is the value a handler supplies
+        /// Height is the value a handler supplies
         /// for the queried node.
         /// </summary>
         private TreeViewNode node;
@@ -25,9 +25,13 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node
+        public TreeViewNode Node
         {
-            set
+            get
+            {
+                return this.node;
+            }
+            internal set
             { 
                 this.node = value;
             }
@@ -43,10 +47,14 @@ namespace Syncfusion.Maui.TreeView
         /// </summary>
         public bool Handled
         {
-            // Handlers can only read this flag, since this type has no public setter.
+            // Handlers set this flag to mark the query as handled.
             get
             {
                 return this.handled;
+            }
+            set
+            {
+                this.handled = value;
             }
         }
 
