@@ -218,6 +218,12 @@ namespace Syncfusion.TreeView.Engine
                         if (tempRecord.GetType().IsArray)
                         {
                             var indexerValueInt = Convert.ToInt32(indexerValue);
+                            if (i == propertyNameList.Length - 1)
+                            {
+                                ((Array)tempRecord).SetValue(value, indexerValueInt);
+                                return true;
+                            }
+
                             tempRecord = ((Array)tempRecord).GetValue(indexerValueInt);
                         }
                         else
