@@ -158,6 +158,11 @@ namespace Syncfusion.TreeView.Engine
 						if (dataSource.GetType().IsArray)
 						{
 							int index = Convert.ToInt32(indexerIndex);
+							if (i == propertyNames.Length - 1)
+							{
+								(dataSource as Array).SetValue(value, index);
+								return true;
+							}
 							dataSource = (dataSource as Array).GetValue(index);
 						}
 						else
