@@ -255,7 +255,7 @@ namespace Syncfusion.TreeView.Engine
                 }
 
                 // Find the index of the requested item
-                // Ignoring filtered out nodes (children are always included)
+                // Ignoring filtered out nodes (their expanded children are included)
                 var rootNodesList = this.RootNodes.ToList();
                 var itemIndexInList = rootNodesList.IndexOf(item);
                 
@@ -271,7 +271,7 @@ namespace Syncfusion.TreeView.Engine
                     if (node.IsFilteredOut)
                     {
                         // Include the visible children of the filtered out node
-                        if (node.ChildNodes != null && node.ChildNodes.Count > 0)
+                        if (node.IsExpanded && node.ChildNodes != null && node.ChildNodes.Count > 0)
                         {
                             itemIndex += CountVisibleNodes(node.ChildNodes);
                         }
@@ -313,7 +313,7 @@ namespace Syncfusion.TreeView.Engine
 
             // Recursion up to the root turns the offset within the parent into an absolute view
             // index.
-            return itemIndex + this.IndexOf(item.ParentNode);
+            return item.ParentNode.IsFilteredOut ? itemIndex - 1 + this.GetRowsBefore(item.ParentNode) : itemIndex + this.IndexOf(item.ParentNode);
         }
 
         /// <summary>
@@ -703,6 +703,39 @@ namespace Syncfusion.TreeView.Engine
             }
 
             return count;
+        }
+
+        /// <summary>
+        /// Counts the visible rows that come before the given filtered-out node.
+        /// </summary>
+        private int GetRowsBefore(TreeViewNode node)
+        {
+            var siblings = node.ParentNode == null ? this.RootNodes : node.ParentNode.ChildNodes;
+            int rows = 0;
+            if (node.ParentNode != null)
+            {
+                rows = node.ParentNode.IsFilteredOut ? this.GetRowsBefore(node.ParentNode) : this.IndexOf(node.ParentNode) + 1;
+            }
+
+            foreach (var sibling in siblings)
+            {
+                if (sibling == node)
+                {
+                    break;
+                }
+
+                if (!sibling.IsFilteredOut)
+                {
+                    rows++;
+                }
+
+                if (sibling.IsExpanded && sibling.ChildNodes != null && sibling.ChildNodes.Count > 0)
+                {
+                    rows += this.CountVisibleNodes(sibling.ChildNodes);
+                }
+            }
+
+            return rows;
         }
     }
 }
