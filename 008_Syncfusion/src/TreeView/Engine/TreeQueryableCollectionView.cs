@@ -115,7 +115,7 @@ namespace Syncfusion.TreeView.Engine
                     // Root creation is wrapped in Suspend/Resume so the root collection raises one
                     // batched change.
                     Nodes?.Suspend();
-                    this.PopulateRootNodes(e.ChildItems as IEnumerable<object>);
+                    this.PopulateRootNodes(e.ChildItems);
                     Nodes?.Resume();
                 }
             }
