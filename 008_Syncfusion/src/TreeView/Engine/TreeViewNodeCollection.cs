@@ -308,6 +308,7 @@ namespace Syncfusion.TreeView.Engine
 
             if (this.ParentNode == null)
             {
+                this.UnWireEvents(item);
                 this.WireEvents(item);
             }
             
@@ -407,14 +408,15 @@ namespace Syncfusion.TreeView.Engine
             {
                 if (e.NewItems != null)
                 {
+                    var insertIndex = e.NewStartingIndex;
                     foreach (var item in e.NewItems)
                     {
                         // Root items get level 0; children sit one level below their parent.
                         var level = (ParentNode == null) ? 0 : ParentNode.Level + 1;
-                        TreeViewNode node = new TreeViewNode(item, level, false, ParentNode, e.NewStartingIndex);
-                        // Every new item is inserted at the same starting index, so a multi-item
-                        // add ends up in reverse order.
-                        this.Insert(e.NewStartingIndex, node);
+                        TreeViewNode node = new TreeViewNode(item, level, false, ParentNode, insertIndex);
+                        // Each new item is inserted after the previous one, keeping the source order.
+                        this.Insert(insertIndex, node);
+                        insertIndex++;
                     }
                 }
             }
