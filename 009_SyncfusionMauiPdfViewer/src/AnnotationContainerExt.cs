@@ -961,7 +961,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                             if (view is StampAnnotationView || view is StickyNoteAnnotationView)
                             {
-                                this.stopwatch.Start();
+                                this.stopwatch.Restart();
                             }
                         });
                     }
