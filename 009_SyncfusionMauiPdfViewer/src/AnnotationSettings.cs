@@ -8,9 +8,9 @@ namespace Syncfusion.Maui.PdfViewer
         #region Properties
 
         /// <summary>
-        /// Gets the default author attached to new annotations created in the PDF viewer.
+        /// Gets or sets the default author attached to new annotations created in the PDF viewer.
         /// </summary>
-        public string? Author { get; }
+        public string? Author { get; set; }
         /// <summary>
         /// Gets an instance of <see cref="ShapeAnnotationSettings"/> to set the settings of square annotations.
         /// </summary>
