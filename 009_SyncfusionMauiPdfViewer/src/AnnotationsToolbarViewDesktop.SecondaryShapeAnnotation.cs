@@ -135,6 +135,7 @@ sealed class PolygonSecondaryAnnotationToolbarViewDesktop : AnnotationsToolbarVi
         if (this.ShapeButton != null && this.PolygonButton != null && this.CloudButton != null)
         {
             this.ShapeButton.IsVisible = false;               // hides the generic shape button
+            this.PolygonButton.IsVisible = true;              // shows the polygon button
         }
 
         // The separator lookup matches on the item name and tolerates a null toolbar or item list.
