@@ -217,14 +217,14 @@ namespace Syncfusion.Maui.PdfViewer
             this.CloudButton = null;
             this.DeleteButton = null;
             this.FreeTextFontSizeButton = null;
-            // Removing an item shifts the later ones down while i still goes up, so this loop
-            // disconnects only every other item. The Clear that follows removes the rest without
-            // disconnecting them.
+            // Removing an item shifts the later ones down, so i steps back after each removal and
+            // every item is disconnected. The Clear that follows empties whatever is left.
             for (int i = 0; i < this.Items?.toolbarItems?.Count; i++)
             {
                 var item = this.Items.toolbarItems[i];
                 item.View?.Handler?.DisconnectHandler();
                 this.Items?.toolbarItems.Remove(item);
+                i--;
             }
             this.Items?.toolbarItems.Clear();
             this.Items = null;
@@ -795,8 +795,7 @@ namespace Syncfusion.Maui.PdfViewer
                     this.iconView.Background = pdfViewer.DesktopToolbarIconIsPressedColor;
                 }
             }
-            else if ((this.iconView != null && this.iconView.IsEnabled && e != null && e.PointerActions == ToolbarItemPointerActions.Entered) ||
-               (this.iconView != null && this.iconView.IsEnabled && e != null && e.PointerActions == ToolbarItemPointerActions.Exited))
+            else if (this.iconView != null && this.iconView.IsEnabled && e != null && e.PointerActions == ToolbarItemPointerActions.Entered)
             {
                 if (pdfViewer != null)
                 {
@@ -807,7 +806,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
             }
-            else if (this.iconView != null && e != null && e.PointerActions == ToolbarItemPointerActions.Cancelled)
+            else if (this.iconView != null && e != null && (e.PointerActions == ToolbarItemPointerActions.Cancelled || e.PointerActions == ToolbarItemPointerActions.Exited))
             {
                 var iconBackground = this.iconView;
                 if (iconBackground != null && iconBackground.Style == null)
