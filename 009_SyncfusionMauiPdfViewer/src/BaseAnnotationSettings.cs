@@ -25,7 +25,7 @@ namespace Syncfusion.Maui.PdfViewer
 
         #region Properties
         /// <summary>
-        /// Gets a value indicating whether the annotations settings is enabled.
+        /// Gets or sets a value indicating whether the annotations settings is enabled.
         /// </summary>
         public bool IsLocked
         {
@@ -33,6 +33,10 @@ namespace Syncfusion.Maui.PdfViewer
             get
             {
                 return isLocked;
+            }
+            set
+            {
+                isLocked = value;
             }
         }
         #endregion
