@@ -154,10 +154,7 @@ namespace Syncfusion.Maui.PdfViewer
                     buttonField.BorderWidth = widget.BorderWidth;
 
                     // Button field, background color property
-                    if (widget.BackgroundColor.Red != 0 &&
-                        widget.BackgroundColor.Green != 0 &&
-                        widget.BackgroundColor.Blue != 0 &&
-                        widget.BackgroundColor.Alpha != 0)
+                    if (widget.BackgroundColor.Alpha != 0)
                     {
                         // Alpha is not written; the saved brush is always opaque.
                         buttonField.BackBrush = new PdfSolidBrush(new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue));

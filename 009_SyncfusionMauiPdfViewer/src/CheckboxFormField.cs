@@ -248,10 +248,7 @@ namespace Syncfusion.Maui.PdfViewer
                     loadedField.BorderWidth = widget.BorderWidth;
 
                     // CheckBox field, background color property
-                    if (widget.BackgroundColor.Red != 0 &&
-                        widget.BackgroundColor.Green != 0 &&
-                        widget.BackgroundColor.Blue != 0 &&
-                        widget.BackgroundColor.Alpha != 0)
+                    if (widget.BackgroundColor.Alpha != 0)
                     {
                         // The saved color drops alpha and is always opaque.
                         loadedField.BackColor = new PdfColor(widget.BackgroundColor.Red,

@@ -140,9 +140,8 @@ namespace Syncfusion.Maui.PdfViewer
 				{
 					field.BorderWidth = widget.BorderWidth;
 
-					// The background is written only when all four channels are non-zero; black,
-					// or any colour with a zero channel, leaves the stored colour unchanged.
-					if (widget.BackgroundColor.Red != 0 && widget.BackgroundColor.Green != 0 && widget.BackgroundColor.Blue != 0 && widget.BackgroundColor.Alpha != 0)
+					// A fully transparent background leaves the stored colour unchanged.
+					if (widget.BackgroundColor.Alpha != 0)
 						field.BackColor = new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue);
 
 					field.ForeColor = new PdfColor(widget.ForegroundColor.Red, widget.ForegroundColor.Green, widget.ForegroundColor.Blue);
