@@ -554,7 +554,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (this.SelectedAnnotation != null)
                 {
-                    this.DocumentView?.DeselectAnnotation(this.SelectedAnnotation);
+                    this.DeselectAnnotation(this.SelectedAnnotation);
                 }
                 GoToPage(annotation.PageNumber);
                 var pageTop = annotation.BoundingBox.Y * (m_documentManager != null ? m_documentManager.PageSizeMultiplier : AnnotationConstants.PageSizeMultiplier) - AnnotationConstants.SelectionBorderMargin;
