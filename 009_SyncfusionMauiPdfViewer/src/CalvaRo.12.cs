@@ -194,10 +194,16 @@ namespace Syncfusion.Maui.PdfViewer
                     // The change handler is detached for the duration of the import, so the
                     // per-field updates it makes are not recorded one by one. The whole import is
                     // instead registered below as a single undoable command. The handler is
-                    // attached again right after the import call returns.
+                    // attached again once the import call ends, also when it throws.
                     annotationsLoader.FormFieldPropertyChanged -= AnnotationsLoader_FormFieldPropertyChanged;
-                    annotationsLoader.ImportFormData(stream, dataFormat, continueImportOnError, cancellationToken);
-                    annotationsLoader.FormFieldPropertyChanged += AnnotationsLoader_FormFieldPropertyChanged;
+                    try
+                    {
+                        annotationsLoader.ImportFormData(stream, dataFormat, continueImportOnError, cancellationToken);
+                    }
+                    finally
+                    {
+                        annotationsLoader.FormFieldPropertyChanged += AnnotationsLoader_FormFieldPropertyChanged;
+                    }
                 }
 
                 // New values are read only after the import, so each record pairs the value before
