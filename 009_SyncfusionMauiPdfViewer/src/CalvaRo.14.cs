@@ -212,7 +212,7 @@ namespace Syncfusion.Maui.PdfViewer
 
                                             // Recorded only when a non-signature ink annotation
                                             // was tried. The release handler uses it to decide
-                                            // which page to check for changes.
+                                            // which page to check when no snapshot was taken.
                                             LastTouchPoint = toolbarClientPoint;
                                         }
                                     }
@@ -252,9 +252,9 @@ namespace Syncfusion.Maui.PdfViewer
                         this.ScrollView.IsScrolling = false;
                     }
 
-                    // The page comes from the last point where erasing was attempted, not from the
-                    // release point.
-                    int pageNumber = ConversionUtil.GetPageNumberFromClientPoint(LastTouchPoint, m_viewportManager, PageLayoutMode);
+                    // The page comes from the snapshots taken on press, or from the last point where
+                    // erasing was attempted when there are none, not from the release point.
+                    int pageNumber = BackUpAnnotations != null && BackUpAnnotations.Count > 0 ? BackUpAnnotations[0].PageNumber : ConversionUtil.GetPageNumberFromClientPoint(LastTouchPoint, m_viewportManager, PageLayoutMode);
 
                     var annotations = Annotations.Where(x => x is InkAnnotation && x!.PageNumber == pageNumber).ToList();
                     int i = 0;
