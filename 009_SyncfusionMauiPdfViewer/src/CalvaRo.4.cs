@@ -608,6 +608,8 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     ScrollView.m_panZoomListener.AllowDoubleTapZoom = true;
                 }
+
+                this.RestoreSinglePageDoubleTapZoom();
             }
 
             this.DisableOrEnableSinglePagePanMode(true);
@@ -621,6 +623,22 @@ namespace Syncfusion.Maui.PdfViewer
                 else
                 {
                     this.RedactionToolbarViewDesktop.DeleteButton.IsEnabled = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives the single-page scroll views back the viewer's double-tap zoom setting when a
+        /// selection that turned it off ends.
+        /// </summary>
+        private void RestoreSinglePageDoubleTapZoom()
+        {
+            for (int i = 0; i < this.SinglePageViewContainer?.Pages.Length; i++)
+            {
+                SinglePageScrollView singlePage = this.SinglePageViewContainer.Pages[i];
+                if (singlePage != null && singlePage.m_panZoomListener != null)
+                {
+                    singlePage.m_panZoomListener.AllowDoubleTapZoom = this.AllowDoubleTapZoom;
                 }
             }
         }

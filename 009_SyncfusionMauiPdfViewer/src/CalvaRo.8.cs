@@ -467,6 +467,7 @@ namespace Syncfusion.Maui.PdfViewer
                 this.ScrollView.m_panZoomListener.AllowDoubleTapZoom = true;
             }
 
+            this.RestoreSinglePageDoubleTapZoom();
             this.DisableOrEnableSinglePagePanMode(true);
             SelectedAnnotation = null;
 
