@@ -64,14 +64,14 @@ namespace Syncfusion.Maui.PdfViewer
                                 // extent width 1000 and scaled page width 600 give X = 200.
                                 bounds.X = (extentSize.Value.Width - bounds.Width) / 2;
                                 // When the whole zoomed document is shorter than the scroll view,
-                                // it is centered vertically. The stored Y is then shifted by the
-                                // gap and not scaled, so this branch leaves bounds.Y unzoomed.
+                                // it is centered vertically. The stored Y is scaled and then
+                                // shifted by the gap.
                                 if (DocumentView is not null && ScrollView is not null && DocumentView.Height * this.ZoomFactor < ScrollView.Height)
                                 {
                                     var scrollViewHeight = ScrollView.Height;
                                     var actualHeight = DocumentView.Height * this.ZoomFactor;
                                     var gap = (scrollViewHeight - actualHeight) / 2;
-                                    bounds.Y += gap;
+                                    bounds.Y = bounds.Y * this.ZoomFactor + gap;
                                 }
                                 else
                                 {
