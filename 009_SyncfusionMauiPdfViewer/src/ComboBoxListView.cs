@@ -91,8 +91,12 @@ namespace Syncfusion.Maui.PdfViewer
         protected sealed override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);
-            // Each size allocation rebuilds the list and adds another border as a child, starting
-            // hidden.
+            // Each size allocation rebuilds the list and replaces the previous border child.
+            if (this.listBorder != null)
+            {
+                this.Children.Remove(this.listBorder);
+            }
+
             this.Initialize();
         }
 
@@ -157,8 +161,8 @@ namespace Syncfusion.Maui.PdfViewer
                 }
 
                 this.listBorder.HeightRequest = height;
-                // The list starts hidden whatever the current edit mode is.
-                this.listBorder.IsVisible = false;
+                // The list is shown only while in edit mode.
+                this.listBorder.IsVisible = this.isInEditMode;
                 this.Children.Add(this.listBorder);
             }
 
@@ -177,10 +181,9 @@ namespace Syncfusion.Maui.PdfViewer
                 // ScrollY 40 gives row 4.
                 var index = (int)Math.Truncate((double)((point.Y + this.scrollView.ScrollY) / ItemHeight));
 
-                if (this.comboBoxField != null)
+                if (this.comboBoxField != null && index < this.comboBoxField.Items.Count())
                 {
-                    // The index is not range-checked, so a tap below the last row indexes past the
-                    // item list.
+                    // A tap below the last row selects nothing.
                     this.comboBoxField.SelectedItem = this.comboBoxField.Items[index];
                 }
 
