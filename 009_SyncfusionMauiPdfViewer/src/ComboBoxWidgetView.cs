@@ -118,6 +118,7 @@ namespace Syncfusion.Maui.PdfViewer
         protected sealed override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);
+            this.trianglePath = null;
             if (this.label != null)
             {
                 // Text is half the view height, e.g. 12 for a 24-unit field.
@@ -155,8 +156,7 @@ namespace Syncfusion.Maui.PdfViewer
         protected sealed override void OnDraw(ICanvas canvas, RectF dirtyRect)
         {
             base.OnDraw(canvas, dirtyRect);
-            // The arrow path is built on the first draw and then reused, so later size changes
-            // keep the old arrow position.
+            // The arrow path is built on draw and then reused until the size changes.
             if (this.trianglePath is null)
             {
                 float top = (float)(FormConstants.ArrowPoingHeight * this.Widget.Field.PageSizeMultiplier);
@@ -204,6 +204,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal new void Dispose()
         {
+            this.Widget.PropertyChanged -= this.Widget_PropertyChanged;
             this.Children.Clear();
             this.Clear();
             base.Dispose();
