@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
@@ -149,6 +150,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// Stores panel width before entering resized mode
         /// </summary>
         private double panelWidth = ToolbarConstants.CommentsPanelWidth;
+
+        /// <summary>
+        /// Runs annotation rebuilds one after another, since they share the prepared list.
+        /// </summary>
+        private readonly SemaphoreSlim annotationsUpdateLock = new SemaphoreSlim(1, 1);
 
         #region Custom Public Methods
 
@@ -512,12 +518,15 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="e">Dictionary of page numbers to list of annotations for that page.</param>
         internal async Task UpdateAnnotationsAsync(SortedDictionary<int, List<Annotation>>? e)
         {
+            await annotationsUpdateLock.WaitAsync();
+            try
+            {
             // The dictionary is stored by reference, so Unload clearing it also clears the
             // caller's dictionary.
             pageAnnotations = e;
             // Section objects are created on a worker thread, then filled and attached on the UI
-            // side; the two phases share the prepared list and flag, so overlapping calls can
-            // interfere.
+            // side; the two phases share the prepared list and flag, so calls are run one at a
+            // time.
             await Task.Run(() =>
             {
                 PrepareAnnotationData(e);
@@ -525,6 +534,11 @@ namespace Syncfusion.Maui.PdfViewer
 
             await ApplyAnnotationChangesToUI(e);
             UpdateCommentsPanelCountString();
+            }
+            finally
+            {
+                annotationsUpdateLock.Release();
+            }
         }
 
         /// <summary>
