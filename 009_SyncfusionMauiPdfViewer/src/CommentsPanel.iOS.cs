@@ -173,13 +173,12 @@ namespace Syncfusion.Maui.PdfViewer
                 Text = GetAnnotationTypeIcon(e)
             };
 
-            // Author order: the panel's current author first, then the annotation's own author,
-            // then a localized guest name. The panel author wins even over an annotation written
-            // by someone else.
-            string authorName = !string.IsNullOrEmpty(parentPanel?.Author)
-                ? parentPanel.Author
-                : !string.IsNullOrEmpty(e.Author)
-                    ? e.Author
+            // Author order: the annotation's own author first, then the panel's current author,
+            // then a localized guest name.
+            string authorName = !string.IsNullOrEmpty(e.Author)
+                ? e.Author
+                : !string.IsNullOrEmpty(parentPanel?.Author)
+                    ? parentPanel.Author
                     : CalvaRoResources.GetLocalizedString("GuestUser") ?? "Guest User";
 
             var authorNameLabel = new Label
@@ -1243,9 +1242,10 @@ namespace Syncfusion.Maui.PdfViewer
 
             cancelButton.Clicked += (s, e) =>
             {
-                // Cancel removes the border from the view but keeps the replyInputBorder
-                // reference. A later ShowAddReplyInput or CloseReplyInput still finds it set.
+                // Cancel removes the border from the view and clears the replyInputBorder
+                // reference.
                 repliesContainer.Children.Remove(replyInputBorder);
+                replyInputBorder = null;
                 separator.IsVisible = true;
                 RemoveMoreMenu();
             };
