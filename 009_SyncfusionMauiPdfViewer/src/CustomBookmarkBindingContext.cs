@@ -60,7 +60,7 @@ namespace Syncfusion.Maui.PdfViewer
             get { return bookmarkName; }
             set
             {
-                if (bookmarkName is not null)
+                if (bookmarkName != value)
                 {
                     bookmarkName = value;
                     this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(BookmarkName)));
