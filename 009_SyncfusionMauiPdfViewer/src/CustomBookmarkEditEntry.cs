@@ -13,6 +13,11 @@ namespace Syncfusion.Maui.PdfViewer
     internal sealed class CustomBookmarkEditEntry : Entry
     {
         /// <summary>
+        /// The binding context whose property changes this entry currently listens to.
+        /// </summary>
+        private CustomBookmarkBindingContext? subscribedBindingContext;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="CustomBookmarkEditEntry"/> class.
         /// </summary>
         internal CustomBookmarkEditEntry()
@@ -30,9 +35,16 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="e">Event data containing the updated binding context.</param>
         private void CustomBookmarkEditEntry_BindingContextChanged(object? sender, System.EventArgs e)
         {
+            if (this.subscribedBindingContext is not null)
+            {
+                this.subscribedBindingContext.PropertyChanged -= this.CustomBookmarkEditEntry_PropertyChanged;
+                this.subscribedBindingContext = null;
+            }
+
             if (BindingContext is CustomBookmarkBindingContext customBookmarkBindingContext)
             {
                 customBookmarkBindingContext.PropertyChanged += this.CustomBookmarkEditEntry_PropertyChanged;
+                this.subscribedBindingContext = customBookmarkBindingContext;
             }
         }
 
