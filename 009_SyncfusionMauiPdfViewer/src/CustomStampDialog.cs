@@ -464,7 +464,10 @@ namespace Syncfusion.Maui.PdfViewer
 
             if (createButtonGrid != null)
             {
-                createButtonGrid.Children.Insert(0, cancelButton);
+                if (!createButtonGrid.Children.Contains(cancelButton))
+                {
+                    createButtonGrid.Children.Insert(0, cancelButton);
+                }
                 createButtonGrid.HorizontalOptions = LayoutOptions.Center;
             }
 
@@ -549,7 +552,7 @@ namespace Syncfusion.Maui.PdfViewer
             // Remove the selected highlight button for color
             stampColorGrid?.Children.Remove(selectedColorButtonHighlight);
             // Reset label and text
-            if (labelBorder != null && label != null && customEntry != null && !label.Text.Contains("Error"))
+            if (labelBorder != null && label != null && customEntry != null)
             {
                 label.Text = "Error";
                 label.FontSize = 28;
