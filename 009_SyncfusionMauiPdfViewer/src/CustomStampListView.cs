@@ -356,8 +356,8 @@ namespace Syncfusion.Maui.PdfViewer
 
         /// <summary>
         /// The translucent style adds 16 to the height and the plain style takes 16 away, so the
-        /// two calls stay balanced only if they alternate. The plain style sets the width to 210
-        /// and zero padding rather than the constructor's 290 and 4 vertical padding.
+        /// two calls stay balanced only if they alternate. The plain style restores the
+        /// constructor's width of 290 and 4 vertical padding.
         /// </summary>
         private void OnLiquidGlassEffectChanged(object sender, bool enabled)
         {
@@ -375,9 +375,9 @@ namespace Syncfusion.Maui.PdfViewer
             else
             {
                 this.BackgroundColor = this.CustomStampListViewBackgroundColor;
-                this.WidthRequest = 210;
+                this.WidthRequest = 290;
                 this.HeightRequest -= 16;
-                this.Padding = new Thickness(0);
+                this.Padding = new Thickness(0, 4, 0, 4);
                 this.StrokeShape = new RoundRectangle
                 {
                     CornerRadius = 4
