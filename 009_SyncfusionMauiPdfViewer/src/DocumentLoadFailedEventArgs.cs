@@ -19,10 +19,10 @@ namespace Syncfusion.Maui.PdfViewer
         private bool handled;
 
         /// <summary>
-        /// Gets value indicating whether the event is handled or not.
+        /// Gets or sets value indicating whether the event is handled or not.
         /// </summary>
         //// <value>Boolean value indicating whether the event is handled or not.</value>
-        public bool Handled => handled;
+        public bool Handled { get => handled; set => handled = value; }
 
         /// <summary>
         /// Gets Error message.
