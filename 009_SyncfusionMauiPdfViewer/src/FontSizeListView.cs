@@ -250,11 +250,10 @@ namespace Syncfusion.Maui.PdfViewer
                 pdfViewer.AnnotationSettings.FreeText.FontSize = fontSize;
                 SelectedFontSize = fontSize;
             }
-            // This runs before SelectedFontSize is set below, so when neither branch above ran,
-            // the button shows the previous size rather than the one just tapped.
+            // The button shows the size just tapped, even when neither branch above ran.
             if (pdfViewer.FreeTextSecondaryAnnotationToolbarViewDesktop?.FreeTextFontSizeButton is ToolbarIconWithDropdownforZoomPercentage button)
             {
-                button.TextLabel.Text = SelectedFontSize.ToString() + "px";
+                button.TextLabel.Text = fontSize.ToString() + "px";
             }
             // Set again so the list remembers the tapped size even when no free-text note is
             // selected and free-text mode is off.
@@ -407,9 +406,9 @@ namespace Syncfusion.Maui.PdfViewer
             this.OverlayToolbar = null;
             this.FixedToolbarView = null;
             this.iconView = null;
-            // Removing items while counting up skips every second one; the Clear call after the
-            // loop removes those left.
-            for (var i = 0; i < Items?.toolbarItems?.Count; i++)
+            // Items are removed from the end so none is skipped; the Clear call after the loop
+            // empties the list.
+            for (var i = (Items?.toolbarItems?.Count ?? 0) - 1; i >= 0; i--)
             {
                 var item = Items?.toolbarItems[i];
                 var view = item.View;

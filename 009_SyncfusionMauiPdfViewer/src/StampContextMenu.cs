@@ -147,6 +147,8 @@ namespace Syncfusion.Maui.PdfViewer
 
                 itemView.DisconnectHandlers();
                 this.Items?.toolbarItems.Remove(toolitem);
+                // The next item has moved into slot i, so i steps back to visit it.
+                --i;
             }
             this.Items?.toolbarItems.Clear();
             this.Items = null;

@@ -643,6 +643,8 @@ namespace Syncfusion.Maui.PdfViewer
                 ToolbarItem item = Items.toolbarItems[i];
                 item.View?.DisconnectHandlers();
                 Items?.toolbarItems.Remove(item);
+                // The next item has moved into slot i, so i steps back to visit it.
+                i--;
             }
 
             Items?.toolbarItems.Clear();
