@@ -150,8 +150,9 @@ namespace Syncfusion.Maui.PdfViewer
                 }
             }
 
-            // Only alpha is checked; an opaque white background counts as not white here.
-            return this.Widget.BackgroundColor.Alpha == 0;
+            // A fully transparent or an opaque white background both count here.
+            Color backColor = this.Widget.BackgroundColor;
+            return backColor.Alpha == 0 || (backColor.Alpha == 1 && backColor.Red == 1 && backColor.Green == 1 && backColor.Blue == 1);
         }
 
         void Field_PropertyChanged(object? sender, PropertyChangedEventArgs e)
@@ -247,8 +248,9 @@ namespace Syncfusion.Maui.PdfViewer
         {
             this.viewportManager = null;
             this.semanticsNodes.Clear();
-            // Only the field handler is removed; the widget handler stays attached to the widget.
+            // Both the field and the widget handlers are removed.
             this.Widget.Field.PropertyChanged -= this.Field_PropertyChanged;
+            this.Widget.PropertyChanged -= this.Widget_PropertyChanged;
         }
 
         #endregion
