@@ -117,6 +117,11 @@ namespace Syncfusion.Maui.PdfViewer
                     Stream? result = this.RemoveWhiteBackgroundFromPng(this.AppearanceImageStream);
                     if (result != null)
                     {
+                        if (!ReferenceEquals(result, this.AppearanceImageStream))
+                        {
+                            this.AppearanceImageStream.Dispose();
+                        }
+
                         this.AppearanceImageStream = result;
                     }
                 }
@@ -161,6 +166,9 @@ namespace Syncfusion.Maui.PdfViewer
                 Stream[] imageStreams;
                 PdfToImageConverter.PdfToImageConverter imageConverter = new PdfToImageConverter.PdfToImageConverter(magnifiedPageImageStream);
                 imageStreams = imageConverter.Convert(2);
+                imageConverter.Dispose();
+                magnifiedPageImageStream.Dispose();
+                document.Close(true);
 
                 // When conversion yields no first image, the previous stream is kept and SetView
                 // still runs on it.
