@@ -18,6 +18,7 @@ namespace Syncfusion.Maui.PdfViewer
         private Color borderColor = Colors.Red;
         private double fontSize = 12;
         private float borderThickness = 1;
+        private Color fillColor = Colors.White;
 
         #endregion
 
@@ -48,7 +49,18 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Gets or sets the fill color.
         /// </summary>
-        public Color FillColor { get; set; } = Colors.White;
+        public Color FillColor
+        {
+            get => fillColor;
+            set
+            {
+                if (fillColor != value)
+                {
+                    fillColor = value;
+                    OnPropertyChanged(nameof(FillColor));
+                }
+            }
+        }
 
         /// <summary>
         /// Gets or sets the border color of the annotation.
