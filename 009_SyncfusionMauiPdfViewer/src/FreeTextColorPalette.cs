@@ -881,12 +881,9 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 opacity = pdfViewer.AnnotationSettings.FreeText.Opacity;
             }
-            // The slider is updated only when the Text tab is selected. On the Border or Fill tab
-            // it keeps its last value, even though SetSliderValues is also called for those tabs.
+            // The slider is updated only while the palette is visible, whichever tab is selected.
             if (pdfViewer?.FreeTextColorPalette != null
-                && pdfViewer.FreeTextColorPalette.IsVisible
-                && Font != null
-                && Font.IsSelected)
+                && pdfViewer.FreeTextColorPalette.IsVisible)
             {
                 SelectedOpacity = opacity;
             }
