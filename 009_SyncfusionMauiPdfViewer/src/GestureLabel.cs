@@ -138,15 +138,18 @@ namespace Syncfusion.Maui.PdfViewer
                     this.PointerPressed?.Invoke(this, EventArgs.Empty);
                     break;
 
-                // After release the hover look stays until an Entered or Exited action resets it.
+                // After release the hover look stays until an Exited action resets it.
                 case PointerActions.Released:
                     TextColor = ContextMenuHoverTextColor;
                     BackgroundColor = ContextMenuHoverColor;
                     break;
 
-                // Entering also resets to the normal look, so hovering alone never shows the hover
-                // color; only Released applies it.
+                // Entering applies the hover look; exiting resets to the normal look.
                 case PointerActions.Entered:
+                    TextColor = ContextMenuHoverTextColor;
+                    BackgroundColor = ContextMenuHoverColor;
+                    break;
+
                 case PointerActions.Exited:
                     TextColor = ContextMenuTextColor;
                     BackgroundColor = normalColor;
