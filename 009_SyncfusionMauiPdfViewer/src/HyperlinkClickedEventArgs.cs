@@ -18,9 +18,9 @@ namespace Syncfusion.Maui.PdfViewer
         public string Uri { get; internal set; }
 
         /// <summary>
-        /// Gets value indicating whether the event is handled or not.
+        /// Gets or sets value indicating whether the event is handled or not.
         /// </summary>
-        public bool Handled => handled;
+        public bool Handled { get => handled; set => handled = value; }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="HyperlinkClickedEventArgs"/> class.
