@@ -299,7 +299,7 @@ namespace Syncfusion.Maui.PdfViewer
                     {
                         checkboxFormField.IsChecked = isChecked;
                     }
-                    else if (Information.IsNumeric(value))
+                    else if (value is not bool && Information.IsNumeric(value))
                     {
                         checkboxFormField.CheckedIndex = Convert.ToInt32(value);
                     }
