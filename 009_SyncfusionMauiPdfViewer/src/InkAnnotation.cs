@@ -266,18 +266,18 @@ namespace Syncfusion.Maui.PdfViewer
         private RectF CalculateBoundsFromPoints()
         {
             // Each stroke is a flat list of alternating x and y: even indices are x, odd are y.
-            var validPointsCollection = this.pointsCollection!.Where(list => list != null && list.Count >= 1);
+            var validPointsCollection = this.pointsCollection!.Where(list => list != null && list.Count >= 2);
 
             // With no points, the current BoundingBox is returned unchanged.
             if (this.pointsCollection!.Count > 0 && validPointsCollection.Any())
             {
-                float minX = (float)this.pointsCollection!.SelectMany(list => list.Where((x, index) => index % 2 == 0)).Min();
+                float minX = (float)validPointsCollection.SelectMany(list => list.Where((x, index) => index % 2 == 0)).Min();
 
-                float minY = (float)this.pointsCollection!.SelectMany(list => list.Where((y, index) => index % 2 != 0)).Min();
+                float minY = (float)validPointsCollection.SelectMany(list => list.Where((y, index) => index % 2 != 0)).Min();
 
-                float maxX = (float)this.pointsCollection!.SelectMany(list => list.Where((x, index) => index % 2 == 0)).Max();
+                float maxX = (float)validPointsCollection.SelectMany(list => list.Where((x, index) => index % 2 == 0)).Max();
 
-                float maxY = (float)this.pointsCollection!.SelectMany(list => list.Where((y, index) => index % 2 != 0)).Max();
+                float maxY = (float)validPointsCollection.SelectMany(list => list.Where((y, index) => index % 2 != 0)).Max();
 
                 //// Calculate width and height relative to the initial position
                 float bWidth = maxX - minX;
@@ -356,7 +356,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     var xyPointsList = this.initialPoints[i];
                     var updatedList = new List<float>();
-                    for (int j = 0; j < xyPointsList.Count; j += 2)
+                    for (int j = 0; j < xyPointsList.Count - 1; j += 2)
                     {
                         float newX = (xyPointsList[j] - originalRect.X) * scaleX + rectBetweenBorder.X;
                         float newY = (xyPointsList[j + 1] - originalRect.Y) * scaleY + rectBetweenBorder.Y;
