@@ -70,9 +70,9 @@ namespace Syncfusion.Maui.PdfViewer
                     // Assigns the stored list itself rather than a copy, so later edits to the
                     // points of this ink also change the command's saved state.
                     ink.PointsCollection = this.newValues[count];
-                    // An empty old value means the ink had no strokes before the erase, so the
-                    // callback runs for it on redo.
-                    if (this.oldValues[count].Count == 0)
+                    // An empty new value means the erase removed every stroke, so redo hands the
+                    // ink to the callback to remove it from the page.
+                    if (this.newValues[count].Count == 0)
                     {
                         annotationRedoCallBack?.Invoke(ink);
                     }
