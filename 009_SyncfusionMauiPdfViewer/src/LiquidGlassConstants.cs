@@ -12,7 +12,7 @@ namespace Syncfusion.Maui.PdfViewer
     internal static class LiquidGlassConstants
     {
         // The source theme state is captured once when these static constants are initialized.
-        internal static bool isDarkTheme = Application.Current != null && Application.Current.UserAppTheme == AppTheme.Dark;
+        internal static bool isDarkTheme = Application.Current != null && Application.Current.RequestedTheme == AppTheme.Dark;
 
         /// <summary>
         /// Chosen once from isDarkTheme; switching the app theme at run time does not update this
