@@ -118,8 +118,9 @@ namespace Syncfusion.Maui.PdfViewer
 		internal override void Reset()
 		{
 			base.Reset();
-			// Reset selects the first item and throws if the field has no items.
-			SelectedItem = Items[0];
+			// Reset selects the first item; a field with no items keeps its value.
+			if (Items.Count > 0)
+				SelectedItem = Items[0];
 		}
 
 		internal override void Save()

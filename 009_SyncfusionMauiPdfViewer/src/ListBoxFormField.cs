@@ -43,8 +43,10 @@ namespace Syncfusion.Maui.PdfViewer
 					// Copied before the swap so the notification's old value does not follow later
 					// edits to the previous collection.
 					oldSelectedItems = new ObservableCollection<string>(selectedItems!);
+					if (selectedItems is not null)
+						selectedItems.CollectionChanged -= SelectedItems_CollectionChanged;
 					selectedItems = value;
-					// The previous collection stays subscribed, so editing it still raises
+					// The previous collection is unsubscribed, so editing it no longer raises
 					// notifications.
 					selectedItems!.CollectionChanged += SelectedItems_CollectionChanged;
 					OnPropertyChanged(nameof(SelectedItems), oldSelectedItems, selectedItems);
@@ -169,9 +171,10 @@ namespace Syncfusion.Maui.PdfViewer
 		{
 			base.Reset();
 			var items = new ObservableCollection<string>();
-			// Reset selects only the first item, even in multi-select mode, and throws if there
-			// are no items.
-			items.Add(Items[0]);
+			// Reset selects only the first item, even in multi-select mode, and selects nothing
+			// if there are no items.
+			if (Items.Count > 0)
+				items.Add(Items[0]);
 			SelectedItems = items;
 		}
 
@@ -193,7 +196,7 @@ namespace Syncfusion.Maui.PdfViewer
 				{
 					field.BorderWidth = widget.BorderWidth;
 
-					if (widget.BackgroundColor.Red != 0 && widget.BackgroundColor.Green != 0 && widget.BackgroundColor.Blue != 0 && widget.BackgroundColor.Alpha != 0)
+					if (widget.BackgroundColor.Alpha != 0)
 						field.BackColor = new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue);
 
 					field.ForeColor = new PdfColor(widget.ForegroundColor.Red, widget.ForegroundColor.Green, widget.ForegroundColor.Blue);
