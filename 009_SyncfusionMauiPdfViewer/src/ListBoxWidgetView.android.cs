@@ -101,12 +101,15 @@ namespace Syncfusion.Maui.PdfViewer
                 // Border width is in page units; scaling by PageSizeMultiplier keeps the padding
                 // in step with the zoomed item heights.
                 float thickness = (float)(this.Widget.BorderWidth * this.Widget.Field.PageSizeMultiplier);
+                this.Widget.PropertyChanged -= this.Widget_PropertyChanged;
                 this.Widget.PropertyChanged += this.Widget_PropertyChanged;
                 this.scrollView.VerticalScrollBarVisibility = ScrollBarVisibility.Never;
                 this.stackLayout.Padding = (double)thickness;
                 this.stackLayout.Spacing = 0;
+                this.stackLayout.Clear();
                 if (this.GetListBoxField() is ListBoxFormField listBoxField)
                 {
+                        listBoxField.SelectedItems.CollectionChanged -= this.SelectedItems_CollectionChanged;
                         listBoxField.SelectedItems.CollectionChanged += this.SelectedItems_CollectionChanged;
                         for (int i = 0; i < listBoxField.Items.Count; i++)
                         {
@@ -133,7 +136,8 @@ namespace Syncfusion.Maui.PdfViewer
                 }
 
                 this.scrollView.Content = this.stackLayout;
-                this.Children.Add(this.scrollView);
+                if (!this.Children.Contains(this.scrollView))
+                        this.Children.Add(this.scrollView);
         }
 
         /// <summary>
@@ -228,8 +232,8 @@ namespace Syncfusion.Maui.PdfViewer
         protected override void OnSizeAllocated(double width, double height)
         {
                 base.OnSizeAllocated(width, height);
-                // Every size allocation runs Initialize again, which adds labels, a scroll view
-                // and event handlers each time.
+                // Every size allocation runs Initialize again, which rebuilds the labels for the
+                // current size.
                 this.Initialize();
         }
 
