@@ -209,6 +209,10 @@ namespace Syncfusion.Maui.PdfViewer
             else
             {
                 ApplyStyleForButtons();
+                if (this.CloseButton != null)
+                {
+                    this.CloseButton.IsVisible = true;
+                }
             }
         }
 
