@@ -13,10 +13,10 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         private bool cancel;
         /// <summary>
-        /// Gets a value indicating whether or not to show the UI related to annotation modal.
+        /// Gets or sets a value indicating whether or not to show the UI related to annotation modal.
         /// </summary>
         //// <value>It can be either true or false.</value>
-        public bool Cancel => cancel;
+        public bool Cancel { get => cancel; set => cancel = value; }
 
         /// <summary>
         /// Initializes an instance of the <see cref="ModalViewAppearingEventArgs"/> class.
