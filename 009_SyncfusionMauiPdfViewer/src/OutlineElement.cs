@@ -36,12 +36,17 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Sets the title of the bookmark outline.
+        /// Gets or sets the title of the bookmark outline.
         /// </summary>
         /// <value>The title of the bookmark outline.</value>
         public string Title
         {
-            // This property is write-only, so the title is held only in the private field.
+            // The title is held in the private field.
+            get
+            {
+                return title ?? string.Empty;
+            }
+
             set
             {
                 title = value;
