@@ -40,11 +40,11 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 string arrowRight = "\ue706";
                 string arrowDown = "\ue705";
-                // In RTL only the expanded glyph is swapped. The collapsed glyph stays arrowRight
+                // In RTL only the collapsed glyph is swapped. The expanded glyph stays arrowDown
                 // in both directions.
                 if (this.IsRTL)
                 {
-                    arrowDown = "\ue708";
+                    arrowRight = "\ue707";
                 }
 
                 // A non-null value must be a boxed bool, or the cast throws InvalidCastException.
