@@ -1209,9 +1209,8 @@ namespace Syncfusion.Maui.PdfViewer
             Style buttonStyle = new Style(typeof(HorizontalStackLayout));
             buttonStyle.Setters.Add(visualStateSetter);
 
-            ResourceDictionary resourceDictionary = new ResourceDictionary();
-            resourceDictionary.Add(buttonStyle);
-            this.Resources = resourceDictionary;
+            ResourceDictionary resourceDictionary = this.Resources;
+            resourceDictionary[typeof(HorizontalStackLayout).FullName!] = buttonStyle;
 
             viewLayout.Style = buttonStyle;
         }
@@ -1274,7 +1273,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="value">The new text to set for the bookmark. If empty, the bookmark will be set to "Untitled".</param>
         private void UpdateRenameText(string? value)
         {
-            if (customBookmarksElements is not null)
+            if (customBookmarksElements is not null && this.selectedCutomBookmarkIndex > -1 && this.selectedCutomBookmarkIndex < customBookmarksElements.Count)
             {
                 var customBookmark = customBookmarksElements[this.selectedCutomBookmarkIndex];
                 var currentText = customBookmark.Name;
@@ -2104,7 +2103,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             // The entry is one-way bound to the bookmark's name, so typing does not change the
             // bookmark until the rename is committed.
-            customEntry.SetBinding(Entry.TextProperty, BindingHelper.CreateBinding(nameof(CustomBookmarkBindingContext.Bookmark) + "." + nameof(Bookmark.Name), (CustomBookmarkBindingContext item) => item.Bookmark?.Name, null, BindingMode.OneWay, source: this));
+            customEntry.SetBinding(Entry.TextProperty, BindingHelper.CreateBinding(nameof(CustomBookmarkBindingContext.Bookmark) + "." + nameof(Bookmark.Name), (CustomBookmarkBindingContext item) => item.Bookmark?.Name, null, BindingMode.OneWay));
             // The rename input is shown only for the row whose IsAllowEdit flag is true.
             textInputLayout.SetBinding(IsVisibleProperty, BindingHelper.CreateBinding(nameof(CustomBookmarkBindingContext.IsAllowEdit), (CustomBookmarkBindingContext item) => item.IsAllowEdit));
             Grid.SetColumnSpan(textInputLayout, 2);
