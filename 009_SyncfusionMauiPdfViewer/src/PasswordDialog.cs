@@ -62,6 +62,15 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal Microsoft.Maui.Controls.Command OKCommand;
 
+        /// <summary>
+        /// Holds the layout values the buttons and footer had when the dialog was built.
+        /// </summary>
+        private double okButtonHeight;
+
+        private double cancelButtonHeight;
+
+        private LayoutOptions stackLayoutHorizontalOptions;
+
         #endregion
 
         #region Events
@@ -158,6 +167,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // sets both buttons to 127.5. Switching the effect off must restore 106 and
                     // 114.
                     button.WidthRequest = 106;
+                    button.HeightRequest = okButtonHeight;
                     // Ripple is turned off here because the Liquid Glass style turns it on.
                     button.IsEnableRippleEffect = false;
                 }
@@ -183,6 +193,7 @@ namespace Syncfusion.Maui.PdfViewer
                     cancelTextButton.NormalFontSize = PasswordDialogSettings.CancelButtonFontSize;
                     cancelTextButton.NormalCornerRadius = PasswordDialogSettings.CancelButtonCornerRadius;
                     cancelTextButton.WidthRequest = 114;
+                    cancelTextButton.HeightRequest = cancelButtonHeight;
                     cancelTextButton.IsEnableRippleEffect = false;
                 }
 
@@ -257,6 +268,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     // Restores the spacing of 8 after Liquid Glass has set it to 16.
                     this.stackLayout.Spacing = 8;
+                    this.stackLayout.HorizontalOptions = stackLayoutHorizontalOptions;
                 }
             }
         }
@@ -395,6 +407,12 @@ namespace Syncfusion.Maui.PdfViewer
             double position = 0;
             position = -12;
             AddFooterOptions(CreateOptions(), new Thickness(0, position, 0, 0));
+            okButtonHeight = okButton.HeightRequest;
+            cancelButtonHeight = cancelButton.HeightRequest;
+            if (this.stackLayout != null)
+            {
+                stackLayoutHorizontalOptions = this.stackLayout.HorizontalOptions;
+            }
             
             // Subscribe to Liquid Glass effect changes
             if (this.Dialog != null)
@@ -564,7 +582,10 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         private void PasswordEntryCompleted(object? sender, EventArgs e)
         {
-            ExecuteOkCommand();
+            if (OKCommand != null && OKCommand.CanExecute(null))
+            {
+                ExecuteOkCommand();
+            }
         }
 
         /// <summary>
