@@ -20,10 +20,10 @@ namespace Syncfusion.Maui.PdfViewer
         private bool handled;
 
         /// <summary>
-        /// Gets a value indicating whether the event is handled or not.
+        /// Gets or sets a value indicating whether the event is handled or not.
         /// </summary>
         //// <value>Boolean value indicating whether the event is handled or not.</value>
-        public bool Handled => handled;
+        public bool Handled { get => handled; set => handled = value; }
 
         /// <summary>
         /// Get or Set value to the Exception.
@@ -31,9 +31,9 @@ namespace Syncfusion.Maui.PdfViewer
         private System.Exception exception;
 
         /// <summary>
-        /// Gets the Password of the loaded document.
+        /// Gets or sets the Password of the loaded document.
         /// </summary>
-        public string Password => password;
+        public string Password { get => password; set => password = value; }
 
         /// <summary>
         /// Unload the event argument.
