@@ -225,7 +225,7 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="warmupRadius">Number of pages before and after each visible page to warm up (default: 2).</param>
         /// <param name="isLargeFileOptimized">Callback function to determine if optimization is needed for a specific page.</param>
         /// <remarks>
-        /// The warmup operation creates a new CancellationTokenSource, enqueues requests with priority order
+        /// The warmup operation creates a new CancellationTokenSource when the current one is cancelled, enqueues requests with priority order
         /// (high: visible pages, medium: nearby pages, low: surrounding pages), and ensures the background worker is running.
         /// </remarks>
         internal void ScheduleWarmup(
@@ -244,8 +244,11 @@ namespace Syncfusion.Maui.PdfViewer
                 return;
             }
 
-            // Start a new warmup token source
-            _warmupCancellationSource = new CancellationTokenSource();
+            // Start a new warmup token source only if the current one has been cancelled
+            if (_warmupCancellationSource.IsCancellationRequested)
+            {
+                _warmupCancellationSource = new CancellationTokenSource();
+            }
 
             // Apply page size multiplier only if zoom > 1.0
             double pageSizefactor = zoom;
@@ -458,7 +461,7 @@ namespace Syncfusion.Maui.PdfViewer
                         _enqueued.TryRemove(req.PageIndex, out _);
                         _concurrencyLimiter.Release();
                     }
-                }, token);
+                }, CancellationToken.None);
             }
         }
 
@@ -587,6 +590,8 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void Dispose()
         {
+            CancelQueueProcess();
+            _workerCancellationSource.Dispose();
             _warmupCancellationSource.Cancel();
             _warmupCancellationSource.Dispose();
 
