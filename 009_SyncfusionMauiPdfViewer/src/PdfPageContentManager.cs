@@ -152,6 +152,12 @@ namespace Syncfusion.Maui.PdfViewer
             // Validate the result (resets position and handles cancellation)
             ValidateResult(stream, cancellationToken);
 
+            if (cancellationToken.IsCancellationRequested)
+            {
+                stream?.Dispose();
+                return null;
+            }
+
             return stream;
         }
 
@@ -184,6 +190,12 @@ namespace Syncfusion.Maui.PdfViewer
 
             // Validate the result (resets position and handles cancellation)
             ValidateResult(stream, cancellationToken);
+
+            if (cancellationToken.IsCancellationRequested)
+            {
+                stream?.Dispose();
+                return null;
+            }
 
             return stream;
         }
