@@ -29,9 +29,8 @@ namespace Syncfusion.Maui.PdfViewer
 
         private bool IsStreamClosed(Stream e)
         {
-            // A stream that cannot both read and write is treated as closed, so read-only streams
-            // are skipped.
-            return !(e.CanRead && e.CanWrite);
+            // A stream that cannot read is treated as closed, so it is skipped.
+            return !e.CanRead;
         }
 
         internal void DisposeSource()
