@@ -897,6 +897,7 @@ namespace Syncfusion.Maui.PdfViewer
             if (m_textInfoManager != null && m_textInfoManager.EnableTextSelection == true)
             {
                  m_textInfoManager.StoreTextAsync(PageNumber);
+                 m_textInfoManager.SelectionInfoChanged -= this.OnTextSelectionInfoChanged;
                  m_textInfoManager.SelectionInfoChanged += this.OnTextSelectionInfoChanged;
             }
         }
@@ -2151,7 +2152,7 @@ namespace Syncfusion.Maui.PdfViewer
                     m_textInfoManager?.RequestTextMarkup(text);
                 }
                 
-                if (text == CalvaRoResources.GetLocalizedString("Underline") ||  text == CalvaRoResources.GetLocalizedString("Strikeouts") ||  text == CalvaRoResources.GetLocalizedString("Squiggly"))
+                if (text == CalvaRoResources.GetLocalizedString("Underline") ||  text == CalvaRoResources.GetLocalizedString("Strikeout") ||  text == CalvaRoResources.GetLocalizedString("Squiggly"))
                 {
                     this.TextSelectionContextMenu?.CollapseMoreOptions();
                 }
