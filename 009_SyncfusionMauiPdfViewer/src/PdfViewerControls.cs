@@ -142,7 +142,10 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         internal void ResetStyleOnDisappearing()
         {
-            ApplyNormalStyle();
+            if (IsEnabled)
+                ApplyNormalStyle();
+            else
+                ApplyDisabledStyle();
             IsMouseOver = false;
         }
 
