@@ -75,13 +75,13 @@ namespace Syncfusion.Maui.PdfViewer
 
         /// <summary>
         /// The border width starts at -1, so the first call never takes the branch below; the
-        /// bounds are recomputed here only when the width was exactly 0 before.
+        /// bounds are recomputed here whenever a width was set before.
         /// </summary>
         internal override void SetThickness(float value)
         {
             float previousBorderWidth = this.BorderWidth;
             base.SetThickness(value);
-            if (previousBorderWidth == 0)
+            if (previousBorderWidth >= 0)
             {
                 this.UpdateBounds();
                 // The changing bounds follow the new bounds only while they still match the

@@ -8,8 +8,9 @@ namespace Syncfusion.Maui.PdfViewer
     public abstract class ShapeAnnotation : Annotation
     {
         /// <summary>
-        /// -1 marks a width that has never been set; the polygon and polyline overrides test for
-        /// the previous value 0, which this sentinel never matches.
+        /// -1 marks a width that has never been set; the polyline override tests for the previous
+        /// value 0 and the polygon override for any width set before, neither of which this
+        /// sentinel matches.
         /// </summary>
         private float borderWidth = -1;
 
