@@ -134,20 +134,20 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     var widget = Widgets[i];
                     // Apply border properties from the widget to the loaded field item
-                    field.BorderWidth = widget.BorderWidth;
+                    field.Items[i].BorderWidth = widget.BorderWidth;
                     // A transparent border or a zero width keeps the field's existing border
                     // colour.
                     if (widget.BorderColor != null && widget.BorderColor.Alpha > 0f && widget.BorderWidth > 0f)
                     {
-                        field.BorderColor = new PdfColor(widget.BorderColor.Red, widget.BorderColor.Green, widget.BorderColor.Blue);
+                        field.Items[i].BorderColor = new PdfColor(widget.BorderColor.Red, widget.BorderColor.Green, widget.BorderColor.Blue);
                     }
                     // Apply background color from the widget to the loaded field item
-                    if (widget.BackgroundColor.Red != 0f && widget.BackgroundColor.Green != 0f && widget.BackgroundColor.Blue != 0f && widget.BackgroundColor.Alpha != 0f)
+                    if (widget.BackgroundColor.Alpha != 0f)
                     {
-                        field.BackBrush = new PdfSolidBrush(new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue));
+                        field.Items[i].BackBrush = new PdfSolidBrush(new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue));
                     }
                     // Apply foreground color from the widget to the loaded field item
-                    field.ForeColor = new PdfColor(widget.ForegroundColor.Red, widget.ForegroundColor.Green, widget.ForegroundColor.Blue);
+                    field.Items[i].ForeColor = new PdfColor(widget.ForegroundColor.Red, widget.ForegroundColor.Green, widget.ForegroundColor.Blue);
                 }
             }
         }
