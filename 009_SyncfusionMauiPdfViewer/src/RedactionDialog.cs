@@ -1596,6 +1596,7 @@ namespace Syncfusion.Maui.PdfViewer
                 createButton.HoverBackgroundColor = CreateButtonHoverBackgroundColor;
                 createButton.PressedBackgroundColor = CreateButtonPressedBackgroundColor;
                 createButton.WidthRequest = 74;
+                createButton.ClearValue(Microsoft.Maui.Controls.Button.CornerRadiusProperty);
                 createButton.IsEnableRippleEffect = false;
             }
 
@@ -1608,6 +1609,7 @@ namespace Syncfusion.Maui.PdfViewer
                 cancelButton.HoverBackgroundColor = CancelButtonHoverBackgroundColor;
                 cancelButton.PressedBackgroundColor = CancelButtonPressedBackgroundColor;
                 cancelButton.WidthRequest = 74;
+                cancelButton.ClearValue(Microsoft.Maui.Controls.Button.CornerRadiusProperty);
                 cancelButton.IsEnableRippleEffect = false;
             }
         }
