@@ -436,10 +436,10 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (sender is SfRadioButton radioButton)
                 {
-                    // The option is chosen from the displayed Text, so these cases must match the
-                    // Text values given in BuildBody exactly. A button whose text differs, as with
-                    // a localized resource, falls to the default and selects CurrentPage.
-                    switch (radioButton.Text)
+                    // The option is chosen from which button raised the event, so a localized
+                    // Text does not change it. Any other button falls to the default and selects
+                    // CurrentPage.
+                    switch (radioButton == this.currentPageRadio ? "Current page" : radioButton == this.oddPageRadio ? "Odd pages only" : radioButton == this.evenPageRadio ? "Even pages only" : radioButton == this.specificPagesRadio ? "Specific page" : radioButton.Text)
                     {
                         case "Current page":
                             SelectedOption = RedactionOption.CurrentPage;
@@ -759,6 +759,12 @@ namespace Syncfusion.Maui.PdfViewer
                 }
             }
 
+            if (pages.Count == 0)
+            {
+                error = "Invalid Format.";
+                return false;
+            }
+
             return true;
         }
 
@@ -802,8 +808,8 @@ namespace Syncfusion.Maui.PdfViewer
 
                     case RedactionOption.SpecificPages:
                         var input = this.pageRangeEntry?.Text;
-                        // Input such as ",," yields no tokens and passes with an empty set, so
-                        // SaveRequested can fire with no pages for this option.
+                        // Input such as ",," yields no tokens and fails as a format error, so
+                        // SaveRequested does not fire with no pages for this option.
                         if (!TryParsePageList(input, 1, this.pdfViewer.PageCount, out var parsed, out var parseError))
                         {
                             // parseError is never empty on failure; the fallback still guarantees
