@@ -1722,9 +1722,10 @@ namespace Syncfusion.Maui.PdfViewer
                 }
             }
             UpdateStatus();
-            // Navigation is refreshed only when there are two or more matches, because that is the
-            // only case in which the navigation commands report that they can run.
-            if (totalMatches > 1)
+            // Navigation is refreshed when a new result is taken from the first page, so a result
+            // with fewer than two matches disables previous and next. It is also refreshed when
+            // there are two or more matches, the case in which the commands report they can run.
+            if (totalMatches > 1 || e.TotalPagesSearched == 1)
             {
                 RefreshNavigation();
             }
