@@ -215,11 +215,11 @@ namespace Syncfusion.Maui.PdfViewer
                         // This pulls the offset back by the overflow so the viewport bottom meets
                         // the content bottom. For example, y 900, viewport 400 and content 1200
                         // give 100 overflow, so the view scrolls to 800. Only Y is corrected here;
-                        // X stays at the current ScrollX.
+                        // X uses the computed x.
                         double overflow = viewportBottom - contentHeight;
                         double adjustedY = y - overflow;
 
-                        await ScrollToAsync(ScrollX, adjustedY, false);
+                        await ScrollToAsync(x, adjustedY, false);
                     }
                     else
                     {
@@ -250,6 +250,9 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="e">The event arguments.</param>
         private void OnDataRequestTimerElapsed(object? sender, ElapsedEventArgs e)
         {
+            // The check runs on the UI thread because the timer elapses on a pool thread.
+            DispatcherUtils.Dispatch(this, () =>
+            {
             // The scroll is treated as settled when the offsets have not changed across one 100 ms
             // tick. Otherwise the current offsets are stored and the next tick checks again.
             if (m_previousScrollX == ScrollX && m_previousScrollY == ScrollY)
@@ -281,6 +284,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
             m_previousScrollX = ScrollX;
             m_previousScrollY = ScrollY;
+            });
         }
 
         /// <summary>
@@ -304,10 +308,10 @@ namespace Syncfusion.Maui.PdfViewer
                 }
                 else
                 {
-                    // The distance is measured from the offsets stored by the timer, which are at
-                    // most one tick old, not from the previous event. For example, a move of (30,
+                    // The distance is the change reported by this event, measured against the
+                    // previous event. For example, a move of (30,
                     // 40) over 10 ms gives 5 px/ms.
-                    double distance = Math.Sqrt(Math.Pow(ScrollX - m_previousScrollX, 2) + Math.Pow(ScrollY - m_previousScrollY, 2));
+                    double distance = Math.Sqrt(Math.Pow(e.HorizontalChange, 2) + Math.Pow(e.VerticalChange, 2));
 
                     long elapsedMilliseconds = m_scrollVelocityStopwatch.ElapsedMilliseconds;
                     // A zero elapsed time is skipped to avoid dividing by zero.
@@ -698,7 +702,18 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (m_viewportManager != null)
             {
+                m_viewportManager.ScrollRequested -= OnViewportManagerScrollRequested;
+                m_viewportManager.SinglePageScrollRequested -= OnSinglePageScrollRequested;
+                m_viewportManager.PauseScrollRequested -= OnPauseScrollRequested;
+                m_viewportManager.ResumeScrollRequested -= OnResumeScrollRequested;
                 m_viewportManager = null;
+            }
+            if (m_dataRequestTimer != null)
+            {
+                m_dataRequestTimer.Elapsed -= OnDataRequestTimerElapsed;
+                m_dataRequestTimer.Stop();
+                m_dataRequestTimer.Dispose();
+                m_dataRequestTimer = null;
             }
 
             // Unregister from the events
