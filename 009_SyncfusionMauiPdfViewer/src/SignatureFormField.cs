@@ -44,6 +44,8 @@ namespace Syncfusion.Maui.PdfViewer
                 if (signature != value && !ReadOnly)
                 {
                     object oldValue = signature;
+                    if (oldValue is StampAnnotation oldStamp && oldStamp.View != null)
+                        oldStamp.View.SizeChanged -= StampView_SizeChanged;
                     if (value == null)
                     {
                         // On clearing, the old annotation is unmarked so it is no longer treated
