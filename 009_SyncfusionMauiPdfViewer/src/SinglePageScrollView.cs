@@ -114,11 +114,14 @@ namespace Syncfusion.Maui.PdfViewer
             // is discarded.
             _ = System.Threading.Tasks.Task.Delay(300).ContinueWith(_ =>
             {
-                // Clear flag after zoom animation completes
-                if (Content != null && Content is PdfPageView pageView2)
+                Dispatcher.Dispatch(() =>
                 {
-                    pageView2.isDoubleTapInProgress = false;
-                }
+                    // Clear flag after zoom animation completes
+                    if (Content != null && Content is PdfPageView pageView2)
+                    {
+                        pageView2.isDoubleTapInProgress = false;
+                    }
+                });
             });
         }
         
