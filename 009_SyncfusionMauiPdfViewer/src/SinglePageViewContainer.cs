@@ -697,9 +697,9 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         private void ChangeCurrentPagesInLayout(int pageNumber)
         {
-            // The list is rebuilt only when the page is past the second and still in range; near
-            // the ends the layout keeps the pages set by Intialize.
-            if (this.m_currentPagesInLayout != null && pageNumber > 2 && pageNumber - 1 < this.m_viewportManager?.PageCount)
+            // The list is rebuilt only when the page is past the first and before the last; at
+            // the ends the layout keeps the pages already in the slots.
+            if (this.m_currentPagesInLayout != null && pageNumber > 1 && pageNumber < this.m_viewportManager?.PageCount)
             {
                 this.m_currentPagesInLayout.Clear();
                 // The list holds zero-based page indexes, so for page 5 it becomes 3, 4, 5, which
@@ -1303,7 +1303,7 @@ namespace Syncfusion.Maui.PdfViewer
                     this.UpdateViewPortZoomFactor();
                     if (this.pdfViewer.ZoomMode != ZoomMode.Default)
                     {
-                        this.AdjustZoomModeInSinglePage(instancePageIndex);
+                        this.AdjustZoomModeInSinglePage(instancePageIndex + 1);
                     }
                 }
 
@@ -1831,6 +1831,8 @@ namespace Syncfusion.Maui.PdfViewer
 
             if (this.m_viewportManager != null)
             {
+                this.m_viewportManager.PageContentsRequested -= this.OnPageContentsRequested;
+                this.m_viewportManager.ViewportChanged -= this.OnViewportChanged;
                 this.m_viewportManager = null;
             }
 
@@ -1846,8 +1848,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             if (this.m_redactionManager != null)
             {
-                // Only the redaction handler is removed; the viewport manager handlers stay
-                // subscribed.
+                // The redaction handler is removed before the reference is cleared.
                 this.m_redactionManager.RedactionModeChanged -= this.OnRedactionModeChanged;
                 this.m_redactionManager = null;
             }
