@@ -1097,6 +1097,8 @@ namespace Syncfusion.Maui.PdfViewer
             // Removes the view without deselecting it first, unlike RemoveRedactionMark.
             if (this.GetAnnotationView(annotation) is View annotationView)
             {
+                // A stamp view lets go of its custom view's changes before it is dropped.
+                (annotationView as StampAnnotationView)?.RemoveChildren();
                 this.Children.Remove(annotationView);
             }
         }

@@ -208,6 +208,8 @@ namespace Syncfusion.Maui.PdfViewer
 
         internal void RemoveChildren()
         {
+            if (Annotation is StampAnnotation customStamp && customStamp.CustomStampView != null)
+                customStamp.CustomStampView.PropertyChanged -= CustomStampView_PropertyChanged;
             // The loops run backwards, so removing an item does not shift the indexes of items
             // that have not been visited yet.
             for (int i = Children.Count - 1; i >= 0; i--)
@@ -302,7 +304,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // The renderer takes its size from the MAUI label bounds, while the fallback
                     // uses the native view bounds, so the two branches can produce different
                     // sizes.
-                    image = new UIGraphicsImageRenderer(label.Bounds.Size, rendererFormat).CreateImage(delegate (UIGraphicsImageRendererContext rendererContext)
+                    image = new UIGraphicsImageRenderer(new CGSize(label.Bounds.Width, label.Bounds.Height), rendererFormat).CreateImage(delegate (UIGraphicsImageRendererContext rendererContext)
                     {
                         view.Layer.RenderInContext(rendererContext.CGContext);
                     });
