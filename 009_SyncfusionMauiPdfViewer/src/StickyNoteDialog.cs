@@ -760,7 +760,8 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     // A locked annotation disables the Edit button while the dialog is open, and
                     // unlocking re-enables it.
-                    EditLabel.IsEnabled = !stickyAnnotation.IsLocked;
+                    bool isLocked = stickyAnnotation.IsLocked;
+                    Dispatcher.Dispatch(() => EditLabel.IsEnabled = !isLocked);
                 }
             }
         }
