@@ -433,7 +433,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     if (iconView != null)
                     {
-                        iconView.BackgroundColor = Colors.Transparent;
+                        iconView.Background = Colors.Transparent;
                     }
                     iconView = e.NewToolbarItem.View;
                     iconView.Background = GetPressedColor();
