@@ -24,7 +24,7 @@ namespace Syncfusion.Maui.PdfViewer {
                 BindingContext = widget;
                 TextColor = widget.ForegroundColor;
                 // Keeps the text color in sync when the widget's foreground color changes later;
-                // this handler is never detached in Dispose.
+                // this handler is detached in Dispose.
                 widget.PropertyChanged += this.FormItem_PropertyChanged;
                 HorizontalTextAlignment = TextBoxWidgetView.GetTextAlignment(textField.TextAlignment);
                 IsPassword = textField.IsPassword;
@@ -71,6 +71,11 @@ namespace Syncfusion.Maui.PdfViewer {
         internal void Dispose()
         {
             TextChanged -= this.UISingleLineTextInputView_TextChanged;
+            if (BindingContext is Widget widget)
+            {
+                widget.PropertyChanged -= this.FormItem_PropertyChanged;
+            }
+
             this.textField = null;
         }
 
