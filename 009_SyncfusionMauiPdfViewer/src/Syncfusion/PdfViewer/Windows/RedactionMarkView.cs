@@ -360,6 +360,7 @@ namespace Syncfusion.Maui.PdfViewer
 
             double scale = viewportManager?.ZoomFactor > 1 ? viewportManager.ZoomFactor : 1;
             canvas.SaveState();
+            canvas.Font = new Microsoft.Maui.Graphics.Font(m_redactionMark.FontFamily);
             canvas.ClipRectangle(boundsCrop);
             string text = m_redactionMark.OverlayText;
             Size size = new Size(this.fontSize.Width * AnnotationConstants.PageSizeMultiplier * scale, this.fontSize.Height * AnnotationConstants.PageSizeMultiplier * scale);
