@@ -65,7 +65,8 @@ namespace Syncfusion.Maui.PdfViewer
                         // Padding takes the scaled border width so the input sits inside the drawn
                         // border.
                         this.Padding = (float)(Widget.BorderWidth * Widget.Field.PageSizeMultiplier);
-                        this.Initialize();
+                        if (this.textInputView == null)
+                                this.Initialize();
                 }
 
                 /// <summary>
@@ -89,7 +90,7 @@ namespace Syncfusion.Maui.PdfViewer
                                         else if (value == "ReadOnly")
                                                 this.Dispatch(() =>
                                                 {
-                                                        this.textInputView.IsReadOnly = textField.ReadOnly;
+                                                        this.textInputView.IsReadOnly = textField.ReadOnly || !this.allowEdit;
                                                 });
                                         else if (value == "IsHidden")
                                                 this.Dispatch(() =>
@@ -114,8 +115,9 @@ namespace Syncfusion.Maui.PdfViewer
                 /// <param name="value">Flag to update interaction value.</param>
                 internal void UpdateInteractionEnabled(bool value)
                 {
-                        // Once the input exists it is updated directly; allowEdit is only stored
-                        // for an input that has not yet been built.
+                        // allowEdit is always stored so later read-only changes respect it; once
+                        // the input exists it is also updated directly.
+                        this.allowEdit = value;
                         if (this.textInputView != null)
                         {
                                 var widget = this.Widget;
@@ -130,8 +132,6 @@ namespace Syncfusion.Maui.PdfViewer
                                         return;
                                 }
                         }
-
-                        this.allowEdit = value;
                 }
 
                 /// <summary>
@@ -271,18 +271,18 @@ namespace Syncfusion.Maui.PdfViewer
                 // the Children.Clear below removes anything left.
                 for (int i = 0; i < this.Children.Count; i++)
                 {
-                        if (this.Children[i] is TextInputView child)
+                        if (this.Children[i] is SfTextInputLayout inputLayout && inputLayout.Content is TextInputView child)
                         {
-                                this.Children.Remove(child);
+                                this.Children.Remove(inputLayout);
                                 child.Dispose();
                         }
                 }
 
                 for (int i = 0; i < this.Children.Count; i++)
                 {
-                        if (this.Children[i] is UISingleLineTextInputView child)
+                        if (this.Children[i] is SfTextInputLayout inputLayout && inputLayout.Content is UISingleLineTextInputView child)
                         {
-                                this.Children.Remove(child);
+                                this.Children.Remove(inputLayout);
                                 child.Dispose();
                         }
                 }
