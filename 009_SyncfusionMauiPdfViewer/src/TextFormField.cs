@@ -135,7 +135,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // Apply border properties from the widget to the loaded field item
                     field.BorderWidth = widget.BorderWidth;
                     // Apply background color from the widget to the loaded field item
-                    if (widget.BackgroundColor.Red != 0f && widget.BackgroundColor.Green != 0f && widget.BackgroundColor.Blue != 0f && widget.BackgroundColor.Alpha != 0)
+                    if (widget.BackgroundColor.Alpha != 0)
                     {
                         field.BackColor = new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue);
                     }
