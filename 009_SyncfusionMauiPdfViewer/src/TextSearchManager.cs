@@ -102,14 +102,13 @@ namespace Syncfusion.Maui.PdfViewer
                 if (itemCount != null && CurrentInstanceItemIndex == (itemCount.Count - 1))
                 {
                     // Moving past the last match on a page goes to the next page that has matches
-                    // and wraps to page 0. This assumes the keys are exactly 0 to Count-1, which
-                    // holds once every page has been searched.
-                    CurrentInstancePageIndex = (CurrentInstancePageIndex < m_matchCollection.Count - 1) ? CurrentInstancePageIndex + 1 : 0;
+                    // and wraps to page 0. Pages not yet searched have no entry and are skipped.
+                    CurrentInstancePageIndex = (CurrentInstancePageIndex < m_documentManager.PageCount - 1) ? CurrentInstancePageIndex + 1 : 0;
                     // Ends because there are at least two matches, so at least one page holds a
                     // non-null list.
                     while (!m_matchCollection.ContainsKey(CurrentInstancePageIndex) || m_matchCollection[CurrentInstancePageIndex] == null)
                     {
-                        if (CurrentInstancePageIndex == m_matchCollection.Count - 1)
+                        if (CurrentInstancePageIndex >= m_documentManager.PageCount - 1)
                         {
                             CurrentInstancePageIndex = 0;
                         }
@@ -136,12 +135,12 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     // Moving back from the first item on a page goes to the previous page that has
                     // matches and wraps to the last page.
-                    CurrentInstancePageIndex = (CurrentInstancePageIndex > 0) ? CurrentInstancePageIndex - 1 : m_matchCollection.Count - 1;
+                    CurrentInstancePageIndex = (CurrentInstancePageIndex > 0) ? CurrentInstancePageIndex - 1 : m_documentManager.PageCount - 1;
                     while (!m_matchCollection.ContainsKey(CurrentInstancePageIndex) || m_matchCollection[CurrentInstancePageIndex] == null)
                     {
                         if (CurrentInstancePageIndex == 0)
                         {
-                            CurrentInstancePageIndex = m_matchCollection.Count - 1;
+                            CurrentInstancePageIndex = m_documentManager.PageCount - 1;
                         }
                         else
                         {
