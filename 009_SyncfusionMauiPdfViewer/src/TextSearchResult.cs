@@ -61,7 +61,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
             else
             {
-                CurrentMatchIndex = 0;
+                CurrentMatchIndex = TotalMatchesCount > 0 ? 0 : -1;
             }
         }
 
