@@ -361,6 +361,7 @@ namespace Syncfusion.Maui.PdfViewer
         internal void CollapseMoreOptions()
         {
             moreOptionsMenuBorder.IsVisible = false;
+            HeightRequest = 50;
         }
 
         /// <summary>
