@@ -88,9 +88,9 @@ namespace Syncfusion.Maui.PdfViewer
                     WidthRequest = 24,
                     Margin = 8,
                 };
-                // This repeats the branch condition, so it is always true here and the else below
-                // never runs; the ring has no stroke unless a binding context is given.
-                if (borderColor != null && !string.IsNullOrEmpty(iconText))
+                // With a binding context the stroke follows the chosen colour; otherwise the ring
+                // takes the plain theme colour.
+                if (bindingContext != null)
                 {
                     if(bindingContext !=null)
                     {
