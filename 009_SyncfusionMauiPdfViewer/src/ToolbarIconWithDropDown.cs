@@ -56,6 +56,14 @@ namespace Syncfusion.Maui.PdfViewer
                 TextColor = ToolbarIconTextColor,
             };
             rootGrid.Add(endIcon);
+            this.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(ToolbarIconTextColor))
+                {
+                    startIcon.TextColor = ToolbarIconTextColor;
+                    endIcon.TextColor = ToolbarIconTextColor;
+                }
+            };
             this.HeightRequest = 40;
             RoundRectangle roundRectangle = new RoundRectangle();
             roundRectangle.CornerRadius = 4;
@@ -146,8 +154,8 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// The labels copied the colour at construction, so a later theme change updates only this
-        /// property and not the icons already drawn.
+        /// The labels copied the colour at construction; a later theme change updates this
+        /// property, which in turn updates the colour of both icon labels.
         /// </summary>
         public void OnControlThemeChanged(string oldTheme, string newTheme)
         {
