@@ -239,8 +239,8 @@ namespace Syncfusion.Maui.PdfViewer
                 bool isFirstItemSelected = false;
 
                 //Press and hold the dropdown item when it corresponds to the current view mode
-                if (pdfViewer != null && toolbarIcon != null && (pdfViewer.PageLayoutMode == PageLayoutMode.Continuous && currentElement.Key == continuousPageText ||
-                    pdfViewer.PageLayoutMode == PageLayoutMode.Single && currentElement.Key == pageByPageText))
+                if (pdfViewer != null && toolbarIcon != null && (pdfViewer.PageLayoutMode == PageLayoutMode.Continuous && currentElement.Key == "Continuous page" ||
+                    pdfViewer.PageLayoutMode == PageLayoutMode.Single && currentElement.Key == "Page by page"))
                 {
                     isFirstItemSelected = true;
                     // iconView, selectedIconView and selectedToolbarItem all refer to the item
