@@ -54,10 +54,10 @@ namespace Syncfusion.Maui.Data
             if (xml != null)
             {
                 // Attributes hold only text, so the value's type is lost and later reads return
-                // its string form, e.g. 3.5 comes back as "3.5". The value must be non-null
-                // because ToString is called on it. SetAttribute adds the attribute when it is
+                // its string form, e.g. 3.5 comes back as "3.5". A null value clears the
+                // attribute to an empty string. SetAttribute adds the attribute when it is
                 // missing.
-                xml.SetAttribute(propName,value.ToString());
+                xml.SetAttribute(propName, value == null ? string.Empty : value.ToString());
                 return true;
             }
             // Non-XmlElement records are left unchanged and report false.
