@@ -717,7 +717,7 @@ namespace Syncfusion.Maui.DataForm
                                 previousRowIndex = dataFormGroupItem.RowIndex;
                                 // Start child rows after the group header
                                 int childRowIndex = dataFormGroupItem.RowIndex + 1;
-                                var maxRowIndex = 0;
+                                var maxRowIndex = dataFormGroupItem.RowIndex;
                                 // Directly assign child indices
                                 foreach (var child in dataFormGroupItem.Items)
                                 {
