@@ -564,13 +564,22 @@ namespace Syncfusion.Maui.DataForm
                             // Update the group name for the items if the property changed
                             if ((dataFormGroupCreatedArgs.DataFormGroupItem != null) && (dataFormGroupCreatedArgs.DataFormGroupItem.Name != dataFormItem.GroupName))
                             {
+                                dataFormItem.GroupName = dataFormGroupCreatedArgs.DataFormGroupItem.Name;
                                 foreach (var item in dataFormGroupItem.Items)
                                 {
                                     item.GroupName = dataFormGroupCreatedArgs.DataFormGroupItem.Name;
                                 }
                             }
 
-                            dataFormItems.Add(dataFormGroupItem);
+                            var existingGroupItem = dataFormItems.OfType<DataFormGroupItem>().FirstOrDefault(d => d.Name == dataFormItem.GroupName);
+                            if (existingGroupItem != null)
+                            {
+                                dataFormGroupItem = existingGroupItem;
+                            }
+                            else
+                            {
+                                dataFormItems.Add(dataFormGroupItem);
+                            }
                         }
 
                         dataFormGroupItem.Items.Add(dataFormItem);
@@ -1376,6 +1385,7 @@ namespace Syncfusion.Maui.DataForm
             }
 
             dataFormGroupItems.Add(newdataFormGroupItem, newdataFormGroupItem.Items);
+            newdataFormGroupItem.Items.CollectionChanged -= OnGroupItemsCollectionChanged;
             newdataFormGroupItem.Items.CollectionChanged += OnGroupItemsCollectionChanged;
         }
 
@@ -1509,8 +1519,9 @@ namespace Syncfusion.Maui.DataForm
                             }
                             else
                             {
-                                // Hiding the valid message only drops the reserved space.
-                                // ShowHelperText is left as it was.
+                                // Hiding the valid message hides the helper text and drops the
+                                // reserved space.
+                                textInputLayoutView.ShowHelperText = false;
                                 textInputLayoutView.ReserveSpaceForAssistiveLabels = false;
                             }
 
