@@ -1004,9 +1004,9 @@ namespace Syncfusion.Maui.DataForm
             foreach (var item in items)
             {
                 if (item.DataFormItemBase != dataFormItem
-                    && (item.DataFormItemBase.RowIndex >= dataFormItem.RowIndex
-                        && item.DataFormItemBase.ColumnIndex >= dataFormItem.ColumnIndex)
-                    && item.DataFormItemBase is DataFormItem editor && ((View)item).IsVisible && editor.IsReadOnly != false
+                    && ((item.DataFormItemBase.RowIndex == dataFormItem.RowIndex
+                        && item.DataFormItemBase.ColumnIndex > dataFormItem.ColumnIndex) || item.DataFormItemBase.RowIndex > dataFormItem.RowIndex)
+                    && item.DataFormItemBase is DataFormItem editor && ((View)item).IsVisible && editor.IsReadOnly != true
                     && editor.DataFormEditorView is InputView view)
                 {
                     return view;
@@ -1414,6 +1414,7 @@ namespace Syncfusion.Maui.DataForm
                                 }
                                 else
                                 {
+                                    itemView.ShowHelperText = false;
                                     itemView.ReserveSpaceForAssistiveLabels = false;
                                 }
 
@@ -1504,7 +1505,7 @@ namespace Syncfusion.Maui.DataForm
                     && ((!isPrevious && ((item.DataFormItemBase.RowIndex == dataFormItem.RowIndex && item.DataFormItemBase.ColumnIndex > dataFormItem.ColumnIndex) || item.DataFormItemBase.RowIndex > dataFormItem.RowIndex))
                        || (isPrevious && ((item.DataFormItemBase.RowIndex == dataFormItem.RowIndex && item.DataFormItemBase.ColumnIndex < dataFormItem.ColumnIndex) || item.DataFormItemBase.RowIndex < dataFormItem.RowIndex))))
                 {
-                    if (item.DataFormItemBase is DataFormItem editor && ((View)item).IsVisible && editor.IsReadOnly != false)
+                    if (item.DataFormItemBase is DataFormItem editor && ((View)item).IsVisible && editor.IsReadOnly != true)
                     {
                         // Items in a group qualify only when the group is visible and expanded.
                         // Otherwise the search moves on.
@@ -1680,12 +1681,12 @@ namespace Syncfusion.Maui.DataForm
             var hasError = false;
             var resultErrors = dataErrorValidation.GetErrors(propertyName);
 
-            // Entries returned by GetErrors must be strings. Cast<string> throws on other element
-            // types.
-            if (resultErrors != null && resultErrors.Cast<string>().Any())
+            // Entries returned by GetErrors may be strings or other objects. Each entry is added
+            // by its text.
+            if (resultErrors != null && resultErrors.Cast<object>().Any())
             {
                 hasError = true;
-                foreach (var error in resultErrors.Cast<string>())
+                foreach (var error in resultErrors.Cast<object>().Select(e => e?.ToString()))
                 {
                     errorMessage = string.IsNullOrEmpty(errorMessage) ? error : errorMessage + "\n" + error;
                 }
