@@ -428,7 +428,7 @@ namespace Syncfusion.Maui.MarkdownViewer
 
             foreach (var pair in propertyPairs)
             {
-                var keyValue = pair.Split(':', StringSplitOptions.RemoveEmptyEntries);
+                var keyValue = pair.Split(':', 2, StringSplitOptions.RemoveEmptyEntries);
                 if (keyValue.Length == 2)
                 {
                     var key = keyValue[0].Trim();
