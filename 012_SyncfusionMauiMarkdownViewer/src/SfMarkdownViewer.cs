@@ -475,7 +475,7 @@ namespace Syncfusion.Maui.MarkdownViewer
                 string trimmed = line.TrimStart();
 
                 // Toggle code block state on fence markers
-                if (trimmed.StartsWith("```"))
+                if (trimmed.StartsWith("```") || trimmed.StartsWith("~~~"))
                 {
                     inCodeBlock = !inCodeBlock;
                     continue;
