@@ -49,6 +49,11 @@ namespace Syncfusion.Maui.Scheduler
                     // are copied straight onto the bound data object.
                     UpdateCustomAppointment(originalData, clonedAppointment);
                 }
+                // CHANGED OCCURRENCE
+                else if (recurrenceEditMode == RecurringAppointmentEditMode.Occurrence && editingAppointment.Type == SchedulerAppointmentType.ChangedOccurrence)
+                {
+                    UpdateCustomAppointment(originalData, clonedAppointment);
+                }
                 // RECURRENCE
                 else if (recurrenceEditMode == RecurringAppointmentEditMode.Series)
                 {
