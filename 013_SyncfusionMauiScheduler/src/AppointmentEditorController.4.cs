@@ -106,9 +106,9 @@ internal partial class AppointmentEditorController : IDisposable
             {
                 var parentOccurrenceReminders = parentOccurrence.Reminders?.Where(r => !r.IsDismissed).ToList();
                 var changedOccurrenceReminders = changedOccurrence.Reminders?.Where(r => !r.IsDismissed).ToList();
-                // The loop bound is the parent's active count, and changedOccurrenceReminders and
-                // editedAppointment.Reminders are indexed by the same i.
-                for (int i = 0; i < parentOccurrenceReminders?.Count; i++)
+                // The loop stops at the shortest of the parent's active count, the occurrence's
+                // active count and the edited count, since all three are indexed by the same i.
+                for (int i = 0; i < parentOccurrenceReminders?.Count && i < changedOccurrenceReminders?.Count && i < editedAppointment.Reminders?.Count; i++)
                 {
                     TimeSpan changedOccurrenceTimeBeforeStart = parentOccurrenceReminders[i].TimeBeforeStart;
                     var changedOccurrenceReminderTimeBeforeStart = changedOccurrenceReminders?[i].TimeBeforeStart;
