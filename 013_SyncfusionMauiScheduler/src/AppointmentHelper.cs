@@ -534,7 +534,8 @@ namespace Syncfusion.Maui.Scheduler
             {
                 // The edited copy holds only the reminders that were not dismissed, so its count
                 // is compared against the pattern's non-dismissed count.
-                var isReminderCleared = patternOcurrence.Reminders.Where(r => !r.IsDismissed).Count() != changedOccurence.Reminders.Count;
+                var activeReminders = patternOcurrence.Reminders.Where(r => !r.IsDismissed).ToList();
+                var isReminderCleared = activeReminders.Count != changedOccurence.Reminders.Count;
                 if (isReminderCleared)
                 {
                     return false;
@@ -543,18 +544,18 @@ namespace Syncfusion.Maui.Scheduler
                 if (!isReminderCleared && changedOccurence.Reminders.Count > 0)
                 {
                     // Reminders are compared by position, so both lists must keep the same order.
-                    for (int i = 0; i < patternOcurrence.Reminders.Count; i++)
+                    for (int i = 0; i < activeReminders.Count; i++)
                     {
-                        if (patternOcurrence.Reminders[i].TimeBeforeStart != changedOccurence.Reminders[i].TimeBeforeStart)
+                        if (activeReminders[i].TimeBeforeStart != changedOccurence.Reminders[i].TimeBeforeStart)
                         {
                             return false;
                         }
                     }
                     // Offsets matched in the loop above, so the first difference in dismissed
                     // state means only a reminder was dismissed.
-                    for (int j = 0; j < patternOcurrence.Reminders.Count; j++)
+                    for (int j = 0; j < activeReminders.Count; j++)
                     {
-                        if (patternOcurrence.Reminders[j].IsDismissed != changedOccurence.Reminders[j].IsDismissed)
+                        if (activeReminders[j].IsDismissed != changedOccurence.Reminders[j].IsDismissed)
                         {
                             return true;
                         }
