@@ -481,7 +481,7 @@ namespace Syncfusion.Maui.Scheduler
                 {
                     if (viewHeader != null)
                         RemoveViewHeaderHandler();
-                    else if (hoverView != null)
+                    if (hoverView != null)
                         RemoveHoverViewHandler();
                 }
                 else if (SchedulerViewHelper.GetViewHeaderHeight(SchedulerViewInfo.View, SchedulerViewInfo.DaysView.ViewHeaderSettings.Height) != 0)
@@ -1551,7 +1551,7 @@ namespace Syncfusion.Maui.Scheduler
         void OnInteractionEvent(Point interactionPoint, bool isTapped, int tapCount = 1, bool isRightTapped = false, bool showContextMenu = false)
         {
             var timeRulerWidth = SchedulerViewInfo.DaysView.TimeRulerWidth;
-            var viewHeaderWidth = SchedulerViewHelper.GetTimeRulerBasedViewHeaderWidth(timeRulerWidth, SchedulerViewInfo.TimelineView.NumberOfVisibleDays, SchedulerViewInfo.View, this.Width);
+            var viewHeaderWidth = SchedulerViewHelper.GetTimeRulerBasedViewHeaderWidth(timeRulerWidth, SchedulerViewInfo.DaysView.NumberOfVisibleDays, SchedulerViewInfo.View, this.Width);
             double viewHeaderHeight = SchedulerViewHelper.GetViewHeaderHeight(SchedulerViewInfo.View, SchedulerViewInfo.DaysView.ViewHeaderSettings.Height);
             var isRTLEnabled = SchedulerViewInfo.IsRTLLayout;
 
