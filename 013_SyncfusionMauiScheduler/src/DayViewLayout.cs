@@ -597,6 +597,7 @@ namespace Syncfusion.Maui.Scheduler
             dayView?.UpdateScrollOffset(hOffset);
             dayAppointmentsView?.UpdateScrollOffset(hOffset);
             appointmentResizeView?.UpdateScrollOffset(hOffset);
+            appointmentResizeRectangle?.UpdateScrollOffset(hOffset);
             selectionView?.UpdateScrollOffset(hOffset);
             currentTimeIndicatorView?.UpdateScrollOffset(hOffset);
             hoverView?.UpdateScrollOffset(hOffset);
@@ -1137,6 +1138,8 @@ namespace Syncfusion.Maui.Scheduler
                 {
                     this.specialTimeRegionTemplateView.Handler.DisconnectHandler();
                 }
+
+                this.specialTimeRegionTemplateView = null;
             }
         }
 
