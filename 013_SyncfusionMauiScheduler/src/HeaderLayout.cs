@@ -293,10 +293,9 @@ namespace Syncfusion.Maui.Scheduler
                 return;
             }
 
-            // A release (Released) is not handled, so the timer keeps running until it ticks or
-            // the pointer is cancelled or leaves. A hold that ends early still fires unless
-            // another gesture stops the timer.
-            if (e.Action == PointerActions.Cancelled || e.Action == PointerActions.Exited)
+            // A release, a cancel or a leave stops the timer, so a hold that ends early does not
+            // fire.
+            if (e.Action == PointerActions.Released || e.Action == PointerActions.Cancelled || e.Action == PointerActions.Exited)
             {
                 this.StopLongPressTimer();
             }
@@ -858,8 +857,9 @@ namespace Syncfusion.Maui.Scheduler
             canvas.StrokeSize = 1;
             canvas.StrokeColor = SchedulerViewHelper.BrushToColorConverter(this.headerInfo.CellBorderBrush);
             // Draws a 1-pixel bottom border in the cell border colour. The canvas state is saved
-            // but is not restored here.
+            // and restored afterwards.
             canvas.DrawLine(dirtyRect.X, dirtyRect.Height - 1, dirtyRect.Width, dirtyRect.Height - 1);
+            canvas.RestoreState();
         }
 
         /// <summary>
@@ -1427,8 +1427,7 @@ namespace Syncfusion.Maui.Scheduler
             }
             else if (isTapped)
             {
-                // A tap count of 0, from the timer path, matches neither branch and raises
-                // nothing.
+                // A tap count of 0 matches neither branch and raises nothing.
                 if (tapCount == 1)
                 {
                     ((ISchedulerTouchGesture)this.headerInfo).OnTappedCallBack(new SchedulerTappedEventArgs()
@@ -1557,13 +1556,12 @@ namespace Syncfusion.Maui.Scheduler
             {
                 var weekStartDate = SchedulerDateTimeHelper.GetWeekStartDate(this.headerInfo.VisibleDates);
                 int weekNumber = SchedulerViewHelper.GetWeekNumber(this.headerInfo.CalendarType, weekStartDate, this.headerInfo.FirstDayOfWeek);
-                // Reported as a tap with a tap count of 0. OnInteractionEvent raises tapped only
-                // for a count of 1 and double tapped only for 2, so this path raises no callback.
-                OnInteractionEvent(true, true, 0, weekNumber);
+                // Reported as a long press, so the long-pressed callback is raised.
+                OnInteractionEvent(false, true, 0, weekNumber);
             }
             else
             {
-                this.OnInteractionEvent(true, false, 0);
+                this.OnInteractionEvent(false, false, 0);
             }
             // The timer stops after its first tick, so one hold produces at most one long-press
             // result.
