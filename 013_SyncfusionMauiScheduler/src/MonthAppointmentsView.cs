@@ -619,6 +619,7 @@ namespace Syncfusion.Maui.Scheduler
                         appTopPosition,
                         isRTL,
                         inlineViewHeight);
+                    canvas.RestoreState();
                     return;
                 }
 
@@ -1441,7 +1442,8 @@ namespace Syncfusion.Maui.Scheduler
             if (cellHeight - topPosition < radius + appSize + appPadding)
             {
                 // If there is too little room under the day label, nothing is drawn. The state
-                // saved above is not restored on this path.
+                // saved above is restored on this path.
+                canvas.RestoreState();
                 return;
             }
 
