@@ -260,9 +260,9 @@ namespace Syncfusion.Maui.Scheduler
                 {
                     var schedulerAppointment = this.schedulerAppointments[index];
                     var appointmentBgColor = SchedulerViewHelper.BrushToColorConverter(schedulerAppointment.Background);                    
-                    // The text color is chosen against each appointment's background and carried
-                    // over to later rows through the shared style object.
-                    monthInlineTextStyle.TextColor = AppointmentHelper.GetAppointmentForeground(schedulerAppointment.Background, monthInlineTextStyle.TextColor);
+                    // The text color is chosen against each appointment's background, starting
+                    // from the style's text color for every row.
+                    monthInlineTextStyle.TextColor = AppointmentHelper.GetAppointmentForeground(schedulerAppointment.Background, monthInlineViewStyle.TextStyle.TextColor);
                     var rectF = new RectF(currentX, currentY, dirtyRect.Width, inlineAppointmentHeight);
                     canvas.FillColor = appointmentBgColor;
                     // Drawn row bounds are recorded before painting, so OnTap can find the
@@ -378,9 +378,10 @@ namespace Syncfusion.Maui.Scheduler
         }
         private void OnSemanticsNodeClick(SemanticsNode node)
         {
-            // A screen reader activation raises the event with no appointment, only the selected
-            // date.
-            TriggerMonthInlineAppointmentTappedEvent();
+            // A screen reader activation raises the event with the appointment of the node's row
+            // and the selected date.
+            var appointment = schedulerAppointments != null && node.Id >= 0 && node.Id < schedulerAppointments.Count ? schedulerAppointments[node.Id] : null;
+            TriggerMonthInlineAppointmentTappedEvent(appointment);
         }
 
         private void UpdateAppointmentTemplateViews()
