@@ -79,6 +79,7 @@ namespace Syncfusion.Maui.Scheduler
             // In horizontal navigation this line marks the bottom of the header area, and in
             // vertical navigation the top edge at 0.
             canvas.DrawLine(0, isHorizontalNavigationView ? viewHeaderHeight : 0, dirtyRect.Width, isHorizontalNavigationView ? viewHeaderHeight : 0);
+            canvas.RestoreState();
         }
 
         protected override List<SemanticsNode>? GetSemanticsNodesCore(double width, double height)
