@@ -211,6 +211,8 @@ namespace Syncfusion.Maui.Scheduler
             {
                 OnInteractionEvent(e.TapPoint, isTapped: true, e.TapCount);
             }
+
+            isHoldingTriggered = false;
         }
 
         void IDoubleTapGestureListener.OnDoubleTap(TapEventArgs e)
@@ -235,10 +237,19 @@ namespace Syncfusion.Maui.Scheduler
                 // OnInteractionEvent, so it never enables appointment dragging.
                 OnInteractionEvent(e.TapPoint, isTapped: false, tapCount: 0, showContextMenu: true, isRightTapped: true);
             }
+
+            isHoldingTriggered = false;
         }
 
         void ITouchListener.OnTouch(Syncfusion.Maui.Core.Internals.PointerEventArgs e)
         {
+            // Cleared on every press, of any input, so a hold from an earlier press cannot
+            // suppress taps of this new press.
+            if (e.Action == PointerActions.Pressed)
+            {
+                isHoldingTriggered = false;
+            }
+
             if (!schedulerViewInfo.CanHighlightView() || hoverView is null)
             {
                 return;
@@ -253,9 +264,6 @@ namespace Syncfusion.Maui.Scheduler
                 {
                     longPressedPoint = e.TouchPoint;
                     StartLongPressTimer();
-                    // Cleared after starting the timer so a hold from an earlier press cannot
-                    // suppress taps of this new press.
-                    isHoldingTriggered = false;
                 }
                 else if (e.Action == PointerActions.Released || e.Action == PointerActions.Cancelled)
                 {
@@ -1238,8 +1246,9 @@ namespace Syncfusion.Maui.Scheduler
         {
             if (longPressTimer is not null)
             {
-                // Each start subscribes the tick handler and each stop unsubscribes it, so starts
-                // and stops must stay paired to avoid handling a tick more than once.
+                // The tick handler is removed before it is added, so repeated starts keep a
+                // single subscription and each stop unsubscribes it.
+                longPressTimer.Tick -= LongPressTimer_Tick;
                 longPressTimer.Tick += LongPressTimer_Tick;
                 longPressTimer.Start();
             }
