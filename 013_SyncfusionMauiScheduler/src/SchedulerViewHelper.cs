@@ -1662,9 +1662,10 @@ namespace Syncfusion.Maui.Scheduler
             DateTime currentDate = monthViewLayout.CurrentInlineViewDate ?? DateTime.MinValue;
             int columnCount = NonWorkingDaysHelper.GetVisibleColumnCount(monthViewLayout.SchedulerViewInfo.MonthView);
             // Integer division turns the date's flat index into its row. A missing date gives
-            // IndexOf = -1, and -1 / columnCount is 0 in C#, so only a column count of 1 makes
-            // this row negative. The check below catches that case.
-            int selectedRow = monthViewLayout.VisibleDates.IndexOf(currentDate) / columnCount;
+            // IndexOf = -1, and -1 / columnCount is 0 in C#, so a missing date is mapped to row
+            // -1 directly. The check below catches that case.
+            int dateIndex = monthViewLayout.VisibleDates.IndexOf(currentDate);
+            int selectedRow = dateIndex < 0 ? -1 : dateIndex / columnCount;
             var visibleWeeks = GetNumberOfVisibleWeeks(monthViewLayout.SchedulerViewInfo.MonthView);
             if (selectedRow < 0 || visibleWeeks == 1)
             {
