@@ -160,7 +160,7 @@ namespace Syncfusion.Maui.Scheduler
                 this.QueryAppointments(this, args);
                 await this.IsBusy();
             }
-            else if (QueryAppointmentsCommand!.CanExecute(new List<DateTime> { date }))
+            else if (QueryAppointmentsCommand!.CanExecute(args))
             {
                 QueryAppointmentsCommand.Execute(args);
                 await this.IsBusy();

@@ -550,9 +550,7 @@ namespace Syncfusion.Maui.Scheduler
                 }
                 else
                 {
-                    // CanExecute receives the list of visible dates, while Execute receives the
-                    // full event arguments, so a command must accept both parameter types.
-                    if (QueryAppointmentsCommand!.CanExecute(GetSchedulerVisibleDates(currentVisibleDates, View)))
+                    if (QueryAppointmentsCommand!.CanExecute(queryAppointmentsEventArgs))
                     {
                         QueryAppointmentsCommand.Execute(queryAppointmentsEventArgs);
                     }
