@@ -435,13 +435,13 @@ namespace Syncfusion.Maui.Scheduler
                 {
                     SchedulerAppointment app = visibleAppCollection[i];
 
-                    // If no time zone is set anywhere, the whole pass is dropped, including the
-                    // items that follow.
+                    // If no time zone is set anywhere, this item is skipped and the pass moves on
+                    // to the items that follow.
                     if (app.StartTimeZone == null &&
                         app.EndTimeZone == null &&
                         TimeZone == null)
                     {
-                        return;
+                        continue;
                     }
 
                     // Visible items are matched to the master list by Id. The first one with no
