@@ -1110,4 +1110,18 @@ public class PdfViewerTests
 
         Assert.Equal(2, viewer.PageCount);
     }
+
+    [Fact]
+    public void HidingACheckBoxUndoneAndRedoneLeavesItUnchecked()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(FormPdf());
+            var box = viewer.FormFields.OfType<CheckboxFormField>().Single();
+            box.IsHidden = true;
+            viewer.UndoCommand!.Execute(null);
+            viewer.RedoCommand!.Execute(null);
+            Assert.Equal((true, false), (box.IsHidden, box.IsChecked));
+        });
+    }
 }
