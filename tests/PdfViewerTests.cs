@@ -1124,4 +1124,26 @@ public class PdfViewerTests
             Assert.Equal((true, false), (box.IsHidden, box.IsChecked));
         });
     }
+
+    /// <summary>A list box and a combo box of no options, then a text field "name" (Ann), on one page.</summary>
+    private static byte[] EmptyChoicesPdf() => Pdf(
+        "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R 6 0 R] >> >>",
+        "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Annots [4 0 R 5 0 R 6 0 R] >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Ch /T (pick) /Rect [72 600 272 680] /P 3 0 R >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Ch /Ff 131072 /T (choose) /Rect [72 560 272 580] /P 3 0 R >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Tx /T (name) /V (Ann) /Rect [72 700 272 720] /P 3 0 R >>");
+
+    [Fact]
+    public void ClearingAFormWithChoiceFieldsOfNoOptionsResetsItsFields()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(EmptyChoicesPdf());
+            Assert.Single(viewer.FormFields.OfType<ComboBoxFormField>());
+            viewer.ClearFormData();
+            Assert.Empty(viewer.FormFields.OfType<ListBoxFormField>().Single().SelectedItems!);
+            Assert.Equal("", viewer.FormFields.OfType<TextFormField>().Single().Text);
+        });
+    }
 }
