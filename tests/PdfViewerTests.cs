@@ -1146,4 +1146,24 @@ public class PdfViewerTests
             Assert.Equal("", viewer.FormFields.OfType<TextFormField>().Single().Text);
         });
     }
+
+    [Fact]
+    public void MovingToTheNextMatchWhileASearchFromALaterPageRunsGoesToTheNextFoundMatch()
+    {
+        using var manager = new PdfDocumentManager();
+        Assert.True(manager.Load(new MemoryStream(PagesPdf(4, " a story")), out _, null));
+        var search = new TextSearchManager { StartingPageIndex = 2 };
+        search.AssignDocumentManager(manager);
+        // Once the last two pages are searched (the first two follow), the user moves to the next match.
+        search.SearchProgress += (s, e) =>
+        {
+            if (e.TotalPagesSearched == 2)
+                e.SearchResult.GoToNextMatch();
+        };
+        var run = Task.Run(() => search.SearchText("story", new CancellationTokenSource()));
+
+        Assert.True(run.Wait(TimeSpan.FromSeconds(10)));
+        Assert.Equal(3, search.CurrentInstancePageIndex);
+        Assert.Equal(4, search.SearchResults.TotalMatchesCount);
+    }
 }
