@@ -1166,4 +1166,42 @@ public class PdfViewerTests
         Assert.Equal(3, search.CurrentInstancePageIndex);
         Assert.Equal(4, search.SearchResults.TotalMatchesCount);
     }
+
+    [Fact]
+    public void TheCommentsPanelShowsAnAnnotationByAnotherAuthorUnderThatAuthor()
+    {
+        // The panel fills its list on the main thread (MainThread), so the host's services stand in for the phone's.
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-pdf-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        List<string> names = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try
+            {
+                var viewer = await Show(TwoPagePdf(), 800);
+                // Alice's square is in the document before Bob, the viewer's author, opens the panel.
+                viewer.AddAnnotation(new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { Author = "Alice" });
+                for (int wait = 0; wait < 100 && viewer.Annotations.Count == 0; wait++)
+                    await Task.Delay(10);
+                viewer.AnnotationSettings.Author = "Bob";
+                viewer.IsCommentsPanelVisible = true;
+                AnnotationItem item = null;
+                for (int wait = 0; wait < 250 && item == null; wait++)
+                {
+                    await Task.Delay(20);
+                    item = viewer.CommentsPanel?.GetVisualTreeDescendants().OfType<AnnotationItem>().FirstOrDefault();
+                }
+                names = item?.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).ToList();
+            }
+            finally { stop.Cancel(); }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
+        ui.Start();
+        ui.Join();
+
+        Assert.NotNull(names);
+        Assert.Contains("Alice", names);
+        Assert.DoesNotContain("Bob", names);
+    }
 }
