@@ -1204,4 +1204,23 @@ public class PdfViewerTests
         Assert.Contains("Alice", names);
         Assert.DoesNotContain("Bob", names);
     }
+
+    [Fact]
+    public void AFormFieldEditedAfterAFailedImportIsStillReportedAndUndone()
+    {
+        OnUiThread(async () =>
+        {
+            // An import of form data that is not JSON fails; an edit made after it is still reported and can be undone.
+            var viewer = await Show(FormPdf());
+            Assert.ThrowsAny<System.Text.Json.JsonException>(() => viewer.ImportFormData(new MemoryStream("not json"u8.ToArray()), DataFormat.Json));
+            int changes = 0;
+            viewer.FormFieldValueChanged += (s, e) => changes++;
+            var field = viewer.FormFields.OfType<TextFormField>().Single();
+            string before = field.Text;
+            field.Text = "Edited";
+            int reported = changes;
+            viewer.UndoCommand!.Execute(null);
+            Assert.Equal((1, before), (reported, field.Text));
+        });
+    }
 }
