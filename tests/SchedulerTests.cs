@@ -1764,4 +1764,28 @@ public class SchedulerTests
 
         public void Stop() => this.IsRunning = false;
     }
+
+    // Each row's text takes its own colour: in the timeline week Alice's name is drawn in her red and Bob's, with no
+    // colour of his own, in the resource text colour; in the month's inline list of Wednesday 5th, its text colour left
+    // to contrast (transparent), the lunch on light yellow in black and the gig on navy in white.
+    [Fact]
+    public void RowTexts_TakeTheirOwnRowsColour()
+    {
+        var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Alice", Foreground = Brush.Red }, new() { Id = "B", Name = "Bob" } };
+        var timeline = SchedulerOf((Element)ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment>(), SchedulerView.TimelineWeek, resources: resources)));
+        Assert.Equal(new[] { Colors.Red, timeline.ResourceView.TextStyle.TextColor }, Draw(timeline.SchedulerLayout).Texts.Where(t => t.Text is "Alice" or "Bob").Select(t => t.Color));
+
+        var lunch = new SchedulerAppointment { Subject = "Lunch", StartTime = new DateTime(2025, 3, 5, 12, 0, 0), EndTime = new DateTime(2025, 3, 5, 13, 0, 0), Background = new SolidColorBrush(Colors.LightYellow) };
+        var gig = new SchedulerAppointment { Subject = "Gig", StartTime = new DateTime(2025, 3, 5, 20, 0, 0), EndTime = new DateTime(2025, 3, 5, 22, 0, 0), Background = new SolidColorBrush(Colors.Navy) };
+        var month = LayOutPage(new ObservableCollection<SchedulerAppointment> { lunch, gig }, SchedulerView.Month);
+        var scheduler = SchedulerOf((Element)month);
+        scheduler.MonthView.ShowAppointmentsInline = true;
+        scheduler.MonthView.MonthInlineViewStyle.TextStyle = new SchedulerTextStyle { TextColor = Colors.Transparent };
+        ((ITapGestureListener)month).OnTap(new TapEventArgs(Draw(month).Texts.First(t => t.Text == "5").Rect.Center, 1));
+        var list = Find<MonthInlineAppointmentView>(LayOut(scheduler))!;
+        ((IView)list).Measure(700, 200);
+        ((IView)list).Arrange(new Rect(0, 0, 700, 200));
+        Assert.Equal(new[] { ("Lunch", Colors.Black), ("Gig", Colors.White) }, Draw(list).Texts.Where(t => t.Text is "Lunch" or "Gig").Select(t => (t.Text, t.Color)));
+    }
+
 }
