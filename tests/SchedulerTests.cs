@@ -1788,4 +1788,22 @@ public class SchedulerTests
         Assert.Equal(new[] { ("Lunch", Colors.Black), ("Gig", Colors.White) }, Draw(list).Texts.Where(t => t.Text is "Lunch" or "Gig").Select(t => (t.Text, t.Color)));
     }
 
+    // In the week by resource, after a mouse press held on Bob's name (a long press) and released, a click on his name
+    // raises Tapped.
+    [Fact]
+    public void ResourceHeader_AfterAMouseHold_TakesTheNextClick()
+    {
+        var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Alice" }, new() { Id = "B", Name = "Bob" } };
+        var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment>(), SchedulerView.Week, resources: resources));
+        var tapped = new List<string?>();
+        SchedulerOf((Element)page).Tapped += (s, e) => tapped.Add(e.Resource?.Name);
+        var header = Find<ResourceHeaderLayout>(page)!;
+        var bob = (Point)Draw(header).Texts.Single(t => t.Text == "Bob").Rect.Center;
+        ((ITouchListener)header).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, bob));
+        ((ILongPressGestureListener)header).OnLongPress(new LongPressEventArgs(bob, GestureStatus.Started));
+        ((ITouchListener)header).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, bob));
+        ((ITouchListener)header).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, bob));
+        ((ITapGestureListener)header).OnTap(new TapEventArgs(bob, 1));
+        Assert.Equal(new[] { "Bob" }, tapped);
+    }
 }
