@@ -184,4 +184,15 @@ public class TreeViewTests
         Assert.Empty(Overlay(row));
         Assert.Equal("A1", book[0].Children[0].Name);
     }
+
+    // A flat list of numbers bound as the items: each number is a root row, in the list's order.
+    [Fact]
+    public void AListOfNumbers_ShowsEachNumberAsARow()
+    {
+        var tree = new SfTreeView { ItemsSource = new List<int> { 3, 1, 2 } };
+        Layout(tree);
+
+        Assert.Equal(new object[] { 3, 1, 2 }, Rows(tree).Select(r => r.TreeViewItemInfo.Node.Content));
+    }
+
 }
