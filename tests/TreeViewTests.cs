@@ -195,4 +195,28 @@ public class TreeViewTests
         Assert.Equal(new object[] { 3, 1, 2 }, Rows(tree).Select(r => r.TreeViewItemInfo.Node.Content));
     }
 
+    /// <summary>A list that reports several added entries in one notification, as range-adding collections do.</summary>
+    sealed class Shelf : ObservableCollection<Entry>
+    {
+        public void AddRange(params Entry[] entries)
+        {
+            int start = this.Count;
+            foreach (var entry in entries)
+                this.Items.Add(entry);
+            this.OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Add, entries, start));
+        }
+    }
+
+    // B and C added to the bound list in one notification: their rows follow A in the list's order.
+    [Fact]
+    public void EntriesAddedInOneNotification_ShowInTheListsOrder()
+    {
+        var shelf = new Shelf { new Entry { Name = "A" } };
+        var tree = Tree(shelf);
+
+        shelf.AddRange(new Entry { Name = "B" }, new Entry { Name = "C" });
+        Layout(tree);
+
+        Assert.Equal(new[] { "A", "B", "C" }, Rows(tree).Select(r => r.TreeViewItemInfo.Node.Content.ToString()));
+    }
 }
