@@ -31,6 +31,8 @@ public class DataTests
         Assert.True(provider.SetValue(last, "shelf", 3.5));
         Assert.Equal("3.5", provider.GetFormattedValue(last, "shelf"));
         Assert.False(provider.SetValue("not xml", "shelf", 1));
+        Assert.True(provider.SetValue(last, "shelf", null)); // a cleared cell
+        Assert.Equal("", provider.GetValue(last, "shelf"));
 
         var pager = -1; // a pager following PageChanged, as the example's
         view.PageChanged += (s, e) => pager = e.NewPageIndex;
