@@ -121,4 +121,27 @@ public class DataFormTests
         entry.Text = "555abc1234";
         Assert.Equal("555-1234", entry.Text);
     }
+
+    public class Booking : System.ComponentModel.INotifyDataErrorInfo
+    {
+        public string Seat { get; set; } = "";
+
+        public bool HasErrors => string.IsNullOrEmpty(Seat);
+        public event EventHandler<System.ComponentModel.DataErrorsChangedEventArgs>? ErrorsChanged;
+        public System.Collections.IEnumerable GetErrors(string? propertyName) =>
+            propertyName == nameof(Seat) && HasErrors ? new[] { new ValidationResult("Pick a seat") } : Array.Empty<ValidationResult>();
+    }
+
+    // A model that reports its errors as ValidationResult objects, not strings, is validated: the message is shown.
+    [Fact]
+    public void DataErrorInfoModel_WithValidationResults_ValidatesItsField()
+    {
+        var editors = new EditorRecorder();
+        var form = new SfDataForm { ItemManager = editors, DataObject = new Booking() };
+
+        Assert.False(form.Validate());
+        Assert.Equal("Pick a seat", form.Items.OfType<DataFormItem>().Single(i => i.FieldName == "Seat").ErrorMessage);
+        ((Entry)editors.Editors["Seat"]).Text = "12A";
+        Assert.True(form.Validate());
+    }
 }
