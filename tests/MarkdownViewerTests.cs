@@ -21,6 +21,13 @@ public class MarkdownViewerTests
 
         viewer.Source = "## studio_b_mic\n> Log to studio_b_mic, _thank-you_.\n- file_name_v2 __now__";
         Assert.Equal("studio_b_mic\n\nLog to studio_b_mic, thank-you.\nfile_name_v2 now", viewer.GetText().ReplaceLineEndings("\n"));
+
+        viewer.Source = "Run:\n~~~\nset_seat *12A* <b>\n~~~";
+        Assert.Equal("Run:\nset_seat *12A* <b>", viewer.GetText().ReplaceLineEndings("\n"));
+
+        // A rule for a selector the viewer already styles keeps a declaration whose value holds a colon.
+        viewer.Settings = new MarkdownStyleSettings { CssStyleRules = "body { background: url(https://x.example/bg.png) }" };
+        Assert.Contains("background: url(https://x.example/bg.png)", Html(viewer));
     }
 
     [Fact]
