@@ -1806,4 +1806,17 @@ public class SchedulerTests
         ((ITapGestureListener)header).OnTap(new TapEventArgs(bob, 1));
         Assert.Equal(new[] { "Bob" }, tapped);
     }
+
+    // A QueryAppointmentsCommand of the event's type, whose CanExecute reads it (as Command<T> does), loads the week
+    // shown (its CanExecute was handed the list of dates, so it loaded nothing).
+    [Fact]
+    public void QueryAppointmentsCommand_OfTheEventsType_LoadsTheWeekShown()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var loaded = new List<DateTime>();
+        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5) };
+        scheduler.QueryAppointmentsCommand = new Command<SchedulerQueryAppointmentsEventArgs>(e => loaded.Add(e.VisibleDates[0]), e => e.VisibleDates.Count == 7);
+        LayOut(scheduler);
+        Assert.Equal(new[] { new DateTime(2025, 3, 2) }, loaded);
+    }
 }
