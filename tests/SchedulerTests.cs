@@ -1819,4 +1819,29 @@ public class SchedulerTests
         LayOut(scheduler);
         Assert.Equal(new[] { new DateTime(2025, 3, 2) }, loaded);
     }
+
+    // A bound daily stand-up whose Tuesday is a meeting of its own at 10:00: that Tuesday opened from the week, as
+    // this occurrence, and renamed is saved into its meeting (the edit was lost).
+    [Fact]
+    public void EditorOnAChangedOccurrence_SavesItIntoItsMeeting()
+    {
+        var meetings = new ObservableCollection<Meeting>
+        {
+            new() { Id = 1, Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY;COUNT=5", Skipped = new() { new DateTime(2025, 3, 4) } },
+            new() { Id = 2, Title = "Stand-up", From = new DateTime(2025, 3, 4, 10, 0, 0), To = new DateTime(2025, 3, 4, 10, 30, 0), SeriesId = 1 },
+        };
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment>());
+        var scheduler = SchedulerOf(view);
+        scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), RecurrenceRule = nameof(Meeting.Rule), RecurrenceId = nameof(Meeting.SeriesId), RecurrenceExceptionDates = nameof(Meeting.Skipped) };
+        scheduler.AppointmentsSource = meetings;
+        Syncfusion.Maui.Popup.SfPopup Popup(string name) => (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(scheduler.AppointmentEditorController)!;
+        var form = (Element)Popup("popup").ContentTemplate.CreateContent();
+
+        ((IDoubleTapGestureListener)view.Parent).OnDoubleTap(new TapEventArgs(view.AppointmentViewsInfo.Single(i => i.Appointment!.ActualStartTime.Hour == 10).AppointmentViewRect.Center, 2));
+        Popup("recurrenceEditPopup").AcceptCommand.Execute(null);
+        form.FindByName<Entry>("subjectEntry").Text = "Tuesday's stand-up";
+        Popup("popup").AcceptCommand.Execute(null);
+
+        Assert.Equal(new[] { "Stand-up", "Tuesday's stand-up" }, meetings.Select(m => m.Title));
+    }
 }
