@@ -1844,4 +1844,18 @@ public class SchedulerTests
 
         Assert.Equal(new[] { "Stand-up", "Tuesday's stand-up" }, meetings.Select(m => m.Title));
     }
+
+    // A teal call on Monday and Tuesday reminding 5 minutes before (its 15-minute reminder dismissed), whose Tuesday, a
+    // call of its own, dismissed the 5-minute one: the week shows both days' calls (laying it out threw, the series'
+    // two reminders read against the Tuesday's one).
+    [Fact]
+    public void ChangedOccurrence_OfASeriesWithADismissedReminder_IsShown()
+    {
+        var call = new SchedulerAppointment { Id = 1, Subject = "Call", Background = Brush.Teal, StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY;COUNT=2", RecurrenceExceptionDates = new() { new DateTime(2025, 3, 4) }, Reminders = new() { new() { TimeBeforeStart = TimeSpan.FromMinutes(5) }, new() { TimeBeforeStart = TimeSpan.FromMinutes(15), IsDismissed = true } } };
+        var tuesday = new SchedulerAppointment { Id = 2, RecurrenceId = 1, Subject = "Call", Background = Brush.Teal, StartTime = new DateTime(2025, 3, 4, 9, 0, 0), EndTime = new DateTime(2025, 3, 4, 9, 30, 0), Reminders = new() { new() { TimeBeforeStart = TimeSpan.FromMinutes(5), IsDismissed = true } } };
+
+        var shown = Starts(LayOutWeek(new ObservableCollection<SchedulerAppointment> { call, tuesday }));
+
+        Assert.Equal(new[] { new DateTime(2025, 3, 3, 9, 0, 0), new DateTime(2025, 3, 4, 9, 0, 0) }, shown);
+    }
 }
