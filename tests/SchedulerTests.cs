@@ -1168,6 +1168,12 @@ public class SchedulerTests
         Assert.Equal(new (bool, DateTime?)[] { (true, new DateTime(2025, 3, 7, 12, 0, 0)), (false, new DateTime(2025, 3, 3, 12, 0, 0)) }, tapped);
         Assert.Equal(new[] { "8 7 6 5 4 3 2", "2 3 4 5 6 7 8" }, dates);
 
+        // Thursday's date tapped in the header, the timeline set to show one day, gives Thursday (the header's width
+        // was taken from the timeline's day count, so the tap was lost).
+        scheduler.TimelineView.NumberOfVisibleDays = 1;
+        ((ITapGestureListener)DaysPageOf(dayView)).OnTap(new TapEventArgs(new Point(450, 30), 1));
+        Assert.Equal((false, (DateTime?)new DateTime(2025, 3, 6)), tapped[^1]);
+
         foreach (var directions in new[] { new[] { FlowDirection.RightToLeft, FlowDirection.LeftToRight }, [FlowDirection.LeftToRight, FlowDirection.RightToLeft, FlowDirection.LeftToRight] })
         {
             DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
