@@ -1110,4 +1110,117 @@ public class PdfViewerTests
 
         Assert.Equal(2, viewer.PageCount);
     }
+
+    [Fact]
+    public void HidingACheckBoxUndoneAndRedoneLeavesItUnchecked()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(FormPdf());
+            var box = viewer.FormFields.OfType<CheckboxFormField>().Single();
+            box.IsHidden = true;
+            viewer.UndoCommand!.Execute(null);
+            viewer.RedoCommand!.Execute(null);
+            Assert.Equal((true, false), (box.IsHidden, box.IsChecked));
+        });
+    }
+
+    /// <summary>A list box and a combo box of no options, then a text field "name" (Ann), on one page.</summary>
+    private static byte[] EmptyChoicesPdf() => Pdf(
+        "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R 6 0 R] >> >>",
+        "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+        "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Annots [4 0 R 5 0 R 6 0 R] >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Ch /T (pick) /Rect [72 600 272 680] /P 3 0 R >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Ch /Ff 131072 /T (choose) /Rect [72 560 272 580] /P 3 0 R >>",
+        "<< /Type /Annot /Subtype /Widget /FT /Tx /T (name) /V (Ann) /Rect [72 700 272 720] /P 3 0 R >>");
+
+    [Fact]
+    public void ClearingAFormWithChoiceFieldsOfNoOptionsResetsItsFields()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await Show(EmptyChoicesPdf());
+            Assert.Single(viewer.FormFields.OfType<ComboBoxFormField>());
+            viewer.ClearFormData();
+            Assert.Empty(viewer.FormFields.OfType<ListBoxFormField>().Single().SelectedItems!);
+            Assert.Equal("", viewer.FormFields.OfType<TextFormField>().Single().Text);
+        });
+    }
+
+    [Fact]
+    public void MovingToTheNextMatchWhileASearchFromALaterPageRunsGoesToTheNextFoundMatch()
+    {
+        using var manager = new PdfDocumentManager();
+        Assert.True(manager.Load(new MemoryStream(PagesPdf(4, " a story")), out _, null));
+        var search = new TextSearchManager { StartingPageIndex = 2 };
+        search.AssignDocumentManager(manager);
+        // Once the last two pages are searched (the first two follow), the user moves to the next match.
+        search.SearchProgress += (s, e) =>
+        {
+            if (e.TotalPagesSearched == 2)
+                e.SearchResult.GoToNextMatch();
+        };
+        var run = Task.Run(() => search.SearchText("story", new CancellationTokenSource()));
+
+        Assert.True(run.Wait(TimeSpan.FromSeconds(10)));
+        Assert.Equal(3, search.CurrentInstancePageIndex);
+        Assert.Equal(4, search.SearchResults.TotalMatchesCount);
+    }
+
+    [Fact]
+    public void TheCommentsPanelShowsAnAnnotationByAnotherAuthorUnderThatAuthor()
+    {
+        // The panel fills its list on the main thread (MainThread), so the host's services stand in for the phone's.
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-pdf-" + Guid.NewGuid().ToString("N")));
+        host.InstallServices();
+        using var stop = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        List<string> names = null;
+        host.Dispatcher.Dispatch(async () =>
+        {
+            try
+            {
+                var viewer = await Show(TwoPagePdf(), 800);
+                // Alice's square is in the document before Bob, the viewer's author, opens the panel.
+                viewer.AddAnnotation(new SquareAnnotation(new RectF(60, 80, 120, 60), 1) { Author = "Alice" });
+                for (int wait = 0; wait < 100 && viewer.Annotations.Count == 0; wait++)
+                    await Task.Delay(10);
+                viewer.AnnotationSettings.Author = "Bob";
+                viewer.IsCommentsPanelVisible = true;
+                AnnotationItem item = null;
+                for (int wait = 0; wait < 250 && item == null; wait++)
+                {
+                    await Task.Delay(20);
+                    item = viewer.CommentsPanel?.GetVisualTreeDescendants().OfType<AnnotationItem>().FirstOrDefault();
+                }
+                names = item?.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).ToList();
+            }
+            finally { stop.Cancel(); }
+        });
+        var ui = new Thread(() => host.Dispatcher.Run(stop.Token));
+        ui.Start();
+        ui.Join();
+
+        Assert.NotNull(names);
+        Assert.Contains("Alice", names);
+        Assert.DoesNotContain("Bob", names);
+    }
+
+    [Fact]
+    public void AFormFieldEditedAfterAFailedImportIsStillReportedAndUndone()
+    {
+        OnUiThread(async () =>
+        {
+            // An import of form data that is not JSON fails; an edit made after it is still reported and can be undone.
+            var viewer = await Show(FormPdf());
+            Assert.ThrowsAny<System.Text.Json.JsonException>(() => viewer.ImportFormData(new MemoryStream("not json"u8.ToArray()), DataFormat.Json));
+            int changes = 0;
+            viewer.FormFieldValueChanged += (s, e) => changes++;
+            var field = viewer.FormFields.OfType<TextFormField>().Single();
+            string before = field.Text;
+            field.Text = "Edited";
+            int reported = changes;
+            viewer.UndoCommand!.Execute(null);
+            Assert.Equal((1, before), (reported, field.Text));
+        });
+    }
 }

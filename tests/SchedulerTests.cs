@@ -1168,6 +1168,12 @@ public class SchedulerTests
         Assert.Equal(new (bool, DateTime?)[] { (true, new DateTime(2025, 3, 7, 12, 0, 0)), (false, new DateTime(2025, 3, 3, 12, 0, 0)) }, tapped);
         Assert.Equal(new[] { "8 7 6 5 4 3 2", "2 3 4 5 6 7 8" }, dates);
 
+        // Thursday's date tapped in the header, the timeline set to show one day, gives Thursday (the header's width
+        // was taken from the timeline's day count, so the tap was lost).
+        scheduler.TimelineView.NumberOfVisibleDays = 1;
+        ((ITapGestureListener)DaysPageOf(dayView)).OnTap(new TapEventArgs(new Point(450, 30), 1));
+        Assert.Equal((false, (DateTime?)new DateTime(2025, 3, 6)), tapped[^1]);
+
         foreach (var directions in new[] { new[] { FlowDirection.RightToLeft, FlowDirection.LeftToRight }, [FlowDirection.LeftToRight, FlowDirection.RightToLeft, FlowDirection.LeftToRight] })
         {
             DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
@@ -1763,5 +1769,99 @@ public class SchedulerTests
         public void Start() => this.IsRunning = true;
 
         public void Stop() => this.IsRunning = false;
+    }
+
+    // Each row's text takes its own colour: in the timeline week Alice's name is drawn in her red and Bob's, with no
+    // colour of his own, in the resource text colour; in the month's inline list of Wednesday 5th, its text colour left
+    // to contrast (transparent), the lunch on light yellow in black and the gig on navy in white.
+    [Fact]
+    public void RowTexts_TakeTheirOwnRowsColour()
+    {
+        var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Alice", Foreground = Brush.Red }, new() { Id = "B", Name = "Bob" } };
+        var timeline = SchedulerOf((Element)ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment>(), SchedulerView.TimelineWeek, resources: resources)));
+        Assert.Equal(new[] { Colors.Red, timeline.ResourceView.TextStyle.TextColor }, Draw(timeline.SchedulerLayout).Texts.Where(t => t.Text is "Alice" or "Bob").Select(t => t.Color));
+
+        var lunch = new SchedulerAppointment { Subject = "Lunch", StartTime = new DateTime(2025, 3, 5, 12, 0, 0), EndTime = new DateTime(2025, 3, 5, 13, 0, 0), Background = new SolidColorBrush(Colors.LightYellow) };
+        var gig = new SchedulerAppointment { Subject = "Gig", StartTime = new DateTime(2025, 3, 5, 20, 0, 0), EndTime = new DateTime(2025, 3, 5, 22, 0, 0), Background = new SolidColorBrush(Colors.Navy) };
+        var month = LayOutPage(new ObservableCollection<SchedulerAppointment> { lunch, gig }, SchedulerView.Month);
+        var scheduler = SchedulerOf((Element)month);
+        scheduler.MonthView.ShowAppointmentsInline = true;
+        scheduler.MonthView.MonthInlineViewStyle.TextStyle = new SchedulerTextStyle { TextColor = Colors.Transparent };
+        ((ITapGestureListener)month).OnTap(new TapEventArgs(Draw(month).Texts.First(t => t.Text == "5").Rect.Center, 1));
+        var list = Find<MonthInlineAppointmentView>(LayOut(scheduler))!;
+        ((IView)list).Measure(700, 200);
+        ((IView)list).Arrange(new Rect(0, 0, 700, 200));
+        Assert.Equal(new[] { ("Lunch", Colors.Black), ("Gig", Colors.White) }, Draw(list).Texts.Where(t => t.Text is "Lunch" or "Gig").Select(t => (t.Text, t.Color)));
+    }
+
+    // In the week by resource, after a mouse press held on Bob's name (a long press) and released, a click on his name
+    // raises Tapped.
+    [Fact]
+    public void ResourceHeader_AfterAMouseHold_TakesTheNextClick()
+    {
+        var resources = new ObservableCollection<SchedulerResource> { new() { Id = "A", Name = "Alice" }, new() { Id = "B", Name = "Bob" } };
+        var page = ShowScrolled(LayOutPage(new ObservableCollection<SchedulerAppointment>(), SchedulerView.Week, resources: resources));
+        var tapped = new List<string?>();
+        SchedulerOf((Element)page).Tapped += (s, e) => tapped.Add(e.Resource?.Name);
+        var header = Find<ResourceHeaderLayout>(page)!;
+        var bob = (Point)Draw(header).Texts.Single(t => t.Text == "Bob").Rect.Center;
+        ((ITouchListener)header).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, bob));
+        ((ILongPressGestureListener)header).OnLongPress(new LongPressEventArgs(bob, GestureStatus.Started));
+        ((ITouchListener)header).OnTouch(new PointerEventArgs(1, PointerActions.Released, PointerDeviceType.Mouse, bob));
+        ((ITouchListener)header).OnTouch(new PointerEventArgs(1, PointerActions.Pressed, PointerDeviceType.Mouse, bob));
+        ((ITapGestureListener)header).OnTap(new TapEventArgs(bob, 1));
+        Assert.Equal(new[] { "Bob" }, tapped);
+    }
+
+    // A QueryAppointmentsCommand of the event's type, whose CanExecute reads it (as Command<T> does), loads the week
+    // shown (its CanExecute was handed the list of dates, so it loaded nothing).
+    [Fact]
+    public void QueryAppointmentsCommand_OfTheEventsType_LoadsTheWeekShown()
+    {
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        var loaded = new List<DateTime>();
+        var scheduler = new SfScheduler { View = SchedulerView.Week, DisplayDate = new DateTime(2025, 3, 5) };
+        scheduler.QueryAppointmentsCommand = new Command<SchedulerQueryAppointmentsEventArgs>(e => loaded.Add(e.VisibleDates[0]), e => e.VisibleDates.Count == 7);
+        LayOut(scheduler);
+        Assert.Equal(new[] { new DateTime(2025, 3, 2) }, loaded);
+    }
+
+    // A bound daily stand-up whose Tuesday is a meeting of its own at 10:00: that Tuesday opened from the week, as
+    // this occurrence, and renamed is saved into its meeting (the edit was lost).
+    [Fact]
+    public void EditorOnAChangedOccurrence_SavesItIntoItsMeeting()
+    {
+        var meetings = new ObservableCollection<Meeting>
+        {
+            new() { Id = 1, Title = "Stand-up", From = new DateTime(2025, 3, 3, 9, 0, 0), To = new DateTime(2025, 3, 3, 9, 30, 0), Rule = "FREQ=DAILY;COUNT=5", Skipped = new() { new DateTime(2025, 3, 4) } },
+            new() { Id = 2, Title = "Stand-up", From = new DateTime(2025, 3, 4, 10, 0, 0), To = new DateTime(2025, 3, 4, 10, 30, 0), SeriesId = 1 },
+        };
+        var view = LayOutWeek(new ObservableCollection<SchedulerAppointment>());
+        var scheduler = SchedulerOf(view);
+        scheduler.AppointmentMapping = new SchedulerAppointmentMapping { Id = nameof(Meeting.Id), Subject = nameof(Meeting.Title), StartTime = nameof(Meeting.From), EndTime = nameof(Meeting.To), RecurrenceRule = nameof(Meeting.Rule), RecurrenceId = nameof(Meeting.SeriesId), RecurrenceExceptionDates = nameof(Meeting.Skipped) };
+        scheduler.AppointmentsSource = meetings;
+        Syncfusion.Maui.Popup.SfPopup Popup(string name) => (Syncfusion.Maui.Popup.SfPopup)typeof(AppointmentEditorController).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(scheduler.AppointmentEditorController)!;
+        var form = (Element)Popup("popup").ContentTemplate.CreateContent();
+
+        ((IDoubleTapGestureListener)view.Parent).OnDoubleTap(new TapEventArgs(view.AppointmentViewsInfo.Single(i => i.Appointment!.ActualStartTime.Hour == 10).AppointmentViewRect.Center, 2));
+        Popup("recurrenceEditPopup").AcceptCommand.Execute(null);
+        form.FindByName<Entry>("subjectEntry").Text = "Tuesday's stand-up";
+        Popup("popup").AcceptCommand.Execute(null);
+
+        Assert.Equal(new[] { "Stand-up", "Tuesday's stand-up" }, meetings.Select(m => m.Title));
+    }
+
+    // A teal call on Monday and Tuesday reminding 5 minutes before (its 15-minute reminder dismissed), whose Tuesday, a
+    // call of its own, dismissed the 5-minute one: the week shows both days' calls (laying it out threw, the series'
+    // two reminders read against the Tuesday's one).
+    [Fact]
+    public void ChangedOccurrence_OfASeriesWithADismissedReminder_IsShown()
+    {
+        var call = new SchedulerAppointment { Id = 1, Subject = "Call", Background = Brush.Teal, StartTime = new DateTime(2025, 3, 3, 9, 0, 0), EndTime = new DateTime(2025, 3, 3, 9, 30, 0), RecurrenceRule = "FREQ=DAILY;COUNT=2", RecurrenceExceptionDates = new() { new DateTime(2025, 3, 4) }, Reminders = new() { new() { TimeBeforeStart = TimeSpan.FromMinutes(5) }, new() { TimeBeforeStart = TimeSpan.FromMinutes(15), IsDismissed = true } } };
+        var tuesday = new SchedulerAppointment { Id = 2, RecurrenceId = 1, Subject = "Call", Background = Brush.Teal, StartTime = new DateTime(2025, 3, 4, 9, 0, 0), EndTime = new DateTime(2025, 3, 4, 9, 30, 0), Reminders = new() { new() { TimeBeforeStart = TimeSpan.FromMinutes(5), IsDismissed = true } } };
+
+        var shown = Starts(LayOutWeek(new ObservableCollection<SchedulerAppointment> { call, tuesday }));
+
+        Assert.Equal(new[] { new DateTime(2025, 3, 3, 9, 0, 0), new DateTime(2025, 3, 4, 9, 0, 0) }, shown);
     }
 }

@@ -118,8 +118,9 @@ namespace Syncfusion.Maui.PdfViewer
 		internal override void Reset()
 		{
 			base.Reset();
-			// Reset selects the first item and throws if the field has no items.
-			SelectedItem = Items[0];
+			// Reset selects the first item; a field with no items keeps its value.
+			if (Items.Count > 0)
+				SelectedItem = Items[0];
 		}
 
 		internal override void Save()
@@ -140,9 +141,8 @@ namespace Syncfusion.Maui.PdfViewer
 				{
 					field.BorderWidth = widget.BorderWidth;
 
-					// The background is written only when all four channels are non-zero; black,
-					// or any colour with a zero channel, leaves the stored colour unchanged.
-					if (widget.BackgroundColor.Red != 0 && widget.BackgroundColor.Green != 0 && widget.BackgroundColor.Blue != 0 && widget.BackgroundColor.Alpha != 0)
+					// A fully transparent background leaves the stored colour unchanged.
+					if (widget.BackgroundColor.Alpha != 0)
 						field.BackColor = new PdfColor(widget.BackgroundColor.Red, widget.BackgroundColor.Green, widget.BackgroundColor.Blue);
 
 					field.ForeColor = new PdfColor(widget.ForegroundColor.Red, widget.ForegroundColor.Green, widget.ForegroundColor.Blue);

@@ -433,7 +433,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     if (iconView != null)
                     {
-                        iconView.BackgroundColor = Colors.Transparent;
+                        iconView.Background = Colors.Transparent;
                     }
                     iconView = e.NewToolbarItem.View;
                     iconView.Background = GetPressedColor();
@@ -643,6 +643,8 @@ namespace Syncfusion.Maui.PdfViewer
                 ToolbarItem item = Items.toolbarItems[i];
                 item.View?.DisconnectHandlers();
                 Items?.toolbarItems.Remove(item);
+                // The next item has moved into slot i, so i steps back to visit it.
+                i--;
             }
 
             Items?.toolbarItems.Clear();

@@ -26,10 +26,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node
+        public TreeViewNode Node
         {
+            get
+            {
+                return this.node;
+            }
+
             // Only code inside the assembly can assign the node.
-            set
+            internal set
             {
                 this.node = value;
             }
@@ -38,10 +43,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the position of tapped node from touch location.
         /// </summary>
-        internal Point Position
+        public Point Position
         {
+            get
+            {
+                return this.position;
+            }
+
             // Touch location where the press was held, assigned only inside the assembly.
-            set
+            internal set
             {
                 this.position = value;
             }
@@ -52,10 +62,14 @@ namespace Syncfusion.Maui.TreeView
         /// </summary>
         public bool Handled
         {
-            // Handlers can only read this flag, since this type has no public setter.
+            // Handlers can read and set this flag.
             get
             {
                 return this.handled;
+            }
+            set
+            {
+                this.handled = value;
             }
         }
     }

@@ -26,10 +26,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node
+        public TreeViewNode Node
         { 
+            get
+            {
+                return this.node;
+            }
+
             // Only code inside the assembly can assign the tapped node.
-            set
+            internal set
             {
                 this.node = value;
             }
@@ -38,24 +43,34 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the position of tapped node from touch location.
         /// </summary>
-        internal Point Position
+        public Point Position
         { 
+            get
+            {
+                return this.position;
+            }
+
             // Position of the touch that produced the tap, in the control's coordinate space.
-            set
+            internal set
             {
                 this.position = value;
             }
         }
 
         /// <summary>
-        /// Gets a value indicating whether the tap event is handled . 
+        /// Gets or sets a value indicating whether the tap event is handled . 
         /// </summary>
         public bool Handled 
         {
-            // Read-only for handlers here, since this type exposes no public setter for the flag.
+            // Handlers can set this flag to keep the tap from expanding or selecting the node.
             get
             {
                 return this.handled;
+            }
+
+            set
+            {
+                this.handled = value;
             }
         }
     }
