@@ -254,40 +254,14 @@ namespace Syncfusion.TreeView.Engine
                     return -1;
                 }
 
-                // Find the index of the requested item
-                // Ignoring filtered out nodes (their expanded children are included)
-                var rootNodesList = this.RootNodes.ToList();
-                var itemIndexInList = rootNodesList.IndexOf(item);
-                
-                if (itemIndexInList == -1)
+                if (!this.RootNodes.Contains(item))
                 {
                     return -1;
                 }
 
-                // Count visible nodes before current node
-                for (int i = 0; i < itemIndexInList; i++)
-                {
-                    var node = rootNodesList[i];
-                    if (node.IsFilteredOut)
-                    {
-                        // Include the visible children of the filtered out node
-                        if (node.IsExpanded && node.ChildNodes != null && node.ChildNodes.Count > 0)
-                        {
-                            itemIndex += CountVisibleNodes(node.ChildNodes);
-                        }
-                    }
-                    else
-                    {
-                        itemIndex += 1;
-                        // Include children if expanded
-                        if (node.IsExpanded && node.ChildNodes != null && node.ChildNodes.Count > 0)
-                        {
-                            itemIndex += CountVisibleNodes(node.ChildNodes);
-                        }
-                    }
-                }
-
-                return itemIndex;
+                // Count visible rows before current node, ignoring filtered out nodes (their
+                // expanded children are included)
+                return this.GetRowsBefore(item);
             }
 
             // Return -1 if parentNode.ChildNodes is null.
