@@ -21,7 +21,7 @@ public static class UrlExtractor
             RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
     private static readonly char[] TrailingPunctuations =
-        ['.', ',', ';', ':', '!', '?', '"', '\'', ')', ']', '}', '>', '…'];
+        ['.', ',', ';', ':', '!', '?', '"', '\'', ']', '}', '>', '…'];
 
     /// <summary>
     /// 텍스트에서 모든 유효한(웹) URL을 추출.
@@ -131,8 +131,7 @@ public static class UrlExtractor
 
     private static string TrimTrailingPunctuation(string s)
     {
-        while (s.Length > 0 && TrailingPunctuations.Contains(s[^1]) &&
-               !(s[^1] == ')' && s.Count(c => c == '(') >= s.Count(c => c == ')')))
+        while (s.Length > 0 && TrailingPunctuations.Contains(s[^1]))
             s = s[..^1];
         return s;
     }
