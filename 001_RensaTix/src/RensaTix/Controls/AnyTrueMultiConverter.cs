@@ -11,17 +11,11 @@ public class AnyTrueMultiConverter : IMultiValueConverter
         if (values is null || !targetType.IsAssignableFrom(typeof(bool)))
             return false;
 
+        // A non-bool value is skipped; a later true value still makes the result true.
         foreach (var value in values)
         {
-            if (value is bool b)
-            {
-                if (b) return true;
-            }
-            else
-            {
-                // A non-bool value is skipped; a later true value still makes the result true.
-                continue;
-            }
+            if (value is bool b && b)
+                return true;
         }
 
         return false;
