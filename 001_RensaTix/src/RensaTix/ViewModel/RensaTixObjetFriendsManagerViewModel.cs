@@ -103,10 +103,7 @@ namespace RensaTix.ViewModel
                                 // The status is set on the in-memory entity before the save. If
                                 // the save fails, the previous status is put back and the item
                                 // stays in the list.
-                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
-                                item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Blocked";
-                                var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
-                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
+                                var result = await SaveStatusAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity, "Blocked");
                                 if (result)
                                 {
                                     // The item is removed from the list whatever the current
@@ -128,10 +125,7 @@ namespace RensaTix.ViewModel
                             var item = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected == true);
                             if (item != null && item.CurrentPELTAVIARensaTixObjetFriendDataEntity != null)
                             {
-                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
-                                item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Accepted";
-                                var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
-                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
+                                var result = await SaveStatusAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity, "Accepted");
                                 // The requester's row (the pair's other half) is accepted too, as the objet tab's acceptance does.
                                 var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
                                 var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
@@ -176,10 +170,7 @@ namespace RensaTix.ViewModel
                                 // and then removes the row from the list. The row comes back under
                                 // "All" or "PendingFriend" on the next reload. If the save fails,
                                 // the previous status is put back.
-                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
-                                item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Pending";
-                                var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
-                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
+                                var result = await SaveStatusAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity, "Pending");
                                 if (result)
                                 {
                                     CollabPELTAVIAUserltems.Remove(item);
@@ -198,10 +189,7 @@ namespace RensaTix.ViewModel
                             var item = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected == true);
                             if (item != null && item.CurrentPELTAVIARensaTixObjetFriendDataEntity != null)
                             {
-                                var oldStatus = item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status;
-                                item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = "Pending";
-                                var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
-                                if (!result) item.CurrentPELTAVIARensaTixObjetFriendDataEntity.Status = oldStatus;
+                                var result = await SaveStatusAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity, "Pending");
                                 // The friend's row (the pair's other half) is set pending too, as the objet tab's unfriend does.
                                 var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
                                 var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
@@ -372,6 +360,19 @@ namespace RensaTix.ViewModel
         public ObservableCollection<CollabAXIuserViewModel> CollabPELTAVIAUserltems { get; set; }
 
         bool _isLoading = false;
+
+        /// <summary>
+        /// Sets the friend row's status and saves it; if the save fails, the previous status is
+        /// put back.
+        /// </summary>
+        private static async Task<bool> SaveStatusAsync(PELTAVIARensaTixObjetFriendDataEntity entity, string status)
+        {
+            var oldStatus = entity.Status;
+            entity.Status = status;
+            var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(entity);
+            if (!result) entity.Status = oldStatus;
+            return result;
+        }
 
         private async Task LoadRensaTixObjetCollabUser()
         {
