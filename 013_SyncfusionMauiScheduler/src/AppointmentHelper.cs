@@ -551,14 +551,12 @@ namespace Syncfusion.Maui.Scheduler
                             return false;
                         }
                     }
-                    // Offsets matched in the loop above, so the first difference in dismissed
-                    // state means only a reminder was dismissed.
-                    for (int j = 0; j < activeReminders.Count; j++)
+                    // Offsets matched in the loop above and the pattern's active reminders are
+                    // not dismissed, so a dismissed reminder in the edited copy means only a
+                    // reminder was dismissed.
+                    if (changedOccurence.Reminders.Any(r => r.IsDismissed))
                     {
-                        if (activeReminders[j].IsDismissed != changedOccurence.Reminders[j].IsDismissed)
-                        {
-                            return true;
-                        }
+                        return true;
                     }
                 }
             }
