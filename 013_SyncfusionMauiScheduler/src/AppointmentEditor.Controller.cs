@@ -42,16 +42,13 @@ namespace Syncfusion.Maui.Scheduler
             }
             else
             {
-                // APPOINTMENT
-                if ((string.IsNullOrEmpty(editingAppointment.RecurrenceRule)) && editingAppointment.RecurrenceId == null)
+                // APPOINTMENT, or a CHANGED OCCURRENCE edited as this occurrence
+                if (((string.IsNullOrEmpty(editingAppointment.RecurrenceRule)) && editingAppointment.RecurrenceId == null) ||
+                    (recurrenceEditMode == RecurringAppointmentEditMode.Occurrence && editingAppointment.Type == SchedulerAppointmentType.ChangedOccurrence))
                 {
-                    // A plain appointment has no rule and no recurrence id, so its edited values
-                    // are copied straight onto the bound data object.
-                    UpdateCustomAppointment(originalData, clonedAppointment);
-                }
-                // CHANGED OCCURRENCE
-                else if (recurrenceEditMode == RecurringAppointmentEditMode.Occurrence && editingAppointment.Type == SchedulerAppointmentType.ChangedOccurrence)
-                {
+                    // A plain appointment has no rule and no recurrence id, and a changed
+                    // occurrence is its own bound data object, so the edited values are copied
+                    // straight onto it.
                     UpdateCustomAppointment(originalData, clonedAppointment);
                 }
                 // RECURRENCE
