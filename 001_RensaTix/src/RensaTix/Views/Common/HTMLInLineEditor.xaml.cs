@@ -173,18 +173,26 @@ public partial class HTMLInLineEditor : ContentView
     public async void OnHTMLChanged(string html)
     {
         var BindingContext = this.BindingContext as SelviMexContentEditorViewModel;
-        string DecodeHTML;
-        try
-        {
-            DecodeHTML = System.Text.RegularExpressions.Regex.Unescape(html);
-        }
-        catch (ArgumentException)
-        {
-            DecodeHTML = html;
-        }
+        string DecodeHTML = UnescapeOrRaw(html);
         // Needs a SelviMexContentEditorViewModel as BindingContext; any other context throws
         // here.
         BindingContext.HTMLContentText = DecodeHTML;
+    }
+
+    /// <summary>
+    /// The page's text with its escapes undone; text that holds no valid escape sequence (such
+    /// as a Windows path) is kept as it came.
+    /// </summary>
+    public static string UnescapeOrRaw(string html)
+    {
+        try
+        {
+            return System.Text.RegularExpressions.Regex.Unescape(html);
+        }
+        catch (ArgumentException)
+        {
+            return html;
+        }
     }
 
     public async void Init()

@@ -97,16 +97,7 @@ namespace RensaTix.Views.PELTAVIAMessage
         public async void OnHTMLChanged(string html)
         {
             PELTAVIAMessageEditorViewModel vm = this.BindingContext as PELTAVIAMessageEditorViewModel;
-            string txt;
-            try
-            {
-                txt = System.Text.RegularExpressions.Regex.Unescape(html);
-            }
-            catch (ArgumentException)
-            {
-                txt = html;
-            }
-            vm.HtmlText = txt;
+            vm.HtmlText = RensaTix.Views.Common.HTMLInLineEditor.UnescapeOrRaw(html);
         }
 
         public async void Init()

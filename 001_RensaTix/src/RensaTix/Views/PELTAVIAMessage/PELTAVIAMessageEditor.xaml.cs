@@ -221,17 +221,7 @@ public partial class PELTAVIAMessageEditor : ContentPage, IQueryAttributable
     {
         var viewmodel = BindingContext as ViewModel.PELTAVIAMessageEditorViewModel;
 
-        string text;
-        try
-        {
-            text = Regex.Unescape(html);
-        }
-        catch (ArgumentException)
-        {
-            text = html;
-        }
-
-        viewmodel.HtmlText = text;
+        viewmodel.HtmlText = RensaTix.Views.Common.HTMLInLineEditor.UnescapeOrRaw(html);
     }
 
 
