@@ -116,53 +116,8 @@ namespace RensaTix.Views.PELTAVIAMessage
             });
         }
 
-        public static string DecodeUnicodeEscape(string input)
-        {
-            if (string.IsNullOrEmpty(input)) return input;
-
-            try
-            {
-                // ✅ JSON 기반 디코딩
-                return JsonSerializer.Deserialize<string>(
-                    "\"" + input.Replace("\"", "\\\"") + "\""
-                );
-            }
-            catch
-            {
-                // ✅ 백업: 정규식 기반 디코딩
-                return DecodeUnicodeEscapeByRegex(input);
-            }
-        }
-
-        private static string DecodeUnicodeEscapeByRegex(string input)
-        {
-            // 이모지 등의 서로게이트쌍 먼저 처리
-            input = Regex.Replace(input,
-                @"\\u(?<hi>[dD][89A-Fa-f][0-9A-Fa-f]{2})\\u(?<lo>[dD][C-Fc-f][0-9A-Fa-f]{2})",
-                m =>
-                {
-                    int high = Convert.ToInt32(m.Groups["hi"].Value, 16);
-                    int low = Convert.ToInt32(m.Groups["lo"].Value, 16);
-                    return char.ConvertFromUtf32(
-                        0x10000 + ((high - 0xD800) << 10) + (low - 0xDC00));
-                });
-
-            // 일반 유니코드 이스케이프 처리 (\uXXXX)
-            input = Regex.Replace(input,
-                @"\\u([0-9A-Fa-f]{4})",
-                m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
-
-            // 기타 백슬래시 이스케이프 문자 처리
-            return input
-                .Replace("\\\"", "\"")
-                .Replace("\\\\", "\\")
-                .Replace("\\/", "/")
-                .Replace("\\b", "\b")
-                .Replace("\\f", "\f")
-                .Replace("\\n", "\n")
-                .Replace("\\r", "\r")
-                .Replace("\\t", "\t");
-        }
+        // The same decoding as the inline editor's.
+        public static string DecodeUnicodeEscape(string input) => RensaTix.Views.Common.HTMLInLineEditor.DecodeUnicodeEscape(input);
 
         // The same escapes as the inline editor's.
         public static string DecodeUnicodeEscapeByCustom(string input) => RensaTix.Views.Common.HTMLInLineEditor.DecodeUnicodeEscapeByCustom(input);
