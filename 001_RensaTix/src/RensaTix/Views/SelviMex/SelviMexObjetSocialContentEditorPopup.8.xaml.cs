@@ -168,16 +168,6 @@ public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
 
 
 
-        // Construction du TextBlock principal avec le contenu 💥
-        JsonArray textBlock = new JsonArray();
-        textBlock.Add(new JsonObject()
-        {
-            [UiConstants.CARD_PROPERTY_TYPE] = UiConstants.CARD_PROPERTY_TEXTBLOCK,
-            [UiConstants.CARD_PROPERTY_WRAP] = true,
-            [UiConstants.CARD_PROPERTY_MAXLINES] = 3,
-            [UiConstants.CARD_PROPERTY_TEXT] = viewmodel.Contenu
-        });
-
         Container container = AdaptiveFactory.GetInstance().Elements["CurrentColumnSet"] as Container;
 
         JsonObject jsonContainer = new JsonObject();
