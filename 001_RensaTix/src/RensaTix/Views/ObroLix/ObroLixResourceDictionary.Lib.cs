@@ -648,9 +648,9 @@ public partial class ObroLixResourceDictionary : ResourceDictionary
         Preferences.Set(Constants.KEY_APPID, "YOUR_APP_ID");
         OwnerId.SCRUM_MICRO_NEW = "829304713082146821";
         Preferences.Set(Constants.KEY_CLIENTID, "YOUR_CLIENT_ID");
-        // The id written just above does not fit in an int, so it is passed as a query string
-        // value, as in MicroScrumNewObroLixViewAsync.
-        await Shell.Current.GoToAsync($"{nameof(Views.ObroLixView)}{"?squareMasterId="}{OwnerId.SCRUM_MICRO_NEW}", true);
+        // The id written just above does not fit in an int, so it goes as a query string value,
+        // as MicroScrumNewObroLixViewAsync passes it.
+        await MicroScrumNewObroLixViewAsync();
     }
 
     //  μSCRUM 수금관리 수신동의
