@@ -149,16 +149,8 @@ namespace Syncfusion.Maui.PdfViewer
                 return null;
             }
 
-            // Validate the result (resets position and handles cancellation)
-            ValidateResult(stream, cancellationToken);
-
-            if (cancellationToken.IsCancellationRequested)
-            {
-                stream?.Dispose();
-                return null;
-            }
-
-            return stream;
+            // Validate the result (resets position; a cancelled result is disposed and null)
+            return ValidateResult(stream, cancellationToken);
         }
 
         /// <summary>
@@ -188,16 +180,8 @@ namespace Syncfusion.Maui.PdfViewer
                 return null;
             }
 
-            // Validate the result (resets position and handles cancellation)
-            ValidateResult(stream, cancellationToken);
-
-            if (cancellationToken.IsCancellationRequested)
-            {
-                stream?.Dispose();
-                return null;
-            }
-
-            return stream;
+            // Validate the result (resets position; a cancelled result is disposed and null)
+            return ValidateResult(stream, cancellationToken);
         }
 
         /// <summary>
@@ -234,7 +218,8 @@ namespace Syncfusion.Maui.PdfViewer
         /// </summary>
         /// <param name="stream">Stream to validate.</param>
         /// <param name="cancellationToken">Optional cancellation token for async operations. When default (no async) or IsCancellationRequested is false, the stream is kept.</param>
-        private void ValidateResult(Stream? stream, CancellationToken cancellationToken = default)
+        /// <returns>The stream, or null when it was disposed for a cancellation.</returns>
+        private Stream? ValidateResult(Stream? stream, CancellationToken cancellationToken = default)
         {
             // Setting Position requires a seekable stream. Null results are passed through
             // unchanged.
@@ -251,6 +236,8 @@ namespace Syncfusion.Maui.PdfViewer
                     stream = null;
                 }
             }
+
+            return stream;
         }
         #endregion
     }
