@@ -538,14 +538,7 @@ namespace Syncfusion.Maui.PdfViewer
                 ScrollView.m_panZoomListener.AllowDoubleTapZoom = false;
                 // Single-page layout keeps its own scroll view for each page, so double-tap zoom
                 // has to be turned off on each one as well.
-                for (int i = 0; i < this.SinglePageViewContainer?.Pages.Length; i++)
-                {
-                    SinglePageScrollView singlePage = this.SinglePageViewContainer.Pages[i];
-                    if (singlePage != null && singlePage.m_panZoomListener != null)
-                    {
-                        singlePage.m_panZoomListener.AllowDoubleTapZoom = false;
-                    }
-                }
+                this.SetSinglePageDoubleTapZoom(false);
             }
 
             if (this.RedactionToolbarViewDesktop != null && this.RedactionToolbarViewDesktop.DeleteButton != null)
@@ -609,7 +602,7 @@ namespace Syncfusion.Maui.PdfViewer
                     ScrollView.m_panZoomListener.AllowDoubleTapZoom = true;
                 }
 
-                this.RestoreSinglePageDoubleTapZoom();
+                this.SetSinglePageDoubleTapZoom(this.AllowDoubleTapZoom);
             }
 
             this.DisableOrEnableSinglePagePanMode(true);
@@ -628,17 +621,16 @@ namespace Syncfusion.Maui.PdfViewer
         }
 
         /// <summary>
-        /// Gives the single-page scroll views back the viewer's double-tap zoom setting when a
-        /// selection that turned it off ends.
+        /// Turns double-tap zoom on or off on each single-page scroll view.
         /// </summary>
-        private void RestoreSinglePageDoubleTapZoom()
+        private void SetSinglePageDoubleTapZoom(bool allow)
         {
             for (int i = 0; i < this.SinglePageViewContainer?.Pages.Length; i++)
             {
                 SinglePageScrollView singlePage = this.SinglePageViewContainer.Pages[i];
                 if (singlePage != null && singlePage.m_panZoomListener != null)
                 {
-                    singlePage.m_panZoomListener.AllowDoubleTapZoom = this.AllowDoubleTapZoom;
+                    singlePage.m_panZoomListener.AllowDoubleTapZoom = allow;
                 }
             }
         }

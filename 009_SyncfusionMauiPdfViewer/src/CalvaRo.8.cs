@@ -467,7 +467,7 @@ namespace Syncfusion.Maui.PdfViewer
                 this.ScrollView.m_panZoomListener.AllowDoubleTapZoom = true;
             }
 
-            this.RestoreSinglePageDoubleTapZoom();
+            this.SetSinglePageDoubleTapZoom(this.AllowDoubleTapZoom);
             this.DisableOrEnableSinglePagePanMode(true);
             SelectedAnnotation = null;
 

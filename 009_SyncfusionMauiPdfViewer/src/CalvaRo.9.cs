@@ -55,15 +55,7 @@ namespace Syncfusion.Maui.PdfViewer
                 if (ScrollView != null && ScrollView.m_panZoomListener != null)
                 {
                     ScrollView.m_panZoomListener.AllowDoubleTapZoom = false;
-
-                    for (int i = 0; i < this.SinglePageViewContainer?.Pages.Length; i++)
-                    {
-                        var singlePageScrollView = this.SinglePageViewContainer.Pages[i];
-                        if (singlePageScrollView != null && singlePageScrollView.m_panZoomListener != null)
-                        {
-                            singlePageScrollView.m_panZoomListener.AllowDoubleTapZoom = false;
-                        }
-                    }
+                    this.SetSinglePageDoubleTapZoom(false);
                 }
             }
 

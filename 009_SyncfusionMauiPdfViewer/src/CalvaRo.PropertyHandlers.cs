@@ -141,15 +141,7 @@ namespace Syncfusion.Maui.PdfViewer
                 // single-page container exists, the early return skips storing it.
                 if (pdfViewer.SinglePageViewContainer != null && pdfViewer.SinglePageViewContainer.Pages != null)
                 {
-                    for (int index = 0; index < pdfViewer.SinglePageViewContainer.Pages.Length; index++)
-                    {
-                        SinglePageScrollView page = pdfViewer.SinglePageViewContainer.Pages[index];
-                        if (page != null && page.m_panZoomListener != null)
-                        {
-                            page.m_panZoomListener.AllowDoubleTapZoom = allowDoubleTapZoom;
-                        }
-                    }
-
+                    pdfViewer.SetSinglePageDoubleTapZoom(allowDoubleTapZoom);
                     return;
                 }
 
