@@ -92,13 +92,9 @@ namespace Syncfusion.Maui.PdfViewer
                 // takes the plain theme colour.
                 if (bindingContext != null)
                 {
-                    if(bindingContext !=null)
-                    {
-                        ellipse.SetBinding(Shape.StrokeProperty, BindingHelper.CreateBinding<SecondaryAnnotationToolbarViewModel, Color>(
-                        nameof(SecondaryAnnotationToolbarViewModel.Color),
-                         item => item.Color, (item, value) => { item.Color = value; }));
-                    }
-                    
+                    ellipse.SetBinding(Shape.StrokeProperty, BindingHelper.CreateBinding<SecondaryAnnotationToolbarViewModel, Color>(
+                    nameof(SecondaryAnnotationToolbarViewModel.Color),
+                     item => item.Color, (item, value) => { item.Color = value; }));
                 }
                 else
                 {
