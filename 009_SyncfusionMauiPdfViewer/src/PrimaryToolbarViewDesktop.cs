@@ -802,7 +802,7 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     // Same trailing-edge rule as the tap handler: toolbar width minus X in RTL, X
                     // plus width in LTR. The 175 here must match the reuse branch of the zoom tap.
-                    var pageSizeLeft = isRTL ? (this.ScrollableToolbar is not null ? this.ScrollableToolbar.Width - pageSizeToolbarIcon.X : pageSizeToolbarIcon.X + pageSizeToolbarIcon.Width) : pageSizeToolbarIcon.X + pageSizeToolbarIcon.Width;
+                    var pageSizeLeft = isRTL && this.ScrollableToolbar is not null ? this.ScrollableToolbar.Width - pageSizeToolbarIcon.X : pageSizeToolbarIcon.X + pageSizeToolbarIcon.Width;
                     this.pdfViewer.PageSizeListViewLayout.Margin = new Thickness(pageSizeLeft - 175, ToolbarConstants.TopToolbarDesktopHeight - 8, 0, 0);
                 }
             }
@@ -813,7 +813,7 @@ namespace Syncfusion.Maui.PdfViewer
                 var viewModeToolbarIcon = this.ScrollableToolbar?.Items?.OfType<SfToolbarItem>().FirstOrDefault(i => i.Name == pageLayoutModeText)?.View;
                 if (viewModeToolbarIcon != null && viewModeToolbarIcon.X > 0 && viewModeToolbarIcon.Width > 0)
                 {
-                    var viewModeLeft = isRTL ? (this.ScrollableToolbar is not null ? this.ScrollableToolbar.Width - viewModeToolbarIcon.X : viewModeToolbarIcon.X + viewModeToolbarIcon.Width) : viewModeToolbarIcon.X + viewModeToolbarIcon.Width;
+                    var viewModeLeft = isRTL && this.ScrollableToolbar is not null ? this.ScrollableToolbar.Width - viewModeToolbarIcon.X : viewModeToolbarIcon.X + viewModeToolbarIcon.Width;
                     this.pdfViewer.ViewModeOptionsLayout.Margin = new Thickness(viewModeLeft - ToolbarConstants.ViewModeOptionsListViewWidth, ToolbarConstants.TopToolbarDesktopHeight, 0, 0);
                 }
             }
