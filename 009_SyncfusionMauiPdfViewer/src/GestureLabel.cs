@@ -138,13 +138,9 @@ namespace Syncfusion.Maui.PdfViewer
                     this.PointerPressed?.Invoke(this, EventArgs.Empty);
                     break;
 
-                // After release the hover look stays until an Exited action resets it.
+                // After release the hover look stays until an Exited action resets it. Entering
+                // applies the hover look; exiting resets to the normal look.
                 case PointerActions.Released:
-                    TextColor = ContextMenuHoverTextColor;
-                    BackgroundColor = ContextMenuHoverColor;
-                    break;
-
-                // Entering applies the hover look; exiting resets to the normal look.
                 case PointerActions.Entered:
                     TextColor = ContextMenuHoverTextColor;
                     BackgroundColor = ContextMenuHoverColor;
