@@ -717,10 +717,7 @@ namespace RensaTix.ViewModel
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine($"ItemSelected failed: {ex}");
-                if (Application.Current?.MainPage != null)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
-                }
+                await SystemMessageHelper.AlertMessage(ex.Message, "Error");
             }
         }
     }
