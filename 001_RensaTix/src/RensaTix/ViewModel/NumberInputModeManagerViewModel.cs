@@ -253,7 +253,7 @@ public partial class NumberInputModeManagerViewModel : ObservableObject
                         // While fewer than eleven digits remain, this scans from slot 11 down, so the rightmost filled slot is cleared.
                         // That matches the element just cut from the end of KeyPadInputData. With
                         // eleven or more left, the slots already show the first eleven and stay.
-                        if (GetTextElements(KeyPadInputData).Count() < 11)
+                        if (elementStarts.Length - 1 < 11)
                         for (int i = 11; i >= 1; i--)
                         {
                             if (!string.IsNullOrEmpty((string)GetType().GetProperty($"KeyPadData{i}")!.GetValue(this)!))
