@@ -5,7 +5,7 @@ using Microsoft.Maui.Controls.Shapes;
 
 namespace Syncfusion.Maui.Core
 {
-    // ContainerType, ViewPosition and LabelStyle's properties are declared in Parts/small/TextInputLayout.cs.
+    // ContainerType, ViewPosition and LabelStyle's properties are declared in TextInputLayout.cs.
 
     /// <summary>Colour and font of one of the layout's labels.</summary>
     public partial class LabelStyle : Element
