@@ -410,91 +410,91 @@ namespace DravaRen.Helpers
                 }
                 case "BlockSection":
                 {
-                    string value5 = data.Properties.Get("Block.BlockKind") as string;
-                    string text3 = data.Properties.Get("Block.CoverImage") as string;
-                    string text4 = data.Properties.Get("Block.Source") as string;
-                    string text5 = data.Properties.Get("Block.OriginalSource") as string;
-                    switch (value5)
+                    string blockKind = data.Properties.Get("Block.BlockKind") as string;
+                    string coverImage = data.Properties.Get("Block.CoverImage") as string;
+                    string source = data.Properties.Get("Block.Source") as string;
+                    string originalSource = data.Properties.Get("Block.OriginalSource") as string;
+                    switch (blockKind)
                     {
                         // File containers keep their files on child items under File.FileSource,
                         // alongside any cover image of their own.
                         case "FileContainer":
                         {
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text4) == false)
+                            if (string.IsNullOrEmpty(source) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text4, ObroLixServiceManager.SelviMexDataContainer);
+                                    source, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             foreach (DataItem item in data.Items)
                             {
                                 // The loop reuses the block's variables, so after it they hold the
                                 // last child's values rather than the block's.
-                                text4 = item.Properties.Get("File.FileSource") as string;
-                                text3 = item.Properties.Get("Block.CoverImage") as string;
-                                if (string.IsNullOrEmpty(text4) == false)
+                                source = item.Properties.Get("File.FileSource") as string;
+                                coverImage = item.Properties.Get("Block.CoverImage") as string;
+                                if (string.IsNullOrEmpty(source) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text4, ObroLixServiceManager.SelviMexDataContainer);
+                                        source, ObroLixServiceManager.SelviMexDataContainer);
                                 }
 
-                                if (string.IsNullOrEmpty(text3) == false)
+                                if (string.IsNullOrEmpty(coverImage) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text3, ObroLixServiceManager.SelviMexDataContainer);
+                                        coverImage, ObroLixServiceManager.SelviMexDataContainer);
                                 }
                             }
 
                             break;
                         }
                         case "Image":
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text4) == false)
+                            if (string.IsNullOrEmpty(source) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text4, ObroLixServiceManager.SelviMexDataContainer);
+                                    source, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             break;
                         case "ImageList":
                         {
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text4) == false)
+                            if (string.IsNullOrEmpty(source) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text4, ObroLixServiceManager.SelviMexDataContainer);
+                                    source, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            foreach (DataItem item2 in data.Items)
+                            foreach (DataItem item in data.Items)
                             {
-                                text4 = item2.Properties.Get("Block.Source") as string;
-                                text3 = item2.Properties.Get("Block.CoverImage") as string;
-                                if (string.IsNullOrEmpty(text4) == false)
+                                source = item.Properties.Get("Block.Source") as string;
+                                coverImage = item.Properties.Get("Block.CoverImage") as string;
+                                if (string.IsNullOrEmpty(source) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text4, ObroLixServiceManager.SelviMexDataContainer);
+                                        source, ObroLixServiceManager.SelviMexDataContainer);
                                 }
 
-                                if (string.IsNullOrEmpty(text3) == false)
+                                if (string.IsNullOrEmpty(coverImage) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text3, ObroLixServiceManager.SelviMexDataContainer);
+                                        coverImage, ObroLixServiceManager.SelviMexDataContainer);
                                 }
                             }
 
@@ -504,32 +504,32 @@ namespace DravaRen.Helpers
                         // keys read above.
                         case "SocialFeedData":
                         {
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text4) == false)
+                            if (string.IsNullOrEmpty(source) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text4, ObroLixServiceManager.SelviMexDataContainer);
+                                    source, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            foreach (DataItem item3 in data.Items)
+                            foreach (DataItem item in data.Items)
                             {
-                                text3 = item3.Properties.Get("SocialFeedData.CoverImage") as string;
-                                if (string.IsNullOrEmpty(text3) == false)
+                                coverImage = item.Properties.Get("SocialFeedData.CoverImage") as string;
+                                if (string.IsNullOrEmpty(coverImage) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text3, ObroLixServiceManager.SelviMexDataContainer);
+                                        coverImage, ObroLixServiceManager.SelviMexDataContainer);
                                 }
 
-                                text4 = item3.Properties.Get("SocialFeedData.Source") as string;
-                                if (string.IsNullOrEmpty(text4) == false)
+                                source = item.Properties.Get("SocialFeedData.Source") as string;
+                                if (string.IsNullOrEmpty(source) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text4, ObroLixServiceManager.SelviMexDataContainer);
+                                        source, ObroLixServiceManager.SelviMexDataContainer);
                                 }
                             }
 
@@ -537,32 +537,32 @@ namespace DravaRen.Helpers
                         }
                         case "PresenationData":
                         {
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text4) == false)
+                            if (string.IsNullOrEmpty(source) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text4, ObroLixServiceManager.SelviMexDataContainer);
+                                    source, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            foreach (DataItem item4 in data.Items)
+                            foreach (DataItem item in data.Items)
                             {
-                                text4 = item4.Properties.Get("Block.Source") as string;
-                                text3 = item4.Properties.Get("Block.CoverImage") as string;
-                                if (string.IsNullOrEmpty(text4) == false)
+                                source = item.Properties.Get("Block.Source") as string;
+                                coverImage = item.Properties.Get("Block.CoverImage") as string;
+                                if (string.IsNullOrEmpty(source) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text4, ObroLixServiceManager.SelviMexDataContainer);
+                                        source, ObroLixServiceManager.SelviMexDataContainer);
                                 }
 
-                                if (string.IsNullOrEmpty(text3) == false)
+                                if (string.IsNullOrEmpty(coverImage) == false)
                                 {
                                     await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                        text3, ObroLixServiceManager.SelviMexDataContainer);
+                                        coverImage, ObroLixServiceManager.SelviMexDataContainer);
                                 }
                             }
 
@@ -570,22 +570,22 @@ namespace DravaRen.Helpers
                         }
                         // Videos may also keep an original source file next to the source.
                         case "Video":
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text4) == false)
+                            if (string.IsNullOrEmpty(source) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text4, ObroLixServiceManager.SelviMexDataContainer);
+                                    source, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text5) == false)
+                            if (string.IsNullOrEmpty(originalSource) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text5, ObroLixServiceManager.SelviMexDataContainer);
+                                    originalSource, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             break;
@@ -593,51 +593,51 @@ namespace DravaRen.Helpers
                         // only a cover image in storage; their source is not a file here.
                         case "YouttubeVideo":
                         case "YoutubeVideo":
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             break;
                         case "Webpage":
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             break;
                         case "PDFDocument":
                         {
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
-                            if (string.IsNullOrEmpty(text4) == false)
+                            if (string.IsNullOrEmpty(source) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text4, ObroLixServiceManager.SelviMexDataContainer);
+                                    source, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             break;
                         }
                         case "MapContainer":
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             break;
                         case "SelviMexLink":
                         case "MDXLinkDoc":
-                            if (string.IsNullOrEmpty(text3) == false)
+                            if (string.IsNullOrEmpty(coverImage) == false)
                             {
                                 await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                    text3, ObroLixServiceManager.SelviMexDataContainer);
+                                    coverImage, ObroLixServiceManager.SelviMexDataContainer);
                             }
 
                             break;
@@ -647,11 +647,11 @@ namespace DravaRen.Helpers
                 }
                 case "InnerDocSection":
                 {
-                    string text2 = data.Properties.Get("InnerDocument.CoverImage") as string;
-                    if (string.IsNullOrEmpty(text2) == false)
+                    string coverImage = data.Properties.Get("InnerDocument.CoverImage") as string;
+                    if (string.IsNullOrEmpty(coverImage) == false)
                     {
                         await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                            text2, ObroLixServiceManager.SelviMexDataContainer);
+                            coverImage, ObroLixServiceManager.SelviMexDataContainer);
                     }
 
                     // Inner documents and collections recurse into their children through
@@ -675,13 +675,13 @@ namespace DravaRen.Helpers
                 // Function sections keep text-to-speech media on each function item.
                 case "FunctionSection":
                 {
-                    foreach (DataItem item5 in data.Items)
+                    foreach (DataItem item in data.Items)
                     {
-                        string text6 = item5.Properties.Get("Function.TextToSpeechMediaSource") as string;
-                        if (string.IsNullOrEmpty(text6) == false)
+                        string mediaSource = item.Properties.Get("Function.TextToSpeechMediaSource") as string;
+                        if (string.IsNullOrEmpty(mediaSource) == false)
                         {
                             await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                                text6, ObroLixServiceManager.SelviMexDataContainer);
+                                mediaSource, ObroLixServiceManager.SelviMexDataContainer);
                         }
                     }
 
@@ -695,13 +695,12 @@ namespace DravaRen.Helpers
         /// </summary>
         public async Task<bool> RemoveFileOnContainerAsync(string container, string blob)
         {
-            var value = ObroLixServiceManager.Instance;
             if (string.IsNullOrEmpty(blob))
             {
                 return false;
             }
 
-            return await value.RemoveFileAtContainer(blob, container);
+            return await ObroLixServiceManager.Instance.RemoveFileAtContainer(blob, container);
         }
 
         /// <summary>
