@@ -1,7 +1,0 @@
-using Microsoft.Maui.Controls;
-
-namespace RensaTix.Views.SelviMex;
-
-public partial class SelviMexResourceDictionary : ResourceDictionary
-{
-}

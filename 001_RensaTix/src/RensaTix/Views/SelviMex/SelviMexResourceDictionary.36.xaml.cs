@@ -1,9 +1,0 @@
-using CommunityToolkit.Maui.Converters;
-
-using Color = Microsoft.Maui.Graphics.Color;
-
-namespace RensaTix.Views.SelviMex;
-
-public partial class SelviMexResourceDictionary : ResourceDictionary
-{
-}

@@ -1,8 +1,0 @@
-using Microsoft.Maui.Controls;
-using Microsoft.Maui.Controls.Xaml;
-
-namespace RensaTix.Views.SelviMex;
-
-public partial class SelviMexResourceDictionary : ResourceDictionary
-{
-}
