@@ -4,7 +4,7 @@ namespace RensaTix.Views.SelviMex;
 
 /// <summary>
 /// What the image tile and image details templates bind: the tile's span and size (500 by 500 unless set, as
-/// another build's item in SelviMexResourceDictionary.31 has it), the "more" overlay, the image's title, date and
+/// another build's item in SelviMexResourceDictionary.ConstructorWithImageDetailsItem.cs has it), the "more" overlay, the image's title, date and
 /// place, and its tap.
 /// </summary>
 public partial class SImageDetailsViewItem
