@@ -7,6 +7,6 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
     /// </summary>
     async void Frame_LongPressed(object? sender, CommunityToolkit.Maui.Core.LongPressCompletedEventArgs? e)
     {
-        var buttonAction = await Shell.Current.DisplayActionSheet("Option", "", null, "Copy to clipboard");
+        await Shell.Current.DisplayActionSheet("Option", "", null, "Copy to clipboard");
     }
 }
