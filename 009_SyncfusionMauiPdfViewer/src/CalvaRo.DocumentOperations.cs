@@ -769,7 +769,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        // Another version of SetColorPickerVisibility (CalvaRo.16.cs), which shows and hides the comments panel; written for
+        // Another version of SetColorPickerVisibility (CalvaRo.AsyncHelpers.cs), which shows and hides the comments panel; written for
         // a CommentsPanelView this part does not have. IsCommentsPanelVisible goes through SetColorPickerVisibility.
         // async void ShowHideCommentsPanel(bool isVisible)
         // {

@@ -499,7 +499,7 @@ namespace Syncfusion.Maui.PdfViewer
             m_isAsynchronousLoadRequest = false;
         }
 
-        // Another version of LoadDocumentSource (CalvaRo.16.cs), written for members this part does not have (validation
+        // Another version of LoadDocumentSource (CalvaRo.AsyncHelpers.cs), written for members this part does not have (validation
         // events and counter, signature mode, form-field colour backups, a document manager Load with out-parameters);
         // the callers load through LoadDocumentSource.
         // private async void LoadDocument(object documentSource, string? password = null, FlattenOptions? flattenOptions = FlattenOptions.None)

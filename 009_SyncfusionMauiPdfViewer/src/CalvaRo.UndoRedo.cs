@@ -71,7 +71,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        // ShowToast stands once, in CalvaRo.16.cs.
+        // ShowToast stands once, in CalvaRo.AsyncHelpers.cs.
 
         /// <summary>
         /// Method to handle toast message for CalvaRo.

@@ -547,7 +547,7 @@ namespace Syncfusion.Maui.PdfViewer
             
         }
 
-        // Another version of CreateStampForDesktop (CalvaRo.16.cs), written for a stamp model this part does not have
+        // Another version of CreateStampForDesktop (CalvaRo.AsyncHelpers.cs), written for a stamp model this part does not have
         // (CustomStampData, StampTypes, CustomStampUtils); the dialog's CustomStampCreated event is handled there.
         // private async void OnCustomStampCreated(object? sender, CustomStampEventArgs e)
         // {

@@ -204,7 +204,7 @@ namespace Syncfusion.Maui.PdfViewer
         private static readonly BindableProperty ScrollableIndicatorColorProperty = BindableProperty.Create(
             nameof(ScrollableIndicatorColor), typeof(Color), typeof(CalvaRo), Colors.Transparent, propertyChanged: ScrollableIndicatorColor_PropertyChanged);
 
-        // The viewer's public bindable properties stand once, in CalvaRo.15.cs (their callbacks are in CalvaRo.PropertyHandlers.cs).
+        // The viewer's public bindable properties stand once, in CalvaRo.BindableProperties.cs (their callbacks are in CalvaRo.PropertyHandlers.cs).
 
         #endregion Bindable properties
 
