@@ -178,7 +178,7 @@ namespace Syncfusion.Maui.PdfViewer
                 foreach (var formField in FormFields)
                 {
                     object? oldValue = GetFormFieldValue(formField);
-                    //EXCLD-18586 - Restricted adding imported signature form record to change tracker
+                    // Restricted adding imported signature form record to change tracker
                     if (formField is not SignatureFormField)
                     {
                         FormFieldChangeRecord cR = new FormFieldChangeRecord(formField)
@@ -375,7 +375,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // transition, even for fields whose reset value is not empty.
                     formField.Reset();
                     object? newValue = GetFormFieldValue(formField);
-                    //EXCLD-18586 - Restricted adding imported signature form record to change tracker
+                    // Restricted adding imported signature form record to change tracker
                     if (formField is not SignatureFormField)
                     {
                         FormFieldChangeRecord cR = new(formField, oldValue, newValue);

@@ -255,7 +255,7 @@ namespace Syncfusion.Maui.PdfViewer
                 }
                 else
                 {
-                    //WPF-82657 - Need to enable pan mode regardless of the annotation selection state.
+                    // Need to enable pan mode regardless of the annotation selection state.
                     ExecutePanChnageRequest(e);
                 }
             }
@@ -293,7 +293,7 @@ namespace Syncfusion.Maui.PdfViewer
             if (m_documentManager != null)
             {
                 m_documentManager.annotationsLoader = annotationsLoader;
-                //To fix the issue, WPF-91212 during handler transition the element was assigned to the Content property before its attached to the visual tree, so performance intensive task async load no need coating in dispatcher and assigned to the Content property after its attached to the visual tree.
+                // During handler transition the element was assigned to the Content property before its attached to the visual tree, so performance intensive task async load no need coating in dispatcher and assigned to the Content property after its attached to the visual tree.
                 _ = DispatcherUtils.Dispatch(this, CheckViewsAreReady);
                 if (m_density != null)
                 {
@@ -537,8 +537,8 @@ namespace Syncfusion.Maui.PdfViewer
         //     bool validFileExtension = false;
         //     string? fileName = null;
         //     bool IncorrectPassword = false;
-        //     //To fix the WPF-92630, the color was in populated in form designer , due to which color was not properly restored because of memory management. For that we have backup the color for all the fileds and restored it when the document was loaded
-        //     //UITask-783082 - Maintain backup the color of all form fields and also maintain the font size for signature fields that attached with manual signature and stamp annotation with font size
+        //     // The color was in populated in form designer , due to which color was not properly restored because of memory management. For that we have backup the color for all the fileds and restored it when the document was loaded
+        //     // Maintain backup the color of all form fields and also maintain the font size for signature fields that attached with manual signature and stamp annotation with font size
         //     BackUpColorInformation();
         //     switch (documentSource)
         //     {
