@@ -27,21 +27,21 @@ namespace Syncfusion.Maui.PdfViewer
     {
         #region Override Method
 
-        private int GetPageIndexFromScrollPoint(Microsoft.Maui.Graphics.Point e, out Microsoft.Maui.Graphics.Point i)
+        private int GetPageIndexFromScrollPoint(Microsoft.Maui.Graphics.Point scrollPoint, out Microsoft.Maui.Graphics.Point pagePoint)
         {
             // Starts as the "no hit" value so every early return leaves a consistent out point.
-            i = new Microsoft.Maui.Graphics.Point(-1, -1);
+            pagePoint = new Microsoft.Maui.Graphics.Point(-1, -1);
             if (m_viewportManager != null)
             {
-                Microsoft.Maui.Graphics.Point tappedPoint = e;
+                Microsoft.Maui.Graphics.Point tappedPoint = scrollPoint;
                 if (m_viewportManager.PagesBoundsInfo != null && m_viewportManager.CurrentViewportInfo != null && m_viewportManager.CurrentViewportInfo.Count > 0)
                 {
                     // In single-page mode the result is always the current page index, even if the
                     // tap missed the page. In that case the out point is (-1, -1).
                     if (this.PageLayoutMode == PageLayoutMode.Single)
                     {
-                        var point = GetTappedPointForCurrentSinglePageView(e, i);
-                        i = point;
+                        var point = GetTappedPointForCurrentSinglePageView(scrollPoint, pagePoint);
+                        pagePoint = point;
                         // PageNumber is 1-based, while the returned index is 0-based.
                         return this.PageNumber-1;
                     }
@@ -86,8 +86,8 @@ namespace Syncfusion.Maui.PdfViewer
                                     // scaled origin, then divide by the zoom. Example: zoom 2,
                                     // page origin (100, 40), tap (300, 240) gives a page point of
                                     // (100, 100).
-                                    i.Y = (e.Y - bounds.Y) / this.ZoomFactor;
-                                    i.X = (e.X - bounds.X) / this.ZoomFactor;
+                                    pagePoint.Y = (scrollPoint.Y - bounds.Y) / this.ZoomFactor;
+                                    pagePoint.X = (scrollPoint.X - bounds.X) / this.ZoomFactor;
                                     return index;
                                 }
                             }
@@ -99,11 +99,11 @@ namespace Syncfusion.Maui.PdfViewer
             return -1;
         }
 
-        private Microsoft.Maui.Graphics.Point GetTappedPointForCurrentSinglePageView(Microsoft.Maui.Graphics.Point e, Microsoft.Maui.Graphics.Point i)
+        private Microsoft.Maui.Graphics.Point GetTappedPointForCurrentSinglePageView(Microsoft.Maui.Graphics.Point scrollPoint, Microsoft.Maui.Graphics.Point pagePoint)
         {
             if (m_viewportManager?.PagesBoundsInfo != null && m_viewportManager.CurrentViewportInfo != null && m_viewportManager.CurrentViewportInfo.Count > 0)
             {
-                Microsoft.Maui.Graphics.Point tappedPoint = e;
+                Microsoft.Maui.Graphics.Point tappedPoint = scrollPoint;
                 // This assumes PageNumber is between 1 and the number of entries in
                 // PagesBoundsInfo.
                 Rect bounds = m_viewportManager.PagesBoundsInfo[this.PageNumber - 1];
@@ -125,9 +125,9 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                     if (bounds.Contains(tappedPoint))
                     {
-                        i.Y = (e.Y - bounds.Y) / this.ZoomFactor;
-                        i.X = (e.X - bounds.X) / this.ZoomFactor;
-                        return i;
+                        pagePoint.Y = (scrollPoint.Y - bounds.Y) / this.ZoomFactor;
+                        pagePoint.X = (scrollPoint.X - bounds.X) / this.ZoomFactor;
+                        return pagePoint;
                     }
                 }
             }

@@ -669,15 +669,15 @@ namespace Syncfusion.Maui.PdfViewer
         /// This removes the mark from the active layout's view and updates the toolbar icons,
         /// without recording history.
         /// </summary>
-        private void RemoveRedactionWithoutNotification(RedactionMark e)
+        private void RemoveRedactionWithoutNotification(RedactionMark redactionMark)
         {
             if (PageLayoutMode == PageLayoutMode.Continuous)
             {
-                DocumentView?.RemoveRedactionMark(e);
+                DocumentView?.RemoveRedactionMark(redactionMark);
             }
             else
             {
-                SinglePageViewContainer?.RemoveRedactionMark(e);
+                SinglePageViewContainer?.RemoveRedactionMark(redactionMark);
             }
 
             UpdateRedactionToolbarIconsOnRemoved();

@@ -136,9 +136,9 @@ namespace Syncfusion.Maui.PdfViewer
             this.SearchDialog.SearchHelper = this;
         }
 
-        internal void CloseSearchDialog(bool e = false)
+        internal void CloseSearchDialog(bool keepWhileSearching = false)
         {
-            if (e)
+            if (keepWhileSearching)
             {
                 if (this.annotationsLoader != null && !this.annotationsLoader.IsSearchStarted)
                 {
@@ -567,20 +567,20 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal void DeselectRedactionMark(RedactionMark e)
+        internal void DeselectRedactionMark(RedactionMark redactionMark)
         {
             if (this.PageLayoutMode == PageLayoutMode.Continuous)
             {
-                DocumentView?.DeselectRedactionMark(e);
+                DocumentView?.DeselectRedactionMark(redactionMark);
             }
             else
             {
-                this.SinglePageViewContainer?.DeselectRedactionMark(e);
+                this.SinglePageViewContainer?.DeselectRedactionMark(redactionMark);
             }
 
             // The selection is cleared only when the given mark is the selected one, so
             // deselecting some other mark keeps the current selection.
-            if (e == this.SelectedRedactionMark)
+            if (redactionMark == this.SelectedRedactionMark)
             {
                 this.SelectedRedactionMark = null;
             }
@@ -665,51 +665,51 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        internal void PopulateDocumentOutline(PdfBookmarkBase e)
+        internal void PopulateDocumentOutline(PdfBookmarkBase bookmarks)
         {
             // The outline is rebuilt from scratch on each call, so earlier entries never pile up.
             // Only top-level bookmarks are wrapped here.
             documentOutline = [];
-            for (int i = 0; i < e.Count; i++)
+            for (int i = 0; i < bookmarks.Count; i++)
             {
-                OutlineElement outlineElement = new OutlineElement(e[i]);
+                OutlineElement outlineElement = new OutlineElement(bookmarks[i]);
                 this.documentOutline?.Add(outlineElement);
             }
         }
 
-        private void OnDialogVisibilityChange(bool e)
+        private void OnDialogVisibilityChange(bool isDialogOpen)
         {
             // The flag is static, so it is shared by every viewer instance. The document view is
             // taken out of the accessibility tree while a dialog is open, so screen readers stay
             // on the dialog.
-            DialogBase.IsAnyDialogOpen = e;
+            DialogBase.IsAnyDialogOpen = isDialogOpen;
             if (this.DocumentView != null)
             {
-                AutomationProperties.SetIsInAccessibleTree(this.DocumentView, !e);
+                AutomationProperties.SetIsInAccessibleTree(this.DocumentView, !isDialogOpen);
             }
         }
 
-        internal void ShowDialog(DialogBase e)
+        internal void ShowDialog(DialogBase dialog)
         {
             // A dialog that is already open is not added again, which would place it into the grid
             // twice.
-            if (e != null && e.IsOpen == false)
+            if (dialog != null && dialog.IsOpen == false)
             {
                 this.OnDialogVisibilityChange(true);
-                this.ScrollViewGridDesktop?.Children.Add(e);
+                this.ScrollViewGridDesktop?.Children.Add(dialog);
             }
         }
 
-        private void ShowDialog(StickyNoteDialog e)
+        private void ShowDialog(StickyNoteDialog dialog)
         {
-            if (e != null && e.IsOpen == false)
+            if (dialog != null && dialog.IsOpen == false)
             {
                 this.OnDialogVisibilityChange(true);
-                this.ScrollViewGridDesktop?.Children.Add(e);
+                this.ScrollViewGridDesktop?.Children.Add(dialog);
             }
         }
 
-        internal void CloseDialog(DialogBase e)
+        internal void CloseDialog(DialogBase dialog)
         {
             // Closing is dispatched to the UI thread, and open state is checked inside the
             // dispatch, so a second close call does nothing.
@@ -717,11 +717,11 @@ namespace Syncfusion.Maui.PdfViewer
                 ()
                     =>
                 {
-                    if (e != null && e.IsOpen)
+                    if (dialog != null && dialog.IsOpen)
                     {
                         // A sticky note dialog also drops focus from its text editor so the
                         // keyboard is dismissed.
-                        if (e is StickyNoteDialog)
+                        if (dialog is StickyNoteDialog)
                         {
                             if (this.FocusedStickyNote != null)
                             {
@@ -732,29 +732,29 @@ namespace Syncfusion.Maui.PdfViewer
 
                         this.OnPropertyChanged(nameof(this.DialogBase));
                         this.OnDialogVisibilityChange(false);
-                        this.ScrollViewGridDesktop?.Children.Remove(e);
+                        this.ScrollViewGridDesktop?.Children.Remove(dialog);
                     }
                 });
         }
 
-        private void CloseDialog(ComboBoxFormFieldListDialog e)
+        private void CloseDialog(ComboBoxFormFieldListDialog dialog)
         {
             this.Dispatch(
                 ()
                     =>
                 {
-                    e?.Dismiss();
+                    dialog?.Dismiss();
                     this.OnPropertyChanged(nameof(this.DialogBase));
                     this.OnDialogVisibilityChange(false);
                 });
         }
 
-        private void CloseDialog(ListBoxFormFieldListDialog e)
+        private void CloseDialog(ListBoxFormFieldListDialog dialog)
         {
             this.Dispatch(
                 () =>
                 {
-                    e?.Dismiss();
+                    dialog?.Dismiss();
                     this.OnPropertyChanged(nameof(this.DialogBase));
                     this.OnDialogVisibilityChange(false);
                 });
@@ -782,7 +782,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        private void CloseDialog(StickyNoteDialog e, bool isBackTapped = false)
+        private void CloseDialog(StickyNoteDialog dialog, bool isBackTapped = false)
         {
             if (this.focusedStickyNote != null)
             {
@@ -801,10 +801,10 @@ namespace Syncfusion.Maui.PdfViewer
                 ()
                     =>
                 {
-                    if (e != null && e.IsOpen)
+                    if (dialog != null && dialog.IsOpen)
                     {
                         this.OnDialogVisibilityChange(false);
-                        this.ScrollViewGridDesktop?.Children.Remove(e);
+                        this.ScrollViewGridDesktop?.Children.Remove(dialog);
                         this.StickyNoteModalViewDisappearing?.Invoke(this, EventArgs.Empty);
                     }
                 });

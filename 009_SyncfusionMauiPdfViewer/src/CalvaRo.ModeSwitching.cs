@@ -316,10 +316,10 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// OnAnnotationModeChanged event
         /// </summary>
-        /// <param name="e">AnnotationMode</param>
-        internal void OnAnnotationModeChanged(AnnotationMode e)
+        /// <param name="annotationMode">AnnotationMode</param>
+        internal void OnAnnotationModeChanged(AnnotationMode annotationMode)
         {
-            AnnotationMode args = e;
+            AnnotationMode args = annotationMode;
 
             CloseOverlayToolbar(false);
 
@@ -586,13 +586,13 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// OnRedactionModeChanged event
         /// </summary>
-        /// <param name="e">RedactionMode</param>
-        internal void OnRedactionModeChanged(RedactionMode e)
+        /// <param name="redactionMode">RedactionMode</param>
+        internal void OnRedactionModeChanged(RedactionMode redactionMode)
         {
             CheckRedactionManagerReady();
             if (this.RedactionManager != null)
             {
-                this.RedactionManager.RedactionMode = e;
+                this.RedactionManager.RedactionMode = redactionMode;
             }
         }
     }

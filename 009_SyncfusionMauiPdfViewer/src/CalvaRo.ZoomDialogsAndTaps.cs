@@ -37,11 +37,11 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Called when the page layout mode is changed.
         /// </summary>
-        /// <param name="e">The new page layout mode.</param>
-        internal void OnPageLayoutModeChanged(PageLayoutMode e)
+        /// <param name="pageLayoutMode">The new page layout mode.</param>
+        internal void OnPageLayoutModeChanged(PageLayoutMode pageLayoutMode)
         {
             double zoomFactor = ZoomFactor;
-            if (e == PageLayoutMode.Single)
+            if (pageLayoutMode == PageLayoutMode.Single)
             {
                 this.SwitchToSinglePageViewMode();
                 SinglePageScrollView? view = this.GetCurrentSinglePageView(PageNumber);
@@ -55,7 +55,7 @@ namespace Syncfusion.Maui.PdfViewer
                 }  
             }
 
-            else if (e == PageLayoutMode.Continuous)
+            else if (pageLayoutMode == PageLayoutMode.Continuous)
             {
                 this.SwitchToContinousPageViewMode();
             } 
@@ -66,17 +66,17 @@ namespace Syncfusion.Maui.PdfViewer
             }
             if (annotationsLoader != null)
             {
-                annotationsLoader.PageLayoutMode = e;
+                annotationsLoader.PageLayoutMode = pageLayoutMode;
             }
         }
 
         /// <summary>
         /// Adjust the zoom value for the current zoom mode.
         /// </summary>
-        /// <param name="e">Zoom mode for adjust the zoom value.</param>
-        internal void AdjustZoomForZoomMode(ZoomMode e)
+        /// <param name="zoomMode">Zoom mode for adjust the zoom value.</param>
+        internal void AdjustZoomForZoomMode(ZoomMode zoomMode)
         {
-            if (e != ZoomMode.Default &&
+            if (zoomMode != ZoomMode.Default &&
               (PageLayoutMode == PageLayoutMode.Continuous && DocumentView != null && DocumentView.Width > 0) || PageLayoutMode == PageLayoutMode.Single)
             {
                 IsZoomModeChanging = true;
@@ -95,7 +95,7 @@ namespace Syncfusion.Maui.PdfViewer
                         var documentRatio = DocumentView.Width / rect.Height;
                         var scrollAspectRatio = ScrollView.ViewportWidth / ScrollView.ViewportHeight;
 
-                        if (e == ZoomMode.FitToPage)
+                        if (zoomMode == ZoomMode.FitToPage)
                         {
                             if (DocumentView.Width >= rect.Height && documentRatio > scrollAspectRatio)
                             {
@@ -114,7 +114,7 @@ namespace Syncfusion.Maui.PdfViewer
                             if (m_isDocumentLoaded)
                                 GoToPage(pageNumber);
                         }
-                        else if (e == ZoomMode.FitToWidth)
+                        else if (zoomMode == ZoomMode.FitToWidth)
                         {
                             ZoomFactor = ScrollView.ViewportWidth / DocumentView.Width;
 
@@ -129,7 +129,7 @@ namespace Syncfusion.Maui.PdfViewer
                     {
                         var scrollAspectRatio = view.ViewportWidth / view.ViewportHeight;
 
-                        if (e == ZoomMode.FitToPage)
+                        if (zoomMode == ZoomMode.FitToPage)
                         {
                             if (ratio > scrollAspectRatio)
                             {
@@ -141,7 +141,7 @@ namespace Syncfusion.Maui.PdfViewer
                                 ZoomFactor = view.ViewportHeight / rect.Height;
                             }
                         }
-                        else if (e == ZoomMode.FitToWidth)
+                        else if (zoomMode == ZoomMode.FitToWidth)
                         {
                             ZoomFactor = view.ViewportWidth / rect.Width;
 
@@ -155,23 +155,23 @@ namespace Syncfusion.Maui.PdfViewer
         /// <summary>
         /// Called when the zoom mode is changed.
         /// </summary>
-        /// <param name="e">Got the ZoomMode to adjust the zoom.</param>
-        internal void OnZoomModeChanged(ZoomMode e)
+        /// <param name="zoomMode">Got the ZoomMode to adjust the zoom.</param>
+        internal void OnZoomModeChanged(ZoomMode zoomMode)
         {
-            AdjustZoomForZoomMode(e);
+            AdjustZoomForZoomMode(zoomMode);
         }
 
         /// <summary>
         /// Restricts or allows zoom.
         /// </summary>
-        /// <param name="e">A bool value indicating whether to restrict or allow zoom.</param>
-        private void RestrictOrAllowZoom(bool e)
+        /// <param name="allowZoom">A bool value indicating whether to restrict or allow zoom.</param>
+        private void RestrictOrAllowZoom(bool allowZoom)
         {
             if (ScrollView != null)
             {
                 if (PageLayoutMode == PageLayoutMode.Continuous)
                 {
-                    ScrollView.AllowZoom = e ? true : false;
+                    ScrollView.AllowZoom = allowZoom ? true : false;
                 }
                 else
                 {
@@ -180,7 +180,7 @@ namespace Syncfusion.Maui.PdfViewer
                         SinglePageScrollView view = this.SinglePageViewContainer.Pages[i];
                         if (view != null)
                         {
-                            view.AllowZoom = e ? true : false;
+                            view.AllowZoom = allowZoom ? true : false;
                         }
                     }
                 }
@@ -209,9 +209,9 @@ namespace Syncfusion.Maui.PdfViewer
             });
         }
 
-        private void RefreshCommand(ICommand e)
+        private void RefreshCommand(ICommand pageCommand)
         {
-            if (e is Command command)
+            if (pageCommand is Command command)
             {
                 command.ChangeCanExecute();
             }
