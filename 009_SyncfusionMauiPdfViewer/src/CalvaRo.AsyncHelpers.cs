@@ -205,7 +205,7 @@ namespace Syncfusion.Maui.PdfViewer
 		/// Sets the comments panel visibility.
 		/// </summary>
 		/// <param name="isVisible">Determines whether the comments panel is visible or not.</param>
-		private async void SetColorPickerVisibility(bool isVisible)
+		private async void SetCommentsPanelVisibility(bool isVisible)
 		{
 			if (isVisible)
 			{

@@ -769,8 +769,8 @@ namespace Syncfusion.Maui.PdfViewer
             }
         }
 
-        // Another version of SetColorPickerVisibility (CalvaRo.AsyncHelpers.cs), which shows and hides the comments panel; written for
-        // a CommentsPanelView this part does not have. IsCommentsPanelVisible goes through SetColorPickerVisibility.
+        // Another version of SetCommentsPanelVisibility (CalvaRo.AsyncHelpers.cs), which shows and hides the comments panel; written for
+        // a CommentsPanelView this part does not have. IsCommentsPanelVisible goes through SetCommentsPanelVisibility.
         // async void ShowHideCommentsPanel(bool isVisible)
         // {
         //     // The panel is built only once, and only after a document is loaded.

@@ -967,7 +967,7 @@ namespace Syncfusion.Maui.PdfViewer
         {
             if (bindable is CalvaRo pdfViewer && newValue is bool isVisible)
             {
-                pdfViewer.SetColorPickerVisibility(isVisible);
+                pdfViewer.SetCommentsPanelVisibility(isVisible);
             }
         }
 
