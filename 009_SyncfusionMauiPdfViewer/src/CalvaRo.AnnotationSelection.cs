@@ -65,29 +65,29 @@ namespace Syncfusion.Maui.PdfViewer
                 if (SelectedAnnotation is PolygonAnnotation && 
                     ((PolygonAnnotation)SelectedAnnotation).BorderStyle == BorderStyle.Solid && 
                     this.PolygonSecondaryAnnotationToolbarViewDesktop != null && 
-                    this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton != null && ((VisualElement)this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton).IsEnabled && 
+                    this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton != null && this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton.IsEnabled && 
                     this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton != null)
                 {
                     if (this.AnnotationMode != AnnotationMode.Polygon)
                     {
                         this.PolygonSecondaryAnnotationToolbarViewDesktop.ClearButtonHighlights();
                     }
-                    ((VisualElement)this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton).IsVisible = true;
-                    ((VisualElement)this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton).IsVisible = false;
+                    this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton.IsVisible = true;
+                    this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton.IsVisible = false;
                 }
 
                 if (SelectedAnnotation is PolygonAnnotation && 
                     ((PolygonAnnotation)SelectedAnnotation).BorderStyle == BorderStyle.Cloudy && 
                     this.PolygonSecondaryAnnotationToolbarViewDesktop != null && 
-                    this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton != null && ((VisualElement)this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton).IsEnabled && 
+                    this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton != null && this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton.IsEnabled && 
                     this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton != null)
                 {
                     if (this.AnnotationMode != AnnotationMode.Polygon)
                     {
                         this.PolygonSecondaryAnnotationToolbarViewDesktop.ClearButtonHighlights();
                     }
-                    ((VisualElement)this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton).IsVisible = false;
-                    ((VisualElement)this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton).IsVisible = true;
+                    this.PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton.IsVisible = false;
+                    this.PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton.IsVisible = true;
                 }
 
                 if ((SelectedAnnotation is InkAnnotation && ((InkAnnotation)SelectedAnnotation).IsSignature) || (SelectedAnnotation is StampAnnotation && ((StampAnnotation)SelectedAnnotation).IsSignature))
@@ -105,7 +105,7 @@ namespace Syncfusion.Maui.PdfViewer
                         }
                         if (this.AnnotationsToolbarViewDesktop != null && this.AnnotationsToolbarViewDesktop.DeleteButton != null)
                         {
-                            ((VisualElement)this.AnnotationsToolbarViewDesktop.DeleteButton).IsVisible = true;
+                            this.AnnotationsToolbarViewDesktop.DeleteButton.IsVisible = true;
                         }
                     }
                 }
@@ -134,19 +134,19 @@ namespace Syncfusion.Maui.PdfViewer
                 {
                     if (this.StickyNoteDialog.StickyNoteEditor != null)
                     {
-                        ((VisualElement)this.StickyNoteDialog.StickyNoteEditor).IsEnabled = false;
+                        this.StickyNoteDialog.StickyNoteEditor.IsEnabled = false;
                     }
                     if (this.StickyNoteDialog.CloseLabel != null)
                     {
-                        ((VisualElement)this.StickyNoteDialog.CloseLabel).IsVisible = true;
+                        this.StickyNoteDialog.CloseLabel.IsVisible = true;
                     }
                     if (this.StickyNoteDialog.SaveLabel != null)
                     {
-                        ((VisualElement)this.StickyNoteDialog.SaveLabel).IsVisible = false;
+                        this.StickyNoteDialog.SaveLabel.IsVisible = false;
                     }
                     if (this.StickyNoteDialog.EditLabel != null)
                     {
-                        ((VisualElement)this.StickyNoteDialog.EditLabel).IsVisible = true;
+                        this.StickyNoteDialog.EditLabel.IsVisible = true;
                     }
                     if (this.StickyNoteDialog.StickyNoteEditor != null)
                     {
@@ -159,19 +159,19 @@ namespace Syncfusion.Maui.PdfViewer
                             ((InputView)this.StickyNoteDialog.StickyNoteEditor).IsReadOnly = true;
                         }
 
-                        ((VisualElement)this.StickyNoteDialog.StickyNoteEditor).IsEnabled = false;
+                        this.StickyNoteDialog.StickyNoteEditor.IsEnabled = false;
                     }
                     if (this.StickyNoteDialog.EditLabel != null)
                     {
                         if (this.AnnotationSettings != null && this.AnnotationSettings.CanEdit(SelectedAnnotation))
                         {
-                            ((VisualElement)this.StickyNoteDialog.EditLabel).IsEnabled = true;
+                            this.StickyNoteDialog.EditLabel.IsEnabled = true;
                         }
                         else
                         {
-                            ((VisualElement)this.StickyNoteDialog.EditLabel).IsEnabled = false;
+                            this.StickyNoteDialog.EditLabel.IsEnabled = false;
                         }
-                        ((VisualElement)this.StickyNoteDialog.EditLabel).IsVisible = true;
+                        this.StickyNoteDialog.EditLabel.IsVisible = true;
                     }
                 }
             }

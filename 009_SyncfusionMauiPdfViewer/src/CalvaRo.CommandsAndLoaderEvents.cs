@@ -40,8 +40,7 @@ namespace Syncfusion.Maui.PdfViewer
                     // tap missed the page. In that case the out point is (-1, -1).
                     if (this.PageLayoutMode == PageLayoutMode.Single)
                     {
-                        var point = GetTappedPointForCurrentSinglePageView(scrollPoint, pagePoint);
-                        pagePoint = point;
+                        pagePoint = GetTappedPointForCurrentSinglePageView(scrollPoint, pagePoint);
                         // PageNumber is 1-based, while the returned index is 0-based.
                         return this.PageNumber-1;
                     }

@@ -171,7 +171,7 @@ namespace Syncfusion.Maui.PdfViewer
             {
                 if (PageLayoutMode == PageLayoutMode.Continuous)
                 {
-                    ScrollView.AllowZoom = allowZoom ? true : false;
+                    ScrollView.AllowZoom = allowZoom;
                 }
                 else
                 {
@@ -180,7 +180,7 @@ namespace Syncfusion.Maui.PdfViewer
                         SinglePageScrollView view = this.SinglePageViewContainer.Pages[i];
                         if (view != null)
                         {
-                            view.AllowZoom = allowZoom ? true : false;
+                            view.AllowZoom = allowZoom;
                         }
                     }
                 }
