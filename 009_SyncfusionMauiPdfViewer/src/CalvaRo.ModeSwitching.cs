@@ -319,11 +319,9 @@ namespace Syncfusion.Maui.PdfViewer
         /// <param name="annotationMode">AnnotationMode</param>
         internal void OnAnnotationModeChanged(AnnotationMode annotationMode)
         {
-            AnnotationMode args = annotationMode;
-
             CloseOverlayToolbar(false);
 
-            if (args == AnnotationMode.None)
+            if (annotationMode == AnnotationMode.None)
             {
                 if (SecondaryToolbarGridViewDesktop != null && AnnotationsToolbarViewDesktop != null && AnnotationsToolbarViewDesktop.ScrollableToolbar != null)
                 {
@@ -347,7 +345,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
             }
-            if (args == AnnotationMode.Square)
+            if (annotationMode == AnnotationMode.Square)
             {
                 RenderToolbarView(RectangleSecondaryAnnotationToolbarViewDesktop, true);
                 if (RectangleSecondaryAnnotationToolbarViewDesktop != null && RectangleSecondaryAnnotationToolbarViewDesktop.RectangleButton != null && RectangleSecondaryAnnotationToolbarViewDesktop.RectangleButton.IsEnabled)
@@ -356,7 +354,7 @@ namespace Syncfusion.Maui.PdfViewer
                     RectangleSecondaryAnnotationToolbarViewDesktop.RectangleButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Circle)
+            if (annotationMode == AnnotationMode.Circle)
             {
                 RenderToolbarView(CircleSecondaryAnnotationToolbarViewDesktop, true);
                 if (CircleSecondaryAnnotationToolbarViewDesktop != null && CircleSecondaryAnnotationToolbarViewDesktop.CircleButton != null && CircleSecondaryAnnotationToolbarViewDesktop.CircleButton.IsEnabled)
@@ -365,7 +363,7 @@ namespace Syncfusion.Maui.PdfViewer
                     CircleSecondaryAnnotationToolbarViewDesktop.CircleButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Line)
+            if (annotationMode == AnnotationMode.Line)
             {
                 RenderToolbarView(LineSecondaryAnnotationToolbarViewDesktop, true);
                 if (LineSecondaryAnnotationToolbarViewDesktop != null && LineSecondaryAnnotationToolbarViewDesktop.LineButton != null && LineSecondaryAnnotationToolbarViewDesktop.LineButton.IsEnabled)
@@ -374,7 +372,7 @@ namespace Syncfusion.Maui.PdfViewer
                     LineSecondaryAnnotationToolbarViewDesktop.LineButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Arrow)
+            if (annotationMode == AnnotationMode.Arrow)
             {
                 RenderToolbarView(ArrowSecondaryAnnotationToolbarViewDesktop, true);
                 if (ArrowSecondaryAnnotationToolbarViewDesktop != null && ArrowSecondaryAnnotationToolbarViewDesktop.ArrowButton != null && ArrowSecondaryAnnotationToolbarViewDesktop.ArrowButton.IsEnabled)
@@ -383,7 +381,7 @@ namespace Syncfusion.Maui.PdfViewer
                     ArrowSecondaryAnnotationToolbarViewDesktop.ArrowButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Ink)
+            if (annotationMode == AnnotationMode.Ink)
             {
                 RenderToolbarView(InkSecondaryAnnotationToolbarViewDesktop, true);
                 if (InkSecondaryAnnotationToolbarViewDesktop != null && InkSecondaryAnnotationToolbarViewDesktop.InkButton != null && InkSecondaryAnnotationToolbarViewDesktop.InkButton.IsEnabled)
@@ -392,7 +390,7 @@ namespace Syncfusion.Maui.PdfViewer
                     InkSecondaryAnnotationToolbarViewDesktop.InkButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.InkEraser)
+            if (annotationMode == AnnotationMode.InkEraser)
             {
                 RenderToolbarView(EraserSecondaryAnnotationToolbarViewDesktop, true);
                 if (EraserSecondaryAnnotationToolbarViewDesktop != null && EraserSecondaryAnnotationToolbarViewDesktop.EraserButton != null && EraserSecondaryAnnotationToolbarViewDesktop.EraserButton.IsEnabled)
@@ -401,7 +399,7 @@ namespace Syncfusion.Maui.PdfViewer
                     EraserSecondaryAnnotationToolbarViewDesktop.EraserButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Highlight)
+            if (annotationMode == AnnotationMode.Highlight)
             {
                 RenderToolbarView(HighlightAnnotationToolbarViewDesktop, true);
                 if (HighlightAnnotationToolbarViewDesktop != null && HighlightAnnotationToolbarViewDesktop.HighlightButton != null && HighlightAnnotationToolbarViewDesktop.HighlightButton.IsEnabled)
@@ -410,7 +408,7 @@ namespace Syncfusion.Maui.PdfViewer
                     HighlightAnnotationToolbarViewDesktop.HighlightButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Underline)
+            if (annotationMode == AnnotationMode.Underline)
             {
                 RenderToolbarView(UnderlineAnnotationToolbarViewDesktop, true);
                 if (UnderlineAnnotationToolbarViewDesktop != null && UnderlineAnnotationToolbarViewDesktop.UnderlineButton != null && UnderlineAnnotationToolbarViewDesktop.UnderlineButton.IsEnabled)
@@ -419,7 +417,7 @@ namespace Syncfusion.Maui.PdfViewer
                     UnderlineAnnotationToolbarViewDesktop.UnderlineButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.StrikeOut)
+            if (annotationMode == AnnotationMode.StrikeOut)
             {
                 RenderToolbarView(StrikeOutAnnotationToolbarViewDesktop, true);
                 if (StrikeOutAnnotationToolbarViewDesktop != null && StrikeOutAnnotationToolbarViewDesktop.StrikeoutButton != null && StrikeOutAnnotationToolbarViewDesktop.StrikeoutButton.IsEnabled)
@@ -428,7 +426,7 @@ namespace Syncfusion.Maui.PdfViewer
                     StrikeOutAnnotationToolbarViewDesktop.StrikeoutButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Squiggly)
+            if (annotationMode == AnnotationMode.Squiggly)
             {
                 RenderToolbarView(SquigglyAnnotationToolbarViewDesktop, true);
                 if (SquigglyAnnotationToolbarViewDesktop != null && SquigglyAnnotationToolbarViewDesktop.SquigglyButton != null && SquigglyAnnotationToolbarViewDesktop.SquigglyButton.IsEnabled)
@@ -437,7 +435,7 @@ namespace Syncfusion.Maui.PdfViewer
                     SquigglyAnnotationToolbarViewDesktop.SquigglyButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Polyline)
+            if (annotationMode == AnnotationMode.Polyline)
             {
                 RenderToolbarView(PolylineSecondaryAnnotationToolbarViewDesktop, true);
                 if (PolylineSecondaryAnnotationToolbarViewDesktop != null && PolylineSecondaryAnnotationToolbarViewDesktop.PolylineButton != null && PolylineSecondaryAnnotationToolbarViewDesktop.PolylineButton.IsEnabled)
@@ -446,7 +444,7 @@ namespace Syncfusion.Maui.PdfViewer
                     PolylineSecondaryAnnotationToolbarViewDesktop.PolylineButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Polygon)
+            if (annotationMode == AnnotationMode.Polygon)
             {
                 RenderToolbarView(PolygonSecondaryAnnotationToolbarViewDesktop, true);
                 if (PolygonSecondaryAnnotationToolbarViewDesktop != null && PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton != null && PolygonSecondaryAnnotationToolbarViewDesktop.PolygonButton.IsEnabled && PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton != null && AnnotationSettings.Polygon.BorderStyle == BorderStyle.Solid)
@@ -464,7 +462,7 @@ namespace Syncfusion.Maui.PdfViewer
                     PolygonSecondaryAnnotationToolbarViewDesktop.CloudButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.FreeText)
+            if (annotationMode == AnnotationMode.FreeText)
             {
                 RenderToolbarView(FreeTextSecondaryAnnotationToolbarViewDesktop, true);
                 if (FreeTextSecondaryAnnotationToolbarViewDesktop != null && FreeTextSecondaryAnnotationToolbarViewDesktop.FreeTextButton != null && FreeTextSecondaryAnnotationToolbarViewDesktop.FreeTextButton.IsEnabled)
@@ -474,7 +472,7 @@ namespace Syncfusion.Maui.PdfViewer
                 }
                 ShowToast(CalvaRoResources.GetLocalizedString("AddFreeTextToastMessage"), LayoutOptions.Center);
             }
-            if (args == AnnotationMode.StickyNote)
+            if (annotationMode == AnnotationMode.StickyNote)
             {
                 RenderToolbarView(StickyNoteSecondaryAnnotationToolbarViewDesktop, true);
                 if (StickyNoteSecondaryAnnotationToolbarViewDesktop != null && StickyNoteSecondaryAnnotationToolbarViewDesktop.StickyNoteButton != null && StickyNoteSecondaryAnnotationToolbarViewDesktop.StickyNoteButton.IsEnabled)
@@ -483,7 +481,7 @@ namespace Syncfusion.Maui.PdfViewer
                     StickyNoteSecondaryAnnotationToolbarViewDesktop.StickyNoteButton.Background = DesktopToolbarIconIsPressedColor;
                 }
             }
-            if (args == AnnotationMode.Stamp)
+            if (annotationMode == AnnotationMode.Stamp)
             {
                 if (StampAnnotationToolbarViewDesktop == null)
                 {
@@ -491,7 +489,7 @@ namespace Syncfusion.Maui.PdfViewer
                     Toolbars?.Add(StampAnnotationToolbarViewDesktop);
                 }
             }
-            if (args == AnnotationMode.Signature && ShowToolbars)
+            if (annotationMode == AnnotationMode.Signature && ShowToolbars)
             {
                 if (SecondaryToolbarGridViewDesktop != null)
                 {
@@ -510,7 +508,7 @@ namespace Syncfusion.Maui.PdfViewer
                     }
                 }
             }
-            if (args == AnnotationMode.Signature)
+            if (annotationMode == AnnotationMode.Signature)
             {
                 if (AnnotationsToolbarViewDesktop != null && AnnotationsToolbarViewDesktop.ScrollableToolbar != null)
                 {
@@ -527,7 +525,7 @@ namespace Syncfusion.Maui.PdfViewer
             else
             {
                 CloseSignatureDialog();
-                if (args != AnnotationMode.None)
+                if (annotationMode != AnnotationMode.None)
                 {
                     SignatureHelper.CurrentSignatureItem = null;
                 }
@@ -539,7 +537,7 @@ namespace Syncfusion.Maui.PdfViewer
             }
             CloseComboBoxListView();
             UnfocusFormFields();
-            if (args == AnnotationMode.InkEraser)
+            if (annotationMode == AnnotationMode.InkEraser)
             {
                 eraserPressed = false;
                 eraserPointer = new InkEraserView(AnnotationSettings.InkEraser.Thickness);
@@ -549,7 +547,7 @@ namespace Syncfusion.Maui.PdfViewer
                 this.EnableTextSelection = false;
                 DisableOrEnableSinglePagePanMode(false);
             }
-            else if (args != AnnotationMode.InkEraser)
+            else if (annotationMode != AnnotationMode.InkEraser)
             {
                 if (this.annotationsLoader?.AnnotationMode == AnnotationMode.InkEraser)
                 {
@@ -566,7 +564,7 @@ namespace Syncfusion.Maui.PdfViewer
             if (this.annotationsLoader != null)
             {
                 DispatcherUtils.Dispatch(this, () => {
-                    this.annotationsLoader.AnnotationMode = args;
+                    this.annotationsLoader.AnnotationMode = annotationMode;
                     if (this.annotationsLoader.AnnotationMode != AnnotationMode.None && !this.annotationsLoader.IsTextMarkupAnnotationMode && this.annotationsLoader.AnnotationMode != AnnotationMode.InkEraser && this.annotationsLoader.AnnotationMode != AnnotationMode.FreeText && !this.annotationsLoader.IsInkModeWithStylus && this.annotationsLoader.AnnotationMode != AnnotationMode.Stamp && this.annotationsLoader.AnnotationMode != AnnotationMode.StickyNote)
                     {
                         RestrictOrAllowZoom(false);
