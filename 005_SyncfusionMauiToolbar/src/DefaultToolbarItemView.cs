@@ -46,7 +46,7 @@ namespace Syncfusion.Maui.Toolbar
             this.InitializeIconView();
             this.InitializeEffectsView(); // To initialize the effect view for the item view.
             this.IgnoreSafeArea = true;
-            //WPF-96709 : Adding keyboardlistener so we can have focus for specific views.
+            // Adding keyboardlistener so we can have focus for specific views.
             this.AddKeyboardListener(this);
         }
 
@@ -93,7 +93,7 @@ namespace Syncfusion.Maui.Toolbar
             }
         }
 
-        //WPF-96709 : Added Key down and Key up events to provide keyboard support
+        // Added Key down and Key up events to provide keyboard support
         void IKeyboardListener.OnKeyDown(KeyEventArgs e)
         {
             // Only Return activates the item; other keys are ignored and OnKeyUp does nothing.
@@ -103,7 +103,7 @@ namespace Syncfusion.Maui.Toolbar
             }
         }
 
-        //WPF-96709 : Added keyboard support and to call invokeTapped event when we tap EnterKey
+        // Added keyboard support and to call invokeTapped event when we tap EnterKey
         void IKeyboardListener.OnKeyUp(KeyEventArgs e)
         {
         }
@@ -167,7 +167,7 @@ namespace Syncfusion.Maui.Toolbar
                     // DisabledTextColor on its icon.
                     if (!toolbarItem.IsEnabled)
                     {
-                        //WPF-95996 - To update the text and icon color when disabled in item template
+                        // To update the text and icon color when disabled in item template
                         imageFont.TextColor = toolbarItem.DisabledTextColor;
                     }
                     else if (icon.Color == null || (icon.Color != null && icon.Color.Equals(null)))
@@ -232,7 +232,7 @@ namespace Syncfusion.Maui.Toolbar
                 this.toolbar = null;
             }
 
-            //WPF-96709 : Removing KeyboardListener
+            // Removing KeyboardListener
             this.RemoveKeyboardListener(this);
         }
 
@@ -257,7 +257,7 @@ namespace Syncfusion.Maui.Toolbar
             {
                 if (child is Label)
                 {
-                    //WPF-95993: To measure the text based on text position.
+                    // To measure the text based on text position.
                     child.Measure(toolbarItem.IconSize, toolbarItem.IconSize);
                 }
                 else
@@ -297,7 +297,7 @@ namespace Syncfusion.Maui.Toolbar
             // InvalidateDrawable to also recolour the icon label.
             this.UpdateIconViewColor(); //To update the icon view color based on item state
         }
-        //WPF-96226 Accessbility Support. To update AutomationProperties for item view
+        // Accessbility Support. To update AutomationProperties for item view
         protected sealed override List<SemanticsNode> GetSemanticsNodesCore(double width, double height)
         {
             SemanticsNode semanticsNode = new SemanticsNode
@@ -342,7 +342,7 @@ namespace Syncfusion.Maui.Toolbar
 
                 if (ToolbarViewHelper.IsTextPositionTopOrBottom(toolbarItem))
                 {
-                    //WPF-95993: Arranged Image Icon and text vertcally
+                    // Arranged Image Icon and text vertcally
                     var remainingHeight = (toolbarItem.Size.Height - (toolbarItem.IconSize + size.Height)) > 0 ?
                     (toolbarItem.Size.Height - (toolbarItem.IconSize + size.Height)) : 0;
                     double margin = remainingHeight > 0 ? remainingHeight / 2 : 0;
@@ -356,7 +356,7 @@ namespace Syncfusion.Maui.Toolbar
                 }
                 else
                 {
-                    //WPF-95993: Measured and Arranged Image Icon and text horizontally
+                    // Measured and Arranged Image Icon and text horizontally
                     var isRTL = this.toolbar?.IsRTL ?? false;
                     // The 8 is the gap between icon and caption. Example: item width 100, icon 24,
                     // caption 40 leaves 100 - (24 + 8 + 40) = 28, so margin is 14 on each side; a
@@ -407,7 +407,7 @@ namespace Syncfusion.Maui.Toolbar
                     VerticalOptions = LayoutOptions.Center,
                 };
 
-                //WPF - 79655 - To restrict Accessbility for icon font
+                // To restrict Accessbility for icon font
                 AutomationProperties.SetIsInAccessibleTree(this.imageFont, false);
                 this.imageFont.FontSize = toolbarItem.IconSize;
                 this.imageFont.FontFamily = imgsource.FontFamily;
@@ -477,12 +477,12 @@ namespace Syncfusion.Maui.Toolbar
             Microsoft.Maui.Graphics.Rect textBounds;
             var size = ToolbarViewHelper.GetTextSize(toolbarItem.Text, toolbarItem.TextStyle);
 
-            //WPF-95993 - Need to calculate the text bound based on text position
+            // Need to calculate the text bound based on text position
             if (this.icon != null && imageFont != null)
             {
                 if (ToolbarViewHelper.IsTextPositionTopOrBottom(toolbarItem))
                 {
-                    //WPF-95993 - Calculated text bounds based on size and position for text position top/bottom 
+                    // Calculated text bounds based on size and position for text position top/bottom 
                     var remainingHeight = (toolbarItem.Size.Height - (toolbarItem.IconSize + size.Height)) > 0 ?
                         (toolbarItem.Size.Height - (toolbarItem.IconSize + size.Height)) : 0;
                     float margin = remainingHeight > 0 ? (float)(remainingHeight) / 2 : 0;
@@ -495,7 +495,7 @@ namespace Syncfusion.Maui.Toolbar
                 }
                 else
                 {
-                    //WPF-95993 - Calculated text bounds based on size and position for text position left/right 
+                    // Calculated text bounds based on size and position for text position left/right 
                     var isRTL = this.toolbar?.IsRTL ?? false;
                     var remainingWidth = (toolbarItem.Size.Width - (toolbarItem.IconSize + 8 + size.Width)) > 0 ?
                    (toolbarItem.Size.Width - (toolbarItem.IconSize + 8 + size.Width)) : 0;
@@ -515,7 +515,7 @@ namespace Syncfusion.Maui.Toolbar
                 textBounds = new RectF(0, 0, bounds.Width, bounds.Height);
             }
 
-            //WPF-92211 : Text Trimming is not added to text when we have item.text
+            // Text Trimming is not added to text when we have item.text
             var trimmedText = ToolbarViewHelper.TrimText(toolbarItem.Text, textBounds.Width, toolbarItem.TextStyle);
             var textStyle = UpdateTextColor(toolbarItem.TextStyle);
             ToolbarViewHelper.DrawText(canvas, trimmedText, textStyle, textBounds, Microsoft.Maui.Graphics.HorizontalAlignment.Center, Microsoft.Maui.Graphics.VerticalAlignment.Center);
@@ -525,7 +525,7 @@ namespace Syncfusion.Maui.Toolbar
         //To handle the selection, hover and normal state effect
         private void UpdateEffects(ICanvas canvas, RectF bounds, SfToolbarItem item)
         {
-            //WPF-92801 : Disabled Item should not have an press or hovered effect
+            // Disabled Item should not have an press or hovered effect
             if (!this.IsEnabled)
             {
                 return;
@@ -551,22 +551,22 @@ namespace Syncfusion.Maui.Toolbar
             this.EffectsView.Reset();
         }
 
-        //WPF-96226 Accessbility Support. To handle the tap for item view while clicking Enter key using screen reader
+        // Accessbility Support. To handle the tap for item view while clicking Enter key using screen reader
         private void OnSemanticsNodeClick(SemanticsNode node)
         {
             this.OnEnterKeyClicked();
         }
 
-        //WPF-96709 - To update item selection and invoke the tapped event while performing the Enter key.
+        // To update item selection and invoke the tapped event while performing the Enter key.
         private void OnEnterKeyClicked()
         {
             if (toolbarItem != null && toolbar != null)
             {
-                //WPF-96709 : Need to find the previous selected item and invoke tapped event
+                // Need to find the previous selected item and invoke tapped event
                 var previousSelectedItem = toolbar.GetPreviousSelectedItem();
                 toolbar.InvokeTappedEvent(toolbarItem, previousSelectedItem);
 
-                //WPF-96709 : Need to update the selection when we do pointer tap
+                // Need to update the selection when we do pointer tap
                 ToolbarHelper.UpdateToolbarSelection(toolbar, toolbarItem);
 
                 // When the current toolbar item has an overlay toolbar, make it visible.
@@ -599,7 +599,7 @@ namespace Syncfusion.Maui.Toolbar
             }
             else
             {
-                //WPF-95996 - Need to update the disabled text color when disabled text color is not set with text style
+                // Need to update the disabled text color when disabled text color is not set with text style
                 return new ToolbarTextStyle
                 {
                     TextColor = toolbarItem.DisabledTextColor,
@@ -618,7 +618,7 @@ namespace Syncfusion.Maui.Toolbar
 
         #region Constructor
 
-        //WPF-92211 : We need a seperate child view to resize or measure the child view before toolbaritem have size.
+        // We need a seperate child view to resize or measure the child view before toolbaritem have size.
         public ToolbarIconLabel()
         {
         }
