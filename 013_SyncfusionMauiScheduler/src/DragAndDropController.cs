@@ -282,7 +282,7 @@ namespace Syncfusion.Maui.Scheduler
             // The drop is abandoned, and no drop event is raised, when the min/max helper returns
             // true for this time, when the moved span would fall inside a visible time region, or
             // when the target day is a disabled date.
-            if (SchedulerViewHelper.IsInMinMaxDateRange(viewInfo.MinimumDateTime, viewInfo.MaximumDateTime, dropTime, false)
+            if (SchedulerViewHelper.IsOutOfMinMaxDateRange(viewInfo.MinimumDateTime, viewInfo.MaximumDateTime, dropTime, false)
                 || IsSpecialTimeRegion(editedAppointment, dropTime)
                 || viewInfo.GetDisabledDates().Contains(dropTime.Date))
             {

@@ -833,7 +833,7 @@ namespace Syncfusion.Maui.Scheduler
         /// <summary>
         /// Returns true when the date lies outside the range. The max date is treated as exclusive.
         /// </summary>
-        internal static bool IsInMinMaxDateRange(DateTime minDisplayDate, DateTime maxDisplayDate, DateTime selectedDate, bool isDateBeyondMinMaxDates = false)
+        internal static bool IsOutOfMinMaxDateRange(DateTime minDisplayDate, DateTime maxDisplayDate, DateTime selectedDate, bool isDateBeyondMinMaxDates = false)
         {
             if (isDateBeyondMinMaxDates)
             {
