@@ -15,7 +15,7 @@ namespace Plugin.LocalNotification.Json
         /// look the property up by name and type, and they run only when attributes on the member
         /// are asked for.
         /// </summary>
-        private static JsonPropertyInfo[] AndroidOptionsPropInit(JsonSerializerOptions @as)
+        private static JsonPropertyInfo[] AndroidOptionsPropInit(JsonSerializerOptions options)
         {
             // The array size has to match the number of CreatePropertyInfo assignments that
             // follow, which covers indexes 0 to 28, so 29 entries. If a property is added without
@@ -44,7 +44,7 @@ namespace Plugin.LocalNotification.Json
 
             // Entries are placed by index in the order the properties appear here, and that order
             // is the order the serializer emits them in.
-            jsonPropertyInfoArray[0] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues);
+            jsonPropertyInfoArray[0] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues);
 
             var jsonPropertyInfoValues1 = new JsonPropertyInfoValues<string>()
             {
@@ -64,7 +64,7 @@ namespace Plugin.LocalNotification.Json
             AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("ChannelId", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[1] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues1);
+            jsonPropertyInfoArray[1] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues1);
 
                 // ChannelId is declared as non-nullable for both reading and writing. When the
                 // options request respect for nullable annotations, a JSON null for this member is
@@ -92,7 +92,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("Color", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidColor), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[2] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues2);
+            jsonPropertyInfoArray[2] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues2);
 
                 // Color is held to the same non-null rule as ChannelId. A null object in the JSON
                 // for this member is refused instead of clearing the colour.
@@ -117,7 +117,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("IconLargeName", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidIcon), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[3] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues3);
+            jsonPropertyInfoArray[3] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues3);
 
                 // IconLargeName is marked non-nullable for both getting and setting, so a null
                 // large icon is rejected on write and on read when nullable annotations are
@@ -143,7 +143,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("IconSmallName", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidIcon), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[4] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues4);
+            jsonPropertyInfoArray[4] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues4);
 
                 // IconSmallName follows the same non-null rule as IconLargeName.
                 jsonPropertyInfoArray[4].IsGetNullable = false;
@@ -167,7 +167,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("IsGroupSummary", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(bool), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[5] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues5);
+            jsonPropertyInfoArray[5] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues5);
 
             var jsonPropertyInfoValues6 = new JsonPropertyInfoValues<global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidLaunch>()
             {
@@ -187,7 +187,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("LaunchApp", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidLaunch), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[6] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues6);
+            jsonPropertyInfoArray[6] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues6);
 
             var jsonPropertyInfoValues7 = new JsonPropertyInfoValues<bool>()
             {
@@ -207,7 +207,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("LaunchAppWhenTapped", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(bool), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[7] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues7);
+            jsonPropertyInfoArray[7] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues7);
 
             // LedColor, LedOnMs and LedOffMs are int?, so a JSON null or an omitted member leaves
             // them unset rather than 0. Null and zero stay distinct after a round trip.
@@ -229,7 +229,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("LedColor", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(int?), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[8] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues8);
+            jsonPropertyInfoArray[8] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues8);
 
             var jsonPropertyInfoValues9 = new JsonPropertyInfoValues<bool>()
             {
@@ -249,7 +249,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("Ongoing", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(bool), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[9] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues9);
+            jsonPropertyInfoArray[9] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues9);
 
             // PendingIntentFlags, Priority, VisibilityType and AudioAttributeUsage are enums with
             // a null Converter. Without a string enum converter in the options they are stored as
@@ -273,7 +273,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("PendingIntentFlags", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidPendingIntentFlags), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[10] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues10);
+            jsonPropertyInfoArray[10] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues10);
 
             var jsonPropertyInfoValues11 = new JsonPropertyInfoValues<global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidPriority>()
             {
@@ -293,7 +293,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("Priority", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidPriority), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[11] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues11);
+            jsonPropertyInfoArray[11] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues11);
 
             var jsonPropertyInfoValues12 = new JsonPropertyInfoValues<global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidProgressBar>()
             {
@@ -313,7 +313,7 @@ namespace Plugin.LocalNotification.Json
             AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("ProgressBar", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidProgressBar), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[12] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues12);
+            jsonPropertyInfoArray[12] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues12);
 
             // TimeoutAfter is a nullable TimeSpan. Null means no timeout value was set, while a
             // TimeSpan of zero would be kept as its own value.
@@ -335,7 +335,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("TimeoutAfter", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::System.TimeSpan?), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[13] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues13);
+            jsonPropertyInfoArray[13] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues13);
 
             var jsonPropertyInfoValues14 = new JsonPropertyInfoValues<long[]>()
             {
@@ -355,7 +355,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("VibrationPattern", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(long[]), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[14] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues14);
+            jsonPropertyInfoArray[14] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues14);
 
                 // VibrationPattern is non-nullable, so an absent pattern has to be written as an
                 // empty array, because a JSON null would fail the nullability check.
@@ -380,7 +380,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("VisibilityType", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidVisibilityType), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[15] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues15);
+            jsonPropertyInfoArray[15] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues15);
 
             // When is a nullable DateTimeOffset, and it is written with its offset so the same
             // instant is restored on read.
@@ -402,7 +402,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("When", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::System.DateTimeOffset?), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[16] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues16);
+            jsonPropertyInfoArray[16] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues16);
 
             // Style is declared with its base type AndroidStyleBase. With this metadata only the
             // members known to that declared type are written unless polymorphism is configured
@@ -425,7 +425,7 @@ namespace Plugin.LocalNotification.Json
                 AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("Style", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidStyleBase), global::System.Array.Empty<global::System.Type>(), null)
             };
 
-            jsonPropertyInfoArray[17] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues17);
+            jsonPropertyInfoArray[17] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues17);
 
             var jsonPropertyInfoValues18 = new JsonPropertyInfoValues<bool>()
             {
@@ -445,7 +445,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("UsesChronometer", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(bool), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[18] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues18);
+            jsonPropertyInfoArray[18] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues18);
 
             var jsonPropertyInfoValues19 = new JsonPropertyInfoValues<bool>()
             {
@@ -465,7 +465,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("ChronometerCountDown", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(bool), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[19] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues19);
+            jsonPropertyInfoArray[19] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues19);
 
             var jsonPropertyInfoValues20 = new JsonPropertyInfoValues<bool>()
             {
@@ -485,7 +485,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("Colorized", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(bool), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[20] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues20);
+            jsonPropertyInfoArray[20] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues20);
 
             var jsonPropertyInfoValues21 = new JsonPropertyInfoValues<string>()
             {
@@ -505,7 +505,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("Tag", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[21] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues21);
+            jsonPropertyInfoArray[21] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues21);
 
             var jsonPropertyInfoValues22 = new JsonPropertyInfoValues<global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidAudioAttributeUsage>()
             {
@@ -525,7 +525,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("AudioAttributeUsage", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidAudioAttributeUsage), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[22] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues22);
+            jsonPropertyInfoArray[22] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues22);
 
             var jsonPropertyInfoValues23 = new JsonPropertyInfoValues<int?>()
             {
@@ -545,7 +545,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("LedOnMs", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(int?), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[23] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues23);
+            jsonPropertyInfoArray[23] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues23);
 
             var jsonPropertyInfoValues24 = new JsonPropertyInfoValues<int?>()
             {
@@ -565,7 +565,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("LedOffMs", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(int?), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[24] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues24);
+            jsonPropertyInfoArray[24] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues24);
 
             var jsonPropertyInfoValues25 = new JsonPropertyInfoValues<string>()
             {
@@ -585,7 +585,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("Ticker", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[25] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues25);
+            jsonPropertyInfoArray[25] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues25);
 
             var jsonPropertyInfoValues26 = new JsonPropertyInfoValues<bool>()
             {
@@ -605,7 +605,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("OnlyAlertOnce", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(bool), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[26] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues26);
+            jsonPropertyInfoArray[26] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues26);
 
             var jsonPropertyInfoValues27 = new JsonPropertyInfoValues<string>()
             {
@@ -625,7 +625,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("SubText", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[27] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues27);
+            jsonPropertyInfoArray[27] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues27);
 
             var jsonPropertyInfoValues28 = new JsonPropertyInfoValues<string>()
             {
@@ -645,7 +645,7 @@ namespace Plugin.LocalNotification.Json
 			AttributeProviderFactory = static () => typeof(global::Plugin.LocalNotification.Core.Models.AndroidOption.AndroidOptions).GetProperty("ShortcutId", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null)
 			};
 
-            jsonPropertyInfoArray[28] = JsonMetadataServices.CreatePropertyInfo(@as, jsonPropertyInfoValues28);
+            jsonPropertyInfoArray[28] = JsonMetadataServices.CreatePropertyInfo(options, jsonPropertyInfoValues28);
 
 			// Each entry in the returned array is tied to the options instance it was created
 			// with.
