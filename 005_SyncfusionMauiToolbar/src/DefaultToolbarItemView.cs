@@ -160,7 +160,7 @@ namespace Syncfusion.Maui.Toolbar
         {
             if (this.icon != null && imageFont != null)
             {
-                var icon = this.icon as FontImageSource;
+                var icon = this.icon;
                 if (icon != null && imageFont != null)
                 {
                     // Disabled wins over selected and hovered, so a disabled item always shows
@@ -390,7 +390,7 @@ namespace Syncfusion.Maui.Toolbar
             Microsoft.Maui.Controls.FontImageSource? imgsource;
             if (this.icon is Microsoft.Maui.Controls.FontImageSource)
             {
-                imgsource = (Microsoft.Maui.Controls.FontImageSource)this.icon;
+                imgsource = this.icon;
             }
                 
             else

@@ -612,7 +612,7 @@ namespace Syncfusion.Maui.Toolbar
                     IsTouchEnabled = true,
                     OnClick = backwardButtonNode => OnBackIconTapped()
                 };
-                SfIconView backIcon = new SfIconView(iconType, backButtonTextStyle, string.Empty, (Color)color!, (Color)color!, isRtl: false, isRTLIcon: false, null, false, backwardButtonNode);
+                SfIconView backIcon = new SfIconView(iconType, backButtonTextStyle, string.Empty, color!, color!, isRtl: false, isRTLIcon: false, null, false, backwardButtonNode);
                 backIcon.SelectionCornerRadius = 24;
 
                 if (((IToolbarView)this).EnableLiquidGlassEffect)

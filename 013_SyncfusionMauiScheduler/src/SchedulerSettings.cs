@@ -2273,7 +2273,7 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         public object Resources
         {
-            get { return (object)this.GetValue(ResourcesProperty); }
+            get { return this.GetValue(ResourcesProperty); }
             set { this.SetValue(ResourcesProperty, value); }
         }
 
@@ -2318,7 +2318,7 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         public object SelectedResourceId
         {
-            get { return (object)this.GetValue(SelectedResourceIdProperty); }
+            get { return this.GetValue(SelectedResourceIdProperty); }
             set { this.SetValue(SelectedResourceIdProperty, value); }
         }
 

@@ -567,7 +567,7 @@ namespace Syncfusion.Maui.Scheduler
         /// </summary>
         public object AppointmentsSource
         {
-            get { return (object)this.GetValue(AppointmentsSourceProperty); }
+            get { return this.GetValue(AppointmentsSourceProperty); }
             set { this.SetValue(AppointmentsSourceProperty, value); }
         }
 
