@@ -525,8 +525,7 @@ namespace Syncfusion.Maui.Barcode
         {
             // A fresh Code128 per control, linked back to it directly, because the
             // symbology-changed callback does not run for a created default.
-            var symbology = new Code128() { BarcodeGenerator = e };
-            return symbology;
+            return new Code128() { BarcodeGenerator = e };
         }
         #endregion
 

@@ -63,9 +63,7 @@ namespace Syncfusion.Maui.Toolbar
         {
             // Null or empty text measures as zero without calling the platform measurer.
             if (string.IsNullOrEmpty(stringValue)) return Size.Zero;
-            var size = stringValue.Measure(textStyle);
-
-            return size;
+            return stringValue.Measure(textStyle);
         }
 
         internal static void DrawText(ICanvas canvas, string? text, ITextElement? textStyle, Rect itemRect, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Left, VerticalAlignment verticalAlignment = VerticalAlignment.Top)

@@ -730,8 +730,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// <returns>The touch point.</returns>
         internal static Microsoft.Maui.Graphics.Point GetActualTouchPoint(Microsoft.Maui.Graphics.Point originalTouchVal, bool isRotated, double rotationAngle)
         {
-            var finalTouchVal = originalTouchVal;
-            return finalTouchVal;
+            return originalTouchVal;
         }
 
         /// <summary>
