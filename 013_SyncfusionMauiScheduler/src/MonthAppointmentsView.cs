@@ -672,12 +672,12 @@ namespace Syncfusion.Maui.Scheduler
 
         protected override Size ArrangeContent(Rect bounds)
         {
-            var ww = bounds.Width;
-            var hh = bounds.Height;
+            var boundsWidth = bounds.Width;
+            var boundsHeight = bounds.Height;
 
             if (schedulerViewInfo.MonthView.AppointmentTemplate != null && templateViewsInfo != null && templateViewsInfo.Count > 0)
             {
-                AppointmentsViewHelper.UpdateMonthAppointmentPosition(schedulerViewInfo, (float)ww, (float)hh, todayHighlightRadius,
+                AppointmentsViewHelper.UpdateMonthAppointmentPosition(schedulerViewInfo, (float)boundsWidth, (float)boundsHeight, todayHighlightRadius,
                     out float cellWidth, out float cellHeight, out float topPosition, out float height);
 
                 AppointmentsViewHelper.UpdateMonthTextAppointmentDetails(schedulerViewInfo.AppointmentTextStyle,
@@ -733,7 +733,7 @@ namespace Syncfusion.Maui.Scheduler
                     view.Key.IsVisible = true;
                     view.Value.IsVisible = true;
                     var rect = AppointmentsViewHelper.GetMonthAppointmentViewPosition(cellWidth, cellHeight,
-                        startPadding, endPadding, topPadding, topPosition, appointmentHeight, ww, schedulerViewInfo.IsRTLLayout, view.Key);
+                        startPadding, endPadding, topPadding, topPosition, appointmentHeight, boundsWidth, schedulerViewInfo.IsRTLLayout, view.Key);
                     rect.Y += startExtraPosition;
                     view.Key.AppointmentViewRect = rect;
                     AbsoluteLayout.SetLayoutBounds(view.Value, view.Key.AppointmentViewRect);
