@@ -558,7 +558,7 @@ namespace Syncfusion.Maui.ImageEditor
             // The opacity entry and the last separator are looked up before anything is removed.
             // Later steps test these references, not the current list.
             var opacityItem = toolbar.ToolbarItems.FirstOrDefault(p => p.Name == toolbarOpacityName);
-            var separatorItem = toolbar.ToolbarItems.LastOrDefault(oa => oa.Name == "Separator");
+            var separatorItem = toolbar.ToolbarItems.LastOrDefault(item => item.Name == "Separator");
 
             if (opacityItem != null)
             {
