@@ -1,6 +1,6 @@
 namespace RensaTix.ViewModel;
 
-// What the robot tab's chat list (RensaTixRobotManagerViewModel.5.cs) calls on a row it takes out.
+// What the robot tab's chat list (RensaTixRobotManagerViewModel.ChattingList.cs) calls on a row it takes out.
 public partial class ChattingItemViewModel : IDisposable
 {
     /// <summary>A row taken out of the list lets go of its pictures and its command.</summary>

@@ -4,7 +4,7 @@ using VelleRio.CloudService.Azure.CloudServices;
 
 namespace RensaTix.ViewModel
 {
-    // What the chat tab's room removal (ChattingManagerViewModel.2.cs) calls: the group broadcast,
+    // What the chat tab's room removal (ChattingManagerViewModel.Navigate.cs) calls: the group broadcast,
     // the local group removal and the save of the local chat store.
     public partial class ChattingManagerViewModel
     {
