@@ -89,11 +89,11 @@ namespace RensaTix.ViewModel
         /// entity's RowKey. It reads _currentSelviMexDataEntity on every call, so that field
         /// must be set before this is used as a predicate.
         /// </summary>
-        bool sst(ShellItem s)
+        bool IsBookChatShellItem(ShellItem s)
         {
             return s.Route == "IMPL_Chat." + _currentSelviMexDataEntity.RowKey;
         }
-        bool ssu(ShellItem s)
+        bool MatchesBookChatShellItem(ShellItem s)
         {
             return s.Route == "IMPL_Chat." + _currentSelviMexDataEntity.RowKey;
         }
@@ -101,7 +101,7 @@ namespace RensaTix.ViewModel
         /// Matches the shell item whose route is "IMPL_" followed by the shared page's Guid. Unlike
         /// the chat matchers, this route has no "Chat." segment.
         /// </summary>
-        bool ssv(ShellItem s)
+        bool IsSharedPageShellItem(ShellItem s)
         {
             return s.Route == "IMPL_" + _shellsharedata.Guid;
         }
