@@ -106,13 +106,13 @@ namespace RensaTix.ViewModel
                                     // meanwhile does not list it.
                                     ChattingItemViewModelList.Remove(found);
                                     RensaTixRobotManagerViewModel.LeftRooms.Add(entity.RowKey);
-                                    var myssusernentity = GlobalParameters.Instance.UserEntity;
+                                    var signedInUser = GlobalParameters.Instance.UserEntity;
 
                                     // Only the room's creator takes the destructive path below,
                                     // which removes the room record, every message and every
                                     // membership row. Anyone else only has their own membership
                                     // row removed.
-                                    if (entity.ObjetCreatorGuid == myssusernentity.RowKey)
+                                    if (entity.ObjetCreatorGuid == signedInUser.RowKey)
                                     {
                                         switch (found.Kind)
                                         {
@@ -224,7 +224,7 @@ namespace RensaTix.ViewModel
                                                 // is the room key. When no such row exists, nothing
                                                 // is removed and no toast appears.
                                                 var myChatUser = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatUserDataEntity>(e =>
-                                                    e.PartitionKey == myssusernentity.RowKey &&
+                                                    e.PartitionKey == signedInUser.RowKey &&
                                                     e.RowKey == found.CurrentObroLixChatDataEntity.RowKey);
 
                                                 if (myChatUser != null)
@@ -250,7 +250,7 @@ namespace RensaTix.ViewModel
                                             case "ObroLix":
                                             {
                                                 var myChatUser = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatUserDataEntity>(e =>
-                                                    e.PartitionKey == myssusernentity.RowKey &&
+                                                    e.PartitionKey == signedInUser.RowKey &&
                                                     e.RowKey == found.CurrentObroLixChatDataEntity.RowKey);
 
                                                 if (myChatUser != null)
@@ -275,7 +275,7 @@ namespace RensaTix.ViewModel
                                             case "SelviMexEdit":
                                             {
                                                 var myChatUser = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatUserDataEntity>(e =>
-                                                    e.PartitionKey == myssusernentity.RowKey &&
+                                                    e.PartitionKey == signedInUser.RowKey &&
                                                     e.RowKey == found.CurrentObroLixChatDataEntity.RowKey);
 
                                                 if (myChatUser != null)
@@ -304,7 +304,7 @@ namespace RensaTix.ViewModel
                                             case "SelviMex":
                                             {
                                                 var myChatUser = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatUserDataEntity>(e =>
-                                                    e.PartitionKey == myssusernentity.RowKey &&
+                                                    e.PartitionKey == signedInUser.RowKey &&
                                                     e.RowKey == found.CurrentObroLixChatDataEntity.RowKey);
 
                                                 if (myChatUser != null)

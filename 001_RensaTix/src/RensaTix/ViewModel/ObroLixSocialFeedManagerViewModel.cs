@@ -350,10 +350,10 @@ namespace RensaTix.ViewModel
                                             // 전체 컨텐츠 차단 필요 
                                             foreach (var item in finds)
                                             {
-                                                var myssusernentity = GlobalParameters.Instance.UserEntity;
-                                                if (myssusernentity != null)
+                                                var signedInUser = GlobalParameters.Instance.UserEntity;
+                                                if (signedInUser != null)
                                                 {
-                                                    var finditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.AXIOSMFeedItemDataEntity>(e => e.RowKey == item.ObjetLinkGuid && e.PartitionKey == myssusernentity.RowKey);
+                                                    var finditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.AXIOSMFeedItemDataEntity>(e => e.RowKey == item.ObjetLinkGuid && e.PartitionKey == signedInUser.RowKey);
 
                                                     // 2. 테이블 업데이트 
                                                     if (finditem != null)
@@ -464,10 +464,10 @@ namespace RensaTix.ViewModel
                                                                     // 전체 컨텐츠 차단 필요 
                                                                     foreach (var item in finds)
                                                                     {
-                                                                        var myssusernentity = GlobalParameters.Instance.UserEntity;
-                                                                        if (myssusernentity != null)
+                                                                        var signedInUser = GlobalParameters.Instance.UserEntity;
+                                                                        if (signedInUser != null)
                                                                         {
-                                                                            var finditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.AXIOSMFeedItemDataEntity>(e => e.RowKey == item.ObjetLinkGuid && e.PartitionKey == myssusernentity.RowKey);
+                                                                            var finditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.AXIOSMFeedItemDataEntity>(e => e.RowKey == item.ObjetLinkGuid && e.PartitionKey == signedInUser.RowKey);
 
                                                                             // 2. 테이블 업데이트 
                                                                             if (finditem != null)
@@ -1112,12 +1112,12 @@ namespace RensaTix.ViewModel
             try
             {
                 // 간략 정보 가져오기 
-                var myssusernentity = GlobalParameters.Instance.UserEntity;
-                if (myssusernentity != null)
+                var signedInUser = GlobalParameters.Instance.UserEntity;
+                if (signedInUser != null)
                 {
                     // Reads only this user's feed rows newer than maxdate. They are then sorted
                     // newest first, so the first load queues the newest posts first.
-                    var results = await ObroLixServiceManager.Instance.GetTableDataAsync<AXIOSMFeedItemDataEntity>(e => e.PartitionKey == myssusernentity.RowKey && e.RecordTimestamp > maxdate).ToListAsync();
+                    var results = await ObroLixServiceManager.Instance.GetTableDataAsync<AXIOSMFeedItemDataEntity>(e => e.PartitionKey == signedInUser.RowKey && e.RecordTimestamp > maxdate).ToListAsync();
                     // 내림차순 으로 정렬 
                     results = results.OrderByDescending(e => e.RecordTimestamp).ToList();
                     // 포함되지 않은것 검사 
@@ -1442,8 +1442,8 @@ namespace RensaTix.ViewModel
             try
             {
 
-                var myssusernentity = GlobalParameters.Instance.UserEntity;
-                if (myssusernentity != null)
+                var signedInUser = GlobalParameters.Instance.UserEntity;
+                if (signedInUser != null)
                 {
                     // 여유시간 가지기 
                     await Task.Delay(500);
@@ -1456,12 +1456,12 @@ namespace RensaTix.ViewModel
                     // 이러는 이유는 단지 로컬 및 클라우드에서 가지오가는 데이터 갯수를 맺추자는것 .....
                     {
                         // 내소식에서만 최신자료 동기화하고 자료를 로딩할수있으므로 
-                        var latestparam = DataItemHelper.BuildDefaultDataItem(myssusernentity.RowKey, "GetData");
+                        var latestparam = DataItemHelper.BuildDefaultDataItem(signedInUser.RowKey, "GetData");
                         // The cutoff date is written into the request in round-trip "O" format and
                         // then read back. The value passed to LoadRecent is therefore exactly the
                         // value sent to BuildOSMContent, whenever the parse succeeds.
                         DataItemHelper.SetString(latestparam, "MaxDate", maxdate.ToString("O"));      // 입력된 날짜이상 모든 데이터 
-                        DataItemHelper.SetString(latestparam, "UserGuid", myssusernentity.RowKey);      // 
+                        DataItemHelper.SetString(latestparam, "UserGuid", signedInUser.RowKey);      // 
                         var finddatetime = DataItemHelper.GetDateTime(latestparam, "MaxDate");
                         if (finddatetime.found == true)
                         {
@@ -1472,7 +1472,7 @@ namespace RensaTix.ViewModel
                         // NoMoreContent, any other command, a null result or a non-OK status all
                         // skip LoadRecent. UpdateCollectionViewItems still runs in every case and
                         // moves any pending items into the feed.
-                        var localres = await PELTAVIAAgentManager.BuildOSMContent(myssusernentity.RowKey, latestparam); // 예약무시 
+                        var localres = await PELTAVIAAgentManager.BuildOSMContent(signedInUser.RowKey, latestparam); // 예약무시 
                         if (localres != null && localres.Status == "OK")
                         {
                             switch (localres.Command)

@@ -647,9 +647,9 @@ namespace RensaTix.ViewModel
         {
             try
             {
-                var myssusernentity = GlobalParameters.Instance.UserEntity;
+                var signedInUser = GlobalParameters.Instance.UserEntity;
                 // Without a signed-in user nothing is loaded, and the list stays empty.
-                if (myssusernentity != null)
+                if (signedInUser != null)
                 {
                     // Each constructor sets at most one of the two entities. If both were set, the
                     // book would win and the objet cover would never be built.
@@ -719,7 +719,7 @@ namespace RensaTix.ViewModel
                     // Friend rows are partitioned by the current user's RowKey, and each row's
                     // RowKey is the friend's user RowKey. This relation is used to fetch each
                     // friend's profile.
-                    var assets = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == myssusernentity.RowKey).ToListAsync();
+                    var assets = await ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == signedInUser.RowKey).ToListAsync();
                     foreach (var item in assets)
                     {
                         // A friend without a profile row is skipped entirely.

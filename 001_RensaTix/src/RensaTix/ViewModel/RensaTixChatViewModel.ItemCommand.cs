@@ -214,15 +214,15 @@ namespace RensaTix.ViewModel
 											case "PublicAuth":
 												break;
 											case "PrivateAuth":
-												var meuserneity = GlobalParameters.Instance.UserEntity;
+												var signedInUser = GlobalParameters.Instance.UserEntity;
 												// The owner is the user whose RowKey equals the
 												// book's PartitionKey. Anyone else needs a
 												// membership row keyed by book and user with a View,
 												// Editor or Admin role.
-												if (selvimexentity.PartitionKey != meuserneity.RowKey)
+												if (selvimexentity.PartitionKey != signedInUser.RowKey)
 												{
 													var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e =>
-														e.PartitionKey == selvimexentity.RowKey && e.RowKey == meuserneity.RowKey
+														e.PartitionKey == selvimexentity.RowKey && e.RowKey == signedInUser.RowKey
 														                                       && (e.Role=="View"|| e.Role=="Editor"
 														                                                                   || e.Role=="Admin"));
 													if (role == null)
@@ -272,11 +272,11 @@ namespace RensaTix.ViewModel
 											case "Public":
 												break;
 											case "Private":
-												var meuserneity = GlobalParameters.Instance.UserEntity;
-												if (obrolixentity.PartitionKey != meuserneity.RowKey)
+												var signedInUser = GlobalParameters.Instance.UserEntity;
+												if (obrolixentity.PartitionKey != signedInUser.RowKey)
 												{
 													var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixUserDataEntity>(e =>
-														e.PartitionKey == obrolixentity.RowKey && e.RowKey == meuserneity.RowKey
+														e.PartitionKey == obrolixentity.RowKey && e.RowKey == signedInUser.RowKey
 														                                        && (e.Role=="Read"|| e.Role=="Editor"
 														                                                                   || e.Role=="Admin"));
 													if (role == null)

@@ -119,19 +119,19 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "PrivateAuth":
                               
-                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      PELTAVIAPlatformUserSignInItemEntity signedInUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                                       // The owner is recognised by the book's PartitionKey
                                       // equalling the current user's RowKey, and skips the role
                                       // lookup. This dereferences
                                       // GlobalParameters.Instance.UserEntity without a null check,
                                       // so a signed-in user is a precondition here.
-                                      if ( selvimexentity.PartitionKey != meuserneity.RowKey)
+                                      if ( selvimexentity.PartitionKey != signedInUser.RowKey)
                                       {
                                           // The membership row is keyed by the book RowKey as
                                           // partition and the user RowKey as row. Only the roles
                                           // View, Editor and Admin grant entry; any other role
                                           // value counts the same as no row.
-                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == selvimexentity.RowKey && e.RowKey == meuserneity.RowKey 
+                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == selvimexentity.RowKey && e.RowKey == signedInUser.RowKey 
                                                                             && (e.Role == "View" || e.Role == "Editor" || e.Role == "Admin"));
                                           if( role == null)
                                           {
@@ -187,12 +187,12 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "Private":
 
-                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
-                                      if (obrolixentity.PartitionKey != meuserneity.RowKey)
+                                      PELTAVIAPlatformUserSignInItemEntity signedInUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      if (obrolixentity.PartitionKey != signedInUser.RowKey)
                                       {
                                           // Objects use the role name "Read" where books use
                                           // "View". Editor and Admin are accepted for both.
-                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixUserDataEntity>(e => e.PartitionKey == obrolixentity.RowKey && e.RowKey == meuserneity.RowKey
+                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixUserDataEntity>(e => e.PartitionKey == obrolixentity.RowKey && e.RowKey == signedInUser.RowKey
                                                                             && (e.Role == "Read" || e.Role == "Editor" || e.Role == "Admin"));
                                           if (role == null)
                                           {
@@ -407,10 +407,10 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "PrivateAuth":
                               
-                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
-                                      if (selvimexentity.PartitionKey != meuserneity.RowKey)
+                                      PELTAVIAPlatformUserSignInItemEntity signedInUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      if (selvimexentity.PartitionKey != signedInUser.RowKey)
                                       {
-                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == selvimexentity.RowKey && e.RowKey == meuserneity.RowKey
+                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == selvimexentity.RowKey && e.RowKey == signedInUser.RowKey
                                                                             && (e.Role == "View" || e.Role == "Editor" || e.Role == "Admin"));
                                           if (role == null)
                                           {
@@ -460,10 +460,10 @@ namespace RensaTix.ViewModel
                                       break;
                                   case "Private":
 
-                                      PELTAVIAPlatformUserSignInItemEntity meuserneity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
-                                      if (obrolixentity.PartitionKey != meuserneity.RowKey)
+                                      PELTAVIAPlatformUserSignInItemEntity signedInUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                                      if (obrolixentity.PartitionKey != signedInUser.RowKey)
                                       {
-                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixUserDataEntity>(e => e.PartitionKey == obrolixentity.RowKey && e.RowKey == meuserneity.RowKey
+                                          var role = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixUserDataEntity>(e => e.PartitionKey == obrolixentity.RowKey && e.RowKey == signedInUser.RowKey
                                                                             && (e.Role == "Read" || e.Role == "Editor" || e.Role == "Admin"));
                                           if (role == null)
                                           {

@@ -100,8 +100,8 @@ namespace RensaTix.ViewModel
                                 {
                                     case "Private":
                                         //Compulsory Process
-                                        var vx = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(item.RowKey, current.RowKey, "PELTAVIAPlatformUser");
-                                        if (vx == null)
+                                        var userAccess = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(item.RowKey, current.RowKey, "PELTAVIAPlatformUser");
+                                        if (userAccess == null)
                                         {
                                             // This continue applies to the foreach, not the
                                             // switch. A private objet is dropped from both the
@@ -132,19 +132,19 @@ namespace RensaTix.ViewModel
                                         // GPSBound is JSON whose Items are the polygon's vertices.
                                         // A posting with no boundary, or one that will not load,
                                         // is skipped rather than shown.
-                                        var pz = item.GPSBound == null ? null : JsonDataController.LoadDataFromJSON<DravaRen.Data.DataItem>(item.GPSBound);
-                                        if (pz == null)
+                                        var boundary = item.GPSBound == null ? null : JsonDataController.LoadDataFromJSON<DravaRen.Data.DataItem>(item.GPSBound);
+                                        if (boundary == null)
                                             continue;
 
                                         var gps = new List<Location>();
-                                        foreach (DravaRen.Data.DataItem dv in pz.Items)
+                                        foreach (DravaRen.Data.DataItem vertex in boundary.Items)
                                         {
                                             // Latitude and Longitude are stored as strings and
                                             // parsed with the invariant culture. A missing or
                                             // unparsable value throws and ends the whole scan in
                                             // the catch below.
-                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
-                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lat = double.Parse(vertex.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lng = double.Parse(vertex.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
 
                                             gps.Add(new Location() { Latitude = lat, Longitude = lng });
                                         }
@@ -184,8 +184,8 @@ namespace RensaTix.ViewModel
                                 {
                                     case "PrivateAuth":
                                         //Compulsory Process
-                                        var vx = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(item.RowKey, current.RowKey, "PELTAVIAPlatformUser");
-                                        if (vx == null)
+                                        var userAccess = await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(item.RowKey, current.RowKey, "PELTAVIAPlatformUser");
+                                        if (userAccess == null)
                                         {
                                             // As with objets, this skips the whole posting when
                                             // the user has no access record for a private book.
@@ -209,15 +209,15 @@ namespace RensaTix.ViewModel
                                         break;
                                     case "ActiveBound":
 
-                                        var pz = item.GPSBound == null ? null : JsonDataController.LoadDataFromJSON<DravaRen.Data.DataItem>(item.GPSBound);
-                                        if (pz == null)
+                                        var boundary = item.GPSBound == null ? null : JsonDataController.LoadDataFromJSON<DravaRen.Data.DataItem>(item.GPSBound);
+                                        if (boundary == null)
                                             continue;
 
                                         var gps = new List<Location>();
-                                        foreach (DravaRen.Data.DataItem dv in pz.Items)
+                                        foreach (DravaRen.Data.DataItem vertex in boundary.Items)
                                         {
-                                            var lat = double.Parse(dv.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
-                                            var lng = double.Parse(dv.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lat = double.Parse(vertex.Properties.Get("Latitude") as string, System.Globalization.CultureInfo.InvariantCulture);
+                                            var lng = double.Parse(vertex.Properties.Get("Longitude") as string, System.Globalization.CultureInfo.InvariantCulture);
 
                                             gps.Add(new Location() { Latitude = lat, Longitude = lng });
                                         }

@@ -224,10 +224,10 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                             }
                             break;
                         case "LoveIt":
-                            var likevedModel = m.Data as PELTAVIATalkViewItemViewModel;
-                            if (likevedModel is not null)
+                            var lovedModel = m.Data as PELTAVIATalkViewItemViewModel;
+                            if (lovedModel is not null)
                             {
-                                var itemEvent = new DataItem { Guid = likevedModel.Guid, Name = "RensaTixEvent", Items = new(), Properties = new() };
+                                var itemEvent = new DataItem { Guid = lovedModel.Guid, Name = "RensaTixEvent", Items = new(), Properties = new() };
                                 itemEvent.Properties.Set("EventCommand", m.CommandParam);
                                 await PELTAVIAQueueServiceManager.Instance.EnqueueAsync("axiagent", JsonDataController.GetJSONStringFromData(itemEvent));
                                 SystemMessageHelper.ToastMessage("감사합니다! 사랑받는 챗엑시가 되도록 노력하겠습니다!", ToastDuration.Short, textSize: 14);

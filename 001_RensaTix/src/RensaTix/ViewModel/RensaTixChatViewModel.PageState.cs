@@ -133,7 +133,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
     {
         try
         {
-           var myssusernentity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+           var signedInUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
             // 내 목록에서 SS 를 찾아서 있으면 이동 
             var foundchatitem = TalkDataItemViewList.Where(s =>
             {
@@ -174,7 +174,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
 
 
                 //2. Local 에서도 찾아서 맨 뒤로 보내기 
-                DataItem container = GetObroLixChatDataItemGroup(myssusernentity.RowKey, "RensaTix");
+                DataItem container = GetObroLixChatDataItemGroup(signedInUser.RowKey, "RensaTix");
                 // The local group is matched by the view's Guid. If no local entry has that Guid,
                 // nothing is reordered or saved and no cloud update is made.
                 var foundchatitem2 = container.Items.FirstOrDefault(s => s.Guid == foundchatitem.Guid);
@@ -204,7 +204,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                     };
 
                     item.Properties.Set("From", "Objet");
-                    item.Properties.Set("To", myssusernentity.RowKey);
+                    item.Properties.Set("To", signedInUser.RowKey);
                     item.Properties.Set("DataKind", "Text");
                     item.Properties.Set("Operation", "ChatWithRensaTix");
                     item.Properties.Set("ObroLixEntityGuid", entity.RowKey);
@@ -239,7 +239,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                     FromObjectKind = "Objet",
                     From = "RensaTix",
                     ToObjectKind = "PELTAVIAUser",
-                    To = myssusernentity.RowKey
+                    To = signedInUser.RowKey
                 };
 
                 DataItem newitem = new DataItem
@@ -251,7 +251,7 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                 };
 
                 newitem.Properties.Set("From", "Objet");
-                newitem.Properties.Set("To", myssusernentity.RowKey);
+                newitem.Properties.Set("To", signedInUser.RowKey);
                 newitem.Properties.Set("DataKind", "Text");
                 newitem.Properties.Set("Operation", "ChatWithRensaTix");
                 newitem.Properties.Set("ObroLixEntityGuid", entity.RowKey);

@@ -134,7 +134,7 @@ namespace RensaTix.ViewModel
         private async Task LoadRensaTixConfig()
         {
             // Nothing is loaded unless a signed-in user entity is present.
-            if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity myssusernentity)
+            if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity signedInUser)
             {
                 try
                 {
@@ -169,7 +169,7 @@ namespace RensaTix.ViewModel
                                     _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), !_isEditorMode ? _currentSelviMexDataEntity.RowKey??"" : _currentSelviMexDataEntity.RowKey+".Edit")
                                     {
                                         ObjetKind = _isEditorMode ? "SelviMexEdit" : "SelviMex",
-                                        ObjetCreatorGuid = myssusernentity.RowKey,
+                                        ObjetCreatorGuid = signedInUser.RowKey,
                                         GroupName = "SelviMex",
                                     };
                                     await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
@@ -179,11 +179,11 @@ namespace RensaTix.ViewModel
                                 {
                                     // Membership is keyed by the chat's RowKey and the user's
                                     // RowKey. It is created as "Online" if missing.
-                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, myssusernentity.RowKey, "PELTAVIAUser");
+                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, signedInUser.RowKey, "PELTAVIAUser");
 
                                     if (_axiuserentity == null)
                                     {
-                                        _axiuserentity = new ObroLixChatUserDataEntity(myssusernentity.RowKey, _axiobjchatentity.RowKey)
+                                        _axiuserentity = new ObroLixChatUserDataEntity(signedInUser.RowKey, _axiobjchatentity.RowKey)
                                         {
                                             UserKind = "PELTAVIAUser",
                                             Status = "Online",
@@ -194,10 +194,10 @@ namespace RensaTix.ViewModel
                             }
                             else
                             {
-                                _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, myssusernentity.RowKey, "PELTAVIAUser");
+                                _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, signedInUser.RowKey, "PELTAVIAUser");
                                 if (_axiuserentity == null)
                                 {
-                                    _axiuserentity = new ObroLixChatUserDataEntity(myssusernentity.RowKey, _axiobjchatentity.RowKey)
+                                    _axiuserentity = new ObroLixChatUserDataEntity(signedInUser.RowKey, _axiobjchatentity.RowKey)
                                     {
                                         UserKind = "PELTAVIAUser",
                                         Status = "Online",
@@ -228,13 +228,13 @@ namespace RensaTix.ViewModel
                                 TitleIcon = "objet_c_94.png";
                             }
 
-                            var axiobjfe1 = GlobalParameters.Instance.ObroLixFuelDataEntity;
+                            var fuel = GlobalParameters.Instance.ObroLixFuelDataEntity;
 
-                            if (axiobjfe1 != null)
+                            if (fuel != null)
                             {
                                 // The gauge is a percentage. For example, a level of 30 with a
                                 // capacity of 120 gives 25.
-                                PELTAVIAFuelGauge = (double)axiobjfe1.CurrentLevel / (double)axiobjfe1.Capacity * 100;
+                                PELTAVIAFuelGauge = (double)fuel.CurrentLevel / (double)fuel.Capacity * 100;
                             }
 
                             if (_axiobjchatentity == null)
@@ -261,7 +261,7 @@ namespace RensaTix.ViewModel
                                             // The room's owner: the objet's (a robot's AccessControlOwner), or, a robot having none, the opener.
                                             var owner = AppUtilityHelper.GetObroLixOwner(_currentObroLixDataEntity);
                                             if (string.IsNullOrEmpty(owner))
-                                                owner = myssusernentity.RowKey;
+                                                owner = signedInUser.RowKey;
                                             _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), _currentObroLixDataEntity.RowKey)
                                             {
                                                 ObjetKind = "ObroLix",
@@ -270,7 +270,7 @@ namespace RensaTix.ViewModel
                                             };
                                             await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
                                             // A visitor opened the room first: the objet's owner is a member too, so their rooms list it.
-                                            if (owner != myssusernentity.RowKey)
+                                            if (owner != signedInUser.RowKey)
                                                 await ObroLixServiceManager.Instance.SaveObroLixChatUserDataEntityAsync(new ObroLixChatUserDataEntity(owner, _axiobjchatentity.RowKey)
                                                 {
                                                     UserKind = "PELTAVIAUser",
@@ -286,11 +286,11 @@ namespace RensaTix.ViewModel
 
                                 if (_axiobjchatentity != null)
                                 {
-                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, myssusernentity.RowKey, "PELTAVIAUser");
+                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, signedInUser.RowKey, "PELTAVIAUser");
 
                                     if (_axiuserentity == null)
                                     {
-                                        _axiuserentity = new ObroLixChatUserDataEntity(myssusernentity.RowKey, _axiobjchatentity.RowKey)
+                                        _axiuserentity = new ObroLixChatUserDataEntity(signedInUser.RowKey, _axiobjchatentity.RowKey)
                                         {
                                             UserKind = "PELTAVIAUser",
                                             Status = "Online",
@@ -308,11 +308,11 @@ namespace RensaTix.ViewModel
                             }
                             else
                             {
-                                _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, myssusernentity.RowKey, "PELTAVIAUser");
+                                _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(_axiobjchatentity.RowKey, signedInUser.RowKey, "PELTAVIAUser");
 
                                 if (_axiuserentity == null)
                                 {
-                                    _axiuserentity = new ObroLixChatUserDataEntity(myssusernentity.RowKey, _axiobjchatentity.RowKey)
+                                    _axiuserentity = new ObroLixChatUserDataEntity(signedInUser.RowKey, _axiobjchatentity.RowKey)
                                     {
                                         UserKind = "PELTAVIAUser",
                                         Status = "Online",
@@ -338,20 +338,20 @@ namespace RensaTix.ViewModel
 
                             if (_axiobjchatentity == null)
                             {
-                                _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == myssusernentity.RowKey);
+                                _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == signedInUser.RowKey);
 
                                 if (_axiobjchatentity == null)
                                 {
                                     await Task.Delay(100);
-                                    _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == myssusernentity.RowKey);
+                                    _axiobjchatentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == signedInUser.RowKey);
                                 }
 
                                 if (_axiobjchatentity == null)
                                 {
-                                    _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), myssusernentity.RowKey)
+                                    _axiobjchatentity = new ObroLixChatDataEntity(Guid.NewGuid().ToString().ToUpper(), signedInUser.RowKey)
                                     {
                                         ObjetKind = "RensaTixRobot",
-                                        ObjetCreatorGuid = myssusernentity.RowKey,
+                                        ObjetCreatorGuid = signedInUser.RowKey,
                                         GroupName = "RensaTix",
                                     };
                                     await ObroLixServiceManager.Instance.SaveObroLixChatDataEntityAsync(_axiobjchatentity);
@@ -362,11 +362,11 @@ namespace RensaTix.ViewModel
                                     // In this mode membership is looked up with the user's RowKey
                                     // for both keys rather than the chat's RowKey, under the kind
                                     // "MyRensaTixUser".
-                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(myssusernentity.RowKey, myssusernentity.RowKey, "MyRensaTixUser");
+                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(signedInUser.RowKey, signedInUser.RowKey, "MyRensaTixUser");
 
                                     if (_axiuserentity == null)
                                     {
-                                        _axiuserentity = new ObroLixChatUserDataEntity(myssusernentity.RowKey, myssusernentity.RowKey)
+                                        _axiuserentity = new ObroLixChatUserDataEntity(signedInUser.RowKey, signedInUser.RowKey)
                                         {
                                             UserKind = "MyRensaTixUser",
                                             Status = "Online",
@@ -384,11 +384,11 @@ namespace RensaTix.ViewModel
                             {
                                 if (_axiobjchatentity != null)
                                 {
-                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(myssusernentity.RowKey, myssusernentity.RowKey, "MyRensaTixUser");
+                                    _axiuserentity = await ObroLixServiceManager.Instance.GetObroLixChatUserDataEntityAsync(signedInUser.RowKey, signedInUser.RowKey, "MyRensaTixUser");
 
                                     if (_axiuserentity == null)
                                     {
-                                        _axiuserentity = new ObroLixChatUserDataEntity(myssusernentity.RowKey, myssusernentity.RowKey)
+                                        _axiuserentity = new ObroLixChatUserDataEntity(signedInUser.RowKey, signedInUser.RowKey)
                                         {
                                             UserKind = "MyRensaTixUser",
                                             Status = "Online",
@@ -421,7 +421,7 @@ namespace RensaTix.ViewModel
 
         IEnumerable<PELTAVIATalkViewItemViewModel> LoadMorePELTAVIATalkViewItemsAsync(DataItem data)
         { 
-            if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity myssusernentity)
+            if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity signedInUser)
             {
                 DateTimeOffset curtimestamp = DateTimeOffset.MinValue;
                 foreach (DataItem item in data.Items)
@@ -468,7 +468,7 @@ namespace RensaTix.ViewModel
 
                     // Messages sent by the signed-in user get false for the fourth argument, and
                     // everyone else's get true. The two branches differ only in that flag.
-                    if (myssusernentity.RowKey == from)
+                    if (signedInUser.RowKey == from)
                     {
                         var talkitem0 = new PELTAVIATalkViewItemViewModel(item, RensaTixItemCommand, new UserInfo() { Guid = from, }, false, false);
                         talkitem0.MessageID = "RensaTix"+GetHashCode().ToString();
@@ -486,7 +486,7 @@ namespace RensaTix.ViewModel
 
         DataItem GetTargetObroLixChatDataItemGroup()
         {
-            if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity myssusernentity)
+            if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity signedInUser)
             {
                 switch (_currentRensaTixChatViewMode)
                 {
@@ -497,7 +497,7 @@ namespace RensaTix.ViewModel
                     case RensaTixChatViewMode.MyRensaTixChatViewMode:
                         // My-chat groups are keyed by the user's RowKey, matching the partition
                         // used for the chat entity in LoadRensaTixConfig.
-                        return GetObroLixChatDataItemGroup(myssusernentity.RowKey, "RensaTix");
+                        return GetObroLixChatDataItemGroup(signedInUser.RowKey, "RensaTix");
                     default:
                         break;
                 }
@@ -575,7 +575,7 @@ namespace RensaTix.ViewModel
         {
             try
             {
-                if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity myssusernentity)
+                if (GlobalParameters.Instance.UserEntity is PELTAVIAPlatformUserSignInItemEntity signedInUser)
                 {
                     try
                     {

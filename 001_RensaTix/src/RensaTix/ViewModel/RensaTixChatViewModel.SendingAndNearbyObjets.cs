@@ -33,8 +33,8 @@ namespace RensaTix.ViewModel
             {
                 return;
             }
-            var myssusernentity = GlobalParameters.Instance.UserEntity;
-            if(myssusernentity != null)
+            var signedInUser = GlobalParameters.Instance.UserEntity;
+            if(signedInUser != null)
             {
                 ObroLixChatItemDataEntity talkentity = new ObroLixChatItemDataEntity(
                     System.Guid.NewGuid().ToString().ToUpper(),
@@ -44,7 +44,7 @@ namespace RensaTix.ViewModel
                     ToObjectKind = "Objet",
                     To = "RensaTix",
                     FromObjectKind = "PELTAVIAUser",
-                    From = myssusernentity.RowKey
+                    From = signedInUser.RowKey
                 };
                 DataItem talkitem = new DataItem()
                 {
@@ -55,7 +55,7 @@ namespace RensaTix.ViewModel
                 };
 
                 {
-                    talkitem.Properties.Set<string>("From", myssusernentity.RowKey);
+                    talkitem.Properties.Set<string>("From", signedInUser.RowKey);
                     talkitem.Properties.Set<string>("To", "Objet");
                     talkitem.Properties.Set<string>("DataKind", DravaRenDataItemDataKindType.Text.ToString());
                     talkitem.Properties.Set<string>("ChatMessageText", ChatMessageText);
@@ -87,8 +87,8 @@ namespace RensaTix.ViewModel
         {
             try
             {
-                var myssusernentity = GlobalParameters.Instance.UserEntity;
-                if(myssusernentity != null)
+                var signedInUser = GlobalParameters.Instance.UserEntity;
+                if(signedInUser != null)
                 {
                     string message = text;
                     var urls = UrlExtractor.ExtractWebsiteUrls(message, true);
@@ -101,7 +101,7 @@ namespace RensaTix.ViewModel
                             ToObjectKind = "Objet",
                             To = "RensaTix",
                             FromObjectKind = "PELTAVIAUser",
-                            From = myssusernentity.RowKey
+                            From = signedInUser.RowKey
                         };
                         DataItem talkitem = new DataItem()
                         {
@@ -110,7 +110,7 @@ namespace RensaTix.ViewModel
                             Properties = new Properties(),
                             Items = new List<DataItem>()
                         };
-                        talkitem.Properties.Set<string>("From", myssusernentity.RowKey);
+                        talkitem.Properties.Set<string>("From", signedInUser.RowKey);
                         talkitem.Properties.Set<string>("To", "CObjet");
                         talkitem.Properties.Set<string>("DIR", "UToO");
                         talkitem.Properties.Set<string>("DataKind", "UrlData");
@@ -138,7 +138,7 @@ namespace RensaTix.ViewModel
                             ToObjectKind = "ObroLix",
                             To = "RensaTix",
                             FromObjectKind = "PELTAVIAUser",
-                            From = myssusernentity.RowKey,
+                            From = signedInUser.RowKey,
                             Kind = "SelviMexEdit"
                         };
                         // In the text branch the item Guid equals the entity RowKey, so the stored
@@ -150,7 +150,7 @@ namespace RensaTix.ViewModel
                             Properties = new Properties(),
                             Items = new List<DataItem>()
                         };
-                        talkitem.Properties.Set<string>("From", myssusernentity.RowKey);
+                        talkitem.Properties.Set<string>("From", signedInUser.RowKey);
                         talkitem.Properties.Set<string>("To", "CObjet");
                         talkitem.Properties.Set<string>("DIR", "UToO");
                         talkitem.Properties.Set<string>("DataKind", DravaRenDataItemDataKindType.Text.ToString());
@@ -184,7 +184,7 @@ namespace RensaTix.ViewModel
         /// </summary>
         async Task LoadObroLixData(ObroLixDataEntity _entity)
         {
-            var myssusernentity = GlobalParameters.Instance.UserEntity;
+            var signedInUser = GlobalParameters.Instance.UserEntity;
             
             var badge = "obrolixbadge.png";
             if (_entity.CertificationKey=="Certificated")
@@ -247,10 +247,10 @@ namespace RensaTix.ViewModel
                         // null.
                         var senddata =  JsonDataController.GetJSONStringFromData(olddata);
                         {
-                            var myssusernentity = GlobalParameters.Instance.UserEntity;
-                            if (myssusernentity != null)
+                            var signedInUser = GlobalParameters.Instance.UserEntity;
+                            if (signedInUser != null)
                             {
-                                RensaTixWebPubSubManager.Instance.SendTo(myssusernentity.RowKey ?? "", senddata);
+                                RensaTixWebPubSubManager.Instance.SendTo(signedInUser.RowKey ?? "", senddata);
                             }
                         }
                     }
@@ -309,10 +309,10 @@ namespace RensaTix.ViewModel
 
                         var senddata = JsonDataController.GetJSONStringFromData(olddata);
                         {
-                            var myssusernentity = GlobalParameters.Instance.UserEntity;
-                            if (myssusernentity != null)
+                            var signedInUser = GlobalParameters.Instance.UserEntity;
+                            if (signedInUser != null)
                             {
-                                RensaTixWebPubSubManager.Instance.SendTo(myssusernentity.RowKey ?? "", senddata);
+                                RensaTixWebPubSubManager.Instance.SendTo(signedInUser.RowKey ?? "", senddata);
                             }
                         }
                     }
@@ -375,10 +375,10 @@ namespace RensaTix.ViewModel
 
                         var senddata = JsonDataController.GetJSONStringFromData(olddata);
                         {
-                            var myssusernentity = GlobalParameters.Instance.UserEntity;
-                            if (myssusernentity != null)
+                            var signedInUser = GlobalParameters.Instance.UserEntity;
+                            if (signedInUser != null)
                             {
-                                RensaTixWebPubSubManager.Instance.SendTo(myssusernentity.RowKey ?? "", senddata);
+                                RensaTixWebPubSubManager.Instance.SendTo(signedInUser.RowKey ?? "", senddata);
                             }
                         }
                     }
@@ -431,7 +431,7 @@ namespace RensaTix.ViewModel
         /// </summary>
         async Task LoadObjet(List<AIRPostingObjetSearchResult> founditems,Microsoft.Maui.Devices.Sensors.Location location)
         {
-            var myssusernentity = GlobalParameters.Instance.UserEntity;
+            var signedInUser = GlobalParameters.Instance.UserEntity;
 
             var center = location;
             // The box corners are offset by metres from the centre, so the latitude and longitude
@@ -457,7 +457,7 @@ namespace RensaTix.ViewModel
                 {
                     case "Private":
                         {
-                            var userentity = myssusernentity == null ? null : await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(ss.RowKey, myssusernentity.RowKey, "PELTAVIAPlatformUser");
+                            var userentity = signedInUser == null ? null : await ObroLixServiceManager.Instance.GetObroLixUserDataEntityAsync(ss.RowKey, signedInUser.RowKey, "PELTAVIAPlatformUser");
 
                             if (userentity == null)
                             {

@@ -384,8 +384,8 @@ namespace RensaTix.ViewModel
             var key = SelectedFriendViewModel?.Key;
             try
             {
-                var myssusernentity = GlobalParameters.Instance.UserEntity;
-                if (myssusernentity != null)
+                var signedInUser = GlobalParameters.Instance.UserEntity;
+                if (signedInUser != null)
                 {
                     // The list is cleared before the query runs. If the query throws, the screen
                     // is left empty and the catch below traces the error and shows a toast.
@@ -394,7 +394,7 @@ namespace RensaTix.ViewModel
                     // Friend rows are partitioned by the signed-in user's RowKey. Each row's own
                     // RowKey is the other user's id, which the loop below uses to look up that
                     // user's sign-in entity and image.
-                    var collabdatalist = CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == myssusernentity.RowKey);
+                    var collabdatalist = CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == signedInUser.RowKey);
                     // The whole query is buffered before any per-user lookups start. The loop
                     // below then awaits one lookup per row, so a list of n friends costs n extra
                     // round trips.

@@ -22,7 +22,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
     public async Task LoadChattingItemList()
     {
         // 1. 사용자가 참여한 모든 쳇팅에 대해 로딩하여 준다.
-        var myssusernentity = GlobalParameters.Instance.UserEntity;
+        var signedInUser = GlobalParameters.Instance.UserEntity;
         try
         {
             // Re-entry guard: a call made while a load is still running (one begun for the user signed
@@ -45,7 +45,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
 
             // With no signed-in user entity nothing is loaded, the list keeps its current items,
             // and the flags below are still reset.
-            if (myssusernentity != null)
+            if (signedInUser != null)
             {
                 DropRoomsListedForAnother(ChattingItemViewModelList, ref _listedFor);
                 // ChattingManagerViewModel 를 로딩
@@ -60,7 +60,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                 // nothing to do.
                 var began = LeftRooms.Count;
                 var llusernentitylist = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>((e) =>
-                        e.PartitionKey == myssusernentity.RowKey).ToListAsync();
+                        e.PartitionKey == signedInUser.RowKey).ToListAsync();
                 List<ObroLixChatDataEntity> aviablelist = [];
                 // Sorting by last access, newest first, sets the order in which rooms are visited.
                 // Rooms of kind ObroLix, SelviMexEdit and SelviMex are appended, so
@@ -102,7 +102,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                         // user (the list may have been filled for a user signed in before). Its
                         // title and cover from the earlier load are left unchanged.
                         found.Update(GetObroLixChatDataItemGroup(GetKindRowKey(found)), item.LastAccessTimestamp);
-                        found.UserName = myssusernentity.RowKey == found.UserEntity?.RowKey ? "나" : found.UserEntity?.UserName;
+                        found.UserName = signedInUser.RowKey == found.UserEntity?.RowKey ? "나" : found.UserEntity?.UserName;
 
                         // Thumbnails are downloaded fire-and-forget on the thread pool, so the
                         // loop never waits on them. Failures are only traced, because nothing
@@ -146,13 +146,13 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                                 ChattingItemViewModel.TitleText = obrolixentity.Title;
                                 ChattingItemViewModel.DescriptionText = obrolixentity.Description;
                                 ChattingItemViewModel.KindText =
-                                    (UserEntity?.RowKey == myssusernentity.RowKey) ? "나의 쳇엑시 오브제" : "쳇엑시 오브제";
+                                    (UserEntity?.RowKey == signedInUser.RowKey) ? "나의 쳇엑시 오브제" : "쳇엑시 오브제";
                                 ChattingItemViewModel.EntityKind = obrolixchatentity.ObjetKind;
                                 ChattingItemViewModel.Date =
                                     DateTimeFormat.SimpleEasyFormat(item.RegisterationDate, DateTimeKind.Local);
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
                                     obrolixentity.CoverImage, "coverimage", "RensaTixCoverImage", false);
-                                ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
+                                ChattingItemViewModel.UserName = signedInUser.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);
 
                                 ChattingItemViewModel.Guid = obrolixentity.RowKey;
@@ -209,7 +209,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.ObroLixDataContainer,
                                         obrolixentity2.CoverImage, "coverimage", "ObroLixCoverImage", false);
 
-                                ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
+                                ChattingItemViewModel.UserName = signedInUser.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);
 
                                 ChattingItemViewModel.Guid = obrolixentity2.RowKey;
@@ -314,7 +314,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer,
                                         selvimexentity3.CoverImage, "coverimage", null, false);
 
-                                ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
+                                ChattingItemViewModel.UserName = signedInUser.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);
 
                                 ChattingItemViewModel.Guid = selvimexentity3.RowKey;
@@ -360,7 +360,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
                                 ChattingItemViewModel.CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer,
                                         selvimexentity.CoverImage, "coverimage", null, false);
 
-                                ChattingItemViewModel.UserName = myssusernentity.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
+                                ChattingItemViewModel.UserName = signedInUser.RowKey == UserEntity?.RowKey ? "나" : UserEntity?.UserName;
                                 ChattingItemViewModel.UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(UserEntity?.RowKey);
 
                                 ChattingItemViewModel.Guid = selvimexentity.RowKey;
@@ -389,7 +389,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
 
                     // Once its user is no longer signed in (another user signed in during its awaits) the load lists no more:
                     // the row just made for that user goes at once with the rest of that user's.
-                    if (myssusernentity.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
+                    if (signedInUser.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
                     {
                         ChattingItemViewModelList.Clear();
                         break;
@@ -435,7 +435,7 @@ public partial class RensaTixRobotManagerViewModel : ObservableObject
         IsBusy = false;
         // A load that went on after a log out and the next sign-in stopped listing the user it began for (that
         // user's own call returned at the guard): it runs again for the user signed in now.
-        if (myssusernentity?.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
+        if (signedInUser?.RowKey != GlobalParameters.Instance.UserEntity?.RowKey)
             await LoadChattingItemList();
     }
 }

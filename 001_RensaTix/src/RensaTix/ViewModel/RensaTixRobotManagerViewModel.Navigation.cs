@@ -135,11 +135,11 @@ namespace RensaTix.ViewModel
                         // the cloud calls return, and before them, so a tab shown meanwhile does not list it.
                         this.ChattingItemViewModelList.Remove(matchItemViewModel);
                         LeftRooms.Add(matchItemDataEntity.RowKey);
-                        var myssusernentity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+                        var signedInUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
                         // The room's creator deletes the whole room: messages, members and the
                         // room entity. Anyone else only removes their own membership row, and the
                         // room stays for the others.
-                        if (matchItemDataEntity.ObjetCreatorGuid == myssusernentity.RowKey)
+                        if (matchItemDataEntity.ObjetCreatorGuid == signedInUser.RowKey)
                         {
                             switch (matchItemViewModel.Kind)
                             {

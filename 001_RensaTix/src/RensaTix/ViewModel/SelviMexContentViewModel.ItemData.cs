@@ -158,10 +158,10 @@ namespace RensaTix.ViewModel
 
 						dataitem.Properties.Set("Control.UpdateTimestamp", DateTimeOffset.UtcNow.ToString("O"));
 
-						var entityy = GlobalParameters.Instance.UserEntity;
-						if (entityy != null)
+						var signedInUser = GlobalParameters.Instance.UserEntity;
+						if (signedInUser != null)
 						{
-							dataitem.Properties.Set("CopyrightData.OwnerUserGuid", entityy.RowKey);
+							dataitem.Properties.Set("CopyrightData.OwnerUserGuid", signedInUser.RowKey);
 						}
 
 						dataitem.Properties.Set("Document.EditingMode", editingmode);
@@ -580,10 +580,10 @@ namespace RensaTix.ViewModel
 
 							dataitem.Properties.Set("Control.UpdateTimestamp", DateTimeOffset.UtcNow.ToString("O"));
 
-							var entityy = GlobalParameters.Instance.UserEntity;
-							if (entityy != null)
+							var signedInUser = GlobalParameters.Instance.UserEntity;
+							if (signedInUser != null)
 							{
-								dataitem.Properties.Set("CopyrightData.OwnerUserGuid", entityy.RowKey);
+								dataitem.Properties.Set("CopyrightData.OwnerUserGuid", signedInUser.RowKey);
 							}
 
 							dataitem.Properties.Set("Document.EditingMode", editingmode);

@@ -178,8 +178,8 @@ namespace RensaTix.ViewModel
             // whatever was loaded before the exception.
             try
             {
-                var myssusernentity = GlobalParameters.Instance.UserEntity;
-                if (myssusernentity != null)
+                var signedInUser = GlobalParameters.Instance.UserEntity;
+                if (signedInUser != null)
                 {
                     string[] select = { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID" };
                     // The cover owner is looked up by either RowKey or UserID matching the book's
@@ -210,14 +210,14 @@ namespace RensaTix.ViewModel
                     CollabPELTAVIAUserltems.Clear();
                     // The signed-in user is always added first and preselected, labelled with the
                     // fixed "나" text; a user just signed up has no Timestamp until its row is read back.
-                    var T = new CollabAXIuserViewModel(myssusernentity.RowKey)
+                    var T = new CollabAXIuserViewModel(signedInUser.RowKey)
                     {
                         Command = this.ContentItemCommand,
-                        UserName = myssusernentity.UserName,
-                        UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(myssusernentity.RowKey),
-                        Date = myssusernentity.Timestamp is { } stamp ? DateTimeFormat.EasyFormat(stamp) : null,
-                        Guid = myssusernentity.RowKey,
-                        UserEntity = myssusernentity,
+                        UserName = signedInUser.UserName,
+                        UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(signedInUser.RowKey),
+                        Date = signedInUser.Timestamp is { } stamp ? DateTimeFormat.EasyFormat(stamp) : null,
+                        Guid = signedInUser.RowKey,
+                        UserEntity = signedInUser,
                         IsSelected = true,
                         StatusText = "나",
                         IsAlive = true
@@ -226,7 +226,7 @@ namespace RensaTix.ViewModel
 
                     // Friend records are partitioned by the signed-in user's RowKey, and each
                     // record's RowKey is the friend's user key, used in the lookup below.
-                    var chatBotFriendentities = await CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == myssusernentity.RowKey).ToListAsync();
+                    var chatBotFriendentities = await CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == signedInUser.RowKey).ToListAsync();
                     foreach (var item in chatBotFriendentities)
                     {
                         // Friends with no matching sign-in record are skipped silently.
