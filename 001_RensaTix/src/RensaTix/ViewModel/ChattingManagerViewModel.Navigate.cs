@@ -422,7 +422,7 @@ namespace RensaTix.ViewModel
                             // Cast to double before dividing so that integer levels do not
                             // truncate to zero. For example, a CurrentLevel of 30 and a Capacity
                             // of 120 give 30 / 120 * 100 = 25.
-                            PELTAVIAFuelGauge = (double)fuelData.CurrentLevel / fuelData.Capacity * 100;
+                            PELTAVIAFuelGauge = fuelData.CurrentLevel / fuelData.Capacity * 100;
                         }
                     }
 

@@ -234,7 +234,7 @@ namespace RensaTix.ViewModel
                             {
                                 // The gauge is a percentage. For example, a level of 30 with a
                                 // capacity of 120 gives 25.
-                                PELTAVIAFuelGauge = (double)fuel.CurrentLevel / (double)fuel.Capacity * 100;
+                                PELTAVIAFuelGauge = fuel.CurrentLevel / fuel.Capacity * 100;
                             }
 
                             if (_axiobjchatentity == null)
@@ -333,7 +333,7 @@ namespace RensaTix.ViewModel
                             var mychatconfig = GlobalParameters.Instance.ObroLixFuelDataEntity;
                             if (mychatconfig != null)
                             {
-                                PELTAVIAFuelGauge = (double)mychatconfig.CurrentLevel / (double)mychatconfig.Capacity * 100;
+                                PELTAVIAFuelGauge = mychatconfig.CurrentLevel / mychatconfig.Capacity * 100;
                             }
 
                             if (_axiobjchatentity == null)

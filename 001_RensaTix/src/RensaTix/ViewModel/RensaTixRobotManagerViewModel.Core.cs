@@ -145,7 +145,7 @@ namespace RensaTix.ViewModel
             }
             if (fuel == null)
                 return;
-            PeltaViaFuelGauge = (double)fuel.CurrentLevel / (double)fuel.Capacity * 100;
+            PeltaViaFuelGauge = fuel.CurrentLevel / fuel.Capacity * 100;
             FuelText = new LocalizedString(() => string.Format(CultureInfo.CurrentCulture, "{0:N0} / {1:N0}", fuel.CurrentLevel, fuel.Capacity));
         }
 

@@ -398,7 +398,7 @@ namespace RensaTix.ViewModel
                                 // CurrentLevel 30 with Capacity 120 gives 25. Both are cast to
                                 // double, so a Capacity of 0 gives Infinity or NaN instead of
                                 // throwing.
-                                this.PeltaViaFuelGauge = (double)entity.CurrentLevel / (double)entity.Capacity * 100;
+                                this.PeltaViaFuelGauge = entity.CurrentLevel / entity.Capacity * 100;
                             }
                         }
                     }
