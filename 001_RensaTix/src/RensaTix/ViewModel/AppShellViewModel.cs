@@ -45,8 +45,7 @@ namespace RensaTix.ViewModel
         private Stream? GetStreamFromFile(string filename)
         {
             var assembly = typeof(App).GetTypeInfo().Assembly;
-            var stream = assembly.GetManifestResourceStream("DravaRen.Assets.Raw." + filename);
-            return stream;
+            return assembly.GetManifestResourceStream("DravaRen.Assets.Raw." + filename);
         }
 
         void OnKeyboardVisibilityChanged(object sender, KeyboardVisibilityChangedEventArgs e)

@@ -306,8 +306,7 @@ public partial class ObroLixChattingManagerViewModel : ObservableObject
     {
         if (_activeObroLixManagerViewList.ContainsKey(entity.RowKey) == true)
         {
-            var managerview = (from kv in _activeObroLixManagerViewList where kv.Key.Equals(entity.RowKey) select kv.Value).FirstOrDefault();
-            return managerview;
+            return (from kv in _activeObroLixManagerViewList where kv.Key.Equals(entity.RowKey) select kv.Value).FirstOrDefault();
         }
 
         return null;
@@ -340,8 +339,7 @@ public partial class ObroLixChattingManagerViewModel : ObservableObject
     {
         if (_activeObroLixManagerViewList.ContainsKey(entity.RowKey) == true)
         {
-            var managerview = (from kv in _activeObroLixManagerViewList where kv.Key.Equals(entity.RowKey) select kv.Value).FirstOrDefault();
-            return managerview;
+            return (from kv in _activeObroLixManagerViewList where kv.Key.Equals(entity.RowKey) select kv.Value).FirstOrDefault();
         }
 
         return null;

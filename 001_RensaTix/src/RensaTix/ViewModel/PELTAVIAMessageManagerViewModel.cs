@@ -332,8 +332,7 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
             },
             canExecute: (arg) =>
             {
-                var result = true;
-                return result;
+                return true;
             });
 
         // The collection is created last, after the commands that reference it, and before any

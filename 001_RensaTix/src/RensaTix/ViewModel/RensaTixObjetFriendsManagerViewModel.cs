@@ -46,8 +46,7 @@ namespace RensaTix.ViewModel
             {
                 // Items are filtered by IsSelected, and a new list is built on every read. Changes
                 // to the returned list do not affect the collection.
-                var itemList = CollabPELTAVIAUserltems.Where(e => e.IsSelected == true).ToList();
-                return itemList;
+                return CollabPELTAVIAUserltems.Where(e => e.IsSelected == true).ToList();
             }
         }
 
@@ -345,8 +344,7 @@ namespace RensaTix.ViewModel
                     },
                     (arg) =>
                     {
-                        var isEnable = true;
-                        return isEnable;
+                        return true;
                     });
 
             CollabPELTAVIAUserltems = new ObservableCollection<CollabAXIuserViewModel>();

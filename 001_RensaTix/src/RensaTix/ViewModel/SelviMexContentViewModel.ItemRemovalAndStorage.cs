@@ -376,8 +376,7 @@ namespace RensaTix.ViewModel
         {
             if (!string.IsNullOrEmpty(jsonstr))
             {
-                var jsonData = JSONDataController.LoadDataFromJSON(jsonstr);
-                return jsonData;
+                return JSONDataController.LoadDataFromJSON(jsonstr);
             }
             return null;
         }

@@ -44,8 +44,7 @@ namespace RensaTix.ViewModel
         public List<CollabAXIuserViewModel> SelectedCollabPELTAVIAUserltemsList => CollabPELTAVIAUserltems.Where(e => e.IsSelected == true).ToList();
         public List<CollabAXIuserViewModel> GetSelectedCollabAXIuserViewModel()
         {
-            var selecteditems = CollabPELTAVIAUserltems.Where(e => e.IsSelected == true).ToList();
-            return selecteditems;
+            return CollabPELTAVIAUserltems.Where(e => e.IsSelected == true).ToList();
         }
 
         [ObservableProperty]
@@ -81,8 +80,7 @@ namespace RensaTix.ViewModel
                 System.Diagnostics.Trace.WriteLine($"NavigateCommand = {param}");
             }, (arg) =>
             {
-                var isActionAvailable = true;
-                return isActionAvailable;
+                return true;
             }
             );
 
