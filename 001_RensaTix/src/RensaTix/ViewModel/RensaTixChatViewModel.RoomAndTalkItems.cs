@@ -330,10 +330,10 @@ namespace RensaTix.ViewModel
                             TitleText = _currentObroLixDataEntity.Title;
                             DescriptionText = _currentObroLixDataEntity.Description;
                             TitleIcon = "cataxi_icon.png";
-                            var mychatconfig = GlobalParameters.Instance.ObroLixFuelDataEntity;
-                            if (mychatconfig != null)
+                            var fuelEntity = GlobalParameters.Instance.ObroLixFuelDataEntity;
+                            if (fuelEntity != null)
                             {
-                                PELTAVIAFuelGauge = mychatconfig.CurrentLevel / mychatconfig.Capacity * 100;
+                                PELTAVIAFuelGauge = fuelEntity.CurrentLevel / fuelEntity.Capacity * 100;
                             }
 
                             if (_axiobjchatentity == null)

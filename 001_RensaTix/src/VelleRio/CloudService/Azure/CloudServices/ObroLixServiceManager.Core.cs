@@ -16,12 +16,12 @@ public partial class ObroLixServiceManager
     /// </summary>
     public async IAsyncEnumerable<T> ObtenirElementAsyncTout<T>(Expression<Func<T, bool>>? filter) where T : class, ITableEntity, new()
     {
-        global::Azure.AsyncPageable<T>? tusl = null;
+        global::Azure.AsyncPageable<T>? query = null;
         try
         {
             // Catching here covers failures from resolving the client or translating the filter.
             // Service errors are more likely during enumeration.
-            tusl = ResolveTableClientFor<T>().QueryAsync(filter);
+            query = ResolveTableClientFor<T>().QueryAsync(filter);
         }
         catch (global::Azure.RequestFailedException ex) when (ex.ErrorCode == global::Azure.Data.Tables.Models.TableErrorCode.TableNotFound)
         {
@@ -47,7 +47,7 @@ public partial class ObroLixServiceManager
 
         // await using disposes the enumerator even when the consumer stops early or a catch breaks
         // out of the loop.
-        await using var pageable = tusl.GetAsyncEnumerator();
+        await using var enumerator = query.GetAsyncEnumerator();
         while (true)
         {
             // C# forbids a yield return inside a try block that has a catch clause, so each record
@@ -56,11 +56,11 @@ public partial class ObroLixServiceManager
             T record;
             try
             {
-                if (!await pageable.MoveNextAsync())
+                if (!await enumerator.MoveNextAsync())
                 {
                     break;
                 }
-                record = pageable.Current;
+                record = enumerator.Current;
             }
             catch (global::Azure.RequestFailedException ex) when (ex.ErrorCode == global::Azure.Data.Tables.Models.TableErrorCode.TableNotFound)
             {
@@ -96,10 +96,10 @@ public partial class ObroLixServiceManager
     {
         // This stays null when building the query throws. The check below then skips the read and
         // the method returns null.
-        global::Azure.AsyncPageable<T>? tusl = null;
+        global::Azure.AsyncPageable<T>? query = null;
         try
         {
-            tusl = ResolveTableClientFor<T>().QueryAsync(filter);
+            query = ResolveTableClientFor<T>().QueryAsync(filter);
         }
         catch (global::Azure.RequestFailedException ex) when (ex.ErrorCode == global::Azure.Data.Tables.Models.TableErrorCode.TableNotFound)
         {
@@ -118,18 +118,18 @@ public partial class ObroLixServiceManager
             Trace.WriteLine($"StorageException at {MethodBase.GetCurrentMethod()?.Name} occurred: {ex.Message}");
         }
 
-        if (tusl != null)
+        if (query != null)
         {
             // The enumerator is disposed on every path, including the early return of the first
             // match.
-            await using var pageable = tusl.GetAsyncEnumerator();
+            await using var enumerator = query.GetAsyncEnumerator();
             try
             {
                 // Only one MoveNextAsync runs, so at most the first page is requested. A missing
                 // table, no match and any error all give null.
-                if (await pageable.MoveNextAsync())
+                if (await enumerator.MoveNextAsync())
                 {
-                    return pageable.Current;
+                    return enumerator.Current;
                 }
             }
             catch (global::Azure.RequestFailedException ex) when (ex.ErrorCode == global::Azure.Data.Tables.Models.TableErrorCode.TableNotFound)
@@ -163,12 +163,12 @@ public partial class ObroLixServiceManager
                     IEnumerable<string>? select,
                     int? maxPerPage) where T : class, ITableEntity, new()
     {
-        global::Azure.AsyncPageable<T>? tusl = null;
+        global::Azure.AsyncPageable<T>? query = null;
         try
         {
             // The select list is passed as given, so a column left out will not be filled on the
             // returned entities.
-            tusl = ResolveTableClientFor<T>().QueryAsync(filter, maxPerPage, select);
+            query = ResolveTableClientFor<T>().QueryAsync(filter, maxPerPage, select);
         }
         catch (global::Azure.RequestFailedException ex) when (ex.ErrorCode == global::Azure.Data.Tables.Models.TableErrorCode.TableNotFound)
         {
@@ -194,7 +194,7 @@ public partial class ObroLixServiceManager
         // The query is lazy. Requests go out only when MoveNextAsync runs, so a missing table or
         // other service error usually shows up in the loop below rather than when the query is
         // created.
-        await using var pageable = tusl.GetAsyncEnumerator();
+        await using var enumerator = query.GetAsyncEnumerator();
         while (true)
         {
             T record;
@@ -202,11 +202,11 @@ public partial class ObroLixServiceManager
             {
                 // Any failure here ends the stream quietly after the records already yielded. A
                 // caller cannot tell a failed read from a shorter or empty result.
-                if (!await pageable.MoveNextAsync())
+                if (!await enumerator.MoveNextAsync())
                 {
                     break;
                 }
-                record = pageable.Current;
+                record = enumerator.Current;
             }
             catch (global::Azure.RequestFailedException ex) when (ex.ErrorCode == global::Azure.Data.Tables.Models.TableErrorCode.TableNotFound)
             {

@@ -144,17 +144,17 @@ public partial class ObroLixServiceManager
         try
         {
 	    TableClient tableClient = tableServiceClient.GetTableClient( tableName: _obrolixdatatable );;                                      
-            List<ObroLixDataEntity> axiobejctList = new List<ObroLixDataEntity>();
+            List<ObroLixDataEntity> objets = new List<ObroLixDataEntity>();
 
             // Only the owner's partition is read, with an inclusive lower bound on the
             // registration time.
             AsyncPageable< ObroLixDataEntity > queryResultsFilter = tableClient.QueryAsync<ObroLixDataEntity>(ent => ent.PartitionKey == ownerguid && ent.RegitserationTimeStamp >= since);
             await foreach (ObroLixDataEntity item in queryResultsFilter)
             {
-                axiobejctList.Add(item);
+                objets.Add(item);
             }
             // An empty list means no matches; null means the query failed.
-            return axiobejctList; 
+            return objets; 
         }
         catch (RequestFailedException ex) when (ex.ErrorCode == TableErrorCode.TableNotFound)
         {
