@@ -3,7 +3,7 @@ using RensaTix.Views.Common;
 
 namespace RensaTix.Views.SelviMex;
 
-// The named views the kind selector's InitializeComponent (SelviMexKindSelectorPopup.2.xaml.cs, the
+// The named views the kind selector's InitializeComponent (SelviMexKindSelectorPopup.Layout.cs, the
 // popup's view built in code) sets.
 public partial class SelviMexKindSelectorPopup : Popup<bool>
 {

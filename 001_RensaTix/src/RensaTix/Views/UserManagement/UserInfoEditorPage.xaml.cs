@@ -5,7 +5,7 @@ namespace RensaTix.Views.UserManagement;
 
 public partial class UserInfoEditorPage : ContentPage
 {
-    // The parameterless constructor is built from UserInfoEditorPage.2.xaml.cs.
+    // The parameterless constructor is built in UserInfoEditorPage.DefaultConstructor.cs.
     public UserInfoEditorPage(UserInfoEditorPageViewModel viewmodel)
     {
 		InitializeComponent();
