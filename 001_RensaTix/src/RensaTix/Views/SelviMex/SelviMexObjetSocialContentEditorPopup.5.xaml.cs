@@ -1,8 +1,0 @@
-using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Views;
-
-namespace RensaTix.Views.SelviMex;
-
-public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
-{
-}
