@@ -67,8 +67,8 @@ public partial class ObroLixSharingPopup : CommunityToolkit.Maui.Views.Popup<boo
                     {
                         // Closing is given five seconds; a timeout lands in the catch and only
                         // traces.
-                        var ctsqqq = new CancellationTokenSource(TimeSpan.FromSeconds(5));
-                        await this.CloseAsync(true, ctsqqq.Token);
+                        var closeCts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                        await this.CloseAsync(true, closeCts.Token);
 
                     }
                     catch (Exception excp)
@@ -82,9 +82,9 @@ public partial class ObroLixSharingPopup : CommunityToolkit.Maui.Views.Popup<boo
                 {
                     try
                     {
-                        var ctsqqq = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                        var closeCts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                         // A false result reports that the user left without selecting.
-                        await this.CloseAsync(false, ctsqqq.Token);
+                        await this.CloseAsync(false, closeCts.Token);
                     }
                     catch (Exception excp)
                     {

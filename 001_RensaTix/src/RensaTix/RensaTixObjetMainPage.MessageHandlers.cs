@@ -36,13 +36,13 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     break;
                 case "UpdateSoftKeybordEvent":
-                    if (m.Data is KeyboardVisibilityChangedEventArgs evetdata)
+                    if (m.Data is KeyboardVisibilityChangedEventArgs keyboardEvent)
                         MainThread.BeginInvokeOnMainThread(async () =>
                         {
                             if (BindingContext is RensaTixChatViewModel)
                                 try
                                 {
-                                    bool isVisible = evetdata.IsVisible;
+                                    bool isVisible = keyboardEvent.IsVisible;
                                 }
                                 catch (Exception ex)
                                 {

@@ -95,26 +95,26 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
     {
         try
         {
-            var myssusernentity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
-            if (myssusernentity != null)
+            var currentUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+            if (currentUser != null)
             {
-                if (_obrolixentity == null || _obrolixentity.PartitionKey != myssusernentity.RowKey)
+                if (_obrolixentity == null || _obrolixentity.PartitionKey != currentUser.RowKey)
                 {
-                    var result = await PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.GetInitLoginResult(myssusernentity.RowKey, "PELTAVIAPlatformUser", "ko-KR");
+                    var result = await PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.GetInitLoginResult(currentUser.RowKey, "PELTAVIAPlatformUser", "ko-KR");
 
-                    var entity0 = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.PartitionKey == myssusernentity.RowKey && e.Kind == "RensaTix");
+                    var entity0 = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.PartitionKey == currentUser.RowKey && e.Kind == "RensaTix");
                     _obrolixentity = entity0;
                     if (_obrolixentity == null)
                     {
-                        _obrolixentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), myssusernentity.RowKey)
+                        _obrolixentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), currentUser.RowKey)
                         {
                             Kind = "RensaTix",
-                            ObroLixClassCode = myssusernentity.ObroLixClassCode,
-                            ObroLixCode = myssusernentity.ObroLixCode,
-                            Title = myssusernentity.UserName + "님의 RensaTix",
-                            Description = myssusernentity.UserName + "님의 RensaTix입니다.",
+                            ObroLixClassCode = currentUser.ObroLixClassCode,
+                            ObroLixCode = currentUser.ObroLixCode,
+                            Title = currentUser.UserName + "님의 RensaTix",
+                            Description = currentUser.UserName + "님의 RensaTix입니다.",
                             AccessControl = "Private",
-                            AccessControlOwner = myssusernentity.RowKey,
+                            AccessControlOwner = currentUser.RowKey,
                         };
 
                         await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(_obrolixentity);
@@ -122,27 +122,27 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity = _obrolixentity;
 
-                    VelleRio.CloudService.Azure.CloudServices.RensaTixWebPubSubManager.Instance.Connect(myssusernentity.RowKey);
+                    VelleRio.CloudService.Azure.CloudServices.RensaTixWebPubSubManager.Instance.Connect(currentUser.RowKey);
 
-                    var tresult1 = VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity>(e => e.PartitionKey == myssusernentity.RowKey && (e.BookMode == "MyHomePageBook" || e.BookMode == "MyStoryBook" || e.BookMode == "MyMemoBook"));
+                    var userBooks = VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity>(e => e.PartitionKey == currentUser.RowKey && (e.BookMode == "MyHomePageBook" || e.BookMode == "MyStoryBook" || e.BookMode == "MyMemoBook"));
                     List<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity> selvimexlist = new List<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity>();
-                    await foreach (var item in tresult1)
+                    await foreach (var item in userBooks)
                     {
                         selvimexlist.Add(item);
                     }
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyHomePageBook") == null)
                     {
-                        var selvimextenity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(myssusernentity, "MyHomePageBook");
+                        var selviMexEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(currentUser, "MyHomePageBook");
                         var entity1 = DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity;
                         if (entity1 != null)
                         {
-                            var ff = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixItemDataEntity>(e => e.SelviMexGuid == selvimextenity.RowKey);
+                            var ff = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixItemDataEntity>(e => e.SelviMexGuid == selviMexEntity.RowKey);
                             if (ff == null)
                             {
                                 var itementity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixItemDataEntity(Guid.NewGuid().ToString().ToUpper(), entity1.RowKey)
                                 {
-                                    SelviMexGuid = selvimextenity.RowKey,
+                                    SelviMexGuid = selviMexEntity.RowKey,
                                     Kind = "SelviMex",
                                     PostingMethod = "Always",
                                     ActiveStatus = "Active"
@@ -155,12 +155,12 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyStoryBook") == null)
                     {
-                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(myssusernentity, "MyStoryBook");
+                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(currentUser, "MyStoryBook");
                     }
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyMemoBook") == null)
                     {
-                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(myssusernentity, "MyMemoBook");
+                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(currentUser, "MyMemoBook");
                     }
                 }
 
@@ -170,7 +170,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                 if (_axifuelentity == null)
                 {
-                    _axifuelentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixFuelDataEntity(myssusernentity.RowKey, _obrolixentity.RowKey)
+                    _axifuelentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixFuelDataEntity(currentUser.RowKey, _obrolixentity.RowKey)
                     {
                         Kind = "RensaTix",
                         Status = "Active",
@@ -397,7 +397,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                                 var beforeCompleteHeight = this.menuContainer.Height;
                                 CalculateScrollOffsetForIndex(targetIndex);
                                 var afterCompleteHeight = this.menuContainer.Height;
-                                var delatHeight = afterCompleteHeight - beforeCompleteHeight;
+                                var deltaHeight = afterCompleteHeight - beforeCompleteHeight;
 
                                 await Task.Delay(500);
                                 obrolixChatPanel.ScrollTo(targetIndex, position: ScrollToPosition.Center, animate: false);
@@ -437,7 +437,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                             var beforeCompleteHeight = this.menuContainer.Height;
                             CalculateScrollOffsetForIndex(savedindex);
                             var afterCompleteHeight = this.menuContainer.Height;
-                            var delatHeight = afterCompleteHeight - beforeCompleteHeight;
+                            var deltaHeight = afterCompleteHeight - beforeCompleteHeight;
 
                             await Task.Delay(500);
 

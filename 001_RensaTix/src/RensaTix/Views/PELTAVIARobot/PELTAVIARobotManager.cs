@@ -110,13 +110,13 @@ public partial class PELTAVIARobotManager : Popup<bool>
                     };
 
                     var popup = new RensaTix.Views.Common.CommonTextContentEditorPopup(viewmodel);
-                    var aresult = await CommunityToolkit.Maui.Extensions.PopupExtensions.ShowPopupAsync<bool>(Application.Current.MainPage, popup);
+                    var popupResult = await CommunityToolkit.Maui.Extensions.PopupExtensions.ShowPopupAsync<bool>(Application.Current.MainPage, popup);
                     
                     // A tap outside the editor counts as cancel, the same as a false result; only
                     // an explicit true result writes the edited text back.
-                    if (!aresult.WasDismissedByTappingOutsideOfPopup)
+                    if (!popupResult.WasDismissedByTappingOutsideOfPopup)
                     {
-                        if (aresult.Result)
+                        if (popupResult.Result)
                         {
                             System.Diagnostics.Trace.WriteLine("_msg =" + viewmodel.TitleText + " " + viewmodel.DescriptionText);
 
@@ -219,12 +219,12 @@ public partial class PELTAVIARobotManager : Popup<bool>
                                 item.IsSelected = false;
                             }
 
-                            var _v = ObroLixUserList.Where(x => x.Guid == data.Guid).FirstOrDefault();
+                            var selectedUser = ObroLixUserList.Where(x => x.Guid == data.Guid).FirstOrDefault();
 
-                            if (_v != null)
+                            if (selectedUser != null)
                             {
-                                _v.IsSelected = true;
-                                System.Diagnostics.Trace.WriteLine("Select ObroLixUser : " + _v.UserName + " - " + _v.UserName);
+                                selectedUser.IsSelected = true;
+                                System.Diagnostics.Trace.WriteLine("Select ObroLixUser : " + selectedUser.UserName + " - " + selectedUser.UserName);
 
                             }
                         }

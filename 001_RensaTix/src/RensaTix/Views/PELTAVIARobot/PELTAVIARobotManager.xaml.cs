@@ -213,8 +213,8 @@ public partial class PELTAVIARobotManager : Popup<bool>
                         DescriptionText = _entity.Description,
                         PopupDescriptionText = "���ο� ���÷κ��� ������ ������ �Է��ϼ���"
                     };
-                    var mdpopup = new Views.Common.CommonTextContentEditorPopup(viewmodel);
-                    var pResult = await CommunityToolkit.Maui.Extensions.PopupExtensions.ShowPopupAsync<bool>(Application.Current.MainPage, mdpopup);
+                    var editorPopup = new Views.Common.CommonTextContentEditorPopup(viewmodel);
+                    var pResult = await CommunityToolkit.Maui.Extensions.PopupExtensions.ShowPopupAsync<bool>(Application.Current.MainPage, editorPopup);
                     // Changes are applied only when the editor returns true and was not dismissed
                     // by tapping outside it.
                     if (pResult.WasDismissedByTappingOutsideOfPopup || pResult.Result == false)
@@ -429,17 +429,17 @@ public partial class PELTAVIARobotManager : Popup<bool>
 
             foreach (var item in list)
             {
-                var collabusernentity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(item.RowKey);
-                if (collabusernentity == null)
+                var collabUserEntity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(item.RowKey);
+                if (collabUserEntity == null)
                     continue;
 
                 ViewModel.ObroLixUserViewModel useritem = new ViewModel.ObroLixUserViewModel(item)
                 {
                     Guid = item.RowKey,
                     Command = MyObjetCommand,
-                    UserName = collabusernentity.UserName,
-                    UserImage = await DravaRen.Helpers.SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity.RowKey),
-                    Date = DravaRen.Helpers.DateTimeFormat.EasyFormat(collabusernentity.FirstRegisteredDate, DateTimeKind.Utc),
+                    UserName = collabUserEntity.UserName,
+                    UserImage = await DravaRen.Helpers.SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity.RowKey),
+                    Date = DravaRen.Helpers.DateTimeFormat.EasyFormat(collabUserEntity.FirstRegisteredDate, DateTimeKind.Utc),
                     Entity = item
                 };
                 this.ObroLixUserList.Add(useritem);

@@ -23,14 +23,14 @@ public partial class SelviMexCommentManagerPopup : Popup<bool>
             if (m.Command == "UpdateSoftKeybordEvent")
             {
                 // A payload of any other type casts to null and is ignored.
-                var evetdata = m.Data as KeyboardVisibilityChangedEventArgs;
-                if (evetdata is not null)
+                var keyboardEvent = m.Data as KeyboardVisibilityChangedEventArgs;
+                if (keyboardEvent is not null)
                 {
                     Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(() =>
                     {
                         // Only hiding collapses the input area; a visible keyboard leaves the
                         // height unchanged.
-                        if (!evetdata.IsVisible)
+                        if (!keyboardEvent.IsVisible)
                         {
                             (this.BindingContext as SelviMexCommentViewModel)?.ChatSendInputModeHeight = 0;
                         }

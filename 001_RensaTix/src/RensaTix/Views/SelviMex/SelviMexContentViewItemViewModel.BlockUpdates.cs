@@ -32,14 +32,14 @@ namespace RensaTix.Views.SelviMex
             // exception thrown after the first await is not returned to the caller. The cover key
             // defaults to the InnerDocument one; only a CollectionSection block switches to the
             // Collection key, and every other block name keeps the InnerDocument value.
-            var covierimage = data.Properties.Get("InnerDocument.CoverImage") as string;
+            var coverImage = data.Properties.Get("InnerDocument.CoverImage") as string;
 
             switch (data.Name)
             {
                 case "InnerDocSection":
                     break;
                 case "CollectionSection":
-                    covierimage = data.Properties.Get("Collection.CoverImage") as string;
+                    coverImage = data.Properties.Get("Collection.CoverImage") as string;
                     break;
                 default:
                     break;
@@ -48,11 +48,11 @@ namespace RensaTix.Views.SelviMex
 
             // A null or empty cover key clears both CoverImage and HasCoverImage, so a reused item
             // drops the previous block's cover.
-            if (!string.IsNullOrEmpty(covierimage))
+            if (!string.IsNullOrEmpty(coverImage))
             {
                 // HasCoverImage becomes true only after the image load finishes. Until then the
                 // item still shows whatever CoverImage held before.
-                CoverImage = await SCUtility.Instance.GetImageFileAsync(container, covierimage, "coverimage");
+                CoverImage = await SCUtility.Instance.GetImageFileAsync(container, coverImage, "coverimage");
                 HasCoverImage = true;
             }
             else
@@ -301,14 +301,14 @@ namespace RensaTix.Views.SelviMex
 
             // Title variant of UpdateCollectionData. It does not read the editing mode, so
             // IsTimeLineDocument keeps whatever value an earlier call left on this instance.
-            var covierimage = data.Properties.Get("InnerDocument.CoverImage") as string;
+            var coverImage = data.Properties.Get("InnerDocument.CoverImage") as string;
 
             switch (data.Name)
             {
                 case "InnerDocSection":
                     break;
                 case "CollectionSection":
-                    covierimage = data.Properties.Get("Collection.CoverImage") as string;
+                    coverImage = data.Properties.Get("Collection.CoverImage") as string;
                     break;
                 default:
                     break;
@@ -403,9 +403,9 @@ namespace RensaTix.Views.SelviMex
 
             // The cover is loaded after the texts here. It goes through LoadCoverImageAsyncData
             // rather than setting CoverImage directly.
-            if (!string.IsNullOrEmpty(covierimage))
+            if (!string.IsNullOrEmpty(coverImage))
             {
-                await LoadCoverImageAsyncData(covierimage, container);
+                await LoadCoverImageAsyncData(coverImage, container);
                 HasCoverImage = true;
             }
             else

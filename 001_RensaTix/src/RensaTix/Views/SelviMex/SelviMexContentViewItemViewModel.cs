@@ -468,14 +468,14 @@ namespace RensaTix.Views.SelviMex
                 // The MD5 of the local file goes along in the metadata under "contentmd5" so the
                 // stored blob carries a checksum of what was sent. Progress is reported in bytes
                 // and turned into a percentage here.
-                var uplodedFile = await ObroLixServiceManager.Instance.UploadFileToContainerAsync(path, blob, container, new Progress<long>(finishedBytes =>
+                var uploaded = await ObroLixServiceManager.Instance.UploadFileToContainerAsync(path, blob, container, new Progress<long>(finishedBytes =>
                 {
                     // Integer division on long values yields whole percentages 0 to 100, e.g.
                     // 512000 of 2048000 bytes gives 25. A zero-length file reports 100.
                     Progress = fileSize > 0 ? finishedBytes * 100 / fileSize : 100;
                 }), box);
 
-                if (uplodedFile)
+                if (uploaded)
                 {
                     // Any blob named in blobtodelete is removed only after the upload succeeds,
                     // so a failed upload leaves the old blob in place.

@@ -61,8 +61,8 @@ public partial class SelviMexReactionsManagerPopup : Popup<bool>
                     {
                         // The token cancels after 5 seconds, so a close that never completes
                         // raises an exception here instead of waiting forever.
-                        var ctsd = new CancellationTokenSource(TimeSpan.FromSeconds(5));
-                        await this.CloseAsync(result: true, ctsd.Token); //async call with timeout
+                        var closeCts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                        await this.CloseAsync(result: true, closeCts.Token); //async call with timeout
                         return;
                     }
                     catch (Exception ex)
@@ -78,9 +78,9 @@ public partial class SelviMexReactionsManagerPopup : Popup<bool>
                 {
                     try
                     {
-                        var ctsd = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                        var closeCts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
                         // A false result tells the caller the user left without saving.
-                        await this.CloseAsync(result: false, ctsd.Token); //async call with timeout
+                        await this.CloseAsync(result: false, closeCts.Token); //async call with timeout
                         return;
                     }
                     catch (Exception ex)
