@@ -50,8 +50,7 @@ public partial class AppShellDesktop : Shell
         // The resource name is the namespace prefix plus the file name, so "logo.png" resolves to
         // "DravaRen.Assets.Raw.logo.png"; an unknown name returns a null stream.
         var streamPath = "DravaRen.Assets.Raw." + filename;
-        var stream = assembly.GetManifestResourceStream(streamPath);
-        return stream;
+        return assembly.GetManifestResourceStream(streamPath);
     }
 
     private void OnKeyboardVisibilityChanged(object? sender, KeyboardVisibilityChangedEventArgs e)

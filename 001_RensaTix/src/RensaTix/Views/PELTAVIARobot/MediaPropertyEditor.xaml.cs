@@ -30,7 +30,7 @@ public partial class MediaPropertyEditor : Popup<bool>
         // The token is the view model's hash code as a string, so only messages sent with that
         // same token reach this popup. The sender must build it the same way from the same view
         // model instance.
-        WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, ((object)BindingContext).GetHashCode().ToString()??"", OnViewAction);
+        WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, BindingContext.GetHashCode().ToString()??"", OnViewAction);
     }
     /// <summary>
     /// popup 이 close되었을때 메세지리시버를 해제한다.

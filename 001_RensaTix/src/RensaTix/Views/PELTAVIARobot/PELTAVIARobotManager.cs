@@ -253,7 +253,7 @@ public partial class PELTAVIARobotManager : Popup<bool>
         {
             System.Diagnostics.Trace.WriteLine($"{GetType().Name} = {m.Command}");
 
-            ((Microsoft.Maui.Controls.Command)(object)NavigateCommand).ChangeCanExecute();
+            ((Microsoft.Maui.Controls.Command)NavigateCommand).ChangeCanExecute();
 
         });
     }

@@ -266,8 +266,7 @@ namespace RensaTix.Views.SelviMex
             // Dispatch runs first on the item Name, then on Kind for block sections. Names or
             // kinds not listed fall through without loading anything, but UpdatePreviewMode still
             // runs.
-            string DataItemName = Name;
-            switch (DataItemName)
+            switch (Name)
             {
                 case "TitleSection":
                     // Every listed book kind and the default branch call the same loader.

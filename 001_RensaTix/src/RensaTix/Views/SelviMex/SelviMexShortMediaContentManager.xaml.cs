@@ -111,8 +111,8 @@ public partial class SelviMexShortMediaContentManager : ContentPage, IQueryAttri
         {
             if (BindingContext is SelviMexContentViewModel vm)
             {
-                vm.CollectionViewWidth = (double)carouselView.Width;
-                vm.CollectionViewHeight = (double)carouselView.Height;
+                vm.CollectionViewWidth = carouselView.Width;
+                vm.CollectionViewHeight = carouselView.Height;
             }
         });
     }
