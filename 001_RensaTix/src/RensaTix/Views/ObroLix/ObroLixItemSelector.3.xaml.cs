@@ -1,8 +1,0 @@
-using RensaTix.ViewModel;
-
-namespace RensaTix.Views.ObroLix;
-
-public partial class ObroLixItemSelector : ContentPage
- {
-	
-}

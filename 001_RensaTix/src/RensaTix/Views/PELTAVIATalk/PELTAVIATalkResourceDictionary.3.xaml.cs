@@ -1,6 +1,0 @@
-
-namespace RensaTix.Views.PELTAVIATalk;
-
-public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
-{
-}
