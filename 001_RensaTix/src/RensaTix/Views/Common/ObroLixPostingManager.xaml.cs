@@ -47,7 +47,7 @@ public partial class ObroLixPostingManager : ContentPage
 
     }
     // Another version's handler (a message with ViewType/Action and a Close the page lacks); the
-    // page listens with the handler for this message design (ObroLixPostingManager.3.xaml.cs).
+    // page listens with the handler for this message design (ObroLixPostingManager.MapActions.cs).
     // private async void OnViewAction(object recipient, ViewActionMessage message)
     // {
     //     if (message.ViewType.ToLower() == "this".ToLower())

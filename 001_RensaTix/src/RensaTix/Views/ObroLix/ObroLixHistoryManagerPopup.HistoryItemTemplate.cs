@@ -13,7 +13,7 @@ public partial class ObroLixHistoryManagerPopup : Popup<bool>
     /// <summary>
     /// 팝업 생성자
     /// </summary>
-    // The parameterless constructor stands in ObroLixHistoryManagerPopup.3.xaml.cs.
+    // The parameterless constructor stands in ObroLixHistoryManagerPopup.SelectedItems.cs.
 
     #endregion
 

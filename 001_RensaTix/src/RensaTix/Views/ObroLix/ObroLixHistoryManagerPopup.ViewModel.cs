@@ -6,7 +6,7 @@ namespace RensaTix.Views.ObroLix;
 
 /// <summary>
 /// The history popup over ObroLixHistoryManagerViewModel (the objet tab's "SelectReadingObroLixPanel"):
-/// the view model's items in the cover template of ObroLixHistoryManagerPopup.2.xaml.cs.
+/// the view model's items in the cover template of ObroLixHistoryManagerPopup.HistoryItemTemplate.cs.
 /// </summary>
 public partial class ObroLixHistoryManagerPopup : Popup<bool>
 {

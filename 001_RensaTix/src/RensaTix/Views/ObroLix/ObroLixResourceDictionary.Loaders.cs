@@ -1,8 +1,9 @@
 namespace RensaTix.Views.ObroLix;
 
 /// <summary>
-/// The fields the XAML compiler hands the generated item-template loaders (.7/.8/.9/.12): the
-/// dictionary itself, and the parents a StaticResource lookup walks.
+/// The fields the XAML compiler hands the generated item-template loaders
+/// (.PostingSearchCardTemplate, .TypedPostingSearchCardTemplate, .ObjetChatItemTemplate,
+/// .IndexingItemTemplate): the dictionary itself, and the parents a StaticResource lookup walks.
 /// </summary>
 public partial class ObroLixResourceDictionary
 {
