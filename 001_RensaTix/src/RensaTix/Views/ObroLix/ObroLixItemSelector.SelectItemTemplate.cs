@@ -9,7 +9,7 @@ namespace RensaTix.Views.ObroLix;
 
 public partial class ObroLixItemSelector : ContentPage
 {
-    private sealed partial class ake
+    private sealed partial class SelectItemTemplate
     {
         /// <summary>
         /// Builds one entry of the selectable list by hand. Every call returns a new tree with its

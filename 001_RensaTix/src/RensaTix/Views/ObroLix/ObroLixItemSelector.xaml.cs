@@ -73,7 +73,7 @@ public partial class ObroLixItemSelector : ContentPage
         resources.Add("IsObjectNotNullOrEmptyConverter", new global::CommunityToolkit.Maui.Converters.IsNotNullConverter());
         resources.Add("InvertedBoolConverter", new global::CommunityToolkit.Maui.Converters.InvertedBoolConverter());
         resources.Add("TalkModeKind", talkModeKind);
-        var selectTemplate = new global::Microsoft.Maui.Controls.DataTemplate(new ake().LoadDataTemplate);
+        var selectTemplate = new global::Microsoft.Maui.Controls.DataTemplate(new SelectItemTemplate().LoadDataTemplate);
         resources.Add("obroLixSelectTemplate", selectTemplate);
 
         this.Title = "ObroLixItemSelector";

@@ -11,7 +11,7 @@ namespace RensaTix.Views.ObroLix;
 
 public partial class ObroLixResourceDictionary
 {
-	private sealed partial class akx
+	private sealed partial class IndexingItemTemplate
 	{
 		/// <summary>
 		/// Builds one list card per item; every binding is compiled against

@@ -7,8 +7,8 @@ namespace RensaTix.Views.ObroLix;
 /// </summary>
 public partial class ObroLixResourceDictionary
 {
-    private sealed partial class aks { internal object[] parentValues = []; internal ResourceDictionary root; }
-    private sealed partial class akt { internal ResourceDictionary root; }
+    private sealed partial class PostingSearchCardTemplate { internal object[] parentValues = []; internal ResourceDictionary root; }
+    private sealed partial class TypedPostingSearchCardTemplate { internal ResourceDictionary root; }
     private sealed partial class ObjetChatItemTemplate { internal ResourceDictionary root; }
-    private sealed partial class akx { internal ResourceDictionary root; }
+    private sealed partial class IndexingItemTemplate { internal ResourceDictionary root; }
 }

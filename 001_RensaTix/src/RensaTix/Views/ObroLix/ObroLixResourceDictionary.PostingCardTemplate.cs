@@ -10,7 +10,7 @@ namespace RensaTix.Views.ObroLix
       private
       sealed
       partial
-      class akr
+      class PostingCardTemplate
       {
         /// <summary>
         /// Builds one list card for a posting and returns its root grid. Every binding path

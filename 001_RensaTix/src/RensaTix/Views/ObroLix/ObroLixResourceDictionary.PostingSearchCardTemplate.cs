@@ -11,7 +11,7 @@ namespace RensaTix.Views.ObroLix;
 
 public partial class ObroLixResourceDictionary : ResourceDictionary
 {
-	private sealed partial class aks
+	private sealed partial class PostingSearchCardTemplate
 	{
 		internal object LoadDataTemplate()
 		{

@@ -11,7 +11,7 @@ namespace RensaTix.Views.ObroLix
 {
     public partial class ObroLixResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
     {
-        private sealed partial class akt
+        private sealed partial class TypedPostingSearchCardTemplate
         {
             /// <summary>
             /// Builds the visual tree for one card and returns its root grid. Each call creates new

@@ -9,9 +9,9 @@ namespace RensaTix.Views.ObroLix
 {
 	public partial class ObroLixResourceDictionary : ResourceDictionary
 	{
-		private sealed partial class akz
+		private sealed partial class UserTags
 		{
-			internal sealed partial class ala
+			internal sealed partial class UserTagTemplate
 			{
 				internal object LoadDataTemplate()
 				{

@@ -24,6 +24,6 @@ namespace RensaTix.Views.ObroLix {
         /// <summary>
         /// One entry of an objet's index (ObroLixIndexingViewModel).
         /// </summary>
-        private object LoadIndexingTemplate() => new akx { root = this }.LoadDataTemplate();
+        private object LoadIndexingTemplate() => new IndexingItemTemplate { root = this }.LoadDataTemplate();
     } 
 }

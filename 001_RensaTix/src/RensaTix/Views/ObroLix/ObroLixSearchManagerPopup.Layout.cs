@@ -37,7 +37,7 @@ namespace RensaTix.Views.ObroLix
             var resources = new ResourceDictionary();
             resources.MergedDictionaries.Add(new ObroLixResourceDictionary());
             resources.MergedDictionaries.Add(new SelviMexDictionary());
-            var searchTemplate = new DataTemplate(new alc().LoadDataTemplate);
+            var searchTemplate = new DataTemplate(new SearchItemTemplate().LoadDataTemplate);
             resources.Add("obroLixSearchTemplate", searchTemplate);
             resources.Add("InvertedBoolConverter", new InvertedBoolConverter());
             resources.Add("IsNotNullConverter", new IsNotNullConverter());

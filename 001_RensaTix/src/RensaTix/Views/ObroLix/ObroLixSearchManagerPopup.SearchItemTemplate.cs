@@ -8,7 +8,7 @@ namespace RensaTix.Views.ObroLix
 {
     public partial class ObroLixSearchManagerPopup : global::CommunityToolkit.Maui.Views.Popup<bool>
     {
-        private sealed partial class alc
+        private sealed partial class SearchItemTemplate
         {
             /// <summary>
             /// Builds the visual tree for one search result and returns its root. Every binding

@@ -10,7 +10,7 @@ namespace RensaTix.Views.PELTAVIATalk
 {
     public partial class PELTAVIATalkImageContentManager : ContentPage
     {
-        private sealed partial class afk
+        private sealed partial class ImageTileTemplate
         {
             /// <summary>
             /// Builds a new tile each time it is called, so no controls are shared between list

@@ -4,9 +4,9 @@ namespace RensaTix.Views.PELTAVIATalk;
 /// </summary>
 public partial class PELTAVIATalkResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
 {
-    private sealed partial class agh
+    private sealed partial class FileCards
     {
-    internal sealed partial class agi
+    internal sealed partial class FileCardTemplate
     {
     /// <summary>
     /// Builds a new card on every call, so each item gets its own view tree. No element here may be

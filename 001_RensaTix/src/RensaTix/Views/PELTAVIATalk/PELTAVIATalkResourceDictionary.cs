@@ -9,7 +9,7 @@ namespace RensaTix.Views.PELTAVIATalk
 {
 	public partial class PELTAVIATalkResourceDictionary : ResourceDictionary
 	{
-		private sealed partial class agc
+		private sealed partial class TimeStampTemplate
 		{
 			/// <summary>
 			/// Builds a new visual tree on every call, so each item gets its own controls and its

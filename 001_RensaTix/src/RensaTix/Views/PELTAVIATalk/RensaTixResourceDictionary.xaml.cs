@@ -133,7 +133,7 @@ namespace RensaTix.Views.PELTAVIATalk
     	/// <summary>
     	/// Date line between the days of a talk.
     	/// </summary>
-    	private object LoadTimeStampTemplate() => new agc().LoadDataTemplate();
+    	private object LoadTimeStampTemplate() => new TimeStampTemplate().LoadDataTemplate();
 
     	private object LoadGenericTextTemplate() => this.CreateTalkBubble(this.CreateMessageLabel());
 
