@@ -17,7 +17,7 @@ public partial class ObroLixPostingManager : ContentPage
 	/// page's HybridWebView through named script functions, so renaming one on the script side
 	/// breaks the matching case here.
 	/// </summary>
-	private async void WeakReferenceMessenger_Default_Register(object recipient, ViewActionMessage message)
+	private async void OnMapViewAction(object recipient, ViewActionMessage message)
     {
 		switch (message.Value.CommandParam)
 		{

@@ -38,7 +38,7 @@ public partial class ObroLixPostingManager : ContentPage
         WeakReferenceMessenger.Default.UnregisterAll(this);
         // The token is the view model's hash code, so only messages aimed at this view model's
         // instance reach this page. With no binding context the token is an empty string.
-        WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, (this.BindingContext?.GetHashCode().ToString() ?? ""), WeakReferenceMessenger_Default_Register);
+        WeakReferenceMessenger.Default.Register<ViewActionMessage, string>(this, (this.BindingContext?.GetHashCode().ToString() ?? ""), OnMapViewAction);
     }
 
     private void _Unloaded(object? sender, EventArgs e)
