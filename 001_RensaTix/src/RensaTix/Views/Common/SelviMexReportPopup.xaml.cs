@@ -39,7 +39,7 @@ public partial class SelviMexReportPopup : Popup<bool>
     {
 
         // Unknown command values are ignored and leave the popup open.
-        switch ((string)message.Value.CommandParam)
+        switch (message.Value.CommandParam)
         {
             case "PostAction":
                 try

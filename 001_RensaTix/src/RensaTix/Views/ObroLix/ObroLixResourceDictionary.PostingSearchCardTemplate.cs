@@ -19,7 +19,7 @@ public partial class ObroLixResourceDictionary : ResourceDictionary
 			NameScope nameScope = new NameScope();
 			// The grid gets its own name scope so the names registered below resolve within this
 			// card only, not across cards.
-			NameScope.SetNameScope(containerGrid, (INameScope)nameScope);
+			NameScope.SetNameScope(containerGrid, nameScope);
 			((INameScope)nameScope).RegisterName("containerGrid", containerGrid);
 			// StyleId is set to the registered name only when nothing else assigned it first.
 			if (containerGrid.StyleId == null)
