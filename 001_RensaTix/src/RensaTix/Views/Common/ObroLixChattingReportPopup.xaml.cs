@@ -48,8 +48,8 @@ public partial class ObroLixChattingReportPopup : Popup<bool>
                 {
                     // If closing has not finished within five seconds it is cancelled, and the
                     // exception is only traced.
-                    CancellationTokenSource cts1 = new CancellationTokenSource(TimeSpan.FromSeconds(5));
-                    await CloseAsync(true, cts1.Token);
+                    CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                    await CloseAsync(true, cts.Token);
                 }
                 catch (Exception ex)
                 {
@@ -60,8 +60,8 @@ public partial class ObroLixChattingReportPopup : Popup<bool>
             case "ExitPage":
                 try
                 {
-                    CancellationTokenSource cts1 = new CancellationTokenSource(TimeSpan.FromSeconds(5));
-                    await CloseAsync(false, cts1.Token);
+                    CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                    await CloseAsync(false, cts.Token);
                 }
                 catch (Exception ex)
                 {

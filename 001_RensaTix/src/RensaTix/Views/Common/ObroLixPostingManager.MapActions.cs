@@ -45,16 +45,16 @@ public partial class ObroLixPostingManager : ContentPage
                         {
                             var _currentGPSDataList = new List<GPSData>();
                             // Corners are offset ±50 m on each axis from the centre, giving a
-                            // square about 100 m across. Order is SW, then SE, NE, NW by sign, so
+                            // square about 100 m across. Order is SW, then NW, NE, SE by sign, so
                             // the path runs around the edge without crossing itself.
-                            var of1 = GeoDestination.OffsetByMeters(this_location, -50, -50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of1.Latitude, lng = of1.Longitude });
-                            var of2 = GeoDestination.OffsetByMeters(this_location, 50, -50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of2.Latitude, lng = of2.Longitude });
-                            var of3 = GeoDestination.OffsetByMeters(this_location, 50, 50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of3.Latitude, lng = of3.Longitude });
-                            var of4 = GeoDestination.OffsetByMeters(this_location, -50, 50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of4.Latitude, lng = of4.Longitude });
+                            var southWest = GeoDestination.OffsetByMeters(this_location, -50, -50);
+                            _currentGPSDataList.Add(new GPSData() { lat = southWest.Latitude, lng = southWest.Longitude });
+                            var northWest = GeoDestination.OffsetByMeters(this_location, 50, -50);
+                            _currentGPSDataList.Add(new GPSData() { lat = northWest.Latitude, lng = northWest.Longitude });
+                            var northEast = GeoDestination.OffsetByMeters(this_location, 50, 50);
+                            _currentGPSDataList.Add(new GPSData() { lat = northEast.Latitude, lng = northEast.Longitude });
+                            var southEast = GeoDestination.OffsetByMeters(this_location, -50, 50);
+                            _currentGPSDataList.Add(new GPSData() { lat = southEast.Latitude, lng = southEast.Longitude });
                             await HybridWebView.EvaluateJavaScriptAsync("Clear()");
                             // The JSON is placed inside single quotes in the script call, so its
                             // text must contain no single quote; a list of numeric lat/lng pairs
@@ -79,14 +79,14 @@ public partial class ObroLixPostingManager : ContentPage
                             var lon = geo.geometry.location.lng;
                             var _lastlocation = new Microsoft.Maui.Devices.Sensors.Location(lat, lon);
                             var _currentGPSDataList = new List<GPSData>();
-                            var of1 = GeoDestination.OffsetByMeters(_lastlocation, -50, -50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of1.Latitude, lng = of1.Longitude });
-                            var of2 = GeoDestination.OffsetByMeters(_lastlocation, 50, -50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of2.Latitude, lng = of2.Longitude });
-                            var of3 = GeoDestination.OffsetByMeters(_lastlocation, 50, 50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of3.Latitude, lng = of3.Longitude });
-                            var of4 = GeoDestination.OffsetByMeters(_lastlocation, -50, 50);
-                            _currentGPSDataList.Add(new GPSData() { lat = of4.Latitude, lng = of4.Longitude });
+                            var southWest = GeoDestination.OffsetByMeters(_lastlocation, -50, -50);
+                            _currentGPSDataList.Add(new GPSData() { lat = southWest.Latitude, lng = southWest.Longitude });
+                            var northWest = GeoDestination.OffsetByMeters(_lastlocation, 50, -50);
+                            _currentGPSDataList.Add(new GPSData() { lat = northWest.Latitude, lng = northWest.Longitude });
+                            var northEast = GeoDestination.OffsetByMeters(_lastlocation, 50, 50);
+                            _currentGPSDataList.Add(new GPSData() { lat = northEast.Latitude, lng = northEast.Longitude });
+                            var southEast = GeoDestination.OffsetByMeters(_lastlocation, -50, 50);
+                            _currentGPSDataList.Add(new GPSData() { lat = southEast.Latitude, lng = southEast.Longitude });
                             await HybridWebView.EvaluateJavaScriptAsync("Clear()");
                             string _polygonJson = JsonSerializer.Serialize(_currentGPSDataList);
                             await HybridWebView.EvaluateJavaScriptAsync($"ShowPolygonPath('{_polygonJson}')");

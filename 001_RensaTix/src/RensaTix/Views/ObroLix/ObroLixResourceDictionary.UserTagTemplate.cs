@@ -15,20 +15,20 @@ namespace RensaTix.Views.ObroLix
 			{
 				internal object LoadDataTemplate()
 				{
-					Grid grid2 = new Grid();
+					Grid userItemGrid = new Grid();
 					// Each template instance gets its own name scope, so repeated tags can
 					// register the same grid name.
 					NameScope nameScope = new NameScope();
-					NameScope.SetNameScope(grid2, nameScope);
-					((INameScope)nameScope).RegisterName("rensaTixUserItemGrid", grid2);
-					if (grid2.StyleId == null)
+					NameScope.SetNameScope(userItemGrid, nameScope);
+					((INameScope)nameScope).RegisterName("rensaTixUserItemGrid", userItemGrid);
+					if (userItemGrid.StyleId == null)
 					{
-						grid2.StyleId = "rensaTixUserItemGrid";
+						userItemGrid.StyleId = "rensaTixUserItemGrid";
 					}
 
 					// A corner radius of 32 exceeds half the 24 height, so both ends round fully
 					// into a pill.
-					Border border2 = new Border
+					Border tagBorder = new Border
 					{
 						Padding = new Thickness(0.0, 0.0, 1.0, 0.0),
 						HorizontalOptions = LayoutOptions.Fill,
@@ -39,16 +39,16 @@ namespace RensaTix.Views.ObroLix
 						HeightRequest = 24.0,
 						StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(32.0) }
 					};
-					border2.SetAppTheme<object>(VisualElement.BackgroundColorProperty, FindResource("White"), FindResource("Black"));
+					tagBorder.SetAppTheme<object>(VisualElement.BackgroundColorProperty, FindResource("White"), FindResource("Black"));
 
-					Grid grid = new Grid
+					Grid tagContentGrid = new Grid
 					{
 						Margin = new Thickness(0.0, 0.0, 6.0, 0.0),
 						ColumnDefinitions = new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Auto), new ColumnDefinition(GridLength.Star)),
 						HorizontalOptions = LayoutOptions.Fill
 					};
 
-					Border border = new Border
+					Border avatarBorder = new Border
 					{
 						Padding = new Thickness(0.0),
 						BackgroundColor = Colors.White,
@@ -59,11 +59,11 @@ namespace RensaTix.Views.ObroLix
 					};
 					// The avatar circle is hidden when UserImage is null or empty, so the Auto
 					// column collapses and the name starts at the tag's edge.
-					border.SetBinding(VisualElement.IsVisibleProperty, new Binding("UserImage", converter: (IValueConverter)FindResource("IsObjectNotNullOrEmptyConverter")));
-					border.SetAppTheme<object>(Border.StrokeProperty, FindResource("Black"), FindResource("White"));
+					avatarBorder.SetBinding(VisualElement.IsVisibleProperty, new Binding("UserImage", converter: (IValueConverter)FindResource("IsObjectNotNullOrEmptyConverter")));
+					avatarBorder.SetAppTheme<object>(Border.StrokeProperty, FindResource("Black"), FindResource("White"));
 
 					// At 22 plus a 1 stroke on each side, the circle is 24 high, matching the tag.
-					CachedImage cachedImage = new CachedImage
+					CachedImage avatarImage = new CachedImage
 					{
 						Aspect = Aspect.AspectFill,
 						BitmapOptimizations = true,
@@ -72,13 +72,13 @@ namespace RensaTix.Views.ObroLix
 						VerticalOptions = LayoutOptions.Fill,
 						WidthRequest = 22.0
 					};
-					cachedImage.SetValue(CachedImage.LoadingPlaceholderProperty, new FFImageLoading.Maui.ImageSourceConverter().ConvertFromInvariantString("user_48.png"));
-					cachedImage.SetBinding(CachedImage.SourceProperty, "UserImage");
-					border.Content = cachedImage;
-					grid.Children.Add(border);
+					avatarImage.SetValue(CachedImage.LoadingPlaceholderProperty, new FFImageLoading.Maui.ImageSourceConverter().ConvertFromInvariantString("user_48.png"));
+					avatarImage.SetBinding(CachedImage.SourceProperty, "UserImage");
+					avatarBorder.Content = avatarImage;
+					tagContentGrid.Children.Add(avatarBorder);
 
 					// Names longer than 84 are cut off with a trailing ellipsis.
-					Label label = new Label
+					Label nameLabel = new Label
 					{
 						Margin = new Thickness(4.0, 0.0, 4.0, 0.0),
 						FontSize = 11.0,
@@ -87,14 +87,14 @@ namespace RensaTix.Views.ObroLix
 						FontFamily = "PretendardLight",
 						MaximumWidthRequest = 84.0
 					};
-					Grid.SetColumn(label, 1);
-					label.SetBinding(Label.TextProperty, "UserName");
-					label.SetAppTheme<object>(Label.TextColorProperty, FindResource("Black"), FindResource("White"));
-					grid.Children.Add(label);
+					Grid.SetColumn(nameLabel, 1);
+					nameLabel.SetBinding(Label.TextProperty, "UserName");
+					nameLabel.SetAppTheme<object>(Label.TextColorProperty, FindResource("Black"), FindResource("White"));
+					tagContentGrid.Children.Add(nameLabel);
 
-					border2.Content = grid;
-					grid2.Children.Add(border2);
-					return grid2;
+					tagBorder.Content = tagContentGrid;
+					userItemGrid.Children.Add(tagBorder);
+					return userItemGrid;
 				}
 
 				/// <summary>
