@@ -95,26 +95,26 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
     {
         try
         {
-            var currentUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
-            if (currentUser != null)
+            var signedInUser = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
+            if (signedInUser != null)
             {
-                if (_obrolixentity == null || _obrolixentity.PartitionKey != currentUser.RowKey)
+                if (_obrolixentity == null || _obrolixentity.PartitionKey != signedInUser.RowKey)
                 {
-                    var result = await PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.GetInitLoginResult(currentUser.RowKey, "PELTAVIAPlatformUser", "ko-KR");
+                    var result = await PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.GetInitLoginResult(signedInUser.RowKey, "PELTAVIAPlatformUser", "ko-KR");
 
-                    var entity0 = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.PartitionKey == currentUser.RowKey && e.Kind == "RensaTix");
+                    var entity0 = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.PartitionKey == signedInUser.RowKey && e.Kind == "RensaTix");
                     _obrolixentity = entity0;
                     if (_obrolixentity == null)
                     {
-                        _obrolixentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), currentUser.RowKey)
+                        _obrolixentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), signedInUser.RowKey)
                         {
                             Kind = "RensaTix",
-                            ObroLixClassCode = currentUser.ObroLixClassCode,
-                            ObroLixCode = currentUser.ObroLixCode,
-                            Title = currentUser.UserName + "님의 RensaTix",
-                            Description = currentUser.UserName + "님의 RensaTix입니다.",
+                            ObroLixClassCode = signedInUser.ObroLixClassCode,
+                            ObroLixCode = signedInUser.ObroLixCode,
+                            Title = signedInUser.UserName + "님의 RensaTix",
+                            Description = signedInUser.UserName + "님의 RensaTix입니다.",
                             AccessControl = "Private",
-                            AccessControlOwner = currentUser.RowKey,
+                            AccessControlOwner = signedInUser.RowKey,
                         };
 
                         await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(_obrolixentity);
@@ -122,9 +122,9 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity = _obrolixentity;
 
-                    VelleRio.CloudService.Azure.CloudServices.RensaTixWebPubSubManager.Instance.Connect(currentUser.RowKey);
+                    VelleRio.CloudService.Azure.CloudServices.RensaTixWebPubSubManager.Instance.Connect(signedInUser.RowKey);
 
-                    var userBooks = VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity>(e => e.PartitionKey == currentUser.RowKey && (e.BookMode == "MyHomePageBook" || e.BookMode == "MyStoryBook" || e.BookMode == "MyMemoBook"));
+                    var userBooks = VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataAsync<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity>(e => e.PartitionKey == signedInUser.RowKey && (e.BookMode == "MyHomePageBook" || e.BookMode == "MyStoryBook" || e.BookMode == "MyMemoBook"));
                     List<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity> selvimexlist = new List<VelleRio.CloudService.Azure.TableDataEntity.SelviMexDataEntity>();
                     await foreach (var item in userBooks)
                     {
@@ -133,7 +133,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyHomePageBook") == null)
                     {
-                        var selviMexEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(currentUser, "MyHomePageBook");
+                        var selviMexEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyHomePageBook");
                         var entity1 = DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity;
                         if (entity1 != null)
                         {
@@ -155,12 +155,12 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyStoryBook") == null)
                     {
-                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(currentUser, "MyStoryBook");
+                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyStoryBook");
                     }
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyMemoBook") == null)
                     {
-                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(currentUser, "MyMemoBook");
+                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyMemoBook");
                     }
                 }
 
@@ -170,7 +170,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                 if (_axifuelentity == null)
                 {
-                    _axifuelentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixFuelDataEntity(currentUser.RowKey, _obrolixentity.RowKey)
+                    _axifuelentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixFuelDataEntity(signedInUser.RowKey, _obrolixentity.RowKey)
                     {
                         Kind = "RensaTix",
                         Status = "Active",
