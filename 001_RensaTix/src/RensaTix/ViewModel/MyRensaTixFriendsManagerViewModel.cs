@@ -57,34 +57,34 @@ namespace RensaTix.ViewModel
                                         var objetentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.Kind == "RensaTix" && e.ObroLixCode == obrolixcodeparam);
                                         if (objetentity != null)
                                         {
-                                            var collabusernentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == objetentity.PartitionKey);
-                                            if (collabusernentity != null)
+                                            var collabUserEntity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == objetentity.PartitionKey);
+                                            if (collabUserEntity != null)
                                             {
-                                                var found = RensaTixObjetFriendItems.FirstOrDefault(s => s.Entity.RowKey == collabusernentity.RowKey);
+                                                var found = RensaTixObjetFriendItems.FirstOrDefault(s => s.Entity.RowKey == collabUserEntity.RowKey);
                                                 if (found != null)
                                                 {
                                                     DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{found.UserName}님은 이미 친구로 등록되어 있습니다.");
                                                     return;
                                                 }
                                                 var ogentity = DravaRen.Helpers.GlobalParameters.Instance.UserEntity;
-                                                var tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, ogentity.RowKey) { Ack = "Allow", Status = "Accepted" };
+                                                var tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabUserEntity.RowKey, ogentity.RowKey) { Ack = "Allow", Status = "Accepted" };
                                                 if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(tempentity))
                                                 {
-                                                    var reqentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(ogentity.RowKey, collabusernentity.RowKey) { Ack = "Request", Status = "Accepted" };
+                                                    var reqentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(ogentity.RowKey, collabUserEntity.RowKey) { Ack = "Request", Status = "Accepted" };
                                                     if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(reqentity))
                                                     {
                                                         await LoadRensaTixObjetFriendItems();
-                                                        DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabusernentity.UserName}님을 친구로 등록했습니다.");
+                                                        DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabUserEntity.UserName}님을 친구로 등록했습니다.");
                                                     }
                                                     else
                                                     {
                                                         await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(tempentity);
-                                                        DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabusernentity.UserName}님을 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.");
+                                                        DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabUserEntity.UserName}님을 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.");
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabusernentity.UserName}님을 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.");
+                                                    DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{collabUserEntity.UserName}님을 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.");
                                                 }
                                             }
                                             else
@@ -271,18 +271,18 @@ namespace RensaTix.ViewModel
                                             foreach (var item in Items)
                                             {
                                                 System.Diagnostics.Trace.WriteLine($"AddPELTAVIARensaTixFriend : {item.Guid} - {item.UserName}");
-                                                var collabusernentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(item.Guid);
-                                                var tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, ogentity.RowKey) { Ack = "Allow", Status = "Pending" };
+                                                var collabUserEntity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(item.Guid);
+                                                var tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabUserEntity.RowKey, ogentity.RowKey) { Ack = "Allow", Status = "Pending" };
                                                 if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(tempentity))
                                                 {
-                                                    tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(ogentity.RowKey, collabusernentity.RowKey) { Ack = "Request", Status = "Pending" };
+                                                    tempentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(ogentity.RowKey, collabUserEntity.RowKey) { Ack = "Request", Status = "Pending" };
                                                     if (await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(tempentity))
                                                     {
                                                         DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{item.UserName}님을 친구로 요청했습니다.");
                                                     }
                                                     else
                                                     {
-                                                        await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, ogentity.RowKey));
+                                                        await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(collabUserEntity.RowKey, ogentity.RowKey));
                                                         DravaRen.Helpers.SystemMessageHelper.ToastMessage($"{item.UserName}님을 친구로 요청했습니다. 인터넷 연결을 확인하세요.");
                                                     }
                                                 }
@@ -508,8 +508,8 @@ namespace RensaTix.ViewModel
                                         var axichatobjetentity = chatobjetentitys.FirstOrDefault();
 
                                         string[] values = { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail","UserID" };
-                                        var collabusernentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, values);
-                                        if (collabusernentity == null)
+                                        var collabUserEntity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, values);
+                                        if (collabUserEntity == null)
                                             continue;
                                         RensaTixObjetFriendViewModel temp = new RensaTixObjetFriendViewModel(item)
                                         {
@@ -518,8 +518,8 @@ namespace RensaTix.ViewModel
                                             TitleDescription = axichatobjetentity.Description,
                                             CoverImage = await DravaRen.Helpers.SCUtility.Instance.GetImageFileAsync(VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.ObroLixDataContainer, axichatobjetentity.CoverImage, "coverimage"),
                                             Command = RensaTixObjetItemCommand,
-                                            UserName = collabusernentity.UserName,
-                                            UserImage = await DravaRen.Helpers.SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity.RowKey),
+                                            UserName = collabUserEntity.UserName,
+                                            UserImage = await DravaRen.Helpers.SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity.RowKey),
                                             Date = DravaRen.Helpers.DateTimeFormat.EasyFormat(item.RegisterationTimeStamp, DateTimeKind.Utc),
                                             Entity = item,
                                             Option = "Found"

@@ -1040,7 +1040,7 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
                                     // The projection fetches only the columns used for the name
                                     // and thumbnail. A missing user leaves User and the image key
                                     // null.
-                                    var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == selvimexentity.PartitionKey || e.UserID == selvimexentity.PartitionKey, projection);
+                                    var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == selvimexentity.PartitionKey || e.UserID == selvimexentity.PartitionKey, projection);
                                     // Both Command and MenuCommand are the same
                                     // SelviMexItemCommand. The tap and the more-menu are told apart
                                     // only by CommandParam. CurrentObroLixEntity keeps the
@@ -1061,8 +1061,8 @@ public partial class MyRensaTixObjetManagerViewModel : ObservableObject
                                         ObroLixClassCode = selvimexentity.ObroLixClassCode,
                                         SelviMexKind = selvimexentity.MDXKind,
                                         CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer, selvimexentity.CoverImage, "coverimage"),
-                                        UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey),
-                                        User = collabusernentity?.UserName,
+                                        UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey),
+                                        User = collabUserEntity?.UserName,
                                         MicroQRCode = "http://www.objetshare.example/SelviMexViewer?guid=" + selvimexentity.MicroDocumentGuid,
                                         Entity = selvimexentity,
                                         CurrentObroLixEntity = item,

@@ -150,7 +150,7 @@ public partial class ObroLixChatViewModel : ObservableObject
                 break;
         }
 
-        PELTAVIAPlatformUserSignInItemEntity? collabusernentity;
+        PELTAVIAPlatformUserSignInItemEntity? collabUserEntity;
 
         // Get owner info
         if (!string.IsNullOrEmpty(entity.CreatorGuid))
@@ -159,12 +159,12 @@ public partial class ObroLixChatViewModel : ObservableObject
             var usercolum = new string[] { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID" };
 
             // Only these columns are requested; UserName and RowKey are the ones read below.
-            collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.CreatorGuid, usercolum);
+            collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.CreatorGuid, usercolum);
 
-            if (collabusernentity != null)
+            if (collabUserEntity != null)
             {
-                ObjetOwnerTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey);
-                ObjetOwner = collabusernentity?.UserName;
+                ObjetOwnerTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey);
+                ObjetOwner = collabUserEntity?.UserName;
                 ObjetOwnerKind = "Commerical Collection";
             }
         }
@@ -175,12 +175,12 @@ public partial class ObroLixChatViewModel : ObservableObject
             var usercolum = new string[] { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID" };
 
             // Without a creator, the partition key is treated as the owning user's row key.
-            collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey, usercolum);
+            collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey, usercolum);
 
-            if (collabusernentity != null)
+            if (collabUserEntity != null)
             {
-                ObjetOwnerTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey);
-                ObjetOwner = collabusernentity?.UserName;
+                ObjetOwnerTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey);
+                ObjetOwner = collabUserEntity?.UserName;
                 ObjetOwnerKind = "My Objet Collection";
             }
 

@@ -231,12 +231,12 @@ public partial class ObroLixCoverViewModel : ObservableObject
                     // The book's PartitionKey is matched against either the user's RowKey or
                     // UserID, so both forms of owner key find the user. If nothing matches, the
                     // user image and name stay unset.
-                    var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey || e.UserID == entity.PartitionKey, attrName);
-                    if (collabusernentity != null)
+                    var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey || e.UserID == entity.PartitionKey, attrName);
+                    if (collabUserEntity != null)
                     {
-                        var imgsrc = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey);
+                        var imgsrc = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey);
                         UserTImage = imgsrc;
-                        User = collabusernentity?.UserName;
+                        User = collabUserEntity?.UserName;
                     }
                 }
 

@@ -86,11 +86,11 @@ namespace RensaTix.ViewModel
 						if (selected.Kind == "FriendsObjet")
 						{
 							string[] columns = { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID", "ObroLixCode", "Timestamp" };
-							var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == selected.Entity.PartitionKey, columns);
-							if (collabusernentity != null)
+							var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == selected.Entity.PartitionKey, columns);
+							if (collabUserEntity != null)
 							{
 								var userentity = GlobalParameters.Instance.UserEntity;
-								var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabusernentity.RowKey)
+								var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabUserEntity.RowKey)
 								{
 									Ack = "Request",
 									Status = "Blocked"
@@ -98,7 +98,7 @@ namespace RensaTix.ViewModel
 
 								if (await ObroLixServiceManager.Instance.SaveTableDataAsync(friendEntity))
 								{
-									friendEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == userentity.RowKey && e.RowKey == collabusernentity.RowKey);
+									friendEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == userentity.RowKey && e.RowKey == collabUserEntity.RowKey);
 									if (friendEntity != null)
 									{
 										friendEntity.Status = "Blocked";
@@ -108,7 +108,7 @@ namespace RensaTix.ViewModel
 
 								var blockItem = DravaRen.Data.DataItemHelper.BuildDefaultDataItem();
 								blockItem.Name = "BlockUser";
-								DravaRen.Data.DataItemHelper.SetString(blockItem, "BlockeduserGuid", collabusernentity.RowKey);
+								DravaRen.Data.DataItemHelper.SetString(blockItem, "BlockeduserGuid", collabUserEntity.RowKey);
 								DravaRen.Data.DataItemHelper.SetString(blockItem, "BlockinguserGuid", userentity.RowKey);
 								DravaRen.Data.DataItemHelper.SetString(blockItem, "Where", "ObjetCollection");
 
@@ -120,7 +120,7 @@ namespace RensaTix.ViewModel
 									await LoadObroLixContent(null);
 								}
 
-								await Shell.Current.DisplayAlertAsync("알림", collabusernentity.UserName + "님의 오브제(들)이 차단되었습니다.", "확인");
+								await Shell.Current.DisplayAlertAsync("알림", collabUserEntity.UserName + "님의 오브제(들)이 차단되었습니다.", "확인");
 							}
 						}
 					}
@@ -152,11 +152,11 @@ namespace RensaTix.ViewModel
 										if (selected.Kind == "FriendsObjet")
 										{
 											string[] columns = { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID", "ObroLixCode", "Timestamp" };
-											var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == selected.Entity.PartitionKey, columns);
-											if (collabusernentity != null)
+											var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == selected.Entity.PartitionKey, columns);
+											if (collabUserEntity != null)
 											{
 												var userentity = GlobalParameters.Instance.UserEntity;
-												var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabusernentity.RowKey)
+												var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabUserEntity.RowKey)
 												{
 													Ack = "Request",
 													Status = "Blocked"
@@ -164,7 +164,7 @@ namespace RensaTix.ViewModel
 
 												if (await ObroLixServiceManager.Instance.SaveTableDataAsync(friendEntity))
 												{
-													friendEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == userentity.RowKey && e.RowKey == collabusernentity.RowKey);
+													friendEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == userentity.RowKey && e.RowKey == collabUserEntity.RowKey);
 													if (friendEntity != null)
 													{
 														friendEntity.Status = "Blocked";
@@ -174,7 +174,7 @@ namespace RensaTix.ViewModel
 
 												var blockItem = DravaRen.Data.DataItemHelper.BuildDefaultDataItem();
 												blockItem.Name = "BlockUser";
-												DravaRen.Data.DataItemHelper.SetString(blockItem, "BlockeduserGuid", collabusernentity.RowKey);
+												DravaRen.Data.DataItemHelper.SetString(blockItem, "BlockeduserGuid", collabUserEntity.RowKey);
 												DravaRen.Data.DataItemHelper.SetString(blockItem, "BlockinguserGuid", userentity.RowKey);
 												DravaRen.Data.DataItemHelper.SetString(blockItem, "Where", "ObjetCollection");
 
@@ -186,7 +186,7 @@ namespace RensaTix.ViewModel
 													await LoadObroLixContent(null);
 												}
 
-												await Shell.Current.DisplayAlertAsync("알림", collabusernentity.UserName + "님의 오브제(들)이 차단되었습니다.", "확인");
+												await Shell.Current.DisplayAlertAsync("알림", collabUserEntity.UserName + "님의 오브제(들)이 차단되었습니다.", "확인");
 											}
 										}
 										break;
@@ -323,16 +323,16 @@ namespace RensaTix.ViewModel
 									else
 									{
 										string[] columns = { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID" };
-										var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey, columns);
-										if (collabusernentity != null)
+										var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey, columns);
+										if (collabUserEntity != null)
 										{
 											var userentity = GlobalParameters.Instance.UserEntity;
-											var existingFriend = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.RowKey == collabusernentity.RowKey && e.PartitionKey == userentity.RowKey);
+											var existingFriend = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.RowKey == collabUserEntity.RowKey && e.PartitionKey == userentity.RowKey);
 											if (existingFriend == null)
 											{
-												if (await Shell.Current.DisplayAlertAsync("오브제 친구등록", collabusernentity.UserName + "님을 오브제 친구로 등록하시겠습니까?", "예", "아니오"))
+												if (await Shell.Current.DisplayAlertAsync("오브제 친구등록", collabUserEntity.UserName + "님을 오브제 친구로 등록하시겠습니까?", "예", "아니오"))
 												{
-													var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, userentity.RowKey)
+													var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(collabUserEntity.RowKey, userentity.RowKey)
 													{
 														Ack = "Allow",
 														Status = "Accepted"
@@ -340,25 +340,25 @@ namespace RensaTix.ViewModel
 
 													if (await ObroLixServiceManager.Instance.SaveTableDataAsync(friendEntity))
 													{
-														friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabusernentity.RowKey)
+														friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabUserEntity.RowKey)
 														{
 															Ack = "Request",
 															Status = "Accepted"
 														};
 
 														if (await ObroLixServiceManager.Instance.SaveTableDataAsync(friendEntity))
-															SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님을 오브제 친구로 등록했습니다.", ToastDuration.Long, 14);
+															SystemMessageHelper.ToastMessage(collabUserEntity.UserName + "님을 오브제 친구로 등록했습니다.", ToastDuration.Long, 14);
 														else
 														{
-															await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, userentity.RowKey));
-															SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님을 오브제 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
+															await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabUserEntity.RowKey, userentity.RowKey));
+															SystemMessageHelper.ToastMessage(collabUserEntity.UserName + "님을 오브제 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
 														}
 													}
 												}
 											}
 											else if (existingFriend.Status == "Blocked")
 											{
-												SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님은 오브제 친구목록에서 차단된 상태입니다. 차단을 해제해야 오브제 친구로 등록할 수 있습니다.", ToastDuration.Long, 14);
+												SystemMessageHelper.ToastMessage(collabUserEntity.UserName + "님은 오브제 친구목록에서 차단된 상태입니다. 차단을 해제해야 오브제 친구로 등록할 수 있습니다.", ToastDuration.Long, 14);
 												return;
 											}
 
@@ -888,10 +888,10 @@ namespace RensaTix.ViewModel
 								var objetentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixDataEntity>(e => e.Kind == "RensaTix" && e.ObroLixCode == obrolixcodeparam);
 								if (objetentity != null)
 								{
-									var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == objetentity.PartitionKey);
-									if (collabusernentity != null)
+									var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == objetentity.PartitionKey);
+									if (collabUserEntity != null)
 									{
-										var found = MyObjetItems.FirstOrDefault(s => s.Entity?.PartitionKey == collabusernentity.RowKey);
+										var found = MyObjetItems.FirstOrDefault(s => s.Entity?.PartitionKey == collabUserEntity.RowKey);
 										if (found != null)
 										{
 											SystemMessageHelper.ToastMessage(found.ObjetOwner + "님은 이미 오브제 친구로 등록되어 있습니다.", ToastDuration.Long, 14);
@@ -899,7 +899,7 @@ namespace RensaTix.ViewModel
 										}
 
 										var userentity = GlobalParameters.Instance.UserEntity;
-										var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, userentity.RowKey)
+										var friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(collabUserEntity.RowKey, userentity.RowKey)
 										{
 											Ack = "Allow",
 											Status = "Accepted"
@@ -907,7 +907,7 @@ namespace RensaTix.ViewModel
 
 										if (await ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(friendEntity))
 										{
-											friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabusernentity.RowKey)
+											friendEntity = new PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabUserEntity.RowKey)
 											{
 												Ack = "Request",
 												Status = "Accepted"
@@ -916,12 +916,12 @@ namespace RensaTix.ViewModel
 											if (await ObroLixServiceManager.Instance.SavePELTAVIARensaTixObjetFriendDataEntitysync(friendEntity))
 											{
 												await LoadObroLixContent(null);
-												SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님을 오브제 친구로 등록했습니다.", ToastDuration.Long, 14);
+												SystemMessageHelper.ToastMessage(collabUserEntity.UserName + "님을 오브제 친구로 등록했습니다.", ToastDuration.Long, 14);
 											}
 											else
 											{
-												await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabusernentity.RowKey, userentity.RowKey));
-												SystemMessageHelper.ToastMessage(collabusernentity.UserName + "님을 오브제 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
+												await ObroLixServiceManager.Instance.DeleteTableDataAsync(new PELTAVIARensaTixObjetFriendDataEntity(collabUserEntity.RowKey, userentity.RowKey));
+												SystemMessageHelper.ToastMessage(collabUserEntity.UserName + "님을 오브제 친구로 등록중 문제가 발생했습니다.. 인터넷 연결을 확인하세요.", ToastDuration.Long, 14);
 											}
 										}
 									}

@@ -104,30 +104,30 @@ namespace RensaTix.ViewModel
                     IconFuncGeoGeo = null;
                     break;
             }
-            PELTAVIAPlatformUserSignInItemEntity collabusernentity = null;
+            PELTAVIAPlatformUserSignInItemEntity collabUserEntity = null;
             // With a creator set, that creator is shown as owner. Without one, the owner is looked
             // up from PartitionKey.
             if (!String.IsNullOrEmpty(entity.CreatorGuid))
             {
-                collabusernentity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(entity.CreatorGuid);
+                collabUserEntity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(entity.CreatorGuid);
 
-                if (collabusernentity != null)
+                if (collabUserEntity != null)
                 {
-                    var a = await SCUtility.Instance.GetUserTImageSourceByTImage(collabusernentity?.UserPhotoThumbnail);
+                    var a = await SCUtility.Instance.GetUserTImageSourceByTImage(collabUserEntity?.UserPhotoThumbnail);
                     ObroLixOwnerTImage = a;
-                    ObroLixOwnerName = collabusernentity?.UserName;
+                    ObroLixOwnerName = collabUserEntity?.UserName;
                     ObjetOwnerKind = "Commerical Collection";
                 }
             }
             else
             {
-                collabusernentity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(entity.PartitionKey);
+                collabUserEntity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(entity.PartitionKey);
 
-                if (collabusernentity != null)
+                if (collabUserEntity != null)
                 {
-                    var a = await SCUtility.Instance.GetUserTImageSourceByTImage(collabusernentity?.UserPhotoThumbnail);
+                    var a = await SCUtility.Instance.GetUserTImageSourceByTImage(collabUserEntity?.UserPhotoThumbnail);
                     ObroLixOwnerTImage = a;
-                    ObroLixOwnerName = collabusernentity?.UserName;
+                    ObroLixOwnerName = collabUserEntity?.UserName;
                     ObjetOwnerKind = "My Objet Collection";
                 }
                 // This overrides the kind set above: "내 오브제" when the signed-in user's RowKey

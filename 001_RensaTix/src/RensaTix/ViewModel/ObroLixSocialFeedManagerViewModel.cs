@@ -330,7 +330,7 @@ namespace RensaTix.ViewModel
                                 {
                                     // Looks up the owner of the selected post by the post's
                                     // UserGuid, reading only the listed columns.
-                                    VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity collabusernentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == founditem.UserGuid, new string[]
+                                    VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity collabUserEntity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == founditem.UserGuid, new string[]
                                     {
                             "RowKey",
                             "PartitionKey",
@@ -340,11 +340,11 @@ namespace RensaTix.ViewModel
                             "ObroLixCode",
                             "Timestamp"
                                     });
-                                    if (collabusernentity != null)
+                                    if (collabUserEntity != null)
                                     {
                                         List<PreloadingData> currentpreloadingdatalist = PreloadingFeedItemDataManager.Instance.CurrentPreloadingData;
                                         // 차단
-                                        var finds = SelviMexContentItems.Where(item => item.UserGuid == collabusernentity.RowKey).ToList();
+                                        var finds = SelviMexContentItems.Where(item => item.UserGuid == collabUserEntity.RowKey).ToList();
                                         if (finds != null && finds.Count > 0)
                                         {
                                             // 전체 컨텐츠 차단 필요 
@@ -377,7 +377,7 @@ namespace RensaTix.ViewModel
                                         var userentity = GlobalParameters.Instance.UserEntity;
 
                                         // 차단친구 상태 
-                                        var blockedentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabusernentity.RowKey)
+                                        var blockedentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabUserEntity.RowKey)
                                         {
                                             Ack = "Request",
                                             Status = "Blocked",
@@ -387,7 +387,7 @@ namespace RensaTix.ViewModel
                                         if (result1 == true)
                                         {
                                             // 양방향 계산 
-                                            var frienditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity>(e => e.RowKey == collabusernentity.RowKey && e.PartitionKey == userentity.RowKey);
+                                            var frienditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity>(e => e.RowKey == collabUserEntity.RowKey && e.PartitionKey == userentity.RowKey);
                                             if (frienditem != null)
                                             {
                                                 // 차단 
@@ -401,7 +401,7 @@ namespace RensaTix.ViewModel
                                         // source.
                                         DataItem blockdata = DataItemHelper.BuildDefaultDataItem();
                                         blockdata.Name = "BlockUser";
-                                        DataItemHelper.SetString(blockdata, "BlockeduserGuid", collabusernentity.RowKey);
+                                        DataItemHelper.SetString(blockdata, "BlockeduserGuid", collabUserEntity.RowKey);
                                         DataItemHelper.SetString(blockdata, "BlockinguserGuid", userentity.RowKey);
                                         DataItemHelper.SetString(blockdata, "Where", "SocialFeed");
 
@@ -409,7 +409,7 @@ namespace RensaTix.ViewModel
                                         // 추가 로그기록 
                                         await LogHelper.CreateLogWithResult(GlobalParameters.Instance.UserEntity?.RowKey, "Report", "BlockReport", "RensaTix", "ReportSend", JsonDataController.GetJSONStringFromData(blockdata) ?? "");
 
-                                        await Shell.Current.DisplayAlert("알림", $"{collabusernentity.UserName}님의 오브제 피드가 차단되었습니다.", "확인");
+                                        await Shell.Current.DisplayAlert("알림", $"{collabUserEntity.UserName}님의 오브제 피드가 차단되었습니다.", "확인");
                                     }
                                 }
                             }
@@ -444,7 +444,7 @@ namespace RensaTix.ViewModel
                                                             // Runs the same block sequence as the ProfileClose
                                                             // case above. A change to one should be made in
                                                             // both.
-                                                            VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity collabusernentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == founditem.UserGuid, new string[]
+                                                            VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity collabUserEntity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == founditem.UserGuid, new string[]
                                                             {
                                                  "RowKey",
                                                  "PartitionKey",
@@ -454,11 +454,11 @@ namespace RensaTix.ViewModel
                                                  "ObroLixCode",
                                                  "Timestamp"
                                                             });
-                                                            if (collabusernentity != null)
+                                                            if (collabUserEntity != null)
                                                             {
                                                                 List<PreloadingData> currentpreloadingdatalist = PreloadingFeedItemDataManager.Instance.CurrentPreloadingData;
                                                                 // 차단
-                                                                var finds = SelviMexContentItems.Where(item => item.UserGuid == collabusernentity.RowKey).ToList();
+                                                                var finds = SelviMexContentItems.Where(item => item.UserGuid == collabUserEntity.RowKey).ToList();
                                                                 if (finds != null && finds.Count > 0)
                                                                 {
                                                                     // 전체 컨텐츠 차단 필요 
@@ -491,7 +491,7 @@ namespace RensaTix.ViewModel
                                                                 var userentity = GlobalParameters.Instance.UserEntity;
 
                                                                 // 차단친구 상태 
-                                                                var blockedentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabusernentity.RowKey)
+                                                                var blockedentity = new VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity(userentity.RowKey, collabUserEntity.RowKey)
                                                                 {
                                                                     Ack = "Request",
                                                                     Status = "Blocked",
@@ -501,7 +501,7 @@ namespace RensaTix.ViewModel
                                                                 if (result1 == true)
                                                                 {
                                                                     // 양방향 계산 
-                                                                    var frienditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity>(e => e.RowKey == collabusernentity.RowKey && e.PartitionKey == userentity.RowKey);
+                                                                    var frienditem = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.PELTAVIARensaTixObjetFriendDataEntity>(e => e.RowKey == collabUserEntity.RowKey && e.PartitionKey == userentity.RowKey);
                                                                     if (frienditem != null)
                                                                     {
                                                                         // 차단 
@@ -512,14 +512,14 @@ namespace RensaTix.ViewModel
 
                                                                 DataItem blockdata = DataItemHelper.BuildDefaultDataItem();
                                                                 blockdata.Name = "BlockUser";
-                                                                DataItemHelper.SetString(blockdata, "BlockeduserGuid", collabusernentity.RowKey);
+                                                                DataItemHelper.SetString(blockdata, "BlockeduserGuid", collabUserEntity.RowKey);
                                                                 DataItemHelper.SetString(blockdata, "BlockinguserGuid", userentity.RowKey);
                                                                 DataItemHelper.SetString(blockdata, "Where", "SocialFeed");
 
                                                                 // 추가 로그기록 
                                                                 await LogHelper.CreateLogWithResult(GlobalParameters.Instance.UserEntity?.RowKey, "Report", "BlockReport", "RensaTix", "ReportSend", JsonDataController.GetJSONStringFromData(blockdata) ?? "");
 
-                                                                await Shell.Current.DisplayAlert("알림", $"{collabusernentity.UserName}님의 오브제 피드가 차단되었습니다.", "확인");
+                                                                await Shell.Current.DisplayAlert("알림", $"{collabUserEntity.UserName}님의 오브제 피드가 차단되었습니다.", "확인");
                                                             }
                                                         }
                                                         break;

@@ -658,7 +658,7 @@ namespace RensaTix.ViewModel
                         IsObroLix = false;
 
                         //파트너 프로파일 아이템 참조
-                        var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == _selvimexentity.PartitionKey || e.UserID == _selvimexentity.PartitionKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID"]);
+                        var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == _selvimexentity.PartitionKey || e.UserID == _selvimexentity.PartitionKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID"]);
 
                         CurrentSelviMexCoverViewModel = new SelviMexCoverViewModel(_selvimexentity)
                         {
@@ -681,8 +681,8 @@ namespace RensaTix.ViewModel
                             SelviMexKind = _selvimexentity.MDXKind,
 
                             CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer, _selvimexentity.CoverImage, "coverimage", "ObroLixCoverImage", false),
-                            UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey),
-                            User = collabusernentity?.UserName,
+                            UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey),
+                            User = collabUserEntity?.UserName,
 
                             Entity = _selvimexentity,
                             Option = "Found"
@@ -692,14 +692,14 @@ namespace RensaTix.ViewModel
                     {
                         IsObroLix = true;
                         //파트너 프로파일 아이템 참조
-                        var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == _entity.PartitionKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID"]);
+                        var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == _entity.PartitionKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID"]);
 
                         CurrentObroLixCoverViewModel = new ObroLixViewModel()
                         {
                             CoverImage = await SCUtility.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer, _entity.CoverImage, "coverimage", "ObroLixCoverImage", false),
 
-                            ObjetOwnerTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey),
-                            ObjetOwner = collabusernentity?.UserName,
+                            ObjetOwnerTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey),
+                            ObjetOwner = collabUserEntity?.UserName,
 
                             ObjetNameText = _entity.ObjetName,
                             Date = DateTimeFormat.EasyFormat(_entity.RegitserationTimeStamp, DateTimeKind.Local),
@@ -723,13 +723,13 @@ namespace RensaTix.ViewModel
                     foreach (var item in assets)
                     {
                         // A friend without a profile row is skipped entirely.
-                        var collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID", "ObroLixCode"]);
+                        var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID", "ObroLixCode"]);
 
                         //상대방 상태 확인.
-                        if (collabusernentity != null)
+                        if (collabUserEntity != null)
                         {
                             //상대방 봇(수호천사) 상태 확인.
-                            var statusentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixAgentRobotDataEntity>(e => e.OwnerGuid == collabusernentity.RowKey && e.Kind == "RensaTixRobot");
+                            var statusentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixAgentRobotDataEntity>(e => e.OwnerGuid == collabUserEntity.RowKey && e.Kind == "RensaTixRobot");
                             if (statusentity != null)
                             {
                                 Trace.WriteLine("CollabAXIuserViewModel Found Status : " + statusentity.RowKey + " => " + statusentity.Status);
@@ -739,17 +739,17 @@ namespace RensaTix.ViewModel
                             {
                                 Command = ContentItemCommand,
 
-                                UserName = collabusernentity.UserName,
-                                UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity.RowKey),
+                                UserName = collabUserEntity.UserName,
+                                UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity.RowKey),
 
                                 Date = DateTimeFormat.EasyFormat(item.RegisterationTimeStamp, DateTimeKind.Local),
                                 Guid = item.RowKey,
 
                                 CurrentPELTAVIARensaTixObjetFriendDataEntity = item,
-                                UserEntity = collabusernentity,
+                                UserEntity = collabUserEntity,
 
                                 IsAlive = statusentity != null && statusentity.Status == "Active" ? true : false,
-                                ObroLixCode = collabusernentity.ObroLixCode
+                                ObroLixCode = collabUserEntity.ObroLixCode
                             };
                             // Only accepted friends are added to the list. Pending, blocked and
                             // unknown statuses get a status text but are dropped.

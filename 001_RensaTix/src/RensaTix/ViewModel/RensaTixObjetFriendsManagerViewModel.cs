@@ -403,20 +403,20 @@ namespace RensaTix.ViewModel
                     }
                     foreach (var item in datalist)
                     {
-                        var collabusernentity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID"]);
+                        var collabUserEntity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, ["RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID"]);
                         // Rows whose user entity is not found are skipped without notice, so the
                         // list can hold fewer entries than the table has rows for this partition.
-                        if (collabusernentity is not null)
+                        if (collabUserEntity is not null)
                         {
                             CollabAXIuserViewModel citem = new(item)
                             {
                                 Command = ContentItemCommand,
-                                UserName = collabusernentity.UserName,
-                                UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity.RowKey),
+                                UserName = collabUserEntity.UserName,
+                                UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity.RowKey),
                                 Date = DateTimeFormat.EasyFormat(item.RegisterationTimeStamp, DateTimeKind.Utc),
                                 Guid = item.RowKey,
                                 CurrentPELTAVIARensaTixObjetFriendDataEntity = item,
-                                UserEntity = collabusernentity,
+                                UserEntity = collabUserEntity,
                             };
                             // Filters by the chip selected when the load started. A key that
                             // matches none of the four cases adds no rows at all.

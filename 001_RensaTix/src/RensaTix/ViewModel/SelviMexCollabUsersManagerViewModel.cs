@@ -143,17 +143,17 @@ public class SelviMexCollabUsersManagerViewModel : ObservableObject
                                     Trace.WriteLine("AddPELTAVIAUser : " + item.UserName + " - " + item.UserName);
                                     string[] selectproperties = { "RowKey", nameof(item.PartitionKey), nameof(CollabAXIuserViewModel.UserName), nameof(CollabAXIuserViewModel.UserPhotoThumbnail), "UserID" };
                                     //협업에 사용자 추가
-                                    PELTAVIAPlatformUserSignInItemEntity? collabusernentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.RowKey, selectproperties);
+                                    PELTAVIAPlatformUserSignInItemEntity? collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.RowKey, selectproperties);
                                     // If the save succeeds but the user lookup returns nothing,
                                     // the row exists in the table but is not shown until the next
                                     // "Opened".
-                                    if (collabusernentity != null)
+                                    if (collabUserEntity != null)
                                     {
                                         CollabAXIuserViewModel newcollabuser = new CollabAXIuserViewModel(entity);
                                         newcollabuser.Guid = entity.RowKey;
                                         newcollabuser.Command = ContentItemCommand;
-                                        newcollabuser.UserName = collabusernentity.UserName;
-                                        ImageSource usersnaplicons = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity.RowKey);
+                                        newcollabuser.UserName = collabUserEntity.UserName;
+                                        ImageSource usersnaplicons = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity.RowKey);
                                         newcollabuser.UserImage = usersnaplicons;
                                         newcollabuser.Date = DateTimeFormat.EasyFormat(entity.RegisterationDate, DateTimeKind.Utc);
                                         newcollabuser.CurrentSelviMexUserDataEntity = entity;
@@ -163,8 +163,8 @@ public class SelviMexCollabUsersManagerViewModel : ObservableObject
                                         _ = Task.Run(async () =>
                                         {
                                             await PELTAVIAMessagingHelper.Instance.SendSimpleMessageAsync("UserMessage", "Received",
-                                                "PELTAVIAPlatformUser", collabusernentity.RowKey,
-                                                collabusernentity.UserName + "님을 엑시북 협업자로 추가하였습니다.",
+                                                "PELTAVIAPlatformUser", collabUserEntity.RowKey,
+                                                collabUserEntity.UserName + "님을 엑시북 협업자로 추가하였습니다.",
                                                 "엑시북 '" + _bookentity.TitleText + "'에 협업자로 추가되었습니다. 엑시북 편집 권한이 부여되었습니다.", "Text",
                                                 "SelviMex", _bookentity.RowKey);
                                         });

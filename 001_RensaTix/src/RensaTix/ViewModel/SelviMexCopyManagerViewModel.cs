@@ -183,7 +183,7 @@ namespace RensaTix.ViewModel
                     // The cover owner is looked up by either RowKey or UserID matching the book's
                     // PartitionKey, reading only the listed columns; a null result still builds
                     // the cover, with null user name and image key.
-                    PELTAVIAPlatformUserSignInItemEntity? collabusernentity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == this._entity.PartitionKey || e.UserID == this._entity.PartitionKey, select);
+                    PELTAVIAPlatformUserSignInItemEntity? collabUserEntity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == this._entity.PartitionKey || e.UserID == this._entity.PartitionKey, select);
                     CurrentSelviMexCoverViewModel = new SelviMexCoverViewModel(this._entity)
                     {
                         SelviMexClass = "SelviMex",
@@ -198,8 +198,8 @@ namespace RensaTix.ViewModel
                         ObroLixClassCode = this._entity.ObroLixClassCode,
                         SelviMexKind = this._entity.MDXKind,
                         CoverImage = await SCUtility.Instance.GetImageFileAsync(CloudServices.ObroLixServiceManager.SelviMexDataContainer, this._entity.CoverImage, "coverimage"),
-                        UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey),
-                        User = collabusernentity?.UserName,
+                        UserTImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey),
+                        User = collabUserEntity?.UserName,
                         Entity = this._entity,
                         Option = "Found",
                     };
@@ -228,13 +228,13 @@ namespace RensaTix.ViewModel
                     foreach (var item in chatBotFriendentities)
                     {
                         // Friends with no matching sign-in record are skipped silently.
-                        collabusernentity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, select);
-                        if (collabusernentity != null)
+                        collabUserEntity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == item.RowKey, select);
+                        if (collabUserEntity != null)
                         {
                             // Liveness comes from the contact's "RensaTixRobot" agent record; no
                             // record, or any status other than "Active", shows the contact as not
                             // alive.
-                            var statusentity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixAgentRobotDataEntity>(e => e.OwnerGuid == collabusernentity.RowKey && e.Kind == "RensaTixRobot");
+                            var statusentity = await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixAgentRobotDataEntity>(e => e.OwnerGuid == collabUserEntity.RowKey && e.Kind == "RensaTixRobot");
                             if (statusentity != null)
                             {
                                 Trace.WriteLine($"CollabAXIuserViewModel Found Status : {statusentity.RowKey} => { statusentity.Status}");
@@ -242,12 +242,12 @@ namespace RensaTix.ViewModel
                             T = new CollabAXIuserViewModel(item)
                             {
                                 Command = this.ContentItemCommand,
-                                UserName = collabusernentity.UserName,
-                                UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabusernentity.RowKey),
+                                UserName = collabUserEntity.UserName,
+                                UserImage = await SCUtility.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity.RowKey),
                                 Date = DateTimeFormat.EasyFormat(item.RegisterationTimeStamp),
                                 Guid = item.RowKey,
                                 CurrentPELTAVIARensaTixObjetFriendDataEntity = item,
-                                UserEntity = collabusernentity,
+                                UserEntity = collabUserEntity,
                                 IsAlive = (statusentity?.Status == "Active" ? true : false)
                             };
                             switch (item.Status)

@@ -444,7 +444,7 @@ namespace RensaTix.ViewModel
                                 // The owner is the user whose RowKey or UserID equals the book's
                                 // PartitionKey. If no user is found, User and the user image
                                 // lookup get null.
-                                var collabusernentity = await ObroLixServiceManager.Instance
+                                var collabUserEntity = await ObroLixServiceManager.Instance
                                     .GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(e => e.RowKey == entity.PartitionKey || e.UserID == entity.PartitionKey, filters);
 
                                 var founditem = new SelviMexCoverViewModel(entity)
@@ -464,8 +464,8 @@ namespace RensaTix.ViewModel
                                     ObroLixClassCode = entity.ObroLixClassCode,
                                     SelviMexKind = entity.MDXKind,
                                     CoverImage = await CXService.Instance.GetImageFileAsync(ObroLixServiceManager.SelviMexDataContainer, entity.CoverImage, "coverimage", null, false),
-                                    UserTImage = await CXService.Instance.GetUserTImageSourceByGuidAsync(collabusernentity?.RowKey),
-                                    User = collabusernentity?.UserName,
+                                    UserTImage = await CXService.Instance.GetUserTImageSourceByGuidAsync(collabUserEntity?.RowKey),
+                                    User = collabUserEntity?.UserName,
                                     MicroQRCode = "http://www.bookviewer.example/BookViewer?guid=" + entity.MicroDocumentGuid,
                                     Entity = entity,
                                     Option = "Found"
