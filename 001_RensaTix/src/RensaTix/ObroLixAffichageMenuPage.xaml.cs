@@ -1,5 +1,0 @@
-namespace RensaTix;
-
-public partial class ObroLixChatManagerPage : ContentPage, IQueryAttributable
-{
-}

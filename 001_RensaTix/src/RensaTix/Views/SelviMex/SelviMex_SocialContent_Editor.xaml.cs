@@ -1,9 +1,0 @@
-
-
-
-namespace RensaTix.Views.SelviMex;
-
-public partial class SelviMexObjetSocialContentEditorPopup : CommunityToolkit.Maui.Views.Popup<bool>
-{
-
-}
