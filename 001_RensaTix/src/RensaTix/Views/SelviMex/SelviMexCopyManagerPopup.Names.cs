@@ -2,8 +2,8 @@ using CommunityToolkit.Maui.Views;
 
 namespace RensaTix.Views.SelviMex;
 
-// The named views the copy popup's InitializeComponent (Microsoft.Maui.Controls.Xaml.AXIBookCopyManagerPopup.sg.cs,
-// the popup's built form under its other name) sets.
+// The named views the copy popup's InitializeComponent (SelviMexCopyManagerPopup.Layout.cs,
+// the popup's built form) sets.
 public partial class SelviMexCopyManagerPopup : Popup<bool>
 {
     SelviMexCopyManagerPopup axiBookCopyManagerPopup;
