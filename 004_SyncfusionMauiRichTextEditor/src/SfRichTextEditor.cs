@@ -2285,45 +2285,45 @@ namespace Syncfusion.Maui.RichTextEditor
                 {
                     if (_toolbar?._primaryToolbar != null)
                     {
-                        List<BaseToolbarItem> _items = _toolbar._primaryToolbar.Items.ToList();
-                        ObservableCollection<BaseToolbarItem> _chartItems = new ObservableCollection<BaseToolbarItem>();
+                        List<BaseToolbarItem> currentItems = _toolbar._primaryToolbar.Items.ToList();
+                        ObservableCollection<BaseToolbarItem> updatedItems = new ObservableCollection<BaseToolbarItem>();
 
                         var index = e.NewStartingIndex;
 
-                        foreach (var value in _items)
+                        foreach (var value in currentItems)
                         {
                             if (value != null)
                             {
-                                _chartItems.Add(value);
+                                updatedItems.Add(value);
                             }
                         }
 
                         foreach (var item in e.NewItems)
                         {
-                            if (item is RichTextToolbarItem chartItem)
+                            if (item is RichTextToolbarItem richTextItem)
                             {
-                                if (chartItem != null)
+                                if (richTextItem != null)
                                 {
                                     BaseToolbarItem toolbarItem;
 
-                                    if (chartItem.Type == RichTextToolbarOptions.Separator)
+                                    if (richTextItem.Type == RichTextToolbarOptions.Separator)
                                     {
                                         toolbarItem = _toolbar.GetSeparatorItem();
                                     }
                                     else
                                     {
-                                        toolbarItem = _toolbar.CreateToolbarItem(chartItem.Type);
+                                        toolbarItem = _toolbar.CreateToolbarItem(richTextItem.Type);
                                     }
 
                                     if (toolbarItem != null)
                                     {
-                                        if (index < _chartItems.Count)
+                                        if (index < updatedItems.Count)
                                         {
-                                            _chartItems.Insert(index, toolbarItem);
+                                            updatedItems.Insert(index, toolbarItem);
                                         }
-                                        else if (!_chartItems.Contains(toolbarItem))
+                                        else if (!updatedItems.Contains(toolbarItem))
                                         {
-                                            _chartItems.Add(toolbarItem);
+                                            updatedItems.Add(toolbarItem);
                                         }
                                     }
                                 }
@@ -2331,7 +2331,7 @@ namespace Syncfusion.Maui.RichTextEditor
                         }
 
                         _toolbar._primaryToolbar.Items.Clear();
-                        _toolbar._primaryToolbar.Items = _chartItems;
+                        _toolbar._primaryToolbar.Items = updatedItems;
                     }
                 }
             }
@@ -2351,20 +2351,20 @@ namespace Syncfusion.Maui.RichTextEditor
                             index++;
                         }
 
-                        List<BaseToolbarItem> _items = _toolbar._primaryToolbar.Items.ToList();
-                        ObservableCollection<BaseToolbarItem> _chartItems = new ObservableCollection<BaseToolbarItem>();
+                        List<BaseToolbarItem> currentItems = _toolbar._primaryToolbar.Items.ToList();
+                        ObservableCollection<BaseToolbarItem> updatedItems = new ObservableCollection<BaseToolbarItem>();
 
-                        foreach (var value in _items)
+                        foreach (var value in currentItems)
                         {
                             if (value != null)
                             {
-                                _chartItems.Add(value);
+                                updatedItems.Add(value);
                             }
                         }
 
                         _toolbar._primaryToolbar.Items.Clear();
 
-                        _toolbar._primaryToolbar.Items = _chartItems;
+                        _toolbar._primaryToolbar.Items = updatedItems;
                     }
                 }
             }
