@@ -1941,11 +1941,11 @@ namespace Syncfusion.Maui.RichTextEditor
                 _manager.JavaScriptBridge.FormatChanged += OnJavaScriptFormatChanged;
                 _manager.JavaScriptBridge.SelectionChanged += OnJavaScriptSelectionChanged;
                 _manager.JavaScriptBridge.ContentChanged += OnContentChanged;
-                _manager.JavaScriptBridge.MessageReceived += OnJavaScriptMessageReceived1;
+                _manager.JavaScriptBridge.MessageReceived += OnJavaScriptFocusMessageReceived;
             }
         }
 
-        private void OnJavaScriptMessageReceived1(object? sender, JavaScriptMessageEventArgs e)
+        private void OnJavaScriptFocusMessageReceived(object? sender, JavaScriptMessageEventArgs e)
         {
             using var jsonDoc = JsonDocument.Parse(e.Message);
             var root = jsonDoc.RootElement;
