@@ -784,9 +784,9 @@ namespace Syncfusion.Maui.RichTextEditor
                 if (_webViewRef != null && _webViewRef.TryGetTarget(out View? webView))
                 {
                     double htmlFontSize = getHtmlFontSize(fontSize);
-                    string regfix = @"^\s*<div\b[^>]*>\s*<font\b[^>]*>[\s\S]*?</div>\s*$";
-                    string toupdate = html != null && Regex.IsMatch(html, regfix, RegexOptions.IgnoreCase) ? html : $"<div><font size=\"{htmlFontSize}\">{html}</font></div>";
-                    string safeUpdate = JsonSerializer.Serialize(toupdate);
+                    string fontWrappedHtmlPattern = @"^\s*<div\b[^>]*>\s*<font\b[^>]*>[\s\S]*?</div>\s*$";
+                    string wrappedHtml = html != null && Regex.IsMatch(html, fontWrappedHtmlPattern, RegexOptions.IgnoreCase) ? html : $"<div><font size=\"{htmlFontSize}\">{html}</font></div>";
+                    string safeUpdate = JsonSerializer.Serialize(wrappedHtml);
                     if (!isHybrid)
                     {
                         (webView as Microsoft.Maui.Controls.WebView)?.Eval($"editor.innerHTML = {safeUpdate};");
