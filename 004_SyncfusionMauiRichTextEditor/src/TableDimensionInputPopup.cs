@@ -79,10 +79,10 @@ namespace Syncfusion.Maui.RichTextEditor
 
             if (EnableLiquidGlassEffect)
             {
-                var glassEffectView = EnableGlassEffect(colEntry);
-                var glassEffectView1 = EnableGlassEffect(rowEntry);
-                layout.Add(glassEffectView);
-                layout.Add(glassEffectView1);
+                var columnGlassEffectView = EnableGlassEffect(colEntry);
+                var rowGlassEffectView = EnableGlassEffect(rowEntry);
+                layout.Add(columnGlassEffectView);
+                layout.Add(rowGlassEffectView);
             }
             else
             {
