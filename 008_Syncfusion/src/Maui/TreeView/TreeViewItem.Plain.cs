@@ -25,19 +25,19 @@ namespace Syncfusion.Maui.TreeView
         /// </summary>
         public TreeViewItemInfoBase TreeViewItemInfo { get; internal set; } = null!;
 
-        internal void AddChild(View? e)
+        internal void AddChild(View? view)
         {
-            if (e is not null)
+            if (view is not null)
             {
-                this.Content = e;
+                this.Content = view;
             }
         }
 
-        internal void SetItemVisibility(bool e)
+        internal void SetItemVisibility(bool isVisible)
         {
-            if (IsVisible != e)
+            if (IsVisible != isVisible)
             {
-                IsVisible = e;
+                IsVisible = isVisible;
             }
         }
 
@@ -46,9 +46,9 @@ namespace Syncfusion.Maui.TreeView
             return IsVisible;
         }
 
-        internal void UpdatePropertyChanged(string p)
+        internal void UpdatePropertyChanged(string propertyName)
         {
-            OnPropertyChanged(p);
+            OnPropertyChanged(propertyName);
         }
 
         /// <summary>

@@ -138,8 +138,8 @@ namespace Syncfusion.TreeView.Engine
         /// <summary>
         /// Called when node need to insert or remove from checkeditems collection.
         /// </summary>
-        /// <param name="e">Tree view node.</param>
-        internal virtual void UpdateCheckedItems(TreeViewNode e)
+        /// <param name="node">Tree view node.</param>
+        internal virtual void UpdateCheckedItems(TreeViewNode node)
         {
         }
         /// <summary>
@@ -147,11 +147,11 @@ namespace Syncfusion.TreeView.Engine
         /// change is applied with property processing suspended so it does not re-enter
         /// Nodes_PropertyChanged and cascade again.
         /// </summary>
-        internal void UpdateChildNodes(TreeViewNode nod, bool? isChecked, bool isNeedToUpdateCheckedItems = true)
+        internal void UpdateChildNodes(TreeViewNode parentNode, bool? isChecked, bool isNeedToUpdateCheckedItems = true)
         {
-            for (int i = 0; i < nod?.ChildNodes?.Count; i++)
+            for (int i = 0; i < parentNode?.ChildNodes?.Count; i++)
             {
-                var node = nod.ChildNodes[i];
+                var node = parentNode.ChildNodes[i];
                 if (node.HasChildNodes)
                     UpdateChildNodes(node, isChecked, isNeedToUpdateCheckedItems);
                 this.SuspendPropertyChangeProcess = true;
@@ -175,41 +175,41 @@ namespace Syncfusion.TreeView.Engine
             var parentNode = node.ParentNode;
             if (parentNode != null && parentNode.HasChildNodes)
             {
-                var isntNull = parentNode.IsChecked;
+                var newParentIsChecked = parentNode.IsChecked;
 
                 // Checking a child makes the parent true only when every sibling is true; any
                 // false or null sibling leaves it indeterminate (null).
                 if (isChecked == true)
                 {
-                    if (parentNode.ChildNodes.Any(nod => nod.IsChecked == false || nod.IsChecked == null))
+                    if (parentNode.ChildNodes.Any(childNode => childNode.IsChecked == false || childNode.IsChecked == null))
                     {
-                        isntNull = null;
+                        newParentIsChecked = null;
                     }
                     else
                     {
-                        isntNull = true;
+                        newParentIsChecked = true;
                     }
                 }
                 else if (isChecked == false)
                 {
-                    if (parentNode.ChildNodes.Any(nod => nod.IsChecked == true || nod.IsChecked == null))
+                    if (parentNode.ChildNodes.Any(childNode => childNode.IsChecked == true || childNode.IsChecked == null))
                     {
-                        isntNull = null;
+                        newParentIsChecked = null;
                     }
                     else
                     {
-                        isntNull = false;
+                        newParentIsChecked = false;
                     }
                 }
                 else
                 {
-                    isntNull = null;
+                    newParentIsChecked = null;
                 }
 
-                if (parentNode.IsChecked != isntNull)
+                if (parentNode.IsChecked != newParentIsChecked)
                 {
                     this.SuspendPropertyChangeProcess = true;
-                    parentNode.SetIsChecked(isntNull, true);
+                    parentNode.SetIsChecked(newParentIsChecked, true);
                     this.SuspendPropertyChangeProcess = false;
                     if (isNeedToUpdateCheckedItems)
                         UpdateCheckedItems(parentNode);

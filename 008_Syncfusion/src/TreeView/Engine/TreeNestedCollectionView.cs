@@ -49,14 +49,14 @@ namespace Syncfusion.TreeView.Engine
                     {
                         if (this.treeView?.HierarchyPropertyDescriptors != null)
                         {
-                            foreach (HierarchyPropertyDescriptor descriptor2 in (IEnumerable)this.treeView.HierarchyPropertyDescriptors)
+                            foreach (HierarchyPropertyDescriptor hierarchyDescriptor in (IEnumerable)this.treeView.HierarchyPropertyDescriptors)
                             {
                                 // The type match is exact, so a derived type does not use its base
                                 // type's descriptor and falls back to ChildPropertyName.
-                                if (descriptor2.TargetType == e.ParentItem.GetType())
+                                if (hierarchyDescriptor.TargetType == e.ParentItem.GetType())
                                 {
-                                    e.ChildItems = GetChildSource(e.ParentItem, descriptor2.ChildPropertyName);
-                                    descriptor = descriptor2;
+                                    e.ChildItems = GetChildSource(e.ParentItem, hierarchyDescriptor.ChildPropertyName);
+                                    descriptor = hierarchyDescriptor;
                                     break;
                                 }
                             }
