@@ -317,14 +317,14 @@ namespace Syncfusion.Maui.DataForm
                 // was.
                 if ((itemsSourceCollection[0] as object)?.GetType() == typeof(string))
                 {
-                    List<string> newConcurrentDictionarys = new List<string>();
+                    List<string> displayValues = new List<string>();
                     foreach (var value in itemsSourceCollection)
                     {
                         var displayValue = GetDisplayAttributeValue(displayAttribute, value != null ? value.ToString() ?? string.Empty : string.Empty);
-                        newConcurrentDictionarys.Add(displayValue);
+                        displayValues.Add(displayValue);
                     }
 
-                    return newConcurrentDictionarys;
+                    return displayValues;
                 }
                 else
                 {
@@ -337,9 +337,9 @@ namespace Syncfusion.Maui.DataForm
                         {
                             if (property.PropertyType == typeof(String))
                             {
-                                var value1 = property.GetValue(item);
-                                var value2 = GetDisplayAttributeValue(displayAttribute, value1 != null ? value1.ToString() ?? string.Empty : string.Empty);
-                                property.SetValue(item, value2);
+                                var propertyValue = property.GetValue(item);
+                                var displayValue = GetDisplayAttributeValue(displayAttribute, propertyValue != null ? propertyValue.ToString() ?? string.Empty : string.Empty);
+                                property.SetValue(item, displayValue);
                             }
                         }
                     }  
@@ -792,9 +792,9 @@ namespace Syncfusion.Maui.DataForm
 
                     // This runs after the picker source is assigned, so enum or provider values
                     // are localized too.
-                    if (dataFormItem is DataFormListItem dataFormListItem1 )
+                    if (dataFormItem is DataFormListItem listItem )
                     {
-                        dataFormListItem1.ItemsSource = GetItemsSourceLocalizedText(dataFormListItem1.ItemsSource, displayAttribute);
+                        listItem.ItemsSource = GetItemsSourceLocalizedText(listItem.ItemsSource, displayAttribute);
                     }
                 }
                 else

@@ -957,13 +957,13 @@ namespace Syncfusion.Maui.DataForm
         {
             // The view must be the direct child of one of the two item views, otherwise null is
             // returned.
-            if (view.Parent is DataFormItemView itemView && itemView.DataFormItemBase is DataFormItem dataFormItem1)
+            if (view.Parent is DataFormItemView itemView && itemView.DataFormItemBase is DataFormItem viewDataFormItem)
             {
-                return dataFormItem1;
+                return viewDataFormItem;
             }
-            else if (view.Parent is DataFormItemTextInputLayout textInputLayout && textInputLayout.DataFormItemBase is DataFormItem dataFormItem2)
+            else if (view.Parent is DataFormItemTextInputLayout textInputLayout && textInputLayout.DataFormItemBase is DataFormItem layoutDataFormItem)
             {
-                return dataFormItem2;
+                return layoutDataFormItem;
             }
 
             return null;
