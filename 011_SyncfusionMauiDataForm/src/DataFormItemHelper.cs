@@ -315,7 +315,7 @@ namespace Syncfusion.Maui.DataForm
                 // Only the first element's type decides which branch runs. A list of strings is
                 // copied into a new list of localized strings, and the original list is left as it
                 // was.
-                if ((itemsSourceCollection[0] as object)?.GetType() == typeof(string))
+                if (itemsSourceCollection[0]?.GetType() == typeof(string))
                 {
                     List<string> displayValues = new List<string>();
                     foreach (var value in itemsSourceCollection)
