@@ -10,18 +10,18 @@ namespace Syncfusion.TreeView.Engine
         /// <summary>
         /// Initializes a new instance of the <see cref="TreeUnboundCollectionView"/> class.
         /// </summary>
-        /// <param name="session">The session.</param>
+        /// <param name="nodes">The unbound nodes.</param>
         /// <param name="owner">The owner.</param>
-        public TreeUnboundCollectionView(TreeViewNodeCollection session, ITreeCollectionView owner)
+        public TreeUnboundCollectionView(TreeViewNodeCollection nodes, ITreeCollectionView owner)
             : base(owner)
         {
-            // The collection view subscribes to the session's node events so it can keep check
+            // The collection view subscribes to the node collection's events so it can keep check
             // state, order and display rows in sync.
-            this.Nodes = session;
-            if (session != null)
+            this.Nodes = nodes;
+            if (nodes != null)
             {
-                session.NodePropertyChanged += this.Nodes_PropertyChanged;
-                session.NodeCollectionChanged += this.Nodes_CollectionChanged;
+                nodes.NodePropertyChanged += this.Nodes_PropertyChanged;
+                nodes.NodeCollectionChanged += this.Nodes_CollectionChanged;
             }
         }
 
