@@ -1091,10 +1091,10 @@ namespace Syncfusion.Maui.DataForm
         /// <summary>
         /// Brush to color converter
         /// </summary>
-        internal static Color BrushToColorConverter(Brush color)
+        internal static Color BrushToColorConverter(Brush brush)
         {
             // A Paint that yields no color maps to Transparent.
-            return ((Paint)color).ToColor() ?? Colors.Transparent;
+            return ((Paint)brush).ToColor() ?? Colors.Transparent;
         }
 
         /// <summary>
