@@ -14,8 +14,7 @@ namespace Syncfusion.TreeView.Engine
         {
             if (item == null || string.IsNullOrEmpty(propertyName))
                 return null;
-            var collection = properties.GetOrAdd(item.GetType(), type => new PropertyInfoCollection(type));
-            return collection.GetValue(item, propertyName);
+            return properties.GetOrAdd(item.GetType(), type => new PropertyInfoCollection(type)).GetValue(item, propertyName);
         }
     }
 }
