@@ -77,8 +77,7 @@ namespace Syncfusion.Maui.DataForm
                 {
                     // PasswordPropertyText(false) is treated the same as having no attribute, so
                     // the type-based fallback still runs.
-                    var isPassword = attribute.Password;
-                    if (isPassword)
+                    if (attribute.Password)
                     {
                         editorType = DataFormEditorType.Password;
                     }

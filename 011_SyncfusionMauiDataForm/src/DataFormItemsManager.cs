@@ -1708,8 +1708,7 @@ namespace Syncfusion.Maui.DataForm
             // A group is found from the collection that raised the event by matching the stored
             // Items instances. A collection never wired gives a null key, and the handler then
             // returns.
-            var objects = this.dataFormGroupItems.FirstOrDefault(x => x.Value == sender).Key;
-            var dataFormGroupItem = (DataFormGroupItem)objects;
+            var dataFormGroupItem = (DataFormGroupItem)this.dataFormGroupItems.FirstOrDefault(x => x.Value == sender).Key;
 
             if (DataFormItemsView == null || dataFormGroupItem == null || e.Action == NotifyCollectionChangedAction.Move || this.dataFormItemInfo.AutoGenerateItems)
             {

@@ -1151,8 +1151,7 @@ namespace Syncfusion.Maui.DataForm
                     // strings, so the localized text is selected instead of the raw value.
                     if (displayAttribute != null && displayAttribute.ResourceType != null && dataFormValue != null)
                     {
-                        string memberValue = DataFormItemHelper.GetDisplayAttributeValue(displayAttribute, dataFormValueStr ?? string.Empty);
-                        view.SelectedItem = memberValue;
+                        view.SelectedItem = DataFormItemHelper.GetDisplayAttributeValue(displayAttribute, dataFormValueStr ?? string.Empty);
                     }
                     else
                     {
