@@ -12,11 +12,11 @@ namespace DravaRen.Helpers
     {
 
         static string _confirmKey = "YOUR_CONFIRM_KEY";
-        public static async Task<DataSet> GetAddress(string keyword, int cp, int cpp)
+        public static async Task<DataSet> GetAddress(string keyword, int currentPage, int countPerPage)
         {
             string url = @"http://www.juso.go.kr/addrlink/addrLinkApi.do?currentPage={0}&countPerPage={1}&keyword={2}&confmKey={3}";
 
-            var requestUrl = string.Format(url, cp, cpp, WebUtility.UrlEncode(keyword), _confirmKey);
+            var requestUrl = string.Format(url, currentPage, countPerPage, WebUtility.UrlEncode(keyword), _confirmKey);
 
             // DTD processing is prohibited so the response cannot pull in external entities while
             // being parsed.

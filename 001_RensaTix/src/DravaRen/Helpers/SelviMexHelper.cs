@@ -399,10 +399,10 @@ namespace DravaRen.Helpers
             {
                 case "TitleSection":
                 {
-                    string text = data.Properties.Get("Title.CoverImage") as string;
-                    if (string.IsNullOrEmpty(text) == false)
+                    string coverImage = data.Properties.Get("Title.CoverImage") as string;
+                    if (string.IsNullOrEmpty(coverImage) == false)
                     {
-                        await ObroLixServiceManager.Instance.RemoveFileAtContainer(text,
+                        await ObroLixServiceManager.Instance.RemoveFileAtContainer(coverImage,
                             ObroLixServiceManager.SelviMexDataContainer);
                     }
 
@@ -662,11 +662,11 @@ namespace DravaRen.Helpers
                 }
                 case "CollectionSection":
                 {
-                    string text = data.Properties.Get("Collection.CoverImage") as string;
-                    if (string.IsNullOrEmpty(text) == false)
+                    string coverImage = data.Properties.Get("Collection.CoverImage") as string;
+                    if (string.IsNullOrEmpty(coverImage) == false)
                     {
                         await ObroLixServiceManager.Instance.RemoveFileAtContainer(
-                            text, ObroLixServiceManager.SelviMexDataContainer);
+                            coverImage, ObroLixServiceManager.SelviMexDataContainer);
                     }
 
                     await RemoveSelviMexBlobDataNextAsync(data);
@@ -712,8 +712,8 @@ namespace DravaRen.Helpers
         {
             try
             {
-                var ofs = await ObroLixServiceManager.Instance.GetBlobProperties(src, container);
-                if (ofs == null)
+                var sourceProperties = await ObroLixServiceManager.Instance.GetBlobProperties(src, container);
+                if (sourceProperties == null)
                 {
                     return false;
                 }
@@ -739,8 +739,8 @@ namespace DravaRen.Helpers
         {
             try
             {
-                var ofs = await ObroLixServiceManager.Instance.GetBlobProperties(src, srccontainer);
-                if (ofs == null)
+                var sourceProperties = await ObroLixServiceManager.Instance.GetBlobProperties(src, srccontainer);
+                if (sourceProperties == null)
                 {
                     return false;
                 }
@@ -1013,7 +1013,7 @@ namespace DravaRen.Helpers
         /// </summary>
         public async Task SaveOnDBAsync(SelviMexDataEntity selvimexentity, DataItem dataroot)
         {
-            var userinfo = GlobalParameters.Instance.UserEntity;
+            var signedInUser = GlobalParameters.Instance.UserEntity;
             var editingmode = dataroot.Properties.Get("Document.EditingMode") as string;
             // The author written into every row comes from the document's owner property, not from
             // the signed-in user read above.
@@ -1080,11 +1080,11 @@ namespace DravaRen.Helpers
                 {
                     case "BlockSection":
                     {
-                        var createtime2 = data.Properties.Get("Data.CreateTimestamp") as string;
-                        var updatetime2 = data.Properties.Get("Data.UpdateTimestamp") as string;
-                        DateTimeOffset? datetoupdate2 = string.IsNullOrEmpty(updatetime2)
+                        var sectioncreatetime = data.Properties.Get("Data.CreateTimestamp") as string;
+                        var sectionupdatetime = data.Properties.Get("Data.UpdateTimestamp") as string;
+                        DateTimeOffset? sectiondatetoupdate = string.IsNullOrEmpty(sectionupdatetime)
                             ? DateTimeOffset.UtcNow
-                            : DateTimeOffset.Parse(updatetime2);
+                            : DateTimeOffset.Parse(sectionupdatetime);
 
                         var kind = data.Properties.Get("Block.BlockKind") as string;
                         var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e =>
@@ -1093,7 +1093,7 @@ namespace DravaRen.Helpers
                         {
                             entity = new SelviMexDataItemEntity(data.Guid, selvimexentity.RowKey)
                             {
-                                RecordTimestamp = datetoupdate2.Value,
+                                RecordTimestamp = sectiondatetoupdate.Value,
                                 Section = data.Name,
                                 Kind = kind,
                                 Data = JsonDataController.GetJSONStringFromData(data),
@@ -1140,11 +1140,11 @@ namespace DravaRen.Helpers
                     case "CollectionSection":
                     case "InnerDocSection":
                     {
-                        var createtime2 = data.Properties.Get("Data.CreateTimestamp") as string;
-                        var updatetime2 = data.Properties.Get("Data.UpdateTimestamp") as string;
-                        DateTimeOffset? datetoupdate2 = string.IsNullOrEmpty(updatetime2)
+                        var sectioncreatetime = data.Properties.Get("Data.CreateTimestamp") as string;
+                        var sectionupdatetime = data.Properties.Get("Data.UpdateTimestamp") as string;
+                        DateTimeOffset? sectiondatetoupdate = string.IsNullOrEmpty(sectionupdatetime)
                             ? DateTimeOffset.UtcNow
-                            : DateTimeOffset.Parse(updatetime2);
+                            : DateTimeOffset.Parse(sectionupdatetime);
 
                         var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e =>
                         e.RowKey == data.Guid && e.PartitionKey == selvimexentity.RowKey);
@@ -1152,7 +1152,7 @@ namespace DravaRen.Helpers
                         {
                             entity = new SelviMexDataItemEntity(data.Guid, selvimexentity.RowKey)
                             {
-                                RecordTimestamp = datetoupdate2.Value,
+                                RecordTimestamp = sectiondatetoupdate.Value,
                                 Section = "CollectionSection",
                                 DataMode = "Story",
                                 Author = userguid,
@@ -1197,11 +1197,11 @@ namespace DravaRen.Helpers
                     }
                     case "BookChapterSection":
                     {
-                        var createtime2 = data.Properties.Get("Data.CreateTimestamp") as string;
-                        var updatetime2 = data.Properties.Get("Data.UpdateTimestamp") as string;
-                        DateTimeOffset? datetoupdate2 = string.IsNullOrEmpty(updatetime2)
+                        var sectioncreatetime = data.Properties.Get("Data.CreateTimestamp") as string;
+                        var sectionupdatetime = data.Properties.Get("Data.UpdateTimestamp") as string;
+                        DateTimeOffset? sectiondatetoupdate = string.IsNullOrEmpty(sectionupdatetime)
                             ? DateTimeOffset.UtcNow
-                            : DateTimeOffset.Parse(updatetime2);
+                            : DateTimeOffset.Parse(sectionupdatetime);
                         var entity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataItemEntity>(e =>
                         e.RowKey == data.Guid && e.PartitionKey == selvimexentity.RowKey);
 
@@ -1209,7 +1209,7 @@ namespace DravaRen.Helpers
                         {
                             entity = new SelviMexDataItemEntity(data.Guid, selvimexentity.RowKey)
                             {
-                                RecordTimestamp = datetoupdate2.Value,
+                                RecordTimestamp = sectiondatetoupdate.Value,
                                 Section = "BookChapterSection",
                                 DataMode = "Story",
                                 Author = userguid,

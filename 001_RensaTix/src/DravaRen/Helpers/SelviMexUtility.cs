@@ -669,10 +669,10 @@ namespace DravaRen.Helpers
 						}
 					case "FunctionSection":
 						{
-							foreach (DataItem dst in dataitem.Items)
+							foreach (DataItem functionitem in dataitem.Items)
 							{
-								string source = dst.Properties.Get("Function.TextToSpeechMediaSource") as string;
-								long? contentlength = GetContentLength(dst, "TextToSpeechMediaSource");
+								string source = functionitem.Properties.Get("Function.TextToSpeechMediaSource") as string;
+								long? contentlength = GetContentLength(functionitem, "TextToSpeechMediaSource");
 								if (contentlength != null)
 								{
 									size += contentlength.Value;
@@ -681,7 +681,7 @@ namespace DravaRen.Helpers
 								if (!string.IsNullOrEmpty(source))
 								{
 									long contentsize = await ObroLixServiceManager.Instance.GetBlobFileSizeAsync(source, ObroLixServiceManager.SelviMexDataContainer);
-									dst.Properties.Set("Data.TextToSpeechMediaSource.ContentLength", contentsize.ToString());
+									functionitem.Properties.Set("Data.TextToSpeechMediaSource.ContentLength", contentsize.ToString());
 									size += contentsize;
 								}
 							}

@@ -53,40 +53,40 @@ public class SelviMexUtilityHelpers
     /// </summary>
     public static BookKind GetMicroBookType(DataItem data)
     {
-        BookKind kInd = BookKind.NotDefined;
+        BookKind kind = BookKind.NotDefined;
         // A non-string or absent property becomes null through "as", matches no case and falls
         // through to NotDefined.
         switch (data.Properties.Get("Document.EditingMode") as string)
         {
             case "MDXDoc":
-                kInd = BookKind.BlogTypeBook;
+                kind = BookKind.BlogTypeBook;
                 break;
             case "MDXTimelineDoc":
-                kInd = BookKind.SNSTypeBook;
+                kind = BookKind.SNSTypeBook;
                 break;
             case "CommMDXTimelineDoc":
-                kInd = BookKind.CommunityTypeBook;
+                kind = BookKind.CommunityTypeBook;
                 break;
             case "PostingNoteBook":
-                kInd = BookKind.PostingNoteBook;
+                kind = BookKind.PostingNoteBook;
                 break;
             case "ReviewBook":
-                kInd = BookKind.ReviewBook;
+                kind = BookKind.ReviewBook;
                 break;
             case "MicroHomePageBook":
-                kInd = BookKind.MicroHPBook;
+                kind = BookKind.MicroHPBook;
                 break;
             case "ProductSellingBook":
-                kInd = BookKind.SellingBook;
+                kind = BookKind.SellingBook;
                 break;
             case "MagszineBook":
-                kInd = BookKind.MagazineBook;
+                kind = BookKind.MagazineBook;
                 break;
             case "JournalBook":
-                kInd = BookKind.JournalTypeBook;
+                kind = BookKind.JournalTypeBook;
                 break;
         }
-        return kInd;
+        return kind;
     }
 
     /// <summary>
@@ -179,9 +179,9 @@ public class SelviMexUtilityHelpers
                                 // The cover size is written back under the same key
                                 // GetContentLength reads, so the next call takes the cached
                                 // branch.
-                                Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverSource, ObroLixServiceManager.SelviMexDataContainer);
-                                item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                size = size + z_len;
+                                Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverSource, ObroLixServiceManager.SelviMexDataContainer);
+                                item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                size = size + contentSize;
                             }
                         }
                     }
@@ -196,7 +196,7 @@ public class SelviMexUtilityHelpers
                     // counted in addition to the playable source.
                     var OrgignialSource = item.Properties.Get("Block.OriginalSource") as string;
                     // Read here but not used by any case below.
-                    var Globekey = item.Properties.Get("Block.CaptionText");
+                    var captionText = item.Properties.Get("Block.CaptionText");
 
                     switch (blockKind)
                     {
@@ -210,9 +210,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                                 len = GetContentLength(item, "Source");
                                 if (len != null)
@@ -221,9 +221,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(source))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.Source.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.Source.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -240,9 +240,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                                 foreach (var subitem in item.Items)
                                 {
@@ -255,9 +255,9 @@ public class SelviMexUtilityHelpers
                                     }
                                     else if (!string.IsNullOrEmpty(source))
                                     {
-                                        Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
-                                        subitem.Properties.Set<string>("Data.Source.ContentLength", z_len.ToString());
-                                        size = size + z_len;
+                                        Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
+                                        subitem.Properties.Set<string>("Data.Source.ContentLength", contentSize.ToString());
+                                        size = size + contentSize;
                                     }
                                 }
                             }
@@ -273,9 +273,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                                 var checksum = item.Properties.Get("Block.Source.Checksum") as string;
                                 // "ReadyToComplete" marks a source whose checksum has not been
@@ -285,18 +285,18 @@ public class SelviMexUtilityHelpers
                                 // on this call and the marker stays, so a later call tries again.
                                 if (checksum == "ReadyToComplete")
                                 {
-                                    var Sprop = await ObroLixServiceManager.Instance.GetFileMetaDataAsync(source, ObroLixServiceManager.SelviMexDataContainer);
-                                    if (Sprop != null)
+                                    var fileMetadata = await ObroLixServiceManager.Instance.GetFileMetaDataAsync(source, ObroLixServiceManager.SelviMexDataContainer);
+                                    if (fileMetadata != null)
                                     {
-                                        Sprop.TryGetValue("contentmd5", out checksum);
+                                        fileMetadata.TryGetValue("contentmd5", out checksum);
                                         if (!string.IsNullOrEmpty(checksum))
                                         {
                                             // Replacing the marker with the real checksum sends
                                             // later calls to the cached-length branch below.
                                             item.Properties.Set<string>("Block.Source.Checksum", checksum);
-                                            Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
-                                            item.Properties.Set<string>("Data.Source.ContentLength", z_len.ToString());
-                                            size = size + z_len;
+                                            Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
+                                            item.Properties.Set<string>("Data.Source.ContentLength", contentSize.ToString());
+                                            size = size + contentSize;
                                         }
                                     }
                                 }
@@ -309,9 +309,9 @@ public class SelviMexUtilityHelpers
                                     }
                                     else if (!string.IsNullOrEmpty(source))
                                     {
-                                        Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
-                                        item.Properties.Set<string>("Data.Source.ContentLength", z_len.ToString());
-                                        size = size + z_len;
+                                        Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
+                                        item.Properties.Set<string>("Data.Source.ContentLength", contentSize.ToString());
+                                        size = size + contentSize;
                                     }
                                 }
                                 len = GetContentLength(item, "OriginalSource");
@@ -321,9 +321,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(OrgignialSource))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(OrgignialSource, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.OriginalSource.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(OrgignialSource, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.OriginalSource.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -339,9 +339,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -355,9 +355,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                                 len = GetContentLength(item, "Source");
                                 if (len != null)
@@ -366,9 +366,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(source))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.Source.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.Source.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -382,9 +382,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -398,9 +398,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -414,9 +414,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -430,9 +430,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                             }
                             break;
@@ -448,9 +448,9 @@ public class SelviMexUtilityHelpers
                                 }
                                 else if (!string.IsNullOrEmpty(coverImg))
                                 {
-                                    Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
-                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                    size = size + z_len;
+                                    Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(coverImg, ObroLixServiceManager.SelviMexDataContainer);
+                                    item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                    size = size + contentSize;
                                 }
                                 foreach (var subitem in item.Items)
                                 {
@@ -464,9 +464,9 @@ public class SelviMexUtilityHelpers
                                     }
                                     else if (!string.IsNullOrEmpty(source))
                                     {
-                                        Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
-                                        subitem.Properties.Set<string>("Data.File.ContentLength", z_len.ToString());
-                                        size = size + z_len;
+                                        Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(source, ObroLixServiceManager.SelviMexDataContainer);
+                                        subitem.Properties.Set<string>("Data.File.ContentLength", contentSize.ToString());
+                                        size = size + contentSize;
                                     }
                                 }
                             }
@@ -489,9 +489,9 @@ public class SelviMexUtilityHelpers
                             {
                                 // This uses the blocking size lookup instead of the awaited one
                                 // used elsewhere, so this path waits on storage synchronously.
-                                Int64 z_len = ObroLixServiceManager.Instance.GetBlobFileSizeNoAsync(coverSource, ObroLixServiceManager.SelviMexDataContainer);
-                                item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                size = size + z_len;
+                                Int64 contentSize = ObroLixServiceManager.Instance.GetBlobFileSizeNoAsync(coverSource, ObroLixServiceManager.SelviMexDataContainer);
+                                item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                size = size + contentSize;
                             }
                         }
 
@@ -508,8 +508,8 @@ public class SelviMexUtilityHelpers
                         Int64 currSize = size;
                         // Recursion goes one level per nested inner-doc or collection section, and
                         // each level does its own storage lookups and write-backs.
-                        Int64 rtsize = await GetMicroDocSize(item);
-                        size = currSize + rtsize;
+                        Int64 childrenSize = await GetMicroDocSize(item);
+                        size = currSize + childrenSize;
                     }
                     break;
                 case "CollectionSection":
@@ -524,9 +524,9 @@ public class SelviMexUtilityHelpers
                             else
                             {
                                 // Like the inner-doc case, this waits on storage synchronously.
-                                Int64 z_len = ObroLixServiceManager.Instance.GetBlobFileSizeNoAsync(coverSource, ObroLixServiceManager.SelviMexDataContainer);
-                                item.Properties.Set<string>("Data.CoverImage.ContentLength", z_len.ToString());
-                                size = size + z_len;
+                                Int64 contentSize = ObroLixServiceManager.Instance.GetBlobFileSizeNoAsync(coverSource, ObroLixServiceManager.SelviMexDataContainer);
+                                item.Properties.Set<string>("Data.CoverImage.ContentLength", contentSize.ToString());
+                                size = size + contentSize;
                             }
 
                         }
@@ -539,8 +539,8 @@ public class SelviMexUtilityHelpers
                             }
                         }
                         Int64 currSize = size;
-                        Int64 rtsize = await GetMicroDocSize(item);
-                        size = currSize + rtsize;
+                        Int64 childrenSize = await GetMicroDocSize(item);
+                        size = currSize + childrenSize;
                     }
                     break;
                 // Adds the size of each function subitem's text-to-speech media file.
@@ -555,9 +555,9 @@ public class SelviMexUtilityHelpers
                         }
                         else if (!string.IsNullOrEmpty(Meidasource))
                         {
-                            Int64 z_len = await ObroLixServiceManager.Instance.GetBlobFileSize(Meidasource, ObroLixServiceManager.SelviMexDataContainer);
-                            subitem.Properties.Set<string>("Data.TextToSpeechMediaSource.ContentLength", z_len.ToString());
-                            size = size + z_len;
+                            Int64 contentSize = await ObroLixServiceManager.Instance.GetBlobFileSize(Meidasource, ObroLixServiceManager.SelviMexDataContainer);
+                            subitem.Properties.Set<string>("Data.TextToSpeechMediaSource.ContentLength", contentSize.ToString());
+                            size = size + contentSize;
                         }
                     }
                     break;
