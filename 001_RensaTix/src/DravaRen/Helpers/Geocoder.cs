@@ -102,7 +102,7 @@ namespace DravaRen.Helpers
         }
 
 
-        public static async Task<System.Dynamic.ExpandoObject> GetGeoPositionByAddressAsync(string gpslocation)
+        public static async Task<System.Dynamic.ExpandoObject> GetAddressByGeoPositionDefaultOutputAsync(string gpslocation)
         {
             
 
