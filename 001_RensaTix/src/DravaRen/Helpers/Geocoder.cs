@@ -30,8 +30,7 @@ namespace DravaRen.Helpers
                     if (!string.IsNullOrEmpty(json))
                     {
 
-                        JObject joRoot = JObject.Parse(json);
-                        return joRoot;
+                        return JObject.Parse(json);
                     }
                 }
             }
@@ -61,8 +60,7 @@ namespace DravaRen.Helpers
                         {
                             DateFormatHandling = DateFormatHandling.IsoDateFormat,
                         };
-                        var convertObject = JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
-                        return convertObject;
+                        return JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
                     }
                 }
             }
@@ -92,8 +90,7 @@ namespace DravaRen.Helpers
                         {
                             DateFormatHandling = DateFormatHandling.IsoDateFormat,
                         };
-                        var convertObject = JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
-                        return convertObject;
+                        return JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
                     }
                 }
             }
@@ -126,8 +123,7 @@ namespace DravaRen.Helpers
                         {
                             DateFormatHandling = DateFormatHandling.IsoDateFormat,
                         };
-                        var convertObject = JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
-                        return convertObject;
+                        return JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
                     }
                 }
             }
@@ -159,8 +155,7 @@ namespace DravaRen.Helpers
                         {
                             DateFormatHandling = DateFormatHandling.IsoDateFormat,
                         };
-                        var convertObject = JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
-                        return convertObject;
+                        return JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
                     }
                 }
             }
@@ -192,8 +187,7 @@ namespace DravaRen.Helpers
                         {
                             DateFormatHandling = DateFormatHandling.IsoDateFormat,
                         };
-                        var convertObject = JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
-                        return convertObject;
+                        return JsonConvert.DeserializeObject<System.Dynamic.ExpandoObject>(json, settings);
                     }
                 }
             }

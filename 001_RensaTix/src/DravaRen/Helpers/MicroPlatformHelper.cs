@@ -58,8 +58,7 @@ public class MicroPlatformHelper
                 // If a successful reply lacks the message.result.translatedText path, this chain
                 // throws, and the method returns null through the catch.
                 JObject translatedresult = JObject.Parse(response?.Content);
-                var _translatedText = translatedresult["message"]["result"]["translatedText"];
-                return (string)_translatedText;
+                return (string)translatedresult["message"]["result"]["translatedText"];
             }
         }
         catch (Exception ex)
@@ -308,13 +307,11 @@ public class MicroPlatformHelper
         }
 
         // ClassCode is the last two digits of the four-digit UTC year, taken by Substring(2, 2).
-        var jsonInfo = new ObroLixCodeJsonData()
+        return new ObroLixCodeJsonData()
         {
             ObroLixCode = CodeValue,
             ClassCode = DateTime.UtcNow.Year.ToString().Substring(2, 2)
         };
-
-        return jsonInfo;
     }
 
     public static async Task<bool> CreateLog(string userguid, string kind, string targetobject, string action, string content)

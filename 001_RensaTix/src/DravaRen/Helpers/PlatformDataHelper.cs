@@ -37,8 +37,7 @@ public class PlatformDataHelper
 
     public async Task<DataItem> GetDataItemFromCS()
     {
-        var _jsonstr = await ObroLixServiceManager.Instance.DownloadToStringFromContainerAsync("PlatformConfig.json", platformdatablobstorage);
-        return GetContentsJsonData(_jsonstr);
+        return GetContentsJsonData(await ObroLixServiceManager.Instance.DownloadToStringFromContainerAsync("PlatformConfig.json", platformdatablobstorage));
     }
 
     private DataItem _data = null;

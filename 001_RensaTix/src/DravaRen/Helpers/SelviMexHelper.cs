@@ -41,8 +41,7 @@ namespace DravaRen.Helpers
             {
                 return null;
             }
-            var authorentity = await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(userguid);
-            return authorentity;
+            return await ObroLixServiceManager.Instance.GetPELTAVIAPlatformUserSignInItemEntityAsync(userguid);
         }
 
         /// <summary>
@@ -394,8 +393,7 @@ namespace DravaRen.Helpers
         /// </summary>
         public async Task RemoveSelviMexBlobDataAsync(DataItem data)
         {
-            string name = data.Name;
-            switch (name)
+            switch (data.Name)
             {
                 case "TitleSection":
                 {
@@ -1552,8 +1550,7 @@ namespace DravaRen.Helpers
 
             foreach (var keyValuePair in datasrc.Properties.properties)
             {
-                var key = keyValuePair.Key;
-                switch (key)
+                switch (keyValuePair.Key)
                 {
                     case "FunctionItem.FileFileSource":
                     case "FunctionItem.TextToSpeechMediaSource":
@@ -1598,8 +1595,7 @@ namespace DravaRen.Helpers
 
             foreach (var keyValuePair in datasrc.Properties.properties)
             {
-                var key = keyValuePair.Key;
-                switch (key)
+                switch (keyValuePair.Key)
                 {
                     case "FunctionItem.FileFileSource":
                     case "FunctionItem.TextToSpeechMediaSource":
@@ -2383,8 +2379,7 @@ namespace DravaRen.Helpers
         /// </summary>
         private string GetBlobContainerUsingName(string container, string blobname)
         {
-            var cids = blobname?.StartsWith("CO_");
-            if (cids == true)
+            if (blobname?.StartsWith("CO_") == true)
             {
                 return commondatcontainer;
             }

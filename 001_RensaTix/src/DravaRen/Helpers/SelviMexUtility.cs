@@ -305,8 +305,7 @@ namespace DravaRen.Helpers
 			long size = 0;
 			foreach (DataItem dataitem in data.Items)
 			{
-				string name = dataitem.Name;
-				switch(name)
+				switch(dataitem.Name)
                 {
 
 					// The cached-size branch uses continue and the lookup branch uses break. Both
