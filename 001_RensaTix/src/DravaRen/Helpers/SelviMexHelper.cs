@@ -1546,7 +1546,7 @@ namespace DravaRen.Helpers
         /// </summary>
         public int CountCopyableSelviMexItemNext(DataItem datasrc)
         {
-            int cpcountprog = 0;
+            int copyablecount = 0;
 
             foreach (var keyValuePair in datasrc.Properties.properties)
             {
@@ -1567,7 +1567,7 @@ namespace DravaRen.Helpers
                             var srcblob = keyValuePair.Value as string;
                             // Every matching key is counted, whether or not its value names an
                             // existing file, so the final progress can stay below the total.
-                            cpcountprog++;
+                            copyablecount++;
                         }
                         catch (Exception ex)
                         {
@@ -1580,10 +1580,10 @@ namespace DravaRen.Helpers
 
             foreach (var item in datasrc.Items)
             {
-                cpcountprog += CountCopyableSelviMexItemNext(item);
+                copyablecount += CountCopyableSelviMexItemNext(item);
             }
 
-            return cpcountprog;
+            return copyablecount;
         }
 
         /// <summary>
@@ -1591,7 +1591,7 @@ namespace DravaRen.Helpers
         /// </summary>
         public int CountCopyableSelviMexItem(DataItem datasrc)
         {
-            int cpcountprog = 0;
+            int copyablecount = 0;
 
             foreach (var keyValuePair in datasrc.Properties.properties)
             {
@@ -1610,7 +1610,7 @@ namespace DravaRen.Helpers
                         try
                         {
                             var srcblob = keyValuePair.Value as string;
-                            cpcountprog++;
+                            copyablecount++;
                         }
                         catch (Exception ex)
                         {
@@ -1623,10 +1623,10 @@ namespace DravaRen.Helpers
 
             foreach (var item in datasrc.Items)
             {
-                cpcountprog += CountCopyableSelviMexItemNext(item);
+                copyablecount += CountCopyableSelviMexItemNext(item);
             }
 
-            return cpcountprog;
+            return copyablecount;
         }
 
         /// <summary>
@@ -2058,11 +2058,11 @@ namespace DravaRen.Helpers
                     {
                         // Only the first file is used; it is resized to 1024 into the app cache
                         // and uploaded under a new Guid name that keeps the file's extension.
-                        var fl = files.FirstOrDefault();
-                        if (fl != null)
+                        var firstfile = files.FirstOrDefault();
+                        if (firstfile != null)
                         {
-                            cpaxishortstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(fl);
-                            await SelviMex.Helpers.ResizeImage.Convert(fl,
+                            cpaxishortstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(firstfile);
+                            await SelviMex.Helpers.ResizeImage.Convert(firstfile,
                                 Path.Combine(FileSystem.CacheDirectory, cpaxishortstorybookfn), 1024);
                             await ObroLixServiceManager.Instance.UploadFileToContainerAsync(Path.Combine(FileSystem.CacheDirectory, cpaxishortstorybookfn),
                                 cpaxishortstorybookfn, ObroLixServiceManager.SelviMexDataContainer,
@@ -2107,11 +2107,11 @@ namespace DravaRen.Helpers
                     }
                     else
                     {
-                        var fl = files.FirstOrDefault();
-                        if (fl != null)
+                        var firstfile = files.FirstOrDefault();
+                        if (firstfile != null)
                         {
-                            cpstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(fl);
-                            await SelviMex.Helpers.ResizeImage.Convert(fl,
+                            cpstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(firstfile);
+                            await SelviMex.Helpers.ResizeImage.Convert(firstfile,
                                 Path.Combine(FileSystem.CacheDirectory, cpstorybookfn), 1024);
                             await ObroLixServiceManager.Instance.UploadFileToContainerAsync(Path.Combine(FileSystem.CacheDirectory, cpstorybookfn), cpstorybookfn,
                                 ObroLixServiceManager.SelviMexDataContainer,
@@ -2151,12 +2151,12 @@ namespace DravaRen.Helpers
                     }
                     else
                     {
-                        var fl = files.FirstOrDefault();
-                        if (fl != null)
+                        var firstfile = files.FirstOrDefault();
+                        if (firstfile != null)
                         {
-                            cptimelinebookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(fl);
+                            cptimelinebookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(firstfile);
 
-                            await SelviMex.Helpers.ResizeImage.Convert(fl,
+                            await SelviMex.Helpers.ResizeImage.Convert(firstfile,
                                 Path.Combine(FileSystem.CacheDirectory, cptimelinebookfn), 1024);
                             await ObroLixServiceManager.Instance.UploadFileToContainerAsync(Path.Combine(FileSystem.CacheDirectory, cptimelinebookfn), cptimelinebookfn,
                                 ObroLixServiceManager.SelviMexDataContainer,
@@ -2199,12 +2199,12 @@ namespace DravaRen.Helpers
                     }
                     else
                     {
-                        var fl = files.FirstOrDefault();
-                        if (fl != null)
+                        var firstfile = files.FirstOrDefault();
+                        if (firstfile != null)
                         {
-                            cpsocialstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(fl);
+                            cpsocialstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(firstfile);
 
-                            await SelviMex.Helpers.ResizeImage.Convert(fl,
+                            await SelviMex.Helpers.ResizeImage.Convert(firstfile,
                                 Path.Combine(FileSystem.CacheDirectory, cpsocialstorybookfn), 1024);
                             await ObroLixServiceManager.Instance.UploadFileToContainerAsync(Path.Combine(FileSystem.CacheDirectory, cpsocialstorybookfn), cpsocialstorybookfn,
                                 ObroLixServiceManager.SelviMexDataContainer,
@@ -2246,12 +2246,12 @@ namespace DravaRen.Helpers
                     }
                     else
                     {
-                        var fl = files.FirstOrDefault();
-                        if (fl != null)
+                        var firstfile = files.FirstOrDefault();
+                        if (firstfile != null)
                         {
-                            cpsocialstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(fl);
+                            cpsocialstorybookfn = Guid.NewGuid().ToString().ToUpper() + Path.GetExtension(firstfile);
 
-                            await SelviMex.Helpers.ResizeImage.Convert(fl,
+                            await SelviMex.Helpers.ResizeImage.Convert(firstfile,
                                 Path.Combine(FileSystem.CacheDirectory,cpsocialstorybookfn), 1024);
                             await ObroLixServiceManager.Instance.UploadFileToContainerAsync(Path.Combine(FileSystem.CacheDirectory,cpsocialstorybookfn), cpsocialstorybookfn,
                                 ObroLixServiceManager.SelviMexDataContainer,
@@ -2342,8 +2342,8 @@ namespace DravaRen.Helpers
                             langtitle.Data = newentity.TitleText;
                             // The existing Locale is read as a JSON list of strings and written
                             // back, so it must hold such a list or parsing fails.
-                            var lessons = JsonDataController.LoadDataFromJSON<List<string>>(langtitle.Locale);
-                            langtitle.Locale = JsonDataController.GetJSONStringFromData(lessons);
+                            var locales = JsonDataController.LoadDataFromJSON<List<string>>(langtitle.Locale);
+                            langtitle.Locale = JsonDataController.GetJSONStringFromData(locales);
                             var lr = await ObroLixServiceManager.Instance.SaveTableDataAsync(langtitle);
                         }
 
