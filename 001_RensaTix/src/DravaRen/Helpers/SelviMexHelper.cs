@@ -2079,7 +2079,7 @@ namespace DravaRen.Helpers
 
                     // This block is created but never added to the book, so new books start with
                     // no sections.
-                    var blockitem1 = new DataItem()
+                    var blockitem = new DataItem()
                     {
                         Guid = Guid.NewGuid().ToString().ToUpper(),
                         Name = "BlockSection",
@@ -2126,7 +2126,7 @@ namespace DravaRen.Helpers
                     newdata.Properties.Set("Document.EditingMode", "Story");
                     newdata.Properties.Set("Comment.HasComment", "False");
 
-                    var blockitem1 = new DataItem()
+                    var blockitem = new DataItem()
                     {
                         Guid = Guid.NewGuid().ToString().ToUpper(),
                         Name = "BlockSection",
@@ -2171,7 +2171,7 @@ namespace DravaRen.Helpers
                     newdata.Properties.Set("Document.EditingMode", "TimeLine");
                     newdata.Properties.Set("Comment.HasComment", "False");
 
-                    var blockitem1 = new DataItem()
+                    var blockitem = new DataItem()
                     {
                         Guid = Guid.NewGuid().ToString().ToUpper(),
                         Name = "BlockSection",
@@ -2221,7 +2221,7 @@ namespace DravaRen.Helpers
                     // them off.
                     newdata.Properties.Set("Comment.HasComment", "True");
 
-                    var blockitem1 = new DataItem()
+                    var blockitem = new DataItem()
                     {
                         Guid = Guid.NewGuid().ToString().ToUpper(),
                         Name = "BlockSection",
@@ -2268,7 +2268,7 @@ namespace DravaRen.Helpers
                     newdata.Properties.Set("Document.EditingMode", "Magazine");
                     newdata.Properties.Set("Comment.HasComment", "True");
 
-                    var blockitem1 = new DataItem()
+                    var blockitem = new DataItem()
                     {
                         Guid = Guid.NewGuid().ToString().ToUpper(),
                         Name = "BlockSection",
@@ -2436,17 +2436,17 @@ namespace DravaRen.Helpers
 
                     if (true)
                     {
-                        var blockitem1 = new DataItem()
+                        var blockitem = new DataItem()
                         {
                             Guid = Guid.NewGuid().ToString().ToUpper(),
                             Name = "BlockSection",
                             Properties = new Properties(),
                             Items = new List<DataItem>(),
                         };
-                        blockitem1.Properties.Set("Block.BlockKind", "Text");
-                        blockitem1.Properties.Set("Block.Text", $"홈페이지 역할을 하는  홈피용 엑시북을 시작합니다.");
+                        blockitem.Properties.Set("Block.BlockKind", "Text");
+                        blockitem.Properties.Set("Block.Text", $"홈페이지 역할을 하는  홈피용 엑시북을 시작합니다.");
 
-                        viewitem.Items.Add(blockitem1);
+                        viewitem.Items.Add(blockitem);
                     }
 
                     if (true)
