@@ -41,8 +41,8 @@ public partial class ObroLixAirPostingPropertyEditManager : ContentPage
         InitializeComponent();
         BindingContext = viewmodel;
 
-        this.Loaded += ObroLixPropertyEditManager_Loaded;
-        this.Unloaded += ObroLixPropertyEditManager_Unloaded;
+        this.Loaded += ObroLixAirPostingPropertyEditManager_Loaded;
+        this.Unloaded += ObroLixAirPostingPropertyEditManager_Unloaded;
 
     }
 
@@ -50,12 +50,12 @@ public partial class ObroLixAirPostingPropertyEditManager : ContentPage
     /// Dropping every registration on unload keeps the messenger from delivering commands to a page
     /// that is off screen.
     /// </summary>
-    private void ObroLixPropertyEditManager_Unloaded(object sender, EventArgs e)
+    private void ObroLixAirPostingPropertyEditManager_Unloaded(object sender, EventArgs e)
     {
         WeakReferenceMessenger.Default.UnregisterAll(this);
     }
 
-    private void ObroLixPropertyEditManager_Loaded(object sender, EventArgs e)
+    private void ObroLixAirPostingPropertyEditManager_Loaded(object sender, EventArgs e)
     {
         // Extra safeguard: ensure no old token subscriber when re-opened
         WeakReferenceMessenger.Default.UnregisterAll(this);

@@ -24,14 +24,14 @@ public partial class ObroLixCollabUserPropertyEditManager : ContentPage
     {
         InitializeComponent();
         BindingContext = viewmodel;
-        Loaded += ObroLixPropertyEditManager_Loaded;
-        Unloaded += ObroLixPropertyEditManager_Unloaded;
+        Loaded += ObroLixCollabUserPropertyEditManager_Loaded;
+        Unloaded += ObroLixCollabUserPropertyEditManager_Unloaded;
     }
-    void ObroLixPropertyEditManager_Unloaded(object? sender, System.EventArgs e)
+    void ObroLixCollabUserPropertyEditManager_Unloaded(object? sender, System.EventArgs e)
     {
         WeakReferenceMessenger.Default.UnregisterAll(this); // 모든 토큰에 대해 구독 취소
     }
-    void ObroLixPropertyEditManager_Loaded(object? sender, System.EventArgs e)
+    void ObroLixCollabUserPropertyEditManager_Loaded(object? sender, System.EventArgs e)
     {
         // Loaded can fire more than once, so any earlier subscription is removed before
         // registering to avoid handling one command twice.

@@ -51,11 +51,11 @@ public partial class ObroLixRegisterManager : ContentPage
                 try
                 {
 
-                    var resultTCS = new CommonReturnResult { Status = "OK", Command = "SaveComplete" };
+                    var result = new CommonReturnResult { Status = "OK", Command = "SaveComplete" };
 
                     // TrySetResult, not SetResult: a second Save or Exit message finds the task
                     // already completed and does not throw.
-                    _resultTcs.TrySetResult(resultTCS);
+                    _resultTcs.TrySetResult(result);
 
                     await Navigation.PopModalAsync();
                 }
@@ -66,9 +66,9 @@ public partial class ObroLixRegisterManager : ContentPage
             case "ExitPage":
                 try
                 {
-                    var resultTCS = new CommonReturnResult { Status = "Cancel", Command = "Cancel" };
+                    var result = new CommonReturnResult { Status = "Cancel", Command = "Cancel" };
 
-                    _resultTcs.TrySetResult(resultTCS);
+                    _resultTcs.TrySetResult(result);
 
                     await Navigation.PopModalAsync();
                 }

@@ -134,13 +134,13 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyHomePageBook") == null)
                     {
                         var selviMexEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyHomePageBook");
-                        var entity1 = DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity;
-                        if (entity1 != null)
+                        var obrolixEntity = DravaRen.Helpers.GlobalParameters.Instance.ObroLixEntity;
+                        if (obrolixEntity != null)
                         {
-                            var ff = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixItemDataEntity>(e => e.SelviMexGuid == selviMexEntity.RowKey);
-                            if (ff == null)
+                            var existingItemEntity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixItemDataEntity>(e => e.SelviMexGuid == selviMexEntity.RowKey);
+                            if (existingItemEntity == null)
                             {
-                                var itementity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixItemDataEntity(Guid.NewGuid().ToString().ToUpper(), entity1.RowKey)
+                                var itementity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixItemDataEntity(Guid.NewGuid().ToString().ToUpper(), obrolixEntity.RowKey)
                                 {
                                     SelviMexGuid = selviMexEntity.RowKey,
                                     Kind = "SelviMex",
@@ -155,12 +155,12 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyStoryBook") == null)
                     {
-                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyStoryBook");
+                        var storyBookEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyStoryBook");
                     }
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyMemoBook") == null)
                     {
-                        var ff = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyMemoBook");
+                        var memoBookEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyMemoBook");
                     }
                 }
 

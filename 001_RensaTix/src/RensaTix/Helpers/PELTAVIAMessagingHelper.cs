@@ -51,12 +51,12 @@ namespace RensaTix.Helpers
         {
             try
             {
-                var entity = GlobalParameters.Instance.UserEntity;
-                if (entity != null)
+                var signedInUser = GlobalParameters.Instance.UserEntity;
+                if (signedInUser != null)
                 {
                     var message_entity = new PELTAVIAMessageDataItemEntity(Guid.NewGuid().ToString().ToUpper(), msgkind);
                     message_entity.Status = status;
-                    message_entity.Sender = entity.RowKey;// we use the immutable RowKey instead of User Login
+                    message_entity.Sender = signedInUser.RowKey;// we use the immutable RowKey instead of User Login
                     message_entity.SenderKind = "PELTAVIAUser";
 
                     message_entity.Receiver = to;

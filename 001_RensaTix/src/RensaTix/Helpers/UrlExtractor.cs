@@ -106,8 +106,8 @@ public static class UrlExtractor
         {
             // Hosts that cannot map to ASCII throw and are rejected rather than propagated.
             var idn = new IdnMapping();
-            var _ = idn.GetAscii(uri.Host);
-            if (string.IsNullOrWhiteSpace(_)) return false;
+            var asciiHost = idn.GetAscii(uri.Host);
+            if (string.IsNullOrWhiteSpace(asciiHost)) return false;
         }
         catch
         {
