@@ -49,8 +49,7 @@ public partial class AppShellDesktop : Shell
         var assembly = typeof(App).GetTypeInfo().Assembly;
         // The resource name is the namespace prefix plus the file name, so "logo.png" resolves to
         // "DravaRen.Assets.Raw.logo.png"; an unknown name returns a null stream.
-        var streamPath = "DravaRen.Assets.Raw." + filename;
-        return assembly.GetManifestResourceStream(streamPath);
+        return assembly.GetManifestResourceStream("DravaRen.Assets.Raw." + filename);
     }
 
     private void OnKeyboardVisibilityChanged(object? sender, KeyboardVisibilityChangedEventArgs e)

@@ -94,7 +94,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                     // まずはオフスクリーンで登録させてデータ構築して実サイズを決めさせるようにする
                     await Task.Delay(100);
                     await Task.Yield();
-                    (obrolixChatPanel as CollectionView).ScrollTo(item, null, ScrollToPosition.Start, msg.CommandSubParam == "Animated" ? true : false);
+                    obrolixChatPanel.ScrollTo(item, null, ScrollToPosition.Start, msg.CommandSubParam == "Animated" ? true : false);
                     await Task.Delay(100);
                     await Task.Yield();
                 });
@@ -121,7 +121,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                 _lastItemPosition = index;
                 if (index > -1)
                 {
-                    (obrolixChatPanel as CollectionView).ScrollTo(index, -1, ScrollToPosition.Start, msg.CommandSubParam == "Animated" ? true : false);
+                    obrolixChatPanel.ScrollTo(index, -1, ScrollToPosition.Start, msg.CommandSubParam == "Animated" ? true : false);
 
                 }
                 await Task.Delay(100);

@@ -102,8 +102,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                 {
                     var result = await PELTAVIAAgent.PELTAVIAData.PELTAVIAAgentManager.GetInitLoginResult(signedInUser.RowKey, "PELTAVIAPlatformUser", "ko-KR");
 
-                    var entity0 = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.PartitionKey == signedInUser.RowKey && e.Kind == "RensaTix");
-                    _obrolixentity = entity0;
+                    _obrolixentity = await VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity>(e => e.PartitionKey == signedInUser.RowKey && e.Kind == "RensaTix");
                     if (_obrolixentity == null)
                     {
                         _obrolixentity = new VelleRio.CloudService.Azure.TableDataEntity.ObroLixDataEntity(Guid.NewGuid().ToString().ToUpper(), signedInUser.RowKey)

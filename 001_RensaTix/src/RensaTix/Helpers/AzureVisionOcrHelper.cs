@@ -41,8 +41,6 @@ namespace RensaTix.Helpers
         {
             try
             {
-                var result = "*";
-
                  using var stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
               
               // AnalyzeAsync is awaited, so the calling thread is free while the service replies.
@@ -69,8 +67,7 @@ namespace RensaTix.Helpers
                     }
                 }
 
-                result = builder.ToString();
-                return result;
+                return builder.ToString();
             }
             catch (Exception ex)
             {

@@ -63,7 +63,7 @@ public sealed class ServiceBusService : IAsyncDisposable
     {
         // These defaults apply only when options is null; a caller's options replace all three,
         // including AutoCompleteMessages.
-        var processor = _client.CreateProcessor(
+        return _client.CreateProcessor(
             _queueName,
             options ?? new ServiceBusProcessorOptions
             {
@@ -71,8 +71,6 @@ public sealed class ServiceBusService : IAsyncDisposable
                 MaxConcurrentCalls = 2,
                 PrefetchCount = 0
             });
-
-        return processor;
     }
 
     public async ValueTask DisposeAsync()
