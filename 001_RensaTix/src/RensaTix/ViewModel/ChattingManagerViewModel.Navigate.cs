@@ -419,7 +419,7 @@ namespace RensaTix.ViewModel
                         // the popup leaves the gauge unchanged.
                         if (!result.WasDismissedByTappingOutsideOfPopup && result.Result && fuelData != null)
                         {
-                            // Cast to double before dividing so that integer levels do not
+                            // CurrentLevel and Capacity are doubles, so the division does not
                             // truncate to zero. For example, a CurrentLevel of 30 and a Capacity
                             // of 120 give 30 / 120 * 100 = 25.
                             PELTAVIAFuelGauge = fuelData.CurrentLevel / fuelData.Capacity * 100;

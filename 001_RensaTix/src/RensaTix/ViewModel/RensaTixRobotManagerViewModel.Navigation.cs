@@ -395,8 +395,8 @@ namespace RensaTix.ViewModel
                             if (entity != null)
                             {
                                 // Converts the fuel level to a percentage, for example
-                                // CurrentLevel 30 with Capacity 120 gives 25. Both are cast to
-                                // double, so a Capacity of 0 gives Infinity or NaN instead of
+                                // CurrentLevel 30 with Capacity 120 gives 25. Both are
+                                // doubles, so a Capacity of 0 gives Infinity or NaN instead of
                                 // throwing.
                                 this.PeltaViaFuelGauge = entity.CurrentLevel / entity.Capacity * 100;
                             }
