@@ -63,11 +63,11 @@ namespace RensaTix.ViewModel
                                     {
 
                                         // 추가할려는 상대 사용자를 차단한다.
-                                        var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(
+                                        var blockedUser = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(
                                             e => e.RowKey == selected.Entity.PartitionKey,
                                             new string[] { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID", "ObroLixCode", "Timestamp" },
                                             null);
-                                        if (collabUserEntity is not null)
+                                        if (blockedUser is not null)
                                         {
 
                                             PELTAVIAPlatformUserSignInItemEntity? userentity = GlobalParameters.Instance.UserEntity;
@@ -75,7 +75,7 @@ namespace RensaTix.ViewModel
                                             // 차단 사용자를 등록
                                             PELTAVIARensaTixObjetFriendDataEntity entity = new PELTAVIARensaTixObjetFriendDataEntity(
                                                 userentity.RowKey,
-                                                collabUserEntity.RowKey);
+                                                blockedUser.RowKey);
 
                                             entity.Ack = "Request";
                                             entity.Status = "Blocked";
@@ -86,7 +86,7 @@ namespace RensaTix.ViewModel
                                                 // 차단 상태를 백업한다. 오류가 있는 경우도 있다. 관련된 서비스가 없어도 차단이 되어야 한다.
 
                                                 PELTAVIARensaTixObjetFriendDataEntity? collabuserentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(
-                                                    e => e.PartitionKey == userentity.RowKey && e.RowKey == collabUserEntity.RowKey
+                                                    e => e.PartitionKey == userentity.RowKey && e.RowKey == blockedUser.RowKey
                                                     );
 
                                                 if (collabuserentity is not null)
@@ -99,7 +99,7 @@ namespace RensaTix.ViewModel
 
                                             DataItem dataitem = DataItemHelper.BuildDefaultDataItem();
                                             dataitem.Name = "BlockUser";
-                                            DataItemHelper.SetString(dataitem, "BlockeduserGuid", collabUserEntity.RowKey); // 차단된 사람 
+                                            DataItemHelper.SetString(dataitem, "BlockeduserGuid", blockedUser.RowKey); // 차단된 사람 
                                             DataItemHelper.SetString(dataitem, "BlockinguserGuid", userentity.RowKey);
                                             DataItemHelper.SetString(dataitem, "Where", "ObjetCollection");
 
@@ -137,7 +137,7 @@ namespace RensaTix.ViewModel
                                                 UpdateFilteredData();
                                             }
 
-                                            await Shell.Current.DisplayAlertAsync("알림", $"{collabUserEntity.UserName}님의 스토리북(들)이 차단되었습니다.", "확인");
+                                            await Shell.Current.DisplayAlertAsync("알림", $"{blockedUser.UserName}님의 스토리북(들)이 차단되었습니다.", "확인");
 
                                         }
                                     }
@@ -177,11 +177,11 @@ namespace RensaTix.ViewModel
                                                     case "ProfileClose":
                                                         {
 
-                                                            var collabUserEntity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(
+                                                            var blockedUser = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIAPlatformUserSignInItemEntity>(
                                                                 e => e.RowKey == selected.Entity.PartitionKey,
                                                                 new string[] { "RowKey", "PartitionKey", "UserName", "UserPhotoThumbnail", "UserID", "ObroLixCode", "Timestamp" },
                                                                 null);
-                                                            if (collabUserEntity is not null)
+                                                            if (blockedUser is not null)
                                                             {
 
                                                                 PELTAVIAPlatformUserSignInItemEntity? userentity = GlobalParameters.Instance.UserEntity;
@@ -189,7 +189,7 @@ namespace RensaTix.ViewModel
                                                                 // 차단 사용자를 등록
                                                                 PELTAVIARensaTixObjetFriendDataEntity entity = new PELTAVIARensaTixObjetFriendDataEntity(
                                                                     userentity.RowKey,
-                                                                    collabUserEntity.RowKey);
+                                                                    blockedUser.RowKey);
 
                                                                 entity.Ack = "Request";
                                                                 entity.Status = "Blocked";
@@ -200,7 +200,7 @@ namespace RensaTix.ViewModel
                                                                     // 차단 상태를 백업한다. 오류가 있는 경우도 있다. 관련된 서비스가 없어도 차단이 되어야 한다.
 
                                                                     PELTAVIARensaTixObjetFriendDataEntity? collabuserentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(
-                                                                        e => e.PartitionKey == userentity.RowKey && e.RowKey == collabUserEntity.RowKey
+                                                                        e => e.PartitionKey == userentity.RowKey && e.RowKey == blockedUser.RowKey
                                                                         );
 
                                                                     if (collabuserentity is not null)
@@ -213,7 +213,7 @@ namespace RensaTix.ViewModel
 
                                                                 DataItem dataitem = DataItemHelper.BuildDefaultDataItem();
                                                                 dataitem.Name = "BlockUser";
-                                                                DataItemHelper.SetString(dataitem, "BlockeduserGuid", collabUserEntity.RowKey); // 차단된 사람 
+                                                                DataItemHelper.SetString(dataitem, "BlockeduserGuid", blockedUser.RowKey); // 차단된 사람 
                                                                 DataItemHelper.SetString(dataitem, "BlockinguserGuid", userentity.RowKey);
                                                                 DataItemHelper.SetString(dataitem, "Where", "ObjetCollection");
 
@@ -252,7 +252,7 @@ namespace RensaTix.ViewModel
                                                                     UpdateFilteredData();
                                                                 }
 
-                                                                await Shell.Current.DisplayAlertAsync("알림", $"{collabUserEntity.UserName}님의 스토리북(들)이 차단되었습니다.", "확인");
+                                                                await Shell.Current.DisplayAlertAsync("알림", $"{blockedUser.UserName}님의 스토리북(들)이 차단되었습니다.", "확인");
 
                                                             }
                                                             break;
