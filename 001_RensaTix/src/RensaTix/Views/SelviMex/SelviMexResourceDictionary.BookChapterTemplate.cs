@@ -9,7 +9,7 @@ namespace RensaTix.Views.SelviMex
 {
     public partial class SelviMexResourceDictionary : ResourceDictionary
     {
-        private sealed partial class asg
+        private sealed partial class BookChapterTemplate
         {
             /// <summary>
             /// Builds one card for the list: an outer rounded Border around a two-row grid. Row 0

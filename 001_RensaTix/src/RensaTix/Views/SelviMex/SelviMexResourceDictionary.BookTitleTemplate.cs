@@ -9,7 +9,7 @@ namespace RensaTix.Views.SelviMex
     public partial class SelviMexResourceDictionary : Microsoft.Maui.Controls.ResourceDictionary
     {
 
-        private sealed partial class asf
+        private sealed partial class BookTitleTemplate
         {
             /// <summary>
             /// Builds one card for a book item in code and returns its outer Border as the template

@@ -9,7 +9,7 @@ using Microsoft.Maui.Graphics;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-    private sealed partial class asu
+    private sealed partial class CommonBlockTemplate
     {
         /// <summary>
         /// Builds one complete card: Border, then containerGrid with rows for the top band (Auto),

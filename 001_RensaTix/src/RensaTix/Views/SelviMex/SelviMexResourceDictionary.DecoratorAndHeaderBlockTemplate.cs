@@ -9,7 +9,7 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-  private sealed partial class atb
+  private sealed partial class DecoratorAndHeaderBlockTemplate
   {
     /// <summary>
     /// Builds one list entry: a themed rounded card holding the text row and a preview strip; the

@@ -12,7 +12,7 @@ namespace RensaTix.Views.SelviMex
 {
 	public partial class SelviMexResourceDictionary
 	{
-		private sealed partial class atg
+		private sealed partial class FeedItemDesktopTemplate
 		{
 			/// <summary>
 			/// Builds the visual tree for one feed card and returns its outer Border. Each call

@@ -11,7 +11,7 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
 {
-	private sealed partial class atc
+	private sealed partial class FeedItemTemplate
 	{
 		internal object LoadDataTemplate()
 		{

@@ -8,9 +8,9 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
 {
-    private sealed partial class ask
+    private sealed partial class FileBlockTemplate
     {
-        internal sealed partial class asl
+        internal sealed partial class FileRowTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -8,7 +8,7 @@ namespace RensaTix.Views.SelviMex
 {
     public partial class SelviMexResourceDictionary : Microsoft.Maui.Controls.ResourceDictionary
     {
-        private sealed partial class ass
+        private sealed partial class ImageListBlockTemplate
         {
             internal object LoadDataTemplate()
             {
@@ -157,9 +157,9 @@ namespace RensaTix.Views.SelviMex
                     VerticalOptions = LayoutOptions.Fill
                 };
                 imagesGrid.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("ImageListViewDetails"));
-                // Every page in ImageListViewDetails gets a fresh ast template instance. An empty
+                // Every page in ImageListViewDetails gets a fresh ImageListItemTemplate instance. An empty
                 // list leaves the page area black.
-                BindableLayout.SetItemTemplate(imagesGrid, new DataTemplate(() => new ast().LoadDataTemplate()));
+                BindableLayout.SetItemTemplate(imagesGrid, new DataTemplate(() => new ImageListItemTemplate().LoadDataTemplate()));
                 gestureGrid.Children.Add(imagesGrid);
                 pageGrid.Children.Add(gestureGrid);
 

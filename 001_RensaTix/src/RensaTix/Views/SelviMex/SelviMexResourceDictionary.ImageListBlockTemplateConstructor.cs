@@ -4,12 +4,12 @@ namespace RensaTix.Views.SelviMex
 {
     public partial class SelviMexResourceDictionary : ResourceDictionary
     {
-        private sealed partial class ass
+        private sealed partial class ImageListBlockTemplate
         {
             /// <summary>
             /// Empty constructor; creating an instance performs no initialization or side effects.
             /// </summary>
-            public ass()
+            public ImageListBlockTemplate()
             {
             }
         }

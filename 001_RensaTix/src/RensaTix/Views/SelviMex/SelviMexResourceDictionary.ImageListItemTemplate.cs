@@ -7,9 +7,9 @@ namespace RensaTix.Views.SelviMex
 {
 	public partial class SelviMexResourceDictionary : ResourceDictionary
 	{
-		private sealed partial class ass
+		private sealed partial class ImageListBlockTemplate
 		{
-			internal sealed partial class ast
+			internal sealed partial class ImageListItemTemplate
 			{
 				internal object LoadDataTemplate()
 				{

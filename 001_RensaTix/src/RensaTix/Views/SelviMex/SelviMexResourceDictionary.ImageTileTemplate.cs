@@ -2,9 +2,9 @@ namespace RensaTix.Views.SelviMex
 {
 	public partial class SelviMexResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
 	{
-		private sealed partial class asm
+		private sealed partial class ImageTiles
 		{
-			internal sealed partial class asn
+			internal sealed partial class ImageTileTemplate
 			{
 				internal object LoadDataTemplate()
 				{

@@ -8,24 +8,24 @@ namespace RensaTix.Views.SelviMex;
 /// </summary>
 public partial class SelviMexResourceDictionary
 {
-    private sealed partial class asf { internal ResourceDictionary root; }
-    private sealed partial class asg { internal object[] parentValues = []; }
+    private sealed partial class BookTitleTemplate { internal ResourceDictionary root; }
+    private sealed partial class BookChapterTemplate { internal object[] parentValues = []; }
     private sealed partial class BookContentItemTemplate { internal ResourceDictionary root; }
-    private sealed partial class ask { internal sealed partial class asl { internal ResourceDictionary root; } }
+    private sealed partial class FileBlockTemplate { internal sealed partial class FileRowTemplate { internal ResourceDictionary root; } }
 
     /// <summary>
     /// The file block: its files (FileInfoItems), one row each through the file row loader; Loaded runs the
     /// block's LoadedCommand, which reads the files from the block's data; a tap sends the block's MDXContentParam,
     /// a long press its menu's LongPressedMenuCommandParamData, as the other blocks do.
     /// </summary>
-    private sealed partial class ask
+    private sealed partial class FileBlockTemplate
     {
         internal ResourceDictionary root;
 
         internal object LoadDataTemplate()
         {
             var files = new VerticalStackLayout { Spacing = 4 };
-            BindableLayout.SetItemTemplate(files, new DataTemplate(() => new asl { root = root }.LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(files, new DataTemplate(() => new FileRowTemplate { root = root }.LoadDataTemplate()));
             files.SetBinding(BindableLayout.ItemsSourceProperty, "FileInfoItems");
             var loadedBehavior = new EventToCommandBehavior { EventName = "Loaded" };
             loadedBehavior.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: files));
@@ -42,15 +42,15 @@ public partial class SelviMexResourceDictionary
             return files;
         }
     }
-    private sealed partial class asu { internal ResourceDictionary root; }
-    private sealed partial class asx { internal ResourceDictionary root; }
-    private sealed partial class asz { internal ResourceDictionary root; }
-    private sealed partial class atb { internal ResourceDictionary root; }
-    private sealed partial class atc { internal ResourceDictionary root; }
-    private sealed partial class atg { internal ResourceDictionary root; }
-    private sealed partial class atj { internal ResourceDictionary root; }
-    private sealed partial class atl { internal ResourceDictionary root; }
-    private sealed partial class ati { internal ResourceDictionary root; }
-    private sealed partial class asw { internal ResourceDictionary root; }
+    private sealed partial class CommonBlockTemplate { internal ResourceDictionary root; }
+    private sealed partial class VideoShortStoryBlockTemplate { internal ResourceDictionary root; }
+    private sealed partial class TextBlockTemplate { internal ResourceDictionary root; }
+    private sealed partial class DecoratorAndHeaderBlockTemplate { internal ResourceDictionary root; }
+    private sealed partial class FeedItemTemplate { internal ResourceDictionary root; }
+    private sealed partial class FeedItemDesktopTemplate { internal ResourceDictionary root; }
+    private sealed partial class SocialFeedVideoItemTemplate { internal ResourceDictionary root; }
+    private sealed partial class SocialFeedWebUrlItemTemplate { internal ResourceDictionary root; }
+    private sealed partial class SocialFeedImageItemTemplate { internal ResourceDictionary root; }
+    private sealed partial class VideoBlockTemplate { internal ResourceDictionary root; }
     private sealed partial class DetailsTemplateLoader { internal sealed partial class ImageDetailsItemLoader { internal ResourceDictionary root; } }
 }

@@ -12,7 +12,7 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-	private sealed partial class atj
+	private sealed partial class SocialFeedVideoItemTemplate
 	{
 		/// <summary>
 		/// Builds a new card tree on every call, so each item gets its own controls, bindings and

@@ -11,7 +11,7 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-	private sealed partial class atk
+	private sealed partial class SocialFeedVideoItemTemplateCopy
 	{
 		/// <summary>
 		/// Builds a fresh element tree on each call, one per feed item.

@@ -9,7 +9,7 @@ namespace RensaTix.Views.SelviMex
     public partial class SelviMexResourceDictionary : ResourceDictionary
     {
 
-        private sealed partial class asz
+        private sealed partial class TextBlockTemplate
         {
             /// <summary>
             /// Builds one card per item: border, then a three-row grid holding top band, content

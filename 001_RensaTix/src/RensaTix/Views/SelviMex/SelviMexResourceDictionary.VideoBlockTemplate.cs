@@ -10,7 +10,7 @@ namespace RensaTix.Views.SelviMex
 {
     public partial class SelviMexResourceDictionary : ResourceDictionary
     {
-        private sealed partial class asw
+        private sealed partial class VideoBlockTemplate
         {
             /// <summary>
             /// Builds one card per call, so every item gets its own visual tree, behaviors and name

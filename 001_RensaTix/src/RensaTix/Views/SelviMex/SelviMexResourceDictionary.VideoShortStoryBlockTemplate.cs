@@ -12,7 +12,7 @@ namespace RensaTix.Views.SelviMex
 {
 	public partial class SelviMexResourceDictionary : ResourceDictionary
 	{
-		private sealed partial class asx
+		private sealed partial class VideoShortStoryBlockTemplate
 		{
 			/// <summary>
 			/// Builds one feed card as a fresh tree each call, so every recycled cell gets its own

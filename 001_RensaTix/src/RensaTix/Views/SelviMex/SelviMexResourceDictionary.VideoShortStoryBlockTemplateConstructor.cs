@@ -5,12 +5,12 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-    private sealed partial class asx
+    private sealed partial class VideoShortStoryBlockTemplate
     {
         /// <summary>
-        /// Does nothing, so constructing an asx has no side effects.
+        /// Does nothing, so constructing a VideoShortStoryBlockTemplate has no side effects.
         /// </summary>
-        public asx()
+        public VideoShortStoryBlockTemplate()
         {
         }
     }

@@ -10,7 +10,7 @@ namespace RensaTix.Views.SelviMex {
     
     public partial class SelviMexResourceDictionary : global::Microsoft.Maui.Controls.ResourceDictionary {
         
-        private sealed partial class atl {
+        private sealed partial class SocialFeedWebUrlItemTemplate {
             
             internal object LoadDataTemplate() {
                 var containerItemGrid = new Grid();

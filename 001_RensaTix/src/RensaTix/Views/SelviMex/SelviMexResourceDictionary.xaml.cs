@@ -14,13 +14,13 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
 
         // The story blocks' templates are generated loaders: each goes in the selector slots of the
         // block kinds its bindings read.
-        var titleTemplate = new DataTemplate(() => new asf { root = this }.LoadDataTemplate());
-        var chapterTemplate = new DataTemplate(() => new asg().LoadDataTemplate());
+        var titleTemplate = new DataTemplate(() => new BookTitleTemplate { root = this }.LoadDataTemplate());
+        var chapterTemplate = new DataTemplate(() => new BookChapterTemplate().LoadDataTemplate());
         var collectionTemplate = new DataTemplate(() => new BookContentItemTemplate { root = this }.LoadDataTemplate());
-        var imageListTemplate = new DataTemplate(() => new ass().LoadDataTemplate());
-        var textTemplate = new DataTemplate(() => new asz { root = this }.LoadDataTemplate());
-        var commonTemplate = new DataTemplate(() => new asu { root = this }.LoadDataTemplate());
-        var videoTemplate = new DataTemplate(() => new asw { root = this }.LoadDataTemplate());
+        var imageListTemplate = new DataTemplate(() => new ImageListBlockTemplate().LoadDataTemplate());
+        var textTemplate = new DataTemplate(() => new TextBlockTemplate { root = this }.LoadDataTemplate());
+        var commonTemplate = new DataTemplate(() => new CommonBlockTemplate { root = this }.LoadDataTemplate());
+        var videoTemplate = new DataTemplate(() => new VideoBlockTemplate { root = this }.LoadDataTemplate());
         var selviMexItemDataTemplateSelector = new SelviMexItemDataTemplateSelector
         {
             EndofBookDataTemplate = this.SelviMexEndOfBookTemplate,
@@ -30,31 +30,31 @@ public partial class SelviMexResourceDictionary : ResourceDictionary
             CollectionDataTemplate = collectionTemplate,
             CollectionFullModeDataTemplate = collectionTemplate,
             CollectionTitleDataTemplate = collectionTemplate,
-            FileContainerDataTemplate = new DataTemplate(() => new ask { root = this }.LoadDataTemplate()),
+            FileContainerDataTemplate = new DataTemplate(() => new FileBlockTemplate { root = this }.LoadDataTemplate()),
             ImageListBlockDataTemplate = imageListTemplate,
             ImageListBlockSlideDataTemplate = imageListTemplate,
             ImageListBlockFullListDataTemplate = imageListTemplate,
             ImageListBlockSortStoryDataTemplate = imageListTemplate,
             VideoBlockDataTemplate = videoTemplate,
-            VideoShortStoryBlockDataTemplate = new DataTemplate(() => new asx { root = this }.LoadDataTemplate()),
+            VideoShortStoryBlockDataTemplate = new DataTemplate(() => new VideoShortStoryBlockTemplate { root = this }.LoadDataTemplate()),
             HtmlBlockDataTemplate = textTemplate,
             TextBlockDataTemplate = textTemplate,
-            DecoratorBlockDataTemplate = new DataTemplate(() => new atb { root = this }.LoadDataTemplate()),
-            HeaderTextBlockDataTemplate = new DataTemplate(() => new atb { root = this }.LoadDataTemplate()),
+            DecoratorBlockDataTemplate = new DataTemplate(() => new DecoratorAndHeaderBlockTemplate { root = this }.LoadDataTemplate()),
+            HeaderTextBlockDataTemplate = new DataTemplate(() => new DecoratorAndHeaderBlockTemplate { root = this }.LoadDataTemplate()),
             CommonBlockDataTemplate = commonTemplate,
             CommonBlockDataHorzTemplate = commonTemplate,
-            FeeditemDataTemplate = new DataTemplate(() => new atc { root = this }.LoadDataTemplate()),
-            FeeditemDataDeskTopTemplate = new DataTemplate(() => new atg { root = this }.LoadDataTemplate()),
+            FeeditemDataTemplate = new DataTemplate(() => new FeedItemTemplate { root = this }.LoadDataTemplate()),
+            FeeditemDataDeskTopTemplate = new DataTemplate(() => new FeedItemDesktopTemplate { root = this }.LoadDataTemplate()),
         };
         this.Add("selviMexItemDataTemplateSelector", selviMexItemDataTemplateSelector);
 
-        var feedVideoTemplate = new DataTemplate(() => new atj { root = this }.LoadDataTemplate());
+        var feedVideoTemplate = new DataTemplate(() => new SocialFeedVideoItemTemplate { root = this }.LoadDataTemplate());
         var socialFeedItemDataTemplateSelector = new SocialFeedItemDataTemplateSelector
         {
-            SocialFeedImageItemDataTemplate = new DataTemplate(() => new ati { root = this }.LoadDataTemplate()),
+            SocialFeedImageItemDataTemplate = new DataTemplate(() => new SocialFeedImageItemTemplate { root = this }.LoadDataTemplate()),
             SocialFeedVideoItemDataTemplate = feedVideoTemplate,
             SocialFeedMacVideoItemDataTemplate = feedVideoTemplate,
-            SocialFeedWebUrlItemDataTemplate = new DataTemplate(() => new atl { root = this }.LoadDataTemplate()),
+            SocialFeedWebUrlItemDataTemplate = new DataTemplate(() => new SocialFeedWebUrlItemTemplate { root = this }.LoadDataTemplate()),
             SocialFeedObroLixItemDataTemplate = LoadDataTemplate(),
         };
         this.Add("socialFeedItemDataTemplateSelector", socialFeedItemDataTemplateSelector);

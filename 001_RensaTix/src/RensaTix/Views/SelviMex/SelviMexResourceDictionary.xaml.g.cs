@@ -12,7 +12,7 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexResourceDictionary : ResourceDictionary
 {
-	private sealed partial class ati
+	private sealed partial class SocialFeedImageItemTemplate
 	{
 		internal object LoadDataTemplate()
 		{
