@@ -9,7 +9,7 @@ namespace RensaTix.Views;
 
 public partial class SelviMexDictionary : ResourceDictionary
 {
-    private sealed partial class wa
+    private sealed partial class BookCoverTemplate
     {
         /// <summary>
         /// Builds one card's element tree in code for the data template. Each call creates a fresh

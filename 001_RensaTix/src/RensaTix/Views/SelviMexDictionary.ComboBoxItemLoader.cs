@@ -10,7 +10,7 @@ namespace RensaTix.Views
 {
     public partial class SelviMexDictionary : global::Microsoft.Maui.Controls.ResourceDictionary
     {
-        private sealed partial class wg
+        private sealed partial class ComboBoxItemTemplate
         {
             internal object LoadDataTemplate()
             {

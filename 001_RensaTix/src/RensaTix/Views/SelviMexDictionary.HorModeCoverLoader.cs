@@ -9,7 +9,7 @@ using Microsoft.Maui.Graphics;
 
 namespace RensaTix.Views {
 	public partial class SelviMexDictionary : ResourceDictionary {
-		private sealed partial class wd {
+		private sealed partial class HorModeCoverTemplate {
 			/// <summary>
 			/// Builds one complete card per call, so every item gets its own controls, name scope
 			/// and behaviors. Nothing is shared between cards except the looked-up resources and

@@ -27,30 +27,30 @@ public partial class SelviMexDictionary : ResourceDictionary
         }
     }
 
-    private sealed partial class wa : TemplateLoader { }
-    private sealed partial class wd : TemplateLoader { }
-    private sealed partial class wg : TemplateLoader { }
+    private sealed partial class BookCoverTemplate : TemplateLoader { }
+    private sealed partial class HorModeCoverTemplate : TemplateLoader { }
+    private sealed partial class ComboBoxItemTemplate : TemplateLoader { }
 
     /// <summary>ObroLixCoverTemplate: an objet's cover card.</summary>
-    private sealed partial class wb : TemplateLoader
+    private sealed partial class ObjetCoverTemplate : TemplateLoader
     {
         internal object LoadDataTemplate() => CreateCoverCard(this, 200, false);
     }
 
     /// <summary>PostingObroLixCoverTemplate: a posting's cover card.</summary>
-    private sealed partial class wc : TemplateLoader
+    private sealed partial class PostingCoverTemplate : TemplateLoader
     {
         internal object LoadDataTemplate() => CreateCoverCard(this, 200, false);
     }
 
     /// <summary>SelviMexCoverHorizontialTemplate: a story's cover card laid out in a row.</summary>
-    private sealed partial class we : TemplateLoader
+    private sealed partial class HorizontalCoverTemplate : TemplateLoader
     {
         internal object LoadDataTemplate() => CreateCoverCard(this, -1, true);
     }
 
     /// <summary>ObroLixIndexingTemplate: the indexing card the dictionary builds.</summary>
-    private sealed partial class wf : TemplateLoader
+    private sealed partial class IndexingItemTemplate : TemplateLoader
     {
         internal object LoadDataTemplate() => ((SelviMexDictionary)root).CreateObjetIndexingItem();
     }

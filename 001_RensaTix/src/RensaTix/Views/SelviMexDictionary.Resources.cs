@@ -203,7 +203,7 @@ public partial class SelviMexDictionary: global::Microsoft.Maui.Controls.Resourc
         global::DravaRen.Helpers.ReadableObroLixCodeValueConverter renderer3 = new global::DravaRen.Helpers.ReadableObroLixCodeValueConverter();
         this.Add("obrolixcodevalueconverter", renderer3);
         global::Microsoft.Maui.Controls.DataTemplate dataTemplate0 = new global::Microsoft.Maui.Controls.DataTemplate();
-        SelviMexDictionary.wa info0 = new SelviMexDictionary.wa();
+        SelviMexDictionary.BookCoverTemplate info0 = new SelviMexDictionary.BookCoverTemplate();
         info0._scope0 = scope;
         info0._scope1 = scope;
         info0._scope2 = scope;
@@ -351,7 +351,7 @@ public partial class SelviMexDictionary: global::Microsoft.Maui.Controls.Resourc
         this.Add("SelviMexCoverTemplate", dataTemplate0);
 
         global::Microsoft.Maui.Controls.DataTemplate dataTemplate1 = new global::Microsoft.Maui.Controls.DataTemplate();
-        SelviMexDictionary.wb info1 = new SelviMexDictionary.wb();
+        SelviMexDictionary.ObjetCoverTemplate info1 = new SelviMexDictionary.ObjetCoverTemplate();
         info1._scope0 = scope;
         info1._scope1 = scope;
         info1._scope2 = scope;
@@ -499,7 +499,7 @@ public partial class SelviMexDictionary: global::Microsoft.Maui.Controls.Resourc
         this.Add("ObroLixCoverTemplate", dataTemplate1);
 
         global::Microsoft.Maui.Controls.DataTemplate dataTemplate2 = new global::Microsoft.Maui.Controls.DataTemplate();
-        SelviMexDictionary.wc info2 = new SelviMexDictionary.wc();
+        SelviMexDictionary.PostingCoverTemplate info2 = new SelviMexDictionary.PostingCoverTemplate();
         info2._scope0 = scope;
         info2._scope1 = scope;
         info2._scope2 = scope;
@@ -647,7 +647,7 @@ public partial class SelviMexDictionary: global::Microsoft.Maui.Controls.Resourc
         this.Add("PostingObroLixCoverTemplate", dataTemplate2);
 
         global::Microsoft.Maui.Controls.DataTemplate dataTemplate3 = new global::Microsoft.Maui.Controls.DataTemplate();
-        SelviMexDictionary.wd info3 = new SelviMexDictionary.wd();
+        SelviMexDictionary.HorModeCoverTemplate info3 = new SelviMexDictionary.HorModeCoverTemplate();
         info3._scope0 = scope;
         info3._scope1 = scope;
         info3._scope2 = scope;
@@ -795,7 +795,7 @@ public partial class SelviMexDictionary: global::Microsoft.Maui.Controls.Resourc
         this.Add("SelviMexCoverHorModeTemplate", dataTemplate3);
 
         global::Microsoft.Maui.Controls.DataTemplate dataTemplate4 = new global::Microsoft.Maui.Controls.DataTemplate();
-        SelviMexDictionary.we info4 = new SelviMexDictionary.we();
+        SelviMexDictionary.HorizontalCoverTemplate info4 = new SelviMexDictionary.HorizontalCoverTemplate();
         info4._scope0 = scope;
         info4._scope1 = scope;
         info4._scope2 = scope;
@@ -943,7 +943,7 @@ public partial class SelviMexDictionary: global::Microsoft.Maui.Controls.Resourc
         this.Add("SelviMexCoverHorizontialTemplate", dataTemplate4);
 
         global::Microsoft.Maui.Controls.DataTemplate dataTemplate5 = new global::Microsoft.Maui.Controls.DataTemplate();
-        SelviMexDictionary.wf info5 = new SelviMexDictionary.wf();
+        SelviMexDictionary.IndexingItemTemplate info5 = new SelviMexDictionary.IndexingItemTemplate();
         info5._scope0 = scope;
         info5._scope1 = scope;
         info5._scope2 = scope;
@@ -1091,7 +1091,7 @@ public partial class SelviMexDictionary: global::Microsoft.Maui.Controls.Resourc
         this.Add("ObroLixIndexingTemplate", dataTemplate5);
 
         global::Microsoft.Maui.Controls.DataTemplate dataTemplate6 = new global::Microsoft.Maui.Controls.DataTemplate();
-        SelviMexDictionary.wg info6 = new SelviMexDictionary.wg();
+        SelviMexDictionary.ComboBoxItemTemplate info6 = new SelviMexDictionary.ComboBoxItemTemplate();
         info6._scope0 = scope;
         info6._scope1 = scope;
         info6._scope2 = scope;
