@@ -7,7 +7,7 @@ namespace RensaTix.Helpers;
 /// 문자열에서 웹사이트(HTTP/HTTPS) URL만 추출합니다.
 /// - 이메일, FTP, 앱 스킴(myapp:// 등)은 제외
 /// - 스킴 없는 www.* 도 http://www.*로 정규화
-/// - 트레일링 구두점(., , ), ], }, "' 등) 제거
+/// - 트레일링 구두점(., , ], }, "' 등) 제거
 /// - 괄호/중첩 괄호는 "짝이 맞는 경우만" 유지
 /// </summary>
 public static class UrlExtractor
@@ -46,10 +46,7 @@ public static class UrlExtractor
             // 1) 뒤쪽 구두점 제거(연속 허용)
             raw = TrimTrailingPunctuation(raw);
 
-            // 2) 짝이 맞지 않는 닫는 괄호 제거 (예: "https://a.com)" → "https://a.com")
-            raw = TrimBalancedParens(raw);
-
-            // 3) 스킴 보정(www.*) + 유효성 검사
+            // 2) 스킴 보정(www.*) + 유효성 검사
             if (TryNormalizeAndValidate(raw, out var normalized))
                 results.Add(normalized);
         }
@@ -133,23 +130,6 @@ public static class UrlExtractor
     {
         while (s.Length > 0 && TrailingPunctuations.Contains(s[^1]))
             s = s[..^1];
-        return s;
-    }
-
-    /// <summary>
-    /// 문자열 끝의 닫는 괄호(')')가 앞쪽 여는 괄호('(')와 짝이 맞지 않으면 제거.
-    /// 최소한 "텍스트에서 추출한 URL이 불필요한 닫는 괄호로 끝나는 문제"를 완화.
-    /// (완전한 파서는 아니지만 실전에서 유용)
-    /// </summary>
-    private static string TrimBalancedParens(string s)
-    {
-        int opens = s.Count(c => c == '(');
-        int closes = s.Count(c => c == ')');
-        while (closes > opens && s.EndsWith(")", StringComparison.Ordinal))
-        {
-            closes--;
-            s = s[..^1];
-        }
         return s;
     }
 }
