@@ -154,12 +154,12 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyStoryBook") == null)
                     {
-                        var storyBookEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyStoryBook");
+                        await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyStoryBook");
                     }
 
                     if (selvimexlist.FirstOrDefault(e => e.BookMode == "MyMemoBook") == null)
                     {
-                        var memoBookEntity = await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyMemoBook");
+                        await DravaRen.Helpers.SelviMexHelper.Instance.CreateDefaultSelviMexAsync(signedInUser, "MyMemoBook");
                     }
                 }
 
@@ -392,11 +392,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
 
                                 await viewModel.TalkDataItemViewList[targetIndex].ExpandAKContentsViewItemsIfRequired(true);
 
-                                var beforeChatCBHeight = obrolixChatPanel.HeightRequest;
-                                var beforeCompleteHeight = this.menuContainer.Height;
                                 CalculateScrollOffsetForIndex(targetIndex);
-                                var afterCompleteHeight = this.menuContainer.Height;
-                                var deltaHeight = afterCompleteHeight - beforeCompleteHeight;
 
                                 await Task.Delay(500);
                                 obrolixChatPanel.ScrollTo(targetIndex, position: ScrollToPosition.Center, animate: false);
@@ -432,11 +428,7 @@ public partial class RensaTixObjetMainPage : ContentPage, IQueryAttributable
                             var savedindex = viewmodel.TalkDataItemViewList.Count - 1;
                             await viewmodel.TalkDataItemViewList[savedindex].ExpandAKContentsViewItemsIfRequired(true);
 
-                            var beforeChatCBHeight = obrolixChatPanel.HeightRequest;
-                            var beforeCompleteHeight = this.menuContainer.Height;
                             CalculateScrollOffsetForIndex(savedindex);
-                            var afterCompleteHeight = this.menuContainer.Height;
-                            var deltaHeight = afterCompleteHeight - beforeCompleteHeight;
 
                             await Task.Delay(500);
 
