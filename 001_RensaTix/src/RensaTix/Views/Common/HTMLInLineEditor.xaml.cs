@@ -173,10 +173,9 @@ public partial class HTMLInLineEditor : ContentView
     public async void OnHTMLChanged(string html)
     {
         var BindingContext = this.BindingContext as SelviMexContentEditorViewModel;
-        string DecodeHTML = UnescapeOrRaw(html);
         // Needs a SelviMexContentEditorViewModel as BindingContext; any other context throws
         // here.
-        BindingContext.HTMLContentText = DecodeHTML;
+        BindingContext.HTMLContentText = UnescapeOrRaw(html);
     }
 
     /// <summary>
