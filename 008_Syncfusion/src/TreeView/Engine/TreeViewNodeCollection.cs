@@ -306,12 +306,6 @@ namespace Syncfusion.TreeView.Engine
 
             this[index].ParentNode = this.ParentNode;
 
-            if (this.ParentNode == null)
-            {
-                this.UnWireEvents(item);
-                this.WireEvents(item);
-            }
-            
             this[index].SetDirtyOnExpandOrCollapse();
             // The base SetItem then stores the same item again at the same index.
             base.SetItem(index, item);
