@@ -1379,13 +1379,8 @@ namespace Syncfusion.Maui.DataForm
 
             // Re-wiring the same group replaces its entry, so the Items collection stored for it
             // always matches its current one.
-            if (dataFormGroupItems.ContainsKey(newdataFormGroupItem))
-            {
-                dataFormGroupItems.Remove(newdataFormGroupItem);
-            }
-
+            this.UnWireDateFormGroupItemsCollectionChanged(newdataFormGroupItem);
             dataFormGroupItems.Add(newdataFormGroupItem, newdataFormGroupItem.Items);
-            newdataFormGroupItem.Items.CollectionChanged -= OnGroupItemsCollectionChanged;
             newdataFormGroupItem.Items.CollectionChanged += OnGroupItemsCollectionChanged;
         }
 
@@ -1512,18 +1507,10 @@ namespace Syncfusion.Maui.DataForm
                                 break;
                             }
 
-                            if (((DataFormItem)dataFormItem).ShowValidMessageLabel)
-                            {
-                                textInputLayoutView.ShowHelperText = true;
-                                textInputLayoutView.ReserveSpaceForAssistiveLabels = true;
-                            }
-                            else
-                            {
-                                // Hiding the valid message hides the helper text and drops the
-                                // reserved space.
-                                textInputLayoutView.ShowHelperText = false;
-                                textInputLayoutView.ReserveSpaceForAssistiveLabels = false;
-                            }
+                            // Hiding the valid message hides the helper text and drops the
+                            // reserved space.
+                            textInputLayoutView.ShowHelperText = ((DataFormItem)dataFormItem).ShowValidMessageLabel;
+                            textInputLayoutView.ReserveSpaceForAssistiveLabels = ((DataFormItem)dataFormItem).ShowValidMessageLabel;
 
                             break;
                         }

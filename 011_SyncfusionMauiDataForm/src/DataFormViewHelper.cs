@@ -1406,16 +1406,8 @@ namespace Syncfusion.Maui.DataForm
                             if (!string.IsNullOrEmpty(dataFormItem.ValidMessage))
                             {
                                 itemView.HelperText = dataFormItem.ValidMessage;
-                                if (dataFormItem.ShowValidMessageLabel)
-                                {
-                                    itemView.ShowHelperText = true;
-                                    itemView.ReserveSpaceForAssistiveLabels = true;
-                                }
-                                else
-                                {
-                                    itemView.ShowHelperText = false;
-                                    itemView.ReserveSpaceForAssistiveLabels = false;
-                                }
+                                itemView.ShowHelperText = dataFormItem.ShowValidMessageLabel;
+                                itemView.ReserveSpaceForAssistiveLabels = dataFormItem.ShowValidMessageLabel;
 
                                 itemView.HasError = false;
                                 itemView.ErrorLabelStyle = GetValidationLableStyle(dataFormItem);
