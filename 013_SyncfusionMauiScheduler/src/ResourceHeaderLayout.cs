@@ -195,6 +195,7 @@ namespace Syncfusion.Maui.Scheduler
             // treated as a long press.
             longPressTimer = Dispatcher.CreateTimer();
             longPressTimer.Interval = TimeSpan.FromMilliseconds(300);
+            longPressTimer.Tick += LongPressTimer_Tick;
         }
 
         #endregion
@@ -1244,23 +1245,12 @@ namespace Syncfusion.Maui.Scheduler
 
         private void StartLongPressTimer()
         {
-            if (longPressTimer is not null)
-            {
-                // The tick handler is removed before it is added, so repeated starts keep a
-                // single subscription and each stop unsubscribes it.
-                longPressTimer.Tick -= LongPressTimer_Tick;
-                longPressTimer.Tick += LongPressTimer_Tick;
-                longPressTimer.Start();
-            }
+            longPressTimer?.Start();
         }
 
         private void StopLongPressTimer()
         {
-            if (longPressTimer is not null)
-            {
-                longPressTimer.Tick -= LongPressTimer_Tick;
-                longPressTimer.Stop();
-            }
+            longPressTimer?.Stop();
         }
 
         private void RemoveViewHeaderTemplateViewHandler()
