@@ -487,15 +487,14 @@ namespace Syncfusion.Maui.Scheduler
                     {
                         double resourceHeight = isAutoRowHeightResource ? defaultResourceHeight : this.resourceViewInfo.ResourceHeightInfo[resource.Id];
                         Rect rectF = new Rect(cellLeftPadding, top, dirtyRect.Width, resourceHeight);
-                        resourceTextStyle.TextColor = this.resourceViewInfo.ResourceView.TextStyle.TextColor;
                         rectF.X = cellLeftPadding;
                         if (!isAutoRowHeightResource)
                         {
                             canvas.FillColor = SchedulerViewHelper.BrushToColorConverter(resource.Background);
                             canvas.FillRectangle(rectF);
-                            // A transparent foreground keeps the style color. The style color is
-                            // restored for each resource, so a color set here does not carry over.
-                            resourceTextStyle.TextColor = (resource.Foreground != Brush.Transparent) ? SchedulerViewHelper.BrushToColorConverter(resource.Foreground) : resourceTextStyle.TextColor;
+                            // A transparent foreground takes the resource view's text color, so a
+                            // color set for one resource does not carry over to the next.
+                            resourceTextStyle.TextColor = (resource.Foreground != Brush.Transparent) ? SchedulerViewHelper.BrushToColorConverter(resource.Foreground) : this.resourceViewInfo.ResourceView.TextStyle.TextColor;
                             canvas.DrawText(resource.Name, rectF, Microsoft.Maui.Graphics.HorizontalAlignment.Center, Microsoft.Maui.Graphics.VerticalAlignment.Center, resourceTextStyle);
                         }
                         else
