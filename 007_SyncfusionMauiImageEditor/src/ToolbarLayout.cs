@@ -1869,10 +1869,6 @@ namespace Syncfusion.Maui.ImageEditor
 			{
 				slider.Slider.Minimum = 0;
 			}
-			else
-			{
-				slider.Slider.Minimum = -1;
-			}
 			// The slider toolbar is shown only when it is hidden. Switching between effects reuses
 			// the open slider.
 			if (!sliderToolbar.IsVisible)
