@@ -217,14 +217,10 @@ namespace Syncfusion.Maui.PdfViewer
             this.CloudButton = null;
             this.DeleteButton = null;
             this.FreeTextFontSizeButton = null;
-            // Removing an item shifts the later ones down, so i steps back after each removal and
-            // every item is disconnected. The Clear that follows empties whatever is left.
-            for (int i = 0; i < this.Items?.toolbarItems?.Count; i++)
+            // Every item is disconnected; the Clear that follows empties the list.
+            foreach (var item in this.Items?.toolbarItems ?? [])
             {
-                var item = this.Items.toolbarItems[i];
                 item.View?.Handler?.DisconnectHandler();
-                this.Items?.toolbarItems.Remove(item);
-                i--;
             }
             this.Items?.toolbarItems.Clear();
             this.Items = null;

@@ -406,17 +406,10 @@ namespace Syncfusion.Maui.PdfViewer
             this.OverlayToolbar = null;
             this.FixedToolbarView = null;
             this.iconView = null;
-            // Items are removed from the end so none is skipped; the Clear call after the loop
-            // empties the list.
-            for (var i = (Items?.toolbarItems?.Count ?? 0) - 1; i >= 0; i--)
+            // Every item is disconnected; the Clear call after the loop empties the list.
+            foreach (var item in Items?.toolbarItems ?? [])
             {
-                var item = Items?.toolbarItems[i];
-                var view = item.View;
-                if (view != null)
-                {
-                    view.DisconnectHandlers();
-                }
-                Items?.toolbarItems.Remove(item);
+                item.View?.DisconnectHandlers();
             }
             Items?.toolbarItems.Clear();
             Items = null;

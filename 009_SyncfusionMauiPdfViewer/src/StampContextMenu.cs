@@ -136,9 +136,8 @@ namespace Syncfusion.Maui.PdfViewer
             this.iconView = null;
 
             // Dispose and clear toolbarItems
-            for (int i = 0; i < this.Items?.toolbarItems?.Count; ++i)
+            foreach (var toolitem in this.Items?.toolbarItems ?? [])
             {
-                var toolitem = this.Items.toolbarItems[i];
                 var itemView = toolitem.View;
                 if (itemView == null)
                 {
@@ -146,9 +145,6 @@ namespace Syncfusion.Maui.PdfViewer
                 }
 
                 itemView.DisconnectHandlers();
-                this.Items?.toolbarItems.Remove(toolitem);
-                // The next item has moved into slot i, so i steps back to visit it.
-                --i;
             }
             this.Items?.toolbarItems.Clear();
             this.Items = null;

@@ -638,13 +638,9 @@ namespace Syncfusion.Maui.PdfViewer
             iconView = null;
 
             // Clean up ToolbarItem collection and handlers
-            for (var i = 0; i < Items?.toolbarItems?.Count; i++)
+            foreach (ToolbarItem item in Items?.toolbarItems ?? [])
             {
-                ToolbarItem item = Items.toolbarItems[i];
                 item.View?.DisconnectHandlers();
-                Items?.toolbarItems.Remove(item);
-                // The next item has moved into slot i, so i steps back to visit it.
-                i--;
             }
 
             Items?.toolbarItems.Clear();
