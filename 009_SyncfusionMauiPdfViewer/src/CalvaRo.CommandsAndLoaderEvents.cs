@@ -58,25 +58,21 @@ namespace Syncfusion.Maui.PdfViewer
                             {
                                 bounds.Width *= this.ZoomFactor;
                                 bounds.Height *= this.ZoomFactor;
+                                // The stored page offset is in unzoomed units and scales along with
+                                // the width and height.
+                                bounds.Y *= this.ZoomFactor;
 
                                 // Pages are centered horizontally in the scroll extent. Example:
                                 // extent width 1000 and scaled page width 600 give X = 200.
                                 bounds.X = (extentSize.Value.Width - bounds.Width) / 2;
                                 // When the whole zoomed document is shorter than the scroll view,
-                                // it is centered vertically. The stored Y is scaled and then
-                                // shifted by the gap.
+                                // it is centered vertically: the scaled Y is shifted by the gap.
                                 if (DocumentView is not null && ScrollView is not null && DocumentView.Height * this.ZoomFactor < ScrollView.Height)
                                 {
                                     var scrollViewHeight = ScrollView.Height;
                                     var actualHeight = DocumentView.Height * this.ZoomFactor;
                                     var gap = (scrollViewHeight - actualHeight) / 2;
-                                    bounds.Y = bounds.Y * this.ZoomFactor + gap;
-                                }
-                                else
-                                {
-                                    // Otherwise the stored page offset is in unzoomed units and
-                                    // must scale along with the width and height.
-                                    bounds.Y *= this.ZoomFactor;
+                                    bounds.Y += gap;
                                 }
 
                                 if (bounds.Contains(tappedPoint))
