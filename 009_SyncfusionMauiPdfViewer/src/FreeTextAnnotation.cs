@@ -117,11 +117,8 @@ namespace Syncfusion.Maui.PdfViewer
                     Stream? result = this.RemoveWhiteBackgroundFromPng(this.AppearanceImageStream);
                     if (result != null)
                     {
-                        if (!ReferenceEquals(result, this.AppearanceImageStream))
-                        {
-                            this.AppearanceImageStream.Dispose();
-                        }
-
+                        // The result is always a new stream, so the old one is released.
+                        this.AppearanceImageStream.Dispose();
                         this.AppearanceImageStream = result;
                     }
                 }
