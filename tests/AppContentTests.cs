@@ -1030,4 +1030,47 @@ public class AppContentTests
         Assert.True(deleted);
         Assert.False(open);
     }
+
+    /// <summary>
+    /// A private story opened by its route for a member whose role is View: the bar's 편집 leaves the story, and a chapter
+    /// of it (checked against the story), out of editor mode, as the refusal names edit or admin rights (View let the
+    /// member edit).
+    /// </summary>
+    [Fact]
+    public async Task APrivateStorysViewOnlyMember_IsKeptOutOfEditorMode_InTheStoryAndItsChapter()
+    {
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        var viewer = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "viewer" };
+        var modes = new List<bool>();
+        SelviMexUserDataEntity member = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var book = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.PartitionKey == GlobalParameters.Instance.UserEntity.RowKey && e.TitleText == card.TitleText);
+            book.AccessLevel = "PrivateAuth";
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataEntityAsync(book));
+            member = new SelviMexUserDataEntity(viewer.RowKey, book.RowKey) { UserKind = "PELTAVIAPlatformUser", Status = "Active", Role = "View" };
+            Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexUserDataEntityAsync(member));
+            var chapter = new SelviMexDataEntity(NewGuid(), book.PartitionKey)
+            {
+                BookType = "ChapterBook", BookRootGuid = book.RowKey, AccessLevel = book.AccessLevel,
+                MicroDocumentGuid = book.MicroDocumentGuid, MicroDocumentBloBName = book.MicroDocumentBloBName,
+            };
+            GlobalParameters.Instance.UserEntity = viewer;
+            foreach (var shown in new[] { book, chapter })
+            {
+                var data = new ShellShareData { Guid = shown.RowKey, Kind = "OpenSelviMex", Data = shown, Option = "//MainTab/SelviMex" };
+                await shell.GoToAsync("SelviMexViewrManager", true, new ShellNavigationQueryParameters { { "CurrentShellShareData", data } });
+                var page = await Until(() => (shell.CurrentPage.BindingContext as SelviMexContentViewModel)?.CurrentSelviMexDataEntity == shown ? (SelviMexContentManager)shell.CurrentPage : null);
+                var vm = (SelviMexContentViewModel)page.BindingContext;
+                await Until(() => vm.SelviMexContentItems.Count > 0 && !vm.IsBusy ? "" : null);
+                await Tap(page, "ChangeEditorMode");
+                await Until(() => vm.ExecuteCommandBCommand.IsRunning ? null : "");
+                modes.Add(vm.IsEditorMode);
+            }
+        });
+        if (member != null)
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(member);
+
+        Assert.Equal([false, false], modes);
+    }
 }

@@ -755,11 +755,11 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
               {
                 var signedInUser = GlobalParameters.Instance.UserEntity;
                 // The owner is the user whose RowKey equals the book's PartitionKey and needs no
-                // membership row. Anyone else needs a row with role View, Editor or Admin, or the
+                // membership row. Anyone else needs a row with role Editor or Admin, or the
                 // toggle is refused.
                 if (rootabookentity.PartitionKey != signedInUser.RowKey)
                 {
-                  var memberentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == rootabookentity.RowKey && e.RowKey == signedInUser.RowKey && (e.Role == "View" || e.Role == "Editor" || e.Role == "Admin"));
+                  var memberentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == rootabookentity.RowKey && e.RowKey == signedInUser.RowKey && (e.Role == "Editor" || e.Role == "Admin"));
                   if (memberentity == null)
                   {
                     SystemMessageHelper.ToastMessage("편집 제한 - 관리되는 스토리북으로 편집 또는 관리 권한이 없습니다.");
@@ -781,7 +781,7 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                     var signedInUser = GlobalParameters.Instance.UserEntity;
                     if (_currentSelviMexDataEntity.PartitionKey != signedInUser.RowKey)
                     {
-                      var memberentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == _currentSelviMexDataEntity.RowKey && e.RowKey == signedInUser.RowKey && (e.Role == "View" || e.Role == "Editor" || e.Role == "Admin"));
+                      var memberentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexUserDataEntity>(e => e.PartitionKey == _currentSelviMexDataEntity.RowKey && e.RowKey == signedInUser.RowKey && (e.Role == "Editor" || e.Role == "Admin"));
                       if (memberentity == null)
                       {
                         SystemMessageHelper.ToastMessage("편집 제한 - 관리되는 스토리북으로 편집 또는 관리 권한이 없습니다.");
