@@ -1073,4 +1073,52 @@ public class AppContentTests
 
         Assert.Equal([false, false], modes);
     }
+
+    /// <summary>
+    /// Blocks of a timeline story stored without an update time: a collection block updated (and its title updated
+    /// after it) still takes what follows the time, its audio mark (the time's parse threw out of the update, on the UI
+    /// thread); an image list moved on from its last image wraps to the first (its position ran past the list).
+    /// </summary>
+    [Fact]
+    public void ATimelineCollectionWithoutItsUpdateTime_StillLoads_AndAnImageListMovedOnFromItsLastImage_WrapsToTheFirst()
+    {
+        var data = new DataItem { Guid = NewGuid(), Name = "CollectionSection" };
+        data.SetString("Document.EditingMode", "TimeLine");
+        data.SetString("Collection.Text", "moments");
+        data.SetString("Speech.HasSpeechData", "True");
+        var collection = new SelviMexContentViewItemViewModel("default", "CollectionSection", null, data, null, "View", ObroLixServiceManager.SelviMexDataContainer);
+        var images = new SelviMexContentViewItemViewModel("default", "BlockSection", "ImageList", new DataItem { Guid = NewGuid(), Name = "BlockSection" }, null, "View", ObroLixServiceManager.SelviMexDataContainer)
+        {
+            ImageListViewDetails = [new SImageDetailsViewItem(), new SImageDetailsViewItem(), new SImageDetailsViewItem()],
+        };
+        bool audio = false, titleAudio = false;
+        var (stderr, errors) = (Console.Error, new StringWriter());
+        Console.SetError(TextWriter.Synchronized(errors));
+        bool Thrown() => errors.ToString().Contains("unhandled on the UI thread");
+        try
+        {
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                collection.UpdateContent(data, collection.Blobcontainer);
+                await Until(() => collection.HasAudio || Thrown() ? "" : null);
+                audio = collection.HasAudio;
+                collection.HasAudio = false;
+                await collection.UpdateItem("CollectionSection");
+                await Until(() => collection.HasAudio || Thrown() ? "" : null);
+                titleAudio = collection.HasAudio;
+
+                images.ImageListPosition = 2;
+                images.ImageListSwipeCommand.Execute("Right");
+                await Until(() => images.ImageListPosition != 2 || Thrown() ? "" : null);
+            });
+        }
+        finally { Console.SetError(stderr); }
+
+        Assert.DoesNotContain("unhandled on the UI thread", errors.ToString());
+        Assert.True(collection.IsTimeLineDocument);
+        Assert.True(audio);
+        Assert.True(titleAudio);
+        Assert.Equal(0, images.ImageListPosition);
+        Assert.Same(images.ImageListViewDetails[0], images.SelectedSImageDetailsViewItem);
+    }
 }

@@ -257,19 +257,23 @@ namespace RensaTix.Views.SelviMex
 
 
 
-            // This second pass overwrites the TimeStamp set inside the switch. It has no
-            // try/catch, so a null or unparsable value throws out of this async void method.
+            // This second pass overwrites the TimeStamp set inside the switch. A null or
+            // unparsable value is swallowed, as in the switch, and leaves TimeStamp as it was.
             if (IsTimeLineDocument)
             {
+                try
+                {
+                    var timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
+                    // The timestamp is converted to local time with its time of day kept, so the
+                    // long date shown is the local date.
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
+                    timestamp = timestamp.ToLocalTime();
 
-                var timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
-                // The timestamp is converted to local time with its time of day kept, so the
-                // long date shown is the local date.
-                var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
-                timestamp = timestamp.ToLocalTime();
-
-                TimeStamp = timestamp.ToLongDateString();
-
+                    TimeStamp = timestamp.ToLongDateString();
+                }
+                catch
+                {
+                }
             }
 
 
@@ -418,18 +422,20 @@ namespace RensaTix.Views.SelviMex
 
 
 
-            // Same untrapped parse as in UpdateCollectionData. A missing timestamp on a timeline
-            // item throws out of this async void method.
+            // Same parse as in UpdateCollectionData. A missing timestamp on a timeline item is
+            // swallowed and leaves TimeStamp as it was.
             if (IsTimeLineDocument)
             {
-
-
-                var timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
-                var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
-                timestamp = timestamp.ToLocalTime();
-                TimeStamp = timestamp.ToLongDateString();
-
-
+                try
+                {
+                    var timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
+                    timestamp = timestamp.ToLocalTime();
+                    TimeStamp = timestamp.ToLongDateString();
+                }
+                catch
+                {
+                }
             }
 
 

@@ -989,11 +989,16 @@ namespace RensaTix.Views.SelviMex
                 {
                     nextpos = direction == "SwipeLeft" ? Math.Min(ImageListPosition + 1, ImageListViewDetails.Count - 1) : Math.Max(ImageListPosition - 1, 0);
                 }
-                // Going back from the first image wraps to the last one. For example, with 5
-                // images, Left at position 0 gives position 4.
+                // Going back from the first image wraps to the last one, and going on from the
+                // last wraps to the first. For example, with 5 images, Left at position 0 gives
+                // position 4 and Right at position 4 gives position 0.
                 else if (ImageListPosition == 0 && (direction == "Left" || direction == "Up"))
                 {
                     nextpos = ImageListViewDetails.Count - 1;
+                }
+                else if (ImageListPosition == ImageListViewDetails.Count - 1 && (direction == "Right" || direction == "Down"))
+                {
+                    nextpos = 0;
                 }
                 else
                 {
