@@ -82,6 +82,23 @@ public class AppChatTests
     }
 
     /// <summary>
+    /// A room whose first stored row holds no message: the member entering it from the chat tab is shown the text written after it.
+    /// </summary>
+    [Fact]
+    public async Task ARoomsStoredRowWithNoMessage_LeavesTheTextAfterItShown()
+    {
+        await using var room = await AppChattingTests.NewRoom();
+        var time = DateTimeOffset.UtcNow.AddMinutes(-2);
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(new ObroLixChatItemDataEntity(Guid.NewGuid().ToString().ToUpper(), room.Chat.RowKey) { From = room.Creator.RowKey, RegitserationTimeStamp = time }));
+        await AppChattingTests.Write(room, room.Creator, "after the empty row", time.AddSeconds(1));
+        AppHost.Run(AppChattingTests.SignedIn("chat-empty-row", room.Member), async shell =>
+        {
+            var chat = (RensaTixChatViewModel)(await AppChattingTests.EnterFromChatTab(shell, room)).BindingContext;
+            await AppHost.Until(() => chat.TalkDataItemViewList.FirstOrDefault(e => e.Data?.GetString("ChatMessageText") == "after the empty row"));
+        });
+    }
+
+    /// <summary>
     /// One member sends an image and saves it from the viewer its bubble opens (저장하기), then writes it from there into the objet's book
     /// (나의 엑시북에 쓰기, the book picked, 쓰기: stored in the book); the other member's phone (its own app folder) enters the room: the image's bubble, once
     /// loaded, shows the image before any tap, and a long press on the day header above it opens no item sheet.

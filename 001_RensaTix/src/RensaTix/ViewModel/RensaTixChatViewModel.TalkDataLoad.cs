@@ -88,11 +88,11 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                         var first = model.Items.Where(e => e.Guid == dataitem.Guid);
                                         if (first != null && first.Any())
                                             continue;
-                                    }
 
-                                    // A row that parses to null is still added, because only
-                                    // non-null items reach the duplicate check.
-                                    model.Items.Add(dataitem);
+                                        // A row that parses to null is not added, so the
+                                        // duplicate check never meets a null item.
+                                        model.Items.Add(dataitem);
+                                    }
                                 }
                                 model.Properties.Set("LastUpdateDate", fetchtime);
                                 LocalStorageController.Instance.SaveObroLixDataItem();
@@ -134,9 +134,9 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                         var first = model.Items.Where(e => e.Guid == dataitem.Guid);
                                         if (first != null && first.Any())
                                             continue;
-                                    }
 
-                                    model.Items.Add(dataitem);
+                                        model.Items.Add(dataitem);
+                                    }
                                 }
                             }
                             // In this branch the sync time and save run even when the query
@@ -165,9 +165,9 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                         var first = model.Items.Where(e => e.Guid == dataitem.Guid);
                                         if (first != null && first.Any())
                                             continue;
-                                    }
 
-                                    model.Items.Add(dataitem);
+                                        model.Items.Add(dataitem);
+                                    }
                                 }
                                 model.Properties.Set("LastUpdateDate", fetchtime);
                                 LocalStorageController.Instance.SaveObroLixDataItem();
@@ -192,9 +192,9 @@ public partial class RensaTixChatViewModel : ObservableObject, IDisposable
                                         var first = model.Items.Where(e => e.Guid == dataitem.Guid);
                                         if (first != null && first.Any())
                                             continue;
-                                    }
 
-                                    model.Items.Add(dataitem);
+                                        model.Items.Add(dataitem);
+                                    }
                                 }
                                 model.Properties.Set("LastUpdateDate", fetchtime);
                                 LocalStorageController.Instance.SaveObroLixDataItem();
