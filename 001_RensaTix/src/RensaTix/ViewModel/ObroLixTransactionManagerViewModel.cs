@@ -404,22 +404,22 @@ namespace RensaTix.ViewModel
                                                             break;
                                                     }
 
-                                                    // Chat user rows are partitioned by the chat row's
-                                                    // RowKey, so the chat row for this objet is read
-                                                    // first. Chat item rows further down are partitioned
-                                                    // by the objet's RowKey directly.
+                                                    // Chat user rows carry the chat row's RowKey as
+                                                    // their RowKey (each partitioned by its user), and
+                                                    // chat item rows are partitioned by it, so the chat
+                                                    // row for this objet is read first.
                                                     var rensatixentity = await ObroLixServiceManager.Instance.GetTableDataItemAsync<ObroLixChatDataEntity>(e => e.PartitionKey == _entity.RowKey);
 
                                                     if (rensatixentity != null)
                                                     {
-                                                        var rensatixuserdataentity = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.PartitionKey == rensatixentity.RowKey).ToListAsync();
+                                                        var rensatixuserdataentity = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == rensatixentity.RowKey).ToListAsync();
                                                         result = await ObroLixServiceManager.Instance.DeleteTableDataBatchAsync(rensatixuserdataentity);
-                                                    }
 
-                                                    var rensatixitementity = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == _entity.RowKey).ToListAsync();
-                                                    result = await ObroLixServiceManager.Instance.DeleteTableDataBatchAsync(rensatixitementity);
-                                                    if (result)
-                                                    {
+                                                        var rensatixitementity = await ObroLixServiceManager.Instance.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == rensatixentity.RowKey).ToListAsync();
+                                                        result = await ObroLixServiceManager.Instance.DeleteTableDataBatchAsync(rensatixitementity);
+                                                        if (result)
+                                                        {
+                                                        }
                                                     }
                                                 }
                                             }
