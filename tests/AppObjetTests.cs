@@ -844,6 +844,43 @@ public class AppObjetTests
         Assert.Equal(("친구", "친구"), (accepted, shown));
     }
 
+    /// <summary>
+    /// 친구 거절 in a friend's menu in the friends manager the robot tab opens: the friend leaves the list, and the
+    /// list opened again under 전체 does not hold them; neither friend row is left.
+    /// </summary>
+    [Fact]
+    public async Task AFriendRejectedInTheFriendsManager_IsNotListedAgain()
+    {
+        var user = await NewUser("rejecter");
+        var friend = await NewUser("rejected friend");
+        await MakeFriends(user.RowKey, friend.RowKey);
+        bool listedAgain = true;
+        WithTab(user, "//MainTab/RensaTixRobotManager", async (shell, page) =>
+        {
+            await Tap(page, "GoMyFriends");
+            var popup = await Popup<MyRensaTixFriendsManagerPopup>(shell);
+            var friends = (RensaTixObjetFriendsManagerViewModel)popup.BindingContext;
+            var row = await Until(() => friends.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
+            row.Command.Execute(row.LongPressCommandParam);
+            await Tap(popup, "RejectFriend");
+            await Until(() => friends.CollabPELTAVIAUserltems.Contains(row) ? null : "");
+
+            var reloaded = new TaskCompletionSource();
+            friends.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(friends.IsBusy) && !friends.IsBusy) reloaded.TrySetResult(); };
+            friends.SelectedFriendViewModel = friends.FriendsViewModeList.First(c => c.Key == "All");
+            await reloaded.Task.WaitAsync(TimeSpan.FromSeconds(15));
+            listedAgain = friends.CollabPELTAVIAUserltems.Any(u => u.Guid == friend.RowKey);
+        });
+
+        var statuses = await FriendStatuses(user.RowKey, friend.RowKey);
+        await Unfriend(user.RowKey, friend.RowKey);
+        await Store.DeleteTableDataAsync(friend);
+        await Store.DeleteTableDataAsync(user);
+
+        Assert.False(listedAgain);
+        Assert.Equal([null, null], statuses);
+    }
+
     /// <summary>차단 in a friend's objet menu, confirmed and its alert closed: the tab's reload no longer lists the friend's objet.</summary>
     [Fact]
     public async Task BlockingAFriendFromTheirObjetsMenu_TakesTheirObjetOffTheList()

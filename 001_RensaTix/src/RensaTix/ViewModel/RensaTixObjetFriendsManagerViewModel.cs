@@ -165,11 +165,13 @@ namespace RensaTix.ViewModel
                             var item = CollabPELTAVIAUserltems.FirstOrDefault(e => e.IsSelected == true);
                             if (item != null && item.CurrentPELTAVIARensaTixObjetFriendDataEntity != null)
                             {
-                                // Reject writes "Pending", the same value as the unfriend action,
-                                // and then removes the row from the list. The row comes back under
-                                // "All" or "PendingFriend" on the next reload. If the save fails,
-                                // the previous status is put back.
-                                var result = await SaveStatusAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity, "Pending");
+                                // Reject deletes the friend row and the pair's other half, as the
+                                // objet tab's rejection does, and then removes the row from the list.
+                                var result = await CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
+                                var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
+                                var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
+                                if (opposite != null)
+                                    result = await CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(opposite);
                                 if (result)
                                 {
                                     CollabPELTAVIAUserltems.Remove(item);
