@@ -8,6 +8,8 @@ using SkiaSharp;
 using DravaRen.Data;
 using RensaTix.Views.Common;
 using RensaTix.Views.PELTAVIATalk;
+using RensaTix.Host.Platform;
+using CommunityToolkit.Maui.Extensions;
 using VelleRio.CloudService.Azure.CloudServices;
 using VelleRio.CloudService.Azure.TableDataEntity;
 using Xunit;
@@ -158,6 +160,31 @@ public class AppCommonTests
         Assert.All(shown, s => Assert.True(File.Exists(s), s));
         Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(shown[0]));
         Assert.Equal(File.ReadAllBytes(video), File.ReadAllBytes(shown[1]));
+    }
+
+    /// <summary>
+    /// The story's table of contents, shown and awaited as a caller does: closed by 선택하기 (Apply) and by the back
+    /// button (ExitPage), it completes its ResultTask.
+    /// </summary>
+    [Fact]
+    public void TheToCSelector_SavedOrExited_CompletesItsResultTask()
+    {
+        var closed = new List<bool>();
+        Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "appcommon-toc-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            foreach (var button in new[] { "Apply", "ExitPage" })
+            {
+                var title = DataItemUtility.NewDataItem("TitleSection");
+                title.Properties.Set<string>("Title.Text", "story");
+                var selector = new SelviMexToCSelector(new SelviMexToCSelectorViewModel(title));
+                var shown = shell.ShowPopupAsync<bool>(selector);
+                await Tap(selector, button);
+                closed.Add((await shown).Result);
+                await selector.ResultTask.WaitAsync(TimeSpan.FromSeconds(5));
+            }
+        });
+
+        Assert.Equal([true, false], closed);
     }
 
     /// <summary>Settings' 파일함: a search narrows the list, and clearing the search box lists every file again.</summary>

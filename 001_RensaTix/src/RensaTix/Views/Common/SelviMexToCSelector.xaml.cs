@@ -9,7 +9,8 @@ public partial class SelviMexToCSelector : Popup<bool>
 {
     /// <summary>
     /// RunContinuationsAsynchronously keeps awaiters of ResultTask from running inline inside
-    /// whoever completes it.
+    /// whoever completes it. The popup holds no objet, so ResultTask completes with null once it
+    /// closes; the choice is the view model's GetSelectedDataItem.
     /// </summary>
     readonly TaskCompletionSource<ObroLixDataEntity?> _resultTcs = new(TaskCreationOptions.RunContinuationsAsynchronously);
     public Task<ObroLixDataEntity?> ResultTask => _resultTcs.Task;
@@ -42,6 +43,7 @@ public partial class SelviMexToCSelector : Popup<bool>
     {
         // ✅ 중복 방지를 위해, 리스너 해제! 
         WeakReferenceMessenger.Default.UnregisterAll(this);
+        _resultTcs.TrySetResult(null);
     }
 
 
