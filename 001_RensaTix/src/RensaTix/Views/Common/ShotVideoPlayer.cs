@@ -83,10 +83,9 @@ namespace RensaTix.Views.Common
                         if (Source is null)
                 {
                             videoController.Stop();
-                            // Only reached when Source is null; the controller is stopped and
-                            // disposed before its source is cleared, so it is not expected to play
-                            // again afterwards.
-                            videoController.Dispose();
+                            // Only reached when Source is null; the controller is stopped and its
+                            // source cleared, and it stays usable for the next clip (HandlerChanged
+                            // releases it once its item is disposed).
                             videoController.Source = (MediaSource)Source;
                 }else
                 {
