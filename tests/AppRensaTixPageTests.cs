@@ -223,17 +223,21 @@ public class AppRensaTixPageTests
 
     /// <summary>
     /// The robot tab's [오브제 찾기] opens the keypad on the RensaTix page; the typed code finds a robot objet nobody owns,
-    /// whose registration is offered, and applied it shows the robot's panel, the robot now the user's.
+    /// whose registration is offered (listing the robot's user while its large cover still loads), and applied it shows
+    /// the robot's panel, the robot now the user's.
     /// </summary>
     [Fact]
     public async Task TheRobotTabsObjetSearch_FindsATypedRobot_WhoseRegistrationShowsItsPanel()
     {
         var user = await NewUser();
+        var listed = await NewUser();
         var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice")
         {
-            ObjetKind = "PELTAVIARobot", AccessControl = "Private", Title = "robot", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString()
+            ObjetKind = "PELTAVIARobot", AccessControl = "Private", Title = "robot", ObroLixCode = Random.Shared.NextInt64(10_000_000_000, 99_999_999_999).ToString(), CoverImage = NewGuid() + ".jpg"
         };
-        Assert.True(await Store.SaveTableDataAsync(robot));
+        var row = new ObroLixUserDataEntity(listed.RowKey, robot.RowKey) { UserKind = "ObroLixUser" };
+        Assert.True(await Store.UploadStringToContainerAsync(new string('x', 64 << 20), robot.CoverImage, ObroLixServiceManager.ObroLixDataContainer));
+        Assert.True(await Store.SaveTableDataAsync(robot) && await Store.SaveTableDataAsync(row));
         Signed("page-robot", user, async shell =>
         {
             await shell.GoToAsync("//MainTab/RensaTixRobotManager");
@@ -242,12 +246,16 @@ public class AppRensaTixPageTests
             // The registration popup offers the unowned robot to the user as its owner.
             var registration = await Popup<PELTAVIARobotManager>(shell);
             await Until(() => registration.IsOwner ? "" : null);
+            await Until(() => registration.ObroLixUserList?.FirstOrDefault(u => u.Guid == listed.RowKey));
             await Tap(registration, "Apply");
             await Panel(await RensaTixPage(shell), robot.RowKey);
         });
 
         var registered = await Store.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == robot.RowKey);
+        await Store.DeleteTableDataAsync(row);
+        await new Azure.Storage.Blobs.BlobClient(ObroLixServiceManager.GetStorageConnectionString(), ObroLixServiceManager.ObroLixDataContainer, robot.CoverImage).DeleteIfExistsAsync();
         await Store.DeleteTableDataAsync(robot);
+        await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(listed);
         await Store.DeletePELTAVIAPlatformUserSignInItemEntityAsync(user);
         Assert.Equal(user.RowKey, registered.AccessControlOwner);
     }

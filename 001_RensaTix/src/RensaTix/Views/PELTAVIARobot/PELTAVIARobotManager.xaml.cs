@@ -138,8 +138,8 @@ public partial class PELTAVIARobotManager : Popup<bool>
     /// <summary>
     /// Runs from both constructors. The parameterless one leaves _entity null, so the view-model
     /// build below dereferences null; only the entity constructor yields a usable popup. Being
-    /// async void, it returns at the first await, so BindingContext and the user list may be set
-    /// after the constructor has returned.
+    /// async void, it returns at the first await, so BindingContext may be set after the
+    /// constructor has returned (the user list is made before that await).
     /// </summary>
     async void InitPage()
     {
@@ -350,6 +350,9 @@ public partial class PELTAVIARobotManager : Popup<bool>
             return true;
         });
 
+        // Must exist before Loaded fires, since LoadAXObjetUserList clears it and the Select and
+        // DeleteUser paths enumerate it; so it is made before the cover image fetch below is awaited.
+        this.ObroLixUserList = new System.Collections.ObjectModel.ObservableCollection<ViewModel.ObroLixUserViewModel>();
         // Reads _entity directly, so _entity must be assigned before InitPage runs. An empty
         // CoverImage falls back to the bundled mc_128.png instead of a blob lookup.
         CurrentObroLixViewModel = new ViewModel.ObroLixViewModel
@@ -366,9 +369,6 @@ public partial class PELTAVIARobotManager : Popup<bool>
         };
         TitleText = _entity.Title;
         DescriptionText = _entity.Description;
-        // Must exist before Loaded fires, since LoadAXObjetUserList clears it and the Select and
-        // DeleteUser paths enumerate it.
-        this.ObroLixUserList = new System.Collections.ObjectModel.ObservableCollection<ViewModel.ObroLixUserViewModel>();
 
         this.BindingContext = this;
 
