@@ -339,12 +339,13 @@ public partial class SelviMexPostingOptionPopup : Popup<bool>
                 TextEdit.Text = !string.IsNullOrEmpty(_entity.Contents?.StyledHtmlText) ? _entity.Contents?.StyledHtmlText : _entity.Contents?.PlainText;
 
 
-                await Task.Delay(100).ConfigureAwait(false);
+                // The delays resume on the UI thread, which the pager's position and fade need.
+                await Task.Delay(100);
                 this.PagerIndicator.Position = 0;
 
 
 
-                await Task.Delay(100).ConfigureAwait(false);
+                await Task.Delay(100);
                 await this.PagerIndicator.FadeTo(1.0f).ConfigureAwait(false);
             });
     }
