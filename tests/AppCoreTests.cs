@@ -97,6 +97,25 @@ public class AppCoreTests
         Assert.True(await storage.IsBolbExistsAsync(plain, container));
     }
 
+    /// <summary>A queue message received, its visibility changed, then deleted with the receipt the change hands back: it is gone.</summary>
+    [Fact]
+    public async Task QueueMessage_DeletedWithTheReceiptOfItsVisibilityChange_IsGone()
+    {
+        var connection = ObroLixServiceManager.GetStorageConnectionString();
+        var queues = new PELTAVIAQueueServiceManager(connection);
+        var queue = "appcore" + Guid.NewGuid().ToString("N");
+        Assert.True(await queues.EnqueueAsync(queue, "hello"));
+        var message = Assert.Single(await queues.ReceiveAsync(queue, visibilityTimeout: TimeSpan.FromSeconds(30)));
+
+        var receipt = await queues.UpdateVisibilityAsync(queue, message.MessageId, message.PopReceipt, TimeSpan.Zero);
+        var deleted = await queues.DeleteAsync(queue, message.MessageId, receipt);
+        var left = await queues.PeekAsync(queue);
+        await new Azure.Storage.Queues.QueueClient(connection, queue).DeleteIfExistsAsync();
+
+        Assert.True(deleted);
+        Assert.Empty(left);
+    }
+
     [Fact]
     public async Task TableOfAnUnmappedEntity_GivesNoResultInsteadOfThrowing()
     {

@@ -131,21 +131,22 @@ namespace VelleRio.CloudService.Azure.CloudServices
             }
         }
 
-        /// <summary>Change the visibility timeout of a message.</summary>
-        public async Task<bool> UpdateVisibilityAsync(string queueName, string messageId, string popReceipt,
+        /// <summary>Change the visibility timeout of a message; the message's new PopReceipt, which
+        /// the next delete or update needs, or null on failure.</summary>
+        public async Task<string> UpdateVisibilityAsync(string queueName, string messageId, string popReceipt,
             TimeSpan visibilityTimeout, CancellationToken ct = default)
         {
             try
             {
                 // A null message text keeps the existing content and changes only the visibility
                 // timeout.
-                await GetQueue(queueName).UpdateMessageAsync(messageId, popReceipt, (string?)null, visibilityTimeout, ct);
-                return true;
+                var resp = await GetQueue(queueName).UpdateMessageAsync(messageId, popReceipt, (string?)null, visibilityTimeout, ct);
+                return resp.Value.PopReceipt;
             }
             catch (RequestFailedException e)
             {
                 System.Diagnostics.Trace.WriteLine("UpdateVisibilityAsync: " + e.Message);
-                return false;
+                return null;
             }
         }
 
