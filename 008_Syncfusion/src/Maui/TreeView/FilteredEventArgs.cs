@@ -25,9 +25,14 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the filter mode of applied filtering.
         /// </summary>
-        internal TreeViewFilterMode FilterMode
+        public TreeViewFilterMode FilterMode
         {
-            set
+            get
+            {
+                return this.filterMode;
+            }
+
+            internal set
             {
                 this.filterMode = value;
             }
@@ -36,9 +41,14 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the filter text of applied filtering.
         /// </summary>
-        internal string FilterText
+        public string FilterText
         {
-            set
+            get
+            {
+                return this.text;
+            }
+
+            internal set
             {
                 this.text = value;
             }
@@ -47,10 +57,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the match count of applied filtering.
         /// </summary>
-        internal int MatchCount
+        public int MatchCount
         {
+            get
+            {
+                return this.matchCount;
+            }
+
             // Number of matches the applied filter produced, assigned only inside the assembly.
-            set
+            internal set
             {
                 this.matchCount = value;
             }
