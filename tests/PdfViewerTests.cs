@@ -963,6 +963,27 @@ public class PdfViewerTests
         });
     }
 
+    [Fact]
+    public void CreateStampsTappedAgainAfterACancelledTapShowsItsDialog()
+    {
+        OnUiThread(async () =>
+        {
+            var viewer = await ShowWithToolbar();
+            int appearing = 0;
+            viewer.CustomStampModalViewAppearing += (s, e) => e.Cancel = ++appearing == 1;
+            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "Annotations");
+            LayOut(viewer.AnnotationsToolbarViewDesktop!.ScrollableToolbar, new Rect(0, 0, 900, 56));
+            TapItem(viewer.AnnotationsToolbarViewDesktop.ScrollableToolbar, "Stamps");
+            var menu = viewer.StampContextMenu!.ScrollableToolbar;
+            LayOut(menu, new Rect(0, 0, 200, 144));
+            TapItem(menu, "CreateStamps");
+            TapItem(menu, "CreateStamps");
+
+            var dialog = viewer.CustomStampViewDialog!;
+            Assert.True(appearing == 2 && dialog.Parent == viewer && dialog.IsVisible);
+        });
+    }
+
     /// <summary>A viewer shown with a document (or, not loaded, without one) once its toolbar is placed, laid out 900 wide as a desktop window lays it out.</summary>
     private static async Task<CalvaRo> ShowWithToolbar(bool loaded = true)
     {

@@ -334,16 +334,16 @@ namespace Syncfusion.Maui.PdfViewer
                 case "CreateStamps":
                     if (this.pdfViewer?.CustomStampViewDialog != null)
                     {
-                        // Subscribers may cancel through args; the dialog is still marked as added
-                        // on first use even when cancelled, so later taps take the toggle branch.
+                        // Subscribers may cancel through args; the dialog is marked as added only
+                        // once it is added, so a tap after a cancelled one adds and shows it.
                         AnnotationModalViewAppearingEventArgs args = new AnnotationModalViewAppearingEventArgs(null);
                         this.pdfViewer.OnCustomStampModalViewAppearing(args);
 
                         if (!this.pdfViewer.CustomStampViewDialog.IsAddedInView)
                         {
-                            this.pdfViewer.CustomStampViewDialog.IsAddedInView = true;
                             if (!args.Cancel)
                             {
+                                this.pdfViewer.CustomStampViewDialog.IsAddedInView = true;
                                 this.pdfViewer.Children.Add(this.pdfViewer.CustomStampViewDialog);
                                 this.pdfViewer.CustomStampViewDialog.IsVisible = true;
                             }
