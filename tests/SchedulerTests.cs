@@ -1506,6 +1506,32 @@ public class SchedulerTests
         Assert.False(Spinning());
     }
 
+    // An agenda with the busy indicator on, a shift listed each day from 1 March 2025: its maximum date lowered to
+    // Saturday 29 March, the week still listed last is taller than the view, and the indicator shown meanwhile stops
+    // and hides.
+    [Fact]
+    public void AgendaView_StopsTheBusyIndicatorOnceALoweredMaximumDateIsApplied()
+    {
+        bool? loaded = null, spinning = null;
+        Assert.Null(OnTheHostsUIThread(async () =>
+        {
+            var shifts = Enumerable.Range(0, 60).Select(d => new SchedulerAppointment { Subject = "Shift", StartTime = new DateTime(2025, 3, 1, 9, 0, 0).AddDays(d), EndTime = new DateTime(2025, 3, 1, 10, 0, 0).AddDays(d) });
+            var scheduler = new SfScheduler { View = SchedulerView.Agenda, DisplayDate = new DateTime(2025, 3, 5), ShowBusyIndicator = true, AppointmentsSource = new ObservableCollection<SchedulerAppointment>(shifts) };
+            bool Spinning() => Find<ActivityIndicator>(scheduler.SchedulerLayout) is { IsRunning: true, Parent.Parent: VisualElement { IsVisible: true } };
+            ((IView)scheduler).Measure(400, 300);
+            ((IView)scheduler).Arrange(new Rect(0, 0, 400, 300));
+            for (int wait = 0; wait < 50 && (Spinning() || Find<AgendaWeekViewLayout>(scheduler.SchedulerLayout) == null); wait++)
+                await Task.Delay(100);
+            loaded = !Spinning();
+
+            scheduler.MaximumDateTime = new DateTime(2025, 3, 29);
+            await Task.Delay(1000);
+            spinning = Spinning();
+        }));
+
+        Assert.Equal((true, false), (loaded, spinning));
+    }
+
     // The scheduler a laid-out view stands in.
     static SfScheduler SchedulerOf(Element view)
     {

@@ -1140,6 +1140,7 @@ namespace Syncfusion.Maui.Scheduler
 
             await this.LoadPreviousDatesUntilHeight(contentHeight, Height);
             InvalidateAgendaView();
+            agendaInfo.StopBusyIndicator();
 
             // When the remaining content still overflows the viewport, the current offset is left
             // unchanged.
@@ -1147,8 +1148,6 @@ namespace Syncfusion.Maui.Scheduler
             {
                 return;
             }
-
-            agendaInfo.StopBusyIndicator();
 
             Dispatcher.Dispatch(() =>
             {
