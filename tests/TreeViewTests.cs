@@ -113,11 +113,15 @@ public class TreeViewTests
     public void CollapsingANode_HidesItsBranchRows()
     {
         var tree = Tree(Book());
+        var reported = new List<TreeViewNode>();
+        tree.NodeCollapsing += (_, e) => reported.Add(e.Node);
+        tree.NodeCollapsed += (_, e) => reported.Add(e.Node);
 
         tree.CollapseNode(tree.Nodes[0]);
         Layout(tree);
 
         Assert.Equal(new[] { "A", "B", "B1" }, Rows(tree).Select(r => r.TreeViewItemInfo.Node.Content.ToString()));
+        Assert.Equal(new[] { tree.Nodes[0], tree.Nodes[0] }, reported);
     }
 
     [Fact]
@@ -131,7 +135,10 @@ public class TreeViewTests
         Assert.True(a.ChildNodes[1].ChildNodes[0].IsChecked);
         Assert.Contains(book[0].Children[1].Children[0], tree.CheckedItems);
 
+        TreeViewNode? reported = null;
+        tree.NodeChecked += (_, e) => reported = e.Node;
         a.ChildNodes[0].IsChecked = false;
+        Assert.Same(a.ChildNodes[0], reported);
         Assert.Null(a.IsChecked);
         Assert.DoesNotContain(book[0], tree.CheckedItems);
     }

@@ -33,10 +33,15 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the filtering mode of filter request.
         /// </summary>
-        internal TreeViewFilterMode FilterMode
+        public TreeViewFilterMode FilterMode
         {
+            get
+            {
+                return this.filterMode;
+            }
+
             // Filter mode, text and paths can only be assigned inside the assembly.
-            set
+            internal set
             {
                 this.filterMode = value;
             }
@@ -45,9 +50,14 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Get the filtering text of filter request.
         /// </summary>
-        internal string FilterText
+        public string FilterText
         {
-            set
+            get
+            {
+                return this.text;
+            }
+
+            internal set
             {
                 this.text = value;
             }
@@ -56,9 +66,14 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the path of specific node/path of specific filter request.
         /// </summary>
-        internal string FilterPath
+        public string FilterPath
         {
-            set
+            get
+            {
+                return this.path;
+            }
+
+            internal set
             {
                 this.path = value;
             }
@@ -67,9 +82,14 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the paths of specific nodes/paths of filter requests.
         /// </summary>
-        internal IList<string> FilterPaths
+        public IList<string> FilterPaths
         {
-            set
+            get
+            {
+                return this.paths;
+            }
+
+            internal set
             {
                 this.paths = value;
             }

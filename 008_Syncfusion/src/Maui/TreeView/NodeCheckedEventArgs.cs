@@ -17,11 +17,16 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node 
+        public TreeViewNode Node 
         { 
+            get
+            {
+                return this.node;
+            }
+
             // Only code inside the assembly can assign the node. The backing field is declared
             // below the property.
-            set
+            internal set
             {
                 this.node = value;
             } 

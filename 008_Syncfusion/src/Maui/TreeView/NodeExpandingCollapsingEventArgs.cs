@@ -24,11 +24,16 @@ namespace Syncfusion.Maui.TreeView
         /// <summary>
         /// Gets the tree view node for related event.
         /// </summary>
-        internal TreeViewNode Node 
+        public TreeViewNode Node 
         { 
+            get
+            {
+                return this.node;
+            }
+
             // Only code inside the assembly can assign the node, so handlers cannot swap the node
             // in the event.
-            set
+            internal set
             {
                 this.node = value;
             } 
