@@ -1077,7 +1077,8 @@ public class AppContentTests
     /// <summary>
     /// Blocks of a timeline story stored without an update time: a collection block updated (and its title updated
     /// after it) still takes what follows the time, its audio mark (the time's parse threw out of the update, on the UI
-    /// thread); an image list moved on from its last image wraps to the first (its position ran past the list).
+    /// thread), as did a YouTube block refreshed after its load; an image list moved on from its last image wraps to the
+    /// first (its position ran past the list).
     /// </summary>
     [Fact]
     public void ATimelineCollectionWithoutItsUpdateTime_StillLoads_AndAnImageListMovedOnFromItsLastImage_WrapsToTheFirst()
@@ -1087,6 +1088,10 @@ public class AppContentTests
         data.SetString("Collection.Text", "moments");
         data.SetString("Speech.HasSpeechData", "True");
         var collection = new SelviMexContentViewItemViewModel("default", "CollectionSection", null, data, null, "View", ObroLixServiceManager.SelviMexDataContainer);
+        var youtubeData = new DataItem { Guid = NewGuid(), Name = "BlockSection" };
+        youtubeData.SetString("Document.EditingMode", "TimeLine");
+        youtubeData.SetString("Document.ParentEditingMode", "TimeLine");
+        var youtube = new SelviMexContentViewItemViewModel("default", "BlockSection", "YoutubeVideo", youtubeData, null, "View", ObroLixServiceManager.SelviMexDataContainer);
         var images = new SelviMexContentViewItemViewModel("default", "BlockSection", "ImageList", new DataItem { Guid = NewGuid(), Name = "BlockSection" }, null, "View", ObroLixServiceManager.SelviMexDataContainer)
         {
             ImageListViewDetails = [new SImageDetailsViewItem(), new SImageDetailsViewItem(), new SImageDetailsViewItem()],
@@ -1106,6 +1111,11 @@ public class AppContentTests
                 await collection.UpdateItem("CollectionSection");
                 await Until(() => collection.HasAudio || Thrown() ? "" : null);
                 titleAudio = collection.HasAudio;
+                // Shown (its Loaded event), then refreshed as the edit bar does once the block is saved.
+                await youtube.LoadedCommand.ExecuteAsync(null);
+                await Until(() => youtube.IsTimeLineDocument || Thrown() ? "" : null);
+                await youtube.UpdateItem(youtube.Kind);
+                await Task.Yield();
 
                 images.ImageListPosition = 2;
                 images.ImageListSwipeCommand.Execute("Right");
@@ -1118,6 +1128,7 @@ public class AppContentTests
         Assert.True(collection.IsTimeLineDocument);
         Assert.True(audio);
         Assert.True(titleAudio);
+        Assert.True(youtube.IsTimeLineDocument);
         Assert.Equal(0, images.ImageListPosition);
         Assert.Same(images.ImageListViewDetails[0], images.SelectedSImageDetailsViewItem);
     }

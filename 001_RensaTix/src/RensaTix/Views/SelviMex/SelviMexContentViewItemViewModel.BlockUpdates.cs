@@ -947,18 +947,21 @@ namespace RensaTix.Views.SelviMex
             }
 
 
-            // This timestamp parse has no try/catch. A missing or malformed value on a timeline
-            // item throws out of this async void method.
+            // A missing or malformed value on a timeline item is swallowed, as in the other
+            // blocks, and leaves TimeStamp as it was.
             if (IsTimeLineDocument)
             {
+                try
+                {
+                    string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
 
-                string timestr = data.Properties.Get("Data.UpdateTimestamp") as string;
-
-                var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
-                timestamp = timestamp.ToLocalTime();
-                TimeStamp = timestamp.ToLongDateString();
-
-
+                    var timestamp = DateTimeOffset.Parse(timestr).LocalDateTime;
+                    timestamp = timestamp.ToLocalTime();
+                    TimeStamp = timestamp.ToLongDateString();
+                }
+                catch
+                {
+                }
             }
         }
         #endregion

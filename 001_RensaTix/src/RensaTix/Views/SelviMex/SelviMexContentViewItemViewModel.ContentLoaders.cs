@@ -153,17 +153,22 @@ namespace RensaTix.Views.SelviMex
 
             if (this.IsTimeLineDocument == true)
             {
-                string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
-                // Unlike the map path, this parse is not inside a try, so a missing or malformed
-                // timestamp throws out of the method. Because the method is async void, that
-                // exception is not returned to the caller.
-                DateTimeOffset dateTimeOffset = DateTimeOffset.Parse(timestamp);
-                // The timestamp is converted to local time with its time of day kept, so the
-                // displayed day is the local one.
-                DateTime dateTime = dateTimeOffset.LocalDateTime;
-                dateTime = dateTime.ToLocalTime();
-                TimeStamp = (dateTime.ToLongDateString() ?? "");
-                this.OnPropertyChanged("TimeStamp");
+                // As on the map path, a missing or malformed timestamp is swallowed and leaves
+                // TimeStamp as it was.
+                try
+                {
+                    string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
+                    DateTimeOffset dateTimeOffset = DateTimeOffset.Parse(timestamp);
+                    // The timestamp is converted to local time with its time of day kept, so the
+                    // displayed day is the local one.
+                    DateTime dateTime = dateTimeOffset.LocalDateTime;
+                    dateTime = dateTime.ToLocalTime();
+                    TimeStamp = (dateTime.ToLongDateString() ?? "");
+                    this.OnPropertyChanged("TimeStamp");
+                }
+                catch
+                {
+                }
             }
 
         }

@@ -659,21 +659,27 @@ namespace RensaTix.Views.SelviMex
             OnPropertyChanged("LineWidth");
             OnPropertyChanged("LineColor");
 
-            // The update timestamp must be present and parseable in timeline documents, or
-            // DateTimeOffset.Parse throws.
+            // A missing or malformed update timestamp in a timeline document is swallowed, as in
+            // the other blocks, and leaves TimeStamp as it was.
             if (IsTimeLineDocument)
             {
-                var updatetimestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
-                var xdatetime = DateTimeOffset.Parse(updatetimestamp);
-                // The timestamp is converted to local time with its time of day kept, so the
-                // date shown is the local date.
-                var updateDate = xdatetime.LocalDateTime;
+                try
+                {
+                    var updatetimestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
+                    var xdatetime = DateTimeOffset.Parse(updatetimestamp);
+                    // The timestamp is converted to local time with its time of day kept, so the
+                    // date shown is the local date.
+                    var updateDate = xdatetime.LocalDateTime;
 
-                updateDate = updateDate.ToLocalTime();
+                    updateDate = updateDate.ToLocalTime();
 
-                var dateString = updateDate.ToLongDateString();
-                TimeStamp = $"{dateString}" ?? "";
-                OnPropertyChanged("TimeStamp");
+                    var dateString = updateDate.ToLongDateString();
+                    TimeStamp = $"{dateString}" ?? "";
+                    OnPropertyChanged("TimeStamp");
+                }
+                catch
+                {
+                }
             }
             // Font size defaults to 12 when the property is absent.
             var textColor = DataItemHelper.GetColor(data, "Block.Text.Format.TextColor");
