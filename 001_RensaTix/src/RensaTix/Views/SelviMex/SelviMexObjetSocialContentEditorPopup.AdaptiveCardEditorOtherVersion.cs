@@ -16,10 +16,10 @@ namespace RensaTix.Views.SelviMex;
 
 public partial class SelviMexObjetSocialContentEditorPopup : Popup<bool>
 {
-    public SelviMexObjetSocialContentEditorPopup()
+    public SelviMexObjetSocialContentEditorPopup(SelviMexObjetSocialContentEditorPopupViewModel viewModel)
     {
         InitializeComponent();
-        BindingContext = this;
+        BindingContext = viewModel;
         SaveCommand = new Command(OnSave);
         CancelCommand = new Command(OnCancel);
         RemoveLinkCommand = new Command<CommonChipViewModel>(OnRemoveLink);
