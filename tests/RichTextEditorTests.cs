@@ -75,14 +75,16 @@ public class RichTextEditorTests
         });
     }
 
-    /// <summary>The editor page's stand-in as the web view's platform side: keeps each script it is given and answers true.</summary>
+    /// <summary>The editor page's stand-in as the web view's platform side: keeps each script it is given and answers true
+    /// (getPlainText: the page's PlainText, as a JSON string).</summary>
     sealed class EditorPage : IViewHandler
     {
         readonly List<string> scripts = new();
+        public string PlainText = "true";
         public string Ran(string name) { lock (scripts) return scripts.FirstOrDefault(s => s.Contains(name)); }
         public void Invoke(string command, object args = null)
         {
-            if (args is EvaluateJavaScriptAsyncRequest request) { lock (scripts) scripts.Add(request.Script); request.SetResult("true"); }
+            if (args is EvaluateJavaScriptAsyncRequest request) { lock (scripts) scripts.Add(request.Script); request.SetResult(request.Script.Contains("getPlainText") ? "\"" + PlainText + "\"" : "true"); }
         }
         public bool HasContainer { get; set; }
         public object ContainerView => null;
@@ -96,5 +98,36 @@ public class RichTextEditorTests
         public void SetVirtualView(IElement view) => VirtualView = (IView)view;
         public void UpdateValue(string property) { }
         public void DisconnectHandler() { }
+    }
+
+    // The user types, then deletes all the content: the page reports each change, and Text and TextChanged follow it,
+    // to empty at the end.
+    [Fact]
+    public void DeletingAllContent_EmptiesTextAndRaisesTextChanged()
+    {
+        AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-rte-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            var editor = new SfRichTextEditor();
+            var page = new EditorPage();
+            editor.GetVisualTreeDescendants().OfType<WebView>().Single().Handler = page;
+            await shell.Navigation.PushModalAsync(new ContentPage { Content = editor });
+            await AppHost.Until(() => page.Ran("changeQuotationAndCodeBlockStyleTheme"));
+            var changes = new List<string>();
+            editor.TextChanged += (s, e) => changes.Add(e.NewText);
+            // The bridge takes the page's messages as the platform hands them over.
+            var bridge = ((RichTextEditorManager)typeof(SfRichTextEditor).GetField("_manager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(editor)!).JavaScriptBridge;
+            void PageChanged(string plainText)
+            {
+                page.PlainText = plainText;
+                typeof(JavaScriptBridge).GetMethod("ProcessMessage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.Invoke(bridge, ["{\"type\":\"contentChanged\"}"]);
+            }
+
+            PageChanged("Hello");
+            await AppHost.Until(() => changes.Count == 1 ? "" : null);
+            PageChanged("");
+            await AppHost.Until(() => changes.Count == 2 ? "" : null);
+            Assert.Equal(["Hello", ""], changes);
+            Assert.Equal("", editor.Text);
+        });
     }
 }

@@ -1825,7 +1825,7 @@ namespace Syncfusion.Maui.RichTextEditor
             {
                 var newText = await _manager.GetRawString();
                 this.UpdateEditorContentHeight();
-                if (!string.IsNullOrEmpty(newText) && newText != Text)
+                if (newText != null && newText != Text)
                 {
                     _isTextInternallyUpdated = true;
                     SetValue(TextProperty, newText);
