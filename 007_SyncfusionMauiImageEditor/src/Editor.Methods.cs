@@ -440,8 +440,8 @@ namespace Syncfusion.Maui.ImageEditor
 
         internal sealed override Size LayoutMeasure(double widthConstraint, double heightConstraint)
         {
-            // Infinite constraints are measured as 0, while the unchanged constraints are still
-            // returned as the desired size.
+            // Infinite constraints are measured as 0, and that measured size is returned as the
+            // desired size.
             double width = double.IsFinite(widthConstraint) ? widthConstraint : 0;
             double height = double.IsFinite(heightConstraint) ? heightConstraint : 0;
 
@@ -451,7 +451,7 @@ namespace Syncfusion.Maui.ImageEditor
             foreach (var child in Children)
                 child.Measure(width, height);
 
-            return new Size(widthConstraint, heightConstraint);
+            return new Size(width, height);
         }
 
         protected sealed override void OnHandlerChanged()
