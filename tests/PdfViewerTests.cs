@@ -1244,4 +1244,23 @@ public class PdfViewerTests
             Assert.Equal((1, before), (reported, field.Text));
         });
     }
+
+    [Fact]
+    public void InGlassModeTheZoomListShowsFitToWidthUnpressedOnceTheDocumentIsZoomed()
+    {
+        OnUiThread(async () =>
+        {
+            // Glass mode and fit to width: the zoom list is opened and closed, the document zoomed to 50%, the list opened again.
+            var viewer = await ShowWithToolbar();
+            viewer.EnableLiquidGlassEffect = true;
+            viewer.ZoomMode = ZoomMode.FitToWidth;
+            TapItem(viewer.TopToolbarDesktop!.ScrollableToolbar, "ZoomMode");
+            TapItem(viewer.TopToolbarDesktop.ScrollableToolbar, "ZoomMode");
+            viewer.ZoomFactor = 0.5;
+            TapItem(viewer.TopToolbarDesktop.ScrollableToolbar, "ZoomMode");
+
+            var fit = viewer.PageSizeListView!.ScrollableToolbar!.Items.OfType<Syncfusion.Maui.Toolbar.SfToolbarItem>().First(i => i.Name == "Fit to Width").View!;
+            Assert.Equal((ZoomMode.Default, true, (Brush)Colors.Transparent), (viewer.ZoomMode, viewer.PageSizeListViewLayout!.IsVisible, fit.Background));
+        });
+    }
 }

@@ -171,6 +171,7 @@ namespace Syncfusion.Maui.PdfViewer
             if (pdfViewer?.EnableLiquidGlassEffect ?? false)
             {
                 SetIconTextColor(view, pdfViewer.PageSizeListViewTextColor);
+                view.Background = Colors.Transparent;
             }
             else
             {
