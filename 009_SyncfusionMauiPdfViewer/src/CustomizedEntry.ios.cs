@@ -28,6 +28,9 @@ namespace Syncfusion.Maui.PdfViewer
         protected override sealed void OnHandlerChanged()
         {
 #if IOS || MACCATALYST
+            // The earlier observer is disposed on each handler change, and when the handler is
+            // removed, so only the current handler's observer keeps firing.
+            keyboardShowObserver?.Dispose();
             if (Handler is EntryHandler handler)
             {
                 handler.PlatformView.EditingDidBegin += (s, e) =>
@@ -37,8 +40,6 @@ namespace Syncfusion.Maui.PdfViewer
                     handler.PlatformView.PerformSelector(new ObjCRuntime.Selector("selectAll"), null, 0.0);
                 };
 
-                // Each handler change stores a new observer in the same field, replacing the
-                // earlier reference.
                 keyboardShowObserver = UIKeyboard.Notifications.ObserveWillShow(OnKeyboardShow);
             }
 #endif
