@@ -77,8 +77,8 @@ namespace Syncfusion.Maui.PdfViewer
 
                 var cHeight = (int)(screenHeight - keyboardStartY);
 
-                // Divided by the screen scale, e.g. a 900-point gap at scale 3 gives 300.
-                KeyboardHeight = (int)(cHeight / UIScreen.MainScreen.Scale);
+                // Already in points, as the window bounds are, so no screen scale applies.
+                KeyboardHeight = cHeight;
 
                 // Clamped so a keyboard ending below the usable area never yields a negative
                 // height.
