@@ -307,7 +307,7 @@ public class AppObjetTests
         var friend = await NewUser("friend");
         await MakeFriends(user.RowKey, friend.RowKey);
         var objet = await NewObjet(user.RowKey, "traded objet");
-        string stateAfterFriend = null;
+        string stateAfterFriend = null, textAfterFriend = null, textAtCompletion = null;
         WithObjetTab(user, async (shell, page, vm) =>
         {
             var item = await OpenMenu(vm, objet.RowKey);
@@ -317,9 +317,10 @@ public class AppObjetTests
             var row = await Until(() => trade.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
             row.Command.Execute(row.CommandParam);
             await Tap(popup, "Next");
-            stateAfterFriend = trade.CurrentState;
+            (stateAfterFriend, textAfterFriend) = (trade.CurrentState, trade.TransferContent);
             await Tap(popup, "Next");
             await Until(() => trade.CurrentState == "CompleteTransaction" ? "" : null);
+            textAtCompletion = trade.TransferContent;
             await Tap(popup, "Next");
             await Until(() => vm.MyObjetItems.Contains(item) ? null : "");
         });
@@ -333,6 +334,8 @@ public class AppObjetTests
         await Store.DeleteTableDataAsync(user);
 
         Assert.Equal("DoTransaction", stateAfterFriend);
+        // The step to confirm does not yet say the objet was sent; the finished step does.
+        Assert.NotEqual(textAtCompletion, textAfterFriend);
         Assert.Equal(("Transfered", user.RowKey, friend.RowKey), (transaction?.Status, transaction?.OwnerGuid, transaction?.TransferedOwnerGuid));
         Assert.Equal(friend.RowKey, moved?.PartitionKey);
     }

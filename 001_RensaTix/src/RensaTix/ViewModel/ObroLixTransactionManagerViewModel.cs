@@ -237,7 +237,7 @@ namespace RensaTix.ViewModel
                                 {
                                     Trace.WriteLine("CollabAXIuserViewModel Selected : " + collabaxi.Guid);
                                     CurrentState = "DoTransaction";
-                                    TransferContent = GetTransactionKindTitle(SelectedTransactionKindItem.Title) + " 방식으로 " + GetTransactionKindTitle(SelectedTransactionModeKindItem.Title) + " 방법으로 오브제를 아래 친구에게 전송하였습니다.";
+                                    TransferContent = GetTransactionKindTitle(SelectedTransactionKindItem.Title) + " 방식으로 " + GetTransactionKindTitle(SelectedTransactionModeKindItem.Title) + " 방법으로 오브제를 아래 친구에게 전송합니다.";
 
                                     PeerName = collabaxi.UserName;
                                     PeerTImage = collabaxi.UserImage;
