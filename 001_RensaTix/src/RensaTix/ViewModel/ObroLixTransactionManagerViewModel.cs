@@ -316,13 +316,13 @@ namespace RensaTix.ViewModel
                                             _entity.PartitionKey = collabaxi.UserEntity.RowKey;
 
                                             result = await ObroLixServiceManager.Instance.SaveTableDataAsync(_entity);
+                                            // The old PartitionKey is restored before the delete
+                                            // so the delete targets the original owner's row and
+                                            // not the copy just written. It also leaves _entity
+                                            // holding its original key whether the save worked or not.
+                                            _entity.PartitionKey = oldPartitionKey;
                                             if (result)
                                             {
-                                                // The old PartitionKey is restored before the delete
-                                                // so the delete targets the original owner's row and
-                                                // not the copy just written. It also leaves _entity
-                                                // holding its original key once this block ends.
-                                                _entity.PartitionKey = oldPartitionKey;
                                                 result = await ObroLixServiceManager.Instance.DeleteTableDataAsync(_entity);
                                                 if (result != false)
                                                 {
@@ -421,26 +421,30 @@ namespace RensaTix.ViewModel
                                                         {
                                                         }
                                                     }
+
+                                                    // This is reached only once the objet row was
+                                                    // saved under the friend and the owner's row
+                                                    // deleted, whatever the cleanup calls returned.
+                                                    // The same entity is then saved again with status
+                                                    // "Transfered".
+                                                    entity.Status = "Transfered";
+
+                                                    result = await ObroLixServiceManager.Instance.SaveTableDataAsync(entity);
+                                                    if (result)
+                                                    {
+                                                    }
                                                 }
-                                            }
-
-                                            // This is reached whenever the ReadyTransfered record
-                                            // saved, whatever the ownership move, delete and
-                                            // cleanup calls returned. The same entity is then
-                                            // saved again with status "Transfered".
-                                            entity.Status = "Transfered";
-
-                                            result = await ObroLixServiceManager.Instance.SaveTableDataAsync(entity);
-                                            if (result)
-                                            {
                                             }
                                         }
 
-                                        // The page moves to CompleteTransaction whenever a friend
-                                        // is selected and _entity is set, whatever the save
-                                        // results were.
-                                        CurrentState = "CompleteTransaction";
-                                        TransferContent = GetTransactionKindTitle(SelectedTransactionKindItem.Title) + " 방식으로 " + GetTransactionKindTitle(SelectedTransactionModeKindItem.Title) + " 방법으로 오브제를 아래 친구에게 전송하였습니다.";
+                                        // The page moves to CompleteTransaction only when every
+                                        // save and the delete above worked. Otherwise it stays on
+                                        // DoTransaction, and the record keeps "ReadyTransfered".
+                                        if (result)
+                                        {
+                                            CurrentState = "CompleteTransaction";
+                                            TransferContent = GetTransactionKindTitle(SelectedTransactionKindItem.Title) + " 방식으로 " + GetTransactionKindTitle(SelectedTransactionModeKindItem.Title) + " 방법으로 오브제를 아래 친구에게 전송하였습니다.";
+                                        }
                                     }
                                 }
                                 IsBusy = false;
