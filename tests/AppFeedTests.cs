@@ -588,4 +588,36 @@ public class AppFeedTests
             await AppChattingTests.Location(shell, "//MainTab/ObroLixFeed");
         });
     }
+
+    /// <summary>
+    /// A followed post whose book was deleted, newer than a public post in the user's feed: the feed's load skips it and
+    /// still shows the public post.
+    /// </summary>
+    [Fact]
+    public async Task AFollowedPostWhoseBookIsGone_IsSkipped_AndTheFeedStillShowsTheOlderPost()
+    {
+        var user = NewUser();
+        var orphan = NewPost("of a deleted book");
+        var post = new SelviMexDataItemEntity(NewGuid(), NewGuid())
+        {
+            RecordTimestamp = DateTimeOffset.UtcNow.AddMinutes(1), Section = "BlockSection", Kind = "SocialFeedData",
+            Data = JsonDataController.GetJSONStringFromData(orphan), DataMode = "Social", Author = NewGuid(),
+        };
+        Assert.True(await ObroLixServiceManager.Instance.SaveSelviMexDataItemEntityAsync(post));
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(new AXIOSMFeedItemDataEntity(post.RowKey, user.RowKey)
+        {
+            Kind = "FollowObjet", Status = "Active", RecordTimestamp = post.RecordTimestamp, ObjetGuid = NewGuid(), ItemLinkGuid = post.PartitionKey,
+        }));
+        var listed = true;
+        try
+        {
+            await WithPostInFeed(NewPost("public news"), async (shell, vm, _, _) =>
+                listed = vm.SelviMexContentItems.Any(e => e.Data?.Guid == orphan.Guid), user);
+        }
+        finally
+        {
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(post);
+        }
+        Assert.False(listed);
+    }
 }

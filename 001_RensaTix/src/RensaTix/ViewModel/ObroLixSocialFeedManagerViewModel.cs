@@ -1230,6 +1230,12 @@ namespace RensaTix.ViewModel
                                         {
                                             // 작성자 고유키 저장된 상태 
                                             var author = await ObroLixServiceManager.Instance.GetTableDataItemAsync<SelviMexDataEntity>(e => e.RowKey == item.ItemLinkGuid && e.BookKind == "Social");
+                                            // A followed post whose book is gone, or is no Social
+                                            // book, has no author to read; the row is skipped.
+                                            if (author == null)
+                                            {
+                                                continue;
+                                            }
                                             string authmode;
                                             string authmodeicon;
                                             // Maps the author's AccessLevel to a label and icon.
