@@ -223,4 +223,40 @@ public class AppMessageTests
         var read = ("읽은메세지", "content_b_64.png");
         Assert.Equal((read, read, read), (viewer, tapped, elsewhere));
     }
+
+    /// <summary>
+    /// A notice from RensaTix registered at 20:00 UTC lists, on a phone in Seoul (UTC+9), with the date it was there: the next day.
+    /// </summary>
+    [Fact]
+    public async Task ARensaTixNoticeRegisteredLateInTheUtcDay_ShowsTheDateOfThePhonesTimeZone()
+    {
+        IPlatformApplication.Current ??= new NoPlatform();
+        var (signedIn, zone) = (GlobalParameters.Instance.UserEntity, Environment.GetEnvironmentVariable("TZ"));
+        var userKey = NewKey();
+        var message = new PELTAVIAMessageDataItemEntity(NewKey(), "UserMessage")
+        {
+            SenderKind = "RensaTix", Sender = "System", ReceiverKind = "PELTAVIAUser", Receiver = userKey, Status = "Received", Title = "notice", Content = "<p>hi</p>",
+            RegisterationTimeStamp = new DateTimeOffset(2025, 5, 1, 20, 0, 0, TimeSpan.Zero),
+        };
+        Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync(message));
+        PELTAVIAMessageManagerViewModel list = null;
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", "Asia/Seoul");
+            TimeZoneInfo.ClearCachedData();
+            GlobalParameters.Instance.UserEntity = new PELTAVIAPlatformUserSignInItemEntity { RowKey = userKey, PartitionKey = userKey };
+            list = new PELTAVIAMessageManagerViewModel();
+            await ((IAsyncRelayCommand<string>)list.NavigateCommand).ExecuteAsync("OnAppearing");
+            Assert.Equal(new DateTime(2025, 5, 2).ToLongDateString(), Assert.Single(list.PELTAVIAMessageList).DateText);
+        }
+        finally
+        {
+            if (list != null)
+                StopListTimer(list);
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+            GlobalParameters.Instance.UserEntity = signedIn;
+            await ObroLixServiceManager.Instance.DeleteTableDataAsync(message);
+        }
+    }
 }

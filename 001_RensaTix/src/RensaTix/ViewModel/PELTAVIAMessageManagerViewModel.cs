@@ -615,7 +615,7 @@ public partial class PELTAVIAMessageManagerViewModel : ObservableObject
                                     TitleText = entity.Title,
                                     ContentToDisplayText = GetTextFromHTML(entity.Content + entity.ContentMore),
                                     ContentText = entity.Content + entity.ContentMore,
-                                    DateText = entity.RegisterationTimeStamp.Date.ToLocalTime().ToLongDateString(),
+                                    DateText = entity.RegisterationTimeStamp.ToLocalTime().Date.ToLongDateString(),
                                     SenderIcon = senderIcon,
                                     SenderName = username,
                                     Entity = entity,
