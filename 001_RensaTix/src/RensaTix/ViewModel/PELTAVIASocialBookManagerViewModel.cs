@@ -131,8 +131,9 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
                 int count = 0;
                 // Only the centred item plays. Every other item is set to stopped, so at most one
                 // video runs at a time. Position is counted by enumeration order, which matches
-                // the index the view reports.
-                foreach (var item in SelviMexContentItems)
+                // the index the view reports. A snapshot is enumerated, because a batch appended
+                // while the loop yields would otherwise break the enumeration.
+                foreach (var item in SelviMexContentItems.ToList())
                 {
                     // Yields between items so a long list does not block the UI thread in one go.
                     await Task.Yield();
