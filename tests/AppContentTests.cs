@@ -1132,4 +1132,35 @@ public class AppContentTests
         Assert.Equal(0, images.ImageListPosition);
         Assert.Same(images.ImageListViewDetails[0], images.SelectedSImageDetailsViewItem);
     }
+
+    /// <summary>
+    /// An image block whose picked file cannot be read as an image (so neither of its blobs is uploaded): 다음 in its editor
+    /// stores no image in the block (the upload's failure was dropped and the block took the blob names as uploaded).
+    /// </summary>
+    [Fact]
+    public async Task AnImageBlockWhoseImageFailsToUpload_StoresNoImage()
+    {
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".jpg");
+        File.WriteAllText(image, "not a picture");
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        int? stored = null;
+        await WithNewStory(host, async (shell, tab, card) =>
+        {
+            var page = await Open(shell, card, editing: true);
+            var vm = (SelviMexContentViewModel)page.BindingContext;
+            await Tap(page, "AddImageMDXItem");
+            var block = await Block(page, "ImageList");
+            var editor = await EditBlock<SELVIMEXImageBlockEditorView>(shell, page, block);
+            await Tap(editor, "AddImage");
+            await host.Dialogs.Answer(image);
+            await Until(() => ((SelviMexContentEditorViewModel)editor.BindingContext).CurrentImageCollectionEditor.ImageItems.FirstOrDefault());
+            await Tap(shell.Navigation.ModalStack.Last(), "GoNext");
+            await Until(() => vm.IsContentEditViewEnable ? "" : null);
+            await Until(() => vm.IsContentEditViewEnable || block.IsUpdating ? null : "");
+            stored = block.Data.Items.Count;
+        });
+        File.Delete(image);
+
+        Assert.Equal(0, stored);
+    }
 }

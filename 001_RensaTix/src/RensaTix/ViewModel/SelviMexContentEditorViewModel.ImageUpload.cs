@@ -71,11 +71,16 @@ namespace RensaTix.ViewModel
                             
                             await Utility.ResizeImageAsync(file.UpdatedFile, Path.Combine(FileSystem.CacheDirectory, uploadData.CoverImageBlob), 1080);
 
-                            uploadState = await UploadFileOnSSAzureContainer(Path.Combine(FileSystem.CacheDirectory, uploadData.CoverImageBlob), uploadData.CoverImageBlob, CloudServices.ObroLixServiceManager.SelviMexDataContainer);
+                            uploadState &= await UploadFileOnSSAzureContainer(Path.Combine(FileSystem.CacheDirectory, uploadData.CoverImageBlob), uploadData.CoverImageBlob, CloudServices.ObroLixServiceManager.SelviMexDataContainer);
                             
                             if (_source.IsCancellationRequested)
                             {
                                 return new ImageUploadResult("Cancel", null);
+                            }
+
+                            if (!uploadState)
+                            {
+                                return new ImageUploadResult("UploadFailed", null);
                             }
                         }
                     }
@@ -101,11 +106,16 @@ namespace RensaTix.ViewModel
 
                             await Utility.ResizeImageAsync(file.File, Path.Combine(FileSystem.CacheDirectory, uploadData.CoverImageBlob), 1080);
 
-                            uploadState = await UploadFileOnSSAzureContainer(Path.Combine(FileSystem.CacheDirectory, uploadData.CoverImageBlob), uploadData.CoverImageBlob, CloudServices.ObroLixServiceManager.SelviMexDataContainer);
+                            uploadState &= await UploadFileOnSSAzureContainer(Path.Combine(FileSystem.CacheDirectory, uploadData.CoverImageBlob), uploadData.CoverImageBlob, CloudServices.ObroLixServiceManager.SelviMexDataContainer);
 
                             if (_source.IsCancellationRequested)
                             {
                                 return new ImageUploadResult("Cancel", null);
+                            }
+
+                            if (!uploadState)
+                            {
+                                return new ImageUploadResult("UploadFailed", null);
                             }
                         }
                     }
