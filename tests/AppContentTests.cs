@@ -1163,4 +1163,32 @@ public class AppContentTests
 
         Assert.Equal(0, stored);
     }
+
+    /// <summary>A book's three feed posts, stored oldest first, are listed newest first (the third went between the others).</summary>
+    [Fact]
+    public void FeedPostsStoredOldestFirst_AreListedNewestFirst()
+    {
+        var book = new DataItem { Guid = NewGuid(), Name = "TitleSection" };
+        book.SetString("Title.Text", "feed");
+        book.SetString("Document.EditingMode", "Social");
+        var view = new DataItem { Guid = book.Guid, Name = "ViewSection" };
+        book.Items.Add(view);
+        var start = DateTimeOffset.UtcNow.AddHours(-1);
+        for (int i = 0; i < 3; i++)
+        {
+            var post = new DataItem { Guid = NewGuid(), Name = "BlockSection" };
+            post.SetString("Block.BlockKind", "SocialFeedData");
+            post.SetString("Data.UpdateTimestamp", start.AddMinutes(i).ToString("O"));
+            view.Items.Add(post);
+        }
+        var vm = new SelviMexContentViewModel(new SelviMexDataEntity { RowKey = NewGuid(), PartitionKey = NewGuid(), Data = JSONDataController.GetJSONStringFromData(book) });
+        string[] listed = null;
+        Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            await vm.ExecuteCommandB("NavigatedTo");
+            listed = vm.SelviMexContentItems.Where(i => i.Kind == "SocialFeedData").Select(i => i.Data.Guid).ToArray();
+        });
+
+        Assert.Equal(view.Items.Select(p => p.Guid).Reverse(), listed);
+    }
 }

@@ -287,17 +287,15 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                                                   .FirstOrDefault();
                                     if (beforeRecord != null)
                                     {
-                                        // The position comes from the source block list but is
-                                        // used as a position in tempList. If it is larger than
-                                        // tempList's current count, Insert throws
-                                        // ArgumentOutOfRangeException and the catch appends the
-                                        // post instead.
-                                        var index = dataSource.IndexOf(beforeRecord);
+                                        // The position is the predecessor's among the items
+                                        // built so far; -1 when it has no item yet, and the
+                                        // post is then appended.
+                                        var index = tempList.ToList().FindIndex(e => e.Value.Data == beforeRecord);
                                         if (index > -1)
                                         {
-                                            // The post goes in at the predecessor's source
-                                            // position, which shifts later items down. For
-                                            // example, a predecessor at source index 3 with five
+                                            // The post goes in at the predecessor's position,
+                                            // just ahead of it, which shifts later items down. For
+                                            // example, a predecessor at position 3 with five
                                             // items built puts the post at position 3, and the old
                                             // item 3 moves to 4.
                                             tempList.Insert(index, new Lazy<SelviMexContentViewItemViewModel>(() => view));
