@@ -1191,4 +1191,40 @@ public class AppContentTests
 
         Assert.Equal(view.Items.Select(p => p.Guid).Reverse(), listed);
     }
+
+    /// <summary>
+    /// A collection three levels down, opened from the table of contents, is left by 이전 a level at a time, each with the
+    /// collection on the way selected (the middle level looked for the opened collection instead, selecting nothing).
+    /// </summary>
+    [Fact]
+    public void ACollectionThreeLevelsDownOpenedFromTheTableOfContents_IsLeftByBack_WithTheCollectionOnTheWaySelected()
+    {
+        var book = new DataItem { Guid = NewGuid(), Name = "TitleSection" };
+        book.SetString("Title.Text", "nested");
+        var parent = new DataItem { Guid = book.Guid, Name = "ViewSection" };
+        book.Items.Add(parent);
+        var path = new List<string>();
+        for (int i = 0; i < 3; i++)
+        {
+            var collection = new DataItem { Guid = NewGuid(), Name = "CollectionSection" };
+            collection.SetString("Collection.Text", "level " + i);
+            parent.Items.Add(collection);
+            path.Add(collection.Guid);
+            parent = collection;
+        }
+        var vm = new SelviMexContentViewModel(new SelviMexDataEntity { RowKey = NewGuid(), PartitionKey = NewGuid(), Data = JSONDataController.GetJSONStringFromData(book) });
+        var selected = new List<string>();
+        Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            await vm.ExecuteCommandB("NavigatedTo");
+            await vm.SelviMexTOCTreeView_ItemTappedAtionAsync(new SelviMexContentViewModel.TableofContentItem("Collection") { Guid = path[2] });
+            for (int i = 0; i < 2; i++)
+            {
+                await vm.ExecuteCommandB("GoBackward");
+                selected.Add(vm.SelviMexContentItems.FirstOrDefault(e => e.IsItemSelected)?.Data.Guid);
+            }
+        });
+
+        Assert.Equal(new[] { path[2], path[1] }, selected);
+    }
 }

@@ -672,7 +672,7 @@ namespace RensaTix.ViewModel
                         _navigationContentsList.Push(new SelviMexNavigationData()
                         {
                             Parent = data,
-                            Selected = found
+                            Selected = item
                         });
                     }
                     return found;
