@@ -545,7 +545,7 @@ namespace RensaTix.ViewModel
         }
         /// <summary>
         /// Does nothing when no book entity is loaded. Any exception is swallowed, and IsBusy is
-        /// then left true because the reset comes after the awaited call.
+        /// then reset in the catch, as the reset in the try comes after the awaited call.
         /// </summary>
         private async Task LoadCurrentSelviMex(bool updatetoc = false)
         {
@@ -573,6 +573,7 @@ namespace RensaTix.ViewModel
                 }
                 catch (Exception)
                 {
+                    IsBusy = false;
                 }
             }
         }
