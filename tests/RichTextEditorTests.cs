@@ -64,15 +64,22 @@ public class RichTextEditorTests
     {
         AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-rte-" + Guid.NewGuid().ToString("N"))), async shell =>
         {
-            var editor = new SfRichTextEditor();
-            var page = new EditorPage();
-            editor.GetVisualTreeDescendants().OfType<WebView>().Single().Handler = page;
-            await shell.Navigation.PushModalAsync(new ContentPage { Content = editor });
-            await AppHost.Until(() => page.Ran("changeQuotationAndCodeBlockStyleTheme"));
+            var (editor, page) = await ShowOnAPage(shell);
             editor.EditHyperlink("Docs", "https://old.example", "https://new.example");
             var script = await AppHost.Until(() => page.Ran("replaceHyperlinkByTextOrUrl"));
             Assert.Contains(@"replaceHyperlinkByTextOrUrl(\'Docs\', \'https://old.example\',\'https://new.example\')", script);
         });
+    }
+
+    /// <summary>An editor shown on a page of the app, its web view answered by the page's stand-in, once the page has loaded.</summary>
+    static async Task<(SfRichTextEditor, EditorPage)> ShowOnAPage(Shell shell)
+    {
+        var editor = new SfRichTextEditor();
+        var page = new EditorPage();
+        editor.GetVisualTreeDescendants().OfType<WebView>().Single().Handler = page;
+        await shell.Navigation.PushModalAsync(new ContentPage { Content = editor });
+        await AppHost.Until(() => page.Ran("changeQuotationAndCodeBlockStyleTheme"));
+        return (editor, page);
     }
 
     /// <summary>The editor page's stand-in as the web view's platform side: keeps each script it is given and answers true
@@ -107,11 +114,7 @@ public class RichTextEditorTests
     {
         AppHost.Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-rte-" + Guid.NewGuid().ToString("N"))), async shell =>
         {
-            var editor = new SfRichTextEditor();
-            var page = new EditorPage();
-            editor.GetVisualTreeDescendants().OfType<WebView>().Single().Handler = page;
-            await shell.Navigation.PushModalAsync(new ContentPage { Content = editor });
-            await AppHost.Until(() => page.Ran("changeQuotationAndCodeBlockStyleTheme"));
+            var (editor, page) = await ShowOnAPage(shell);
             var changes = new List<string>();
             editor.TextChanged += (s, e) => changes.Add(e.NewText);
             // The bridge takes the page's messages as the platform hands them over.
