@@ -127,7 +127,7 @@ namespace RensaTix.ViewModel
                                 var result = await SaveStatusAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity, "Accepted");
                                 // The requester's row (the pair's other half) is accepted too, as the objet tab's acceptance does.
                                 var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
-                                var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
+                                var opposite = result ? await GetOtherHalfAsync(entity) : null;
                                 if (opposite != null)
                                 {
                                     opposite.Status = "Accepted";
@@ -167,9 +167,9 @@ namespace RensaTix.ViewModel
                             {
                                 // Reject deletes the friend row and the pair's other half, as the
                                 // objet tab's rejection does, and then removes the row from the list.
-                                var result = await CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity);
                                 var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
-                                var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
+                                var result = await CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(entity);
+                                var opposite = result ? await GetOtherHalfAsync(entity) : null;
                                 if (opposite != null)
                                     result = await CloudServices.ObroLixServiceManager.Instance.DeleteTableDataAsync(opposite);
                                 if (result)
@@ -193,7 +193,7 @@ namespace RensaTix.ViewModel
                                 var result = await SaveStatusAsync(item.CurrentPELTAVIARensaTixObjetFriendDataEntity, "Pending");
                                 // The friend's row (the pair's other half) is set pending too, as the objet tab's unfriend does.
                                 var entity = item.CurrentPELTAVIARensaTixObjetFriendDataEntity;
-                                var opposite = result ? await CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey) : null;
+                                var opposite = result ? await GetOtherHalfAsync(entity) : null;
                                 if (opposite != null)
                                 {
                                     opposite.Status = "Pending";
@@ -372,6 +372,14 @@ namespace RensaTix.ViewModel
             var result = await CloudServices.ObroLixServiceManager.Instance.SaveTableDataAsync(entity);
             if (!result) entity.Status = oldStatus;
             return result;
+        }
+
+        /// <summary>
+        /// The pair's other half: the friend's row for the same two users (keys swapped), or null.
+        /// </summary>
+        private static Task<PELTAVIARensaTixObjetFriendDataEntity> GetOtherHalfAsync(PELTAVIARensaTixObjetFriendDataEntity entity)
+        {
+            return CloudServices.ObroLixServiceManager.Instance.GetTableDataItemAsync<PELTAVIARensaTixObjetFriendDataEntity>(e => e.PartitionKey == entity.RowKey && e.RowKey == entity.PartitionKey);
         }
 
         private async Task LoadRensaTixObjetCollabUser()
