@@ -3037,17 +3037,21 @@ namespace Syncfusion.Maui.RichTextEditor
                 return;
             }
 
-            var handlerName = $"RichTextEditor_BgColor_{this.GetHashCode()}";
 #if __IOS__ || __MACCATALYST__
-            WebViewHandler.Mapper.PrependToMapping(handlerName, (handler, view) =>
-            {
-                if (view == this._webView)
-                {
-                    handler.PlatformView.Opaque = false;
-                    handler.PlatformView.BackgroundColor = ColorUtilities.ToUIColor((Color)newValue);
-                }
-            });
+            // The colour is put on again whenever the web view gets a new handler. The handler is
+            // hooked on this web view alone, removed before it is added, so nothing app-wide keeps
+            // the editor and a colour change adds no second one.
+            this._webView.HandlerChanged -= OnWebViewHandlerChanged;
+            this._webView.HandlerChanged += OnWebViewHandlerChanged;
 #endif
+        }
+
+        private void OnWebViewHandlerChanged(object? sender, EventArgs e)
+        {
+            if (sender is WebView webView && webView == this._webView)
+            {
+                UpdateWebViewBackgroundColor(webView, this.EditorBackgroundColor);
+            }
         }
 
         private void UpdateWebViewBackgroundColor(View webView, object newValue)
