@@ -1263,4 +1263,25 @@ public class PdfViewerTests
             Assert.Equal((ZoomMode.Default, true, (Brush)Colors.Transparent), (viewer.ZoomMode, viewer.PageSizeListViewLayout!.IsVisible, fit.Background));
         });
     }
+
+    [Fact]
+    public void TheSelectorOfAnAnnotationTakesTheColoursTheAppSetsForIt()
+    {
+        OnUiThread(async () =>
+        {
+            // The app sets the selector's colour and its locked colour; a square is added and selected, then squares are locked.
+            var viewer = await Show(TwoPagePdf(), 800);
+            viewer.AnnotationSettings.Selector.Color = Colors.Red;
+            viewer.AnnotationSettings.Selector.LockedColor = Colors.Orange;
+            var square = new SquareAnnotation(new RectF(60, 80, 120, 60), 1);
+            viewer.AddAnnotation(square);
+            ShapeAnnotationView view = null;
+            for (int wait = 0; wait < 100 && (view = viewer.GetVisualTreeDescendants().OfType<ShapeAnnotationView>().FirstOrDefault(v => v.Annotation == square)) == null; wait++)
+                await Task.Delay(50);
+            viewer.SelectAnnotation(square);
+            Color selector = view!.SelectorColor;
+            viewer.AnnotationSettings.Square.IsLocked = true;
+            Assert.Equal((Colors.Red, Colors.Orange), (selector, view.SelectorColor));
+        });
+    }
 }

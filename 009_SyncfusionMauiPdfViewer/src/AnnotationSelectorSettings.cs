@@ -13,22 +13,22 @@ namespace Syncfusion.Maui.PdfViewer
 
         #region Properties
         /// <summary>
-        /// Private backing values. Nothing in this class changes them, so Color and LockedColor
-        /// always return the AnnotationConstants defaults.
+        /// Private backing values. They start from the AnnotationConstants defaults and are changed
+        /// through Color and LockedColor.
         /// </summary>
         private Color color { get; set; } = AnnotationConstants.DefaultSelectorColor;
 
         private Color lockedColor { get; set; } = AnnotationConstants.DefaultLockedSelectorColor;
 
         /// <summary>
-        /// Gets an annotation selector color.
+        /// Gets or sets an annotation selector color.
         /// </summary>
-        public Color Color => color;
+        public Color Color { get => color; set => color = value; }
 
         /// <summary>
-        /// Gets an annotation selector lock color.
+        /// Gets or sets an annotation selector lock color.
         /// </summary>
-        public Color LockedColor => lockedColor;
+        public Color LockedColor { get => lockedColor; set => lockedColor = value; }
         #endregion
     }
 }
