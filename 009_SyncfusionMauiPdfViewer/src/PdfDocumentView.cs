@@ -1089,15 +1089,19 @@ namespace Syncfusion.Maui.PdfViewer
 
         /// <summary>
         /// Raised by the cache manager, possibly from another thread. Ignores pages outside the
-        /// active range, makes sure a placeholder exists, and hands the attach to the pump.
+        /// active range, makes sure a placeholder exists on the UI thread, where ChildRemoved also
+        /// changes the page lists, and hands the attach to the pump.
         /// </summary>
         private void OnPageCached(object? sender, int pageIndex)
         {
             if (pageIndex < _activeMinIndex || pageIndex > _activeMaxIndex)
                 return;
 
-            if (m_blankPageViewIndexes != null && !m_blankPageViewIndexes.Contains(pageIndex))
-                RequestPage(pageIndex);
+            DispatcherUtils.Dispatch(this, () =>
+            {
+                if (m_blankPageViewIndexes != null && !m_blankPageViewIndexes.Contains(pageIndex))
+                    RequestPage(pageIndex);
+            });
 
             _pendingAttach.Enqueue(pageIndex);
             PostAttachPump();
