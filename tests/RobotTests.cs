@@ -541,4 +541,46 @@ public class RobotTests
         Assert.NotNull(shown.UserTImage);
         Assert.Contains(card.GetVisualTreeDescendants().OfType<Image>(), i => i.Source == shown.UserTImage);
     }
+
+    /// <summary>
+    /// The robot manager's cover, a GIF picked as its picture: the picture is not uploaded (there is no GIF encoder for the
+    /// resized copy), so the robot is stored without a cover, not with the name of a picture that is not in storage.
+    /// </summary>
+    [Fact]
+    public async Task ARobotsCoverThatIsNotUploaded_IsNotStoredOnTheRobot()
+    {
+        var user = NewUser();
+        var robot = new ObroLixDataEntity(NewGuid(), "CObjectDevice") { ObjetKind = "PELTAVIARobot", AccessControl = "Private", AccessControlOwner = user.RowKey, Title = "robot" };
+        Assert.True(await ObroLixServiceManager.Instance.SaveObroLixDataEntityAsync(robot));
+        var gif = Path.Combine(Path.GetTempPath(), NewGuid() + ".gif");
+        File.WriteAllBytes(gif, Convert.FromBase64String("R0lGODlhAQABAIAAAP///wAAACwAAAAAAQABAAACAkQBADs="));
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-robot-" + NewGuid()));
+        var signedIn = GlobalParameters.Instance.UserEntity;
+        try
+        {
+            Run(host, async shell =>
+            {
+                await OpenTabSignedIn<RensaTixRobotManagerViewModel>(shell, user, "//MainTab/RensaTixRobotManager");
+                var manager = new PELTAVIARobotManager(robot);
+                _ = shell.ShowPopupAsync<bool>(manager);
+                await Until(() => manager.IsOwner ? manager : null);
+                // The upload's progress is hidden once the pick is done with.
+                var progress = (VisualElement)manager.FindByName("uploadprogGrid");
+                var done = false;
+                progress.PropertyChanged += (_, e) => done |= e.PropertyName == nameof(VisualElement.IsVisible) && !progress.IsVisible;
+                await Tap(manager, "EditPELTAVIACuratorImage");
+                await host.Dialogs.Answer(gif);
+                await Until(() => done ? "" : null);
+            });
+        }
+        finally
+        {
+            GlobalParameters.Instance.UserEntity = signedIn;
+            File.Delete(gif);
+        }
+        var stored = await Stored(robot);
+        await ObroLixServiceManager.Instance.DeleteTableDataAsync(robot);
+
+        Assert.Null(stored.CoverImage);
+    }
 }

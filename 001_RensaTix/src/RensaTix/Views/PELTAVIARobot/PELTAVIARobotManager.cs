@@ -74,7 +74,11 @@ public partial class PELTAVIARobotManager : Popup<bool>
                                 uploadprogGrid.IsVisible = true;
 
                                 //upload blob
-                                await UploadToBlob(newcoverimagefilepath, blobfile, VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.ObroLixDataContainer);
+                                if (!await UploadToBlob(newcoverimagefilepath, blobfile, VelleRio.CloudService.Azure.CloudServices.ObroLixServiceManager.ObroLixDataContainer))
+                                {
+                                    uploadprogGrid.IsVisible = false;
+                                    break;
+                                }
 
                                 // CoverImage is set on the shared entity before the save; if the
                                 // save returns false the entity still holds the new blob name.

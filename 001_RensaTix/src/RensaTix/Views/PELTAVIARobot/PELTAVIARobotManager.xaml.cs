@@ -185,9 +185,12 @@ public partial class PELTAVIARobotManager : Popup<bool>
                     await DravaRen.Helpers.Utility.ResizeImageAsync(localfile, newcoverimagefilepath);
 
                     uploadprogGrid.IsVisible = true;
-                    // The result is ignored, so CoverImage is still set and saved even when the
-                    // upload returned false.
-                    await UploadToBlob(newcoverimagefilepath, blobfile, ObroLixServiceManager.ObroLixDataContainer);
+                    // CoverImage is set and saved only once the upload has put the blob in storage.
+                    if (!await UploadToBlob(newcoverimagefilepath, blobfile, ObroLixServiceManager.ObroLixDataContainer))
+                    {
+                        uploadprogGrid.IsVisible = false;
+                        break;
+                    }
 
                     _entity.CoverImage = blobfile;
 
