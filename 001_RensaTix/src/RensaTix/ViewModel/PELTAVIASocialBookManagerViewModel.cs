@@ -191,10 +191,10 @@ public partial class PELTAVIASocialBookManagerViewModel : ObservableObject, IDis
             // current scroll callback returns.
             Shell.Current.Dispatcher.Dispatch(async () =>
             {
-                // Loads more when the last visible index reaches the second-to-last item. With 5
-                // items shown, index 3 triggers it. The comparison is exact equality, so a fling
-                // that skips past that index does not trigger a load.
-                if (e.LastVisibleItemIndex == SelviMexContentItems?.Count - 2)
+                // Loads more when the last visible index reaches the second-to-last item or goes
+                // past it. With 5 items shown, index 3 or 4 triggers it, so a fling that skips
+                // index 3 still loads.
+                if (e.LastVisibleItemIndex >= SelviMexContentItems?.Count - 2)
                 {
                     // The short delay lets the scroll settle before items are appended.
                     await Task.Delay(100);
