@@ -521,8 +521,8 @@ public class AppFeedTests
     }
 
     /// <summary>
-    /// A feed of seven posts shows five; the menu's 피드 새로 받기 shows the newest five again and a scroll the other two
-    /// (the two still waiting from the first load were shown first, the oldest on top).
+    /// A feed of seven posts shows five; the menu's 피드 새로 받기 shows the newest five again and a fling to the last
+    /// of them the other two (the two still waiting from the first load were shown first, the oldest on top).
     /// </summary>
     [Fact]
     public async Task TheMenusReset_ShowsTheFeedNewestFirst_WithPostsStillWaiting()
@@ -546,7 +546,7 @@ public class AppFeedTests
                 await Tap(shell.CurrentPage, "ResetSocialFeed");
                 reset = await Until(() => vm.IsBusy || vm.SelviMexContentItems.Count < 5 ? null : Texts());
                 var list = AppChattingTests.Shown(shell).FindByName<CollectionView>("collectionMainView");
-                list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = 3, CenterItemIndex = -1 });
+                list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = 4, CenterItemIndex = -1 });
                 scrolled = await Until(() => vm.SelviMexContentItems.Count == 7 ? Texts() : null);
             });
         }

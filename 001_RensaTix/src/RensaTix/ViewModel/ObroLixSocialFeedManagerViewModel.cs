@@ -161,10 +161,10 @@ namespace RensaTix.ViewModel
             Shell.Current.Dispatcher.Dispatch(async () =>
             {
                 // Fires the next page of up to five pending items when the second-to-last item
-                // becomes the last visible one. For example, with 20 items loaded this happens
-                // when LastVisibleItemIndex is 18. It fires only on an exact match, so a fling
-                // that skips index 18 adds nothing on that event.
-                if (e.LastVisibleItemIndex == SelviMexContentItems.Count - 2)
+                // or one after it becomes the last visible one. For example, with 20 items loaded
+                // this happens when LastVisibleItemIndex is 18 or 19, so a fling that skips index
+                // 18 still adds them.
+                if (e.LastVisibleItemIndex >= SelviMexContentItems.Count - 2)
                 {
                     // The short delay lets the current scroll layout settle before items are
                     // appended to the collection the view is scrolling.
