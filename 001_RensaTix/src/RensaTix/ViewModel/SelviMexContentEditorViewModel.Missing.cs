@@ -345,11 +345,13 @@ namespace RensaTix.ViewModel
             switch (CurrentEditingKind)
             {
                 case MediaEditingKind.Text:
-                case MediaEditingKind.HtmlText:
                     if (CurrentFormattedText != null)
                     {
                         CurrentFormattedText.ContentText = CurrentFormattedText.ContentText + text + " ";
                     }
+                    break;
+                case MediaEditingKind.HtmlText:
+                    HTMLContentText = HTMLContentText + text + " ";
                     break;
                 case MediaEditingKind.HeaderText:
                     ContentText = ContentText + text + " ";

@@ -1921,8 +1921,8 @@ namespace RensaTix.ViewModel
                             if (!string.IsNullOrEmpty(ocrresult))
                             {
                                 // OCR text is appended with a trailing space. It is only used in
-                                // the text and HTML modes, and both write into
-                                // CurrentFormattedText.
+                                // the text and HTML modes: the text mode writes into
+                                // CurrentFormattedText, the HTML mode into HTMLContentText.
                                 switch (CurrentEditingKind)
                                 {
                                     case MediaEditingKind.Text:
@@ -1934,9 +1934,8 @@ namespace RensaTix.ViewModel
                                         }
                                     case MediaEditingKind.HtmlText:
                                         {
-                                            var vm = this.CurrentFormattedText;
-                                            var textresult = vm.ContentText;
-                                            vm.ContentText = textresult + ocrresult + " ";
+                                            var textresult = this.HTMLContentText;
+                                            this.HTMLContentText = textresult + ocrresult + " ";
                                             break;
                                         }
                                 }
