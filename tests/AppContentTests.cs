@@ -1164,6 +1164,55 @@ public class AppContentTests
         Assert.Equal(0, stored);
     }
 
+    /// <summary>
+    /// A photo whose EXIF original time (a local time) is 10:30, picked for a feed post on a phone in Seoul (UTC+9): the
+    /// image editor's 다음 fills in its date at 10:30 (the time was taken as UTC and shown at 19:30).
+    /// </summary>
+    [Fact]
+    public void APhotosExifTime_PickedForAPostOnAPhoneInSeoul_FillsInItsDateAsTaken()
+    {
+        var image = Path.Combine(Path.GetTempPath(), NewGuid() + ".jpg");
+        using (var bitmap = new SKBitmap(8, 8))
+        {
+            var jpeg = bitmap.Encode(SKEncodedImageFormat.Jpeg, 90).ToArray();
+            // An EXIF segment (a big-endian TIFF) whose one sub-IFD entry is the original time.
+            var exif = Convert.FromHexString("FFE10048457869660000" + "4D4D002A00000008" + "000187690004000000010000001A00000000"
+                + "000190030002000000140000002C00000000" + Convert.ToHexString("2024:05:01 10:30:00\0"u8));
+            File.WriteAllBytes(image, [.. jpeg[..2], .. exif, .. jpeg[2..]]);
+        }
+        var host = new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N")));
+        var (signedIn, zone) = (GlobalParameters.Instance.UserEntity, Environment.GetEnvironmentVariable("TZ"));
+        string shown = null;
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", "Asia/Seoul");
+            TimeZoneInfo.ClearCachedData();
+            Run(host, async shell =>
+            {
+                await OpenTabSignedIn<ObroLixSocialFeedManagerViewModel>(shell, new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "photographer" }, "//MainTab/ObroLixFeed");
+                await Tap(AppChattingTests.Shown(shell), "PostPublicSocialFeed");
+                var editor = await Popup<SelviMexObjetSocialContentEditorPopup>(shell);
+                var vm = (SelviMexContentEditorViewModel)editor.BindingContext;
+                await Tap(editor, "AddSocialImageData");
+                await Tap(await Popup<ImageKindSelectorPopup>(shell), "SelectAlbumn");
+                await host.Dialogs.Answer(image);
+                var photo = await Until(() => vm.PELTAVIASocialFeedDataItemVisibleItemList.SingleOrDefault());
+                photo.Command.Execute(photo.CommandParam);
+                await Tap(new CommonImageEditView { BindingContext = vm }, "NextImageEditor");
+                shown = await Until(() => vm.ImageDateText);
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+            GlobalParameters.Instance.UserEntity = signedIn;
+            File.Delete(image);
+        }
+
+        Assert.Equal("2024.05.01. 10:30", shown);
+    }
+
     /// <summary>A book's three feed posts, stored oldest first, are listed newest first (the third went between the others).</summary>
     [Fact]
     public void FeedPostsStoredOldestFirst_AreListedNewestFirst()

@@ -1370,10 +1370,9 @@ namespace RensaTix.ViewModel
                                     if (photoTime != null)
                                     {
                                         // EXIF stores local time as "yyyy:MM:dd HH:mm:ss" with no
-                                        // zone. The parsed value has an unspecified kind, so
-                                        // ToLocalTime treats it as UTC and shifts it by the device
-                                        // offset.
-                                        var timestamp = DateTime.ParseExact(photoTime.ToString(), "yyyy:MM:dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                                        // zone. It is parsed as local time, so ToLocalTime leaves
+                                        // it as taken.
+                                        var timestamp = DateTime.ParseExact(photoTime.ToString(), "yyyy:MM:dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeLocal);
 
                                         ImageDateText = timestamp.ToLocalTime().ToString("yyyy.MM.dd. HH:mm");
                                     }
@@ -1403,7 +1402,7 @@ namespace RensaTix.ViewModel
                                     var photoTime = subIfdDir?.GetObject(ExifDirectoryBase.TagDateTimeOriginal);
                                     if (photoTime != null)
                                     {
-                                        var timestamp = DateTime.ParseExact(photoTime.ToString(), "yyyy:MM:dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                                        var timestamp = DateTime.ParseExact(photoTime.ToString(), "yyyy:MM:dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeLocal);
 
                                         ImageDateText = timestamp.ToLocalTime().ToString("yyyy.MM.dd. HH:mm");
                                     }
