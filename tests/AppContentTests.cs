@@ -1276,4 +1276,19 @@ public class AppContentTests
 
         Assert.Equal(new[] { path[2], path[1] }, selected);
     }
+
+    /// <summary>A header text block updated for a listed locale takes its padding, alignment and colour from its data (only the default locale did).</summary>
+    [Fact]
+    public void AHeaderTextBlockUpdatedForAListedLocale_TakesItsFormatFromItsData()
+    {
+        var data = new DataItem { Guid = NewGuid(), Name = "BlockSection" };
+        data.SetString("Block.Text.en-US", "a heading");
+        data.SetString("Block.Format.Padding", "12");
+        data.SetString("Block.Text.Format.Align", "Center");
+        data.SetString("Block.Text.Format.Color", "#FF0000");
+        var header = new SelviMexContentViewItemViewModel("en-US", "BlockSection", "HeaderText", data, null, "View", ObroLixServiceManager.SelviMexDataContainer);
+        Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N"))), shell => header.UpdateItem("HeaderText"));
+
+        Assert.Equal(("a heading", new Thickness(12), TextAlignment.Center, Colors.Red), (header.Text, header.TextBlockPadding, header.TextBlockAlignment, header.TextBlockTextColor));
+    }
 }

@@ -32,9 +32,8 @@ namespace RensaTix.Views.SelviMex
             string? TextBlock_Text_Align = data.Properties.Get("Block.Text.Format.Align") as string;
             string? TextBlock_Text_Color_Bg = data.Properties.Get("Block.Text.Format.BlackgroundColor") as string;
 
-            // Only the default branch applies the Block.Text.Format styling. Locale branches set
-            // the text and abstract but leave padding, alignment, border, font and colours as they
-            // were.
+            // Each branch applies the Block.Text.Format styling after its text and abstract; the
+            // locale branch reads the text and abstract from the locale's keys.
             switch (Locale)
             {
                 case "default":
@@ -95,6 +94,19 @@ namespace RensaTix.Views.SelviMex
                     if (string.IsNullOrEmpty(textblock_AbstractText_Locale))
                     {
                         HasAbstractText = false;
+                    }
+                    try
+                    {
+                        TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
+                        SetTextBlockAlign(TextBlock_Text_Align);
+                        SetTextBoarderDecoKind(TextBlock_Text_DecoKind, TextBlock_Text_DecoWidth, TextBlock_Text_DecoColor);
+                        SetTextBlockFontSize(TextBlock_Text_Size);
+                        SetTextBlockStyle(TextBlock_Text_Weight, TextBlock_Text_Style, TextBlock_Text_Decoration);
+                        SetTextBlockColor(TextBlock_Text_Color, TextBlock_Text_Color_Bg);
+                    }
+                    catch (Exception ex)
+                    {
+                        Trace.WriteLine($"TextBlockMDXViewItem = {ex.Message}. {ex.StackTrace} {ex.InnerException?.StackTrace}");
                     }
                     break;
             }
