@@ -1291,4 +1291,25 @@ public class AppContentTests
 
         Assert.Equal(("a heading", new Thickness(12), TextAlignment.Center, Colors.Red), (header.Text, header.TextBlockPadding, header.TextBlockAlignment, header.TextBlockTextColor));
     }
+
+    /// <summary>A regular book opened in the story page after a chapter book is no chapter book (the chapter flag stayed set).</summary>
+    [Fact]
+    public void ARegularBookOpenedAfterAChapterBook_IsNoChapterBook()
+    {
+        var vm = new SelviMexContentViewModel();
+        var chapter = new List<bool>();
+        Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N"))), async shell =>
+        {
+            var page = new SelviMexContentManager(vm);
+            foreach (var type in new[] { "ChapterBook", null })
+            {
+                var book = new SelviMexDataEntity { RowKey = NewGuid(), PartitionKey = NewGuid(), BookType = type };
+                page.ApplyQueryAttributes(new Dictionary<string, object> { ["CurrentShellShareData"] = new ShellShareData { Guid = book.RowKey, Kind = "OpenSelviMex", Data = book } });
+                await Until(() => vm.CurrentSelviMexDataEntity == book ? "" : null);
+                chapter.Add(vm.IsChapterBook);
+            }
+        });
+
+        Assert.Equal([true, false], chapter);
+    }
 }

@@ -193,6 +193,10 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                                             {
                                                 IsChapterBook = true;
                                             }
+                                            else
+                                            {
+                                                IsChapterBook = false;
+                                            }
 
                                             Param = _shellsharedata.Param;
 
