@@ -824,8 +824,8 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                             .FirstOrDefault((item) => item.IsItemSelected).
                             RefDataItem.Guid).FirstOrDefault();
                     
-                    // When the selected item is not yet in the stack, its content Guid is pushed
-                    // instead of moving.
+                    // When the selected item is not yet in the stack, its Guid is pushed instead
+                    // of moving.
                     if (foundedCurrentNavigationData != null)
                     {
                         // Going back: the top entry is dropped when more than one entry remains,
@@ -865,7 +865,9 @@ public partial class SelviMexContentViewModel : ObservableObject, IDisposable
                         _navigationContentsList.Push(new SelviMexNavigationData()
                         {
                             DateTimeData = DateTimeOffset.UtcNow,
-                            Data = CurrentSelviMexContent.Guid
+                            Data = _collectionView.ItemsSource.OfType<SelviMexContentViewItemViewModel>()
+                                .FirstOrDefault((item) => item.IsItemSelected).
+                                RefDataItem.Guid
                         });
                     }
                 }
