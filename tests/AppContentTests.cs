@@ -1312,4 +1312,33 @@ public class AppContentTests
 
         Assert.Equal([true, false], chapter);
     }
+
+    /// <summary>A short story's block stored five minutes ago shows so on a phone in Seoul (UTC+9): its local time was taken as UTC.</summary>
+    [Fact]
+    public void AShortStorysBlockStoredFiveMinutesAgo_ShowsSoInSeoul()
+    {
+        var data = new DataItem { Guid = NewGuid(), Name = "BlockSection" };
+        data.SetString("Document.EditingMode", "ShortStory");
+        data.SetString("Document.ParentEditingMode", "ShortStory");
+        data.SetString("Data.UpdateTimestamp", DateTimeOffset.UtcNow.AddMinutes(-5).ToString("O"));
+        var block = new SelviMexContentViewItemViewModel("default", "BlockSection", "Text", data, null, "View", ObroLixServiceManager.SelviMexDataContainer);
+        var (zone, shown) = (Environment.GetEnvironmentVariable("TZ"), (string)null);
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", "Asia/Seoul");
+            TimeZoneInfo.ClearCachedData();
+            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-content-" + Guid.NewGuid().ToString("N"))), async shell =>
+            {
+                await block.LoadedCommand.ExecuteAsync(null);
+                shown = await Until(() => block.TimeStamp != "0000-00-00 00:00:00" ? block.TimeStamp : null);
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+
+        Assert.Equal("5 분전", shown);
+    }
 }

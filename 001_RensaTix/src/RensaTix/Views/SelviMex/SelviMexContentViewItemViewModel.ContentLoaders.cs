@@ -652,9 +652,10 @@ namespace RensaTix.Views.SelviMex
                             {
                                 string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
                                 // An already-set Timestamp takes priority. Data.UpdateTimestamp is
-                                // parsed only as a fallback, and any parse error keeps the
-                                // previous text.
-                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Utc);
+                                // parsed only as a fallback (DateTime.Parse turns its offset into
+                                // local time, so it is formatted as Local), and any parse error
+                                // keeps the previous text.
+                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Local);
                             }
                             catch
                             {
@@ -667,7 +668,7 @@ namespace RensaTix.Views.SelviMex
                             try
                             {
                                 string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
-                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Utc);
+                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Local);
                             }
                             catch
                             {
@@ -681,7 +682,7 @@ namespace RensaTix.Views.SelviMex
                             try
                             {
                                 string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
-                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Utc);
+                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Local);
                             }
                             catch
                             {
@@ -702,7 +703,7 @@ namespace RensaTix.Views.SelviMex
                                 try
                                 {
                                     string? timestamp = data.Properties.Get("Data.UpdateTimestamp") as string;
-                                    this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Utc);
+                                    this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Local);
                                 }
                                 catch
                                 {
@@ -729,7 +730,7 @@ namespace RensaTix.Views.SelviMex
                                 // Under a ShortStory parent the creation time is shown, not the
                                 // update time.
                                 string? timestamp = data.Properties.Get("Data.CreateTimestamp") as string;
-                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Utc);
+                                this.TimeStamp = Timestamp.HasValue ? DateTimeFormat.EasyFormat(this.Timestamp.Value, DateTimeKind.Utc) : DateTimeFormat.EasyFormat(DateTime.Parse(timestamp), DateTimeKind.Local);
                             }
                             catch
                             {
