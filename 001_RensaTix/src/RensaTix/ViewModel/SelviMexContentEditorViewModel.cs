@@ -1914,10 +1914,10 @@ namespace RensaTix.ViewModel
                         if (results is not null)
                         {
                             var result = await this.LoadFileAsync(results);
-                            // The image copy is sent to Azure OCR. An empty result changes
-                            // nothing.
+                            // The image copy is sent to Azure OCR. An empty result, or the
+                            // helper's "Error: " text for a failure, changes nothing.
                             var ocrresult = await AzureVisionOcrHelper.Instance.ReadTextFromImageFileAsync(result);
-                            if (!string.IsNullOrEmpty(ocrresult))
+                            if (!string.IsNullOrEmpty(ocrresult) && !ocrresult.StartsWith("Error: "))
                             {
                                 // OCR text is appended with a trailing space. It is only used in
                                 // the text and HTML modes: the text mode writes into
