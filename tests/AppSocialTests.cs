@@ -128,7 +128,29 @@ public class AppSocialTests
     /// end, it shows each post once (the pull queued the two waiting posts a second time).
     /// </summary>
     [Fact]
-    public async Task TheSocialBookPulledDownThenScrolled_ShowsEachPostOnce()
+    public Task TheSocialBookPulledDownThenScrolled_ShowsEachPostOnce() => WithSevenPostSocialBook(async (page, vm) =>
+    {
+        page.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true;
+        await Until(() => vm.IsRefreshing ? null : "");
+        var list = page.GetVisualTreeDescendants().OfType<CollectionView>().Single();
+        list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = vm.SelviMexContentItems.Count - 2, CenterItemIndex = -1 });
+        var shown = await Until(() => vm.SelviMexContentItems.Count > 5 ? vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).ToList() : null);
+        Assert.Equal(Enumerable.Range(0, 7).Select(i => "post " + i), shown);
+    });
+
+    /// <summary>An objet's social book of seven posts shows five; a fling to its last post shows the other two.</summary>
+    [Fact]
+    public Task TheSocialBookFlungToItsLastPost_ShowsTheWaitingPosts() => WithSevenPostSocialBook(async (page, vm) =>
+    {
+        page.GetVisualTreeDescendants().OfType<CollectionView>().Single().SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = 4, CenterItemIndex = -1 });
+        await Until(() => vm.SelviMexContentItems.Count == 7 ? "" : null);
+    });
+
+    /// <summary>
+    /// A signed-in user's objet with a social book of seven posts, opened from the objet tab: act runs on the book's page
+    /// once its first five posts are shown.
+    /// </summary>
+    static async Task WithSevenPostSocialBook(Func<Page, PELTAVIASocialBookManagerViewModel, Task> act)
     {
         static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
         var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
@@ -152,13 +174,7 @@ public class AppSocialTests
                 var page = AppChattingTests.Shown(shell);
                 var vm = (PELTAVIASocialBookManagerViewModel)page.BindingContext;
                 await Until(() => vm.SelviMexContentItems.Count == 5 && !vm.IsBusy ? "" : null);
-
-                page.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true;
-                await Until(() => vm.IsRefreshing ? null : "");
-                var list = page.GetVisualTreeDescendants().OfType<CollectionView>().Single();
-                list.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = vm.SelviMexContentItems.Count - 2, CenterItemIndex = -1 });
-                var shown = await Until(() => vm.SelviMexContentItems.Count > 5 ? vm.SelviMexContentItems.Select(e => DataItemHelper.GetString(e.Data, "Block.Text")).ToList() : null);
-                Assert.Equal(Enumerable.Range(0, 7).Select(i => "post " + i), shown);
+                await act(page, vm);
             });
         }
         finally
@@ -266,45 +282,6 @@ public class AppSocialTests
         {
             GlobalParameters.Instance.UserEntity = signedIn;
             File.Delete(image);
-        }
-    }
-
-    /// <summary>An objet's social book of seven posts shows five; a fling to its last post shows the other two.</summary>
-    [Fact]
-    public async Task TheSocialBookFlungToItsLastPost_ShowsTheWaitingPosts()
-    {
-        static string NewGuid() => Guid.NewGuid().ToString().ToUpper();
-        var user = new PELTAVIAPlatformUserSignInItemEntity(NewGuid(), "PELTAVIAPlatformUser") { UserName = "me" };
-        var objet = new ObroLixDataEntity(NewGuid(), user.RowKey) { Kind = "TObjet", Title = "my objet" };
-        var book = new SelviMexDataEntity(NewGuid(), user.RowKey) { BookKind = "Social" };
-        var rows = new List<Azure.Data.Tables.ITableEntity> { objet, book, new ObroLixItemDataEntity(NewGuid(), objet.RowKey) { Kind = "SelviMex", SelviMexGuid = book.RowKey } };
-        rows.AddRange(Enumerable.Range(0, 7).Select(i => new SelviMexDataItemEntity(NewGuid(), book.RowKey)
-        {
-            RecordTimestamp = DateTimeOffset.UtcNow.AddMinutes(-i), Section = "BlockSection", Kind = "SocialFeedData", Data = JsonDataController.GetJSONStringFromData(AppFeedTests.NewPost("post " + i)),
-        }));
-        foreach (var row in rows)
-            Assert.True(await ObroLixServiceManager.Instance.SaveTableDataAsync((dynamic)row));
-        var signedIn = GlobalParameters.Instance.UserEntity;
-        try
-        {
-            Run(new HostPlatform(Path.Combine(Path.GetTempPath(), "rensatix-socialbook-" + Guid.NewGuid().ToString("N"))), async shell =>
-            {
-                await OpenTabSignedIn<ObroLixMainPageViewModel>(shell, user, "//MainTab/ObroLixCollection");
-                await Tap(GlobalParameters.Instance.GetObroLixManagerView(objet), "OpenSocialStoryContainer");
-                await AppChattingTests.Location(shell, "//PELTAVIASocialBookManager");
-                var page = AppChattingTests.Shown(shell);
-                var vm = (PELTAVIASocialBookManagerViewModel)page.BindingContext;
-                await Until(() => vm.SelviMexContentItems.Count == 5 && !vm.IsBusy ? "" : null);
-
-                page.GetVisualTreeDescendants().OfType<CollectionView>().Single().SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = 4, CenterItemIndex = -1 });
-                await Until(() => vm.SelviMexContentItems.Count == 7 ? "" : null);
-            });
-        }
-        finally
-        {
-            GlobalParameters.Instance.UserEntity = signedIn;
-            foreach (var row in rows)
-                await ObroLixServiceManager.Instance.DeleteTableDataAsync((dynamic)row);
         }
     }
 }
