@@ -307,6 +307,11 @@ public class AppObjetTests
         var friend = await NewUser("friend");
         await MakeFriends(user.RowKey, friend.RowKey);
         var objet = await NewObjet(user.RowKey, "traded objet");
+        // The objet's chat room, which the owner belongs to and has written in.
+        var chat = new ObroLixChatDataEntity(NewGuid(), objet.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = user.RowKey };
+        Assert.True(await Store.SaveTableDataAsync(chat));
+        Assert.True(await Store.SaveTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
+        Assert.True(await Store.SaveTableDataAsync(new ObroLixChatItemDataEntity(NewGuid(), chat.RowKey) { From = user.RowKey, RegitserationTimeStamp = DateTimeOffset.UtcNow }));
         string stateAfterFriend = null, textAfterFriend = null, textAtCompletion = null;
         WithObjetTab(user, async (shell, page, vm) =>
         {
@@ -327,6 +332,13 @@ public class AppObjetTests
 
         var transaction = await Store.GetTableDataItemAsync<ObroLixTransactionDataEntity>(e => e.PartitionKey == objet.RowKey);
         var moved = await Store.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == objet.RowKey);
+        var members = await Store.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == chat.RowKey).ToListAsync();
+        var messages = await Store.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == chat.RowKey).ToListAsync();
+        foreach (var member in members)
+            await Store.DeleteTableDataAsync(member);
+        foreach (var message in messages)
+            await Store.DeleteTableDataAsync(message);
+        await Store.DeleteTableDataAsync(chat);
         await Store.DeleteTableDataAsync(transaction);
         await Store.DeleteTableDataAsync(moved);
         await Unfriend(user.RowKey, friend.RowKey);
@@ -338,46 +350,7 @@ public class AppObjetTests
         Assert.NotEqual(textAtCompletion, textAfterFriend);
         Assert.Equal(("Transfered", user.RowKey, friend.RowKey), (transaction?.Status, transaction?.OwnerGuid, transaction?.TransferedOwnerGuid));
         Assert.Equal(friend.RowKey, moved?.PartitionKey);
-    }
-
-    /// <summary>An objet whose chat room the owner belongs to, transferred to a friend: the room's memberships and messages go with the transfer.</summary>
-    [Fact]
-    public async Task AnObjetWithAChatRoomTransferredToAFriend_LeavesTheRoomNoMembersOrMessages()
-    {
-        var user = await NewUser("objet owner");
-        var friend = await NewUser("friend");
-        await MakeFriends(user.RowKey, friend.RowKey);
-        var objet = await NewObjet(user.RowKey, "traded objet with a room");
-        var chat = new ObroLixChatDataEntity(NewGuid(), objet.RowKey) { ObjetKind = "ObroLix", ObjetCreatorGuid = user.RowKey };
-        Assert.True(await Store.SaveTableDataAsync(chat));
-        Assert.True(await Store.SaveTableDataAsync(new ObroLixChatUserDataEntity(user.RowKey, chat.RowKey) { UserKind = "PELTAVIAUser" }));
-        Assert.True(await Store.SaveTableDataAsync(new ObroLixChatItemDataEntity(NewGuid(), chat.RowKey) { From = user.RowKey, RegitserationTimeStamp = DateTimeOffset.UtcNow }));
-        WithObjetTab(user, async (shell, page, vm) =>
-        {
-            await OpenMenu(vm, objet.RowKey);
-            await Tap(page, "DoObroLixTransaction");
-            var popup = await Popup<ObroLixTransactionManagerPopup>(shell);
-            var trade = (ObroLixTransactionManagerViewModel)popup.BindingContext;
-            var row = await Until(() => trade.CollabPELTAVIAUserltems.FirstOrDefault(u => u.Guid == friend.RowKey));
-            row.Command.Execute(row.CommandParam);
-            await Tap(popup, "Next");
-            await Tap(popup, "Next");
-            await Until(() => trade.CurrentState == "CompleteTransaction" ? "" : null);
-        });
-
-        var members = await Store.GetTableDataAsync<ObroLixChatUserDataEntity>(e => e.RowKey == chat.RowKey).ToListAsync();
-        var messages = await Store.GetTableDataAsync<ObroLixChatItemDataEntity>(e => e.PartitionKey == chat.RowKey).ToListAsync();
-        foreach (var member in members)
-            await Store.DeleteTableDataAsync(member);
-        foreach (var message in messages)
-            await Store.DeleteTableDataAsync(message);
-        await Store.DeleteTableDataAsync(await Store.GetTableDataItemAsync<ObroLixTransactionDataEntity>(e => e.PartitionKey == objet.RowKey));
-        await Store.DeleteTableDataAsync(await Store.GetTableDataItemAsync<ObroLixDataEntity>(e => e.RowKey == objet.RowKey));
-        await Store.DeleteTableDataAsync(chat);
-        await Unfriend(user.RowKey, friend.RowKey);
-        await Store.DeleteTableDataAsync(friend);
-        await Store.DeleteTableDataAsync(user);
-
+        // The room's memberships and messages go with the transfer.
         Assert.Empty(members);
         Assert.Empty(messages);
     }
