@@ -32,8 +32,8 @@ namespace RensaTix.Views.SelviMex
             string? TextBlock_Text_Align = data.Properties.Get("Block.Text.Format.Align") as string;
             string? TextBlock_Text_Color_Bg = data.Properties.Get("Block.Text.Format.BlackgroundColor") as string;
 
-            // Each branch applies the Block.Text.Format styling after its text and abstract; the
-            // locale branch reads the text and abstract from the locale's keys.
+            // Either branch sets the text and abstract, the locale branch from the locale's keys;
+            // the Block.Text.Format styling after the switch applies to both.
             switch (Locale)
             {
                 case "default":
@@ -51,24 +51,6 @@ namespace RensaTix.Views.SelviMex
                     if (string.IsNullOrEmpty(textblock_AbstractText))
                     {
                         HasAbstractText = false;
-                    }
-                    try
-                    {
-                        // Padding is one number applied to all four sides, and it defaults to 4
-                        // when the key is absent. It is parsed with the invariant culture, so text
-                        // that doesn't parse throws into the catch below. In that case none of the
-                        // later setters in this block run, which makes the order of these calls
-                        // matter.
-                        TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
-                        SetTextBlockAlign(TextBlock_Text_Align);
-                        SetTextBoarderDecoKind(TextBlock_Text_DecoKind, TextBlock_Text_DecoWidth, TextBlock_Text_DecoColor);
-                        SetTextBlockFontSize(TextBlock_Text_Size);
-                        SetTextBlockStyle(TextBlock_Text_Weight, TextBlock_Text_Style, TextBlock_Text_Decoration);
-                        SetTextBlockColor(TextBlock_Text_Color, TextBlock_Text_Color_Bg);
-                    }
-                    catch (Exception ex)
-                    {
-                        Trace.WriteLine($"TextBlockMDXViewItem = {ex.Message}. {ex.StackTrace} {ex.InnerException?.StackTrace}");
                     }
                     break;
                 case "ja-JP":
@@ -95,20 +77,25 @@ namespace RensaTix.Views.SelviMex
                     {
                         HasAbstractText = false;
                     }
-                    try
-                    {
-                        TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
-                        SetTextBlockAlign(TextBlock_Text_Align);
-                        SetTextBoarderDecoKind(TextBlock_Text_DecoKind, TextBlock_Text_DecoWidth, TextBlock_Text_DecoColor);
-                        SetTextBlockFontSize(TextBlock_Text_Size);
-                        SetTextBlockStyle(TextBlock_Text_Weight, TextBlock_Text_Style, TextBlock_Text_Decoration);
-                        SetTextBlockColor(TextBlock_Text_Color, TextBlock_Text_Color_Bg);
-                    }
-                    catch (Exception ex)
-                    {
-                        Trace.WriteLine($"TextBlockMDXViewItem = {ex.Message}. {ex.StackTrace} {ex.InnerException?.StackTrace}");
-                    }
                     break;
+            }
+            try
+            {
+                // Padding is one number applied to all four sides, and it defaults to 4
+                // when the key is absent. It is parsed with the invariant culture, so text
+                // that doesn't parse throws into the catch below. In that case none of the
+                // later setters in this block run, which makes the order of these calls
+                // matter.
+                TextBlockPadding = new Microsoft.Maui.Thickness(TextBlock_Padding != null ? double.Parse(TextBlock_Padding, System.Globalization.CultureInfo.InvariantCulture) : 4);
+                SetTextBlockAlign(TextBlock_Text_Align);
+                SetTextBoarderDecoKind(TextBlock_Text_DecoKind, TextBlock_Text_DecoWidth, TextBlock_Text_DecoColor);
+                SetTextBlockFontSize(TextBlock_Text_Size);
+                SetTextBlockStyle(TextBlock_Text_Weight, TextBlock_Text_Style, TextBlock_Text_Decoration);
+                SetTextBlockColor(TextBlock_Text_Color, TextBlock_Text_Color_Bg);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine($"TextBlockMDXViewItem = {ex.Message}. {ex.StackTrace} {ex.InnerException?.StackTrace}");
             }
             // These change notifications are raised by name so bindings refresh values that the
             // Set… helpers assign. HasAbstractText is raised twice, which does no harm.
